@@ -1,0 +1,543 @@
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
+using Microsoft.VisualBasic.FileIO;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Speech.Synthesis;
+using System.Windows.Forms;
+
+namespace CADDraw.MoBan
+{
+    public partial class CaiLiaoBiaoForm : System.Windows.Forms.Form
+    {
+        private void TreeView_NodeMouseClick(object a, TreeNodeMouseClickEventArgs b)
+        {
+            int x;
+            int y;
+            Point mousePosition;
+            mousePosition = Control.MousePosition;
+            x = mousePosition.X;
+            mousePosition = Control.MousePosition;
+            y = mousePosition.Y;
+            BwchDyp89h.SelectedNode = b.Node;
+            if (b.Node.Name.Contains(".csv"))
+            {
+                string text = KALypVBfrU.Text.Replace("材料表 - ", "");
+                LB3yo6EKKQ = "";
+                RefreshFileName(BwchDyp89h, b.Node);
+                if (text != LB3yo6EKKQ)
+                {
+                    if (MuBan.Current.Lb_save)
+                    {
+                        if (File.Exists(MuBan.Current.Lb_path1 + text + ".csv"))
+                        {
+                            if (MessageBox.Show(KALypVBfrU.Text + "已修改,需要保存吗?", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
+                            {
+                                SaveTable("");
+                            }
+                        }
+                    }
+                    drawlb(text, LB3yo6EKKQ);
+                    MB_Table dt = OpenTable(GFdhc2h2L6, MuBan.Current.Lb_path1 + LB3yo6EKKQ);
+                    if (dt != null)
+                    {
+                        ShowTable(LB3yo6EKKQ, dt);
+                    }
+                    else
+                    {
+                        KALypVBfrU.Text = "未命名";
+                        GFdhc2h2L6.Enabled = false;
+                    }
+                }
+            }
+
+            if (b.Button == MouseButtons.Right)
+            {
+                MenuStrip2.Items.Clear();
+                string[] items = null;
+                if (b.Node.Level > 2)
+                {
+                    return;
+                }
+                else if (b.Node.Level == 0)
+                {
+                    items = new string[] { "复制", "粘贴", "删除", "重命名文件名", "新增栋号", "新增标段", "显示文件夹", "刷新目录", "材料表文件路径设置" };
+                }
+                else if (b.Node.Level == 1)
+                {
+                    items = new string[] { "新增文件", "重命名文件名", "显示文件夹", "统计工程量", "材料表对应楼栋", "删除文件", "刷新目录" };
+                }
+                else if (b.Node.Level == 2)
+                {
+                    items = new string[] { "打开文件", "重命名文件名", "显示文件夹", "删除文件", "材料表Excel导出", "刷新目录" };
+                }
+                foreach (string item in items)
+                {
+                    if (item.Length > 1)
+                    {
+                        ToolStripMenuItem toolstripitem = new ToolStripMenuItem();
+                        if (item == "复制")
+                        {
+                            toolstripitem.Image = CADDraw.Properties.Resources.复制;
+                        }
+                        else if (item == "粘贴")
+                        {
+                            toolstripitem.Image = CADDraw.Properties.Resources.粘贴;
+                        }
+                        else if (item == "删除")
+                        {
+                            toolstripitem.Image = CADDraw.Properties.Resources.删除;
+                        }
+                        else if (item == "重命名文件名")
+                        {
+                            toolstripitem.Image = CADDraw.Properties.Resources.重命名;
+                        }
+                        else if (item == "新增栋号")
+                        {
+                            toolstripitem.Image = CADDraw.Properties.Resources.新增栋号;
+                        }
+                        toolstripitem.Text = item;
+                        this.MenuStrip2.Items.Add(toolstripitem);
+                    }
+                }
+                this.MenuStrip2.Show(x, y);
+            }
+        }
+
+        private void TreeView_ResetNodeImage(object a, TreeViewEventArgs b)
+        {
+            if (b.Node.Level == 0)
+            {
+                b.Node.ImageIndex = 0;
+                return;
+            }
+            if (b.Node.Level == 1)
+            {
+                b.Node.ImageIndex = 2;
+                return;
+            }
+        }
+
+        private void TreeView_AfterLabelEdit(object a, NodeLabelEditEventArgs b)
+        {
+            if (b.Label == null || b.Label.Length == 0)
+            {
+                b.CancelEdit = true;
+                if (b.Node.Text.Trim() == "")
+                {
+                    MessageBox.Show("未选择,请确认选择了节点", "重命名", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                }
+                return;
+            }
+            else
+            {
+                if (b.Label.IndexOfAny(new char[] { '\\', '/', ':', '*', '?', '\"', '>', '<', '|', '：', '[', ']', ' ' }) == -1)
+                {
+                    b.Node.EndEdit(false);
+                    LB3yo6EKKQ = "";
+                    RefreshFileName(BwchDyp89h, b.Node);
+                    XmYyqJ0IGv = "";
+                    ShowFolder(BwchDyp89h, b.Node);
+                    string path2 = MuBan.Current.Lb_path1 + XmYyqJ0IGv + b.Label;
+                    if (!b.Node.Name.Contains(".csv"))
+                    {
+                        if (!Directory.Exists(path2))
+                        {
+                            Directory.Move(MuBan.Current.Lb_path1 + LB3yo6EKKQ, path2);
+                        }
+                        else
+                        {
+                            MessageBox.Show("有重名文件,请重新选择", "重命名", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            b.CancelEdit = true;
+                        }
+                    }
+                    else
+                    {
+                        if (!File.Exists(path2 + ".csv"))
+                        {
+                            File.Move(MuBan.Current.Lb_path1 + LB3yo6EKKQ + ".csv", path2 + ".csv");
+                            KALypVBfrU.Text = XmYyqJ0IGv.Replace("材料表", "") + b.Label;
+                        }
+                        else
+                        {
+                            MessageBox.Show("有重名文件,请重新选择", "重命名", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            b.CancelEdit = true;
+                        }
+                    }
+                }
+                else
+                {
+                    b.CancelEdit = true;
+                    MessageBox.Show("文件名不能包含以下字符串：\\/:*?\"<>|" + Environment.NewLine + "或者包含[]符号", "重命名", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return;
+                }
+            }
+        }
+
+        private void MenuStrip2_ItemClicked(object a, ToolStripItemClickedEventArgs b)
+        {
+            try
+            {
+                MenuStrip2.Close();
+                if (b.ClickedItem.Text == "重命名文件名")
+                {
+                    BwchDyp89h.SelectedNode.BeginEdit();
+                }
+                else if (b.ClickedItem.Text == "显示树状图")
+                {
+                    if (BwchDyp89h.CheckBoxes)
+                    {
+                        BwchDyp89h.CheckBoxes = false;
+                    }
+                    else
+                    {
+                        BwchDyp89h.CheckBoxes = true;
+                    }
+                    MuBan.Current.bool_checked = BwchDyp89h.CheckBoxes;
+                }
+                else if (b.ClickedItem.Text == "显示文件夹")
+                {
+                    Show(BwchDyp89h.SelectedNode);
+                }
+                else if (b.ClickedItem.Text == "材料表文件路径设置")
+                {
+                    FolderBrowserDialog folderDlg = new FolderBrowserDialog();
+                    folderDlg.Description = "路径设置";
+                    if (folderDlg.ShowDialog() == DialogResult.OK)
+                    {
+                        MuBan.Current.Lb_path1 = folderDlg.SelectedPath + "\\材料表\\";
+                    }
+                    else
+                    {
+                        return;
+                    }
+                    if (!MuBan.Current.Lb_path1.Contains("材料表"))
+                    {
+                        MuBan.Current.Lb_path1 += "材料表\\";
+                    }
+                    UwPyQrYg8j = MuBan.Current.Lb_path1 + "Temp\\";
+                    contextmenuStrip2_Opening(null, null);
+                    CADDraw.Tool.Tools.SaveSetting();
+                }
+                else if (b.ClickedItem.Text == "刷新目录")
+                {
+                    ToDatatable();
+                    RefreshTreeView();
+                }
+                else if (b.ClickedItem.Text.Contains("新增"))
+                {
+                    Adds(BwchDyp89h.SelectedNode, b.ClickedItem.Text);
+                }
+                else if (b.ClickedItem.Text == "统计工程量")
+                {
+                    Statistics(BwchDyp89h.SelectedNode);
+                }
+                else if (b.ClickedItem.Text == "材料表对应楼栋" && agjyCAZ6Jv[1] != "")
+                {
+                    MaterialsBindBuildings(BwchDyp89h.SelectedNode);
+                }
+                else if (b.ClickedItem.Text == "删除文件")
+                {
+                    DelFile(BwchDyp89h.SelectedNode);
+                    LB3yo6EKKQ = "";
+                    RefreshFileName(BwchDyp89h, BwchDyp89h.SelectedNode);
+                    KALypVBfrU.Text = "未命名";
+                    if (!File.Exists(MuBan.Current.Lb_path1 + LB3yo6EKKQ + ".csv"))
+                    {
+                        GFdhc2h2L6.Rows.Clear();
+                        GFdhc2h2L6.Enabled = false;
+                    }
+                    else
+                    {
+                        MB_Table dt = OpenTable(GFdhc2h2L6, MuBan.Current.Lb_path1 + LB3yo6EKKQ);
+                        if (dt != null)
+                        {
+                            ShowTable(LB3yo6EKKQ, dt);
+                        }
+                    }
+                }
+                else if (b.ClickedItem.Text == "材料表Excel导出")
+                {
+                    ToExcel_();
+                }
+            }
+            catch (Exception err)
+            {
+                MessageBox.Show(err.Message, "右键", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            }
+        }
+
+        private void Show(TreeNode SelectedNode)
+        {
+            string path = "";
+            if (SelectedNode != null)
+            {
+                if (SelectedNode.Name.Contains(".csv"))
+                {
+                    SelectedNode = SelectedNode.Parent;
+                }
+                LB3yo6EKKQ = "";
+                RefreshFileName(BwchDyp89h, SelectedNode);
+                path = MuBan.Current.Lb_path1 + LB3yo6EKKQ;
+            }
+            if (path == "" || !Directory.Exists(path))
+            {
+                Process.Start(MuBan.Current.Lb_path1);
+            }
+            else
+            {
+                Process.Start(path);
+            }
+        }
+
+        private void DelFile(TreeNode SelectedNode)
+        {
+            if (MessageBox.Show("确定要将" + BwchDyp89h.SelectedNode.Text + "清除吗?", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK)
+            {
+                LB3yo6EKKQ = "";
+                RefreshFileName(BwchDyp89h, SelectedNode);
+                if (BwchDyp89h.SelectedNode.Name.Contains(".csv"))
+                {
+                    FileSystem.DeleteFile(MuBan.Current.Lb_path1 + LB3yo6EKKQ + ".csv", UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
+                }
+                else
+                {
+                    FileSystem.DeleteDirectory(MuBan.Current.Lb_path1 + LB3yo6EKKQ, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
+                }
+                BwchDyp89h.Nodes.Remove(SelectedNode);
+            }
+        }
+
+        /// <summary>
+        /// 复制文件夹对话框
+        /// </summary>
+        private bool CopyDir(string sourcePath = "", string destinationPath = "", string Suffix = "")
+        {
+            bool bol = false;
+            try
+            {
+                string fileName = "";
+                string destDirName = "";
+                if (!Directory.Exists(destinationPath))
+                {
+                    Directory.CreateDirectory(destinationPath.Trim());
+                }
+                else
+                {
+                    Directory.CreateDirectory((destinationPath + Suffix).Trim());
+                }
+                string[] fileList = Directory.GetFileSystemEntries(sourcePath);
+                foreach (string file in fileList)
+                {
+                    if (Directory.Exists(file))
+                    {
+                        destDirName = destinationPath + "\\" + file.Substring(file.LastIndexOf("\\") + 1);
+                        if (!Directory.Exists(destDirName))
+                        {
+                            Directory.CreateDirectory(destDirName);
+                        }
+                        CopyDir(file, destDirName, "");
+                    }
+                    else
+                    {
+                        fileName = file.Substring(file.LastIndexOf("\\") + 1);
+                        destDirName = destinationPath + "\\" + fileName;
+                        if (File.Exists(destDirName))
+                        {
+                            if (MessageBox.Show("文件已经存在,是否覆盖?", "材料表", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                            {
+                                File.Copy(file, destDirName, true);
+                            }
+                        }
+                        else
+                        {
+                            File.Copy(file, destDirName);
+                        }
+                    }
+                }
+                bol = true;
+            }
+            catch (Exception err)
+            {
+                MessageBox.Show(err.Message);
+            }
+            return bol;
+        }
+
+        /// <summary>
+        /// 新增节点文件
+        /// </summary>
+        private void FileIssue(TreeNode SelectedNode, string RFP, string Suffix, int imageIndex)
+        {
+            int ys = FileShowName(Suffix + "\\" + RFP);
+            string path = Suffix + "\\" + RFP + ys.ToString();
+            Directory.CreateDirectory(path);
+            TreeNode node = new TreeNode();
+            node.Text = RFP + ys.ToString();
+            node.Name = path;
+            node.ImageIndex = imageIndex;
+            node.SelectedImageIndex = imageIndex + 1;
+            if (RFP == "项目")
+            {
+                this.BwchDyp89h.Nodes.Add(node);
+            }
+            else
+            {
+                SelectedNode.Nodes.Add(node);
+            }
+            this.BwchDyp89h.SelectedNode = node;
+        }
+
+        /// <summary>
+        /// 材料列表
+        /// </summary>
+        private void FormFileAdd(TreeNode SelectedNode, string itemText)
+        {
+            if (MuBan.Current.Lb_save)
+            {
+                if (MessageBox.Show(KALypVBfrU.Text + "已修改,需要保存吗?", "材料表", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
+                {
+                    SaveTable("");
+                }
+            }
+
+            if (SelectedNode.Name.Contains(".csv"))
+            {
+                SelectedNode = SelectedNode.Parent;
+            }
+            RefreshFileName(BwchDyp89h, SelectedNode);
+            int count_Csv = TableCount(MuBan.Current.Lb_path1 + LB3yo6EKKQ + itemText);
+            string path = MuBan.Current.Lb_path1 + LB3yo6EKKQ + itemText + count_Csv.ToString() + ".csv";
+
+            if (GFdhc2h2L6.RowCount > 1)
+            {
+                GFdhc2h2L6.Rows.Clear();
+            }
+            f22hP0I38v.Text = "0";
+            fvChWwCAGl.Text = "";
+            KALypVBfrU.Text = (LB3yo6EKKQ + "材料表" + count_Csv.ToString()).Replace("/未命名", "");
+            SaveTable("");
+            DeleteTemp();
+            MuBan.Current.Lb_save = false;
+            oishyt59ee.Enabled = false;
+            GFdhc2h2L6.Enabled = true;
+            TreeNode node = new TreeNode();
+            node.Text = "材料表" + count_Csv.ToString();
+            node.Name = path;
+            node.ImageIndex = 6;
+            node.SelectedImageIndex = 7;
+            SelectedNode.Nodes.Add(node);
+            this.BwchDyp89h.SelectedNode = node;
+        }
+
+        private int FileShowName(string Suffix)
+        {
+            int i = 0;
+            string RFP = "";
+            do
+            {
+                i += 1;
+                RFP = Suffix + i.ToString();
+            }
+            while (Directory.Exists(RFP));
+            return i;
+        }
+
+        private int TableCount(string pathname)
+        {
+            int i = 0;
+            string RFP = "";
+            do
+            {
+                i += 1;
+                RFP = pathname + i.ToString() + ".csv";
+            }
+            while (File.Exists(RFP));
+            return i;
+        }
+
+        /// <summary>
+        /// 新增文件
+        /// </summary>
+        /// <param name="itemText"></param>
+        public void FormAdds(string itemText)
+        {
+            if (itemText == "项目")
+            {
+                Adds(null, itemText);
+                return;
+            }
+
+            TreeNode SelectedNode = BwchDyp89h.SelectedNode;
+            if (SelectedNode == null)
+            {
+                Adds(null, "材料表");
+                SelectedNode = BwchDyp89h.SelectedNode;
+            }
+            int i = SelectedNode.Level;
+            if (itemText == "标段")
+            {
+                if (i == 2)
+                {
+                    SelectedNode = SelectedNode.Parent.Parent;
+                }
+                else if (i == 1)
+                {
+                    SelectedNode = SelectedNode.Parent;
+                }
+            }
+            Adds(SelectedNode, itemText);
+        }
+
+        /// <summary>
+        /// 新增文件夹或文件
+        /// </summary>
+        public void Adds(TreeNode SelectedNode, string itemText)
+        {
+            if (!Directory.Exists(MuBan.Current.Lb_path1))
+            {
+                FolderBrowserDialog folderDlg = new FolderBrowserDialog();
+                folderDlg.Description = "请选择保存材料表路径";
+                if (folderDlg.ShowDialog() == DialogResult.OK)
+                {
+                    MuBan.Current.Lb_path1 = folderDlg.SelectedPath + "\\材料表\\";
+                    if (!MuBan.Current.Lb_path1.Contains("材料表"))
+                    {
+                        MuBan.Current.Lb_path1 += "材料表\\";
+                    }
+                }
+            }
+            int bgs = 0;
+            if (SelectedNode == null || itemText == "项目")
+            {
+                FileIssue(SelectedNode, itemText, MuBan.Current.Lb_path1, bgs);
+                return;
+            }
+            LB3yo6EKKQ = "";
+            int i = SelectedNode.Level;
+            if (itemText == "材料表")
+            {
+                FormFileAdd(SelectedNode, itemText);
+            }
+            else if (itemText == "标段")
+            {
+                if (i == 1)
+                {
+                    SelectedNode = SelectedNode.Parent;
+                }
+                RefreshFileName(BwchDyp89h, SelectedNode);
+                string szs = MuBan.Current.Lb_path1 + LB3yo6EKKQ + itemText;
+                bgs = 2;
+                FileIssue(SelectedNode, itemText, szs, bgs);
+            }
+        }
+    }
+}

@@ -1,0 +1,429 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using CADDraw.Tool;
+using CADDraw.Shape;
+using CADDraw.Control;
+using CADDraw.Attributes;
+using CADDraw.Inspector;
+using CADDraw.Furnish;
+
+
+
+namespace CADDraw
+{
+    /// <summary>
+    /// 墙技术
+    /// </summary>
+    public partial class QiangJiSuan : UserControl
+    {
+        #region 绘制墙线
+        private void button6_Click(object sender, EventArgs e)
+        {
+            QiangBH = "";
+
+            if (rFGPzk0yAT.Checked)
+            {
+                GetQiangBH("墙历");
+            }
+            else
+            {
+                Tools.WorkingDocument.SendStringToExecute("DrawLJ\n", false, false, false);
+            }
+        }
+
+        [CommandMethod("DrawLJ")]
+        public void DrawLJ()
+        {
+            Point3dCollection plylinePointCollection = new Point3dCollection();//插入点
+
+            PromptPointOptions opt = new PromptPointOptions("\n输入第一点");
+            opt.AllowNone = true;
+            PromptPointResult result = Tools.WorkingEditor.GetPoint(opt);
+            if (result.Status != PromptStatus.OK) return;
+            plylinePointCollection.Add(new Point3d(result.Value.X, result.Value.Y, 0));//将pt1添加到点集合中
+            {
+                PromptPointOptions ptOption = new PromptPointOptions("\n输入下一点");
+                ptOption.AllowNone = true;
+                ptOption.BasePoint = plylinePointCollection[plylinePointCollection.Count - 1];
+                ptOption.UseBasePoint = true;
+                PromptPointResult ptResult = Tools.WorkingEditor.GetPoint(ptOption);
+                if (ptResult.Status != PromptStatus.OK) return;
+                plylinePointCollection.Add(new Point3d(ptResult.Value.X, ptResult.Value.Y, 0));//将pt2添加到点集合中
+            }
+
+            if (plylinePointCollection.Count == 2)
+            {
+                Q_LiJin q = new Q_LiJin(plylinePointCollection[0], plylinePointCollection[1], QiangBH);
+            }
+            Tools.WorkingDocument.SendStringToExecute("DrawLJ\n", false, false, false);
+        }
+        #endregion
+
+        #region 将一条直线扩大
+        private LineSegment2d ExpandLine(LineSegment2d line, int width)
+        {
+
+            var direction = ((LinearEntity2d)line).Direction;
+            var normal = direction.RotateBy(Math.PI / 2);
+            Point3dCollection corners = new Point3dCollection();
+            corners.Add(line.StartPoint.ttsxuLOHrs());//corners[0]
+            corners.Add(line.EndPoint.ttsxuLOHrs());//corners[1]
+            corners.Add((line.EndPoint + normal * width).ttsxuLOHrs());//corners[2]
+            corners.Add((line.StartPoint + normal * width).ttsxuLOHrs());//corners[3]
+
+            var firstSide = Tools.WorkingEditor.SelectWindowPolygon(corners, new SelectionFilter(new TypedValue[] { new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start, "LwPolyline") }));
+            if (firstSide.Value != null && firstSide.Value.Count > 0)
+            {
+                corners[2] = (line.EndPoint - normal * width).ttsxuLOHrs();
+                corners[3] = (line.StartPoint - normal * width).ttsxuLOHrs();
+                var secondSide = Tools.WorkingEditor.SelectWindowPolygon(corners, new SelectionFilter(new TypedValue[] { new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start, "*POLYLINE") }));
+                if (secondSide.Value != null && secondSide.Value.Count > 0)
+                {
+                    Transaction pTrans = Tools.WorkingTransaction();
+                    try
+                    {
+                        List<LineSegment2d> nearst = new List<LineSegment2d>();
+                        Point2d position = new Point2d();
+                        foreach (SelectedObject item in firstSide.Value)
+                        {
+                            var Pline = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
+                            if (Pline != null && Pline.Length > 150)
+                            {
+                                LineSegment2d temp = new LineSegment2d(Pline.StartPoint.pruxxpP8ut(), Pline.EndPoint.pruxxpP8ut());
+                                if (((LinearEntity2d)line).IsParallelTo(temp, new Tolerance(0.1, 10d)))
+                                {
+                                    nearst.Add(temp);
+                                    break;
+                                }
+                            }
+                        }
+                        if (nearst.Count > 0)
+                        {
+                            foreach (SelectedObject item in secondSide.Value)
+                            {
+                                Line pLine = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
+                                if (pLine != null && pLine.Length > 150)
+                                {
+                                    LineSegment2d temp = new LineSegment2d(pLine.StartPoint.pruxxpP8ut(), pLine.EndPoint.pruxxpP8ut());
+                                    if (((LinearEntity2d)line).IsParallelTo(temp, new Tolerance(0.1, 10d)))
+                                    {
+                                        Tuple<Point2d, double> t = nearst[0].StartPoint.dqIxhpX1Sn(temp.StartPoint, temp.EndPoint); //计算点到线的距离，最近点，
+                                        if (t.Item2 > width / 2 && t.Item2 < width * 1.5)//小于最少墙厚的一半小于最大厚度1.5
+                                        {
+                                            position = Tools.MidPoint(nearst[0].StartPoint, t.Item1).pruxxpP8ut();
+                                            var dir = ((LinearEntity2d)nearst[0]).Direction;
+                                            LineSegment2d newTemp = new LineSegment2d(position + (-dir * line.Length), position + dir * line.Length);
+                                            line = new LineSegment2d(line.StartPoint.qWoxlS6pDh( newTemp), line.EndPoint.qWoxlS6pDh(newTemp));
+                                            break;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+
+                    }
+                    finally
+                    {
+                        if (pTrans!=null)
+                        {
+                            pTrans.Dispose();
+                        }
+                    }
+
+                }
+            }
+
+            Tools.LineS2dRectify(ref line);
+            return line;
+        }
+        #endregion
+
+        private void GjoPpSSWZ1_PopupMenu(object sender, CancelEventArgs e)
+        {
+            string label = GjoPpSSWZ1.SelectedGridItem.Label;
+            if (label.Contains("墙高"))
+            {
+                Changev(e, new int[] { 0 });
+            }
+            else if (label.Contains("人防高度"))
+            {
+                Changev(e, new int[] { 18, 20 });
+            }
+            else if (label.Contains("立井"))
+            {
+                Changev(e, new int[] { 1, 16, 17 });
+            }
+            else if (label.Contains("梯形"))
+            {
+                Changev(e, new int[] { 1, 7, 16, 17 });
+            }
+            else if (label.Contains("风道表高"))
+            {
+                Changev(e, new int[] { 2, 8, 9, 16, 17 });
+            }
+            else if (label.Contains("风道梁高"))
+            {
+                Changev(e, new int[] { 3, 8, 9, 16, 17 });
+            }
+            else if (label.Contains("内墙表高"))
+            {
+                Changev(e, new int[] { 4 });
+            }
+            else if (label.Contains("内墙梁高"))
+            {
+                Changev(e, new int[] { 5 });
+            }
+            else if (label.Contains("内墙柱高"))
+            {
+                Changev(e, new int[] { 6 });
+            }
+            else if (label.Contains("构件截面尺寸"))
+            {
+                Changev(e, new int[] { 10, 11, 12 });
+            }
+            else if (label.Contains("门窗类型"))
+            {
+                Changev(e, new int[] { 7 });
+            }
+            else if (label.Contains("门窗横断面"))
+            {
+                Changev(e, new int[] { 7, 13, 14 });
+            }
+            else if (label.Contains("借Q历"))
+            {
+                Changev(e, new int[] { 19 });
+            }
+            else
+            {
+                e.Cancel = true;
+            }
+        }
+        private void Changev(CancelEventArgs e,int[] cminus)
+        {
+            for (int i = 0; i < 21; i++)
+            {
+                if (cminus.Contains(i))
+                {
+                    JTVDPI9BOS.Items[i].Visible = true;
+                }
+                else
+                {
+                    JTVDPI9BOS.Items[i].Visible = false;
+                }  
+            }
+            gridItem = GjoPpSSWZ1.SelectedGridItem;
+            QiangJiSuan.ItemValue = GjoPpSSWZ1.SelectedGridItem.Value.ToString();
+            e.Cancel = false;
+        }
+        private void toolStripButton1_MouseDown(object send, MouseEventArgs e)
+        {
+            if (e.Button==MouseButtons.Right)
+            {
+                EQiangMenu.Current.SPJ_Number = "1#墙";
+            }
+            Tools.WorkingDocument.LockDocument();
+            EQiangMenu.Current.SPJ_Number = ToolCenter.CoverBianHao(EQiangMenu.Current.SPJ_Number);
+            Palettes.main_QiangJiSuan.GetP_NewBH();
+        }
+
+        private void LjtjBh_MouseDown(object send, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right)
+            {
+                EQiangMenu.Current.SPJ_Number = "49#垛";
+            }
+            Tools.WorkingDocument.LockDocument();
+            EQiangMenu.Current.SPJ_Number = EJQLJBH(EQiangMenu.Current.SPJ_Number);
+            Palettes.main_QiangJiSuan.GetP_NewBH();
+        }
+
+        /// <summary>
+        /// 墙线编号
+        /// </summary>
+        /// <param name="ExBH"></param>
+        /// <returns></returns>
+        public string EJQLJBH(string ExBH)
+        {
+            if (ExBH.Contains("#门,"))
+            {
+                ExBH = ExBH.Replace("#门,", "#墙,");
+            }
+            PromptSelectionOptions pOption = new PromptSelectionOptions();
+            pOption.MessageForAdding = "\n请选择带编号" + ExBH + "的荷载线";
+            PromptSelectionResult pResult = Tools.WorkingEditor.GetSelection(pOption, Tools.SelFilter("Q_线"));
+            if (pResult.Status != PromptStatus.OK || pResult.Value.Count == 0)
+            {
+                return ExBH;
+            }                                                              
+            List<Q_LiJin> _list = new List<Q_LiJin>();
+            Transaction pTrans= Tools.WorkingTransaction();
+            try
+            {
+                for (int i = 0; i < pResult.Value.Count; i++)//遍历道具墙
+                {
+                    DBObject nObj = pTrans.GetObject(pResult.Value[i].ObjectId, OpenMode.ForWrite); //获取对象
+                    ResultBuffer rbFrom = nObj.GetXDataForApplication(AutoDraw.AppName);
+                    if (rbFrom != null && (short)rbFrom.AsArray()[1].Value == 4)//4为荷载类型
+                    {
+                        Line Eline = nObj as Line; //强制转化为狭义直线对象
+                        if (Eline != null)
+                        {
+                            _list.Add(new Q_LiJin(Eline, rbFrom.AsArray()));
+                        }
+                    }
+                    
+                }
+
+                if (_list.Count > 0)
+                {
+                    if (Tools.IsX(_list[0].Spt.pruxxpP8ut(), _list[0].Ept.pruxxpP8ut(), 0))
+                    {
+                        _list = _list.OrderBy(u => u.Spt.X).ToList();
+                    }
+                    else
+                    {
+                        _list = _list.OrderBy(u => u.Spt.Y).ToList();
+                    }
+
+                    if (ExBH.Contains(","))
+                    {
+                        string[] items = Tools.SplitBianHao(ExBH);
+                        int si = Convert.ToInt32(items[1]);
+                        for (int i = 0; i < _list.Count; i++)
+                        {
+                            if (i > 0)
+                            {
+                                Vector3d v3 = _list[i].Spt - _list[i - 1].Spt;
+                                if (v3.Length > 800)
+                                {
+                                    si = si + 1;
+                                }
+                            }
+                            _list[i].BH = items[0] + si.ToString() + items[3];
+                            _list[i].GetLiJin(-1);
+                        }
+                        ExBH = items[0] + (si + 1).ToString() + items[2] + items[3];
+                    }
+                    else if(ExBH.Contains(".")|| ExBH == "#门"||!ExBH.Contains("#"))
+                    {
+                        string bhs = ExBH == "#门" ? "" : ExBH;
+                        string[] items;
+                        if (ExBH.Contains("."))
+                        {
+                            items = Tools.SplitBianHao(ExBH);
+                            bhs = items[0] + items[1]+items[3];
+                            ExBH = items[0] + (Convert.ToInt32(items[1]) + 1).ToString() + items[2] + items[3];
+                        }
+                        for (int i = 0; i < _list.Count; i++)
+                        {
+                            _list[i].BH = bhs;
+                            _list[i].GetLiJin(-1);
+                        }
+                    }
+                    else if(ExBH.Contains("#"))
+                    {
+                        string[] items = Tools.SplitBianHao(ExBH);
+                        int si = Convert.ToInt32(items[1]);
+                        for (int i = 0; i < _list.Count; i++)
+                        {
+                            _list[i].BH = items[0] + si.ToString() + items[3];
+                            _list[i].GetLiJin(-1);
+                            si = si + 1;
+                        }
+                        ExBH = items[0] + si.ToString() + items[2] + items[3];
+                    }
+                }
+                pTrans.Commit();
+                EJQLJBH(ExBH);
+            }
+            finally
+            {
+                if (pTrans!=null)
+                {
+                    pTrans.Dispose();
+                }
+            }
+            return ExBH;
+        }
+        //添加Item
+        private void toolStripMenuItem9_Click(object sender, EventArgs e)
+        {
+            if (gridItem.Label == "立井墙外轮廓荷载")
+            {
+                EQiangMenu.Current.LjList = new List<string>() { "STIP墙N2#1#性别立井", "HrjzNL基础墙 #1#性别立井", "LRWGlj #1#性别立井" };
+                EQiangMenu.Current.LJ_LiJin = EQiangMenu.Current.LjList[0];
+            }
+            else if (gridItem.Label == "门上窗下墙ND墙荷载")
+            {
+                EQiangMenu.Current.SjList = new List<string>() { "3rwND墙 #1#性别ml", "Q_sj;801#Q_线墙", "门窗洞口ml #1#性别门 #1#性别门上窗下墙" ,"2FNz2#ml#1#门"};
+                EQiangMenu.Current.LJ_ShangJie = EQiangMenu.Current.SjList[0];
+            }
+            else if (gridItem.Label == "窗下墙ND墙荷载")
+            {
+                EQiangMenu.Current.XcList = new List<string>() { "PV2Jbcml #1#性别INrml", "侧墙型号 #1#性别INrml #1#性别侧墙", "JyNtpT东侧墙 #1#性别侧墙" };
+                EQiangMenu.Current.LJ_XiaCha = EQiangMenu.Current.XcList[0];
+            }
+            else if (gridItem.Label.Contains("Q_jl"))
+            {
+                EQiangMenu.Current.SpjList = new List<string>() { "2FNz2#墙厚#1#下三角坡", "A+&Bl_zM6ml #1#性别墙厚 #1#性别圆弧墙", "A+&ml #1#性别更性别墙墙厚 #1#性别墙厚" };
+                EQiangMenu.Current.SPJ_PJ = EQiangMenu.Current.SpjList[0];
+            }
+            GjoPpSSWZ1.SelectedObject = EQiangMenu.Current;
+        }
+        //删除Item
+        private void toolStripMenuItem12_Click(object sender, EventArgs e)
+        {
+            if (gridItem.Label == "荷载线")
+            {
+                EQiangMenu.Current.LjList.Remove(ItemValue);
+                if (EQiangMenu.Current.LjList.Count>0)
+                {
+                    EQiangMenu.Current.LJ_LiJin = EQiangMenu.Current.LjList[0];
+                }
+            }
+            else if (gridItem.Label == "砌体记号线")
+            {
+                EQiangMenu.Current.SjList.Remove(ItemValue);
+                if (EQiangMenu.Current.SjList.Count > 0)
+                {
+                    EQiangMenu.Current.LJ_ShangJie = EQiangMenu.Current.SjList[0];
+                }
+            }
+            else if (gridItem.Label == "传力线")
+            {
+                EQiangMenu.Current.XcList.Remove(ItemValue);
+                if (EQiangMenu.Current.XcList.Count > 0)
+                {
+                    EQiangMenu.Current.LJ_XiaCha = EQiangMenu.Current.XcList[0];
+                }
+            }
+            else if (gridItem.Label.Contains("Q_jl"))
+            {
+                EQiangMenu.Current.SpjList.Remove(ItemValue);
+                if (EQiangMenu.Current.SpjList.Count > 0)
+                {
+                    EQiangMenu.Current.SPJ_PJ = EQiangMenu.Current.SpjList[0];
+                }
+            }
+            GjoPpSSWZ1.SelectedObject = EQiangMenu.Current;
+        }
+
+        private void toolStripMenuItem13_Click(object sender, EventArgs e)
+        {
+            Tools.WorkingDocument.SendStringToExecute("DrawQiang\n", false, false, false);
+        }
+
+        private void toolStripMenuItem4_Click(object sender, EventArgs e)
+        {
+            ETreeView.ZG = ItemValue;
+            Tools.WorkingDocument.SendStringToExecute("JL_Define\n", false, false, false);
+        }
+    }
+}

@@ -1,0 +1,548 @@
+using System;
+using System.Windows.Forms;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using CADDraw.Shape;
+using CADDraw.Attributes;
+using CADDraw.Tool;
+using System.Collections.Generic;
+
+namespace CADDraw
+{
+	public partial class QiangJiSuan : UserControl
+	{
+		private void ShuRu_Click(object a, EventArgs b)
+		{
+			Tools.WorkingDocument.SendStringToExecute("QiangJiSuanShuRu ", false, false, false);
+		}
+
+
+		private void ShuRu2_Click(object a, EventArgs b)
+		{
+			Tools.WorkingDocument.SendStringToExecute("QiangJiSuanShuRu_ ", false, false, false);
+		}
+
+		[Autodesk.AutoCAD.Runtime.CommandMethod("CollectText")]
+		public void CollectText()
+		{
+			string text = "\nPlease select the text that needs to be merged:";
+			if (EMenu.Current.CADversion < 25)
+			{
+				Tools.BoBao_(text);
+			}
+			PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
+			promptSelectionOptions.MessageForAdding = text;
+			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, new SelectionFilter(new TypedValue[]
+			{
+				new TypedValue(0, RXClass.GetClass(typeof(DBText)).DxfName)
+			}));
+			bool isOk = selection.Status == PromptStatus.OK;
+			if (isOk)
+			{
+				bool flag = selection.Value.Count == 0;
+				if (!flag)
+				{
+					Transaction transaction = Tools.WorkingTransaction();
+					try
+					{
+						string text2 = "";
+						for (int i = 0; i < selection.Value.Count; i++)
+						{
+							ObjectId objectId = selection.Value[i].ObjectId;
+							DBText dbtext = objectId.GetObject(OpenMode.ForRead, false) as DBText;
+							text2 = text2 + " " + dbtext.TextString;
+						}
+						text2 = text2.Trim();
+						bool flag2 = gridItem.Label.Contains("Fast lock");
+						if (flag2)
+						{
+							EQiangMenu.Current.LJ_ShangJie = text2.Replace("upper part", "");
+						}
+						else
+						{
+							bool flag3 = gridItem.Label.Contains("Lower notch");
+							if (flag3)
+							{
+								EQiangMenu.Current.LJ_XiaCha = text2.Replace("Undercut part", "");
+							}
+						}
+						Palettes.main_QiangJiSuan.FreshDataListGrid();
+					}
+					finally
+					{
+						bool flag5 = transaction != null;
+						if (flag5)
+						{
+							((IDisposable)transaction).Dispose();
+						}
+					}
+				}
+			}
+		}
+		private void ShangJie_Click(object a, EventArgs b)
+		{
+			option = " upper part (2)";
+			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
+		}
+		private void XiaCha_Click(object a, EventArgs b)
+		{
+			option = " Undercut part (2)";
+			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
+		}
+
+		private void CaiLiao_Click(object a, EventArgs b)
+		{
+			bool flag = gridItem.Label.Contains("concrete strength");
+			if (flag)
+			{
+				option = "Concrete strength";
+			}
+			else
+			{
+				bool flag2 = gridItem.Label.Contains("steel type");
+				if (flag2)
+				{
+					option = "Steel type";
+				}
+				else
+				{
+					bool flag3 = gridItem.Label.Contains("Reinforcement constant");
+					if (flag3)
+					{
+						option = "Reinforcement constant";
+					}
+				}
+			}
+			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
+		}
+		private void BaoHuCeng_Click(object a, EventArgs b)
+		{
+			bool flag = gridItem.Label.Contains("From the top");
+			if (flag)
+			{
+				option = "Protective layer from top";
+			}
+			else
+			{
+				bool flag2 = gridItem.Label.Contains("Gcommission");
+				if (flag2)
+				{
+					option = "Gcommission from bottom";
+				}
+				else
+				{
+					option = "Protective layer from bottom";
+				}
+			}
+			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
+		}
+		private void JiaoJie_Click(object a, EventArgs b)
+		{
+			option = " corner joint (2)";
+			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
+		}
+
+		[Autodesk.AutoCAD.Runtime.CommandMethod("XiuLiJinShuJu")]
+		public void XiuLiJinShuJu()
+		{
+			bool flag = option.Contains("(2)");
+			if (flag)
+			{
+				PromptStringOptions promptStringOptions = new PromptStringOptions("\nChange the element parameters [" + option + "]:");
+				promptStringOptions.DefaultValue = ItemValue;
+				string stringResult = Tools.WorkingEditor.GetString(promptStringOptions).StringResult;
+				bool flag2 = option == " corner joint (2)";
+				if (flag2)
+				{
+					bool flag3 = stringResult.Length > 2;
+					if (flag3)
+					{
+						stringResult = XCconvert.SJXCStrFilter(stringResult, 1);
+						bool flag4 = stringResult.Length > 2;
+						if (flag4)
+						{
+							EQiangMenu.Current.LJ_XiaCha = stringResult;
+						}
+					}
+				}
+				else
+				{
+					bool flag5 = !(option == " upper part (2)");
+					if (!flag5)
+					{
+						bool flag6 = stringResult.Length > 2;
+						if (flag6)
+						{
+							stringResult = XCconvert.SJXCStrFilter(stringResult, 2);
+							bool flag7 = stringResult.Length > 2;
+							if (flag7)
+							{
+								EQiangMenu.Current.LJ_ShangJie = stringResult;
+							}
+						}
+					}
+				}
+				Palettes.main_QiangJiSuan.FreshDataListGrid();
+			}
+			else
+			{
+				string text = "\nPlease select the shape that needs to be modified:";
+				if (EMenu.Current.CADversion < 25)
+				{
+					Tools.BoBao_(text);
+				}
+				PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
+				promptSelectionOptions.MessageForAdding = text;
+				PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("Fast lock,undercut sport"));
+				bool isOk = selection.Status == PromptStatus.OK;
+				if (isOk)
+				{
+					Transaction transaction = Tools.WorkingTransaction();
+					try
+					{
+						SelectionSet value = selection.Value;
+						for (int i = 0; i < value.Count; i++)
+						{
+							DBObject @object = transaction.GetObject(value[i].ObjectId, OpenMode.ForWrite);
+							ResultBuffer xdataForApplication = @object.GetXDataForApplication(AutoDraw.AppName);
+							bool flag11 = @object is Line && xdataForApplication != null && (short)xdataForApplication.AsArray()[1].Value == 4;
+							if (flag11)
+							{
+								Q_LiJin q_LiJin = new Q_LiJin(@object as Line, xdataForApplication.AsArray());
+								bool flag12 = false;
+								bool flag13 = option == " upper part (2)" && q_LiJin.ShangJie != ItemValue;
+								if (flag13)
+								{
+									q_LiJin.ShangJie = ItemValue;
+									flag12 = true;
+								}
+								else
+								{
+									bool flag14 = option == " Undercut part (2)" && q_LiJin.XiaCha != ItemValue;
+									if (flag14)
+									{
+										q_LiJin.XiaCha = ItemValue;
+										flag12 = true;
+									}
+									else
+									{
+										bool flag15 = option == " protective layer (2)" && q_LiJin.Qbj != ItemValue;
+										if (flag15)
+										{
+											q_LiJin.Qbj = ItemValue;
+											flag12 = true;
+										}
+										else
+										{
+											bool flag16 = option == "punching allowance (2)" && ItemValue.Length > 4;
+											if (flag16)
+											{
+												string text2 = ItemValue.Split(new char[]
+												{
+													','
+												})[0];
+												bool flag17 = q_LiJin.QiMoDistance.ToString() + "," + q_LiJin.JtrDistance.ToString() != text2;
+												if (flag17)
+												{
+													q_LiJin.PJ = text2;
+													flag12 = true;
+												}
+											}
+											else
+											{
+												bool flag18 = option == "thickness(2)" && q_LiJin.XCCD.ToString() != ItemValue;
+												if (flag18)
+												{
+													bool flag19 = Regex.IsMatch(ItemValue, "^[0-9]*$");
+													if (flag19)
+													{
+														q_LiJin.XCCD = int.Parse(ItemValue);
+														flag12 = true;
+													}
+												}
+												else
+												{
+													bool flag20 = option == "penetration depth (2)" && q_LiJin.Jtcd != ItemValue;
+													if (flag20)
+													{
+														q_LiJin.Jtcd = ItemValue;
+														flag12 = true;
+													}
+												}
+											}
+										}
+									}
+								}
+								bool flag21 = flag12;
+								if (flag21)
+								{
+									q_LiJin.GetLiJin(-1);
+								}
+							}
+						}
+						transaction.Commit();
+					}
+					finally
+					{
+						bool flag4 = transaction != null;
+						if (flag4)
+						{
+							((IDisposable)transaction).Dispose();
+						}
+					}
+					Tools.WorkingDocument.SendStringToExecute("ReBuild ", false, false, false);
+				}
+			}
+		}
+
+		private void CalcShangJie_Click(object a, EventArgs b)
+		{
+			GangJinS gangJinS = new GangJinS(EQiangMenu.Current.LJ_LiJin);
+			List<Q_LiJin> list = new Q_LiJin().CommonJiaoJin(EQiangMenu.Current.LJ_XiaCha, false);
+			int num = Tools.ceiling(EQiangMenu.Current.SPJ_CengGao + (float)Tools.CalcByJs(EQiangMenu.Current.LJ_JTCD.Replace("L", gangJinS.zj1.ToString())) + 2f, 10);
+			EQiangMenu current = EQiangMenu.Current;
+			string text;
+			if (list[0].JiaoJinType != "0° corner joint")
+			{
+				text = "";
+			}
+			else
+			{
+				text = "-";
+			}
+			string str = text;
+			int num2 = num;
+			string str2 = num2.ToString();
+			string str3;
+			if (list[0].JiaoJinType != "0° corner joint")
+			{
+				str3 = "";
+			}
+			else
+			{
+				str3 = "+";
+			}
+			current.LJ_ShangJie = str + str2 + str3;
+			bool flag = gangJinS.zj2 > 0;
+			if (flag)
+			{
+				int num3 = Tools.ceiling(EQiangMenu.Current.SPJ_CengGao + (float)Tools.CalcByJs(EQiangMenu.Current.LJ_JTCD.Replace("L", gangJinS.zj2.ToString())) + 2f, 10);
+				EQiangMenu current2 = EQiangMenu.Current;
+				string str4 = current2.LJ_ShangJie;
+				string str5;
+				if (list[0].JiaoJinType != "0° corner joint")
+				{
+					str5 = "+";
+				}
+				else
+				{
+					str5 = ";-";
+				}
+				string str6 = str4 + str5;
+				num2 = num3;
+				string str7 = str6 + num2.ToString();
+				string str8;
+				if (list[0].JiaoJinType != "0° corner joint")
+				{
+					str8 = "";
+				}
+				else
+				{
+					str8 = "+";
+				}
+				current2.LJ_ShangJie = str7 + str8;
+			}
+			Palettes.main_QiangJiSuan.FreshDataListGrid();
+		}
+
+		private void CalcShangJieByXiaCha_Click(object a, EventArgs b)
+		{
+			GangJinS gangJinS = new GangJinS(EQiangMenu.Current.LJ_LiJin);
+			int spj_CengGao = EQiangMenu.Current.SPJ_CengGao;
+			string lj_JTCD = EQiangMenu.Current.LJ_JTCD;
+			int num = int.Parse(EQiangMenu.Current.LJ_XiaChaCD);
+			List<Q_LiJin> list = new Q_LiJin().CommonJiaoJin(EQiangMenu.Current.LJ_XiaCha, false);
+			int[] array = new int[]
+			{
+				list[0].JsCD - num,
+				list[0].JsCD - num
+			};
+			bool flag = list.Count > 1;
+			if (flag)
+			{
+				array[1] = list[1].JsCD - num;
+			}
+			int num2 = Tools.ceiling(12f * gangJinS.zj1 + 2f, 10);
+			float num3 = (float)Tools.CalcByJs(lj_JTCD.Replace("L", gangJinS.zj1.ToString())) + 2f;
+			string text;
+			if (list[0].JiaoJinType != "0° corner joint")
+			{
+				text = "";
+			}
+			else
+			{
+				text = "-";
+			}
+			string str = text;
+			EQiangMenu current = EQiangMenu.Current;
+			string str2 = str;
+			int num4 = Tools.ceiling((float)spj_CengGao - (float)array[0] - 50f + num3, 10);
+			current.LJ_ShangJie = str2 + num4.ToString() + "/" + num2.ToString();
+			bool flag2 = gangJinS.zj2 > 0;
+			if (flag2)
+			{
+				EQiangMenu current2 = EQiangMenu.Current;
+				EQiangMenu current3 = current2;
+				string[] array2 = new string[6];
+				array2[0] = current2.LJ_ShangJie;
+				array2[1] = "+";
+				array2[2] = str;
+				string[] array3 = array2;
+				int num5 = 3;
+				num4 = Tools.ceiling((float)spj_CengGao - (float)array[1] - 50f + (float)Tools.CalcByJs(lj_JTCD.Replace("L", gangJinS.zj2.ToString())) + 2f, 10);
+				array3[num5] = num4.ToString();
+				array2[4] = "/";
+				string[] array4 = array2;
+				int num6 = 5;
+				num4 = Tools.ceiling((float)(12 * gangJinS.zj2) + 2f, 10);
+				array4[num6] = num4.ToString();
+				current3.LJ_ShangJie = string.Concat(array2);
+			}
+			else
+			{
+				bool flag3 = list.Count > 1;
+				if (flag3)
+				{
+					EQiangMenu current4 = EQiangMenu.Current;
+					EQiangMenu current5 = current4;
+					string[] array5 = new string[5];
+					array5[0] = current4.LJ_ShangJie;
+					string[] array6 = array5;
+					int num7 = 1;
+					string text2;
+					if (list[1].JiaoJinType != "0° corner joint")
+					{
+						text2 = "";
+					}
+					else
+					{
+						text2 = "-";
+					}
+					array6[num7] = text2;
+					string[] array7 = array5;
+					int num8 = 2;
+					num4 = Tools.ceiling((float)spj_CengGao - (float)array[1] - 50f + num3, 10);
+					array7[num8] = num4.ToString();
+					array5[3] = "/";
+					array5[4] = num2.ToString();
+					current5.LJ_ShangJie = string.Concat(array5);
+				}
+			}
+			Palettes.main_QiangJiSuan.FreshDataListGrid();
+		}
+
+		private void PaiBanXiuGai_Click(object a, EventArgs b)
+		{
+			Tools.WorkingDocument.SendStringToExecute("PaiBanXiuGai ", false, false, false);
+		}
+
+		[Autodesk.AutoCAD.Runtime.CommandMethod("XiuGaiCengGao")]
+		public void XiuGaiCengGao()
+		{
+			string text = "\nPlease select the Taipei board that needs to be changed:";
+			if (EMenu.Current.CADversion < 25)
+			{
+				Tools.BoBao_(text);
+			}
+			PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
+			promptSelectionOptions.MessageForAdding = text;
+			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("Taipei board”"));
+			bool isOk = selection.Status == PromptStatus.OK;
+			if (isOk)
+			{
+				Transaction transaction = Tools.WorkingTransaction();
+				try
+				{
+					int num = int.Parse(ItemValue);
+					bool flag = num >= 500;
+					int num2;
+					if (flag)
+					{
+						num2 = num;
+					}
+					else
+					{
+						num2 = 3000;
+					}
+					int num3 = num2;
+					SelectionSet value = selection.Value;
+					for (int i = 0; i < value.Count; i++)
+					{
+						DBObject @object = transaction.GetObject(value[i].ObjectId, OpenMode.ForWrite);
+						ResultBuffer xdataForApplication = @object.GetXDataForApplication(AutoDraw.AppName);
+						bool flag2 = xdataForApplication != null && (short)xdataForApplication.AsArray()[1].Value == 3;
+						if (flag2)
+						{
+							BlockReference blockReference = @object as BlockReference;
+							bool flag3 = blockReference != null;
+							if (flag3)
+							{
+								Q_SPJ q_SPJ = new Q_SPJ(blockReference, xdataForApplication.AsArray());
+								bool flag4 = q_SPJ.SpjBlock == null;
+								if (flag4)
+								{
+									q_SPJ.SpjBlock = (transaction.GetObject(q_SPJ.SpjBlockId, OpenMode.ForWrite) as BlockReference);
+								}
+								bool flag5 = num3 != q_SPJ.CengGao;
+								if (flag5)
+								{
+									q_SPJ.CengGao = num3;
+									BlockTable blockTable = BlockTools.WorkingBlockTable(transaction);
+									using (IEnumerator<Line> enumerator = (from ObjectId o in (transaction.GetObject(blockTable[q_SPJ.SpjBlock.Name], OpenMode.ForWrite) as BlockTableRecord)
+									let e = transaction.GetObject(o, OpenMode.ForWrite, false, false) as Entity
+									where e is Line
+									select e as Line).GetEnumerator())
+									{
+										while (enumerator.MoveNext())
+										{
+											Line line = enumerator.Current;
+											SteelShape steelShape = new SteelShape(line, line.GetXDataForApplication(AutoDraw.AppName).AsArray());
+											int jj = steelShape.JbZj.jj1;
+											steelShape.SL = (int)((float)(num3 - q_SPJ.SPJzb - 50) / (float)jj + 2.001 - (double)EMenu.Current.Gssr);
+											steelShape.GetLine(false, -1);
+										}
+									}
+									q_SPJ.updateSPJStrSy(transaction);
+								}
+							}
+						}
+					}
+					transaction.Commit();
+				}
+				finally
+				{
+					bool flag7 = transaction != null;
+					if (flag7)
+					{
+						((IDisposable)transaction).Dispose();
+					}
+				}
+				XiuGaiCengGao();
+			}
+		}
+		private void WaiMian_Click(object a, EventArgs b)
+		{
+			option = " outer surface (2)";
+			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
+		}
+		private void NeiMian_Click(object a, EventArgs b)
+		{
+			option = " inner surface (2)";
+			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
+		}
+	}
+}

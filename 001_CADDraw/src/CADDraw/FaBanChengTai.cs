@@ -1,0 +1,367 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CADDraw.Tool;
+using CADDraw.Shape;
+using System.Windows.Forms;
+using CADDraw.Attributes;
+namespace CADDraw.Control
+{
+    public partial class FaBanChengTai : UserControl
+    {
+        [CommandMethod("EJFB_YanShen")]
+        public void EJFB_YanShen()
+        {
+            Point2d p1 = default(Point2d);
+            Point2d p2 = default(Point2d);
+            if (!Tools.GetMouse2Point(ref p1, ref p2, ""))
+            {
+                return;
+            }
+            LineSegment2d line = new LineSegment2d(p1, p2);
+            Point2d newStartpoint = line.StartPoint - line.Direction * 10;
+            Point2d newEndpoint = line.EndPoint + line.Direction * 10;
+            line = new LineSegment2d(newStartpoint, newEndpoint);
+            Point3dCollection fence = new Point3dCollection();
+            fence.Add(Tools.p3d(line.StartPoint));
+            fence.Add(Tools.p3d(line.EndPoint));
+            PromptSelectionResult result = Tools.WorkingEditor.SelectFence(fence, Tools.SelFilter("*7"));
+            if (result.Status == PromptStatus.OK)
+            {
+                Transaction tran = Tools.WorkingTransaction();
+                try
+                {
+                    List<GJLine> horLinesList = new List<GJLine>();
+                    List<GJLine> speLinesList = new List<GJLine>();
+                    bool isH;//是否是横向
+                    bool isMax;
+                    for (int i = 0; i < result.Value.Count; i++)
+                    {
+                        ObjectId id = result.Value[i].ObjectId;
+                        Entity ent = id.GetObject(OpenMode.ForWrite) as Entity;
+                        ResultBuffer xData = ent.GetXDataForApplication(AutoDraw.AppName);
+                        if (xData != null)
+                        {
+                            short type = (short)xData.AsArray()[1].Value;
+                            if (ent is Polyline3d && type == 7)
+                            {
+                                GJLine GJ = new GJLine((Polyline3d)ent, xData.AsArray());
+                                Point3dCollection vertices = new Point3dCollection();
+                                ent.GetStretchPoints(vertices);
+                                if (line.IsPerpendicularTo(new LineSegment2d(Tools.p2d(vertices[GJ.pIndex]), Tools.p2d(vertices[GJ.pIndex + 1])), new Tolerance(0.1, 1)))
+                                {
+                                    speLinesList.Add(GJ);
+                                }
+                            }
+                            else if (ent is Line && line.IsPerpendicularTo(new LineSegment2d(Tools.p2d(((Line)ent).StartPoint), Tools.p2d(((Line)ent).EndPoint)), new Tolerance(0.1, 1)))
+                            {
+                                horLinesList.Add(new GJLine((Line)ent));
+                            }
+                        }
+                    }
+                    isH = !Tools.IsX(line, 0);
+                    if (isH && p1.Y < p2.Y || (!isH && p1.X < p2.X))
+                    {
+                        isMax = true;
+                    }
+                    else
+                    {
+                        isMax = false;
+                    }
+                    if (speLinesList.Count > 0)
+                    {
+                        List<GJLine> speLines;
+                        if (!isMax)
+                        {
+                            speLines = speLinesList.OrderByDescending(x => x.pIndex).ToList();
+                        }
+                        else
+                        {
+                            speLines = speLinesList.OrderBy(x => x.pIndex).ToList();
+                        }
+                        for (int i = 0; i < speLines.Count; i++)
+                        {
+                            Point2d[] intPs = line.IntersectWith(speLines[i].Line2d);
+                            if (intPs != null)
+                            {
+                                int spaceIndex = i % fCP2bnBlcA.Length;
+                                int dir = GetIndex(speLines[i].Data.zj1, fCP2bnBlcA[spaceIndex]);
+                                if ((intPs[0] - speLines[i].Line2d.StartPoint).Length < (intPs[0] - speLines[i].Line2d.EndPoint).Length)
+                                {
+                                    for (int j = 0; j <= speLines[i].pIndex; j++)
+                                    {
+                                        speLines[i].Points[j] -= speLines[i].Offset * dir;
+                                    }
+                                }
+                                else
+                                {
+                                    for (int j = speLines[i].pIndex + 1; j < speLines[i].Points.Count; j++)
+                                    {
+                                        speLines[i].Points[j] += speLines[i].Offset * dir;
+                                    }
+                                }
+                                JiKengSolid3D.ModifyDB(tran, speLines[i].Id, speLines[i], speLines[i].Points, "");
+                            }
+                        }
+                    }
+                    if (horLinesList.Count > 0)
+                    {
+                        List<GJLine> horLines;
+                        if (!isMax)
+                        {
+                            horLines = horLinesList.OrderByDescending(x => x.pIndex).ToList();
+                        }
+                        else
+                        {
+                            horLines = horLinesList.OrderBy(x => x.pIndex).ToList();
+                        }
+                       
+
+                        for (int i = 0; i < horLines.Count; i++)
+                        {
+                            Point2d[] intPs = line.IntersectWith(horLines[i].Line2d);
+                            if (intPs != null)
+                            {
+                                int spaceIndex = i % fCP2bnBlcA.Length;
+                                int dir = GetIndex(horLines[i].Data.zj1, fCP2bnBlcA[spaceIndex]);
+                                Vector3d vec = Tools.p3d(horLines[i].Vec);
+                                if ((intPs[0] - horLines[i].Line2d.StartPoint).Length < (intPs[0] - horLines[i].Line2d.EndPoint).Length)
+                                {
+                                    horLines[i].Line.StartPoint += -vec * dir;
+                                }
+                                else
+                                {
+                                    horLines[i].Line.EndPoint += vec * dir;
+                                }
+                            }
+                        }
+                    }
+                    tran.Commit();
+                }
+                finally
+                {
+                    tran.Dispose();
+                }
+                Tools.WorkingDocument.SendStringToExecute("RegenAll EJFB_YanShen ", false, false, false);
+            }
+        }
+        private void FaBanChengTai_CheckedChanged(object sender, EventArgs e)
+        {
+            Tools.WorkingDocument.SendStringToExecute("RegenAll FenDuan_FB ", false, false, false);
+        }
+        [CommandMethod("FenDuan_FB")]
+        public void FenDuan_FB()
+        {
+            #region
+            PromptSelectionOptions prSelOptions = new PromptSelectionOptions();
+            prSelOptions.MessageForAdding = "选择图纸框，交点";
+            SelectionFilter TK_Filter = new SelectionFilter(new TypedValue[]
+            {
+                new TypedValue(-4,"<OR"),
+                new TypedValue((int)DxfCode.Start,"CIRCLE"),
+                new TypedValue((int)DxfCode.Start,"LWPOLYLINE"),
+                new TypedValue(-4,"OR>"),
+            });
+            PromptSelectionResult result = Tools.WorkingEditor.GetSelection(prSelOptions, TK_Filter);
+            if (result.Status != PromptStatus.OK)
+            {
+                return;
+            }
+            if (result.Value.Count == 0)
+            {
+                return;
+            }
+            #endregion
+            Transaction tran = Tools.WorkingTransaction();
+            try
+            {
+                List<Tuple<Point2d, double>> TKS = new List<Tuple<Point2d, double>>();
+                for (int i = 0; i < result.Value.Count; i++)
+                {
+                    ObjectId id = result.Value[i].ObjectId;
+                    Entity ent = id.GetObject(OpenMode.ForRead) as Entity;
+                    if (ent is Polyline)
+                    {
+                        Polyline line = ent as Polyline;
+                        Point3d mid = Tools.MidPoint(line.GetPoint3dAt(0), line.GetPoint3dAt(1));
+                        TKS.Add(new Tuple<Point2d, double>(Tools.p2d(mid), line.Length));
+                    }
+                    else if (ent is Circle)
+                    {
+                        Circle cic = ent as Circle;
+                        TKS.Add(new Tuple<Point2d, double>(Tools.p2d(cic.Center), 0));
+                    }
+                }
+                if (EMenu.Current.CADversion < 25)
+                {
+                    Tools.BoBao_("此功能在16.0版的AutoCAD不稳定");
+                }
+                prSelOptions.MessageForAdding = "选择分断线";
+                result = Tools.WorkingEditor.GetSelection(prSelOptions, Tools.SelFilter("<and:*7,*5,and>"));
+                if (result.Status == PromptStatus.OK)
+                {
+                    List<GJLine> lines = new List<GJLine>();
+                    for (int i = 0; i < result.Value.Count; i++)
+                    {
+                        ObjectId id = result.Value[i].ObjectId;
+                        GJLine line = new GJLine(id.GetObject(OpenMode.ForWrite) as Line);
+                        if (lines.Count == 0 || lines[0].Group == line.Group)
+                        {
+                            lines.Add(line);
+                        }
+
+                    }
+                    lines.Sort((x, y) => { return x.Position.CompareTo(y.Position); });
+                    Vector2d vecCorss = lines[0].Vec;//得到交点垂直方向向量
+                    for (int i = 0; i < lines.Count; i++)
+                    {
+                        Point2d pIn = Tools.ClosestPoint(TKS[i % TKS.Count].Item1, lines[i].Line2d);
+                        double dis = TKS[i % TKS.Count].Item2 / 2;
+                        if (dis > 10)
+                        {
+                            ModifyLine(tran, lines[i], lines[i].Line2d.StartPoint, pIn + vecCorss * dis, -1);
+                            ModifyLine(tran, lines[i], pIn - vecCorss * dis, lines[i].Line2d.EndPoint, -2);
+                        }
+                        else
+                        {
+                            ModifyLine(tran, lines[i], lines[i].Line2d.StartPoint, pIn, -1);
+                            ModifyLine(tran, lines[i], pIn, lines[i].Line2d.EndPoint, -2);
+                        }
+                    }
+                    tran.Commit();
+                }
+            }
+            finally
+            {
+                tran.Dispose();
+            }
+        }
+        private void cbLineCutGYDY_CheckedChanged(object sender, EventArgs e)
+        {
+            if (RNVkDUPKhG.Checked)
+            {
+                IsGYDY = true;
+            }
+            else
+            {
+                IsGYDY = false;
+            }
+            Tools.WorkingDocument.SendStringToExecute("RegenAll LineCut ", false, false, false);
+        }
+
+        [CommandMethod("LineCut")]
+        public void LineCut()
+        {
+            Point2d p1 = default(Point2d);
+            Point2d p2 = default(Point2d);
+            if (!Tools.GetMouse2Point(ref p1, ref p2, ""))
+            {
+                return;
+            }
+            LineSegment2d line = new LineSegment2d(p1, p2);
+            Point2d newStartpoint = line.StartPoint - line.Direction * 10;
+            Point2d newEndpoint = line.EndPoint + line.Direction * 10;
+            line = new LineSegment2d(newStartpoint, newEndpoint);
+            Point3dCollection fence = new Point3dCollection();
+            fence.Add(Tools.p3d(line.StartPoint));
+            fence.Add(Tools.p3d(line.EndPoint));
+            PromptSelectionResult result = Tools.WorkingEditor.SelectFence(fence, Tools.SelFilter("<OR<and:*5,geID>geID>"));
+            if (result.Status == PromptStatus.OK)
+            {
+                Transaction tran = Tools.WorkingTransaction();
+                try
+                {
+                    List<List<GJLine>> Lines = GetLinesList(result.Value);
+                    for (int k = 0; k < 2; k++)
+                    {
+                        if (Lines[k].Count > 0)
+                        {
+                            Lines[k].Sort((x, y) => { return x.Position.CompareTo(y.Position); });
+                            for (int i = 0; i < Lines[k].Count; i++)
+                            {
+                                if (IsGYDY && (Lines[k][i].Number % 2 == 1))
+                                {
+                                    continue;
+                                }
+                                Point2d[] intPs = line.IntersectWith(Lines[k][i].Line2d);
+                                if (intPs != null)
+                                {
+                                    Point2d p2ds = Tools.p2d(Lines[k][i].Line.StartPoint);
+                                    Point2d p2de = Tools.p2d(Lines[k][i].Line.EndPoint);
+                                    int dir = GetIndex(Lines[k][i].Data.zj1, "");
+                                    Vector2d v=p2ds-intPs[0];
+                                    if (v.Length>200)//200是图块长度
+                                    {
+                                        ModifyLine(tran, Lines[k][i], p2ds, intPs[0] + Lines[k][i].Vec * dir, -1);
+                                    }
+                                    v = intPs[0]-p2de;
+                                    if (v.Length > 200)
+                                    {
+                                        ModifyLine(tran, Lines[k][i], intPs[0] - Lines[k][i].Vec * dir, p2de, -2);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    tran.Commit();
+                }
+                finally
+                {
+                    tran.Dispose();
+                }
+                Tools.WorkingDocument.SendStringToExecute("RegenAll LineCut ", false, false, false);
+            }
+        }
+        private void ckGYDY_CheckedChanged(object sender, EventArgs e)
+        {
+            if (RNVkDUPKhG.Checked)
+            {
+                IsGYDY = true;
+            }
+            else
+            {
+                IsGYDY = false;
+            }
+            Tools.WorkingDocument.SendStringToExecute("RegenAll LineCut ", false, false, false);
+        }
+
+
+        [CommandMethod("RecCut")]
+        public void RecCut()
+        {
+            Polyline recLine = Tools.GetRecPolyline();
+            if (recLine != null)
+            {
+                ByPolyline(recLine);
+                Tools.WorkingDocument.SendStringToExecute("RegenAll RecCut ", false, false, false);
+            }
+        }
+
+        private void cbIsGYDY_CheckedChanged(object sender, EventArgs e)
+        {
+            if (RNVkDUPKhG.Checked)
+            {
+                IsGYDY = true;
+            }
+            else
+            {
+                IsGYDY = false;
+            }
+            Tools.WorkingDocument.SendStringToExecute("RegenAll CoverCut ", false, false, false);
+        }
+        [CommandMethod("CoverCut")]
+        public void CoverCut()
+        {
+            Polyline bbLine = Tools.DrawBanBianKuan();
+            if (bbLine != null)
+            {
+                ByPolyline(bbLine);
+                Tools.WorkingDocument.SendStringToExecute("RegenAll CoverCut ", false, false, false);
+            }
+        }
+    }
+}

@@ -1,0 +1,363 @@
+using CADDraw.Properties;
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace CADDraw.Control
+{
+	public partial class FaBanChengTai : UserControl
+	{
+		private void InitializeComponent()
+		{
+			components = new System.ComponentModel.Container();
+			propertyGrid = new System.Windows.Forms.PropertyGrid();
+			contextMenuStrip = new System.Windows.Forms.ContextMenuStrip(components);
+			partialMoveMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			taperMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			spliceMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			batchEditDimensionMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			singleLayerRaftRebarMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			axisDrawMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			singleFoundationModelMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			multiFoundationModelMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			stairSlabThicknessMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			brickMouldMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			brickMould2MenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			planDrawingMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			cornerBarTypeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			bottomCornerBarTypeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			atlasTypeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			capGeometryTypeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			edgeColumnMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			capDetailGeometryMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			capDetailRebarMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			rebarLengthTypeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			addFFRebarTypeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			batchCapThicknessMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			batchCapTypeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			batchCapBottomRebarMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			selectRowButton = new System.Windows.Forms.Button();
+			selectTableButton = new System.Windows.Forms.Button();
+			centerTextButton = new System.Windows.Forms.Button();
+			centerLineButton = new System.Windows.Forms.Button();
+			numsButton = new System.Windows.Forms.Button();
+			createTableButton = new System.Windows.Forms.Button();
+			toolTip = new System.Windows.Forms.ToolTip(components);
+			mergeNumberCheckBox = new System.Windows.Forms.CheckBox();
+			compareNumberButton = new System.Windows.Forms.Button();
+			splitNumberButton = new System.Windows.Forms.Button();
+			imageToTableButton = new System.Windows.Forms.Button();
+			selectOverlapIconButton = new System.Windows.Forms.Button();
+			overlapSelectButton = new System.Windows.Forms.Button();
+			spanElevationButton = new System.Windows.Forms.Button();
+			reselectButton = new System.Windows.Forms.Button();
+			beamLongitudinalBarButton = new System.Windows.Forms.Button();
+			mergeDimensionCheckBox = new System.Windows.Forms.CheckBox();
+			contextMenuStrip.SuspendLayout();
+			SuspendLayout();
+			propertyGrid.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+			propertyGrid.ContextMenuStrip = contextMenuStrip;
+			propertyGrid.LineColor = System.Drawing.Color.FromArgb(192, 255, 255);
+			propertyGrid.Location = new System.Drawing.Point(0, 0);
+			propertyGrid.Name = "propertyGrid";
+			propertyGrid.PropertySort = System.Windows.Forms.PropertySort.Categorized;
+			propertyGrid.Size = new System.Drawing.Size(264, 400);
+			propertyGrid.TabIndex = 0;
+			propertyGrid.ToolbarVisible = false;
+			propertyGrid.PropertyValueChanged += new System.Windows.Forms.PropertyValueChangedEventHandler(propertyGrid_PropertyValueChanged);
+			contextMenuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[24]
+			{
+				partialMoveMenuItem,
+				taperMenuItem,
+				spliceMenuItem,
+				batchEditDimensionMenuItem,
+				singleLayerRaftRebarMenuItem,
+				axisDrawMenuItem,
+				singleFoundationModelMenuItem,
+				multiFoundationModelMenuItem,
+				stairSlabThicknessMenuItem,
+				brickMouldMenuItem,
+				brickMould2MenuItem,
+				planDrawingMenuItem,
+				cornerBarTypeMenuItem,
+				bottomCornerBarTypeMenuItem,
+				atlasTypeMenuItem,
+				capGeometryTypeMenuItem,
+				edgeColumnMenuItem,
+				capDetailGeometryMenuItem,
+				capDetailRebarMenuItem,
+				rebarLengthTypeMenuItem,
+				addFFRebarTypeMenuItem,
+				batchCapThicknessMenuItem,
+				batchCapTypeMenuItem,
+				batchCapBottomRebarMenuItem
+			});
+			contextMenuStrip.Name = "contextMenuStrip";
+			contextMenuStrip.Size = new System.Drawing.Size(197, 532);
+			contextMenuStrip.Opening += new System.ComponentModel.CancelEventHandler(contextMenuStrip_Opening);
+			partialMoveMenuItem.Name = "再次偏移topToolStripMenuItem";
+			partialMoveMenuItem.Size = new System.Drawing.Size(196, 22);
+			partialMoveMenuItem.Text = "局部平移";
+			partialMoveMenuItem.Click += new System.EventHandler(partialMoveMenuItem_Click);
+			taperMenuItem.Name = "多重引线右侧加引线topToolStripMenuItem";
+			taperMenuItem.Size = new System.Drawing.Size(196, 22);
+			taperMenuItem.Text = "锥形";
+			taperMenuItem.Click += new System.EventHandler(taperMenuItem_Click);
+			spliceMenuItem.Name = "收缩扩展ToolStripMenuItem";
+			spliceMenuItem.Size = new System.Drawing.Size(196, 22);
+			spliceMenuItem.Text = "拼接";
+			spliceMenuItem.Click += new System.EventHandler(spliceMenuItem_Click);
+			batchEditDimensionMenuItem.Name = "收缩扩展结构外框ToolStripMenuItem";
+			batchEditDimensionMenuItem.Size = new System.Drawing.Size(196, 22);
+			batchEditDimensionMenuItem.Text = "批量修改标注";
+			batchEditDimensionMenuItem.Click += new System.EventHandler(batchEditDimensionMenuItem_Click);
+			singleLayerRaftRebarMenuItem.Name = "梯高不一致处理主筋topToolStripMenuItem";
+			singleLayerRaftRebarMenuItem.Size = new System.Drawing.Size(196, 22);
+			singleLayerRaftRebarMenuItem.Text = "单层筏板自动布筋";
+			singleLayerRaftRebarMenuItem.Click += new System.EventHandler(singleLayerRaftRebarMenuItem_Click);
+			axisDrawMenuItem.Name = "右侧加引线ToolStripMenuItem";
+			axisDrawMenuItem.Size = new System.Drawing.Size(196, 22);
+			axisDrawMenuItem.Text = "结构轴线绘制";
+			axisDrawMenuItem.Click += new System.EventHandler(axisDrawMenuItem_Click);
+			singleFoundationModelMenuItem.Name = "结构几何尺寸计算topToolStripMenuItem";
+			singleFoundationModelMenuItem.Size = new System.Drawing.Size(196, 22);
+			singleFoundationModelMenuItem.Text = "单组基础自动建模";
+			singleFoundationModelMenuItem.Click += new System.EventHandler(singleFoundationModelMenuItem_Click);
+			multiFoundationModelMenuItem.Name = "结构几何尺寸计算设计图纸topToolStripMenuItem";
+			multiFoundationModelMenuItem.Size = new System.Drawing.Size(196, 22);
+			multiFoundationModelMenuItem.Text = "多组基础自动建模";
+			multiFoundationModelMenuItem.Click += new System.EventHandler(multiFoundationModelMenuItem_Click);
+			stairSlabThicknessMenuItem.Name = "结构计算书生成topToolStripMenuItem";
+			stairSlabThicknessMenuItem.Size = new System.Drawing.Size(196, 22);
+			stairSlabThicknessMenuItem.Text = "修改梯板板厚";
+			stairSlabThicknessMenuItem.Click += new System.EventHandler(stairSlabThicknessMenuItem_Click);
+			brickMouldMenuItem.Name = "BIM模型结构剪力墙生成topToolStripMenuItem";
+			brickMouldMenuItem.Size = new System.Drawing.Size(196, 22);
+			brickMouldMenuItem.Text = "砖胎地模修改";
+			brickMouldMenuItem.Click += new System.EventHandler(brickMouldMenuItem_Click);
+			brickMould2MenuItem.Name = "BIM模型结构框架柱梁板topToolStripMenuItem";
+			brickMould2MenuItem.Size = new System.Drawing.Size(196, 22);
+			brickMould2MenuItem.Text = "砖胎地模修改";
+			brickMould2MenuItem.Click += new System.EventHandler(brickMould2MenuItem_Click);
+			planDrawingMenuItem.Name = "独立基础底筋类型topToolStripMenuItem";
+			planDrawingMenuItem.Size = new System.Drawing.Size(196, 22);
+			planDrawingMenuItem.Text = "生成平法图";
+			planDrawingMenuItem.Click += new System.EventHandler(planDrawingMenuItem_Click);
+			cornerBarTypeMenuItem.Name = "独立基础未级角筋类型topToolStripMenuItem";
+			cornerBarTypeMenuItem.Size = new System.Drawing.Size(196, 22);
+			cornerBarTypeMenuItem.Text = "独立基础未级角筋类型";
+			cornerBarTypeMenuItem.Click += new System.EventHandler(cornerBarTypeMenuItem_Click);
+			bottomCornerBarTypeMenuItem.Name = "独立基础底角筋类型topToolStripMenuItem";
+			bottomCornerBarTypeMenuItem.Size = new System.Drawing.Size(196, 22);
+			bottomCornerBarTypeMenuItem.Text = "独立基础底角筋类型";
+			bottomCornerBarTypeMenuItem.Click += new System.EventHandler(bottomCornerBarTypeMenuItem_Click);
+			atlasTypeMenuItem.Name = "独立基础基础图集类型topToolStripMenuItem";
+			atlasTypeMenuItem.Size = new System.Drawing.Size(196, 22);
+			atlasTypeMenuItem.Text = "独立基础基础图集类型";
+			atlasTypeMenuItem.Click += new System.EventHandler(atlasTypeMenuItem_Click);
+			capGeometryTypeMenuItem.Name = "修改独立承台几何尺寸类型ToolStripMenuItem";
+			capGeometryTypeMenuItem.Size = new System.Drawing.Size(196, 22);
+			capGeometryTypeMenuItem.Text = "修改独立承台几何尺寸类型";
+			capGeometryTypeMenuItem.Click += new System.EventHandler(capGeometryTypeMenuItem_Click);
+			edgeColumnMenuItem.Name = "暗柱edgeColumn增加ToolStripMenuItem";
+			edgeColumnMenuItem.Size = new System.Drawing.Size(196, 22);
+			edgeColumnMenuItem.Text = "暗柱edgeColumn增加";
+			edgeColumnMenuItem.Click += new System.EventHandler(edgeColumnMenuItem_Click);
+			capDetailGeometryMenuItem.Name = "独立承台大样几何尺寸类型ToolStripMenuItem";
+			capDetailGeometryMenuItem.Size = new System.Drawing.Size(196, 22);
+			capDetailGeometryMenuItem.Text = "独立承台大样几何尺寸类型";
+			capDetailGeometryMenuItem.Click += new System.EventHandler(capDetailGeometryMenuItem_Click);
+			capDetailRebarMenuItem.Name = "独立承台大样钢筋类型ToolStripMenuItem";
+			capDetailRebarMenuItem.Size = new System.Drawing.Size(196, 22);
+			capDetailRebarMenuItem.Text = "独立承台大样钢筋类型";
+			capDetailRebarMenuItem.Click += new System.EventHandler(capDetailRebarMenuItem_Click);
+			rebarLengthTypeMenuItem.Name = "修改独立基础钢筋长度类型ToolStripMenuItem";
+			rebarLengthTypeMenuItem.Size = new System.Drawing.Size(196, 22);
+			rebarLengthTypeMenuItem.Text = "修改独立基础钢筋长度类型";
+			rebarLengthTypeMenuItem.Click += new System.EventHandler(rebarLengthTypeMenuItem_Click);
+			addFFRebarTypeMenuItem.Name = "新增独立基础FF钢筋类型ToolStripMenuItem";
+			addFFRebarTypeMenuItem.Size = new System.Drawing.Size(196, 22);
+			addFFRebarTypeMenuItem.Text = "新增独立基础FF钢筋类型";
+			addFFRebarTypeMenuItem.MouseDown += new System.Windows.Forms.MouseEventHandler(addFFRebarTypeMenuItem_MouseDown);
+			batchCapThicknessMenuItem.Name = "批量修改独立承台厚度ToolStripMenuItem";
+			batchCapThicknessMenuItem.Size = new System.Drawing.Size(196, 22);
+			batchCapThicknessMenuItem.Text = "批量修改独立承台厚度";
+			batchCapThicknessMenuItem.Click += new System.EventHandler(batchCapThicknessMenuItem_Click);
+			batchCapTypeMenuItem.Name = "批量修改独立基础承台类型ToolStripMenuItem";
+			batchCapTypeMenuItem.Size = new System.Drawing.Size(196, 22);
+			batchCapTypeMenuItem.Text = "批量修改独立基础承台类型";
+			batchCapTypeMenuItem.Click += new System.EventHandler(batchCapTypeMenuItem_Click);
+			batchCapBottomRebarMenuItem.Name = "批量修改承台底板配筋类型ToolStripMenuItem";
+			batchCapBottomRebarMenuItem.Size = new System.Drawing.Size(196, 22);
+			batchCapBottomRebarMenuItem.Text = "批量修改承台底板配筋类型";
+			batchCapBottomRebarMenuItem.Click += new System.EventHandler(batchCapBottomRebarMenuItem_Click);
+			selectRowButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			selectRowButton.Location = new System.Drawing.Point(29, 406);
+			selectRowButton.Name = "bt1";
+			selectRowButton.Size = new System.Drawing.Size(55, 23);
+			selectRowButton.TabIndex = 1;
+			selectRowButton.Text = "选单行";
+			toolTip.SetToolTip(selectRowButton, "所有输入，均需在英文状态下完成\r\nE.G:\r\n3,-4table-column\r\n则需要4列表格\r\n4table-content\r\n则是3列表格\r\n4rowtable-content\r\n则表格\r\n有3行\r\n");
+			selectRowButton.UseVisualStyleBackColor = true;
+			selectRowButton.Click += new System.EventHandler(selectRowButton_Click);
+			selectTableButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			selectTableButton.Location = new System.Drawing.Point(14, 433);
+			selectTableButton.Name = "bt2";
+			selectTableButton.Size = new System.Drawing.Size(70, 23);
+			selectTableButton.TabIndex = 2;
+			selectTableButton.Text = "选中表格";
+			toolTip.SetToolTip(selectTableButton, "鼠标拖出一个区域即选中，\r\n右击可复制表格内容\r\n到剪贴板");
+			selectTableButton.UseVisualStyleBackColor = true;
+			selectTableButton.MouseDown += new System.Windows.Forms.MouseEventHandler(selectTableButton_MouseDown);
+			centerTextButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			centerTextButton.Location = new System.Drawing.Point(90, 433);
+			centerTextButton.Name = "bt4";
+			centerTextButton.Size = new System.Drawing.Size(80, 23);
+			centerTextButton.TabIndex = 3;
+			centerTextButton.Text = "居中文字";
+			centerTextButton.UseVisualStyleBackColor = true;
+			centerTextButton.Click += new System.EventHandler(centerTextButton_Click);
+			centerLineButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			centerLineButton.Location = new System.Drawing.Point(90, 460);
+			centerLineButton.Name = "按钮5";
+			centerLineButton.Size = new System.Drawing.Size(80, 23);
+			centerLineButton.TabIndex = 4;
+			centerLineButton.Text = "居中线";
+			toolTip.SetToolTip(centerLineButton, "分割线和表格边界线都居中");
+			centerLineButton.UseVisualStyleBackColor = true;
+			centerLineButton.Click += new System.EventHandler(centerLineButton_Click);
+			numsButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			numsButton.Location = new System.Drawing.Point(90, 487);
+			numsButton.Name = "button5";
+			numsButton.Size = new System.Drawing.Size(80, 23);
+			numsButton.TabIndex = 5;
+			numsButton.Text = "Nums";
+			numsButton.UseVisualStyleBackColor = true;
+			numsButton.Click += new System.EventHandler(numsButton_Click);
+			createTableButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			createTableButton.Location = new System.Drawing.Point(90, 406);
+			createTableButton.Name = "bt3";
+			createTableButton.Size = new System.Drawing.Size(80, 23);
+			createTableButton.TabIndex = 6;
+			createTableButton.Text = "生成表格";
+			toolTip.SetToolTip(createTableButton, "选中一行，可以按鼠标右键，\r\n选择生成列表格，行表格，\r\n鼠标点击的地方，一定是\r\n上行的下面，和下行的上面\r\n");
+			createTableButton.UseVisualStyleBackColor = true;
+			createTableButton.MouseDown += new System.Windows.Forms.MouseEventHandler(createTableButton_MouseDown);
+			mergeNumberCheckBox.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			mergeNumberCheckBox.AutoSize = true;
+			mergeNumberCheckBox.Location = new System.Drawing.Point(12, 464);
+			mergeNumberCheckBox.Name = "集中标注";
+			mergeNumberCheckBox.Size = new System.Drawing.Size(72, 16);
+			mergeNumberCheckBox.TabIndex = 21;
+			mergeNumberCheckBox.Text = "编号合并";
+			toolTip.SetToolTip(mergeNumberCheckBox, "编号～编号");
+			mergeNumberCheckBox.UseVisualStyleBackColor = true;
+			mergeNumberCheckBox.Click += new System.EventHandler(mergeNumberCheckBox_Click);
+			compareNumberButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			compareNumberButton.Location = new System.Drawing.Point(176, 513);
+			compareNumberButton.Name = "编号对比";
+			compareNumberButton.Size = new System.Drawing.Size(80, 23);
+			compareNumberButton.TabIndex = 24;
+			compareNumberButton.Text = "序号对比";
+			toolTip.SetToolTip(compareNumberButton, "可将A表的数据更新到B表！\r\n提取里程、板厚、底筋、支座筋、跨数、高差");
+			compareNumberButton.UseVisualStyleBackColor = true;
+			compareNumberButton.MouseDown += new System.Windows.Forms.MouseEventHandler(compareNumberButton_MouseDown);
+			splitNumberButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			splitNumberButton.Location = new System.Drawing.Point(176, 433);
+			splitNumberButton.Name = "编号拆分";
+			splitNumberButton.Size = new System.Drawing.Size(80, 23);
+			splitNumberButton.TabIndex = 25;
+			splitNumberButton.Text = "编号拆分";
+			toolTip.SetToolTip(splitNumberButton, "右键编号拆分！\r\n将((16))拆分为16行");
+			splitNumberButton.UseVisualStyleBackColor = true;
+			splitNumberButton.MouseDown += new System.Windows.Forms.MouseEventHandler(splitNumberButton_MouseDown);
+			imageToTableButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			imageToTableButton.Location = new System.Drawing.Point(176, 406);
+			imageToTableButton.Name = "图片转表格";
+			imageToTableButton.Size = new System.Drawing.Size(80, 23);
+			imageToTableButton.TabIndex = 26;
+			imageToTableButton.Text = "图片转表格";
+			toolTip.SetToolTip(imageToTableButton, "鼠标按住拖动一个区段，\r\n按Ctrl+C后，\r\n点击ここへペースト\r\n即可产生相关表格");
+			imageToTableButton.UseVisualStyleBackColor = true;
+			imageToTableButton.Click += new System.EventHandler(imageToTableButton_Click);
+			selectOverlapIconButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			selectOverlapIconButton.Image = Resources.SelectOverlapIcon();
+			selectOverlapIconButton.Location = new System.Drawing.Point(-2, 401);
+			selectOverlapIconButton.Margin = new System.Windows.Forms.Padding(1);
+			selectOverlapIconButton.Name = "选重线";
+			selectOverlapIconButton.Size = new System.Drawing.Size(30, 30);
+			selectOverlapIconButton.TabIndex = 20;
+			toolTip.SetToolTip(selectOverlapIconButton, "重线的时候选择全选对象，直接点鼠标左键！\r\n从左向右选直接选中重线，\r\n从右往左选，选中的是区段内部对象");
+			selectOverlapIconButton.UseVisualStyleBackColor = true;
+			selectOverlapIconButton.MouseDown += new System.Windows.Forms.MouseEventHandler(selectOverlapIconButton_MouseDown);
+			overlapSelectButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			overlapSelectButton.Location = new System.Drawing.Point(14, 514);
+			overlapSelectButton.Name = "bt6";
+			overlapSelectButton.Size = new System.Drawing.Size(70, 23);
+			overlapSelectButton.TabIndex = 7;
+			overlapSelectButton.Text = "重线选择";
+			toolTip.SetToolTip(overlapSelectButton, "重合线并直接进入选择状态！");
+			overlapSelectButton.UseVisualStyleBackColor = true;
+			overlapSelectButton.Click += new System.EventHandler(overlapSelectButton_Click);
+			spanElevationButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			spanElevationButton.Location = new System.Drawing.Point(176, 460);
+			spanElevationButton.Name = "跨数";
+			spanElevationButton.Size = new System.Drawing.Size(80, 23);
+			spanElevationButton.TabIndex = 13;
+			spanElevationButton.Text = "跨数顶标高";
+			spanElevationButton.UseVisualStyleBackColor = true;
+			spanElevationButton.MouseDown += new System.Windows.Forms.MouseEventHandler(spanElevationButton_MouseDown);
+			reselectButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			reselectButton.Location = new System.Drawing.Point(90, 514);
+			reselectButton.Name = "bt7";
+			reselectButton.Size = new System.Drawing.Size(80, 23);
+			reselectButton.TabIndex = 9;
+			reselectButton.Text = "选重选";
+			reselectButton.UseVisualStyleBackColor = true;
+			reselectButton.Click += new System.EventHandler(reselectButton_Click);
+			beamLongitudinalBarButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			beamLongitudinalBarButton.Location = new System.Drawing.Point(176, 487);
+			beamLongitudinalBarButton.Name = "底筋";
+			beamLongitudinalBarButton.Size = new System.Drawing.Size(80, 23);
+			beamLongitudinalBarButton.TabIndex = 14;
+			beamLongitudinalBarButton.Text = "沿梁纵筋";
+			beamLongitudinalBarButton.UseVisualStyleBackColor = true;
+			beamLongitudinalBarButton.Click += new System.EventHandler(beamLongitudinalBarButton_Click);
+			mergeDimensionCheckBox.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			mergeDimensionCheckBox.AutoSize = true;
+			mergeDimensionCheckBox.Location = new System.Drawing.Point(12, 490);
+			mergeDimensionCheckBox.Name = "标签";
+			mergeDimensionCheckBox.Size = new System.Drawing.Size(72, 16);
+			mergeDimensionCheckBox.TabIndex = 17;
+			mergeDimensionCheckBox.Text = "标注合并";
+			mergeDimensionCheckBox.UseVisualStyleBackColor = true;
+			mergeDimensionCheckBox.Click += new System.EventHandler(mergeDimensionCheckBox_Click);
+			AutoScaleDimensions = new System.Drawing.SizeF(96f, 96f);
+			AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+			Controls.Add(imageToTableButton);
+			Controls.Add(splitNumberButton);
+			Controls.Add(compareNumberButton);
+			Controls.Add(mergeNumberCheckBox);
+			Controls.Add(selectOverlapIconButton);
+			Controls.Add(beamLongitudinalBarButton);
+			Controls.Add(spanElevationButton);
+			Controls.Add(reselectButton);
+			Controls.Add(overlapSelectButton);
+			Controls.Add(createTableButton);
+			Controls.Add(numsButton);
+			Controls.Add(centerLineButton);
+			Controls.Add(centerTextButton);
+			Controls.Add(selectTableButton);
+			Controls.Add(selectRowButton);
+			Controls.Add(propertyGrid);
+			Controls.Add(mergeDimensionCheckBox);
+			Name = "FaBanChengTai";
+			Size = new System.Drawing.Size(264, 547);
+			Load += new System.EventHandler(FaBanChengTai_Load);
+			contextMenuStrip.ResumeLayout(false);
+			ResumeLayout(false);
+			PerformLayout();
+		}
+	}
+}

@@ -1,0 +1,324 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AutoDraw;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using CADDraw;
+using CADDraw.Attributes;
+using CADDraw.Geom;
+using CADDraw.Tool;
+using CADGUI.Components;
+using CADGUI.ConfigUI;
+
+namespace CADDraw.MoBan
+{
+	public partial class CaiLiaoBiaoForm : Form
+	{
+		[Autodesk.AutoCAD.Runtime.CommandMethod("EJMBSCSJB")]
+		public void EJMBSCSJB()
+		{
+			if (EMenu.Current.CADversion < 25)
+			{
+				Tools.BoBao_("此功能只支持AutoCAD2013及以上版本");
+			}
+			PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
+			promptSelectionOptions.MessageForAdding = "\n请选择需要统计的集体切割板块编号 ";
+			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("POLYLINE"));
+			if (selection.Status != PromptStatus.OK)
+			{
+				return;
+			}
+			List<MuBanPolyline>[] array = new List<MuBanPolyline>[5]
+			{
+				new List<MuBanPolyline>(),
+				new List<MuBanPolyline>(),
+				new List<MuBanPolyline>(),
+				new List<MuBanPolyline>(),
+				new List<MuBanPolyline>()
+			};
+			using (Transaction transaction = Tools.WorkingTransaction())
+			{
+				SelectionSet value = selection.Value;
+				for (int i = 0; i < value.Count; i++)
+				{
+					Polyline polyline = transaction.GetObject(value[i].ObjectId, OpenMode.ForRead) as Polyline;
+					ResultBuffer xDataForApplication = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
+					if (xDataForApplication == null || (short)xDataForApplication.AsArray()[1].Value != 42 || (int)xDataForApplication.AsArray()[9].Value != 1)
+					{
+						continue;
+					}
+					int num = (short)xDataForApplication.AsArray()[2].Value;
+					if (num > 0 && num < 6)
+					{
+						array[num - 1].Add(new MuBanPolyline(polyline, xDataForApplication.AsArray()));
+						List<LineSegment2d> list = new List<LineSegment2d>();
+						MuBanSolid3d.GetMaxLengthID(polyline, list);
+						array[num - 1][array[num - 1].Count - 1].v4Zi8PQR4i = polyline.NumberOfVertices == 4 && Math.Abs(list[0].Direction.GetAngleTo(list[1].Direction) - Math.PI / 2.0) < 0.01 && Math.Abs(list[0].Length - list[2].Length) < 10.0 && Math.Abs(list[1].Length - list[3].Length) < 10.0;
+					}
+				}
+				if (array[0].Count + array[1].Count + array[2].Count + array[3].Count + array[4].Count == 0)
+				{
+					return;
+				}
+				string[] array2 = new string[5]
+				{
+					"悬挂装饰[编号] ",
+					"室内留样[编号] ",
+					"售后预留[编号] ",
+					"异形板预留[编号] ",
+					"箱柜板[编号备注] "
+				};
+				for (int j = 0; j < 5; j++)
+				{
+					if (array[j].Count == 0)
+					{
+						continue;
+					}
+					List<string[]> list2;
+					for (int num2 = array[j].Count - 1; num2 > 0; num2--)
+					{
+						if (((Curve)array[j][num2].mUMitos6EI).Area < 20000.0)
+						{
+							array[j][num2].WCNiiuthIg = 0;
+						}
+						else
+						{
+							if (array[j][num2].Xbui0huGw9.Length == 0)
+							{
+								array[j][num2].Xbui0huGw9 = array[j][num2].BH1 + "#" + array[j][num2].BH2;
+							}
+							array[j][num2 - 1].Xbui0huGw9 = array[j][num2 - 1].BH1 + "#" + array[j][num2 - 1].BH2;
+							if (array[j][num2].Wo3il7cLRn(array[j][num2 - 1]))
+							{
+								MuBanPolyline obj = array[j][num2 - 1];
+								obj.WCNiiuthIg += array[j][num2].WCNiiuthIg;
+								MuBanPolyline obj2 = array[j][num2 - 1];
+								obj2.Xbui0huGw9 = obj2.Xbui0huGw9 + "," + array[j][num2].Xbui0huGw9;
+								array[j][num2].WCNiiuthIg = 0;
+							}
+						}
+					}
+					list2 = new List<string[]>
+					{
+						new string[9] { "", "", "", "", "", "", "", array2[j], "" }
+					};
+					for (int num3 = 0; num3 < array[j].Count; num3++)
+					{
+						if (array[j][num3].WCNiiuthIg <= 0)
+						{
+							continue;
+						}
+						MuBanPolyline muBanPolyline = new MuBanPolyline(array[j][num3].ShapeType, array[j][num3].ShapeType1);
+						muBanPolyline = array[j][num3].R5gijqiJty();
+						double num4 = Math.Round(((Curve)muBanPolyline.mUMitos6EI).Area / 1000000.0 + 0.001, 2);
+						string b = "";
+						string b2 = "";
+						string e = "";
+						GetOutlineText(muBanPolyline.mUMitos6EI, ref b, ref b2, ref e);
+						list2.Add(new string[9]
+						{
+							"",
+							"",
+							muBanPolyline.SL.ToString() + "",
+							b + "-" + b2,
+							num4.ToString(),
+							(num4 * (double)muBanPolyline.SL).ToString(),
+							muBanPolyline.BH1,
+							"",
+							""
+						});
+					}
+					for (int k = 0; k < list2.Count; k++)
+					{
+						GFdhc2h2L6.Rows.Add();
+						int num5 = GFdhc2h2L6.RowCount - 2;
+						for (int l = 0; l < list2[k].Length; l++)
+						{
+							GFdhc2h2L6[l, num5].Value = list2[k][l];
+						}
+						if ((GFdhc2h2L6["编号", num5].Value + "").Length > 20)
+						{
+							VEWaSUX4xF(num5, num5, false);
+							int num6 = Common.ceiling((double)(GFdhc2h2L6.Columns["编号"].Width / (7f * CaiLiaoBiaoForm.jsbsf) - 6f * CaiLiaoBiaoForm.jsbsf));
+							if ((GFdhc2h2L6["备注", num5].Value + "").Length > num6)
+							{
+								List<string> list3 = ln8aq0P3OV(((object)GFdhc2h2L6["备注", num5].Value).ToString(), num6 - 10, num6);
+								if (list3.Count > 0)
+								{
+									GFdhc2h2L6["备注", num5].Value = string.Join("\n", list3);
+								}
+							}
+						}
+						else if ((GFdhc2h2L6["编号", num5].Value + "").Length > 0)
+						{
+							RowProp rowProp = new RowProp();
+							rowProp.Merge = true;
+							rowProp.Classify = 2;
+							GFdhc2h2L6["编号", num5].Value = rowProp.Write_RowProp();
+						}
+					}
+				}
+				shuaxinxuhao();
+				GFdhc2h2L6.FirstDisplayedScrollingRowIndex = GFdhc2h2L6.RowCount - 2;
+				SaveButton_Click(null, null);
+			}
+			((Control)this).Show();
+		}
+
+		private void GetOutlineText(Polyline a, ref string b, ref string d, ref string e)
+		{
+			Point3d maxPoint = a.Bounds.Value.MaxPoint;
+			Point3d minPoint = a.Bounds.Value.MinPoint;
+			for (int i = 0; i < a.NumberOfVertices; i++)
+			{
+				double num = a.GetPoint3dAt(i).X - minPoint.X + 0.501;
+				double num2 = a.GetPoint3dAt(i).Y - maxPoint.Y - 0.501;
+				b = b + ((i <= 0) ? "" : ",") + (int)num + "@" + (int)(0.0 - num2);
+				d = d + ((i <= 0) ? "" : "^") + a.GetBulgeAt(i);
+				e += ((i <= 0) ? "" : "^") + "" + (int)(a.GetLineSegment2dAt(i).Length + 0.501);
+			}
+		}
+
+		private void SaveButton_Click(object a, EventArgs b)
+		{
+			SaveTable("");
+			oishyt59ee.Enabled = false;
+			MuBan.Current.Lb_save = false;
+		}
+
+		private void UndoButton_Click(object a, EventArgs b)
+		{
+			Undos();
+		}
+
+		private void ReworkButton_Click(object a, EventArgs b)
+		{
+			Rework_();
+		}
+
+		private void ToolButton_Click(object a, EventArgs b)
+		{
+		}
+
+		private void PrintPreviewButton_Click(object a, EventArgs b)
+		{
+			if (GFdhc2h2L6.RowCount >= 2)
+			{
+				shuaxinxuhao((List<int>)null);
+				string[] array = ((Control)this.KALypVBfrU).Text.Split('》');
+				new Print_MBtbable().PrintPriview(GFdhc2h2L6, new string[3]
+				{
+					((Control)fvChWwCAGl).Text,
+					array[0],
+					array[1] + ((array.Length <= 2) ? "" : ("》" + array[2]))
+				});
+			}
+		}
+
+		private void ExportExcelButton_Click(object a, EventArgs b)
+		{
+			DataGridViewToExcel();
+		}
+
+		private void InitGridStyle()
+		{
+			((Control)GFdhc2h2L6).ImeMode = ImeMode.NoControl;
+			((Control)GFdhc2h2L6).Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+			GFdhc2h2L6.AllowUserToAddRows = true;
+			GFdhc2h2L6.AllowUserToDeleteRows = true;
+			GFdhc2h2L6.ReadOnly=false;
+			GFdhc2h2L6.AllowUserToResizeRows=true ;
+
+			GFdhc2h2L6.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+			GFdhc2h2L6.AutoGenerateColumns = true;
+			GFdhc2h2L6.AllowUserToOrderColumns=true;
+			GFdhc2h2L6.EnableHeadersVisualStyles = true;
+			GFdhc2h2L6.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+			GFdhc2h2L6.ColumnHeadersHeight = 30;
+			GFdhc2h2L6.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			GFdhc2h2L6.ColumnHeadersDefaultCellStyle.Font = new Font("宋体", 10.5f, FontStyle.Regular);
+			GFdhc2h2L6.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.Raised;
+			GFdhc2h2L6.ColumnHeadersDefaultCellStyle.BackColor = SystemColors.Control;
+			GFdhc2h2L6.ColumnHeadersDefaultCellStyle.ForeColor = SystemColors.WindowText;
+			GFdhc2h2L6.RowTemplate.Resizable = DataGridViewTriState.True;
+			GFdhc2h2L6.RowTemplate.Height = 30;
+			GFdhc2h2L6.BackgroundColor = SystemColors.Window;
+			GFdhc2h2L6.GridColor = SystemColors.ControlDark;
+			GFdhc2h2L6.DefaultCellStyle.BackColor = SystemColors.Window;
+			GFdhc2h2L6.DefaultCellStyle.SelectionForeColor = Color.Black;
+			GFdhc2h2L6.DefaultCellStyle.SelectionBackColor = Color.PaleGreen;
+			GFdhc2h2L6.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			GFdhc2h2L6.DefaultCellStyle.Font = new Font("宋体", 10.5f);
+			GFdhc2h2L6.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
+			GFdhc2h2L6.SelectionMode = DataGridViewSelectionMode.RowHeaderSelect;
+			GFdhc2h2L6.MultiSelect = true;
+			GFdhc2h2L6.ShowCellToolTips = false;
+			GFdhc2h2L6.RowHeadersVisible = true;
+			GFdhc2h2L6.RowHeadersBorderStyle = DataGridViewHeaderBorderStyle.Raised;
+			GFdhc2h2L6.RowHeadersWidthSizeMode = DataGridViewRowHeadersWidthSizeMode.DisableResizing;
+			GFdhc2h2L6.RowHeadersWidth = 40;
+		}
+
+		private void Grid_CellPainting(object a, DataGridViewCellPaintingEventArgs b)
+		{
+			int rowIndex = b.RowIndex;
+			int columnIndex = b.ColumnIndex;
+			if (columnIndex >= 0 && rowIndex >= 0 && (columnIndex == 3 || !((GFdhc2h2L6["编号", rowIndex].Value + "").Length == 0)))
+			{
+				if ((GFdhc2h2L6["备注", rowIndex].Value + "").Length > 10)
+				{
+					Ho5y9jdIBv = new RowProp(GFdhc2h2L6["备注", rowIndex].Value + "");
+				}
+				if (Ho5y9jdIBv != null && Ho5y9jdIBv.Merge)
+				{
+					huajietuhezhenghangwenzi(b, rowIndex, columnIndex, GFdhc2h2L6["编号", rowIndex].Value + "", MuBan.Current.PWidth);
+					b.Handled = true;
+				}
+				else
+				{
+					string text = GFdhc2h2L6["编号", rowIndex].Value + "";
+					if (columnIndex == 3 && !(text.Length < 20))
+					{
+						try
+						{
+							SolidBrush brush = new SolidBrush(b.CellStyle.BackColor);
+							BufferedGraphics bufferedGraphics = BufferedGraphicsManager.Current.Allocate(b.Graphics, b.CellBounds);
+							Rectangle r = new Rectangle(b.CellBounds.X - 1, b.CellBounds.Y - 1, b.CellBounds.Width, b.CellBounds.Height);
+							if ((b.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected)
+							{
+								bufferedGraphics.Graphics.FillRectangle(Brushes.PaleGreen, b.CellBounds);
+							}
+							else
+							{
+								bufferedGraphics.Graphics.FillRectangle(brush, b.CellBounds);
+							}
+							bufferedGraphics.Graphics.DrawRectangle(pen, r);
+							List<PointF> points = new List<PointF>();
+							List<float> bulges = new List<float>();
+							List<PointF> points2 = new List<PointF>();
+							MuBan.GetDrawInfo(text, r.X, r.Y, points, bulges, points2);
+							new EMuBanShape(points.ToArray(), bulges.ToArray(), points2.ToArray()).Draw(new DMIJjkR7EyoiTXdIOJ.IsOG69GOq2PviUteoE(bufferedGraphics.Graphics, CaiLiaoBiaoForm.mbjtsf), null);
+							bufferedGraphics.Render(b.Graphics);
+							bufferedGraphics.Dispose();
+							b.Handled = true;
+						}
+						catch (Exception ex)
+						{
+							if (vImyNmLsDc < 3)
+							{
+								MessageBox.Show(ex.Message + "\n" + MethodBase.GetCurrentMethod().DeclaringType.FullName + "$方法出错\n" + MethodBase.GetCurrentMethod().Name);
+								vImyNmLsDc++;
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,460 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using Autodesk;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.ApplicationServices;
+using acadApp = Autodesk.AutoCAD.ApplicationServices.Application;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
+
+using CADDraw.Forms;
+using CADDraw.Tool;
+using CADDraw.Shape;
+using CADDraw.Attributes;
+
+
+namespace CADDraw.Control
+{
+    public partial class Ban : UserControl
+    {
+
+        #region 板
+
+        /// <summary>
+        /// 不干胶
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void sFgZsgB1d4(Transaction trans, List<ELine> eLines, List<EText> ETexts, long id, string kind, List<LineSegment2d> lines)
+        {
+            Point2d[] points = new Point2d[2];
+            int baseIndex = 0;
+            for (int c = 0; c < eLines.Count; c++)
+            {
+                if (eLines[c].XR0u0LRhXB > 0)
+                {
+                    baseIndex = c;
+                }
+            }
+            LineSegment2d baseLine = eLines[baseIndex].KomuaZlxJR;
+            Vector2d direction = baseLine.Direction;
+            points[0] = baseLine.MidPoint;
+            double range = baseLine.Length * 4;
+            bool horizontal = Math.Abs(baseLine.StartPoint.X - baseLine.EndPoint.X) + 1 > Math.Abs(baseLine.StartPoint.Y - baseLine.EndPoint.Y);
+
+            //文本
+            DiJin topRebar = new DiJin(id)
+            {
+                Gj9xkxLlZk = new LineSegment2d(points[0].Add(-direction * 1000), points[0].Add(direction * 100))
+            };
+            topRebar.RrcxdF71Eb(ETexts, 0);
+
+            //格子
+            if (topRebar.aBsxT6Wn51 != null && topRebar.aBsxT6Wn51.jj1 > 20)
+            {
+                if (kind != "板_不干胶" || (kind == "板_上不干胶" && (int)EBan.Current.DJLa_JYB == 0))
+                {
+                    if (kind == "板_下不干胶")
+                    {
+                        topRebar.fJTx4EHBUX -= 10;
+                    }
+
+                    double insert = 0;
+                    if (Regex.IsMatch(EBan.Current.La_JYB, "[边切底面中]"))
+                    {
+                        insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * topRebar.aBsxT6Wn51.zj1), 0);
+                    }
+                    else if (Regex.IsMatch(EBan.Current.La_JYB, "\\d+"))
+                    {
+                        insert = int.Parse(EBan.Current.La_JYB);
+                    }
+
+                    Point3d gridOffset = new Point3d(0, 0, insert);
+                    if (DiJin.BuGangJinWangGe(trans, topRebar, eLines, direction, points[0], range, horizontal, kind, gridOffset, lines) == 0)
+                    {
+                        DiJin.BuGangJinWangGe(trans, topRebar, eLines, -direction, points[0], range, horizontal, kind, gridOffset, lines);
+                    }
+                }
+            }
+
+            //靠底边
+            Vector2d normal = direction.RotateBy(Math.PI / 2);
+            DiJin bottomRebar = new DiJin(id)
+            {
+                Gj9xkxLlZk = new LineSegment2d(points[1].Add(-normal * 1000), points[1].Add(normal * 100))
+            };
+            if (kind == "板_一压切不干胶" && EBan.Current.JBZJ_JYB.Length > 4)
+            {
+                bottomRebar.aBsxT6Wn51 = new GangJinS(EBan.Current.JBZJ_JYB);
+                bottomRebar.fJTx4EHBUX = Tools.QiBuJu(EBan.Current.QBJ_PB, bottomRebar.aBsxT6Wn51.jj1);
+            }
+            else
+            {
+                bottomRebar.RrcxdF71Eb(ETexts, 1);
+            }
+
+            points[1] = points[0];
+            if (bottomRebar.aBsxT6Wn51 != null && bottomRebar.aBsxT6Wn51.jj1 > 20)
+            {
+                bool perpendicular = false;
+                if (kind == "板_一压切不干胶")
+                {
+                    perpendicular = eLines[0].KomuaZlxJR.IsPerpendicularTo(eLines[1].KomuaZlxJR, new Tolerance(0.05, 0)) || eLines[0].KomuaZlxJR.IsPerpendicularTo(eLines[3].KomuaZlxJR, new Tolerance(0.05, 0));
+                    bottomRebar.aBsxT6Wn51.jj1--;
+                }
+
+                // 定位
+                if (kind == "板_靠底边不干胶" || perpendicular)
+                {
+                    for (int c = 0; c < eLines.Count; c++)
+                    {
+                        if (horizontal)
+                        {
+                            if (eLines[c].KomuaZlxJR.StartPoint.X < points[1].X)
+                            {
+                                points[1] = eLines[c].KomuaZlxJR.StartPoint;
+                            }
+                            else if (eLines[c].KomuaZlxJR.EndPoint.X < points[1].X)
+                            {
+                                points[1] = eLines[c].KomuaZlxJR.EndPoint;
+                            }
+                        }
+                        else
+                        {
+                            if (eLines[c].KomuaZlxJR.StartPoint.Y < points[1].Y)
+                            {
+                                points[1] = eLines[c].KomuaZlxJR.StartPoint;
+                            }
+                            else if (eLines[c].KomuaZlxJR.EndPoint.Y < points[1].Y)
+                            {
+                                points[1] = eLines[c].KomuaZlxJR.EndPoint;
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    int count = (int)((baseLine.Length - bottomRebar.fJTx4EHBUX * 2) / bottomRebar.aBsxT6Wn51.jj1) + 1;
+                    double shift = (bottomRebar.aBsxT6Wn51.jj1 * (count / 2)) + bottomRebar.fJTx4EHBUX;
+                    if (count % 2 == 0)
+                    {
+                        shift -= (bottomRebar.aBsxT6Wn51.jj1 / 2);
+                    }
+                    points[1] = points[1].Add(direction * shift);
+                }
+
+                double angle = 0;
+                double rotation = 0;
+                double insert = 0;
+                if (Regex.IsMatch(EBan.Current.La_JYB, "[边切底面中]"))
+                {
+                    insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * bottomRebar.aBsxT6Wn51.zj1), 0);
+                }
+                else if (Regex.IsMatch(EBan.Current.La_JYB, "\\d+"))
+                {
+                    insert = int.Parse(EBan.Current.La_JYB);
+                }
+
+                if (kind == "板_一压切不干胶")
+                {
+                    Tuple<Point2d, double> foot = Tools.dqIxhpX1Sn(eLines[2].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.EndPoint, 10);
+                    angle = Math.Atan(EBan.Current.YG_JYB / foot.Item2) / Math.PI * 180;
+                    rotation = eLines[0].xkIul4UmEt;
+                }
+
+                Point3d gridOffset = new Point3d(angle, rotation, insert);
+                if (DiJin.BuGangJinWangGe(trans, bottomRebar, eLines, normal, points[1], range, !horizontal, kind + (kind == "板_靠底边不干胶" ? "_靠底边" : ""), gridOffset, lines) == 0)
+                {
+                    DiJin.BuGangJinWangGe(trans, bottomRebar, eLines, -normal, points[1], range, !horizontal, kind + (kind == "板_靠底边不干胶" ? "_靠底边" : ""), gridOffset, lines);
+                }
+            }
+        }
+        #endregion
+
+        #region 板_合并
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void nHQZUWeTct(object sender, EventArgs e)
+        {
+            Tools.WorkingDocument.SendStringToExecute("HeBingJiaGe ", false, false, false);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [CommandMethod("HeBingJiaYeJin")]
+        public void HeBingJiaYeJin()
+        {
+            string prompt = "A0D0A8CBF7D1A1D4F1B6DABCDBBCFE20A1C2A1CDA1C3";
+            if (EMenu.Current.CADversion < 25)
+            {
+                Tools.BoBao_(prompt);
+            }
+            var options = new PromptSelectionOptions();
+            options.MessageForAdding = prompt;
+            options.SingleOnly = false;//全选
+            PromptSelectionResult r = Tools.WorkingEditor.GetSelection(options, Tools.SelFilter("<Or LINE"));
+            if (r.Status != PromptStatus.OK) { return; }
+
+
+            Transaction acTrans = Tools.WorkingTransaction();
+            try
+            {
+                List<SteelShape> Lines = new List<SteelShape>();
+                for (int i = 0; i < r.Value.Count; i++)
+                {
+                    ObjectId o = r.Value[i].ObjectId;
+                    var line = o.GetObject(OpenMode.ForWrite) as Line;
+                    var xData = line.GetXDataForApplication(AutoDraw.AppName);
+                    if (xData != null)
+                    {
+                        var values = xData.AsArray();
+                        if ((short)values[1].Value == 13)
+                        {
+                            var rebarInfo = (Point3d)values[9].Value;
+                            if (rebarInfo.X > 0)
+                            {
+                                Lines.Add(new SteelShape(line, xData.AsArray()));
+                            }
+                        }
+                    }
+                }
+
+                List<int> merged = new List<int>();
+                for (int i = 0; i < Lines.Count; i++)
+                {
+                    if (!merged.Contains(i))
+                    {
+                        for (int other = i + 1; other < Lines.Count; other++)
+                        {
+                            if (!merged.Contains(other))
+                            {
+                                var normal = Lines[i].Normal;
+                                if (normal.GetAngleTo(Lines[other].Normal) < 0.1 || normal.GetAngleTo(-Lines[other].Normal) < 0.1)
+                                {
+                                    if ((Lines[i].JbZj.Equal(Lines[other].JbZj) && (Math.Abs(Lines[i].SL - Lines[other].SL) < 2) && Lines[i].rPmeI1lPZT == Lines[other].rPmeI1lPZT))
+                                    {
+                                        LineSegment2d firstSeg = new LineSegment2d(Lines[i].WQiwLtUbaZ.pruxxpP8ut(), Lines[i].n6rw6V2KnU.pruxxpP8ut());
+                                        LineSegment2d otherSeg = new LineSegment2d(Lines[other].WQiwLtUbaZ.pruxxpP8ut(), Lines[other].n6rw6V2KnU.pruxxpP8ut());
+
+                                        if (Tools.IsAdjoin(firstSeg, otherSeg, 200))
+                                        {
+                                            bool horizontal = Math.Abs(firstSeg.StartPoint.X - firstSeg.EndPoint.X) + 1 > Math.Abs(firstSeg.StartPoint.Y - firstSeg.EndPoint.Y);
+                                            if (horizontal && (firstSeg.MidPoint.X < otherSeg.MidPoint.X) || (!horizontal && (firstSeg.MidPoint.Y < otherSeg.MidPoint.Y)))
+                                            {
+                                                AddMergedLine(acTrans, Lines[i], Lines[other], firstSeg, otherSeg, horizontal);
+                                            }
+                                            else
+                                            {
+                                                AddMergedLine(acTrans, Lines[other], Lines[i], otherSeg, firstSeg, horizontal);
+                                            }
+                                            merged.Add(i);
+                                            merged.Add(other);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+
+                if (merged.Count > 0)
+                {
+                    for (int i = Lines.Count - 1; i >= 0; i--)
+                    {
+                        if (!merged.Contains(i))
+                        {
+                            var segment = new LineSegment2d(Lines[i].WQiwLtUbaZ.pruxxpP8ut(), Lines[i].n6rw6V2KnU.pruxxpP8ut());
+                            AddMergedLine(acTrans, Lines[i], null, segment, null, false);
+                        }
+                    }
+
+                    //最后删除所有老块
+                    for (int i = 0; i < Lines.Count; i++)
+                    {
+                        Lines[i].jRvwv0HgeJ.Erase();
+                    }
+                }
+                acTrans.Commit();
+            }
+            finally
+            {
+                acTrans?.Dispose();
+
+            }
+            Tools.WorkingDocument.SendStringToExecute("    ", false, false, false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AddMergedLine(Transaction trans, SteelShape first, SteelShape second, LineSegment2d firstSeg, LineSegment2d secondSeg, bool horizontal)
+        {
+            Point3dCollection points = new Point3dCollection();
+            if (second != null)
+            {
+                Vector2d direction = firstSeg.Direction;
+                Vector2d normal = direction.RotateBy(Math.PI / 2);
+                Point2d start = firstSeg.StartPoint;
+
+                //父布的左右贴布距离
+                double baseLength = firstSeg.Length - first.JYB.Z;
+                double extra = (int)EBan.Current.HBJYJ_JYB != 0 ? 0 : first.JYB.Y / 2;
+                double reach = baseLength + extra;
+
+                //父布线 贴接
+                double inner = firstSeg.Length - (first.JYB.Z * 2);
+                double cos = Math.Cos(first.JYB.X * Math.PI / 180);
+                double projected = inner * cos;
+                double shrink = inner - projected + (first.JYB.Z - (first.JYB.Z * cos));
+                if (shrink > 10) //有向上翘的线
+                {
+                    double endShrink = first.JYB.Z - (first.JYB.Z * cos); //起始端的收缩距离    
+                    start = start.Add(direction * ((shrink + endShrink) / 2));
+                    reach -= shrink;
+                }
+
+                double total = firstSeg.Length + secondSeg.Length - second.JYB.Z - first.JYB.Z + first.JYB.Y - (shrink * 2);
+                Point2d end = start.Add(direction * total);
+
+                if (((!horizontal) && start.Y < end.Y) || (horizontal && start.X < end.X))
+                {
+                    normal = normal * -1;
+                }
+
+                double rise = reach / Math.Tan((90 - first.JYB.X) * Math.PI / 180);
+                Point2d along = start.Add(direction * reach);
+                Point2d corner = along.Add(normal * rise);
+                points.Add(start.ttsxuLOHrs());
+                points.Add(corner.ttsxuLOHrs());
+                if ((int)EBan.Current.HBJYJ_JYB == (int)HBXS_JYB.U型)
+                {
+                    points.Add(corner.Add(direction * first.JYB.Y).ttsxuLOHrs());
+                }
+                points.Add(end.ttsxuLOHrs());
+            }
+            else
+            {
+                firstSeg.RotateBy(first.JYB.X * Math.PI / 180, firstSeg.MidPoint);
+
+                points.Add(firstSeg.StartPoint.ttsxuLOHrs());
+                points.Add(firstSeg.EndPoint.ttsxuLOHrs());
+            }
+
+            List<double> k = new List<double>(new double[4]);
+            PolyLineShape shape = new PolyLineShape(points, k);
+            shape.BH = first.BH;
+            first.JbZj.CopyTo(shape.JbZj);
+            shape.SL = second == null ? first.SL : Math.Max(first.SL, second.SL);
+            shape.ZG = first.ZG;
+            shape.JYB = new Point3d(first.JYB.X + (second == null || (int)EBan.Current.HBJYJ_JYB != 0 ? 0 : second.JYB.X), 0, 0);
+
+            if (first.rPmeI1lPZT)
+            {
+                string[] firstRange = first.CD.Split('~');
+                int firstMin = int.Parse(firstRange[0]);
+                int firstMax = int.Parse(firstRange[1]);
+                shape.vectors[0].SuoChi = Math.Abs((firstMax - firstMin) / 2);
+
+                if (second != null)
+                {
+                    string[] secondRange = second.CD.Split('~');
+                    int secondMin = int.Parse(secondRange[0]);
+                    int secondMax = int.Parse(secondRange[1]);
+                    shape.vectors[(int)EBan.Current.HBJYJ_JYB == (int)HBXS_JYB.U型 ? 2 : 1].SuoChi = Math.Abs((secondMax - secondMin) / 2);
+
+                    if (first.SL != second.SL)
+                    {
+                        if (first.SL > second.SL)
+                        {
+                            shape.vectors[(int)EBan.Current.HBJYJ_JYB == (int)HBXS_JYB.U型 ? 2 : 1].SuoChi = Math.Abs(secondMax - secondMin) / (second.SL - 1) * second.SL / 2;
+                        }
+                        else
+                        {
+                            shape.vectors[0].SuoChi = Math.Abs(firstMax - firstMin) / (first.SL - 1) * first.SL / 2;
+                        }
+                    }
+                }
+            }
+
+            Tools.AddEntity(trans, shape.B3pX6Iftsc(), first.jRvwv0HgeJ.Layer);
+        }
+        #endregion
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void BCdZCGxv5t(object sender, EventArgs e)
+        {
+            acadApp.ShowModalDialog(form);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void NrUZQGL6IX(object sender, EventArgs e)
+        {
+            if (MZMZFr7i4Y.Checked)
+            {
+                Isckecked = true;
+            }
+            else
+            {
+                Isckecked = false;
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        #region 计算切刀
+        
+        private void N8bZoXdnTe(object sender, EventArgs e)
+        {
+            Tools.WorkingDocument.SendStringToExecute("GeZi ", false, false, false);
+
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void avRZqkPFQ5(object sender, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right)
+            {
+                ETreeView.ExportSort = "切刀";
+            }
+            else
+            {
+                ETreeView.ExportSort = "切刀线";
+            }
+            Tools.WorkingDocument.SendStringToExecute("SortExportSmartDraw ", false, false, false);
+        }
+        #endregion
+        #region 按钮
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ql6ZblSPcm()
+        {
+            if (EBan.Current.BH_PB.Contains("."))
+            {
+                string[] parts = Tools.SplitBianHao(EBan.Current.BH_PB);
+                EBan.Current.BH_PB = parts[0] + (Convert.ToInt32(parts[1]) + 1).ToString() + parts[2] + parts[3];
+                Palettes.main_Ban.e6NZwcJj6a();
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void l0vZ192PDE(object sender, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right)
+            {
+                EBan.Current.BH_PB = "AB1";
+            }
+            Tools.WorkingDocument.LockDocument();
+            EBan.Current.BH_PB = ToolCenter.CoverBianHao(EBan.Current.BH_PB);
+            Palettes.main_Ban.e6NZwcJj6a();
+
+        }
+        #endregion
+
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (YmbZvsdr5U != null))
+            {
+                YmbZvsdr5U.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+    }
+}
