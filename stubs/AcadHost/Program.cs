@@ -1,0 +1,180 @@
+// Stand-in for AutoCAD itself, as far as a plug-in sees it: a console program that opens one empty drawing, loads the
+// plug-in dll named on its command line (Initialize of its IExtensionApplication, its [CommandMethod]s and
+// [LispFunction]s), and then reads commands and their answers from standard input as AutoCAD's command line does,
+// printing prompts and messages. It keeps the WinForms message loop running while it waits, so palettes and modeless
+// dialogs can be used under a display, and answers the plug-in's user32 calls (stubs/WinApi) with the WinForms windows.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Runtime;
+
+namespace AcadHost
+{
+    static class Program
+    {
+        static readonly Dictionary<string, Action> commands = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<string, MethodInfo> lispFunctions = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<Tuple<Type, Document>, object> commandObjects = new Dictionary<Tuple<Type, Document>, object>();
+        static readonly List<IExtensionApplication> applications = new List<IExtensionApplication>();
+
+        [STAThread]
+        static int Main(string[] args)
+        {
+            Console.OutputEncoding = new System.Text.UTF8Encoding(false);
+            CommandLine.Output = Console.Out;
+            CommandLine.Echo = Console.IsInputRedirected;
+            StartInput();
+            WinApi.Register();
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Add("acad.dwt");
+            Commands.Register(commands);
+            if (args.Length > 0 && !Load(args[0])) return 1;
+            while (true)
+            {
+                CommandLine.Write("\nCommand: ");
+                string name = CommandLine.Read(false);
+                if (name == null)
+                {
+                    if (CommandLine.AtEnd) break;
+                    continue;
+                }
+                name = name.Trim();
+                if (name.StartsWith("("))
+                {
+                    CallLisp(name);
+                    continue;
+                }
+                name = name.TrimStart('_', '.', '-', '\'');
+                if (name.Length == 0) continue;
+                if (!commands.TryGetValue(name, out var command))
+                {
+                    CommandLine.Write("Unknown command \"" + name.ToUpperInvariant() + "\".\n");
+                    continue;
+                }
+                Run(command);
+            }
+            foreach (var app in applications) Run(app.Terminate);
+            return 0;
+        }
+
+        /// <summary>Standard input is read by a thread of its own; the command line waits for it while the WinForms loop runs.</summary>
+        static void StartInput()
+        {
+            var typed = new AutoResetEvent(false);
+            bool closed = false;
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null)
+                {
+                    CommandLine.Type(line + "\n");
+                    typed.Set();
+                }
+                closed = true;
+                typed.Set();
+            }) { IsBackground = true };
+            reader.Start();
+            bool windows = Environment.OSVersion.Platform == PlatformID.Win32NT || !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY"));
+            CommandLine.Wait = () =>
+            {
+                if (closed) return false;
+                if (windows) System.Windows.Forms.Application.DoEvents();
+                typed.WaitOne(windows ? 20 : 1000);
+                return true;
+            };
+        }
+
+        static void Run(Action command)
+        {
+            CommandLine.BeginCommand();
+            try { command(); }
+            catch (System.Exception e)
+            {
+                var inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                CommandLine.Write("\n" + inner + "\n");
+            }
+            finally { CommandLine.EndCommand(); }
+        }
+
+        /// <summary>Loads the plug-in: runs Initialize of each IExtensionApplication and registers its commands and Lisp functions.</summary>
+        static bool Load(string path)
+        {
+            Assembly assembly;
+            Type[] types;
+            try
+            {
+                assembly = Assembly.LoadFrom(Path.GetFullPath(path));
+                try { types = assembly.GetTypes(); }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(t => t != null).ToArray();
+                    foreach (var le in e.LoaderExceptions.Take(5)) Console.Error.WriteLine(le.Message);
+                }
+            }
+            catch (System.Exception e)
+            {
+                Console.Error.WriteLine("Cannot load " + path + ": " + e.Message);
+                return false;
+            }
+            foreach (var type in types)
+            {
+                MethodInfo[] methods;
+                try { methods = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance | BindingFlags.DeclaredOnly); }
+                catch (System.Exception) { continue; }
+                foreach (var method in methods)
+                {
+                    foreach (var attribute in method.GetCustomAttributes<CommandMethodAttribute>())
+                    {
+                        var m = method;
+                        commands[attribute.GlobalName] = () => m.Invoke(m.IsStatic ? null : CommandObject(m.DeclaringType), null);
+                    }
+                    foreach (var attribute in method.GetCustomAttributes<LispFunctionAttribute>()) lispFunctions[attribute.GlobalName] = method;
+                }
+            }
+            foreach (var type in types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
+            {
+                var app = (IExtensionApplication)Activator.CreateInstance(type);
+                applications.Add(app);
+                Run(app.Initialize);
+            }
+            return true;
+        }
+
+        /// <summary>An instance command runs on one object of its class per document, as in AutoCAD.</summary>
+        static object CommandObject(Type type)
+        {
+            var key = Tuple.Create(type, Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument);
+            if (!commandObjects.TryGetValue(key, out var o)) commandObjects[key] = o = Activator.CreateInstance(type, true);
+            return o;
+        }
+
+        /// <summary>"(NAME arg ...)" calls a [LispFunction]; the expression goes on to the end of the line, or further until its parentheses close.</summary>
+        static void CallLisp(string text)
+        {
+            while (text.Count(c => c == '(') > text.Count(c => c == ')'))
+            {
+                string more = CommandLine.Read(true);
+                if (more == null) return;
+                text += " " + more;
+            }
+            var values = Lisp.Parse(text, out string name);
+            if (!lispFunctions.TryGetValue(name, out var method))
+            {
+                CommandLine.Write("; error: no function definition: " + name.ToUpperInvariant() + "\n");
+                return;
+            }
+            Run(() =>
+            {
+                var target = method.IsStatic ? null : CommandObject(method.DeclaringType);
+                object result = method.Invoke(target, new object[] { values });
+                CommandLine.Write(Lisp.Format(result) + "\n");
+            });
+        }
+    }
+}
