@@ -112,7 +112,7 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         public int PitchAndFamily { get; }
     }
 
-    public class TextStyle
+    public class TextStyle : DisposableWrapper
     {
         public double TextSize { get; set; } = 1;
         public double XScale { get; set; } = 1;

@@ -51,3 +51,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class GripDataCollection : List<GripData> { }
 }
+
+namespace Autodesk.AutoCAD.DatabaseServices.Filters
+{
+    /// <summary>The base of AutoCAD's spatial and layer filters; the plug-in only names the namespace.</summary>
+    public abstract class Filter : DBObject { }
+}

@@ -326,11 +326,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Surface : Body
     {
-        public static Surface CreateLoftedSurface(Entity[] crossSections, Entity[] guideCurves, Entity pathCurve, LoftOptions options)
+        public static Surface CreateLoftedSurface(LoftProfile[] crossSections, LoftProfile[] guideCurves, LoftProfile pathCurve, LoftOptions options)
         {
-            var s = new Surface(); s.Loft(crossSections.Select(Profile).ToList(), crossSections.All(c => c is Curve k && k.Closed)); return s;
+            var s = new Surface(); s.Loft(crossSections.Select(p => Profile(p.Entity)).ToList(), crossSections.All(p => p.Entity is Curve k && k.Closed)); return s;
         }
-        public static Surface CreateNetworkSurface(Entity[] uCurves, Entity[] vCurves) => CreateLoftedSurface(uCurves, vCurves, null, new LoftOptions());
+        /// <summary>Taken as the loft through the first set of profiles.</summary>
+        public static Surface CreateNetworkSurface(LoftProfile[] uCurves, LoftProfile[] vCurves) =>
+            CreateLoftedSurface(uCurves, vCurves, null, new LoftOptions());
         /// <summary>The solid of the surface's faces moved apart by the thickness (half each way when both).</summary>
         public Solid3d Thicken(double thickness, bool bothSides)
         {
