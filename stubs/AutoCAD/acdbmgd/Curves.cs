@@ -327,6 +327,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId AppendVertex(Vertex2d vertex) { Touch(); verts.Add(vertex); return db != null ? db.Add(vertex, ObjectId) : ObjectId.Null; }
         public Point3d VertexPosition(Vertex2d vertex) => new Ocs(Normal).ToWorld(CurveMath.P2(vertex.Position), Elevation);
         internal override void OnAddedToDatabase() { foreach (var v in verts) if (v.db == null) db.Add(v, ObjectId); }
+        internal override void OnCloned() => verts = verts.Select(v => (Vertex2d)v.Clone()).ToList();
         public IEnumerator GetEnumerator() => verts.Select(v => v.db != null ? (object)v.ObjectId : v).GetEnumerator();
         internal override List<Seg> Segs()
         {
@@ -338,6 +339,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal override void ApplyTransform(Matrix3d m)
         {
             var o = new Ocs(Normal);
+            foreach (var v in verts) v.Touch();
             foreach (var v in verts) v.Position = m * o.ToWorld(CurveMath.P2(v.Position), Elevation);
             Normal = (m * Normal).GetNormal();
             var n = new Ocs(Normal);
@@ -367,6 +369,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         IEnumerable<Point3d> Points() { foreach (var v in verts) yield return v.Position; if (closed && verts.Count > 0) yield return verts[0].Position; }
         public ObjectId AppendVertex(PolylineVertex3d vertex) { Touch(); verts.Add(vertex); return db != null ? db.Add(vertex, ObjectId) : ObjectId.Null; }
         internal override void OnAddedToDatabase() { foreach (var v in verts) if (v.db == null) db.Add(v, ObjectId); }
+        internal override void OnCloned() => verts = verts.Select(v => (PolylineVertex3d)v.Clone()).ToList();
         public IEnumerator GetEnumerator() => verts.Select(v => v.db != null ? (object)v.ObjectId : v).GetEnumerator();
         internal override List<Seg> Segs() => Points().Zip(Points().Skip(1), (a, b) => new Seg(CurveMath.P2(a), CurveMath.P2(b), 0)).ToList();
         internal override IEnumerable<Point3d> ExtentPoints() => verts.Select(v => v.Position);
@@ -383,9 +386,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
             return best;
         }
-        internal override void ApplyTransform(Matrix3d m) { foreach (var v in verts) v.Position = m * v.Position; }
+        internal override void ApplyTransform(Matrix3d m) { foreach (var v in verts) { v.Touch(); v.Position = m * v.Position; } }
         internal override IEnumerable<Point3d> GripPoints() => verts.Select(v => v.Position);
-        internal override void MoveGripPoint(int index, Vector3d offset) => verts[index].Position += offset;
+        internal override void MoveGripPoint(int index, Vector3d offset) { verts[index].Touch(); verts[index].Position += offset; }
         internal override void RealExplode(DBObjectCollection set)
         {
             var pts = Points().ToList();

@@ -399,6 +399,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             set
             {
                 if (value == null) return;
+                db?.TransactionManager.TopTransaction?.Touched(this);
                 TypedValue[] all = value.AsArray();
                 for (int i = 0; i < all.Length;)
                 {
@@ -421,6 +422,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return a == null ? null : new ResultBuffer(a);
         }
         internal virtual void OnAddedToDatabase() { }
+        /// <summary>A clone gets its own copies of the objects it owns (vertices, attributes).</summary>
+        internal virtual void OnCloned() { }
         internal IEnumerable<string> XDataApps() => xdata.Select(a => (string)a[0].Value);
         /// <summary>XData world positions, displacements and directions, distances and scales follow the object when it is transformed.</summary>
         internal void TransformXData(Matrix3d m)
@@ -445,6 +448,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             var c = (DBObject)CopyFields(this, (DBObject)FormatterServices.GetUninitializedObject(GetType()));
             c.db = null; c.handle = 0; c.ownerId = ObjectId.Null; c.erased = false; c.isNew = false; c.isWriteEnabled = true;
+            c.OnCloned();
             return c;
         }
         internal DBObject CopyForClone() => (DBObject)Clone();

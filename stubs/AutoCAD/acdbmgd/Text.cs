@@ -208,6 +208,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             * Matrix3d.Displacement(-(BlockTableRecord.obj as BlockTableRecord)?.Origin.GetAsVector() ?? new Vector3d());
         IEnumerable<Entity> Definition => (BlockTableRecord.obj as BlockTableRecord)?.entities.OfType<Entity>().Where(e => !e.IsErased) ?? Enumerable.Empty<Entity>();
         internal override void OnAddedToDatabase() { foreach (var a in attributes) if (a.db == null) db.Add(a, ObjectId); }
+        internal override void OnCloned() => attributes = attributes.Select(a => (AttributeReference)a.Clone()).ToList();
         internal override IEnumerable<Point3d> ExtentPoints()
         {
             var m = BlockTransform;
