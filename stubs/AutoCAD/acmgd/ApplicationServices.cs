@@ -104,7 +104,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public DocumentLock LockDocument() => new DocumentLock();
 
         /// <summary>Queues text for the command line: it runs after the current command, as if typed.</summary>
-        public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand) => CommandLine.Send(command);
+        public void SendStringToExecute(string command, bool bActivateDocument, bool bCopyToClipboard, bool bWrapUpInactiveDoc) => CommandLine.Send(command);
     }
 
     /// <summary>A lock on the document; one command runs at a time here, so there is nothing to wait for.</summary>
