@@ -416,14 +416,14 @@ namespace Autodesk.AutoCAD.Geometry
             var line = new Line2d(p0, p1);
             return line.GetDistanceTo(other.p0) <= tol.EqualPoint && line.GetDistanceTo(other.p1) <= tol.EqualPoint;
         }
-        /// <summary>The crossing point of the two, or null when they are parallel or the crossing lies off either one.</summary>
+        /// <summary>The crossing point of the two, or null when they are parallel (within the tolerance's EqualVector) or the crossing
+        /// lies off either one by more than its EqualPoint.</summary>
         public Point2d[] IntersectWith(LinearEntity2d other) => IntersectWith(other, Tolerance.Global);
         public Point2d[] IntersectWith(LinearEntity2d other, Tolerance tol)
         {
             Vector2d d1 = p1 - p0, d2 = other.p1 - other.p0;
             double den = d1.Cross(d2);
-            if (d1.Length == 0 || d2.Length == 0 || IsParallelTo(other, tol) && Math.Abs(den) <= 1e-12 * d1.Length * d2.Length) return null;
-            if (Math.Abs(den) < 1e-300) return null;
+            if (d1.Length == 0 || d2.Length == 0 || IsParallelTo(other, tol) || Math.Abs(den) < 1e-300) return null;
             double t = (other.p0 - p0).Cross(d2) / den;
             var x = p0 + d1 * t;
             if (GetDistanceTo(x) > Math.Max(tol.EqualPoint, 1e-9) || other.GetDistanceTo(x) > Math.Max(tol.EqualPoint, 1e-9)) return null;
