@@ -21,9 +21,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         /// <summary>The release of the AutoCAD .NET API (2023) that this stand-in follows.</summary>
         public static Version Version => new Version(24, 2);
 
+        /// <summary>System variables are kept; their effects on AutoCAD's display and plotting are not rebuilt.</summary>
         public static void SetSystemVariable(string name, object value) => systemVariables[name] = value;
-
-        public static object GetSystemVariable(string name) => systemVariables.TryGetValue(name, out var v) ? v : null;
     }
 }
 
@@ -72,8 +71,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
                 DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value));
             }
         }
-
-        public int Count => documents.Count;
 
         /// <summary>Opens a new empty drawing (model space, layer 0, text style Standard) and makes it the active document.</summary>
         public Document Add(string templateFileName)
