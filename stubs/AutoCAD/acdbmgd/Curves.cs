@@ -47,7 +47,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         public override void GetStretchPoints(Point3dCollection stretchPoints) { stretchPoints.Add(start); stretchPoints.Add(end); }
         internal override Curve FromSegs(List<Seg> segs) => segs.Count == 1 && !segs[0].IsArc ? new Line(ToWorld(segs[0].A), ToWorld(segs[0].B)) : base.FromSegs(segs);
-        internal override void Reverse() { var t = start; start = end; end = t; }
     }
 
     public class Arc : Curve
@@ -98,7 +97,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d Center { get => center; set { Touch(); center = value; } }
         public double Radius { get => radius; set { Touch(); radius = value; } }
         public double Diameter { get => radius * 2; set => Radius = value / 2; }
-        public double Circumference => 2 * Math.PI * radius;
         public override Vector3d Normal { get => normal; set { Touch(); normal = value.GetNormal(); } }
         public override bool Closed => true;
         public override double Area => Math.PI * radius * radius;
@@ -136,11 +134,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Elevation { get => elevation; set { Touch(); elevation = value; } }
         public override Vector3d Normal { get => normal; set { Touch(); normal = value.GetNormal(); } }
         public double Thickness { get; set; }
-        public bool Plinegen { get; set; }
         public double Length => CurveLength;
-        public bool HasBulges => vertices.Any(v => v.Bulge != 0);
-        public bool HasWidth => vertices.Any(v => v.StartWidth != 0 || v.EndWidth != 0);
-        public bool IsOnlyLines => !HasBulges;
         /// <summary>The common width of all segments (0 when they differ); setting it gives every segment that width.</summary>
         public double ConstantWidth
         {
@@ -161,15 +155,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double GetBulgeAt(int index) => V(index).Bulge;
         public void SetBulgeAt(int index, double bulge) => Set(index, v => { v.Bulge = bulge; return v; });
         public double GetStartWidthAt(int index) => V(index).StartWidth;
-        public double GetEndWidthAt(int index) => V(index).EndWidth;
-        public void SetStartWidthAt(int index, double w) => Set(index, v => { v.StartWidth = w; return v; });
-        public void SetEndWidthAt(int index, double w) => Set(index, v => { v.EndWidth = w; return v; });
-        public SegmentType GetSegmentType(int index)
-        {
-            if (index >= (closed ? vertices.Count : vertices.Count - 1)) return SegmentType.Empty;
-            var s = Seg(index);
-            return s.A.GetDistanceTo(s.B) == 0 ? SegmentType.Coincident : s.IsArc ? SegmentType.Arc : SegmentType.Line;
-        }
         Seg Seg(int i)
         {
             int n = vertices.Count;
@@ -228,18 +213,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var v = vertices[index]; var o = new Ocs(normal);
             v.P = o.ToOcs(ToWorld(v.P) + offset); vertices[index] = v;
         }
-        internal override void Reverse()
-        {
-            int n = vertices.Count; var old = vertices.ToList();
-            for (int i = 0; i < n; i++)
-            {
-                var v = old[n - 1 - i];
-                int segOwner = closed ? (2 * n - 2 - i) % n : n - 2 - i;
-                v.Bulge = segOwner >= 0 ? -old[segOwner].Bulge : 0;
-                vertices[i] = v;
-            }
-        }
-
         /// <summary>Segments as lines and arcs, keeping layer, colour and XData-free copies.</summary>
         internal override void RealExplode(DBObjectCollection set)
         {
@@ -270,16 +243,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 p.Erase();
             }
         }
-        public Polyline2d ConvertTo(bool transferId)
-        {
-            var p = new Polyline2d();
-            foreach (var v in vertices) p.verts.Add(new Vertex2d(new Point3d(v.P.X, v.P.Y, elevation), v.Bulge, v.StartWidth, v.EndWidth, 0));
-            p.Closed = closed; p.Elevation = elevation; p.Normal = normal;
-            return (Polyline2d)WithProps(p);
-        }
     }
 
-    public enum SegmentType { Line = 0, Arc = 1, Coincident = 2, Point = 3, Empty = 4 }
     public enum Poly2dType { SimplePoly = 0, FitCurvePoly = 1, QuadSplinePoly = 2, CubicSplinePoly = 3 }
     public enum Poly3dType { SimplePoly = 0, QuadSplinePoly = 1, CubicSplinePoly = 2 }
 

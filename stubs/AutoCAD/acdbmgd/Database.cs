@@ -162,7 +162,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Ltscale { get; set; } = 1;
         public bool Fillmode { get; set; } = true;
         public string Filename { get; internal set; } = "";
-        public Handle Handseed => new Handle(nextHandle);
 
         /// <summary>Gives obj a handle in this drawing and records its owner.</summary>
         internal ObjectId Add(DBObject obj, ObjectId owner)
@@ -182,9 +181,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (obj.ownerId.obj is SymbolTable st) st.records.Remove(obj);
             obj.db = null; obj.handle = 0; obj.erased = true;
         }
-        public ObjectId GetObjectId(bool createIfNotFound, Handle handle, int identifier) =>
-            objects.TryGetValue(handle.Value, out var o) ? o.ObjectId : ObjectId.Null;
-        public bool TryGetObjectId(Handle handle, out ObjectId id) { id = GetObjectId(false, handle, 0); return !id.IsNull; }
 
         /// <summary>Copies the objects with their XData into owner (a block table record of db), mapping old ids to new ones.</summary>
         public void WblockCloneObjects(ObjectIdCollection ids, ObjectId owner, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
@@ -224,12 +220,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Transaction TopTransaction => stack.Count == 0 ? null : stack[stack.Count - 1];
         public int NumberOfActiveTransactions => stack.Count;
         public Transaction StartTransaction() { var t = new Transaction(this); stack.Add(t); return t; }
-        public Transaction StartOpenCloseTransaction() => StartTransaction();
         public void AddNewlyCreatedDBObject(DBObject obj, bool add) => TopTransaction?.AddNewlyCreatedDBObject(obj, add);
         public DBObject GetObject(ObjectId id, OpenMode mode) => id.GetObject(mode);
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => id.GetObject(mode, openErased);
-        public void QueueForGraphicsFlush() { }
-        public void FlushGraphics() { }
     }
 
     /// <summary>A unit of work on a drawing. Objects it opens or creates are snapshotted on first touch;
@@ -373,11 +366,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId OwnerId => ownerId;
         public Database Database => db;
         public bool IsErased => erased;
-        public bool IsNewObject => isNew;
-        public bool IsWriteEnabled => isWriteEnabled;
-        public bool IsReadEnabled => true;
-        public bool IsPersistent => db != null;
-        public bool IsModified => true;
 
         public void Erase() => Erase(true);
         public void Erase(bool erasing)
@@ -517,7 +505,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         public SymbolTableEnumerator GetEnumerator() => new SymbolTableEnumerator(records.Where(r => !r.IsErased).Select(r => r.ObjectId).ToList());
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-        public SymbolTable IncludingErased => this;
     }
 
     public class SymbolTableEnumerator : IEnumerator, IDisposable
@@ -545,11 +532,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByAci, 7);
         public bool IsOff { get; set; }
-        public bool IsFrozen { get; set; }
         public bool IsLocked { get; set; }
-        public bool IsHidden { get; set; }
-        public bool IsPlottable { get; set; } = true;
-        public ObjectId LinetypeObjectId { get; set; }
         public LineWeight LineWeight { get; set; } = LineWeight.ByLineWeightDefault;
         public string Description { get; set; } = "";
     }
@@ -560,7 +543,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string BigFontFileName { get; set; } = "";
         public double XScale { get; set; } = 1;
         public double TextSize { get; set; }
-        public double ObliquingAngle { get; set; }
         public FontDescriptor Font { get; set; }
     }
 
@@ -571,7 +553,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Width { get; set; } = 1;
         public Point3d Target { get; set; }
         public Vector3d ViewDirection { get; set; } = Vector3d.ZAxis;
-        public double ViewTwist { get; set; }
     }
     public class ViewTableRecord : AbstractViewTableRecord { }
 
@@ -583,11 +564,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal List<DBObject> entities = new List<DBObject>();
         public Point3d Origin { get; set; }
         public bool IsFromExternalReference { get; set; }
-        public bool IsFromOverlayReference => false;
-        public bool IsLayout => Name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase) || Name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase);
-        public bool IsAnonymous => Name.StartsWith("*") && !IsLayout;
         public bool Explodable { get; set; } = true;
-        public bool HasAttributeDefinitions => entities.Any(e => e is AttributeDefinition && !e.IsErased);
         public string Comments { get; set; } = "";
         public ObjectId AppendEntity(Entity entity)
         {
@@ -598,9 +575,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         public BlockTableRecordEnumerator GetEnumerator() => new BlockTableRecordEnumerator(entities.Where(e => !e.IsErased).Select(e => e.ObjectId).ToList());
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-        public IEnumerable<ObjectId> IncludingErased => entities.Select(e => e.ObjectId).ToList();
-        public ObjectIdCollection GetBlockReferenceIds(bool directOnly, bool includeErased) =>
-            new ObjectIdCollection(db.objects.Values.OfType<BlockReference>().Where(b => b.BlockTableRecord == ObjectId && (includeErased || !b.IsErased)).Select(b => b.ObjectId).ToArray());
     }
 
     public class BlockTableRecordEnumerator : IEnumerator, IDisposable

@@ -70,10 +70,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public int ColorIndex { get => color.ColorIndex; set => Color = Color.FromColorIndex(value == 256 ? ColorMethod.ByLayer : value == 0 ? ColorMethod.ByBlock : ColorMethod.ByAci, (short)value); }
         public bool Visible { get; set; } = true;
         public LineWeight LineWeight { get; set; } = LineWeight.ByLayer;
-        public string Linetype { get; set; } = "ByLayer";
-        public double LinetypeScale { get; set; } = 1;
-        public string BlockName => (ownerId.obj as BlockTableRecord)?.Name ?? "";
-        public ObjectId BlockId => ownerId;
         internal void Touch() => db?.TransactionManager.TopTransaction?.Touched(this);
 
         public void SetDatabaseDefaults() => SetDatabaseDefaults(db ?? HostApplicationServices.WorkingDatabase);
@@ -120,8 +116,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var o = Overrule.Find<TransformOverrule>(this);
             if (o != null) o.Explode(this, entitySet); else RealExplode(entitySet);
         }
+        internal Entity WithProps(Entity e) { e.layer = layer; e.color = color; e.LineWeight = LineWeight; return e; }
         internal virtual void RealExplode(DBObjectCollection set) => throw new AcException(ErrorStatus.NotApplicable, GetType().Name + " cannot be exploded");
-        internal Entity WithProps(Entity e) { e.layer = layer; e.color = color; e.LineWeight = LineWeight; e.Linetype = Linetype; return e; }
 
         /// <summary>The segments of the entity's outline in the XY plane (curves give their own; others their extents box).</summary>
         internal virtual List<Seg> Segs()
@@ -185,10 +181,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void Highlight() => highlighted = true;
         public void Unhighlight() => highlighted = false;
-        public void Highlight(FullSubentityPath path, bool highlightAll) => highlighted = true;
-        public void Unhighlight(FullSubentityPath path, bool highlightAll) => highlighted = false;
-        public void Draw() { }
-        public void RecordGraphicsModified(bool setModified) { }
 
         /// <summary>A copy of one sub-entity (an edge or a face) of a solid; null for the others.</summary>
         public virtual Entity GetSubentity(FullSubentityPath id) => null;
@@ -208,9 +200,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual bool Closed { get => false; set => throw new AcException(ErrorStatus.NotApplicable); }
         public virtual Vector3d Normal { get; set; } = Vector3d.ZAxis;
         public virtual double Area => CurveMath.Area(Segs());
-        public bool IsPlanar => true;
-        public double StartParam => 0;
-        public virtual double EndParam => Segs().Count;
         internal virtual Point3d ToWorld(Point2d p) => CurveMath.P3(p, SegZ);
         internal override double ZAt(Point2d p) => ToWorld(p).Z;
         internal override IEnumerable<Point3d> ExtentPoints() => Segs().SelectMany(s => s.ExtentPoints()).Select(ToWorld);
@@ -218,41 +207,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Point3d GetClosestPointTo(Point3d givenPoint, bool extend) => ToWorld(CurveMath.Closest(Segs(), CurveMath.P2(givenPoint), extend));
         public Point3d GetClosestPointTo(Point3d givenPoint, Vector3d direction, bool extend) => GetClosestPointTo(givenPoint, extend);
-
-        // parameters: segment i runs from i to i+1
-        public Point3d GetPointAtParameter(double value)
-        {
-            var s = Segs(); int i = Math.Max(0, Math.Min(s.Count - 1, (int)Math.Floor(value)));
-            return ToWorld(s[i].PointAt(value - i));
-        }
-        public double GetParameterAtPoint(Point3d point)
-        {
-            var s = Segs(); var p = CurveMath.P2(point); int bi = 0; double bt = 0, bd = double.MaxValue;
-            for (int i = 0; i < s.Count; i++) { double t = s[i].ParamOf(p, false), d = s[i].PointAt(t).GetDistanceTo(p); if (d < bd) { bd = d; bi = i; bt = t; } }
-            return bi + bt;
-        }
-        public double GetDistanceAtParameter(double value)
-        {
-            var s = Segs(); double d = 0; int i = 0;
-            for (; i < s.Count && i + 1 <= value; i++) d += s[i].Length;
-            return i < s.Count ? d + s[i].Length * (value - i) : d;
-        }
-        public double GetParameterAtDistance(double dist)
-        {
-            var s = Segs(); int i = 0;
-            for (; i < s.Count && dist > s[i].Length; i++) dist -= s[i].Length;
-            return i >= s.Count ? s.Count : i + (s[i].Length == 0 ? 0 : dist / s[i].Length);
-        }
-        public double GetDistAtPoint(Point3d point) => GetDistanceAtParameter(GetParameterAtPoint(point));
-        public Point3d GetPointAtDist(double value) => GetPointAtParameter(GetParameterAtDistance(value));
-        public Vector3d GetFirstDerivative(Point3d point) => GetFirstDerivative(GetParameterAtPoint(point));
-        public Vector3d GetFirstDerivative(double param)
-        {
-            var s = Segs(); int i = Math.Max(0, Math.Min(s.Count - 1, (int)Math.Floor(param))); var g = s[i];
-            if (!g.IsArc) { var d = g.B - g.A; return new Vector3d(d.X, d.Y, 0); }
-            var r = g.PointAt(param - i) - g.Center; var tan = r.GetPerpendicularVector() * Math.Sign(g.Bulge);
-            return new Vector3d(tan.X, tan.Y, 0);
-        }
 
         /// <summary>The curve's parallel at the distance; positive offsets to the right of the curve's direction (outward for
         /// counter-clockwise arcs, circles and closed polylines), negative to the left.</summary>
@@ -265,28 +219,5 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         internal virtual Curve FromSegs(List<Seg> segs) => DatabaseServices.Polyline.FromSegs(segs, Closed, SegZ);
 
-        /// <summary>The pieces of the curve between the given points, in order along it.</summary>
-        public DBObjectCollection GetSplitCurves(Point3dCollection points)
-        {
-            var ps = points.Cast<Point3d>().Select(GetParameterAtPoint).Where(t => t > 1e-9 && t < EndParam - 1e-9).Distinct().OrderBy(t => t).ToList();
-            var set = new DBObjectCollection();
-            double from = 0;
-            foreach (var t in ps.Concat(new[] { EndParam })) { var piece = Piece(from, t); if (piece.Count > 0) set.Add(WithProps(FromSegs(piece))); from = t; }
-            return set;
-        }
-        List<Seg> Piece(double from, double to)
-        {
-            var s = Segs(); var r = new List<Seg>();
-            for (int i = (int)Math.Floor(from); i < s.Count && i < to; i++)
-            {
-                double a = Math.Max(from - i, 0), b = Math.Min(to - i, 1);
-                if (b - a < 1e-12) continue;
-                var g = s[i];
-                r.Add(new Seg(g.PointAt(a), g.PointAt(b), g.IsArc ? Math.Tan(g.Sweep * (b - a) / 4) : 0));
-            }
-            return r;
-        }
-        public void ReverseCurve() { Touch(); Reverse(); }
-        internal virtual void Reverse() => throw new AcException(ErrorStatus.NotApplicable);
     }
 }

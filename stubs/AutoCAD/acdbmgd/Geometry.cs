@@ -72,8 +72,6 @@ namespace Autodesk.AutoCAD.Geometry
         public bool IsParallelTo(Vector2d v, Tolerance tol) => Math.Abs(GetNormal().Cross(v.GetNormal())) <= tol.EqualVector;
         public bool IsPerpendicularTo(Vector2d v) => IsPerpendicularTo(v, Tolerance.Global);
         public bool IsPerpendicularTo(Vector2d v, Tolerance tol) => Math.Abs(GetNormal().DotProduct(v.GetNormal())) <= tol.EqualVector;
-        public bool IsCodirectionalTo(Vector2d v) => IsParallelTo(v) && DotProduct(v) > 0;
-        public bool IsZeroLength() => Length <= Tolerance.Global.EqualVector;
         public bool IsEqualTo(Vector2d v) => IsEqualTo(v, Tolerance.Global);
         public bool IsEqualTo(Vector2d v, Tolerance tol) => (this - v).Length <= tol.EqualVector;
         public static Vector2d operator *(Vector2d v, double d) => new Vector2d(v.X * d, v.Y * d);
@@ -141,8 +139,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Vector3d Negate() => -this;
         public Vector3d Add(Vector3d v) => this + v;
         public Vector3d Subtract(Vector3d v) => this - v;
-        public Vector3d MultiplyBy(double d) => this * d;
-        public Vector3d DivideBy(double d) => this / d;
         public double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
         public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
         public Vector3d TransformBy(Matrix3d m) => m * this;
@@ -165,8 +161,6 @@ namespace Autodesk.AutoCAD.Geometry
         public bool IsParallelTo(Vector3d v, Tolerance tol) => GetNormal().CrossProduct(v.GetNormal()).Length <= tol.EqualVector;
         public bool IsPerpendicularTo(Vector3d v) => IsPerpendicularTo(v, Tolerance.Global);
         public bool IsPerpendicularTo(Vector3d v, Tolerance tol) => Math.Abs(GetNormal().DotProduct(v.GetNormal())) <= tol.EqualVector;
-        public bool IsCodirectionalTo(Vector3d v) => IsParallelTo(v) && DotProduct(v) > 0;
-        public bool IsZeroLength() => Length <= Tolerance.Global.EqualVector;
         public bool IsEqualTo(Vector3d v) => IsEqualTo(v, Tolerance.Global);
         public bool IsEqualTo(Vector3d v, Tolerance tol) => (this - v).Length <= tol.EqualVector;
         public static Vector3d operator *(Vector3d v, double d) => new Vector3d(v.X * d, v.Y * d, v.Z * d);
@@ -198,7 +192,6 @@ namespace Autodesk.AutoCAD.Geometry
             return new Matrix2d(new double[] { c, -s, center.X - c * center.X + s * center.Y, s, c, center.Y - s * center.X - c * center.Y, 0, 0, 1 });
         }
         public static Matrix2d Scaling(double f, Point2d center) => new Matrix2d(new double[] { f, 0, center.X * (1 - f), 0, f, center.Y * (1 - f), 0, 0, 1 });
-        public static Matrix2d Mirroring(Point2d p) => Scaling(-1, p);
         internal Point2d Apply(double x, double y, double w) { var a = M; return new Point2d(a[0] * x + a[1] * y + a[2] * w, a[3] * x + a[4] * y + a[5] * w); }
         public static Matrix2d operator *(Matrix2d a, Matrix2d b)
         {
@@ -231,30 +224,6 @@ namespace Autodesk.AutoCAD.Geometry
             };
             return Displacement(center.GetAsVector()) * new Matrix3d(r) * Displacement(-center.GetAsVector());
         }
-        public static Matrix3d Mirroring(Point3d p) => Scaling(-1, p);
-        public static Matrix3d Mirroring(Plane plane)
-        {
-            var n = plane.Normal; var d = n.DotProduct(plane.PointOnPlane.GetAsVector());
-            return new Matrix3d(new double[]
-            {
-                1 - 2 * n.X * n.X, -2 * n.X * n.Y, -2 * n.X * n.Z, 2 * d * n.X,
-                -2 * n.X * n.Y, 1 - 2 * n.Y * n.Y, -2 * n.Y * n.Z, 2 * d * n.Y,
-                -2 * n.X * n.Z, -2 * n.Y * n.Z, 1 - 2 * n.Z * n.Z, 2 * d * n.Z,
-                0, 0, 0, 1
-            });
-        }
-        public static Matrix3d Mirroring(Line3d line)
-        {
-            var o = line.PointOnLine; var u = line.Direction;
-            return Rotation(Math.PI, u, o);
-        }
-        public static Matrix3d AlignCoordinateSystem(Point3d fromOrigin, Vector3d fromX, Vector3d fromY, Vector3d fromZ, Point3d toOrigin, Vector3d toX, Vector3d toY, Vector3d toZ)
-            => CoordSys(toOrigin, toX, toY, toZ) * CoordSys(fromOrigin, fromX, fromY, fromZ).Inverse();
-        public static Matrix3d PlaneToWorld(Vector3d normal) { var n = normal.GetNormal(); var x = Plane.ArbitraryX(n); return CoordSys(Point3d.Origin, x, n.CrossProduct(x), n); }
-        public static Matrix3d WorldToPlane(Vector3d normal) => PlaneToWorld(normal).Inverse();
-        static Matrix3d CoordSys(Point3d o, Vector3d x, Vector3d y, Vector3d z) =>
-            new Matrix3d(new double[] { x.X, y.X, z.X, o.X, x.Y, y.Y, z.Y, o.Y, x.Z, y.Z, z.Z, o.Z, 0, 0, 0, 1 });
-        public Point3d Translation => new Point3d(M[3], M[7], M[11]);
         /// <summary>Uniform scale factor of the linear part (cube root of the determinant's magnitude).</summary>
         public double GetScale() => Math.Pow(Math.Abs(Det3()), 1.0 / 3);
         internal double Det3()
@@ -266,29 +235,6 @@ namespace Autodesk.AutoCAD.Geometry
         {
             var a = M;
             return new Point3d(a[0] * x + a[1] * y + a[2] * z + a[3] * w, a[4] * x + a[5] * y + a[6] * z + a[7] * w, a[8] * x + a[9] * y + a[10] * z + a[11] * w);
-        }
-        public Matrix3d PreMultiplyBy(Matrix3d left) => left * this;
-        public Matrix3d PostMultiplyBy(Matrix3d right) => this * right;
-        public Matrix3d Inverse()
-        {
-            // Gauss-Jordan on the 4x4 matrix
-            var a = (double[])M.Clone(); var r = Identity.M;
-            for (int c = 0; c < 4; c++)
-            {
-                int p = c;
-                for (int i = c + 1; i < 4; i++) if (Math.Abs(a[i * 4 + c]) > Math.Abs(a[p * 4 + c])) p = i;
-                for (int j = 0; j < 4; j++) { var t = a[c * 4 + j]; a[c * 4 + j] = a[p * 4 + j]; a[p * 4 + j] = t; t = r[c * 4 + j]; r[c * 4 + j] = r[p * 4 + j]; r[p * 4 + j] = t; }
-                double d = a[c * 4 + c];
-                if (d == 0) throw new ArgumentException("singular matrix");
-                for (int j = 0; j < 4; j++) { a[c * 4 + j] /= d; r[c * 4 + j] /= d; }
-                for (int i = 0; i < 4; i++)
-                {
-                    if (i == c) continue;
-                    double f = a[i * 4 + c];
-                    for (int j = 0; j < 4; j++) { a[i * 4 + j] -= f * a[c * 4 + j]; r[i * 4 + j] -= f * r[c * 4 + j]; }
-                }
-            }
-            return new Matrix3d(r);
         }
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)
         {
@@ -352,27 +298,10 @@ namespace Autodesk.AutoCAD.Geometry
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
 
-    public class Point2dCollection : IEnumerable<Point2d>
-    {
-        readonly List<Point2d> items = new List<Point2d>();
-        public Point2dCollection() { }
-        public Point2dCollection(Point2d[] points) { items.AddRange(points); }
-        public int Count => items.Count;
-        public Point2d this[int i] { get => items[i]; set => items[i] = value; }
-        public int Add(Point2d p) { items.Add(p); return items.Count - 1; }
-        public void Insert(int i, Point2d p) => items.Insert(i, p);
-        public void RemoveAt(int i) => items.RemoveAt(i);
-        public void Clear() => items.Clear();
-        public bool Contains(Point2d p) => items.Contains(p);
-        public IEnumerator<Point2d> GetEnumerator() => items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
-    }
-
     public abstract class Entity2d : DisposableWrapper
     {
         public abstract Entity2d TransformBy(Matrix2d m);
         public Entity2d RotateBy(double angle, Point2d center) => TransformBy(Matrix2d.Rotation(angle, center));
-        public Entity2d TranslateBy(Vector2d v) => TransformBy(Matrix2d.Displacement(v));
         public bool IsOn(Point2d p) => IsOn(p, Tolerance.Global);
         public bool IsOn(Point2d p, Tolerance tol) => ((Curve2d)this).GetDistanceTo(p) <= tol.EqualPoint;
         public virtual Entity2d Clone() => (Entity2d)MemberwiseClone();
@@ -439,12 +368,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Line2d(Point2d p, Vector2d v) : base(p, p + v) { }
     }
 
-    public class Ray2d : LinearEntity2d
-    {
-        public Ray2d(Point2d a, Vector2d v) : base(a, a + v) { }
-        public override Point2d GetClosestPointTo(Point2d p) => p0 + (p1 - p0) * Math.Max(0, ParamOf(p));
-    }
-
     public class LineSegment2d : LinearEntity2d
     {
         public LineSegment2d() { }
@@ -453,7 +376,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double Length => (p1 - p0).Length;
         public Point2d MidPoint => new Point2d((p0.X + p1.X) / 2, (p0.Y + p1.Y) / 2);
         public LineSegment2d Set(Point2d a, Point2d b) { p0 = a; p1 = b; return this; }
-        public double GetLength(double from, double to) => Math.Abs(to - from) * Length;
     }
 
     public class CircularArc2d : Curve2d

@@ -9,7 +9,6 @@ namespace Autodesk.AutoCAD.Runtime
     public abstract class DisposableWrapper : MarshalByRefObject, IDisposable
     {
         public bool IsDisposed { get; private set; }
-        public IntPtr UnmanagedObject => IntPtr.Zero;
         public void Dispose() { if (!IsDisposed) { IsDisposed = true; DeleteUnmanagedObject(); } GC.SuppressFinalize(this); }
         protected virtual void DeleteUnmanagedObject() { }
     }
@@ -42,8 +41,6 @@ namespace Autodesk.AutoCAD.Runtime
         internal Type Type { get; }
         public string Name => "AcDb" + Type.Name;
         public string DxfName => dxfNames.TryGetValue(Type.Name, out var n) ? n : Type.Name.ToUpperInvariant();
-        public RXClass MyParent => Type.BaseType == null ? null : GetClass(Type.BaseType);
-        public bool IsDerivedFrom(RXClass other) => other.Type.IsAssignableFrom(Type);
         public override string ToString() => Name;
     }
 
@@ -73,10 +70,7 @@ namespace Autodesk.AutoCAD.Runtime
             var entry = new KeyValuePair<RXClass, Overrule>(targetClass, overrule);
             if (addAtHead) registry.Insert(0, entry); else registry.Add(entry);
         }
-        public static void RemoveOverrule(RXClass targetClass, Overrule overrule) => registry.RemoveAll(e => e.Key == targetClass && e.Value == overrule);
-        public static bool HasOverrule(RXObject subject, Type overruleType) => Find<Overrule>(subject, o => overruleType.IsInstanceOfType(o)) != null;
         public void SetXDataFilter(string appName) => xdataApp = appName;
-        public void SetNoFilter() => xdataApp = null;
         public virtual bool IsApplicable(RXObject overruledSubject)
         {
             if (xdataApp == null) return true;

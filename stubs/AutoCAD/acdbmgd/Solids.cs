@@ -13,8 +13,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum BooleanOperationType { BoolUnite = 0, BoolIntersect = 1, BoolSubtract = 2 }
     public enum SubentityType { Null = 0, Face = 1, Edge = 2, Vertex = 3, Mline = 4, Class = 5 }
-    public enum HatchPatternType { UserDefined = 0, PreDefined = 1, CustomDefined = 2 }
-    public enum HatchLoopTypes { Default = 0, External = 1, Polyline = 2, Derived = 4, Textbox = 8, Outermost = 16 }
 
     public struct SubentityId
     {
@@ -112,7 +110,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public List<string> Operations { get; } = new List<string>();
         public Vector3d Normal => normal;
         public double Area => Loops.Area(loops);
-        public double Perimeter => loops.Sum(l => CurveMath.Length(l));
         public bool IsNull => loops.Count == 0;
         internal Point3d World(Point2d p) => new Ocs(normal).ToWorld(p, elevation);
         internal Point2d Local(Point3d p) => new Ocs(normal).ToOcs(p);
@@ -215,37 +212,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     internal enum PointContainmentKind { Inside, OnBoundary, Outside }
 
+    /// <summary>A hatch; only its pattern is kept (its fill is not drawn).</summary>
     public class Hatch : Entity
     {
-        internal List<List<Seg>> loops = new List<List<Seg>>();
-        Vector3d normal = Vector3d.ZAxis; double elevation;
-        public string PatternName { get; private set; } = "SOLID";
-        public HatchPatternType PatternType { get; private set; } = HatchPatternType.PreDefined;
-        public double PatternScale { get; set; } = 1;
-        public double PatternAngle { get; set; }
-        public bool Associative { get; set; }
-        public Vector3d Normal { get => normal; set => normal = value.GetNormal(); }
-        public double Elevation { get => elevation; set => elevation = value; }
-        public int NumberOfLoops => loops.Count;
-        public double Area => Loops.Area(loops);
-        public void SetHatchPattern(HatchPatternType patternType, string patternName) { PatternType = patternType; PatternName = patternName; }
-        public void AppendLoop(HatchLoopTypes loopType, ObjectIdCollection dbObjIds) => AppendLoop((int)loopType, dbObjIds);
-        public void AppendLoop(int loopType, ObjectIdCollection dbObjIds)
-        {
-            Touch();
-            loops.AddRange(Loops.FromCurves(dbObjIds.Select(id => (Entity)id.obj), out normal, out elevation));
-        }
-        public void EvaluateHatch(bool underEstimateNumLines) { }
-        internal override IEnumerable<Point3d> ExtentPoints() => loops.SelectMany(l => l).SelectMany(s => s.ExtentPoints()).Select(p => new Ocs(normal).ToWorld(p, elevation));
-        internal override List<Seg> Segs() => loops.SelectMany(l => l).ToList();
-        internal override void ApplyTransform(Matrix3d m)
-        {
-            var old = new Ocs(normal); double z = elevation;
-            normal = (m * normal).GetNormal(); var o = new Ocs(normal);
-            if (loops.Count > 0 && loops[0].Count > 0) elevation = o.Elevation(m * old.ToWorld(loops[0][0].A, z));
-            loops = loops.Select(l => Loops.Transform(l, p => o.ToOcs(m * old.ToWorld(p, z)), m.Det3() < 0)).ToList();
-            PatternScale *= m.GetScale();
-        }
+        public string PatternName { get; set; } = "SOLID";
+        internal override IEnumerable<Point3d> ExtentPoints() => Enumerable.Empty<Point3d>();
+        internal override void ApplyTransform(Matrix3d m) { }
     }
 
     /// <summary>Shared polyhedron of Solid3d and Surface: vertices and faces (index loops, counter-clockwise seen from outside).</summary>
@@ -352,7 +324,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Solid3d : Body
     {
         public bool RecordHistory { get; set; }
-        public bool ShowHistory { get; set; }
         public void CreateLoftedSolid(Entity[] crossSectionCurves, Entity[] guideCurves, Entity pathCurve, LoftOptions options)
         {
             Touch();

@@ -30,15 +30,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Height { get; set; } = 2.5;
         public double Rotation { get; set; }
         public double WidthFactor { get; set; } = 1;
-        public double Oblique { get; set; }
         public double Thickness { get; set; }
         public string TextString { get; set; } = "";
         public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         public TextHorizontalMode HorizontalMode { get; set; }
         public TextVerticalMode VerticalMode { get; set; }
-        public bool IsMirroredInX { get; set; }
-        public bool IsMirroredInY { get; set; }
-        public bool IsDefaultAlignment => HorizontalMode == TextHorizontalMode.TextLeft && VerticalMode == TextVerticalMode.TextBase;
+        internal bool IsDefaultAlignment => HorizontalMode == TextHorizontalMode.TextLeft && VerticalMode == TextVerticalMode.TextBase;
         ObjectId styleId;
         public ObjectId TextStyleId
         {
@@ -46,19 +43,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             set => styleId = value;
         }
         public string TextStyleName => (TextStyleId.obj as TextStyleTableRecord)?.Name ?? "Standard";
-        public AttachmentPoint Justify
-        {
-            get => (AttachmentPoint)(HorizontalMode == TextHorizontalMode.TextMid ? 21 + (int)VerticalMode : VerticalMode == TextVerticalMode.TextBase ? 10 + Math.Min((int)HorizontalMode, 2) : (3 - (int)VerticalMode) * 3 + 1 + Math.Min((int)HorizontalMode, 2));
-            set
-            {
-                int v = (int)value;
-                if (v >= 21) { HorizontalMode = TextHorizontalMode.TextMid; VerticalMode = (TextVerticalMode)(v - 21); }
-                else if (v >= 10) { HorizontalMode = (TextHorizontalMode)(v - 10); VerticalMode = TextVerticalMode.TextBase; }
-                else { HorizontalMode = (TextHorizontalMode)((v - 1) % 3); VerticalMode = (TextVerticalMode)(3 - (v - 1) / 3); }
-            }
-        }
-        public void AdjustAlignment(Database db) { }
-
         internal static double TextWidth(string s, double height, double widthFactor) =>
             (s ?? "").Sum(c => c >= 0x2E80 ? 1.0 : 0.7) * height * widthFactor;
         /// <summary>The lower-left corner of the text box, where the text starts, from the position or alignment point and the modes.</summary>
@@ -199,7 +183,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public AttributeCollection AttributeCollection => new AttributeCollection(this);
         public bool IsDynamicBlock => false;
         public ObjectId DynamicBlockTableRecord => BlockTableRecord;
-        public ObjectId AnonymousBlockTableRecord => ObjectId.Null;
         public void ConvertToStaticBlock() { }
         public void ConvertToStaticBlock(string newBlockName) { }
         public Matrix3d BlockTransform =>
