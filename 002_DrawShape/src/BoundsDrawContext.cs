@@ -70,7 +70,7 @@ namespace BoundsMeasurement
 		}
 		public override void DrawString(string text, Font font, Color color, float x, float y, int alignment, int angle)
 		{
-			float sf = ShapeGeometry.PEFbefsLfU / 72;
+			float sf = ShapeGeometry.Dpi / 72;
 			System.Drawing.StringFormat m = ShapeGeometry.ToStringFormat(alignment);
 			System.Drawing.Drawing2D.GraphicsPath n = new System.Drawing.Drawing2D.GraphicsPath();
 			n.AddString(text, font.FontFamily, (int)font.Style, font.Size * sf, new System.Drawing.Point(0, 0), m);

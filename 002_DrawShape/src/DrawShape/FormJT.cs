@@ -83,7 +83,7 @@ namespace DrawShape
             InitializeComponent();
 
             System.Drawing.Drawing2D.Matrix matr = new System.Drawing.Drawing2D.Matrix(3, 0, 0, 3, 0, 0);
-            shapeControl1.CurrentDrawing = seltetra;
+            shapeControl1.Drawing = seltetra;
             this.del = del;
             shapeControl1.m_Matrix = matr;
 
@@ -117,16 +117,16 @@ namespace DrawShape
 
             tb_zoom.Text = Math.Round(shapeControl1.m_Matrix.Elements[0], 2).ToString();
 
-            toolStripTextBox1.Text = shapeControl1.CurrentDrawing.Bianhao;
+            toolStripTextBox1.Text = shapeControl1.Drawing.Bianhao;
 
             toolStripComboBoxShuoming.SelectedIndex = -1;
-            toolStripComboBoxShuoming.Text = shapeControl1.CurrentDrawing.Shuoming;
+            toolStripComboBoxShuoming.Text = shapeControl1.Drawing.Shuoming;
 
             shapeControl1.MouseDown += new MouseEventHandler(shapeControl1_MouseDown);
 
             toolStripTextBox2.Text = StringTable.Get(4274);
 
-            if (shapeControl1.CurrentDrawing.CenterHorizontally)
+            if (shapeControl1.Drawing.CenterHorizontally)
                 checkBox1.Checked = false;
             else
                 checkBox1.Checked = true;
@@ -142,9 +142,9 @@ namespace DrawShape
         private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
         {
             if (checkBox1.Checked)
-                shapeControl1.CurrentDrawing.CenterHorizontally = false;
+                shapeControl1.Drawing.CenterHorizontally = false;
             else
-                shapeControl1.CurrentDrawing.CenterHorizontally = true;
+                shapeControl1.Drawing.CenterHorizontally = true;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -159,13 +159,13 @@ namespace DrawShape
             if (jt1 == null)
                 jt1 = new SteelDrawing();
             shapeControl1.SelectedShape = null;
-            shapeControl1.CurrentDrawing = jt1;
+            shapeControl1.Drawing = jt1;
             if (checkBox1.Checked)
-                shapeControl1.CurrentDrawing.CenterHorizontally = false;
+                shapeControl1.Drawing.CenterHorizontally = false;
             shapeControl1.Invalidate();
-            toolStripTextBox1.Text = shapeControl1.CurrentDrawing.Bianhao;
+            toolStripTextBox1.Text = shapeControl1.Drawing.Bianhao;
             toolStripComboBoxShuoming.SelectedIndex = -1;
-            toolStripComboBoxShuoming.Text = shapeControl1.CurrentDrawing.Shuoming;
+            toolStripComboBoxShuoming.Text = shapeControl1.Drawing.Shuoming;
             this.del = del;
             shapeControl1.Grips.Clear();
             shapeControl1.ActiveGrip = null;
@@ -191,8 +191,8 @@ namespace DrawShape
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void shapeControl1_MouseDown(object sender, MouseEventArgs e)
         {
-            if (shapeControl1.CurrentDrawing != null)
-                toolStripLabelCanGaoZe.Text = StringTable.Get(4282) + shapeControl1.CurrentDrawing.Height;
+            if (shapeControl1.Drawing != null)
+                toolStripLabelCanGaoZe.Text = StringTable.Get(4282) + shapeControl1.Drawing.Height;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void OnMouseWheel(MouseEventArgs e)
@@ -234,13 +234,13 @@ namespace DrawShape
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void Clear_Click(object sender, System.EventArgs e)
         {
-            if (shapeControl1.CurrentDrawing.Shapes.Count > 0)
+            if (shapeControl1.Drawing.Shapes.Count > 0)
             {
-                shapeControl1.CurrentDrawing.Shapes.Clear();
-                shapeControl1.CurrentDrawing.Formula = "";
-                shapeControl1.CurrentDrawing.Bianhao = "";
-                shapeControl1.CurrentDrawing.Shuoming = "";
-                shapeControl1.Selection.Clear();
+                shapeControl1.Drawing.Shapes.Clear();
+                shapeControl1.Drawing.Formula = "";
+                shapeControl1.Drawing.Bianhao = "";
+                shapeControl1.Drawing.Shuoming = "";
+                shapeControl1.Selection.ClearAll();
                 shapeControl1.Grips.Clear();
                 shapeControl1.SetActiveTool(null);
                 shapeControl1.Invalidate();
@@ -289,11 +289,11 @@ namespace DrawShape
             }
             else if (shapeControl1.SelectedShape != null)
             {
-                for (int i = 0; i < shapeControl1.CurrentDrawing.Shapes.Count; i++)
+                for (int i = 0; i < shapeControl1.Drawing.Shapes.Count; i++)
                 {
-                    if (shapeControl1.SelectedShape.Equals(shapeControl1.CurrentDrawing.Shapes[i]))
+                    if (shapeControl1.SelectedShape.Equals(shapeControl1.Drawing.Shapes[i]))
                     {
-                        shapeControl1.CurrentDrawing.Shapes.RemoveAt(i);
+                        shapeControl1.Drawing.Shapes.RemoveAt(i);
                         break;
                     }
                 }
@@ -338,12 +338,12 @@ namespace DrawShape
         private void SaveDrawing(int mode)
         {
             if (checkBox1.Checked)
-                shapeControl1.CurrentDrawing.CenterHorizontally = false;
-            if (shapeControl1.CurrentDrawing.version > 2)
+                shapeControl1.Drawing.CenterHorizontally = false;
+            if (shapeControl1.Drawing.version > 2)
             {
-                if (shapeControl1.CurrentDrawing.Shapes.GetSteels().Count > 0)
+                if (shapeControl1.Drawing.Shapes.GetSteels().Count > 0)
                 {
-                    if (shapeControl1.CurrentDrawing.Formula != "")
+                    if (shapeControl1.Drawing.Formula != "")
                     {
                         MessageBox.Show(StringTable.Get(4322));
                         return;
@@ -351,19 +351,19 @@ namespace DrawShape
                 }
                 else
                 {
-                    if (shapeControl1.CurrentDrawing.Formula == "")
+                    if (shapeControl1.Drawing.Formula == "")
                     {
                         MessageBox.Show(StringTable.Get(4356));
                         return;
                     }
                 }
             }
-            shapeControl1.CurrentDrawing.Shuoming = toolStripComboBoxShuoming.Text == StringTable.Get(4382) ? "" : toolStripComboBoxShuoming.Text;
-            shapeControl1.CurrentDrawing.Bianhao = toolStripTextBox1.Text;
+            shapeControl1.Drawing.Shuoming = toolStripComboBoxShuoming.Text == StringTable.Get(4382) ? "" : toolStripComboBoxShuoming.Text;
+            shapeControl1.Drawing.Bianhao = toolStripTextBox1.Text;
             shapeControl1.Save(true);
-            shapeControl1.CurrentDrawing.mRect = RectangleF.Empty;
+            shapeControl1.Drawing.mRect = RectangleF.Empty;
             if (del != null)
-                del(shapeControl1.CurrentDrawing, mode);
+                del(shapeControl1.Drawing, mode);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -403,14 +403,14 @@ namespace DrawShape
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void FlipVertical_Click(object sender, System.EventArgs e)
         {
-            shapeControl1.IsFlipLocked = true;
+            shapeControl1.IsLocked = true;
             shapeControl1.Flip(2);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void MarkLength_Click(object sender, System.EventArgs e)
         {
-            if (shapeControl1.CurrentDrawing.Shapes.GetSteels().Count > 0)
+            if (shapeControl1.Drawing.Shapes.GetSteels().Count > 0)
                 if (shapeControl1.EditMode == 0)
                     shapeControl1.EditMode = 1;
         }
@@ -424,7 +424,7 @@ namespace DrawShape
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void RotateLabels_Click(object sender, EventArgs e)
         {
-            foreach (IShape shapebase in shapeControl1.CurrentDrawing.Shapes)
+            foreach (IShape shapebase in shapeControl1.Drawing.Shapes)
             {
                 if (shapebase is SteelShape)
                 {
@@ -471,7 +471,7 @@ namespace DrawShape
         private void CancelMark_Click(object sender, System.EventArgs e)
         {
             shapeControl1.EditMode = 0;
-            List<SteelShape> ss = shapeControl1.CurrentDrawing.Shapes.GetSteels();
+            List<SteelShape> ss = shapeControl1.Drawing.Shapes.GetSteels();
             if (ss.Count > 0)
             {
                 for (int i = 0; i < ss.Count; i++)
@@ -492,7 +492,7 @@ namespace DrawShape
             {
                 if (toolStripComboBoxShuoming.SelectedItem.ToString() != "" && toolStripComboBoxShuoming.SelectedItem.ToString() != StringTable.Get(4410))
                 {
-                    shapeControl1.CurrentDrawing.Shuoming = toolStripComboBoxShuoming.SelectedItem.ToString();
+                    shapeControl1.Drawing.Shuoming = toolStripComboBoxShuoming.SelectedItem.ToString();
                 }
             }
         }
@@ -506,17 +506,17 @@ namespace DrawShape
 
             string fileName = openFileDialog1.FileName;
 
-            shapeControl1.CurrentDrawing.Shapes.Clear();
+            shapeControl1.Drawing.Shapes.Clear();
             shapeControl1.LoadFile(fileName);
             shapeControl1.Invalidate();
-            toolStripTextBox1.Text = shapeControl1.CurrentDrawing.Bianhao;//编号
-            toolStripComboBoxShuoming.Text = shapeControl1.CurrentDrawing.Shuoming;//说明
+            toolStripTextBox1.Text = shapeControl1.Drawing.Bianhao;//编号
+            toolStripComboBoxShuoming.Text = shapeControl1.Drawing.Shuoming;//说明
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void btn_zoom_Click(object sender, System.EventArgs e)
         {
-            string bjjg = shapeControl1.CurrentDrawing.GetBJJG();
+            string bjjg = shapeControl1.Drawing.GetBJJG();
             MessageBox.Show(bjjg);
             shapeControl1.Invalidate();
         }
@@ -524,7 +524,7 @@ namespace DrawShape
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void btn_ztfa_Click(object sender, System.EventArgs e)
         {
-            string str = shapeControl1.CurrentDrawing.GetStr();
+            string str = shapeControl1.Drawing.GetStr();
             MessageBox.Show(str);
         }
 
@@ -549,9 +549,9 @@ namespace DrawShape
                 }
                 else
                 {
-                    if (shapeControl1.CurrentDrawing.Shapes.GetSteels().Count > 0)
+                    if (shapeControl1.Drawing.Shapes.GetSteels().Count > 0)
                     {
-                        List<SteelShape> ss = shapeControl1.CurrentDrawing.Shapes.GetSteels();
+                        List<SteelShape> ss = shapeControl1.Drawing.Shapes.GetSteels();
                         RectangleF shapeRectangle = RectangleF.Empty;
                         for (int i = 0; i < ss.Count; i++)
                         {

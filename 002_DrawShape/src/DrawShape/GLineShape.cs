@@ -202,14 +202,14 @@ namespace DrawShape
                 if (a.Button == MouseButtons.Left)
                 {
                     var pp1 = Point.Round(ShapeGeometry.ToWorldPoint(Canvas.m_Matrix,a.Location));
-                    if (Canvas.CurrentShape == null)
+                    if (Canvas.SelectedShape == null)
                     {
-                        Canvas.CurrentShape = new LineShape(pp1, pp1);
+                        Canvas.SelectedShape = new LineShape(pp1, pp1);
                     }
                     else
                     {
 
-                        var p = (LineShape)Canvas.CurrentShape;
+                        var p = (LineShape)Canvas.SelectedShape;
                         var ps = p.points[p.points.Count - 1];
                         p.points[p.points.Count - 1] = SnapToAxis(pp1, p.points[p.points.Count - 2]);
                         p.points.Add(ps);
@@ -217,24 +217,24 @@ namespace DrawShape
                 }
                 if (a.Button == MouseButtons.Right)
                 {
-                    if (Canvas.CurrentShape != null)
+                    if (Canvas.SelectedShape != null)
                     {
-                        var p = (LineShape)Canvas.CurrentShape;
+                        var p = (LineShape)Canvas.SelectedShape;
                         if (p.points.Count > 2)
                         {
                             p.points.RemoveAt(p.points.Count - 1);
-                            Canvas.Document.Shapes.Add(Canvas.CurrentShape);
+                            Canvas.Drawing.Shapes.Add(Canvas.SelectedShape);
                         }
                     }
-                    Canvas.SetCurrentShape(null);
+                    Canvas.SetActiveTool(null);
                 }
 
             }
             public override void HandleMouseMove(MouseEventArgs a)
             {
-                if (Canvas.CurrentShape != null)
+                if (Canvas.SelectedShape != null)
                 {
-                    var p = (LineShape)Canvas.CurrentShape;
+                    var p = (LineShape)Canvas.SelectedShape;
                     var pp1 = Point.Round(ShapeGeometry.ToWorldPoint(Canvas.m_Matrix,a.Location));
 
 

@@ -309,37 +309,37 @@ namespace DrawShape
 		#region 方法 完成
 		public virtual void changeJtType(Tuple<int, int, int> tu)
 		{
-			if (this.Selection.IsActive() && this.Selection.Count() > 0 && this.Selection.GetShape(0) is SteelShape)
+			if (this.Selection.IsActive && this.Selection.Count > 0 && this.Selection[0] is SteelShape)
 			{
 				if (this.JointKind != "")
 				{
-					(this.Selection.GetShape(0) as SteelShape).changeJtType(this.JointKind, tu);
+					(this.Selection[0] as SteelShape).changeJtType(this.JointKind, tu);
 					this.SelectedJoint = null;
 					this.HoverJoint = null;
-					this.SelectedShape = this.Selection.GetShape(0);
+					this.SelectedShape = this.Selection[0];
 					base.Invalidate();
 				}
 			}
 		}
 		public virtual void FontsizeAdd()
 		{
-			if (this.Selection.Count() > 0)
+			if (this.Selection.Count > 0)
 			{
-				for (int i = 0; i < this.Selection.Count(); i++)
+				for (int i = 0; i < this.Selection.Count; i++)
 				{
-					if (this.Selection.GetShape(i) is SteelShape)
+					if (this.Selection[i] is SteelShape)
 					{
-						SteelShape steelShape = this.Selection.GetShape(i) as SteelShape;
+						SteelShape steelShape = this.Selection[i] as SteelShape;
 						steelShape.FontSize++;
 					}
-					if (this.Selection.GetShape(i) is DataTextShape)
+					if (this.Selection[i] is DataTextShape)
 					{
-						DataTextShape dataTextShape = this.Selection.GetShape(i) as DataTextShape;
+						DataTextShape dataTextShape = this.Selection[i] as DataTextShape;
 						dataTextShape.FontSize++;
 					}
-					if (this.Selection.GetShape(i) is TextShape)
+					if (this.Selection[i] is TextShape)
 					{
-						TextShape textShape = this.Selection.GetShape(i) as TextShape;
+						TextShape textShape = this.Selection[i] as TextShape;
 						textShape.FontSize++;
 					}
 				}
@@ -349,29 +349,29 @@ namespace DrawShape
 		}
 		public virtual void FontsizeSub()
 		{
-			if (this.Selection.Count() > 0)
+			if (this.Selection.Count > 0)
 			{
-				for (int i = 0; i < this.Selection.Count(); i++)
+				for (int i = 0; i < this.Selection.Count; i++)
 				{
-					if (this.Selection.GetShape(i) is SteelShape)
+					if (this.Selection[i] is SteelShape)
 					{
-						SteelShape steelShape = this.Selection.GetShape(i) as SteelShape;
+						SteelShape steelShape = this.Selection[i] as SteelShape;
 						if (steelShape.FontSize > 5)
 						{
 							steelShape.FontSize--;
 						}
 					}
-					if (this.Selection.GetShape(i) is DataTextShape)
+					if (this.Selection[i] is DataTextShape)
 					{
-						DataTextShape dataTextShape = this.Selection.GetShape(i) as DataTextShape;
+						DataTextShape dataTextShape = this.Selection[i] as DataTextShape;
 						if (dataTextShape.FontSize > 5)
 						{
 							dataTextShape.FontSize--;
 						}
 					}
-					if (this.Selection.GetShape(i) is TextShape)
+					if (this.Selection[i] is TextShape)
 					{
-						TextShape textShape = this.Selection.GetShape(i) as TextShape;
+						TextShape textShape = this.Selection[i] as TextShape;
 						if (textShape.FontSize > 5)
 						{
 							textShape.FontSize--;
@@ -400,33 +400,33 @@ namespace DrawShape
 		}
 		internal void ToggleLineWidth()
 		{
-			if (this.Selection.Count() > 0)
+			if (this.Selection.Count > 0)
 			{
-				for (int i = 0; i < this.Selection.Count(); i++)
+				for (int i = 0; i < this.Selection.Count; i++)
 				{
-					if (this.Selection.GetShape(i) is SteelShape)
+					if (this.Selection[i] is SteelShape)
 					{
-						SteelShape steelShape = this.Selection.GetShape(i) as SteelShape;
+						SteelShape steelShape = this.Selection[i] as SteelShape;
 						steelShape.LineWidth = ((steelShape.LineWidth == 1) ? 2 : 1);
 					}
-					if (this.Selection.GetShape(i) is LineShape)
+					if (this.Selection[i] is LineShape)
 					{
-						LineShape lineShape = this.Selection.GetShape(i) as LineShape;
+						LineShape lineShape = this.Selection[i] as LineShape;
 						lineShape.LineWidth = ((lineShape.LineWidth == 1) ? 2 : 1);
 					}
-					if (this.Selection.GetShape(i) is ArcShape)
+					if (this.Selection[i] is ArcShape)
 					{
-						ArcShape arcShape = this.Selection.GetShape(i) as ArcShape;
+						ArcShape arcShape = this.Selection[i] as ArcShape;
 						arcShape.LineWidth = ((arcShape.LineWidth == 1) ? 2 : 1);
 					}
-					if (this.Selection.GetShape(i) is CircleShape)
+					if (this.Selection[i] is CircleShape)
 					{
-						CircleShape circleShape = this.Selection.GetShape(i) as CircleShape;
+						CircleShape circleShape = this.Selection[i] as CircleShape;
 						circleShape.LineWidth = ((circleShape.LineWidth == 1) ? 2 : 1);
 					}
-					if (this.Selection.GetShape(i) is PolygonLine)
+					if (this.Selection[i] is PolygonLine)
 					{
-						PolygonLine polygonLine = this.Selection.GetShape(i) as PolygonLine;
+						PolygonLine polygonLine = this.Selection[i] as PolygonLine;
 						polygonLine.LineWidth = ((polygonLine.LineWidth == 1) ? 2 : 1);
 					}
 				}
@@ -436,33 +436,33 @@ namespace DrawShape
 		}
 		public virtual void changeVain()
 		{
-			if (this.Selection.Count() > 0)
+			if (this.Selection.Count > 0)
 			{
-				for (int i = 0; i < this.Selection.Count(); i++)
+				for (int i = 0; i < this.Selection.Count; i++)
 				{
-					if (this.Selection.GetShape(i) is SteelShape)
+					if (this.Selection[i] is SteelShape)
 					{
-						SteelShape steelShape = this.Selection.GetShape(i) as SteelShape;
+						SteelShape steelShape = this.Selection[i] as SteelShape;
 						steelShape.LineType = ((steelShape.LineType == DashStyle.Solid) ? DashStyle.Dash : DashStyle.Solid);
 					}
-					if (this.Selection.GetShape(i) is LineShape)
+					if (this.Selection[i] is LineShape)
 					{
-						LineShape lineShape = this.Selection.GetShape(i) as LineShape;
+						LineShape lineShape = this.Selection[i] as LineShape;
 						lineShape.LineType = ((lineShape.LineType == DashStyle.Solid) ? DashStyle.Dash : DashStyle.Solid);
 					}
-					if (this.Selection.GetShape(i) is ArcShape)
+					if (this.Selection[i] is ArcShape)
 					{
-						ArcShape arcShape = this.Selection.GetShape(i) as ArcShape;
+						ArcShape arcShape = this.Selection[i] as ArcShape;
 						arcShape.LineType = ((arcShape.LineType == DashStyle.Solid) ? DashStyle.Dash : DashStyle.Solid);
 					}
-					if (this.Selection.GetShape(i) is CircleShape)
+					if (this.Selection[i] is CircleShape)
 					{
-						CircleShape circleShape = this.Selection.GetShape(i) as CircleShape;
+						CircleShape circleShape = this.Selection[i] as CircleShape;
 						circleShape.LineType = ((circleShape.LineType == DashStyle.Solid) ? DashStyle.Dash : DashStyle.Solid);
 					}
-					if (this.Selection.GetShape(i) is PolygonLine)
+					if (this.Selection[i] is PolygonLine)
 					{
-						PolygonLine polygonLine = this.Selection.GetShape(i) as PolygonLine;
+						PolygonLine polygonLine = this.Selection[i] as PolygonLine;
 						polygonLine.LineType = ((polygonLine.LineType == DashStyle.Solid) ? DashStyle.Dash : DashStyle.Solid);
 					}
 				}
@@ -472,9 +472,9 @@ namespace DrawShape
 		}
 		public virtual void delSelectedJoint(Tuple<int, int, int> tu)
 		{
-			if (this.Selection.IsActive() && this.Selection.Count() > 0 && this.Selection.GetShape(0) is SteelShape)
+			if (this.Selection.IsActive && this.Selection.Count > 0 && this.Selection[0] is SteelShape)
 			{
-				(this.Selection.GetShape(0) as SteelShape).delSelectedJoint(tu);
+				(this.Selection[0] as SteelShape).delSelectedJoint(tu);
 				this.SelectedJoint = null;
 				base.Invalidate();
 			}
@@ -517,14 +517,14 @@ namespace DrawShape
 		}
 		public void Flip(int t)
 		{
-			if (this.Selection.Count() > 0)
+			if (this.Selection.Count > 0)
 			{
 				PointF pointF = default(PointF);
 				RectangleF rectangleF = default(RectangleF);
 				BoundsDrawContext boundsDrawContext = new BoundsDrawContext(false);
-				for (int i = this.Selection.Count() - 1; i >= 0; i--)
+				for (int i = this.Selection.Count - 1; i >= 0; i--)
 				{
-					IShape shape = this.Selection.GetShape(i).Clone();
+					IShape shape = this.Selection[i].Clone();
 					shape.Draw(boundsDrawContext, null, true, false);
 				}
 				rectangleF = boundsDrawContext.Bounds();
@@ -541,9 +541,9 @@ namespace DrawShape
 						matrix = new Matrix(1f, 0f, 0f, -1f, 0f, pointF.Y * 2f);
 					}
 				}
-				for (int j = 0; j < this.Selection.Count(); j++)
+				for (int j = 0; j < this.Selection.Count; j++)
 				{
-					this.Selection.GetShape(j).Transform(matrix);
+					this.Selection[j].Transform(matrix);
 				}
 			}
 			else
@@ -621,20 +621,20 @@ namespace DrawShape
 		}
 		private void tsmi_startplus_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive())
+			if (this.Selection.Count > 0 && this.Selection.IsActive)
 			{
 				int sign = (int)this.ActiveGrip.Sign;
-				SteelShape steelShape = (SteelShape)this.Selection.GetShape(0);
+				SteelShape steelShape = (SteelShape)this.Selection[0];
 				steelShape.ShowAngle(sign);
 				base.Invalidate();
 			}
 		}
 		private void tsmi_startdel_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive())
+			if (this.Selection.Count > 0 && this.Selection.IsActive)
 			{
 				int sign = (int)this.ActiveGrip.Sign;
-				SteelShape steelShape = (SteelShape)this.Selection.GetShape(0);
+				SteelShape steelShape = (SteelShape)this.Selection[0];
 				steelShape.ChangeAngleState(sign);
 				base.Invalidate();
 			}
@@ -659,64 +659,64 @@ namespace DrawShape
 		}
 		private void tsmi_duanbu_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive() && this.ActiveGrip != null)
+			if (this.Selection.Count > 0 && this.Selection.IsActive && this.ActiveGrip != null)
 			{
 				bool ls = 0 == (int)this.ActiveGrip.Sign;
-				(this.Selection.GetShape(0) as SteelShape).changeDuanBu(0, ls);
+				(this.Selection[0] as SteelShape).changeDuanBu(0, ls);
 				base.Invalidate();
 			}
 		}
 		private void tsmi_kjbj_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive() && this.ActiveGrip != null)
+			if (this.Selection.Count > 0 && this.Selection.IsActive && this.ActiveGrip != null)
 			{
 				bool ls = 0 == (int)this.ActiveGrip.Sign;
-				(this.Selection.GetShape(0) as SteelShape).changeDuanBu(3, ls);
+				(this.Selection[0] as SteelShape).changeDuanBu(3, ls);
 				base.Invalidate();
 			}
 		}
 		private void tsmi_cjbj_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive() && this.ActiveGrip != null)
+			if (this.Selection.Count > 0 && this.Selection.IsActive && this.ActiveGrip != null)
 			{
 				bool ls = 0 == (int)this.ActiveGrip.Sign;
-				(this.Selection.GetShape(0) as SteelShape).changeDuanBu(2, ls);
+				(this.Selection[0] as SteelShape).changeDuanBu(2, ls);
 				base.Invalidate();
 			}
 		}
 		private void tsmi_beijing_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive() && this.ActiveGrip != null)
+			if (this.Selection.Count > 0 && this.Selection.IsActive && this.ActiveGrip != null)
 			{
 				bool ls = 0 == (int)this.ActiveGrip.Sign;
-				(this.Selection.GetShape(0) as SteelShape).changeDuanBu(1, ls);
+				(this.Selection[0] as SteelShape).changeDuanBu(1, ls);
 				base.Invalidate();
 			}
 		}
 		private void tsmi_getartifice_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive() && this.ActiveGrip != null)
+			if (this.Selection.Count > 0 && this.Selection.IsActive && this.ActiveGrip != null)
 			{
 				bool ls = 0 == (int)this.ActiveGrip.Sign;
-				(this.Selection.GetShape(0) as SteelShape).changeDuanBu(4, ls);
+				(this.Selection[0] as SteelShape).changeDuanBu(4, ls);
 				base.Invalidate();
 			}
 		}
 		private void tsmi_bihe_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive() && this.ActiveGrip != null)
+			if (this.Selection.Count > 0 && this.Selection.IsActive && this.ActiveGrip != null)
 			{
 				bool ls = 0 == (int)this.ActiveGrip.Sign;
-				(this.Selection.GetShape(0) as SteelShape).ToggleLineStyle(ls);
+				(this.Selection[0] as SteelShape).ToggleLineStyle(ls);
 				base.Invalidate();
 			}
 		}
 		private void tsmi_delAdding_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive() && this.SelectedJoint != null)
+			if (this.Selection.Count > 0 && this.Selection.IsActive && this.SelectedJoint != null)
 			{
 				Tuple<int, int, int> tu = this.SelectedJoint.Sign as Tuple<int, int, int>;
-				(this.Selection.GetShape(0) as SteelShape).HideJT(tu);
+				(this.Selection[0] as SteelShape).HideJT(tu);
 				this.SelectedJoint = null;
 				this.HoverJoint = null;
 				base.Invalidate();
@@ -738,25 +738,25 @@ namespace DrawShape
 		}
 		private void tsmi_huansuan_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive() && this.EditedMark is TextMark && (this.EditedMark as TextMark).Mark is Tuple<int, int>)
+			if (this.Selection.Count > 0 && this.Selection.IsActive && this.EditedMark is TextMark && (this.EditedMark as TextMark).Mark is Tuple<int, int>)
 			{
 				Tuple<int, int> mark = (Tuple<int, int>)(this.EditedMark as TextMark).Mark;
-				if (!(this.Selection.GetShape(0) as DataTextShape).Text.huansuan)
+				if (!(this.Selection[0] as DataTextShape).Text.huansuan)
 				{
-					(this.Selection.GetShape(0) as DataTextShape).ChangeHS(true, mark);
+					(this.Selection[0] as DataTextShape).ChangeHS(true, mark);
 				}
 				else
 				{
-					(this.Selection.GetShape(0) as DataTextShape).ChangeHS(false, mark);
+					(this.Selection[0] as DataTextShape).ChangeHS(false, mark);
 				}
 				base.Invalidate();
 			}
 		}
 		private void cms_text_Opening(object sender, CancelEventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.GetShape(0) != null && this.Selection.GetShape(0) is DataTextShape)
+			if (this.Selection.Count > 0 && this.Selection[0] != null && this.Selection[0] is DataTextShape)
 			{
-				if (!(this.Selection.GetShape(0) as DataTextShape).Text.huansuan)
+				if (!(this.Selection[0] as DataTextShape).Text.huansuan)
 				{
 					this.cms_text.Items[0].Text = StringTable.GetString(7844);
 				}
@@ -768,126 +768,126 @@ namespace DrawShape
 		}
 		private void tsmi_atl_Click(object sender, EventArgs e)
 		{
-			if (this.SelectedShape != null && this.Selection.Count() == 1)
+			if (this.SelectedShape != null && this.Selection.Count == 1)
 			{
 				int num = (this.EditedMark as TextMark).Alignment;
 				num = (((num & 4) == 4) ? 6 : (((num & 8) == 8) ? 10 : 2));
-				if (this.SelectedShape != null && this.SelectedShape is SteelShape && this.Selection.Count() == 1)
+				if (this.SelectedShape != null && this.SelectedShape is SteelShape && this.Selection.Count == 1)
 				{
-					(this.Selection.GetShape(0) as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
+					(this.Selection[0] as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
 				}
-				if (this.SelectedShape != null && this.SelectedShape is LengthLable && this.Selection.Count() == 1)
+				if (this.SelectedShape != null && this.SelectedShape is LengthLable && this.Selection.Count == 1)
 				{
-					(this.Selection.GetShape(0) as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
+					(this.Selection[0] as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
 				}
-				this.SelectedShape = this.Selection.GetShape(0);
+				this.SelectedShape = this.Selection[0];
 				this.EditedMark = null;
 				base.Invalidate();
 			}
 		}
 		private void tsmi_atm_Click(object sender, EventArgs e)
 		{
-			if (this.SelectedShape != null && this.Selection.Count() == 1)
+			if (this.SelectedShape != null && this.Selection.Count == 1)
 			{
 				int num = (this.EditedMark as TextMark).Alignment;
 				num = (((num & 4) == 4) ? 5 : (((num & 8) == 8) ? 9 : 1));
 				if (this.SelectedShape is SteelShape)
 				{
-					(this.Selection.GetShape(0) as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
+					(this.Selection[0] as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
 				}
 				if (this.SelectedShape is LengthLable)
 				{
-					(this.Selection.GetShape(0) as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
+					(this.Selection[0] as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
 				}
-				this.SelectedShape = this.Selection.GetShape(0);
+				this.SelectedShape = this.Selection[0];
 				this.EditedMark = null;
 				base.Invalidate();
 			}
 		}
 		private void tsmi_amc_Click(object sender, EventArgs e)
 		{
-			if (this.SelectedShape != null && this.Selection.Count() == 1)
+			if (this.SelectedShape != null && this.Selection.Count == 1)
 			{
 				int num = (this.EditedMark as TextMark).Alignment;
 				num = (((num & 4) == 4) ? 4 : (((num & 8) == 8) ? 8 : 0));
 				if (this.SelectedShape is SteelShape)
 				{
-					(this.Selection.GetShape(0) as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
+					(this.Selection[0] as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
 				}
 				else
 				{
 					if (this.SelectedShape is LengthLable)
 					{
-						(this.Selection.GetShape(0) as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
+						(this.Selection[0] as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
 					}
 				}
-				this.SelectedShape = this.Selection.GetShape(0);
+				this.SelectedShape = this.Selection[0];
 				this.EditedMark = null;
 				base.Invalidate();
 			}
 		}
 		private void tsmi_abl_Click(object sender, EventArgs e)
 		{
-			if (this.SelectedShape != null && this.Selection.Count() == 1)
+			if (this.SelectedShape != null && this.Selection.Count == 1)
 			{
 				int num = (this.EditedMark as TextMark).Alignment;
 				num = (((num & 1) == 1) ? 1 : (((num & 2) == 2) ? 2 : 0));
 				if (this.SelectedShape is SteelShape)
 				{
-					(this.Selection.GetShape(0) as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
+					(this.Selection[0] as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
 				}
 				else
 				{
 					if (this.SelectedShape is LengthLable)
 					{
-						(this.Selection.GetShape(0) as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
+						(this.Selection[0] as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
 					}
 				}
-				this.SelectedShape = this.Selection.GetShape(0);
+				this.SelectedShape = this.Selection[0];
 				this.EditedMark = null;
 				base.Invalidate();
 			}
 		}
 		private void tsmi_amr_Click(object sender, EventArgs e)
 		{
-			if (this.SelectedShape != null && this.Selection.Count() == 1)
+			if (this.SelectedShape != null && this.Selection.Count == 1)
 			{
 				int num = (this.EditedMark as TextMark).Alignment;
 				num = (((num & 1) == 1) ? 5 : (((num & 2) == 2) ? 6 : 4));
 				if (this.SelectedShape is SteelShape)
 				{
-					(this.Selection.GetShape(0) as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
+					(this.Selection[0] as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
 				}
 				else
 				{
 					if (this.SelectedShape is LengthLable)
 					{
-						(this.Selection.GetShape(0) as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
+						(this.Selection[0] as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
 					}
 				}
-				this.SelectedShape = this.Selection.GetShape(0);
+				this.SelectedShape = this.Selection[0];
 				this.EditedMark = null;
 				base.Invalidate();
 			}
 		}
 		private void tsmi_abc_Click(object sender, EventArgs e)
 		{
-			if (this.SelectedShape != null && this.Selection.Count() == 1)
+			if (this.SelectedShape != null && this.Selection.Count == 1)
 			{
 				int num = (this.EditedMark as TextMark).Alignment;
 				num = (((num & 1) == 1) ? 9 : (((num & 2) == 2) ? 10 : 8));
 				if (this.SelectedShape is SteelShape)
 				{
-					(this.Selection.GetShape(0) as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
+					(this.Selection[0] as SteelShape).ChangeAlignment(this.EditedMark as TextMark, num);
 				}
 				else
 				{
 					if (this.SelectedShape is LengthLable)
 					{
-						(this.Selection.GetShape(0) as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
+						(this.Selection[0] as LengthLable).ChangeAlignment(this.EditedMark as TextMark, num);
 					}
 				}
-				this.SelectedShape = this.Selection.GetShape(0);
+				this.SelectedShape = this.Selection[0];
 				this.EditedMark = null;
 				base.Invalidate();
 			}
@@ -1120,9 +1120,9 @@ namespace DrawShape
 			{
 				SizeRectShape sizeRectShape = this.SelectedShape as SizeRectShape;
 				sizeRectShape.transformed.Clear();
-				for (int i = 0; i < this.Selection.Count(); i++)
+				for (int i = 0; i < this.Selection.Count; i++)
 				{
-					sizeRectShape.transformed.Add(this.Selection.GetShape(i));
+					sizeRectShape.transformed.Add(this.Selection[i]);
 				}
 			}
 		}
@@ -1190,8 +1190,7 @@ namespace DrawShape
 				return;
 			}
 			FStream fStream = FStream.OpenFile(path);
-			string text = StringTable.GetString(8498);
-			this.Drawing = SteelDrawing.ReadData(text, 0, 0, 190, 45, 1f);
+			this.Drawing = SteelDrawing.ReadData(fStream, 0, 0, 190, 45, 1f);
 		}
 		internal void HideTextEditor()
 		{
@@ -1229,7 +1228,7 @@ namespace DrawShape
 			try
 			{
 				this.Grips.Clear();
-				if (this.Selection.Count() == 0)
+				if (this.Selection.Count == 0)
 				{
 					return;
 				}
@@ -1243,12 +1242,12 @@ namespace DrawShape
 				}
 				else
 				{
-					if ((this.Selection.GetShape(0).Status | 2) < 2)
+					if ((this.Selection[0].Status | 2) < 2)
 					{
-						this.Selection.GetShape(0).GetGrip(this.Grips);
+						this.Selection[0].GetGrip(this.Grips);
 						foreach (Grip current2 in this.Grips)
 						{
-							current2.Shape = this.Selection.GetShape(0);
+							current2.Shape = this.Selection[0];
 						}
 						if (this.SelectedShape is SteelShape)
 						{
@@ -1279,10 +1278,10 @@ namespace DrawShape
 		}
 		private void tsmi_biheconfig_Click(object sender, EventArgs e)
 		{
-			if (this.Selection.Count() > 0 && this.Selection.IsActive() && this.ActiveGrip != null)
+			if (this.Selection.Count > 0 && this.Selection.IsActive && this.ActiveGrip != null)
 			{
 				bool ls = 0 == (int)this.ActiveGrip.Sign;
-				(this.Selection.GetShape(0) as SteelShape).ToggleDashMode(ls);
+				(this.Selection[0] as SteelShape).ToggleDashMode(ls);
 				base.Invalidate();
 			}
 		}

@@ -1626,7 +1626,7 @@ namespace DrawShape
             if (ss1 == "C" || ss1 == "R" || ss1 == "D")
             {
                 string[] str1 = null;
-                for (int i = 0; i < str.Length; i++)
+                for (int i = 1; i < str.Length; i++)
                 {
                     if (str[i].StartsWith("A"))
                     {
@@ -1993,7 +1993,7 @@ namespace DrawShape
         private string GetStr3()
         {
             string retval = "";
-            retval += "3";
+            retval += "3C";
             List<List<int>> lists = new List<List<int>>();
             List<List<int>> sLists = new List<List<int>>();
             List<string[]> chankuan = new List<string[]>();
@@ -2047,14 +2047,14 @@ namespace DrawShape
                             {
                                 string[] ggg1 = new string[5];
                                 ggg1[0] = ss.mVertexs[j].length.Text;
-                                ggg1[1] = ((int)(ss.mVertexs[j].length.Point.X + x1)).ToString() + "," +
+                                ggg1[1] = ((int)(ss.mVertexs[j].length.Point.X + x1)).ToString() + "+" +
                                           ((int)(ss.mVertexs[j].length.dPoint.X + x1)).ToString();
-                                ggg1[2] = ((int)(ss.mVertexs[j].length.Point.Y - y1)).ToString() + "," +
+                                ggg1[2] = ((int)(ss.mVertexs[j].length.Point.Y - y1)).ToString() + "+" +
                                           ((int)(ss.mVertexs[j].length.dPoint.Y - y1)).ToString();
                                 if (ss.mVertexs[j].length.Rotate)
                                     ggg1[3] = ss.mVertexs[j].length.Angle.ToString();
                                 else
-                                    ggg1[3] = "null";
+                                    ggg1[3] = "0";
                                 ggg1[4] = ss.mVertexs[j].length.Alignment.ToString();
                                 chankuan.Add(ggg1);
                             }
@@ -2135,7 +2135,7 @@ namespace DrawShape
                         }
                         else
                         {
-                            huansuans.Add("*");
+                            huansuans.Add("");
                         }
                         if (ss.mVertexs[j].JieTousCount > 0 && j < ss.mVertexs.Length - 1)
                         {
@@ -2158,7 +2158,7 @@ namespace DrawShape
                                         if (ss.mVertexs[j].length.Rotate)
                                             ggg1[3] = ss.mVertexs[j].JieTous[t].length.Angle.ToString();
                                         else
-                                            ggg1[3] = "null";
+                                            ggg1[3] = "0";
                                         ggg1[4] = ss.mVertexs[j].JieTous[t].length.Alignment.ToString();
                                         if (j != 0 || t != 0)
                                             chankuan.Add(ggg1);
@@ -2174,13 +2174,13 @@ namespace DrawShape
                                     {
                                         jingtous.Add(ss.mVertexs[j].JieTous[t].Type);
                                     }
-                                    huansuans.Add("*");
+                                    huansuans.Add("");
                                 }
                             }
                         }
                         if (ss.mVertexs[j].length.Mark == null)
                         {
-                            bianhaos.Add("*");
+                            bianhaos.Add("∠");
                         }
                         else
                         {
@@ -2258,17 +2258,17 @@ namespace DrawShape
             }
             if (lists.Count > 0)
             {
-                retval += "A";
+                retval += "/A";
                 foreach (List<int> list in lists)
                 {
-                    string line = string.Join<int>(",", list.ToArray());
-                    retval += line + "/";
+                    string line = string.Join<int>(" ", list.ToArray());
+                    retval += line + ",";
                 }
                 retval = retval.Substring(0, retval.Length - 1);
             }
             if (chankuan.Count > 0)
             {
-                retval += "2";
+                retval += "/2";
                 foreach (string[] str in chankuan)
                 {
                     string line = string.Join(" ", str.ToArray());
@@ -2278,7 +2278,7 @@ namespace DrawShape
             }
             if (jingtous.Count > 0)
             {
-                retval += "3";
+                retval += "/3";
                 foreach (string str in jingtous)
                 {
                     retval += str + ",";
@@ -2289,7 +2289,7 @@ namespace DrawShape
             {
                 if (!huansuans.All(c => c == "*"))
                 {
-                    retval += "4";
+                    retval += "/4";
                     foreach (string str in huansuans)
                     {
                         retval += str + ",";
@@ -2299,9 +2299,9 @@ namespace DrawShape
             }
             if (bianhaos.Count > 0 && bianhaos.Any(c => c != ""))
             {
-                if (!bianhaos.All(c => c == "*"))
+                if (!bianhaos.All(c => c == "∠"))
                 {
-                    retval += "B";
+                    retval += "/B";
                     foreach (string str in bianhaos)
                     {
                         retval += str + ",";
@@ -2311,17 +2311,17 @@ namespace DrawShape
             }
             if (sLists.Count > 0)
             {
-                retval += "W";
+                retval += "/W";
                 foreach (List<int> list in sLists)
                 {
-                    string line = string.Join<int>(",", list.ToArray());
-                    retval += line + "/";
+                    string line = string.Join<int>(" ", list.ToArray());
+                    retval += line + ",";
                 }
                 retval = retval.Substring(0, retval.Length - 1);
             }
             if (psss.Count > 0)
             {
-                retval += "2";
+                retval += "/" + StringTable.Get(3100);
                 foreach (string[] str in psss)
                 {
                     string line = string.Join(" ", str.ToArray());
@@ -2331,7 +2331,7 @@ namespace DrawShape
             }
             if (qqqqq.Count > 0)
             {
-                retval += "Q";
+                retval += "/Q";
                 foreach (string[] str in qqqqq)
                 {
                     string line = string.Join(" ", str.ToArray());
@@ -2341,7 +2341,7 @@ namespace DrawShape
             }
             if (dsasyte.Count > 0)
             {
-                retval += "F";
+                retval += "/F";
                 foreach (string[] str in dsasyte)
                 {
                     string line = string.Join(" ", str.ToArray());
@@ -2351,11 +2351,11 @@ namespace DrawShape
             }
             if (Formula != "")
             {
-                retval += "9" + Formula;
+                retval += "/" + StringTable.Get(3124) + Formula;
             }
             if (Shuoming != "")
             {
-                retval += "W" + Shuoming;
+                retval += "/9" + Shuoming;
             }
             return retval;
         }
@@ -3332,7 +3332,7 @@ namespace DrawShape
                             if (v.Bulge != 0 && j < ss.mVertexs.Length - 1)
                             {
                                 Grand.Vector2d p1 = new Grand.Vector2d(v.X - v0.X, v.Y - v0.Y).Normal();
-                                PointF vertices = ShapeGeometry.BulgeCenterPoint(v.X, v.Y,
+                                PointF vertices = ShapeGeometry.BulgeCenter(v.X, v.Y,
                                     ss.mVertexs[j + 1].X, ss.mVertexs[j + 1].Y, v.Bulge);
                                 PointF vertices1 = ShapeGeometry.BulgeOffsetPoint(v.X, v.Y,
                                     ss.mVertexs[j + 1].X, ss.mVertexs[j + 1].Y, v.Bulge);
@@ -3429,7 +3429,7 @@ namespace DrawShape
                             if (j < ss.mVertexs.Length - 1)
                             {
                                 Grand.Vector2d p11 = new Grand.Vector2d(ss.mVertexs[j + 1].X - v.X, ss.mVertexs[j + 1].Y - v.Y).Normal();
-                                PointF vertices = ShapeGeometry.BulgeCenterPoint(v0.X, v0.Y, v.X, v.Y, v0.Bulge);
+                                PointF vertices = ShapeGeometry.BulgeCenter(v0.X, v0.Y, v.X, v.Y, v0.Bulge);
                                 PointF vertices1 = ShapeGeometry.BulgeOffsetPoint(v0.X, v0.Y, v.X, v.Y, v0.Bulge);
                                 Grand.Vector2d p21 = new Grand.Vector2d(v.X - vertices.X, v.Y - vertices.Y).Normal();
                                 Grand.Vector2d p31 = new Grand.Vector2d(vertices1.X - v.X, vertices1.Y - v.Y).Normal();

@@ -1,7 +1,6 @@
 using BoundsMeasurement;
 using DrawingTools;
 using Grand;
-using Grand.BinaryExtend;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -119,7 +118,7 @@ namespace DrawShape
             if (mVertexs == null || mVertexs.Length < 2) return;
            if(mVertexs[mVertexs.Length-1].JieTous.Count>0)
             {
-                if (mVertexs[mVertexs.Length - 1].JieTous[0].LX!=1)
+                if (mVertexs[mVertexs.Length - 1].JieTous[0].Level!=1)
                 {
                     mVertexs[mVertexs.Length - 1].JieTous.RemoveAt(0);
                 }
@@ -319,7 +318,7 @@ namespace DrawShape
         {
             int isCount = o.JieTousCount;
 
-            if (index == 0 && isCount > 0 && o.JieTous[0].LX == 1)
+            if (index == 0 && isCount > 0 && o.JieTous[0].Level == 1)
                 isCount--;
 
             if (isCount == 0)
@@ -562,7 +561,7 @@ namespace DrawShape
                         color1 = Color.LightGray;
                     else
                         color1 = Color.Black;
-                    if (v.JieTous[j].LX == 1)
+                    if (v.JieTous[j].Level == 1)
                     {
                         var textPlace = new Tuple<int, int, int>(2, i, j);
 
@@ -574,8 +573,8 @@ namespace DrawShape
                         if (v.JieTous[j].Diameter > 0)
                             jint = v.JieTous[j].Diameter.ToString() + jint;
 
-                        if (v.JieTous[j].CD > 0)
-                            jint += v.JieTous[j].CD.ToString();
+                        if (v.JieTous[j].Interval > 0)
+                            jint += v.JieTous[j].Interval.ToString();
 
                         if (isDraw)
                             g.SetMark(new TextMark(jint.ToString(),
@@ -756,7 +755,7 @@ namespace DrawShape
                         nup.X = (int)(nup.X - pl.X * 4);
                         nup.Y = (int)(nup.Y - pl.Y * 4);
                     }
-                    var zx = ShapeGeometry.ArcCenter(ps.X, ps.Y, nup.X, nup.Y, preP.Bulge);
+                    var zx = ShapeGeometry.BulgeCenter(ps.X, ps.Y, nup.X, nup.Y, preP.Bulge);
                     var x = ps.X - zx.X;
                     var y = ps.Y - zx.Y;
                     var radius = (float)Math.Sqrt(x * x + y * y);
@@ -907,8 +906,8 @@ namespace DrawShape
                 if (index1 == "before")
                 {
                     Vertex nv = new Vertex((int)(g.Location.X + x), (int)(g.Location.Y + y), 0, null);
-                    ShapeGeometry.SnapToAxis(mVertexs[0].X, ref nv.X);
-                    ShapeGeometry.SnapToAxis(mVertexs[0].Y, ref nv.Y);
+                    ShapeGeometry.SnapIfClose(mVertexs[0].X, ref nv.X);
+                    ShapeGeometry.SnapIfClose(mVertexs[0].Y, ref nv.Y);
                     nv.AngState = 0;
 
                     double jd = Math.Atan2(y, x);
@@ -924,8 +923,8 @@ namespace DrawShape
                 else if (index1 == "after")
                 {
                     Vertex nv = new Vertex((int)(g.Location.X + x), (int)(g.Location.Y + y), 0, null);
-                    ShapeGeometry.SnapToAxis(mVertexs[mVertexs.Length - 1].X, ref nv.X);
-                    ShapeGeometry.SnapToAxis(mVertexs[mVertexs.Length - 1].Y, ref nv.Y);
+                    ShapeGeometry.SnapIfClose(mVertexs[mVertexs.Length - 1].X, ref nv.X);
+                    ShapeGeometry.SnapIfClose(mVertexs[mVertexs.Length - 1].Y, ref nv.Y);
                     nv.AngState = 0;
 
                     double jd = Math.Atan2(y, x);
@@ -987,7 +986,7 @@ namespace DrawShape
                                 {
                                     for (int j = 1; j < mVertexs[i].JieTous.Count; j++)
                                     {
-                                        if (mVertexs[i].JieTous[j].LX != 1
+                                        if (mVertexs[i].JieTous[j].Level != 1
                                             || mVertexs[i].JieTous[j].length.Text == null
                                             || mVertexs[i].JieTous[j].length.Text == "") continue;
                                         if (mVertexs[i].JieTous[j].length.Sign.Item2 == index.Item2)
@@ -1061,7 +1060,7 @@ namespace DrawShape
                                             string jt = td[1];
                                             if (Enum.IsDefined(typeof(JtType), jt))
                                             {
-                                                var jt1 = new JieTou(1, jt, true);
+                                                var jt1 = new ShapeSymbol(1, jt, true);
                                                 if (jt1.Type == "SL" || jt1.Type == "YJ" || jt1.Type == "HL" || jt1.Type == "SF" || jt1.Type == "XR")
                                                     jt1.IsDraw = false;
 
@@ -1081,7 +1080,7 @@ namespace DrawShape
                                                 string jt = td2[1];
                                                 if (Enum.IsDefined(typeof(JtType), jt))
                                                 {
-                                                    var jt1 = new JieTou(1, jt, true);
+                                                    var jt1 = new ShapeSymbol(1, jt, true);
                                                     if (jt1.Type == "SL" || jt1.Type == "YJ" || jt1.Type == "HL" || jt1.Type == "SF" || jt1.Type == "XR")
                                                         jt1.IsDraw = false;
                                                     if (mVertexs[i + 1].JieTous != null && mVertexs[i + 1].JieTous.Count > 0)
@@ -1103,7 +1102,7 @@ namespace DrawShape
                                             string jt = td[1];
                                             if (Enum.IsDefined(typeof(JtType), jt))
                                             {
-                                                var jt1 = new JieTou(1, jt, true);
+                                                var jt1 = new ShapeSymbol(1, jt, true);
                                                 if (jt1.Type == "SL" || jt1.Type == "YJ" || jt1.Type == "HL" || jt1.Type == "SF" || jt1.Type == "XR")
                                                     jt1.IsDraw = false;
 
@@ -1122,7 +1121,7 @@ namespace DrawShape
                                             string jt = td2[1];
                                             if (Enum.IsDefined(typeof(JtType), jt))
                                             {
-                                                var jt1 = new JieTou(1, jt, true);
+                                                var jt1 = new ShapeSymbol(1, jt, true);
                                                 if (jt1.Type == "SL" || jt1.Type == "YJ" || jt1.Type == "HL" || jt1.Type == "SF" || jt1.Type == "XR")
                                                     jt1.IsDraw = false;
                                                 if (mVertexs[i + 1].JieTous != null && mVertexs[i + 1].JieTous.Count > 0)
@@ -1158,9 +1157,9 @@ namespace DrawShape
                         {
                             for (int j = 0; j < mVertexs[i].JieTous.Count; j++)
                             {
-                                if (mVertexs[i].JieTous[j].LX != 1) continue;
+                                if (mVertexs[i].JieTous[j].Level != 1) continue;
                                 if (mVertexs[i].JieTous[j].length.Text == null || mVertexs[i].JieTous[j].length.Text == "" ||
-                                    (i == 0 && j == 0 && mVertexs[i].JieTous[j].LX == 1)
+                                    (i == 0 && j == 0 && mVertexs[i].JieTous[j].Level == 1)
                                     ) continue;
                                 if (mVertexs[i].JieTous[j].length.Sign.Item1 == (dai.Item1 & 0x7fff) && mVertexs[i].JieTous[j].length.Sign.Item2 == dai.Item2)
                                 {
@@ -1205,7 +1204,7 @@ namespace DrawShape
                 {
                     string xxx = textMark.Text;
 
-                    JieTou jt_ = new JieTou(xxx);
+                    ShapeSymbol jt_ = new ShapeSymbol(xxx);
                     jt_.length = mVertexs[mk.Item2].JieTous[mk.Item3].length;
                     mVertexs[mk.Item2].JieTous[mk.Item3] = jt_;
                 }
@@ -1224,7 +1223,7 @@ namespace DrawShape
                         if (mVertexs[i].length.Sign.Item1 == dai.Item1 && mVertexs[i].length.Sign.Item2 == dai.Item2)
                         {
                             if (mVertexs[0].JieTous.Count == 0)
-                                mVertexs[0].JieTous.Add(new JieTou());
+                                mVertexs[0].JieTous.Add(new ShapeSymbol());
                             TextLable Tl = mVertexs[i].length;
                             if (textMark.Text.IndexOf('+') != -1)
                             {
@@ -1246,7 +1245,7 @@ namespace DrawShape
                                 PointF p = new PointF(p1.X + left_X * jl / ls.Length / 2, p1.Y + left_Y * jl / ls.Length / 2);
                                 for (int j = 1; j < ls.Length; j++)
                                 {
-                                    JieTou jt1 = new JieTou(1, jt, true);
+                                    ShapeSymbol jt1 = new ShapeSymbol(1, jt, true);
                                     p = new PointF(p.X + left_X * jl / ls.Length, p.Y + left_Y * jl / ls.Length);
                                     var text1 = ShapeGeometry.FormatDimensionText(ls[j], "@0");
                                     TextLable text = new TextLable(text1, p, angle, Tl.Alignment, new Tuple<int, int>(1, 0), new PointF(0, 0), true);
@@ -1286,7 +1285,7 @@ namespace DrawShape
                 if (sign.Item3 != 0)
                     mVertexs[sign.Item2].JieTous.RemoveAt(sign.Item3);
                 else
-                    mVertexs[sign.Item2].JieTous[sign.Item3] = new JieTou();
+                    mVertexs[sign.Item2].JieTous[sign.Item3] = new ShapeSymbol();
             }
         }
 
@@ -1316,7 +1315,7 @@ namespace DrawShape
                 {
                     if (ShapeGeometry.IsNear(new Point(preP.X, preP.Y), p) && i == 1)
                     {
-                        JieTou jt13 = new JieTou(1, jtType, true);
+                        ShapeSymbol jt13 = new ShapeSymbol(1, jtType, true);
                         if (jt13.Type == "SL" || jt13.Type == "YJ" || jt13.Type == "HL" || jt13.Type == "SF" || jt13.Type == "XR")
                             jt13.IsDraw = false;
                         if (mVertexs[0].JieTous.Count > 0)
@@ -1327,7 +1326,7 @@ namespace DrawShape
                     }
                     if (ShapeGeometry.IsNear(new Point(nextP.X, nextP.Y), p) && i == mVertexs.Length - 1)
                     {
-                        JieTou jt13 = new JieTou(1, jtType, true);
+                        ShapeSymbol jt13 = new ShapeSymbol(1, jtType, true);
                         if (jt13.Type == "SL" || jt13.Type == "YJ" || jt13.Type == "HL" || jt13.Type == "SF" || jt13.Type == "XR")
                             jt13.IsDraw = false;
                         if (mVertexs[mVertexs.Length-1].JieTous.Count > 0)
@@ -1342,14 +1341,14 @@ namespace DrawShape
                         MessageBox.Show("钢筋需要放置在支座处，不能放置在中间!");
                         return;
                     }
-                    JieTou jt1 = new JieTou(1, jtType, true);
+                    ShapeSymbol jt1 = new ShapeSymbol(1, jtType, true);
                     TextLable tl = new TextLable("@" + i.ToString(), new PointF((nextP.X - preP.X) / 2, (nextP.Y - preP.Y) / 2), 0, 1, new Tuple<int, int>(1, mVertexs.Length), new PointF(0, 0), true);
                     jt1.length = tl;
                     if (mVertexs[i - 1].JieTous.Count > 0)
                         mVertexs[i - 1].JieTous.Add(jt1);
                     else
                     {
-                        mVertexs[i - 1].JieTous.Add(new JieTou() { LX = 0 });
+                        mVertexs[i - 1].JieTous.Add(new ShapeSymbol() { Level = 0 });
                         mVertexs[i - 1].JieTous.Add(jt1);
                     }
                     return;
@@ -1651,7 +1650,7 @@ namespace DrawShape
             }
             else
             {
-                var p = ShapeGeometry.ArcCenter(mVertexs[0].X, mVertexs[0].Y, mVertexs[1].X, mVertexs[1].Y, mVertexs[0].Bulge);
+                var p = ShapeGeometry.BulgeCenter(mVertexs[0].X, mVertexs[0].Y, mVertexs[1].X, mVertexs[1].Y, mVertexs[0].Bulge);
                 float x = mVertexs[0].X - p.X, y = mVertexs[0].Y - p.Y;
                 if (mVertexs[0].Bulge < 0)
                 {
@@ -1670,7 +1669,7 @@ namespace DrawShape
             }
             else
             {
-                var p = ShapeGeometry.ArcCenter(mVertexs[mVertexs.Length - 2].X, mVertexs[mVertexs.Length - 2].Y, mVertexs[mVertexs.Length - 1].X, mVertexs[mVertexs.Length - 1].Y, mVertexs[mVertexs.Length - 2].Bulge);
+                var p = ShapeGeometry.BulgeCenter(mVertexs[mVertexs.Length - 2].X, mVertexs[mVertexs.Length - 2].Y, mVertexs[mVertexs.Length - 1].X, mVertexs[mVertexs.Length - 1].Y, mVertexs[mVertexs.Length - 2].Bulge);
                 float x = mVertexs[mVertexs.Length - 1].X - p.X, y = mVertexs[mVertexs.Length - 1].Y - p.Y;
                 if (mVertexs[mVertexs.Length - 2].Bulge > 0)
                 {
@@ -1682,7 +1681,7 @@ namespace DrawShape
             }
         }
 
-        public void GetJoint(List<JieTou> JieTous)
+        public void GetJoint(List<ShapeSymbol> JieTous)
         {
             JieTous.Clear();
             if (mVertexs.Length < 2) return;
@@ -1693,13 +1692,13 @@ namespace DrawShape
                 if (nextV.JieTous == null) continue;
                 for (int j = 0; j < nextV.JieTous.Count; j++)
                 {
-                    if (nextV.JieTous[j].LX == 1)
+                    if (nextV.JieTous[j].Level == 1)
                         JieTous.Add(nextV.JieTous[j]);
                 }
             }
             if (mVertexs[mVertexs.Length - 1].JieTous.Count > 0)
             {
-                if (mVertexs[mVertexs.Length - 1].JieTous[0].LX == 1 && mVertexs[mVertexs.Length - 1].JieTous[0].Type!="SL")
+                if (mVertexs[mVertexs.Length - 1].JieTous[0].Level == 1 && mVertexs[mVertexs.Length - 1].JieTous[0].Type!="SL")
                 {
                     JieTous.Add(mVertexs[mVertexs.Length - 1].JieTous[0]);
                 }
@@ -1727,13 +1726,13 @@ namespace DrawShape
                     }
 
                     int JieTous = p.JieTousCount;
-                    if (i == 0 && JieTous > 0 && p.JieTous[0].LX == 1)
+                    if (i == 0 && JieTous > 0 && p.JieTous[0].Level == 1)
                     {
                         JieTous--;
                         p.JieTous[0].Point = new PointF(p.X, p.Y);
                         p.JieTous[0].Angle = angle1;
                     }
-                    if (i == mVertexs.Length - 2 && c.JieTous.Count > 0 && c.JieTous[0].LX == 1)
+                    if (i == mVertexs.Length - 2 && c.JieTous.Count > 0 && c.JieTous[0].Level == 1)
                     {
                         c.JieTous[0].Point = new PointF(c.X, c.Y);
                         c.JieTous[0].Angle = angle1;
@@ -1873,7 +1872,7 @@ namespace DrawShape
                 }
                 else
                 {
-                    PointF zx = ShapeGeometry.ArcCenter(p.X, p.Y, c.X, c.Y, p.Bulge);
+                    PointF zx = ShapeGeometry.BulgeCenter(p.X, p.Y, c.X, c.Y, p.Bulge);
 
                     float x = p.X - zx.X;
                     float y = p.Y - zx.Y;
@@ -1900,7 +1899,7 @@ namespace DrawShape
                     }
                     // 获取交点的个数
                     int JieTous = p.JieTousCount;
-                    if (i == 0 && JieTous > 0 && p.JieTous[0].LX == 1)
+                    if (i == 0 && JieTous > 0 && p.JieTous[0].Level == 1)
                         JieTous--;
 
                     // 获取当前文字
@@ -1930,7 +1929,7 @@ namespace DrawShape
                         p.length.Point = tMidP;
                         p.length.Sign = sign;
 
-                        if (i == 0 && p.JieTous.Count > 0 && p.JieTous[0].LX == 1)
+                        if (i == 0 && p.JieTous.Count > 0 && p.JieTous[0].Level == 1)
                         {
                             p.JieTous[0].Point = new PointF(p.X, p.Y);
                             p.JieTous[0].Angle = p.Bulge * -2;
@@ -2063,7 +2062,7 @@ namespace DrawShape
             }
             if (mVertexs[mVertexs.Length - 1].JieTous.Count > 0)
             {
-                if (mVertexs[mVertexs.Length - 1].JieTous[0].LX == 1)
+                if (mVertexs[mVertexs.Length - 1].JieTous[0].Level == 1)
                 {
                     mVertexs[mVertexs.Length - 1].JieTous[0].Point = new PointF(mVertexs[mVertexs.Length - 1].X, mVertexs[mVertexs.Length - 1].Y);
                     if (mVertexs[mVertexs.Length - 2].Bulge != 0)
@@ -2225,11 +2224,11 @@ namespace DrawShape
                 stream.WriteInt32(vertex.JieTous.Count);
                 for (int ii = 0; ii < vertex.JieTous.Count; ii++)
                 {
-                    JieTou jt = vertex.JieTous[ii];
+                    ShapeSymbol jt = vertex.JieTous[ii];
                     stream.WriteText(jt.Type, Encoding.UTF8);
-                    stream.WriteInt32(jt.LX);
+                    stream.WriteInt32(jt.Level);
                     stream.WriteInt32(jt.Diameter);
-                    stream.WriteInt32(jt.CD);
+                    stream.WriteInt32(jt.Interval);
                     stream.WriteBool(jt.IsDraw);
                     stream.WriteText(jt.length.Text, Encoding.UTF8);
                     stream.WriteInt32((int)jt.length.Point.X);
@@ -2375,10 +2374,10 @@ namespace DrawShape
                     }
                     vertex.length.Color = Color.Black;
                     int jtcount = stream.ReadInt32();
-                    List<JieTou> jts = new List<JieTou>();
+                    List<ShapeSymbol> jts = new List<ShapeSymbol>();
                     for (int ii = 0; ii < jtcount; ii++)
                     {
-                        JieTou jt = new JieTou();
+                        ShapeSymbol jt = new ShapeSymbol();
                         if (version > 7)
                             jt.Type = stream.ReadText(Encoding.UTF8);
                         else
@@ -2391,10 +2390,10 @@ namespace DrawShape
                             else
                                 jt.Type = ShapeGeometry.ReadString(stream);
                         }
-                        jt.LX = stream.ReadInt32();
+                        jt.Level = stream.ReadInt32();
                         jt.Diameter = stream.ReadInt32();
                         if (version > 3)
-                            jt.CD = stream.ReadInt32();
+                            jt.Interval = stream.ReadInt32();
                         jt.IsDraw = stream.ReadBool();
                         if (version == 3 || version == 4)
                             jt.Angle = (int)stream.ReadFloat();

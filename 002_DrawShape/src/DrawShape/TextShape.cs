@@ -231,19 +231,19 @@ namespace DrawShape
 			{
 				if (e.Button == MouseButtons.Left)
 				{
-					if (Canvas.vmQGOD63LZ != null)
+					if (Canvas.SelectedShape != null)
 					{
-						TextShape shape = (TextShape)Canvas.vmQGOD63LZ;
-						Canvas.EnvG8YEsjm.Shapes.Add(shape);
+						TextShape shape = (TextShape)Canvas.SelectedShape;
+						Canvas.Drawing.Shapes.Add(shape);
 						PointF p = DrawingTools.ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, e.Location);
 						TextLable textLable = new TextLable("请输入文字", p, 0, 9, new Tuple<int, int>(0, 0), default(PointF), true, false, null);
-						Canvas.vmQGOD63LZ = new TextShape(textLable);
+						Canvas.SelectedShape = new TextShape(textLable);
 					}
 					Canvas.Invalidate();
 				}
 				if (e.Button == MouseButtons.Right)
 				{
-					Canvas.IUVGsL09xS(null);
+					Canvas.SetActiveTool(null);
 				}
 			}
 
@@ -251,14 +251,14 @@ namespace DrawShape
 			{
 				
 				PointF p = DrawingTools.ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, e.Location);
-				if (Canvas.vmQGOD63LZ == null)
+				if (Canvas.SelectedShape == null)
 				{
 					TextLable textLable = new TextLable("请输入文字", p, 0, 9, new Tuple<int, int>(0, 0), default(PointF), true, false, null);
-					Canvas.vmQGOD63LZ = new TextShape(textLable) { FontSize = 9 };
+					Canvas.SelectedShape = new TextShape(textLable) { FontSize = 9 };
 				}
 				else
 				{
-					TextShape shape = (TextShape)Canvas.vmQGOD63LZ;
+					TextShape shape = (TextShape)Canvas.SelectedShape;
 					TextLable textLable = shape.Text;
 					textLable.Point = p;
 					shape.Text = textLable;

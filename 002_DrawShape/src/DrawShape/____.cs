@@ -23,6 +23,10 @@ namespace DrawShape
 		PointF Pbb;
 		int ss = 1;
 		public int Tag;
+		/// <summary>Steps of placing a dimension line (ShapeControl.StateCode).</summary>
+		public static class EditStep { public const byte None = 0, SetStart = 1, SetEnd = 2, SetHeight = 3; }
+		/// <summary>Mark kind of the dimension text (first item of its sign).</summary>
+		public enum MarkType { Length = 9 }
         int fontSize = 9;
         public int FontSize
         {

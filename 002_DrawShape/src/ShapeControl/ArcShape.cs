@@ -203,7 +203,7 @@ namespace DrawShape
         private GraphicsPath GetBulgePath(DrawContext a)
         {
             GraphicsPath path = new GraphicsPath();
-            PointF c = ShapeGeometry.ArcCenter(StartPoint.X, StartPoint.Y, EndPoint.X, EndPoint.Y, Bulge);
+            PointF c = ShapeGeometry.BulgeCenter(StartPoint.X, StartPoint.Y, EndPoint.X, EndPoint.Y, Bulge);
             float dx = StartPoint.X - c.X;
             float dy = StartPoint.Y - c.Y;
             float r = (float)Math.Sqrt(dx * dx + dy * dy);
@@ -354,7 +354,7 @@ namespace DrawShape
                         ArcShape temp = (ArcShape)(Canvas.SelectedShape);
                         if (!ShapeGeometry.IsNear(temp.StartPoint, temp.EndPoint))
                         {
-                            Canvas.Setup.Shapes.Add(Canvas.SelectedShape);
+                            Canvas.Drawing.Shapes.Add(Canvas.SelectedShape);
                         }
 
                         Canvas.SetActiveTool(null);

@@ -23,7 +23,7 @@ namespace DrawShape
             InitializeComponent();
             ctrl = m;
             if (m != null)
-                Formula = m.Setup.Formula;
+                Formula = m.Drawing.Formula;
         }
 
         public FormInput(Form ParentForm, ShapeControl m)
@@ -32,7 +32,7 @@ namespace DrawShape
             StartPosition = FormStartPosition.Manual;
             Location = ParentForm.Location;
             ctrl = m;
-            Formula = m.Setup.Formula;
+            Formula = m.Drawing.Formula;
             m_owner = ParentForm;
         }
 
@@ -48,8 +48,8 @@ namespace DrawShape
         private void tsBtnOKClick(object a, EventArgs b)
         {
             Formula = txbFormula.Text;
-            if (!Formula.Equals(ctrl.Setup.Formula)) 
-                ctrl.Setup.Formula = Formula;
+            if (!Formula.Equals(ctrl.Drawing.Formula)) 
+                ctrl.Drawing.Formula = Formula;
 
             Close();
         }

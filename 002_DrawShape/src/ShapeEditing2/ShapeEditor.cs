@@ -107,7 +107,7 @@ namespace ShapeEditing2
         {
             if (a.Button == MouseButtons.Left)
             {
-                if (Canvas.Document == null) return;
+                if (Canvas.Drawing == null) return;
 
                 //选择矩形框取消选中对象
                 if (Canvas.SelectedShape is SelectRectShape)
@@ -141,26 +141,26 @@ namespace ShapeEditing2
                             Canvas.SelectedShape = null;
                         }
                     }
-                    Canvas.Selection.Clear();
-                    Canvas.Selection.SetSingleMode(true);
+                    Canvas.Selection.ClearAll();
+                    Canvas.Selection.SetActive(true);
                     using (MaskDrawContext g = new MaskDrawContext(Canvas.m_Matrix, new Rectangle(a.X - 6, a.Y - 6, 12, 12)))
                     {
-                        for (int i = Canvas.Document.Shapes.Count - 1; i >= 0; i--)
+                        for (int i = Canvas.Drawing.Shapes.Count - 1; i >= 0; i--)
                         {
-                            Canvas.Document.Shapes[i].Draw(g, null, true, true);
+                            Canvas.Drawing.Shapes[i].Draw(g, null, true, true);
                             if (g.ConsumeHit())
                             {
-                                Canvas.Selection.Add(Canvas.Document.Shapes[i]);
+                                Canvas.Selection.AddShape(Canvas.Drawing.Shapes[i]);
                                 Canvas.EditedMark = g.Mark;
-                                Canvas.Selection.ItemAt(0).Status |= Status.Marked;
-                                Canvas.SelectedShape = Canvas.Document.Shapes[i];
-                                Canvas.UpdateGrips(false);
+                                Canvas.Selection[0].Status |= Status.Marked;
+                                Canvas.SelectedShape = Canvas.Drawing.Shapes[i];
+                                Canvas.RefreshGrips(false);
                                 break;
                             }
                             g.SetMark(null);
                         }
                     }
-                    if (Canvas.Selection.GetCount() == 0)
+                    if (Canvas.Selection.Count == 0)
                     {
                         Canvas.SelectedShape = new SelectRectShape(ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, a.Location));
                     }
@@ -182,7 +182,7 @@ namespace ShapeEditing2
                         if (Canvas.SelectedShape is SteelShape) 
                         {
                             (Canvas.SelectedShape as SteelShape).changeArc(ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, a.Location));
-                            Canvas.UpdateGrips(true);
+                            Canvas.RefreshGrips(true);
                         }
                         Canvas.HasPendingChange = false;
                     }
@@ -195,7 +195,7 @@ namespace ShapeEditing2
                         if (Canvas.SelectedShape is PolygonLine) 
                         {
                             (Canvas.SelectedShape as PolygonLine).changeArc(ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, a.Location));
-                            Canvas.UpdateGrips(true);
+                            Canvas.RefreshGrips(true);
                         }
                         Canvas.HasPendingChange = false;
                     }
@@ -214,12 +214,12 @@ namespace ShapeEditing2
                     d.StartPoint = c;
                     d.EndPoint = c;
                     d.Length.huansuan = true;
-                    Canvas.Document.Shapes.Add(d);
+                    Canvas.Drawing.Shapes.Add(d);
                     Canvas.SelectedShape = d;
-                    Canvas.Selection.Clear();
-                    Canvas.Selection.SetSingleMode(false);
-                    Canvas.Selection.Add(Canvas.Document.Shapes[Canvas.Document.Shapes.Count - 1]);
-                    Canvas.UpdateGrips(true);
+                    Canvas.Selection.ClearAll();
+                    Canvas.Selection.SetActive(false);
+                    Canvas.Selection.AddShape(Canvas.Drawing.Shapes[Canvas.Drawing.Shapes.Count - 1]);
+                    Canvas.RefreshGrips(true);
 
                     Canvas.StateCode = LengthLable.EditStep.SetEnd;
                 }
@@ -236,14 +236,14 @@ namespace ShapeEditing2
                             }
                         c0.HitEndPoint(c);
                         c0.Length.Text = ((int)ShapeGeometry.DistanceF(c0.StartPoint, c0.EndPoint)).ToString();
-                        Canvas.UpdateGrips(true);
+                        Canvas.RefreshGrips(true);
 
                         Canvas.StateCode = LengthLable.EditStep.SetHeight;
                     }
                     else
                     {
                         Canvas.StateCode = LengthLable.EditStep.None;
-                        Canvas.Document.Shapes.Remove(Canvas.SelectedShape);
+                        Canvas.Drawing.Shapes.Remove(Canvas.SelectedShape);
                     }
                 }
                 else if (Canvas.StateCode == LengthLable.EditStep.SetHeight)
@@ -265,9 +265,9 @@ namespace ShapeEditing2
                 {
                     //删除元素
                     Canvas.StateCode = LengthLable.EditStep.None;
-                    Canvas.Document.Shapes.Remove(Canvas.SelectedShape);
+                    Canvas.Drawing.Shapes.Remove(Canvas.SelectedShape);
                     Canvas.SelectedShape = null;
-                    Canvas.Selection.Clear();
+                    Canvas.Selection.ClearAll();
                     Canvas.Invalidate();
                 }
 
@@ -358,26 +358,26 @@ namespace ShapeEditing2
                     Point d = ShapeGeometry.ToScreenPoint(Canvas.m_Matrix, c.MinPoint);
                     Point e = ShapeGeometry.ToScreenPoint(Canvas.m_Matrix, c.MaxPoint);
                     var rect = Rectangle.FromLTRB(d.X, d.Y, e.X, e.Y);
-                    Canvas.Selection.SetSingleMode(false);
+                    Canvas.Selection.SetActive(false);
                     if (rect.Width > 1 && rect.Height > 1)
                     {
                         using (MaskDrawContext g = new MaskDrawContext(Canvas.m_Matrix, rect))
                         {
-                            for (int i = Canvas.Document.Shapes.Count - 1; i >= 0; i--)
+                            for (int i = Canvas.Drawing.Shapes.Count - 1; i >= 0; i--)
                             {
-                                Canvas.Document.Shapes[i].Draw(g, null, true, true);
+                                Canvas.Drawing.Shapes[i].Draw(g, null, true, true);
                                 if (g.ConsumeHit())
                                 {
-                                    Canvas.Selection.Add(Canvas.Document.Shapes[i]);
+                                    Canvas.Selection.AddShape(Canvas.Drawing.Shapes[i]);
                                 }
                                 g.SetMark(null);
                             }
                         }
                     }
-                    if (Canvas.Selection.GetCount() > 0)
+                    if (Canvas.Selection.Count > 0)
                     {
                         Canvas.SelectedShape = new SizeRectShape(Canvas.Selection);
-                        Canvas.UpdateGrips(false);
+                        Canvas.RefreshGrips(false);
                     }
 
                     Canvas.Invalidate();
@@ -392,15 +392,15 @@ namespace ShapeEditing2
                         {
                             PointF x = ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, a.Location);
                             if (!(Canvas.SelectedShape is SizeRectShape))
-                                Canvas.ActiveGrip.Shape = Canvas.Selection.ItemAt(0);
+                                Canvas.ActiveGrip.Shape = Canvas.Selection[0];
                             bool moved = Canvas.ActiveGrip.MoveTo(x, true);
                             if (Canvas.ActiveGrip.Sign is string || moved)
                             {
                                 Canvas.ActiveGrip = null;
                             }
                             if (!(Canvas.SelectedShape is SizeRectShape))
-                                Canvas.SelectedShape = Canvas.Selection.ItemAt(0);
-                            Canvas.UpdateGrips(true);
+                                Canvas.SelectedShape = Canvas.Selection[0];
+                            Canvas.RefreshGrips(true);
                             return;
                         }
                     }
@@ -412,7 +412,7 @@ namespace ShapeEditing2
                         float r = Canvas.m_Matrix.Elements[0];
                         rect.MoveShapes(c.X / r, c.Y / r);
                         rect.Status = RectStatus.Normal;
-                        Canvas.UpdateGrips(true);
+                        Canvas.RefreshGrips(true);
                     }
 
                     if (Canvas.SelectedShape != null && Canvas.SelectedShape is SteelShape)
@@ -440,7 +440,7 @@ namespace ShapeEditing2
                                         {
                                             firstTextTag = null;
                                             Canvas.EditMode = 0;
-                                            Canvas.Selection.Clear();
+                                            Canvas.Selection.ClearAll();
                                             Canvas.Invalidate();
                                         }
                                         else
@@ -500,17 +500,17 @@ namespace ShapeEditing2
                         }
                     }
 
-                    if (Canvas.Selection.IsSingleMode() && Canvas.SelectedJoint == null && Canvas.ActiveGrip == null) //拖动选中的图元
+                    if (Canvas.Selection.IsActive && Canvas.SelectedJoint == null && Canvas.ActiveGrip == null) //拖动选中的图元
                     {
-                        if (Canvas.Selection.GetCount() > 0)
+                        if (Canvas.Selection.Count > 0)
                         {
-                            IShape d = Canvas.Selection.ItemAt(0);
+                            IShape d = Canvas.Selection[0];
                             PointF c = new Point(a.X - mouseDownPoint.X, a.Y - mouseDownPoint.Y);
                             float r = Canvas.m_Matrix.Elements[0];
                             if (Math.Abs(c.X) > 2 || Math.Abs(c.Y) > 2)
                             {
                                 d.Drag(c.X / r, c.Y / r, Canvas.EditedMark);
-                                Canvas.UpdateGrips(true);
+                                Canvas.RefreshGrips(true);
                             }
                         }
                     }
@@ -556,17 +556,17 @@ namespace ShapeEditing2
                         Canvas.Grips.Clear();
                         if (Math.Abs(d.X) > 2 || Math.Abs(d.Y) > 2)
                         {
-                            rect.MoveShapes(d.X / r, d.Y / r, ShapeGeometry.ResizeOption);
+                            rect.MoveShapes(d.X / r, d.Y / r, ShapeGeometry.Dpi);
                             Canvas.Invalidate();
                         }
                         return;
                     }
                 }
-                if (Canvas.Selection.IsSingleMode())
+                if (Canvas.Selection.IsActive)
                 {
-                    if (Canvas.Selection.GetCount() > 0) //移动图元区域
+                    if (Canvas.Selection.Count > 0) //移动图元区域
                     {
-                        Canvas.SelectedShape = Canvas.Selection.ItemAt(0).Clone();
+                        Canvas.SelectedShape = Canvas.Selection[0].Clone();
                         PointF d = new Point(a.X - mouseDownPoint.X, (a.Y - mouseDownPoint.Y));
                         float r = Canvas.m_Matrix.Elements[0];
                         if (Math.Abs(d.X) > 2 || Math.Abs(d.Y) > 2) //防止过于灵敏
@@ -599,7 +599,7 @@ namespace ShapeEditing2
                 b = (e != Canvas.HoverGrip);
                 Canvas.HoverGrip = e;
 
-                Canvas.UpdateGrips(false);
+                Canvas.RefreshGrips(false);
 
 
                 foreach (ShapeSymbol i in Canvas.Joints)
@@ -656,16 +656,16 @@ namespace ShapeEditing2
             using (MaskDrawContext g = new MaskDrawContext(Canvas.m_Matrix, new Rectangle(a.X - 4, a.Y - 4, 8, 8)))
             {
                 Canvas.EditedMark = null;
-                for (int i = Canvas.Document.Shapes.Count - 1; i >= 0; i--)
+                for (int i = Canvas.Drawing.Shapes.Count - 1; i >= 0; i--)
                 {
-                    Canvas.Document.Shapes[i].Draw(g, null, true, true);
+                    Canvas.Drawing.Shapes[i].Draw(g, null, true, true);
                     if (g.ConsumeHit())
                     {
-                        Canvas.Selection.Add(Canvas.Document.Shapes[i]);
+                        Canvas.Selection.AddShape(Canvas.Drawing.Shapes[i]);
                         Canvas.EditedMark = g.Mark;
-                        Canvas.Selection.ItemAt(0).Status |= Status.Marked;
-                        Canvas.SelectedShape = Canvas.Document.Shapes[i];
-                        Canvas.UpdateGrips(false);
+                        Canvas.Selection[0].Status |= Status.Marked;
+                        Canvas.SelectedShape = Canvas.Drawing.Shapes[i];
+                        Canvas.RefreshGrips(false);
                         break;
                     }
                     g.SetMark(null);
@@ -676,17 +676,17 @@ namespace ShapeEditing2
 
             k = (TextMark)Canvas.EditedMark;
 
-            Canvas.EditTextBox.TextAlign = HorizontalAlignment.Center;
-            Canvas.EditTextBox.Visible = true;
-            Canvas.EditTextBox.Tag = null;
-            Canvas.EditTextBox.Text = k.Text;
-            Canvas.EditTextBox.Tag = k;
-            Canvas.EditTextBox.SelectAll();
+            Canvas.TextEditor.TextAlign = HorizontalAlignment.Center;
+            Canvas.TextEditor.Visible = true;
+            Canvas.TextEditor.Tag = null;
+            Canvas.TextEditor.Text = k.Text;
+            Canvas.TextEditor.Tag = k;
+            Canvas.TextEditor.SelectAll();
 
             if (Canvas.EditedMark is TextMark)
                 (Canvas.EditedMark as TextMark).SetEdit(true);
 
-            ShapeGeometry.FitTextBox(Canvas.EditTextBox,
+            ShapeGeometry.FitTextBox(Canvas.TextEditor,
                 k, Canvas.m_Matrix, false,
                 FontStyle.Regular);
             Canvas.Invalidate();
@@ -698,7 +698,7 @@ namespace ShapeEditing2
         /// <param name="a"></param>
         public virtual void HandleKeyDown(PreviewKeyDownEventArgs a)
         {
-            if (Canvas.Selection.GetCount() > 0 && Canvas.Selection.IsSingleMode())
+            if (Canvas.Selection.Count > 0 && Canvas.Selection.IsActive)
             {
                 if (a.KeyValue == 37) //左
                 {
@@ -706,7 +706,7 @@ namespace ShapeEditing2
                     {
                         var g = Canvas.ActiveGrip;
                         Canvas.SelectedShape.MoveGrip(Canvas.ActiveGrip, -1, 0);
-                        Canvas.UpdateGrips(true);
+                        Canvas.RefreshGrips(true);
                         if (g.Sign is int)
                         {
                             int s = (int)g.Sign;
@@ -728,7 +728,7 @@ namespace ShapeEditing2
                     {
                         var g = Canvas.ActiveGrip;
                         Canvas.SelectedShape.MoveGrip(Canvas.ActiveGrip, 0, -1);
-                        Canvas.UpdateGrips(true);
+                        Canvas.RefreshGrips(true);
 
                         if (g.Sign is int)
                         {
@@ -752,7 +752,7 @@ namespace ShapeEditing2
                     {
                         var g = Canvas.ActiveGrip;
                         Canvas.SelectedShape.MoveGrip(Canvas.ActiveGrip, 1, 0);
-                        Canvas.UpdateGrips(true);
+                        Canvas.RefreshGrips(true);
                         if (g.Sign is int)
                         {
                             int s = (int)g.Sign;
@@ -774,7 +774,7 @@ namespace ShapeEditing2
                     {
                         var g = Canvas.ActiveGrip;
                         Canvas.SelectedShape.MoveGrip(Canvas.ActiveGrip, 0, 1);
-                        Canvas.UpdateGrips(true);
+                        Canvas.RefreshGrips(true);
                         if (g.Sign is int)
                         {
                             int s = (int)g.Sign;
@@ -802,21 +802,21 @@ namespace ShapeEditing2
                         {
                             (Canvas.SelectedShape as SteelShape).delSelectedGrip((int)Canvas.ActiveGrip.Sign);
                             Canvas.ActiveGrip = null;
-                            Canvas.UpdateGrips(true);
+                            Canvas.RefreshGrips(true);
                         }
                     }
                     else if (Canvas.SelectedShape != null)
                     {
-                        for (int i = 0; i < Canvas.Document.Shapes.Count; i++)
-                            if (Canvas.SelectedShape.Equals(Canvas.Document.Shapes[i]))
+                        for (int i = 0; i < Canvas.Drawing.Shapes.Count; i++)
+                            if (Canvas.SelectedShape.Equals(Canvas.Drawing.Shapes[i]))
                             {
-                                Canvas.Document.Shapes.RemoveAt(i);
+                                Canvas.Drawing.Shapes.RemoveAt(i);
                                 break;
                             }
                         Canvas.SetActiveTool(null);
                     }
                 }
-                Canvas.UpdateGrips(true);
+                Canvas.RefreshGrips(true);
             }
         }
         #endregion

@@ -79,7 +79,7 @@ namespace DrawShape
                 else if (lastVertex.Bulge != 0)
                 {
                     //绘制圆弧
-                    PointF cpoint = ShapeGeometry.GetArcCenter(lastVertex.X, lastVertex.Y, rera_v.X, rera_v.Y, lastVertex.Bulge);
+                    PointF cpoint = ShapeGeometry.BulgeCenter(lastVertex.X, lastVertex.Y, rera_v.X, rera_v.Y, lastVertex.Bulge);
                     float rx = lastVertex.X - cpoint.X;
                     float ry = lastVertex.Y - cpoint.Y;
                     float radius = (float)Math.Sqrt(rx * rx + ry * ry);
@@ -365,7 +365,7 @@ namespace DrawShape
                             //删除最后一个包含cp的点
                             points.RemoveAt(points.Count - 1);
                             line.mVertexs = points.ToArray();
-                            Canvas.dwgfile.Shapes.Add(Canvas.SelectedShape);
+                            Canvas.Drawing.Shapes.Add(Canvas.SelectedShape);
                         }
                     }
                     Canvas.SetActiveTool(null);

@@ -10,26 +10,26 @@ namespace DrawShape {
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void HandleMouseDown(MouseEventArgs e) {
                 if (MouseButtons.Left == e.Button) {
-                    if (Canvas.drawShape == null) {
+                    if (Canvas.SelectedShape == null) {
                         PointF p = ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, e.Location);
-                        Canvas.drawShape = new CircleShape(p, 0);
-                        var tp = Canvas.drawShape as CircleShape;
+                        Canvas.SelectedShape = new CircleShape(p, 0);
+                        var tp = Canvas.SelectedShape as CircleShape;
                         tp.LineWidth = 1;
                     }
                     else {
-                        CircleShape tp = (CircleShape)Canvas.drawShape;
+                        CircleShape tp = (CircleShape)Canvas.SelectedShape;
                         if (tp.Width > 3)
-                            Canvas.el.Shapes.Add(Canvas.drawShape);
-                        Canvas.SetState(null);
+                            Canvas.Drawing.Shapes.Add(Canvas.SelectedShape);
+                        Canvas.SetActiveTool(null);
                     }
                 }
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void HandleMouseMove(MouseEventArgs e) {
-                if (Canvas.drawShape != null) {
+                if (Canvas.SelectedShape != null) {
                     PointF p = ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, e.Location);
-                    CircleShape tp = (CircleShape)Canvas.drawShape;
+                    CircleShape tp = (CircleShape)Canvas.SelectedShape;
                     tp.Width = (int)ShapeGeometry.DistanceInt(tp.Point, new Point((int)p.X, (int)p.Y));
                     tp.Height = (int)ShapeGeometry.DistanceInt(tp.Point, new Point((int)p.X, (int)p.Y));
                     Canvas.Invalidate();

@@ -247,7 +247,7 @@ namespace DrawShape {
             int fontsize = 9;
             if (p.Length > 3)
                 fontsize = int.Parse(p[3]);
-            TextLable t = new TextLable(p[0], new PointF(float.Parse(p[1]), float.Parse(p[2])), 0, fontsize, new Tuple<int,int>(0,0));
+            TextLable t = new TextLable(p[0], new PointF(float.Parse(p[1]), float.Parse(p[2])), 0, fontsize, new Tuple<int,int>(0,0), PointF.Empty, true);
             this.Text = t;
             return true;
         }

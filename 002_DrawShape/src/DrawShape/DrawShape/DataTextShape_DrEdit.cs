@@ -12,19 +12,19 @@ namespace DrawShape {
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void HandleMouseDown(MouseEventArgs e) {
                 if (MouseButtons.Left == e.Button) {
-                    if (Canvas.drawShape != null) {
-                        var tp = (DataTextShape)Canvas.drawShape;
-                        Canvas.el.Shapes.Add(tp);
+                    if (Canvas.SelectedShape != null) {
+                        var tp = (DataTextShape)Canvas.SelectedShape;
+                        Canvas.Drawing.Shapes.Add(tp);
                         //获取点击位置
                         PointF p = ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, e.Location);
                         TextLable t;
-                        t = new TextLable(CommonSetup.p7, p, 0, 9, new Tuple<int, int>(3, 0));
-                        Canvas.drawShape = new DataTextShape(t);
+                        t = new TextLable(CommonSetup.p7, p, 0, 9, new Tuple<int, int>(3, 0), PointF.Empty, true);
+                        Canvas.SelectedShape = new DataTextShape(t);
                         Canvas.Invalidate();
                     }
                 }
                 if (MouseButtons.Right == e.Button) {
-                    Canvas.SetState(null);
+                    Canvas.SetActiveTool(null);
                 }
             }
 
@@ -33,14 +33,14 @@ namespace DrawShape {
 
                 //获取点击位置
                 PointF p = ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, e.Location);
-                if (Canvas.drawShape == null) {
+                if (Canvas.SelectedShape == null) {
                     if (CommonSetup.p7.Length < 2 || CommonSetup.p7.Length > 5)
                         CommonSetup.p7 = "R1";
-                    TextLable t = new TextLable(CommonSetup.p7, p, 0, 9, new Tuple<int, int>(3, 0));
-                    Canvas.drawShape = new DataTextShape(t) { FontSize = 9 };
+                    TextLable t = new TextLable(CommonSetup.p7, p, 0, 9, new Tuple<int, int>(3, 0), PointF.Empty, true);
+                    Canvas.SelectedShape = new DataTextShape(t) { FontSize = 9 };
                 }
                 else {
-                    var tp = (DataTextShape)Canvas.drawShape;
+                    var tp = (DataTextShape)Canvas.SelectedShape;
                     TextLable t = tp.Text;
                     t.Point = p;
                     tp.Text = t;

@@ -21,10 +21,10 @@ namespace DrawShape
         {
             transformed = new List<IShape>();
             source = es;
-            MoveShapes(0, 0, DrawingTools.ShapeGeometry.DpiX);
-            for (int i = es.Count() - 1; i >= 0; i--)
+            MoveShapes(0, 0, DrawingTools.ShapeGeometry.Dpi);
+            for (int i = es.Count - 1; i >= 0; i--)
             {
-                es.ShapeAt(i).Status |= 2;
+                es[i].Status |= 2;
             }
         }
 
@@ -136,9 +136,9 @@ namespace DrawShape
         {
             Matrix matrix = new Matrix();
             matrix.Translate(x, y);
-            for (int i = source.Count() - 1; i >= 0; i--)
+            for (int i = source.Count - 1; i >= 0; i--)
             {
-                source.ShapeAt(i).Transform(matrix);
+                source[i].Transform(matrix);
             }
         }
 
@@ -163,11 +163,11 @@ namespace DrawShape
             BoundsMeasurement.BoundsDrawContext g1 = new BoundsMeasurement.BoundsDrawContext(false);		// 计算图素的实际范围用
             transformed.Clear();
 
-            for (int i = source.Count() - 1; i >= 0; i--)
+            for (int i = source.Count - 1; i >= 0; i--)
             {
-                source.ShapeAt(i).Transform(m);
-                transformed.Add(source.ShapeAt(i).Clone());
-                source.ShapeAt(i).Draw(g1, null, true, true);  // 计算图素的实际范围
+                source[i].Transform(m);
+                transformed.Add(source[i].Clone());
+                source[i].Draw(g1, null, true, true);  // 计算图素的实际范围
             }
             AdjustRegion(g1.Bounds());		// 调整集合大小
         }
@@ -176,9 +176,9 @@ namespace DrawShape
         {
             BoundsMeasurement.BoundsDrawContext g1 = new BoundsMeasurement.BoundsDrawContext(false);		// 计算图素的实际范围用
             transformed.Clear();
-            for (int i = source.Count() - 1; i >= 0; i--)
+            for (int i = source.Count - 1; i >= 0; i--)
             {
-                IShape s = source.ShapeAt(i).Clone();
+                IShape s = source[i].Clone();
                 s.Transform(m);
                 transformed.Add(s);
                 s.Draw(g1, null, true, true);
