@@ -681,6 +681,7 @@ namespace ShapeEditing2
             Canvas.TextEditor.Tag = null;
             Canvas.TextEditor.Text = k.Text;
             Canvas.TextEditor.Tag = k;
+            Canvas.TextEditor.Focus();
             Canvas.TextEditor.SelectAll();
 
             if (Canvas.EditedMark is TextMark)
