@@ -505,6 +505,7 @@ namespace ShapeEditing2
                         if (Canvas.Selection.Count > 0)
                         {
                             IShape d = Canvas.Selection[0];
+                            Canvas.SelectedShape = d;
                             PointF c = new Point(a.X - mouseDownPoint.X, a.Y - mouseDownPoint.Y);
                             float r = Canvas.m_Matrix.Elements[0];
                             if (Math.Abs(c.X) > 2 || Math.Abs(c.Y) > 2)
