@@ -176,5 +176,166 @@ namespace Tests.DrawShape
                 Assert.Equal(x + 10 * c.m_Matrix.Elements[0], c.m_Matrix.OffsetX, 0);
             }
         }
+
+        /// <summary>A point on the glyphs of a vertex's length label, dx, dy from its anchor.</summary>
+        static PointF Label(Vertex v, float dx, float dy) { return new PointF(v.length.Point.X + v.length.dPoint.X + dx, v.length.Point.Y + v.length.dPoint.Y + dy); }
+
+        [Fact]
+        public void DoubleClickedLabel_TakesTheTypedLength_EnterGoesToTheNext()
+        {
+            using (FormJT form = Ui.Open(Ui.Bar()))
+            {
+                ShapeControl c = form.shapeControl1;
+                PointF label = Label(Ui.Steel(c).mVertexs[1], 0, -5);
+                Ui.Click(c, label);
+                Ui.Mouse(c, "DoubleClick", label);
+                Assert.True(c.TextEditor.Visible);
+                Assert.Equal("5000", c.TextEditor.Text);
+                c.TextEditor.Text = "5800";
+                Assert.Equal(new[] { "300", "5800", "300" }, c.Drawing.GetCD());
+                c.TextBoxKeyDown(c.TextEditor, new PreviewKeyDownEventArgs(Keys.Return));
+                Assert.Equal("300", c.TextEditor.Text);
+                Assert.Same(Ui.Steel(c).mVertexs[2].length.Sign, ((TextMark)c.TextEditor.Tag).Mark);
+            }
+        }
+
+        [Fact]
+        public void AddJoint_PutsThePickedTypeWhereTheBarIsClicked()
+        {
+            using (FormJT form = Ui.Open(Ui.Bar()))
+            {
+                ShapeControl c = form.shapeControl1;
+                SteelShape bar = Ui.Steel(c);
+                Ui.Get<ToolStripComboBox>(form, "toolStripComboBoxJtType").SelectedIndex = (int)JtType.SL;
+                Ui.Press(form, "toolStripButtonMoveLeft");
+                Ui.Click(c, new PointF(70, bar.mVertexs[1].Y));
+                ShapeSymbol joint = bar.mVertexs[1].JieTous.Single(j => j.Level == 1);
+                Assert.Equal("SL", joint.Type);
+                Assert.Equal(new[] { "", "", "SL", "", "" }, c.Drawing.GetJT());
+            }
+        }
+
+        [Fact]
+        public void AddJoint_RefusesABarTypeInTheMiddleOfTheBar()
+        {
+            SteelShape bar = Ui.Bar().Shapes.GetSteels()[0];
+            List<string> shown = Ui.Dismissing(() => bar.AddJt(new PointF(70, bar.mVertexs[1].Y), "钢筋"));
+            Assert.Equal(new[] { "钢筋需要放置在支座处，不能放置在中间!" }, shown);
+            Assert.DoesNotContain(bar.mVertexs.SelectMany(v => v.JieTous), j => j.Level == 1);
+        }
+
+        [Fact]
+        public void ArcButton_BendsTheClickedSegment_MenusSetHooksAndAngles()
+        {
+            using (FormJT form = Ui.Open(Ui.Bar()))
+            {
+                ShapeControl c = form.shapeControl1;
+                SteelShape bar = Ui.Steel(c);
+                Ui.Press(form, "toolStripButtonCustomRoll");
+                Ui.Click(c, new PointF(70, bar.mVertexs[1].Y));
+                Assert.Equal(25, bar.mVertexs[1].Bulge);
+
+                c.ActiveGrip = c.Grips.First(g => g.Sign is int && (int)g.Sign == 0);
+                Ui.Press(c, "tsmi_kjbj");
+                Assert.Equal(3, bar.mStartType);
+                Ui.Press(c, "tsmi_duanbu");
+                Assert.Equal(-3, bar.mStartType);
+
+                c.ActiveGrip = c.Grips.First(g => g.Sign is int && (int)g.Sign == 2);
+                Ui.Press(c, "tsmi_startplus");
+                Assert.Equal(1, bar.mVertexs[2].AngState);
+            }
+        }
+
+        [Fact]
+        public void DimensionButton_MeasuresBetweenTwoClicks()
+        {
+            using (FormJT form = Ui.Open(Ui.Bar()))
+            {
+                ShapeControl c = form.shapeControl1;
+                Ui.Press(form, "toolStripButtonDelete");
+                Ui.Click(c, new PointF(40, 70));
+                Ui.Click(c, new PointF(100, 70));
+                Ui.Click(c, new PointF(70, 80));
+                LengthLable dim = c.Drawing.Shapes.OfType<LengthLable>().Single();
+                Assert.Equal("60", dim.Length.Text);
+                Assert.Equal(10, dim.Height);
+                Assert.Equal(LengthLable.EditStep.None, c.StateCode);
+            }
+        }
+
+        [Fact]
+        public void MarkLength_PairsTwoLabels_CancelMarkUnpairs()
+        {
+            using (FormJT form = Ui.Open(Ui.Bar()))
+            {
+                ShapeControl c = form.shapeControl1;
+                SteelShape bar = Ui.Steel(c);
+                bar.mVertexs[2].length.Text = "310";
+                Ui.Press(form, "toolStripButtonMoveDK");
+                Ui.Click(c, Label(bar.mVertexs[0], -5, 0));
+                Ui.Click(c, Label(bar.mVertexs[2], 5, 0));
+                Assert.Equal(bar.mVertexs[0].length.Sign, bar.mVertexs[2].length.Mark);
+                Assert.Equal("300", bar.mVertexs[2].length.Text);
+                Ui.Press(form, "toolStripButtonMoveDKmenu");
+                Assert.Null(bar.mVertexs[2].length.Mark);
+            }
+        }
+
+        [Fact]
+        public void FormatButtons_ChangeTheSelectedBar()
+        {
+            using (FormJT form = Ui.Open(Ui.Bar()))
+            {
+                ShapeControl c = form.shapeControl1;
+                SteelShape bar = Ui.Steel(c);
+                int font = bar.FontSize;
+                Ui.Click(c, new PointF(90, bar.mVertexs[1].Y));
+                Ui.Press(form, "toolStripButtonMoveDown");
+                Ui.Press(form, "toolStripButtonMirrorX");
+                Ui.Press(form, "toolStripButtonMirrorY");
+                Assert.Equal(font + 1, bar.FontSize);
+                Assert.Equal(1, bar.LineWidth);
+                Assert.Equal(System.Drawing.Drawing2D.DashStyle.Dash, bar.LineType);
+                bar.mVertexs[0].X -= 10;
+                Ui.Press(form, "toolStripButtonZoomOut");
+                Assert.Equal(-10, bar.mVertexs[1].X - bar.mVertexs[0].X);
+            }
+        }
+
+        [Fact]
+        public void RotateByAngle_TurnsTheBars_AndRefusesABadAngle()
+        {
+            using (FormJT form = Ui.Open(Ui.Bar()))
+            {
+                ShapeControl c = form.shapeControl1;
+                SteelShape bar = Ui.Steel(c);
+                ToolStripTextBox angle = Ui.Get<ToolStripTextBox>(form, "toolStripTextBox2");
+                angle.Text = "";
+                Assert.Equal(new[] { "请输入旋转角度!" }, Ui.Dismissing(() => Ui.Press(form, "toolStripButtonRotateByAngle")));
+                angle.Text = "400";
+                Assert.Equal(new[] { "请输入正确的角度" }, Ui.Dismissing(() => Ui.Press(form, "toolStripButtonRotateByAngle")));
+                int width = bar.mVertexs[2].X - bar.mVertexs[1].X;
+                angle.Text = "90";
+                Ui.Press(form, "toolStripButtonRotateByAngle");
+                Assert.Equal(bar.mVertexs[1].X, bar.mVertexs[2].X);
+                Assert.Equal(width, Math.Abs(bar.mVertexs[2].Y - bar.mVertexs[1].Y));
+                Ui.Press(form, "toolStripButtonClear");
+                Assert.Empty(c.Drawing.Shapes);
+            }
+        }
+
+        [Fact]
+        public void LoadFile_ReadsTheSavedSketch()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, SteelDrawing.WriteData(Ui.Bar()));
+            using (FormJT form = Ui.Open(null))
+            {
+                form.shapeControl1.LoadFile(path);
+                Assert.Equal(new[] { "300", "5000", "300" }, form.shapeControl1.Drawing.GetCD());
+            }
+            File.Delete(path);
+        }
     }
 }
