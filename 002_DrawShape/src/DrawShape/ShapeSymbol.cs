@@ -36,9 +36,9 @@ namespace DrawShape
             Regex regex = new Regex("\\d");
             if (regex.IsMatch(type))
             {
-                String d = Regex.Match(type, "(\\d+)\\s*-").Value;
+                String d = Regex.Match(type, "(\\d+)\\s*-").Groups[1].Value;
                 String t = Regex.Match(type, "[^\\d-]+").Value;
-                String l = Regex.Match(type, "=\\s*(\\d+)").Value;
+                String l = Regex.Match(type, "=\\s*(\\d+)").Groups[1].Value;
                 if (d != "") { Diameter = Int32.Parse(d); }
                 if (l != "") { Interval = Int32.Parse(l); }
                 Type = t;

@@ -1616,7 +1616,7 @@ namespace DrawShape
             string ss1 = text.Substring(1, 1);
             string[] str = text.Split('/');
 
-            if (text.Contains("F"))
+            if (text.Contains("F") && !text.Contains("/F"))
             {
                 string[] sstr = text.Split('F');
                 List<string> list = sstr[0].Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries).ToList();
@@ -2174,7 +2174,7 @@ namespace DrawShape
                                     {
                                         jingtous.Add(ss.mVertexs[j].JieTous[t].Type);
                                     }
-                                    huansuans.Add("");
+                                    if (j != 0 || t != 0) huansuans.Add("");
                                 }
                             }
                         }

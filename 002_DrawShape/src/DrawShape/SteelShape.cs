@@ -2450,9 +2450,9 @@ namespace DrawShape
                 cd = s.Substring(0, s.IndexOf(":") + 1);
                 s = s.Substring(s.IndexOf(":") + 1);
             }
-            string s1 = s;
+            string s1 = s.Replace("-", "");
             if (s.IndexOf("°") != -1)
-                s1 = s.Replace("°", "");
+                s1 = s1.Replace("°", "");
             if (s1 == "90")
             {
                 a = 3;

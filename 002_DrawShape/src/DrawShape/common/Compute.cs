@@ -871,7 +871,7 @@ namespace DrawShape.common
             int old_len = Dgv.Round(DgvGJ.GetWeightTableData(b + "", "直径" + a3[0] + "") * b, 1);
             if (old_len < 10)
                 old_len = (int)Dgv.TextToNum(Dgv.Eval(a3[0] + "*" + b, -1), 0);
-            old_len += (int)(b * Dgv.GetKoujian((float)Math.Abs(Dgv.TextToNum(a3[1], 0))));
+            old_len += (int)(b * Dgv.GetKoujian((float)Math.Abs(Dgv.TextToNum(a3.Length > 1 ? a3[1] : "", 0))));
             return old_len;
         }
         #endregion
