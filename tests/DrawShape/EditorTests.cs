@@ -337,5 +337,23 @@ namespace Tests.DrawShape
             }
             File.Delete(path);
         }
+
+        [Fact]
+        public void EndCross_DraggedAddsASegment()
+        {
+            using (FormJT form = Ui.Open(Ui.Bar()))
+            {
+                ShapeControl c = form.shapeControl1;
+                Ui.Press(form, "toolStripButtonLine");
+                SteelShape bar = Ui.Steel(c);
+                Ui.Click(c, new PointF(90, 31));
+                Grip cross = c.Grips.Single(g => "short".Equals(g.Sign));
+                Ui.Mouse(c, "Move", cross.Location, MouseButtons.None);
+                Ui.Mouse(c, "Down", cross.Location);
+                Ui.Mouse(c, "Up", new PointF(cross.Location.X, cross.Location.Y + 20));
+                Assert.Equal(3, bar.mVertexs.Length);
+                Assert.Equal(new[] { "长度", "30" }, c.Drawing.GetCD());
+            }
+        }
     }
 }

@@ -903,7 +903,7 @@ namespace DrawShape
             else if (g.Sign is string)
             {
                 string index1 = (string)g.Sign;
-                if (index1 == "before")
+                if (index1.StartsWith("long"))
                 {
                     Vertex nv = new Vertex((int)(g.Location.X + x), (int)(g.Location.Y + y), 0, null);
                     ShapeGeometry.SnapIfClose(mVertexs[0].X, ref nv.X);
@@ -920,7 +920,7 @@ namespace DrawShape
                     nv.length = new TextLable("30", new PointF(0, 0), 0, textAlignment, new Tuple<int, int>(1, 0), new PointF(0, 0), true, true, null);
                     Insert(0, nv);
                 }
-                else if (index1 == "after")
+                else if (index1.StartsWith("short"))
                 {
                     Vertex nv = new Vertex((int)(g.Location.X + x), (int)(g.Location.Y + y), 0, null);
                     ShapeGeometry.SnapIfClose(mVertexs[mVertexs.Length - 1].X, ref nv.X);
