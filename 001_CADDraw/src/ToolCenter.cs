@@ -20,11 +20,11 @@ namespace CADDraw.Control {
             }
 
             var opts = new PromptIntegerOptions("\n输入字高") {
-                DefaultValue = YZj4ID2ClN
+                DefaultValue = option_changjian
             };
             var rrs = Tools.WorkingEditor.GetInteger(opts);
             if ((rrs.Status == PromptStatus.OK) && rrs.Value > 99 && rrs.Value < 251) {
-                YZj4ID2ClN = rrs.Value;
+                option_changjian = rrs.Value;
             }
             else {
                 return;
@@ -87,14 +87,14 @@ namespace CADDraw.Control {
                             }
                             else if (dt.Layer == "线路里程标注") {
                                 dts.Add(dt);
-                                if (dt.Height < YZj4ID2ClN + 50) {
-                                    dt.Height = YZj4ID2ClN + 50;
+                                if (dt.Height < option_changjian + 50) {
+                                    dt.Height = option_changjian + 50;
                                 }
                             }
                             else if (dt.Layer == "桥梁参考点") {
                                 dts.Add(dt);
-                                if (dt.Height < YZj4ID2ClN) {
-                                    dt.Height = Math.Max(YZj4ID2ClN + 50, 250);
+                                if (dt.Height < option_changjian) {
+                                    dt.Height = Math.Max(option_changjian + 50, 250);
                                     dt.Position = new Point3d(dt.Position.X + 30, dt.Position.Y, 0);
                                 }
                                 isMyL = true;
@@ -135,7 +135,7 @@ namespace CADDraw.Control {
                             foreach (SelectedObject o in pr.Value) {
                                 var ent = tr.GetObject(o.ObjectId, OpenMode.ForWrite);
                                 if (ent is DBText dt) {
-                                    if (dt.Height <= YZj4ID2ClN + 10) {
+                                    if (dt.Height <= option_changjian + 10) {
                                         //匹配
                                         if (dt.Layer == "概要车牌底图") {
                                             if (dt.TextString == "/") {
@@ -184,29 +184,29 @@ namespace CADDraw.Control {
                             }
 
                             zhudwg.PJ.Sort((i1, i2) => i2.Position.Y.CompareTo(i1.Position.Y) >= 0 ? 1 : -1);
-                            Point3d jspt = new Point3d(dts[i].Position.X + 30, (dts[i].Position.Y - YZj4ID2ClN - 50), 0);
+                            Point3d jspt = new Point3d(dts[i].Position.X + 30, (dts[i].Position.Y - option_changjian - 50), 0);
                             for (int k = 0; k < zhudwg.PJ.Count; k++) {
                                 var y = zhudwg.PJ[k].Position.Y;
-                                zhudwg.PJ[k].Position = new Point3d(jspt.X, jspt.Y - (YZj4ID2ClN + 20) * k, 0);
+                                zhudwg.PJ[k].Position = new Point3d(jspt.X, jspt.Y - (option_changjian + 20) * k, 0);
                                 var spHeight = zhudwg.PJ[k].Height * (isMyL ? 3 : 2);
-                                zhudwg.PJ[k].Height = YZj4ID2ClN;
+                                zhudwg.PJ[k].Height = option_changjian;
                                 if (k < zhudwg.PJ.Count - 1) {
                                     if (y - zhudwg.PJ[k + 1].Position.Y > spHeight) {
                                         break;
                                     }
                                 }
                             }
-                            double jt1 = jspt.X + YZj4ID2ClN * 0.52 * 6 + (isMyL ? 350 : 250);
-                            double jt2 = dts[i].Position.Y - 50 - YZj4ID2ClN / 2;
+                            double jt1 = jspt.X + option_changjian * 0.52 * 6 + (isMyL ? 350 : 250);
+                            double jt2 = dts[i].Position.Y - 50 - option_changjian / 2;
                             if (zhudwg.ZhuJin.Count > 0 && zhudwg.CD.Count == zhudwg.ZhuJin.Count) {
                                 zhudwg.ZhuJin.Sort((p1, p2) => p2.StartPoint.Y.CompareTo(p1.StartPoint.Y));
                                 zhudwg.CD.Sort((c1, c2) => c2.Position.Y.CompareTo(c1.Position.Y));
                                 for (int j = 0; j < zhudwg.CD.Count; j++) {
                                     var y = zhudwg.CD[j].Position.Y;
-                                    zhudwg.CD[j].Position = new Point3d(jt1, jspt.Y - (YZj4ID2ClN + 20) * j, 0);
+                                    zhudwg.CD[j].Position = new Point3d(jt1, jspt.Y - (option_changjian + 20) * j, 0);
                                     var spHeight = zhudwg.CD[j].Height * (isMyL ? 3 : 2);
-                                    zhudwg.CD[j].Height = YZj4ID2ClN;
-                                    Point3d pt = new Point3d(jt1 - (isMyL ? 300 : 200), jt2 - (YZj4ID2ClN + 20) * j, 0);
+                                    zhudwg.CD[j].Height = option_changjian;
+                                    Point3d pt = new Point3d(jt1 - (isMyL ? 300 : 200), jt2 - (option_changjian + 20) * j, 0);
                                     zhudwg.ZhuJin[j].TransformBy(Matrix3d.Displacement(pt - zhudwg.ZhuJin[j].GetPoint3dAt(0)));
                                     if (j < zhudwg.CD.Count - 1) {
                                         if (y - zhudwg.CD[j + 1].Position.Y > spHeight) {

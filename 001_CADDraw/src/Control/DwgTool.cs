@@ -184,13 +184,13 @@ namespace CADDraw.Control
                         //排序
                         if (option_join == 0)
                         {
-                            lists[0].Sort((a, b) => b.Position.Y.CompareTo(a.Position.Y));
-                            lists[1].Sort((a, b) => b.Position.X.CompareTo(a.Position.X));
+                            lists[0].Sort((a, b) => b.StartPoint.Y.CompareTo(a.StartPoint.Y));
+                            lists[1].Sort((a, b) => b.StartPoint.X.CompareTo(a.StartPoint.X));
                         }
                         else if (option_join == 1)
                         {
-                            lists[0].Sort((a, b) => a.Position.X.CompareTo(b.Position.X));
-                            lists[1].Sort((a, b) => a.Position.Y.CompareTo(b.Position.Y));
+                            lists[0].Sort((a, b) => a.StartPoint.X.CompareTo(b.StartPoint.X));
+                            lists[1].Sort((a, b) => a.StartPoint.Y.CompareTo(b.StartPoint.Y));
                         }
 
                         for (int k = 0; k < 2; k++)
@@ -199,16 +199,16 @@ namespace CADDraw.Control
 
                             for (int i = 0; i < lists[k].Count; i++)
                             {
-                                if (lists[k][i].IsJoined) continue;
+                                if (lists[k][i].Used) continue;
 
                                 Text_Join t1 = lists[k][i];
                                 for (int j = i + 1; j < lists[k].Count; j++)
                                 {
-                                    if (lists[k][j].IsJoined) continue;
+                                    if (lists[k][j].Used) continue;
                                     if (Find(t1, lists[k][j], option_join, k == 0, space_value))
                                     {
                                         t1.Text.TextString = t1.Text.TextString + str + lists[k][j].Text.TextString;
-                                        lists[k][j].IsJoined = true;
+                                        lists[k][j].Used = true;
                                         lists[k][j].Text.Erase(true);
                                         break;
                                     }
@@ -228,7 +228,7 @@ namespace CADDraw.Control
 
         private bool Find(Text_Join t1, Text_Join t2, int op, bool H, double space)
         {
-            if (Math.Abs(t1.angle - t2.angle) >= 0.1)
+            if (Math.Abs(t1.Angle - t2.Angle) >= 0.1)
                 return false;
 
             #region 横竖
@@ -239,9 +239,9 @@ namespace CADDraw.Control
                 //横
                 if (H)
                 {
-                    if (Math.Abs(t2.fourPoint.X - t1.minPoint.X) < space)
+                    if (Math.Abs(t2.EndPoint.X - t1.StartPoint.X) < space)
                     {
-                        double g = t1.minPoint.Y - t2.fourPoint.Y;
+                        double g = t1.StartPoint.Y - t2.EndPoint.Y;
                         if (g > 0 && g < t1.Height * 1.5)
                         {
                             return true;
@@ -250,9 +250,9 @@ namespace CADDraw.Control
                 }
                 else
                 {
-                    if (Math.Abs(t2.fourPoint.Y - t1.minPoint.Y) < space)
+                    if (Math.Abs(t2.EndPoint.Y - t1.StartPoint.Y) < space)
                     {
-                        double g = t1.minPoint.X - t2.fourPoint.X;
+                        double g = t1.StartPoint.X - t2.EndPoint.X;
                         if (g > 0 && g < t1.Height * 1.5)
                         {
                             return true;
@@ -264,19 +264,19 @@ namespace CADDraw.Control
             #endregion
             else if (op == 1)
             {
-                double Height = Math.Max(t1.LifSizey, t2.LifSizey);
-                Vector2d v = t1.centerPoint - t2.centerPoint;
+                double Height = Math.Max(t1.Width, t2.Width);
+                Vector2d v = t1.InsertPoint - t2.InsertPoint;
                 if (v.Length < Height)
                 {
-                    Vector2d unitVector = Tools.GetUnitVector(Tools.GetAngleVector(t1.angle));
-                    Vector2d vector2d = -Tools.GetPerpendicular(unitVector);
+                    Vector2d unitVector = Tools.ToVector2d(Tools.GetAngleVector(t1.Angle));
+                    Vector2d vector2d = -Tools.RotateLeft90(unitVector);
 
                     Point2d[] PointF = new Point2d[4];
-                    PointF[0] = t1.centerPoint - unitVector * Height / 2;
+                    PointF[0] = t1.InsertPoint - unitVector * Height / 2;
                     PointF[1] = PointF[0] + unitVector * (Height);
                     PointF[2] = PointF[1] + vector2d * (t1.Height * 2.4);
                     PointF[3] = PointF[0] + vector2d * (t1.Height * 2.4);
-                    if (Tools.PointInPolygon(t2.centerPoint, null, PointF) > 0)
+                    if (Tools.PointInPolygon(t2.InsertPoint, null, PointF) > 0)
                     {
                         return true;
                     }

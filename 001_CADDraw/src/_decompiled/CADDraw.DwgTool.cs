@@ -89,9 +89,9 @@ public partial class DwgTool : UserControl
 				Point3d position = dBText2.Position;
 				if (dBText2.HorizontalMode != TextHorizontalMode.TextLeft || dBText2.VerticalMode != TextVerticalMode.TextBase)
 				{
-					Point2d point2d = Tools.Poin3dToPoint2d(dBText2.AlignmentPoint);
+					Point2d point2d = Tools.ToPoint2d(dBText2.AlignmentPoint);
 					Vector2d vector2d = new Vector2d(0.0 - Math.Sin(dBText2.Rotation), Math.Cos(dBText2.Rotation));
-					double num = vector2d.DotProduct(point2d - Tools.Poin3dToPoint2d(position));
+					double num = vector2d.DotProduct(point2d - Tools.ToPoint2d(position));
 					if (dBText2.VerticalMode == TextVerticalMode.TextTop)
 					{
 						num -= dBText2.Height;
@@ -102,7 +102,7 @@ public partial class DwgTool : UserControl
 					}
 					if (Math.Abs(num) > 1.0)
 					{
-						dBText2.Position = Tools.Point2dToPoint3d(Tools.Poin3dToPoint2d(position) + vector2d * num);
+						dBText2.Position = Tools.ToPoint3d(Tools.ToPoint2d(position) + vector2d * num);
 						position = dBText2.Position;
 					}
 				}

@@ -384,7 +384,7 @@ namespace CADDraw.Control
                                     bool flag = false;
                                     if (entity is Line line)
                                     {
-                                        flag = Tools.IsX(Tools.To2d(line.StartPoint), Tools.To2d(line.EndPoint));
+                                        flag = Tools.IsX(Tools.ToPoint2d(line.StartPoint), Tools.ToPoint2d(line.EndPoint));
                                     }
                                     else if (entity is Polyline polyline)
                                     {
@@ -528,9 +528,9 @@ namespace CADDraw.Control
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && aLGr8T0L0d != null)
+            if (disposing && components != null)
             {
-                aLGr8T0L0d.Dispose();
+                components.Dispose();
             }
 
             base.Dispose(disposing);

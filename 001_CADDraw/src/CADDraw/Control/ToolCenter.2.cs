@@ -219,7 +219,7 @@ namespace CADDraw.Control
                                 continue;
                         }
                         TypedValue[] tv = ourEntity.GetXDataForApplication(AutoDraw.AppName).AsArray();
-                        if (!Tools.IsNearSegment(pointA, line.StartPoint, line.EndPoint, 50)) continue;
+                        if (!Tools.IsPointOnLine(pointA, line.StartPoint, line.EndPoint, 50)) continue;
                         SteelShape shape = new SteelShape(line, tv);
                         Point3d point = pointA;
                         SteelShape[] s = SplitShape(shape, point, line.Delta.GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis));
@@ -257,9 +257,9 @@ namespace CADDraw.Control
                                 ResultBuffer XDAta = lien.GetXDataForApplication(AutoDraw.AppName);
                                 SteelShape shape = new SteelShape(lien, XDAta.AsArray());
 
-                                if (Tools.IsNearSegment(POint, shape.StartPoint, shape.EndPoint, 50))
+                                if (Tools.IsPointOnLine(POint, shape.StartPoint, shape.EndPoint, 50))
                                 {
-                                    SteelShape[] s = SplitShape(shape, Tools.GetClosestPoint(POint, shape.StartPoint, shape.EndPoint, 10).Item1, lien.Delta.GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis));
+                                    SteelShape[] s = SplitShape(shape, Tools.GetPerpendicularFoot(POint, shape.StartPoint, shape.EndPoint, 10).Item1, lien.Delta.GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis));
                                     List.Add(s[0].GetLine(false, -2));
                                     List.Add(s[1].GetLine(false, -2));
                                     lien.Erase(true);

@@ -88,11 +88,11 @@ namespace CADDraw.Control
                                 Tools.BoBao_("\u8bf7\u6307\u5b9a\u79fb\u52a8\u8ddd\u79bb(\u53c2\u8003\u6b63\u8bcd:0.6MM;\u53cd\u8bcd:1.5mm;\u8bc4\u8bed.5mm):");
                             }
                             PromptDoubleOptions promptDoubleOptions = new PromptDoubleOptions("\u8bf7\u6307\u5b9a\u79fb\u52a8\u8ddd\u79bb(\u53c2\u8003\u6b63\u8bcd:0.6MM;\u53cd\u8bcd:1.5mm;\u8bc4\u8bed.5mm):");
-                            promptDoubleOptions.DefaultValue = pZP4wi9WGi;
+                            promptDoubleOptions.DefaultValue = option_wucha;
                             PromptDoubleResult promptDoubleResult = Tools.WorkingEditor.GetDouble(promptDoubleOptions);
                             if (promptDoubleResult.Status == PromptStatus.OK && ((promptDoubleResult.Value >= 0.2 && promptDoubleResult.Value <= 2.0) || (promptDoubleResult.Value >= 10.0 && promptDoubleResult.Value <= 12000.0)))
                             {
-                                pZP4wi9WGi = promptDoubleResult.Value;
+                                option_wucha = promptDoubleResult.Value;
                             }
                             else
                             {
@@ -100,18 +100,18 @@ namespace CADDraw.Control
                             }
                             flag = false;
                         }
-                        if (!flag2 && pZP4wi9WGi > 2000.0)
+                        if (!flag2 && option_wucha > 2000.0)
                         {
-                            pZP4wi9WGi = 0.6;
+                            option_wucha = 0.6;
                         }
                         double num5;
-                        if (pZP4wi9WGi <= 2.0)
+                        if (option_wucha <= 2.0)
                         {
-                            num5 = 1.0 - pZP4wi9WGi;
+                            num5 = 1.0 - option_wucha;
                         }
                         else
                         {
-                            num5 = 1.0 - pZP4wi9WGi / Math.Abs(num4 - num3);
+                            num5 = 1.0 - option_wucha / Math.Abs(num4 - num3);
                         }
                         double num6 = Math.Abs(num4 - num3) * num5;
                         foreach (SelectedObject selectedObject2 in selectionSet)
@@ -253,9 +253,9 @@ namespace CADDraw.Control
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && this.WJN4eXLqgN != null)
+            if (disposing && this.components != null)
             {
-                this.WJN4eXLqgN.Dispose();
+                this.components.Dispose();
             }
             base.Dispose(disposing);
         }

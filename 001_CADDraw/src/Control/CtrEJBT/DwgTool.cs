@@ -324,7 +324,7 @@ namespace CADDraw.Control
             double diff = Math.Abs(lj2 - a.Rotation);
             if (diff + 0.0001 >= Math.PI) diff -= Math.PI;
             if (diff > 0.08) return false; //旋转角度差的太离谱直接返回false
-            var pa = Tools.Intersection(a.Midpoint, ps.ToPoint3d(), pe.ToPoint3d(), pd);
+            var pa = Tools.GetPerpendicularFoot(a.Midpoint, ps.ToPoint3d(), pe.ToPoint3d(), pd);
             if (pa.Item2 >= 10000 || pa.Item2 > a.Height * 1.5) return false;
             return true;
         }

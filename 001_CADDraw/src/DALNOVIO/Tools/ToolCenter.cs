@@ -38,7 +38,7 @@ namespace CADDraw.Control
         //计算节头并暂时插入
         internal bool InsertTempJoint(Point3d pp, Vector3d vv, Line d)
         {
-            if (Tools.qI1x7A5bAu(pp - vv, d.StartPoint, d.EndPoint)) //计算最近点 近的当半节头 StartPoint  EndPoint
+            if (Tools.IsPointOnLine(pp - vv, d.StartPoint, d.EndPoint)) //计算最近点 近的当半节头 StartPoint  EndPoint
             {
                 int oldest = 0;
                 double disTemp = (pp - vv).DistanceTo(d.StartPoint);
@@ -279,7 +279,7 @@ namespace CADDraw.Control
                                             if (ETreeView.recOption >= 10) {
                                                 var pp = point3DPick.Value;
                                                 Point3d rr = d.StartPoint;
-                                                double disanceDuan = Tools.oivxyMfufe(pp, rr + movePoint, d.EndPoint + movePoint).Item2;
+                                                double disanceDuan = Tools.GetPerpendicularFoot(pp, rr + movePoint, d.EndPoint + movePoint).Item2;
                                                 if (disanceDuan >= 200) {
                                                     continue;
                                                 }

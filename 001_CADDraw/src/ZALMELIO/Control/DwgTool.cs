@@ -71,8 +71,8 @@ namespace CADDraw.Control
 
         public static Dictionary<string, List<string[]>> Replace_GJFH
         {
-            get { return Cj0riJJJQo; }
-            set { Cj0riJJJQo = value; }
+            get { return DivisionSquareArea_dic_Two; }
+            set { DivisionSquareArea_dic_Two = value; }
         }
 
         public static void IsExistsGJFH()

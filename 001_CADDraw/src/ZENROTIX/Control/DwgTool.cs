@@ -27,17 +27,17 @@ namespace CADDraw.Control
         {
             public Text_Join(DBText e)
             {
-                rVBKLOB2F2 = e;
-                DE2K6r3NPb = e.Height;
-                fAUKfQcaip = e.Rotation;
-                if (fAUKfQcaip > 6.183185307179587)
+                Text = e;
+                Height = e.Height;
+                Angle = e.Rotation;
+                if (Angle > 6.183185307179587)
                 {
-                    fAUKfQcaip = fAUKfQcaip - 6.283185307179586;
+                    Angle = Angle - 6.283185307179586;
                 }
-                BruKJVf1uv = e.GeometricExtents.MinPoint;
-                YSXKEQcGM4 = e.GeometricExtents.MaxPoint;
-                UEKK5I934f = CADDraw.Tool.Tools.pruxxpP8ut(CADDraw.Tool.Tools.MidPoint(BruKJVf1uv, YSXKEQcGM4));
-                YheKMPbx6L = (BruKJVf1uv - YSXKEQcGM4).Length;
+                StartPoint = e.GeometricExtents.MinPoint;
+                EndPoint = e.GeometricExtents.MaxPoint;
+                InsertPoint = CADDraw.Tool.Tools.ToPoint2d(CADDraw.Tool.Tools.MidPoint(StartPoint, EndPoint));
+                Width = (StartPoint - EndPoint).Length;
             }
         }
     }

@@ -152,14 +152,14 @@ if (EMenu.Current.CADversion < 25)
 Tools.BoBao_("\u8BF7\u4ED4\u7EC6\u8F93\u5165\u7F29\u653E\u6BD4\u4F8B\uFF08\u5EFA\u8BAE\u4FDD\u7559\u5C0F\u6570\u70B9\u540E\u56DB\u4F4D\uFF09\r\n\u5EFA\u8BAE\u586B\u57280.0001~10000");
 }
 var prd = new PromptDoubleOptions("\u8BF7\u4ED4\u7EC6\u8F93\u5165\u7F29\u653E\u6BD4\u4F8B\u6216\u8F93\u5165\u6BD4\u4F8B\u5176\u4ED6\u5C5E\u6027<CP\u56FA\u5B9A\u4E3A\u5BF9\u89D2\u7EBF\u7F29\u653E>");
-prd.DefaultValue = y5urlb2HDu;
+prd.DefaultValue = levelDifferenceParam;
 var dResult = Tools.WorkingEditor.GetDouble(prd);
 
 if (dResult.Status != PromptStatus.OK || dResult.Value <= 0)
 {
 return;
 }
-y5urlb2HDu = dResult.Value;
+levelDifferenceParam = dResult.Value;
 if (EMenu.Current.CADversion < 25)
 {
 Tools.BoBao_("\u6846\u9009\u8981\u7F29\u653E\u7684\u5BF9\u8C61");
@@ -192,7 +192,7 @@ list.Add(ent);
 }
 }
 
-Matrix3d tranform = Matrix3d.Scaling(y5urlb2HDu, Tools.Centre(ext));
+Matrix3d tranform = Matrix3d.Scaling(levelDifferenceParam, Tools.Centre(ext));
 foreach (var item in list)
 {
 item.TransformBy(tranform);
@@ -215,21 +215,21 @@ public static void EJDXSF()
 {
 if (EMenu.Current.CADversion < 25)
 {
-Tools.BoBao_("\u8BF7\u4ED4\u7EC6\u8F93\u5165\u7F29\u653E\u6BD4\u4F8B\uFF08\u5EFA\u8BAE\u4FDD\u7559\u5C0F\u6570\u70B9\u540E\u56DB\u4F4D\uFF09\r\n\u5EFA\u8BAE\u8F93\u5165\u00B1\uFF0C\u8F93\u51650\u4E3A\u900F\u89C6\u7F29\u653E\uFF0C\u8F93\u51651\u4E3A\u5E73\u884C\u7F29\u653E" + (ytBrj5gcZq == 0 ? "(\u5DF2\u9009\u4E2D\u900F\u89C6\u6A21\u5F0F)" : "\u5DF2\u9009\u4E2D\u5E73\u884C\u6A21\u5F0F") + "\r\nctrl\u952E\u5207\u6362\u900F\u89C6 \u5E73\u884C\r\n\u5EFA\u8BAE\u586B\u57280.0001~10000");
+Tools.BoBao_("\u8BF7\u4ED4\u7EC6\u8F93\u5165\u7F29\u653E\u6BD4\u4F8B\uFF08\u5EFA\u8BAE\u4FDD\u7559\u5C0F\u6570\u70B9\u540E\u56DB\u4F4D\uFF09\r\n\u5EFA\u8BAE\u8F93\u5165\u00B1\uFF0C\u8F93\u51650\u4E3A\u900F\u89C6\u7F29\u653E\uFF0C\u8F93\u51651\u4E3A\u5E73\u884C\u7F29\u653E" + (DivisionSquareArea_One == 0 ? "(\u5DF2\u9009\u4E2D\u900F\u89C6\u6A21\u5F0F)" : "\u5DF2\u9009\u4E2D\u5E73\u884C\u6A21\u5F0F") + "\r\nctrl\u952E\u5207\u6362\u900F\u89C6 \u5E73\u884C\r\n\u5EFA\u8BAE\u586B\u57280.0001~10000");
 }
-var prd = new PromptDoubleOptions("\u8BF7\u4ED4\u7EC6\u8F93\u5165\u7F29\u653E\u6BD4\u4F8B" + (ytBrj5gcZq == 0 ? "\r\n\u5F53\u524D\u5DF2\u9009\u4E2D<\u900F\u89C6>\u8BF7\u91CD\u65B0\u9009\u62E9\u7F29\u653E\u6A21\u5F0F" : "\r\n\u5F53\u524D\u5DF2\u9009\u4E2D<\u5E73\u884C>\u8BF7\u91CD\u65B0\u9009\u62E9\u7F29\u653E\u6A21\u5F0F"));
-prd.DefaultValue = y5urlb2HDu;
+var prd = new PromptDoubleOptions("\u8BF7\u4ED4\u7EC6\u8F93\u5165\u7F29\u653E\u6BD4\u4F8B" + (DivisionSquareArea_One == 0 ? "\r\n\u5F53\u524D\u5DF2\u9009\u4E2D<\u900F\u89C6>\u8BF7\u91CD\u65B0\u9009\u62E9\u7F29\u653E\u6A21\u5F0F" : "\r\n\u5F53\u524D\u5DF2\u9009\u4E2D<\u5E73\u884C>\u8BF7\u91CD\u65B0\u9009\u62E9\u7F29\u653E\u6A21\u5F0F"));
+prd.DefaultValue = levelDifferenceParam;
 var dResult = Tools.WorkingEditor.GetDouble(prd);
 
 if (dResult.Status != PromptStatus.OK || dResult.Value < 0) return;
 if (dResult.Value == 0 || dResult.Value == 1)
 {
-ytBrj5gcZq = (int)(dResult.Value);
+DivisionSquareArea_One = (int)(dResult.Value);
 EJDXSF();
 return;
 }
 else
-y5urlb2HDu = dResult.Value;
+levelDifferenceParam = dResult.Value;
 
 if (EMenu.Current.CADversion < 25)
 {
@@ -247,10 +247,10 @@ Tools.BoBao_("\u8BF7\u8F93\u5165\u57FA\u70B9\uFF08\u5EFA\u8BAE\u9009\u63E9\u5411
 }
 PromptPointResult ppr = Tools.WorkingEditor.GetPoint("\u8BF7\u8F93\u5165\u57FA\u70B9\uFF08\u5EFA\u8BAE\u9009\u63E9\u5411\u5DE6\u4E0A\u89D2\u70B9)");
 if (ppr.Status != PromptStatus.OK) return;
-if (ytBrj5gcZq == 0)
-ScaleViewports(psr.Value.GetObjectIds(), y5urlb2HDu, 1, ppr.Value.X - y5urlb2HDu * ppr.Value.X, 0);
+if (DivisionSquareArea_One == 0)
+ScaleViewports(psr.Value.GetObjectIds(), levelDifferenceParam, 1, ppr.Value.X - levelDifferenceParam * ppr.Value.X, 0);
 else
-ScaleViewports(psr.Value.GetObjectIds(), 1, y5urlb2HDu, 0, ppr.Value.Y - y5urlb2HDu * ppr.Value.Y);
+ScaleViewports(psr.Value.GetObjectIds(), 1, levelDifferenceParam, 0, ppr.Value.Y - levelDifferenceParam * ppr.Value.Y);
 }
 
 

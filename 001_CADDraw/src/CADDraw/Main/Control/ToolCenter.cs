@@ -134,10 +134,10 @@ namespace CADDraw.Control
         public static void ReNumBer()
         {
             PromptStringOptions strOpt = new PromptStringOptions("请输入编号");
-            strOpt.DefaultValue = T6Z4Xa0FBt;
+            strOpt.DefaultValue = optionName;
             PromptResult str = Tools.WorkingEditor.GetString(strOpt);
-            T6Z4Xa0FBt = str.StringResult;
-            ToolCenter.CoverBianHao(T6Z4Xa0FBt);
+            optionName = str.StringResult;
+            ToolCenter.CoverBianHao(optionName);
 
         }
 

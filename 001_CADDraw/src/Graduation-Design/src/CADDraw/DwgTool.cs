@@ -43,36 +43,36 @@ namespace CADDraw.Control
         private int width;
 
         private IContainer components;
-        private Button button1;
-        private Button button2;
-        private Button button3;
-        private Button button4;
-        private Button button5;
-        private Button button6;
-        private Button button7;
-        private Button button8;
-        private Button button9;
-        private Button button10;
-        private Button button11;
-        private Button button12;
-        private Button button13;
-        private Button button14;
-        private ToolTip toolTip1;
-        private Button button15;
-        private Button button16;
-        private Button button17;
-        private Button button18;
-        private Button button19;
-        private Button button20;
-        private Button button21;
-        private Button button22;
-        private Button button23;
-        private Button button24;
-        private Button button25;
-        private Button button26;
-        private Button button27;
-        private Button button28;
-        private Button button29;
+        private Button button68;
+        private Button button69;
+        private Button button70;
+        private Button button71;
+        private Button button72;
+        private Button button73;
+        private Button button74;
+        private Button button75;
+        private Button button76;
+        private Button button77;
+        private Button button78;
+        private Button button79;
+        private Button button80;
+        private Button button81;
+        private ToolTip toolTip;
+        private Button button82;
+        private Button button83;
+        private Button button84;
+        private Button button85;
+        private Button button86;
+        private Button button87;
+        private Button button88;
+        private Button button89;
+        private Button button90;
+        private Button button91;
+        private Button button92;
+        private Button button93;
+        private Button button94;
+        private Button button95;
+        private Button button96;
 
         /// <summary>
         /// 默认构造
@@ -80,7 +80,7 @@ namespace CADDraw.Control
         public DwgTool()
         {
             width = 150;
-            InitBtn();
+            InitializeComponent();
         }
         /// <summary>
         /// 图纸处理：右键处理整个图纸，左键处理选择的对象

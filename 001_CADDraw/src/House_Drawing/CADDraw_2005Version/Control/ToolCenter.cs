@@ -152,9 +152,9 @@ namespace CADDraw.Control
 
 
 
-                                    LineSegment2d lineSeg = new LineSegment2d(Tools.Point3dTo2d(beamInBlock.MidPoint + moveVect), Tools.Point3dTo2d(beamInBlock.Ept + moveVect));
+                                    LineSegment2d lineSeg = new LineSegment2d(Tools.ToPoint2d(beamInBlock.MidPoint + moveVect), Tools.ToPoint2d(beamInBlock.Ept + moveVect));
                                     //点到线的距离小于50就修改参数
-                                    double d = lineSeg.GetDistanceTo(Tools.Point3dTo2d(per.PickedPoint));
+                                    double d = lineSeg.GetDistanceTo(Tools.ToPoint2d(per.PickedPoint));
                                     if (Math.Abs(d) < 50)
                                     {
                                         beamInBlock.Position = (int)((beamInBlock.MidPoint + moveVect - per.PickedPoint).Length - beamInBlock.Length / 2d);

@@ -239,7 +239,7 @@ namespace CADDraw.Control
                 for (int i = 1; i < dfs; i++)
                 {
                     Point2d pt1 = line.StartPoint + v1 * space * i;
-                    Line line1 = new Line(Tools.P3d(pt1 + v2*500), Tools.P3d(pt1 - v2 * 500));
+                    Line line1 = new Line(Tools.ToPoint3d(pt1 + v2*500), Tools.ToPoint3d(pt1 - v2 * 500));
                     speceRecord.AppendEntity(line1);
                     tran.AddNewlyCreatedDBObject(line1, true);
                 }
@@ -341,7 +341,7 @@ namespace CADDraw.Control
                     }
 
                     bool isSame = false;
-                    Point2d[] pts = new LineSegment2d(Tools.P2d(LINES[1].StartPoint), Tools.P2d(LINES[0].StartPoint)).IntersectWith(new LineSegment2d(Tools.P2d(LINES[1].EndPoint), Tools.P2d(LINES[0].EndPoint)));
+                    Point2d[] pts = new LineSegment2d(Tools.ToPoint2d(LINES[1].StartPoint), Tools.ToPoint2d(LINES[0].StartPoint)).IntersectWith(new LineSegment2d(Tools.ToPoint2d(LINES[1].EndPoint), Tools.ToPoint2d(LINES[0].EndPoint)));
                     if (pts != null && pts.Length != 0)
                     {
                         isSame = true;
@@ -409,15 +409,15 @@ namespace CADDraw.Control
 
                     double space1 = (len1 - _qibujv * 2) / countQty;
                     double space2 = (len2 - _qibujv * 2) / countQty;
-                    Point2d temPt1 = Tools.P2d(LINES[0].StartPoint);
-                    Point2d temPt2 = Tools.P2d(LINES[1].StartPoint);
+                    Point2d temPt1 = Tools.ToPoint2d(LINES[0].StartPoint);
+                    Point2d temPt2 = Tools.ToPoint2d(LINES[1].StartPoint);
                     List<Point2d> pt1s = new List<Point2d>();
                     if (LINES[0] is Arc arc1)
                         get_arc_point(arc1, _qibujv, space1, countQty, pt1s);
                     else
                         if (LINES[0] is Line line3)
                     {
-                        Vector2d v = Tools.P2d(line3.EndPoint) - temPt1;
+                        Vector2d v = Tools.ToPoint2d(line3.EndPoint) - temPt1;
                         Vector2d normal = v.GetNormal();
                         for (int i = 0; i < countQty + 1; i++)
                         {
@@ -431,7 +431,7 @@ namespace CADDraw.Control
                     else
                         if (LINES[1] is Line line4)
                     {
-                        Vector2d v = Tools.P2d(line4.EndPoint) - temPt2;
+                        Vector2d v = Tools.ToPoint2d(line4.EndPoint) - temPt2;
                         Vector2d normal = v.GetNormal();
                         for (int j = 0; j < countQty + 1; j++)
                         {
@@ -457,7 +457,7 @@ namespace CADDraw.Control
                             po1 += normal * duanjin[0];
                         if (duanjin[1] != 0)
                             po2 -= normal * duanjin[1];
-                        Line line = new Line(Tools.P3d(po1), Tools.P3d(po2));
+                        Line line = new Line(Tools.ToPoint3d(po1), Tools.ToPoint3d(po2));
                         speceRecord.AppendEntity(line);
                         tran.AddNewlyCreatedDBObject(line, true);
                     }

@@ -202,7 +202,7 @@ namespace CADDraw.Control
                             continue;
                         }
 
-                        if (!Tools.qI1x7A5bAu(aPoint, line.StartPoint, line.EndPoint, 50))
+                        if (!Tools.IsPointOnLine(aPoint, line.StartPoint, line.EndPoint, 50))
                         {
                             continue;
                         }
@@ -453,7 +453,7 @@ namespace CADDraw.Control
                                     var wallLine = entVar as Line;
                                     if (wallLine != null)
                                     {
-                                        if (CYOSJ9RSJc(selRes.PickedPoint, offPoint, wallLine))
+                                        if (InsertTempJoint(selRes.PickedPoint, offPoint, wallLine))
                                         {
 
                                             if (lx == 3)

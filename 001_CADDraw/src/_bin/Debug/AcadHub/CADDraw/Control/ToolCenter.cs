@@ -389,7 +389,7 @@ namespace CADDraw.Control
             }
 
             var v1 = newsteel.EndPoint - newsteel.StartPoint;
-            Vector3d NewNormal = Tools.GetPerpendicular(v1.GetNormal());
+            Vector3d NewNormal = Tools.RotateLeft90(v1.GetNormal());
             Vector3d v0 = new Vector3d();
             Vector3d v2 = jig.Value - Tools.MidPoint(steel.StartPoint + v0, steel.EndPoint + v0);
 
