@@ -13,15 +13,11 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Colors;
 using Cass = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4;
 
-using WM_S = CADDraw.Core.WindowMessage.SPI_Setting;
 using LWPolyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 using CADForm = Autodesk.AutoCAD.Windows.Form;
 using CADDraw.Attributes;
-using CADDraw.Core;
 using CADDraw.Shape;
 using CADDraw.Tool;
-using CADDraw.Forms.Rebar;
-using CADDraw.Forms.Rebar.Core;
 
 namespace CADDraw.Control
 {
@@ -501,14 +497,14 @@ namespace CADDraw.Control
                     Entity entity = ts.GetObject(item.ObjectId, OpenMode.ForRead) as Entity;
                     if (entity == null) continue;
                     MemoryStream memStream = null;
-                    if (entity is Line line) memStream = LineToStream(line);
-                    else if (entity is LWPolyline poly) memStream = PolylineToStream(poly);
+                    if (entity is Line line) memStream = CreateLineMemoryStream(line);
+                    else if (entity is LWPolyline poly) memStream = CreatePolylineMemoryStream(poly);
                     else if (entity is DBText txt)
                     {
                         if (!string.IsNullOrEmpty(txt.TextString))
                         {
                             TextStyleTableRecord ttr = ts.GetObject(txt.TextStyleId, OpenMode.ForWrite) as TextStyleTableRecord;
-                            memStream = TextToStream(txt, ttr.XScale);
+                            memStream = CreateDBTextMemoryStream(txt, ttr.XScale);
                         }
                     }
 

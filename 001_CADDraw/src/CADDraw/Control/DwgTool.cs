@@ -482,7 +482,7 @@ namespace CADDraw.Control
             int num = x1 - x2;
             int num2 = y1 - y2;
             int num3 = z1 - z2;
-            return Math.Sqrt(num * num + num2 * num2 + num3 * num3) < IIlr0Mj8NW;
+            return Math.Sqrt(num * num + num2 * num2 + num3 * num3) < width;
         }
 
         [CommandMethod("GetAllColors")]

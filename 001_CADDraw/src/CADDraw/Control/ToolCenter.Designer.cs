@@ -14,8 +14,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using CADDraw.Shape;
 using CADDraw.Tool;
-using CADDraw.Tool.CAD;
-using CADDraw.It;
 using static CADDraw.Tool.Tools;
 
 namespace CADDraw.Control

@@ -20,16 +20,16 @@ namespace CADDraw.Control
         [CommandMethod("EJBTZL")]
         public void EJBTZL()
         {
-            var ysb = GetSYS("选择需要转换为墙的色标标注", Tools.SelFilter("色标"));
+            var ysb = PickLayers("选择需要转换为墙的色标标注");
             if (ysb.Count == 0) return;
-            var dys = GetSYS("选择需要转换为地的色标标注", Tools.SelFilter("色标"));
-            var ddst = GetSYS("选择需要判断是否在地的色标标注上的地           ", Tools.SelFilter("色标"));
+            var dys = PickLayers("选择需要转换为地的色标标注");
+            var ddst = PickLayers("选择需要判断是否在地的色标标注上的地           ");
             MergeDic(ysb);
             MergeDic(dys);
             MergeDic(ddst);
             int hr = 100;
             var cout = "设置最大厚度(默认100)";
-            if (Attributes.EMenu.Current.CADversion < 25) cout.BoBao_();
+            if (Attributes.EMenu.Current.CADversion < 25) Tools.BoBao_(cout);
             var pthHdOption = new PromptIntegerOptions(cout);
             pthHdOption.DefaultValue = hr;
             var hdRes = Tools.WorkingEditor.GetInteger(pthHdOption);
@@ -38,7 +38,7 @@ namespace CADDraw.Control
             cout = "选择标注线";
             while (true)
             {
-                if (Attributes.EMenu.Current.CADversion < 25) cout.BoBao_();
+                if (Attributes.EMenu.Current.CADversion < 25) Tools.BoBao_(cout);
                 pso.MessageForAdding = cout;
                 var selRes = Tools.WorkingEditor.GetSelection(pso, Tools.SelFilter("标注线"));
                 if (selRes.Status != PromptStatus.OK) return;
@@ -180,7 +180,7 @@ namespace CADDraw.Control
                                 if (plDirection == -1)
                                 {
                                     cout = "选择颜色箭头的方向  \n0:从左至右 1:从右至左 2:从上至下 3:从下至上 \n默认0";
-                                    if (Attributes.EMenu.Current.CADversion < 25) cout.BoBao_();
+                                    if (Attributes.EMenu.Current.CADversion < 25) Tools.BoBao_(cout);
                                     var pthOption = new PromptIntegerOptions(cout);
                                     pthOption.DefaultValue = 1;
                                     var pthRes = Tools.WorkingEditor.GetInteger(pthOption);
@@ -382,7 +382,7 @@ namespace CADDraw.Control
         private HashSet<string> PickLayers(string ha)
         {
             var ayr = new HashSet<string>();
-            if (Attributes.EMenu.Current.CADversion < 25) ha.BoBao_();
+            if (Attributes.EMenu.Current.CADversion < 25) Tools.BoBao_(ha);
             var ssFilter = new SelectionFilter(new[]
                 { new TypedValue(-4, "<NOT"), new TypedValue(0, "DIMENSION"), new TypedValue(0, "ATTDEF"), new TypedValue(0, "VIEWPORT"), new TypedValue(-4, "NOT>") });
             while (true)

@@ -16,7 +16,6 @@ using CADDraw.Shape;
 using CADDraw.Tool;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using KudzuPacking;
 using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using Microsoft.VisualBasic;
@@ -25,7 +24,6 @@ using System.Data.Odbc;
 using System.Web;
 using Microsoft.VisualBasic.FileIO;
 using NPOI.HSSF.UserModel;
-using CADDraw.Network;
 #if ZRX
 using ZRXGraphicsDotNET;
 #endif

@@ -51,23 +51,23 @@ namespace CADDraw.Control
                         int i = 0;
                         while (i < qiangL2ds.Count)
                         {
-                            if (qiangL2ds[i].Index < 0)
+                            if (qiangL2ds[i].num < 0)
                             {
-                                LineSegment2d line1 = (qiangL2ds[i].Segment);
+                                LineSegment2d line1 = (qiangL2ds[i].lineSegment2d);
                                 for (int j = 0; j < zhuL2ds.Count; j++)
                                 {
-                                    if (zhuL2ds[j].Index <= 0 && (line1).IsColinearTo((zhuL2ds[j].Segment), new Tolerance(0.01, 5)))
+                                    if (zhuL2ds[j].num <= 0 && (line1).IsColinearTo((zhuL2ds[j].lineSegment2d), new Tolerance(0.01, 5)))
                                     {
                                         Point2d p1 = line1.StartPoint;
                                         Point2d p2 = line1.EndPoint;
                                         double lw = line1.Length + 5;
-                                        double L1 = (zhuL2ds[j].Segment.EndPoint - p1).Length + (zhuL2ds[j].Segment.EndPoint - p2).Length;
-                                        double L2 = (zhuL2ds[j].Segment.StartPoint - p1).Length + (zhuL2ds[j].Segment.StartPoint - p2).Length;
+                                        double L1 = (zhuL2ds[j].lineSegment2d.EndPoint - p1).Length + (zhuL2ds[j].lineSegment2d.EndPoint - p2).Length;
+                                        double L2 = (zhuL2ds[j].lineSegment2d.StartPoint - p1).Length + (zhuL2ds[j].lineSegment2d.StartPoint - p2).Length;
                                         if (L1 > lw && L2 > lw) continue;
                                         if (Math.Abs(L1 - L2) < 2)
                                         {
                                             List<Point2d> pis = new List<Point2d>();
-                                            pis.AddRange(new Point2d[] { line1.StartPoint, line1.EndPoint, zhuL2ds[j].Segment.StartPoint, zhuL2ds[j].Segment.EndPoint });
+                                            pis.AddRange(new Point2d[] { line1.StartPoint, line1.EndPoint, zhuL2ds[j].lineSegment2d.StartPoint, zhuL2ds[j].lineSegment2d.EndPoint });
                                             pis.Sort((a, b) =>
                                             {
                                                 if (a.X > b.X && a.Y > b.Y)
@@ -80,7 +80,7 @@ namespace CADDraw.Control
                                             bool line1change = false;
                                             if ((pis[0] - pis[1]).Length > 150)
                                             {
-                                                qiangL2ds[i].Segment = new LineSegment2d(pis[0], pis[1]);
+                                                qiangL2ds[i].lineSegment2d = new LineSegment2d(pis[0], pis[1]);
                                                 line1change = true;
                                             }
                                             if ((pis[2] - pis[3]).Length > 150)
@@ -88,21 +88,21 @@ namespace CADDraw.Control
                                                 if (line1change)
                                                     qiangL2ds.Add(new LineS2d_Q(qiangL2ds[i], new LineSegment2d(pis[2], pis[3])));
                                                 else
-                                                    qiangL2ds[i].Segment = new LineSegment2d(pis[2], pis[3]);
+                                                    qiangL2ds[i].lineSegment2d = new LineSegment2d(pis[2], pis[3]);
                                             }
                                         }
                                         else
                                         {
-                                            if (L2 > line1.Length + 20 && (zhuL2ds[j].Segment.EndPoint - p1).Length > 5)
+                                            if (L2 > line1.Length + 20 && (zhuL2ds[j].lineSegment2d.EndPoint - p1).Length > 5)
                                             {
-                                                qiangL2ds[i].Segment = new LineSegment2d(zhuL2ds[j].Segment.EndPoint, qiangL2ds[i].Segment.EndPoint);
+                                                qiangL2ds[i].lineSegment2d = new LineSegment2d(zhuL2ds[j].lineSegment2d.EndPoint, qiangL2ds[i].lineSegment2d.EndPoint);
                                             }
-                                            else if (L1 > line1.Length + 20 && (zhuL2ds[j].Segment.StartPoint - p2).Length > 5)
+                                            else if (L1 > line1.Length + 20 && (zhuL2ds[j].lineSegment2d.StartPoint - p2).Length > 5)
                                             {
-                                                qiangL2ds[i].Segment = new LineSegment2d(qiangL2ds[i].Segment.StartPoint, zhuL2ds[j].Segment.StartPoint);
+                                                qiangL2ds[i].lineSegment2d = new LineSegment2d(qiangL2ds[i].lineSegment2d.StartPoint, zhuL2ds[j].lineSegment2d.StartPoint);
                                             }
                                         }
-                                        line1 = qiangL2ds[i].Segment;
+                                        line1 = qiangL2ds[i].lineSegment2d;
                                     }
                                 }
                             }
@@ -112,34 +112,34 @@ namespace CADDraw.Control
                         //排除重合的线
                         for (int k = 0; k < qiangL2ds.Count - 1; k++)
                         {
-                            if (qiangL2ds[k].Index < 0)
+                            if (qiangL2ds[k].num < 0)
                             {
-                                LineSegment2d line1 = (qiangL2ds[k].Segment);
+                                LineSegment2d line1 = (qiangL2ds[k].lineSegment2d);
                                 for (int j = k + 1; j < qiangL2ds.Count; j++)
                                 {
-                                    if (qiangL2ds[j].Index >= 0) continue;
-                                    if ((line1).IsColinearTo((qiangL2ds[j].Segment), new Tolerance(0.001, 5)))
+                                    if (qiangL2ds[j].num >= 0) continue;
+                                    if ((line1).IsColinearTo((qiangL2ds[j].lineSegment2d), new Tolerance(0.001, 5)))
                                     {
-                                        LineSegment2d line2 = (qiangL2ds[j].Segment);
+                                        LineSegment2d line2 = (qiangL2ds[j].lineSegment2d);
 
                                         double dist = (line1.MidPoint - line2.MidPoint).Length;
                                         if (dist < 2 && Math.Abs(line1.Length - line2.Length) < 2)
                                         {
-                                            qiangL2ds[j].Index = 100000;
+                                            qiangL2ds[j].num = 100000;
                                         }
                                         else if (dist < line1.Length / 2 + line2.Length / 2 + 2)
                                         {
                                             if (((line1).StartPoint - (line2).StartPoint).Length + ((line1).EndPoint - (line2).StartPoint).Length < line1.Length + 2)
                                             {
-                                                qiangL2ds[k].Segment = new LineSegment2d(line1.StartPoint, line2.EndPoint);
+                                                qiangL2ds[k].lineSegment2d = new LineSegment2d(line1.StartPoint, line2.EndPoint);
                                             }
                                             else
                                             {
-                                                qiangL2ds[k].Segment = new LineSegment2d(line2.StartPoint, line1.EndPoint);
+                                                qiangL2ds[k].lineSegment2d = new LineSegment2d(line2.StartPoint, line1.EndPoint);
                                             }
-                                            qiangL2ds[k].MidPoint = qiangL2ds[k].Segment.MidPoint;
-                                            qiangL2ds[j].Index = 100000;
-                                            line1 = qiangL2ds[k].Segment;
+                                            qiangL2ds[k].midle = qiangL2ds[k].lineSegment2d.MidPoint;
+                                            qiangL2ds[j].num = 100000;
+                                            line1 = qiangL2ds[k].lineSegment2d;
                                         }
                                     }
                                 }
@@ -156,9 +156,9 @@ namespace CADDraw.Control
                         LayerTools.CreateLayer("墙", 4);
                         for (int p = 0; p < qiangL2ds.Count; p++)
                         {
-                            if (qiangL2ds[p].Index >= 0) continue;
-                            if (qiangL2ds[p].Segment.Length > 150)
-                                Tools.AddEntity(tr, new Line(qiangL2ds[p].Segment.StartPoint.ToPoint3d(), qiangL2ds[p].Segment.EndPoint.ToPoint3d()), "墙");
+                            if (qiangL2ds[p].num >= 0) continue;
+                            if (qiangL2ds[p].lineSegment2d.Length > 150)
+                                Tools.AddEntity(tr, new Line(qiangL2ds[p].lineSegment2d.StartPoint.ToPoint3d(), qiangL2ds[p].lineSegment2d.EndPoint.ToPoint3d()), "墙");
                         }
 
 
@@ -370,13 +370,13 @@ namespace CADDraw.Control
             //去除轴线上重复的线
             for (int i = 0; i < zhuL2ds.Count - 1; i++)
             {
-                if (zhuL2ds[i].Index >= 0) continue;
-                LineSegment2d line1 = (zhuL2ds[i].Segment);
-                if (line1.Length < 50) { zhuL2ds[i].Index = 100000; continue; }
+                if (zhuL2ds[i].num >= 0) continue;
+                LineSegment2d line1 = (zhuL2ds[i].lineSegment2d);
+                if (line1.Length < 50) { zhuL2ds[i].num = 100000; continue; }
                 for (int j = i + 1; j < zhuL2ds.Count; j++)
                 {
-                    if (zhuL2ds[j].Index >= 0) continue;
-                    LineSegment2d line2 = (zhuL2ds[j].Segment);
+                    if (zhuL2ds[j].num >= 0) continue;
+                    LineSegment2d line2 = (zhuL2ds[j].lineSegment2d);
                     if ((line1).IsColinearTo((line2), new Tolerance(0.01, 3)))
                     {
                         int type = 0; //type=1表示line1在line2的基础上修改，为2表示line2在line1上修改
@@ -386,9 +386,9 @@ namespace CADDraw.Control
                             type = 2;
                         if (type > 0)
                         {
-                            zhuL2ds[j].Index = 100000;
-                            zhuL2ds[i].Segment = new LineSegment2d(type == 1 ? line1.StartPoint : line2.StartPoint, type == 1 ? line2.EndPoint : line1.EndPoint);
-                            line1 = zhuL2ds[i].Segment;
+                            zhuL2ds[j].num = 100000;
+                            zhuL2ds[i].lineSegment2d = new LineSegment2d(type == 1 ? line1.StartPoint : line2.StartPoint, type == 1 ? line2.EndPoint : line1.EndPoint);
+                            line1 = zhuL2ds[i].lineSegment2d;
                         }
                     }
                 }
@@ -397,20 +397,20 @@ namespace CADDraw.Control
             //去除轴线包裹下的线
             for (int i = 0; i < zhuL2ds.Count - 1; i++)
             {
-                if (zhuL2ds[i].Index >= 0) continue;
-                LineSegment2d line1 = (zhuL2ds[i].Segment);
+                if (zhuL2ds[i].num >= 0) continue;
+                LineSegment2d line1 = (zhuL2ds[i].lineSegment2d);
                 for (int j = 0; j < qiangL2ds.Count; j++)
                 {
-                    if (qiangL2ds[j].Index >= 0) continue;
-                    LineSegment2d line2 = (qiangL2ds[j].Segment);
+                    if (qiangL2ds[j].num >= 0) continue;
+                    LineSegment2d line2 = (qiangL2ds[j].lineSegment2d);
                     if (line2.Length < 150)
-                        qiangL2ds[j].Index = 100000;
+                        qiangL2ds[j].num = 100000;
                     else if ((line1).IsColinearTo((line2), new Tolerance(0.01, 3)))
                     {
                         if (line2.Length >= line1.Length + 3) continue;
                         if ((line1.StartPoint - line2.MidPoint).Length + (line1.EndPoint - line2.MidPoint).Length < line1.Length + 3)
                         {
-                            qiangL2ds[j].Index = 100000;
+                            qiangL2ds[j].num = 100000;
                         }
                     }
                 }

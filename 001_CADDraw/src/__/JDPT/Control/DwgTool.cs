@@ -465,5 +465,17 @@ namespace CADDraw.Control
                 }
             }
         }
+
+        /// <summary>
+        /// 弧上从起点量起 qibujv + space * i 处的点（i = 0..count）
+        /// </summary>
+        private static void get_arc_point(Arc arc, int qibujv, double space, int count, List<Point2d> pts)
+        {
+            for (int i = 0; i < count + 1; i++)
+            {
+                double angle = arc.StartAngle + (qibujv + space * i) / arc.Radius;
+                pts.Add(new Point2d(arc.Center.X + arc.Radius * Math.Cos(angle), arc.Center.Y + arc.Radius * Math.Sin(angle)));
+            }
+        }
     }
 }
