@@ -74,7 +74,7 @@ namespace CADDraw.Control
                                 continue;
                             }
 
-                            shape.MidPoint = Tools.MidPoint(shape.StartPoint, shape.EndPoint);
+                            shape.MidPoint = Tools.MidPoint(shape.startPoint, shape.endPoint);
 
                             shapes.Add(shape);
                         }
@@ -85,7 +85,7 @@ namespace CADDraw.Control
                     }
                     else
                     {
-                        shape.MidPoint = Tools.MidPoint(shape.StartPoint, shape.EndPoint);
+                        shape.MidPoint = Tools.MidPoint(shape.startPoint, shape.endPoint);
 
                         shapes.Add(shape);
                     }
@@ -107,14 +107,14 @@ namespace CADDraw.Control
                     if (Math.Abs(L[0] - L[L.Count - 1]) > 100 ||
                         (currenttZJ == 6 && (shapes[0].StartEndType != shapes[endIndex].StartEndType || shapes[0].EndEndType != shapes[endIndex].EndEndType)))
                     {
-                        bool isx = Tools.IsX(Tools.ToPlane(shapes[0].StartPoint), Tools.ToPlane(shapes[0].EndPoint), 0);
+                        bool isx = Tools.IsX(Tools.ToPlane(shapes[0].startPoint), Tools.ToPlane(shapes[0].endPoint), 0);
 
                         List<SteelShape> shapes2 = shapes.OrderBy((SteelShape w) =>
                         {
                             Point3d point = Tools.ToPlane(w.OriginalStartPoint);
                             Point3d point2 = Tools.ToPlane(w.OriginalEndPoint);
-                            Point3d point3 = w.StartPoint;
-                            Point3d point4 = w.EndPoint;
+                            Point3d point3 = w.startPoint;
+                            Point3d point4 = w.endPoint;
                             return ((isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)) - (isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y))) * ((isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y)) - (isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)));
                         }).ToList();
 
@@ -146,17 +146,17 @@ namespace CADDraw.Control
 
                         if (v2.GetAngleTo(v1) > Math.PI / 2)
                         {
-                            shapes[0].StartPoint = Tools.MidPoint(shapes2[0].StartPoint, shapes2[endIndex].EndPoint);
-                            shapes[0].EndPoint = Tools.MidPoint(shapes2[0].EndPoint, shapes2[endIndex].StartPoint);
+                            shapes[0].startPoint = Tools.MidPoint(shapes2[0].startPoint, shapes2[endIndex].endPoint);
+                            shapes[0].endPoint = Tools.MidPoint(shapes2[0].endPoint, shapes2[endIndex].startPoint);
                         }
                         else
                         {
-                            shapes[0].StartPoint = Tools.MidPoint(shapes2[0].StartPoint, shapes2[endIndex].StartPoint);
-                            shapes[0].EndPoint = Tools.MidPoint(shapes2[0].EndPoint, shapes2[endIndex].EndPoint);
+                            shapes[0].startPoint = Tools.MidPoint(shapes2[0].startPoint, shapes2[endIndex].startPoint);
+                            shapes[0].endPoint = Tools.MidPoint(shapes2[0].endPoint, shapes2[endIndex].endPoint);
                         }
                        Jietou.ComputeJt(shapes[0], true, shapes[0].JieTous.Count > 0 ? true : false);
 
-                        Tools.AddEntity(trans, shapes[0].GetLine(true, -1), shapes[0].SourceLine.Layer);
+                        Tools.AddEntity(trans, shapes[0].GetLine(true, -1), shapes[0].sourceLine.Layer);
 
                         isCul = true;
                     }
@@ -167,7 +167,7 @@ namespace CADDraw.Control
 
                     for (int i = isCul ? 0 : 1; i < shapes.Count; i++)
                     {
-                        shapes[i].SourceLine.Erase();
+                        shapes[i].sourceLine.Erase();
                     }
                     trans.Commit();
                 }
@@ -257,9 +257,9 @@ namespace CADDraw.Control
                                 ResultBuffer XDAta = lien.GetXDataForApplication(AutoDraw.AppName);
                                 SteelShape shape = new SteelShape(lien, XDAta.AsArray());
 
-                                if (Tools.IsPointOnLine(POint, shape.StartPoint, shape.EndPoint, 50))
+                                if (Tools.IsPointOnLine(POint, shape.startPoint, shape.endPoint, 50))
                                 {
-                                    SteelShape[] s = SplitShape(shape, Tools.GetPerpendicularFoot(POint, shape.StartPoint, shape.EndPoint, 10).Item1, lien.Delta.GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis));
+                                    SteelShape[] s = SplitShape(shape, Tools.GetPerpendicularFoot(POint, shape.startPoint, shape.endPoint, 10).Item1, lien.Delta.GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis));
                                     List.Add(s[0].GetLine(false, -2));
                                     List.Add(s[1].GetLine(false, -2));
                                     lien.Erase(true);
@@ -300,7 +300,7 @@ namespace CADDraw.Control
                             sPJ.InnerBlock.Erase(true);
                             sPJ.InnerBlock.Dispose();
                             sPJ.InnerBlock = null;
-                            sPJ.BlockRecordId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, ttrans, List);
+                            sPJ.BlockDefId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, ttrans, List);
                             sPJ.Refresh();
                         }
                         else
@@ -337,14 +337,14 @@ namespace CADDraw.Control
             SteelShape shape1 = source.copy();
             SteelShape shape2 = source.copy();
 
-            shape1.EndPoint = cutPoints[0];
-            shape2.StartPoint = cutPoints[1];
+            shape1.endPoint = cutPoints[0];
+            shape2.startPoint = cutPoints[1];
 
             shape1.Ywz = MCGJ.CG1_1LD;
             shape2.Zwz = MCGJ.CG2_1BD;
 
-            shape2.StartPoint = shape2.StartPoint.Add(offset * 200);
-            shape2.EndPoint = shape2.EndPoint.Add(offset * 200);
+            shape2.startPoint = shape2.startPoint.Add(offset * 200);
+            shape2.endPoint = shape2.endPoint.Add(offset * 200);
 
             shape1.JieTous = new List<Jietou>();
             shape2.JieTous = new List<Jietou>();

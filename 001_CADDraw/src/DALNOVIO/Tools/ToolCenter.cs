@@ -119,7 +119,7 @@ namespace CADDraw.Control
                 {
                     int ljjl = Convert.ToInt32(aayccd[i]);
                     //临界距离不合法
-                    if (ljjl < Math.Max(EMenu.Current.JtLength()+100, 1000) || ljjl > Math.Max(EMenu.Current.Yccd, 80000))
+                    if (ljjl < Math.Max(EMenu.Current.JtLength("")+100, 1000) || ljjl > Math.Max(EMenu.Current.Yccd, 80000))
                     {
                         Tools.WorkingEditor.WriteMessage(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(93086));
                         break;
@@ -204,7 +204,7 @@ namespace CADDraw.Control
                                     //计算节约长度
                                     else if (ETreeView.recOption == 2)
                                     {
-                                        steel.nCwws0uPt1();
+                                        Jietou.ComputeJt(steel, true, true);
                                     }
                                     #region 颜色变化
                                     if (HSDColor == -1)
@@ -238,7 +238,7 @@ namespace CADDraw.Control
                                     }
                                     #endregion
                                     //重新加载图形
-                                    polyLineShape.B3pX6Iftsc();
+                                    polyLineShape.UpdatePolyline(false, -1);
                                     break;
                             }
                         }
@@ -253,7 +253,7 @@ namespace CADDraw.Control
                                 if (code == 3)
                                 {
                                     qspj = new Q_SPJ(bi, xDatas.AsArray());
-                                    qiTaiBlock = qspj.BlockSpj;
+                                    qiTaiBlock = qspj.BlockRef;
                                 }
                                 else
                                 {
@@ -289,7 +289,7 @@ namespace CADDraw.Control
                                             //计算节约长度
                                             else if (ETreeView.recOption == 2 || ETreeView.recOption == 12)
                                             {
-                                                steel.nCwws0uPt1();
+                                                Jietou.ComputeJt(steel, true, true);
                                             }
                                             #region 颜色变化
                                             if (HSDColor == -1)
@@ -304,11 +304,11 @@ namespace CADDraw.Control
                                            
                                             if (code == 3)
                                             {
-                                                qspj.wLMIeqXiLX(trans);
+                                                qspj.UpdateXData(trans);
                                             }
                                             else if (code == 6)
                                             {
-                                                jc.Rfux5CUqPj();
+                                                jc.UpdateXData();
                                             }
                                             if (ETreeView.recOption > 10) {
                                                 break;

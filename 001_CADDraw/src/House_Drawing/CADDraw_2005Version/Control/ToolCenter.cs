@@ -152,7 +152,7 @@ namespace CADDraw.Control
 
 
 
-                                    LineSegment2d lineSeg = new LineSegment2d(Tools.ToPoint2d(beamInBlock.MidPoint + moveVect), Tools.ToPoint2d(beamInBlock.Ept + moveVect));
+                                    LineSegment2d lineSeg = new LineSegment2d(Tools.ToPoint2d(beamInBlock.MidPoint + moveVect), Tools.ToPoint2d(beamInBlock.endPoint + moveVect));
                                     //点到线的距离小于50就修改参数
                                     double d = lineSeg.GetDistanceTo(Tools.ToPoint2d(per.PickedPoint));
                                     if (Math.Abs(d) < 50)

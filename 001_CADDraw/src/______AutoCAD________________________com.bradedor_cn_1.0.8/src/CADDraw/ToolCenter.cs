@@ -78,10 +78,10 @@ namespace CADDraw.Control
                     //匹配好首尾,开始吧
                     int maxF1F2 = 0;
                     var ax = new double[4];
-                    ax[0] = (shapes[1].WQiwLtUbaZ - shapes[0].n6rw6V2KnU).Length;
-                    ax[1] = (shapes[1].WQiwLtUbaZ - shapes[0].WQiwLtUbaZ).Length;
-                    ax[2] = (shapes[1].n6rw6V2KnU - shapes[0].WQiwLtUbaZ).Length;
-                    ax[3] = (shapes[1].n6rw6V2KnU - shapes[0].n6rw6V2KnU).Length;
+                    ax[0] = (shapes[1].startPoint - shapes[0].endPoint).Length;
+                    ax[1] = (shapes[1].startPoint - shapes[0].startPoint).Length;
+                    ax[2] = (shapes[1].endPoint - shapes[0].startPoint).Length;
+                    ax[3] = (shapes[1].endPoint - shapes[0].endPoint).Length;
 
                     if (ax[0] > ax[1] && ax[0] > ax[2] && ax[0] > ax[3])
                     {
@@ -103,50 +103,50 @@ namespace CADDraw.Control
                     Point2d comP;
                     if (maxF1F2 >= 3)
                     {
-                        comP = shapes[0].WQiwLtUbaZ.pruxxpP8ut();
+                        comP = shapes[0].startPoint.ToPoint2d();
                     }
                     else
                     {
-                        comP = shapes[0].n6rw6V2KnU.pruxxpP8ut();
+                        comP = shapes[0].endPoint.ToPoint2d();
 
                     }
                     //第一条线上的点,向第二条线画垂线,补尾巴 
-                     Point2d newP = comP.qWoxlS6pDh(new LineSegment2d(shapes[1].WQiwLtUbaZ.pruxxpP8ut(), shapes[1].n6rw6V2KnU.pruxxpP8ut()));
+                     Point2d newP = Tools.GetProjectedPoint(comP, new LineSegment2d(shapes[1].startPoint.ToPoint2d(), shapes[1].endPoint.ToPoint2d()));
                     //补数据
 
                     if (maxF1F2 == 1 || maxF1F2 == 3)
                     {
-                        shapes[1].n6rw6V2KnU = newP.ttsxuLOHrs();
-                        shapes[1].jRvwv0HgeJ.EndPoint = shapes[1].n6rw6V2KnU;
+                        shapes[1].endPoint = newP.ToPoint3d();
+                        shapes[1].sourceLine.EndPoint = shapes[1].endPoint;
                     }
                     else
                     {//首部
-                        shapes[1].WQiwLtUbaZ = newP.ttsxuLOHrs();
-                        shapes[1].jRvwv0HgeJ.StartPoint = shapes[1].WQiwLtUbaZ;
+                        shapes[1].startPoint = newP.ToPoint3d();
+                        shapes[1].sourceLine.StartPoint = shapes[1].startPoint;
                     }
                     if (maxF1F2 == 1)
                     {
-                        shapes[1].NUGw3VDCH0(shapes[0].Ywz, shapes[0].RDbJT, false);
+                        shapes[1].SetEndData(shapes[0].Ywz, shapes[0].RDbJT, false);
                     }
                     else if (maxF1F2 == 3)
                     {
-                        shapes[1].NUGw3VDCH0(shapes[0].Zwz, shapes[0].LDbJT, false);
+                        shapes[1].SetEndData(shapes[0].Zwz, shapes[0].LDbJT, false);
 
                     }
                     else if (maxF1F2 == 2)
                     {
-                        shapes[1].NUGw3VDCH0(shapes[0].Ywz, shapes[0].RDbJT, true);
+                        shapes[1].SetEndData(shapes[0].Ywz, shapes[0].RDbJT, true);
                     }
                     else if (maxF1F2 == 4)
                     {
-                        shapes[1].NUGw3VDCH0(shapes[0].Zwz, shapes[0].LDbJT, true);
+                        shapes[1].SetEndData(shapes[0].Zwz, shapes[0].LDbJT, true);
 
                     }
                     Jietou.ComputeJt(shapes[1], true, false);
                     shapes[1].GetLine(false, -1);
                     if (shapes[1].SL == shapes[0].SL)
                     {
-                        shapes[0].jRvwv0HgeJ.Erase();
+                        shapes[0].sourceLine.Erase();
                     }
                     else
                     {
@@ -208,7 +208,7 @@ namespace CADDraw.Control
                         }
                         var xdArray = ent.GetXDataForApplication(AutoDraw.AppName).AsArray();
                         var shape = new SteelShape(line, xdArray);
-                        shape.pylwnT2njU(EMenu.Current.Jtlx, aPoint);
+                        shape.AddJietou(EMenu.Current.Jtlx, aPoint);
                     }
                 }
                 trans.Commit();
@@ -319,11 +319,11 @@ namespace CADDraw.Control
                         if (color < 0)
                             color = line.ColorIndex % 7;
                         var shape = new SteelShape(line, xd.AsArray());
-                        if (Tools.GetPointContainment(poly, shape.WQiwLtUbaZ))
+                        if (Tools.GetPointContainment(poly, shape.startPoint))
                         {
                             AddShearHook(new SteelShape(line, line.XData.AsArray()), 1, color);
                         }
-                        if (!Tools.GetPointContainment(poly, shape.n6rw6V2KnU))
+                        if (!Tools.GetPointContainment(poly, shape.endPoint))
                         {
                             continue;
                         }
@@ -351,7 +351,7 @@ namespace CADDraw.Control
                             {
                                 if (color < 0)
                                     color = pLine.ColorIndex % 7;
-                                newLine.cruXptoT5U(newLine.mPoly.GetPoint3dAt(_numerlines), color);
+                                newLine.ExtendAt(newLine.mPoly.GetPoint3dAt(_numerlines), color);
                             }
 
                         }
@@ -409,12 +409,12 @@ namespace CADDraw.Control
                             else
                             {
                                 var shape = new SteelShape(line, line.XData.AsArray());
-                                if (selRes.PickedPoint.DistanceTo(shape.WQiwLtUbaZ) < shape.Length / 3)
+                                if (selRes.PickedPoint.DistanceTo(shape.startPoint) < shape.Length / 3)
                                 {
                                     //头部添加S形弯钩
                                     AddShearHook(shape, 1, line.ColorIndex % 7);
                                 }
-                                else if (selRes.PickedPoint.DistanceTo(shape.n6rw6V2KnU) < shape.Length / 3)
+                                else if (selRes.PickedPoint.DistanceTo(shape.endPoint) < shape.Length / 3)
                                 {
                                     //尾部添加S形弯钩
                                     AddShearHook(shape, 2, line.ColorIndex % 7);
@@ -433,7 +433,7 @@ namespace CADDraw.Control
                             if (lx == 3)
                             {
                                 qs = new Q_SPJ(breff, xd.AsArray());
-                                br = qs.DXBInOk5jE;
+                                br = qs.BlockRef;
                             }
                             else
                             {
@@ -459,11 +459,11 @@ namespace CADDraw.Control
                                             if (lx == 3)
                                             {
 
-                                                qs.wLMIeqXiLX(trans);
+                                                qs.UpdateXData(trans);
                                             }
                                             else if (lx == 6)
                                             {
-                                                cte.Rfux5CUqPj();
+                                                cte.UpdateXData();
                                             }
                                             break;
                                         }
@@ -478,7 +478,7 @@ namespace CADDraw.Control
                             if (pLine != null && lx == 17)
                             {
                                 var newLine = new PolyLineShape(pLine, xd.AsArray());
-                                newLine.cruXptoT5U(selRes.PickedPoint, pLine.ColorIndex % 7);
+                                newLine.ExtendAt(selRes.PickedPoint, pLine.ColorIndex % 7);
                             }
 
                         }
@@ -503,11 +503,11 @@ namespace CADDraw.Control
             }
             if (direction == 1)
             {//确保长度延长了我们始终S形弯钩的长度
-                line.WQiwLtUbaZ = line.WQiwLtUbaZ - line.Normal * sbLae;
+                line.startPoint = line.startPoint - line.Normal * sbLae;
             }
             else
             {
-                line.n6rw6V2KnU = line.n6rw6V2KnU + line.Normal * sbLae;
+                line.endPoint = line.endPoint + line.Normal * sbLae;
             }
             if (line.CD != "" && line.CD.Contains("#"))
             {

@@ -263,7 +263,7 @@ namespace CADDraw.Control
                                             {
                                                 ResultBuffer rb = ln1.GetXDataForApplication(AutoDraw.AppName);
                                                 SteelShape steel = new SteelShape(ln1, rb.AsArray());
-                                                if (Math.Abs((new LineSegment2d(Tools.ToPoint2d(steel.StartPoint  + offV), Tools.ToPoint2d(steel.EndPoint + offV)).GetDistanceTo(Tools.ToPoint2d(result.PickedPoint)))) < 50)
+                                                if (Math.Abs((new LineSegment2d(Tools.ToPoint2d(steel.startPoint  + offV), Tools.ToPoint2d(steel.endPoint + offV)).GetDistanceTo(Tools.ToPoint2d(result.PickedPoint)))) < 50)
                                                 {
                                                     Line newLine = ToolCenter.CloneSteel(trans, ent, steel, offV);
                                                     if (newLine != null)
@@ -287,7 +287,7 @@ namespace CADDraw.Control
                                         dyBlockRecord.Erase(true);
 
                                         jxWall.BlockRef.Erase(true);
-                                        jxWall.BlockRecordId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, trans, vs);
+                                        jxWall.BlockDefId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, trans, vs);
                                         jxWall.Redraw();
                                         jxWall.BlockRef.Dispose();
                                     }
@@ -313,7 +313,7 @@ namespace CADDraw.Control
                                             {
                                                 ResultBuffer rb = ln1.GetXDataForApplication(AutoDraw.AppName);
                                                 SteelShape steel = new SteelShape(ln1, rb.AsArray());
-                                                if (Math.Abs((new LineSegment2d(Tools.ToPoint2d(steel.StartPoint + offV), Tools.ToPoint2d(steel.EndPoint + offV)).GetDistanceTo(Tools.ToPoint2d(result.PickedPoint)))) < 50)
+                                                if (Math.Abs((new LineSegment2d(Tools.ToPoint2d(steel.startPoint + offV), Tools.ToPoint2d(steel.endPoint + offV)).GetDistanceTo(Tools.ToPoint2d(result.PickedPoint)))) < 50)
                                                 {
                                                     Line newLine = ToolCenter.CloneSteel(trans, ent, steel, offV);
                                                     if (newLine != null)
@@ -362,7 +362,7 @@ namespace CADDraw.Control
 
         public static Polyline ClonePolyLineShape(PolyLineShape steel)
         {
-            PolyLineShape newsteel = steel.CloneShape();
+            PolyLineShape newsteel = steel.CopyShape();
 
             steel.SL =(int)( (steel.SL / 2f)+0.51f);
             newsteel.SL = newsteel.SL / 2;
@@ -388,10 +388,10 @@ namespace CADDraw.Control
                 return null;
             }
 
-            var v1 = newsteel.EndPoint - newsteel.StartPoint;
+            var v1 = newsteel.endPoint - newsteel.startPoint;
             Vector3d NewNormal = Tools.RotateLeft90(v1.GetNormal());
             Vector3d v0 = new Vector3d();
-            Vector3d v2 = jig.Value - Tools.MidPoint(steel.StartPoint + v0, steel.EndPoint + v0);
+            Vector3d v2 = jig.Value - Tools.MidPoint(steel.startPoint + v0, steel.endPoint + v0);
 
             double dd = (v2.X * NewNormal.X + v2.Y * NewNormal.Y);
 
@@ -420,7 +420,7 @@ namespace CADDraw.Control
         public static Line CloneSteel(Transaction tr, Entity ent, SteelShape steel, Vector3d v1)
         {
             int num = steel.SL;
-            SteelShape newsteel = steel.CloneShape();
+            SteelShape newsteel = steel.CloneSteel();
 
             steel.SL = (int)((steel.SL / 2f) + 0.51f);
             newsteel.SL = newsteel.SL / 2;
@@ -432,8 +432,8 @@ namespace CADDraw.Control
 
                 if (num % 2 == 0)
                 {
-                    steel.EndPoint = steel.EndPoint - steel.Normal * offsetLen/2;
-                    newsteel.EndPoint = newsteel.EndPoint + newsteel.Normal * offsetLen /2;
+                    steel.endPoint = steel.endPoint - steel.Normal * offsetLen/2;
+                    newsteel.endPoint = newsteel.endPoint + newsteel.Normal * offsetLen /2;
 
                     newsteel.EndLength = steel.EndLength = steel.EndLength -(int)(offsetLen+0.501);
                     newsteel.CD = steel.CD = "焊间" + newsteel.EndLength.ToString();
@@ -480,19 +480,19 @@ namespace CADDraw.Control
             }
             steel.GetLine(false,-2);
             var ent1 = newsteel.GetLine(true, -1);
-            newsteel.StartPoint = newsteel.StartPoint.Add(v1);
-            newsteel.EndPoint = newsteel.EndPoint.Add(v1);
+            newsteel.startPoint = newsteel.startPoint.Add(v1);
+            newsteel.endPoint = newsteel.endPoint.Add(v1);
             SteelShape_Jig jig = new SteelShape_Jig(newsteel);
             var dResult = Tools.WorkingEditor.Drag(jig);//设置钢筋第二个画点的位置
             if (dResult.Status != PromptStatus.OK)
             {
                 return null;
             }
-            var v2 = newsteel.EndPoint - newsteel.StartPoint;
+            var v2 = newsteel.endPoint - newsteel.startPoint;
             v2 = v2.GetNormal();
             Vector3d NewNormal = v2.RotateBy(Math.PI / 2, Vector3d.ZAxis);
 
-            Vector3d v1V = jig.Value - Tools.MidPoint(steel.StartPoint + v1, steel.EndPoint + v1);
+            Vector3d v1V = jig.Value - Tools.MidPoint(steel.startPoint + v1, steel.endPoint + v1);
             double dd = (v1V.X * NewNormal.X + v1V.Y * NewNormal.Y);
             Matrix3d transform = Matrix3d.Displacement(NewNormal * dd);//新的向量偏移
 
