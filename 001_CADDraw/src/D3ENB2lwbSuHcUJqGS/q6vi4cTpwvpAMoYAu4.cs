@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using D3ENB2lwbSuHcUJqGS;
+using UBAmjXVw3IpB7VrXEZ;
 
 namespace CADDraw.Control
 {

@@ -10,7 +10,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using CADDraw.Attributes;
 using CADDraw.Tool;
-using Microsoft.VisualBasic;
+using Interaction = Microsoft.VisualBasic.Interaction;
 
 namespace CADDraw.Control;
 

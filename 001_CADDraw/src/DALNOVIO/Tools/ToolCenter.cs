@@ -18,7 +18,6 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
-using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System.Data.Odbc;
 using System.Web;

@@ -60,7 +60,7 @@ namespace CADDraw.Control
                             w_process.Dispose();// 释放资源
                         }
                     }
-                    catch (Exception ex)
+                    catch (System.Exception ex)
                     {
                         // 如果出现异常，输出异常信息
                         Tools.WorkingEditor.WriteMessage("图纸分割失败：" + ex.Message);

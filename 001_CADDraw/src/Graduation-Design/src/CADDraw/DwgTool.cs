@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
-using Microsoft.VisualBasic;
+using Interaction = Microsoft.VisualBasic.Interaction;
 using System.Linq;
 using Exception = System.Exception;
 using Path = System.IO.Path;
