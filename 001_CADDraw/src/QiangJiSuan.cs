@@ -151,7 +151,7 @@ namespace CADDraw
 
 
                     //标注拉筋
-                    Polyline3d hengxiangDiJlpoly3d = XeDPoHHjSa(new LineSegment2d(q_sj.Spt.pruxxpP8ut(), q_sj.vSHIRGgri1.pruxxpP8ut()));//创建一个底层的图形
+                    Polyline3d hengxiangDiJlpoly3d = GetCutLineXy(new LineSegment2d(q_sj.Spt.pruxxpP8ut(), q_sj.vSHIRGgri1.pruxxpP8ut()));//创建一个底层的图形
                     if (hengxiangDiJlpoly3d == null)
                     {
                         hengxiangDiJlpoly3d = JiKengSolid3D.GetDiXingPolyline3d(new LineSegment2d(q_sj.Spt.pruxxpP8ut(), q_sj.vSHIRGgri1.pruxxpP8ut()));

@@ -28,7 +28,7 @@ namespace CADDraw
         {
             QiangBH = "";
 
-            if (rFGPzk0yAT.Checked)
+            if (checkBox_开启截面_测量.Checked)
             {
                 GetQiangBH("墙历");
             }
@@ -147,7 +147,7 @@ namespace CADDraw
 
         private void GjoPpSSWZ1_PopupMenu(object sender, CancelEventArgs e)
         {
-            string label = GjoPpSSWZ1.SelectedGridItem.Label;
+            string label = propertyGrid1.SelectedGridItem.Label;
             if (label.Contains("墙高"))
             {
                 Changev(e, new int[] { 0 });
@@ -211,15 +211,15 @@ namespace CADDraw
             {
                 if (cminus.Contains(i))
                 {
-                    JTVDPI9BOS.Items[i].Visible = true;
+                    contextMenuStrip1.Items[i].Visible = true;
                 }
                 else
                 {
-                    JTVDPI9BOS.Items[i].Visible = false;
+                    contextMenuStrip1.Items[i].Visible = false;
                 }  
             }
-            gridItem = GjoPpSSWZ1.SelectedGridItem;
-            QiangJiSuan.ItemValue = GjoPpSSWZ1.SelectedGridItem.Value.ToString();
+            gridItem = propertyGrid1.SelectedGridItem;
+            QiangJiSuan.ItemValue = propertyGrid1.SelectedGridItem.Value.ToString();
             e.Cancel = false;
         }
         private void toolStripButton1_MouseDown(object send, MouseEventArgs e)
@@ -230,7 +230,7 @@ namespace CADDraw
             }
             Tools.WorkingDocument.LockDocument();
             EQiangMenu.Current.SPJ_Number = ToolCenter.CoverBianHao(EQiangMenu.Current.SPJ_Number);
-            Palettes.main_QiangJiSuan.GetP_NewBH();
+            Palettes.main_QiangJiSuan.RefreshProperty();
         }
 
         private void LjtjBh_MouseDown(object send, MouseEventArgs e)
@@ -241,7 +241,7 @@ namespace CADDraw
             }
             Tools.WorkingDocument.LockDocument();
             EQiangMenu.Current.SPJ_Number = EJQLJBH(EQiangMenu.Current.SPJ_Number);
-            Palettes.main_QiangJiSuan.GetP_NewBH();
+            Palettes.main_QiangJiSuan.RefreshProperty();
         }
 
         /// <summary>
@@ -375,7 +375,7 @@ namespace CADDraw
                 EQiangMenu.Current.SpjList = new List<string>() { "2FNz2#墙厚#1#下三角坡", "A+&Bl_zM6ml #1#性别墙厚 #1#性别圆弧墙", "A+&ml #1#性别更性别墙墙厚 #1#性别墙厚" };
                 EQiangMenu.Current.SPJ_PJ = EQiangMenu.Current.SpjList[0];
             }
-            GjoPpSSWZ1.SelectedObject = EQiangMenu.Current;
+            propertyGrid1.SelectedObject = EQiangMenu.Current;
         }
         //删除Item
         private void toolStripMenuItem12_Click(object sender, EventArgs e)
@@ -412,7 +412,7 @@ namespace CADDraw
                     EQiangMenu.Current.SPJ_PJ = EQiangMenu.Current.SpjList[0];
                 }
             }
-            GjoPpSSWZ1.SelectedObject = EQiangMenu.Current;
+            propertyGrid1.SelectedObject = EQiangMenu.Current;
         }
 
         private void toolStripMenuItem13_Click(object sender, EventArgs e)

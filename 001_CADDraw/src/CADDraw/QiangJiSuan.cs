@@ -238,9 +238,9 @@ namespace CADDraw
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (K0QP6uPR3b != null))
+            if (disposing && (components != null))
             {
-                K0QP6uPR3b.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -114,7 +114,7 @@ namespace CADDraw
                     }
                 }
                 trans.Commit();
-                GjoPpSSWZ1.SelectedObject = EQiangMenu.Current;
+                propertyGrid1.SelectedObject = EQiangMenu.Current;
             }
         }
 
@@ -147,7 +147,7 @@ namespace CADDraw
             if (isLayerSet)
             {
                 QiangBH = "";
-                if (rFGPzk0yAT.Checked)
+                if (checkBox_开启截面_测量.Checked)
                 {
                     GetQiangBH("");
                     return;
@@ -233,7 +233,7 @@ namespace CADDraw
             if (dic_Qiang_Key != "" && dic_Qiang_Key != "普通墙")
                 SPJ_QiangHou = int.Parse(EQiangMenu.Current.QiangBiaoData[dic_Qiang_Key][1]);
 
-            LineSegment2d jzLineSG = GetJingZhunLine(new LineSegment2d(point2s.First(), point2s.Last()), SPJ_QiangHou + 60);//构造一条通过墙体的直线
+            LineSegment2d jzLineSG = ExpandLine(new LineSegment2d(point2s.First(), point2s.Last()), SPJ_QiangHou + 60);//构造一条通过墙体的直线
             if (point2s.Count > 2 && point2s.Count % 2 == 0)//对线段进行处理 
             {
                 for (int i = 0; i < point2s.Count; i++)
@@ -316,8 +316,8 @@ namespace CADDraw
                 if (EQiangMenu.Current.SPJ_WanGouFS == "按避边进行计算" && point2s.Count > 3 && ls2d_Qs.Count > 3)
                 {
                     //判断是否有与墙体平行的线
-                    qiangInfo.StartWanGou = GetWanGouType(ls2d_Qs, qiangInfo.Normal, SPJ_QiangHou, point2s[1] + qiangInfo.Direction * -duanBHC, qiangInfo.Line.StartPoint);
-                    qiangInfo.EndWanGou = GetWanGouType(ls2d_Qs, qiangInfo.Normal, SPJ_QiangHou, point2s[point2s.Count - 2] + qiangInfo.Direction * duanBHC, qiangInfo.Line.EndPoint);
+                    qiangInfo.StartWanGou = GetEndState(ls2d_Qs, qiangInfo.Normal, SPJ_QiangHou, point2s[1] + qiangInfo.Direction * -duanBHC, qiangInfo.Line.StartPoint);
+                    qiangInfo.EndWanGou = GetEndState(ls2d_Qs, qiangInfo.Normal, SPJ_QiangHou, point2s[point2s.Count - 2] + qiangInfo.Direction * duanBHC, qiangInfo.Line.EndPoint);
                 }
                 new Q_SPJ(qiangInfo, QiangBH,false).DrawSpj();//绘制石膏板 2021.03.01
 

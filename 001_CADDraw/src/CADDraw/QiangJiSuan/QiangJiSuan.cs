@@ -116,7 +116,7 @@ namespace CADDraw
             this.button_选择墙.Text = "选择墙体";
             this.tooltip1.SetToolTip(this.button_选择墙, "右键 沿海墙");
             this.button_选择墙.UseVisualStyleBackColor = true;
-            this.button_选择墙.MouseDown += new MouseEventHandler(this.button_选择墙_MouseDown);
+            this.button_选择墙.MouseDown += new MouseEventHandler(this.DrawSPJ_MouseClick);
             // 
             // button_选择端墙
             // 
@@ -128,7 +128,7 @@ namespace CADDraw
             this.button_选择端墙.TabIndex = 3;
             this.button_选择端墙.Text = "选择端墙";
             this.button_选择端墙.UseVisualStyleBackColor = true;
-            this.button_选择端墙.Click += new System.EventHandler(this.button_选择端墙_Click);
+            this.button_选择端墙.Click += new System.EventHandler(this.button6_Click);
             // 
             // btn_增加
             // 
@@ -140,7 +140,7 @@ namespace CADDraw
             this.btn_增加.TabIndex = 4;
             this.btn_增加.Text = "增加";
             this.btn_增加.UseVisualStyleBackColor = true;
-            this.btn_增加.Click += new System.EventHandler(this.btn_增加_Click);
+            this.btn_增加.Click += new System.EventHandler(this.toolStripMenuItem9_Click);
             // 
             // button_修改
             // 
@@ -152,7 +152,7 @@ namespace CADDraw
             this.button_修改.TabIndex = 5;
             this.button_修改.Text = "修改";
             this.button_修改.UseVisualStyleBackColor = true;
-            this.button_修改.Click += new System.EventHandler(this.button_修改_Click);
+            this.button_修改.Click += new System.EventHandler(this.PaiBanXiuGai_Click);
             // 
             // btn_删除
             // 
@@ -164,7 +164,7 @@ namespace CADDraw
             this.btn_删除.TabIndex = 8;
             this.btn_删除.Text = "删除";
             this.btn_删除.UseVisualStyleBackColor = true;
-            this.btn_删除.Click += new System.EventHandler(this.btn_删除_Click);
+            this.btn_删除.Click += new System.EventHandler(this.toolStripMenuItem12_Click);
             // 
             // btn_删除表格
             // 
@@ -176,7 +176,7 @@ namespace CADDraw
             this.btn_删除表格.TabIndex = 10;
             this.btn_删除表格.Text = "删除表格";
             this.btn_删除表格.UseVisualStyleBackColor = true;
-            this.btn_删除表格.Click += new System.EventHandler(this.btn_删除表格_Click);
+            this.btn_删除表格.Click += new System.EventHandler(this.ShowForm_Click);
             // 
             // propertyGrid1
             // 
@@ -221,147 +221,147 @@ namespace CADDraw
             this.提取梁柱截面ToolStripMenuItem});
             this.contextMenuStrip1.Name = "contextMenuStrip1";
             this.contextMenuStrip1.Size = new System.Drawing.Size(181, 488);
-            this.contextMenuStrip1.Opening += new System.ComponentModel.CancelEventHandler(this.contextMenuStrip1_Opening);
+            this.contextMenuStrip1.Opening += new System.ComponentModel.CancelEventHandler(this.GjoPpSSWZ1_PopupMenu);
             // 
             // tsmi_选择表格数据
             // 
             this.tsmi_选择表格数据.Name = "tsmi_选择表格数据";
             this.tsmi_选择表格数据.Size = new System.Drawing.Size(180, 22);
             this.tsmi_选择表格数据.Text = "选择文字_标注_指引线";
-            this.tsmi_选择表格数据.Click += new System.EventHandler(this.tsmi_选择表格数据_Click);
+            this.tsmi_选择表格数据.Click += new System.EventHandler(this.ShangJie_Click);
             // 
             // tsmi_选择拉筋分组
             // 
             this.tsmi_选择拉筋分组.Name = "tsmi_选择拉筋分组";
             this.tsmi_选择拉筋分组.Size = new System.Drawing.Size(180, 22);
             this.tsmi_选择拉筋分组.Text = "选择拉筋分组明细";
-            this.tsmi_选择拉筋分组.Click += new System.EventHandler(this.tsmi_选择拉筋分组_Click);
+            this.tsmi_选择拉筋分组.Click += new System.EventHandler(this.XiaCha_Click);
             // 
             // ToolStripMenuItem_ModelSpace
             // 
             this.ToolStripMenuItem_ModelSpace.Name = "ToolStripMenuItem_ModelSpace";
             this.ToolStripMenuItem_ModelSpace.Size = new System.Drawing.Size(180, 22);
             this.ToolStripMenuItem_ModelSpace.Text = "转模型空间";
-            this.ToolStripMenuItem_ModelSpace.Click += new System.EventHandler(this.ToolStripMenuItem_ModelSpace_Click);
+            this.ToolStripMenuItem_ModelSpace.Click += new System.EventHandler(this.CaiLiao_Click);
             // 
             // ToolStripMenuItem_Num
             // 
             this.ToolStripMenuItem_Num.Name = "ToolStripMenuItem_Num";
             this.ToolStripMenuItem_Num.Size = new System.Drawing.Size(180, 22);
             this.ToolStripMenuItem_Num.Text = "区分正负筋计算根数";
-            this.ToolStripMenuItem_Num.Click += new System.EventHandler(this.ToolStripMenuItem_Num_Click);
+            this.ToolStripMenuItem_Num.Click += new System.EventHandler(this.BaoHuCeng_Click);
             // 
             // 鞍角蝎板钢筋明细ToolStripMenuItem
             // 
             this.鞍角蝎板钢筋明细ToolStripMenuItem.Name = "鞍角蝎板钢筋明细ToolStripMenuItem";
             this.鞍角蝎板钢筋明细ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.鞍角蝎板钢筋明细ToolStripMenuItem.Text = "选择鞍角蝎板钢筋明细";
-            this.鞍角蝎板钢筋明细ToolStripMenuItem.Click += new System.EventHandler(this.鞍角蝎板钢筋明细ToolStripMenuItem_Click);
+            this.鞍角蝎板钢筋明细ToolStripMenuItem.Click += new System.EventHandler(this.JiaoJie_Click);
             // 
             // 框架结合点加劲肋统计ToolStripMenuItem
             // 
             this.框架结合点加劲肋统计ToolStripMenuItem.Name = "框架结合点加劲肋统计ToolStripMenuItem";
             this.框架结合点加劲肋统计ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.框架结合点加劲肋统计ToolStripMenuItem.Text = "框架结合点加劲肋统计";
-            this.框架结合点加劲肋统计ToolStripMenuItem.Click += new System.EventHandler(this.框架结合点加劲肋统计ToolStripMenuItem_Click);
+            this.框架结合点加劲肋统计ToolStripMenuItem.Click += new System.EventHandler(this.WaiMian_Click);
             // 
             // 钢梁加劲肋统计ToolStripMenuItem
             // 
             this.钢梁加劲肋统计ToolStripMenuItem.Name = "钢梁加劲肋统计ToolStripMenuItem";
             this.钢梁加劲肋统计ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.钢梁加劲肋统计ToolStripMenuItem.Text = "钢梁加劲肋统计";
-            this.钢梁加劲肋统计ToolStripMenuItem.Click += new System.EventHandler(this.钢梁加劲肋统计ToolStripMenuItem_Click);
+            this.钢梁加劲肋统计ToolStripMenuItem.Click += new System.EventHandler(this.NeiMian_Click);
             // 
             // 更新梁截面ToolStripMenuItem
             // 
             this.更新梁截面ToolStripMenuItem.Name = "更新梁截面ToolStripMenuItem";
             this.更新梁截面ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.更新梁截面ToolStripMenuItem.Text = "更新梁截面";
-            this.更新梁截面ToolStripMenuItem.Click += new System.EventHandler(this.更新梁截面ToolStripMenuItem_Click);
+            this.更新梁截面ToolStripMenuItem.Click += new System.EventHandler(this.CalcShangJie_Click);
             // 
             // 删除选中墙体ToolStripMenuItem
             // 
             this.删除选中墙体ToolStripMenuItem.Name = "删除选中墙体ToolStripMenuItem";
             this.删除选中墙体ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.删除选中墙体ToolStripMenuItem.Text = "删除选中墙体";
-            this.删除选中墙体ToolStripMenuItem.Click += new System.EventHandler(this.删除选中墙体ToolStripMenuItem_Click);
+            this.删除选中墙体ToolStripMenuItem.Click += new System.EventHandler(this.CalcShangJieByXiaCha_Click);
             // 
             // 删除选中钢梁ToolStripMenuItem
             // 
             this.删除选中钢梁ToolStripMenuItem.Name = "删除选中钢梁ToolStripMenuItem";
             this.删除选中钢梁ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.删除选中钢梁ToolStripMenuItem.Text = "删除选中钢梁";
-            this.删除选中钢梁ToolStripMenuItem.Click += new System.EventHandler(this.删除选中钢梁ToolStripMenuItem_Click);
+            this.删除选中钢梁ToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItem4_Click);
             // 
             // 选择梁构件标记ToolStripMenuItem
             // 
             this.选择梁构件标记ToolStripMenuItem.Name = "选择梁构件标记ToolStripMenuItem";
             this.选择梁构件标记ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.选择梁构件标记ToolStripMenuItem.Text = "选择梁构件标记";
-            this.选择梁构件标记ToolStripMenuItem.Click += new System.EventHandler(this.选择梁构件标记ToolStripMenuItem_Click);
+            this.选择梁构件标记ToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItem13_Click);
             // 
             // toors_剪力钉明细
             // 
             this.toors_剪力钉明细.Name = "toors_剪力钉明细";
             this.toors_剪力钉明细.Size = new System.Drawing.Size(180, 22);
             this.toors_剪力钉明细.Text = "剪力钉表";
-            this.toors_剪力钉明细.Click += new System.EventHandler(this.toors_剪力钉明细_Click);
+            this.toors_剪力钉明细.Click += new System.EventHandler(this.UpdateCallBack);
             // 
             // 删除选中圈梁ToolStripMenuItem
             // 
             this.删除选中圈梁ToolStripMenuItem.Name = "删除选中圈梁ToolStripMenuItem";
             this.删除选中圈梁ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.删除选中圈梁ToolStripMenuItem.Text = "删除选中圈梁";
-            this.删除选中圈梁ToolStripMenuItem.Click += new System.EventHandler(this.删除选中圈梁ToolStripMenuItem_Click);
+            this.删除选中圈梁ToolStripMenuItem.Click += new System.EventHandler(this.SelectConfigOver);
             // 
             // 圈梁拆分算量ToolStripMenuItem
             // 
             this.圈梁拆分算量ToolStripMenuItem.Name = "圈梁拆分算量ToolStripMenuItem";
             this.圈梁拆分算量ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.圈梁拆分算量ToolStripMenuItem.Text = "圈梁拆分算量";
-            this.圈梁拆分算量ToolStripMenuItem.Click += new System.EventHandler(this.圈梁拆分算量ToolStripMenuItem_Click);
+            this.圈梁拆分算量ToolStripMenuItem.Click += new System.EventHandler(this.ExportEventOver);
             // 
             // 烟道处圈梁拆分算量ToolStripMenuItem
             // 
             this.烟道处圈梁拆分算量ToolStripMenuItem.Name = "烟道处圈梁拆分算量ToolStripMenuItem";
             this.烟道处圈梁拆分算量ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.烟道处圈梁拆分算量ToolStripMenuItem.Text = "烟道处圈梁拆分算量";
-            this.烟道处圈梁拆分算量ToolStripMenuItem.Click += new System.EventHandler(this.烟道处圈梁拆分算量ToolStripMenuItem_Click);
+            this.烟道处圈梁拆分算量ToolStripMenuItem.Click += new System.EventHandler(this.ShowForm_Click);
             // 
             // 绘制加劲肋ToolStripMenuItem
             // 
             this.绘制加劲肋ToolStripMenuItem.Name = "绘制加劲肋ToolStripMenuItem";
             this.绘制加劲肋ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.绘制加劲肋ToolStripMenuItem.Text = "绘制加劲肋[方便统计]";
-            this.绘制加劲肋ToolStripMenuItem.Click += new System.EventHandler(this.绘制加劲肋ToolStripMenuItem_Click);
+            this.绘制加劲肋ToolStripMenuItem.Click += new System.EventHandler(this.PaiBanXiuGai_Click);
             // 
             // 绘制抗剪钉ToolStripMenuItem
             // 
             this.绘制抗剪钉ToolStripMenuItem.Name = "绘制抗剪钉ToolStripMenuItem";
             this.绘制抗剪钉ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.绘制抗剪钉ToolStripMenuItem.Text = "绘制抗剪钉[方便统计]";
-            this.绘制抗剪钉ToolStripMenuItem.Click += new System.EventHandler(this.绘制抗剪钉ToolStripMenuItem_Click);
+            this.绘制抗剪钉ToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItem9_Click);
             // 
             // ToolStripMenuItem_SelectAll
             // 
             this.ToolStripMenuItem_SelectAll.Name = "ToolStripMenuItem_SelectAll";
             this.ToolStripMenuItem_SelectAll.Size = new System.Drawing.Size(180, 22);
             this.ToolStripMenuItem_SelectAll.Text = "全选[数据层]";
-            this.ToolStripMenuItem_SelectAll.Click += new System.EventHandler(this.ToolStripMenuItem_SelectAll_Click);
+            this.ToolStripMenuItem_SelectAll.Click += new System.EventHandler(this.toolStripMenuItem12_Click);
             // 
             // 自动绘制柱牛腿ToolStripMenuItem
             // 
             this.自动绘制柱牛腿ToolStripMenuItem.Name = "自动绘制柱牛腿ToolStripMenuItem";
             this.自动绘制柱牛腿ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.自动绘制柱牛腿ToolStripMenuItem.Text = "自动绘制柱牛腿";
-            this.自动绘制柱牛腿ToolStripMenuItem.MouseDown += new System.Windows.Forms.MouseEventHandler(this.自动绘制柱牛腿ToolStripMenuItem_MouseDown);
+            this.自动绘制柱牛腿ToolStripMenuItem.MouseDown += new System.Windows.Forms.MouseEventHandler(this.LjtjBh_MouseDown);
             // 
             // ToolStripMenuItem_More
             // 
             this.ToolStripMenuItem_More.Name = "ToolStripMenuItem_More";
             this.ToolStripMenuItem_More.Size = new System.Drawing.Size(180, 22);
             this.ToolStripMenuItem_More.Text = "";
-            this.ToolStripMenuItem_More.Click += new System.EventHandler(this.ToolStripMenuItem_More_Click);
+            this.ToolStripMenuItem_More.Click += new System.EventHandler(this.ShuRu_Click);
             // 
             // checkBox_开启截面_测量
             // 
@@ -373,7 +373,7 @@ namespace CADDraw
             this.checkBox_开启截面_测量.TabIndex = 11;
             this.checkBox_开启截面_测量.Text = "开启测量";
             this.checkBox_开启截面_测量.UseVisualStyleBackColor = true;
-            this.checkBox_开启截面_测量.CheckedChanged += new System.EventHandler(this.checkBox_开启截面_测量_CheckedChanged);
+            this.checkBox_开启截面_测量.CheckedChanged += new System.EventHandler(this.Qiang_Key_info_CheckedChanged);
             // 
             // btn_详细图导出
             // 
@@ -386,7 +386,7 @@ namespace CADDraw
             this.btn_详细图导出.TabIndex = 21;
             this.tooltip1.SetToolTip(this.btn_详细图导出, "生成详细大样图");
             this.btn_详细图导出.UseVisualStyleBackColor = true;
-            this.btn_详细图导出.MouseDown += new System.Windows.Forms.MouseEventHandler(this.btn_详细图导出_MouseDown);
+            this.btn_详细图导出.MouseDown += new System.Windows.Forms.MouseEventHandler(this.btnDrawSPJ_MouseUp);
             // 
             // btn_建筑面积
             // 
@@ -398,7 +398,7 @@ namespace CADDraw
             this.btn_建筑面积.TabIndex = 22;
             this.btn_建筑面积.Text = "建筑面积";
             this.btn_建筑面积.UseVisualStyleBackColor = true;
-            this.btn_建筑面积.Click += new System.EventHandler(this.btn_建筑面积_Click);
+            this.btn_建筑面积.Click += new System.EventHandler(this.ShuRu_Click);
             // 
             // button_文字替换
             // 
@@ -410,7 +410,7 @@ namespace CADDraw
             this.button_文字替换.TabIndex = 23;
             this.button_文字替换.Text = "文字替换";
             this.button_文字替换.UseVisualStyleBackColor = true;
-            this.button_文字替换.Click += new System.EventHandler(this.button_文字替换_Click);
+            this.button_文字替换.Click += new System.EventHandler(this.ShuRu2_Click);
             // 
             // button_钢筋表转折
             // 
@@ -423,14 +423,14 @@ namespace CADDraw
             this.button_钢筋表转折.Text = "钢筋表转折";
             this.tooltip1.SetToolTip(this.button_钢筋表转折, "选择表格");
             this.button_钢筋表转折.UseVisualStyleBackColor = true;
-            this.button_钢筋表转折.MouseDown += new MouseEventHandler(this.button_钢筋表转折_MouseDown);
+            this.button_钢筋表转折.MouseDown += new MouseEventHandler(this.toolStripButton1_MouseDown);
             // 
             // 提取梁柱截面ToolStripMenuItem
             // 
             this.提取梁柱截面ToolStripMenuItem.Name = "提取梁柱截面ToolStripMenuItem";
             this.提取梁柱截面ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
             this.提取梁柱截面ToolStripMenuItem.Text = "提取梁柱截面";
-            this.提取梁柱截面ToolStripMenuItem.MouseDown += new System.Windows.Forms.MouseEventHandler(this.提取梁柱截面ToolStripMenuItem_MouseDown);
+            this.提取梁柱截面ToolStripMenuItem.MouseDown += new System.Windows.Forms.MouseEventHandler(this.toolStripButton1_MouseDown);
             // 
             // UserControl1
             // 
@@ -458,7 +458,9 @@ namespace CADDraw
 
         public static string QiangBH = "";
         public static GridItem gridItem = null;
+#if DUPLICATE_OF_QiangJiSuan_1_13 // kept as string in cs/caddraw/Qiang/QiangJiSuan.1-13.cs
         public static object ItemValue = "";
+#endif
         public static string option = "";
         public static bool IsKouJian = true;
         public static bool CJ = false;

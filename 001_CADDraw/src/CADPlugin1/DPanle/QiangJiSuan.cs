@@ -258,7 +258,7 @@ namespace CADDraw
 
         private void Qiang_Key_info_CheckedChanged(object a, System.EventArgs b)
         {
-            if (!rFGPzk0yAT.Checked)
+            if (!checkBox_开启截面_测量.Checked)
             {
                 dic_Qiang_Key = "";
                 return;

@@ -70,7 +70,7 @@ namespace CADDraw
 								EQiangMenu.Current.LJ_XiaCha = text2.Replace("Undercut part", "");
 							}
 						}
-						Palettes.main_QiangJiSuan.FreshDataListGrid();
+						Palettes.main_QiangJiSuan.RefreshProperty();
 					}
 					finally
 					{
@@ -186,7 +186,7 @@ namespace CADDraw
 						}
 					}
 				}
-				Palettes.main_QiangJiSuan.FreshDataListGrid();
+				Palettes.main_QiangJiSuan.RefreshProperty();
 			}
 			else
 			{
@@ -356,7 +356,7 @@ namespace CADDraw
 				}
 				current2.LJ_ShangJie = str7 + str8;
 			}
-			Palettes.main_QiangJiSuan.FreshDataListGrid();
+			Palettes.main_QiangJiSuan.RefreshProperty();
 		}
 
 		private void CalcShangJieByXiaCha_Click(object a, EventArgs b)
@@ -442,7 +442,7 @@ namespace CADDraw
 					current5.LJ_ShangJie = string.Concat(array5);
 				}
 			}
-			Palettes.main_QiangJiSuan.FreshDataListGrid();
+			Palettes.main_QiangJiSuan.RefreshProperty();
 		}
 
 		private void PaiBanXiuGai_Click(object a, EventArgs b)

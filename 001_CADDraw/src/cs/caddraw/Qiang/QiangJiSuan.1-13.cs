@@ -20,11 +20,16 @@ namespace CADDraw
 {
     public partial class QiangJiSuan : UserControl
     {
+#if DUPLICATE_OF_QiangJiSuan_Designer // kept in CADDraw/QiangJiSuan/QiangJiSuan.cs
         public static string wzcd = "";
+#endif
         public static bool isDrawLJ = false;
+#if DUPLICATE_OF_QiangJiSuan_Designer // kept in CADDraw/QiangJiSuan/QiangJiSuan.cs
         public static string QiangBH = "";
         public static GridItem gridItem;
+#endif
         public static string ItemValue = "";
+#if DUPLICATE_OF_QiangJiSuan_Designer // kept in CADDraw/QiangJiSuan/QiangJiSuan.cs, whose designer creates these controls under its own names
         public static string option ="";
         public static bool IsKouJian = false;
         public static bool CJ = false;
@@ -67,6 +72,7 @@ namespace CADDraw
         ToolStripMenuItem toolStripMenuItem18;
         ToolStripMenuItem toolStripMenuItem19;
         ToolStripMenuItem toolStripMenuItem20;
+#endif
 
         public QiangJiSuan()
         {
@@ -327,7 +333,7 @@ namespace CADDraw
             }
 
             // 开始绘制
-            DrawQiangs(qiangs);
+            DrawQiangInfos(qiangs);
             // 重复识别
             AutoID_DrawSPJ();
         }
