@@ -107,12 +107,12 @@ namespace CADDraw.Control
                     if (Math.Abs(L[0] - L[L.Count - 1]) > 100 ||
                         (currenttZJ == 6 && (shapes[0].StartEndType != shapes[endIndex].StartEndType || shapes[0].EndEndType != shapes[endIndex].EndEndType)))
                     {
-                        bool isx = Tools.IsX(Tools.ToPlane(shapes[0].startPoint), Tools.ToPlane(shapes[0].endPoint), 0);
+                        bool isx = Tools.IsX(Tools.ToPoint2d(shapes[0].startPoint), Tools.ToPoint2d(shapes[0].endPoint), 0);
 
                         List<SteelShape> shapes2 = shapes.OrderBy((SteelShape w) =>
                         {
-                            Point3d point = Tools.ToPlane(w.OriginalStartPoint);
-                            Point3d point2 = Tools.ToPlane(w.OriginalEndPoint);
+                            Point3d point = Tools.ToPoint3d(Tools.ToPoint2d(w.OriginalStartPoint));
+                            Point3d point2 = Tools.ToPoint3d(Tools.ToPoint2d(w.OriginalEndPoint));
                             Point3d point3 = w.startPoint;
                             Point3d point4 = w.endPoint;
                             return ((isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)) - (isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y))) * ((isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y)) - (isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)));
