@@ -74,7 +74,7 @@ namespace CADDraw.Control
                                 continue;
                             }
 
-                            shape.MidPoint = Tools.MidPoint(shape.startPoint, shape.endPoint);
+                            shape.referencePoint = Tools.MidPoint(shape.startPoint, shape.endPoint);
 
                             shapes.Add(shape);
                         }
@@ -85,7 +85,7 @@ namespace CADDraw.Control
                     }
                     else
                     {
-                        shape.MidPoint = Tools.MidPoint(shape.startPoint, shape.endPoint);
+                        shape.referencePoint = Tools.MidPoint(shape.startPoint, shape.endPoint);
 
                         shapes.Add(shape);
                     }
@@ -105,14 +105,14 @@ namespace CADDraw.Control
                     bool isCul = false;
 
                     if (Math.Abs(L[0] - L[L.Count - 1]) > 100 ||
-                        (currenttZJ == 6 && (shapes[0].StartEndType != shapes[endIndex].StartEndType || shapes[0].EndEndType != shapes[endIndex].EndEndType)))
+                        (currenttZJ == 6 && (shapes[0].leftEndType != shapes[endIndex].leftEndType || shapes[0].rightEndType != shapes[endIndex].rightEndType)))
                     {
                         bool isx = Tools.IsX(Tools.ToPoint2d(shapes[0].startPoint), Tools.ToPoint2d(shapes[0].endPoint), 0);
 
                         List<SteelShape> shapes2 = shapes.OrderBy((SteelShape w) =>
                         {
-                            Point3d point = Tools.ToPoint3d(Tools.ToPoint2d(w.OriginalStartPoint));
-                            Point3d point2 = Tools.ToPoint3d(Tools.ToPoint2d(w.OriginalEndPoint));
+                            Point3d point = Tools.ToPoint3d(Tools.ToPoint2d(w.sourceLine.StartPoint));
+                            Point3d point2 = Tools.ToPoint3d(Tools.ToPoint2d(w.sourceLine.EndPoint));
                             Point3d point3 = w.startPoint;
                             Point3d point4 = w.endPoint;
                             return ((isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)) - (isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y))) * ((isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y)) - (isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)));
@@ -240,13 +240,13 @@ namespace CADDraw.Control
                     {
                         if (ZJ != 3) continue;
                         Q_SPJ sPJ = new Q_SPJ(br, br.XData.AsArray());
-                        if (sPJ.InnerBlock == null) continue;
+                        if (sPJ.BlockRef == null) continue;
                         bool Bool = false;
                         List<Entity> List = new List<Entity>();
 
                         BlockTable BlockTable = BlockTools.WorkingBlockTable(ttrans);
-                        BlockTableRecord B = ttrans.GetObject(BlockTable[sPJ.InnerBlock.Name], OpenMode.ForRead) as BlockTableRecord;
-                        Point3d POint = pointA.Add(-sPJ.InnerBlock.Position.GetAsVector());
+                        BlockTableRecord B = ttrans.GetObject(BlockTable[sPJ.BlockRef.Name], OpenMode.ForRead) as BlockTableRecord;
+                        Point3d POint = pointA.Add(-sPJ.BlockRef.Position.GetAsVector());
                         foreach (ObjectId id in B)
                         {
                             Entity entity = ttrans.GetObject(id, OpenMode.ForRead) as Entity;
@@ -297,11 +297,11 @@ namespace CADDraw.Control
                         {
                             B.Erase(true);
                             B.Dispose();
-                            sPJ.InnerBlock.Erase(true);
-                            sPJ.InnerBlock.Dispose();
-                            sPJ.InnerBlock = null;
+                            sPJ.BlockRef.Erase(true);
+                            sPJ.BlockRef.Dispose();
+                            sPJ.BlockRef = null;
                             sPJ.BlockDefId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, ttrans, List);
-                            sPJ.Refresh();
+                            sPJ.InsertBlock();
                         }
                         else
                             for (int i = 0; i < List.Count; i++)
@@ -328,14 +328,14 @@ namespace CADDraw.Control
 
             if (source.JieTous.Count > 0)
             {
-                var split = source.FindCutPoints(cutPoint);
+                var split = source.HitJietou(cutPoint);
                 cutPoints = split.Item1;
                 jointIndex = split.Item2;
             }
 
 
-            SteelShape shape1 = source.copy();
-            SteelShape shape2 = source.copy();
+            SteelShape shape1 = source.CloneSteel();
+            SteelShape shape2 = source.CloneSteel();
 
             shape1.endPoint = cutPoints[0];
             shape2.startPoint = cutPoints[1];

@@ -73,7 +73,7 @@ namespace CADDraw.Control
                     {
                         SteelShape beam = new SteelShape(lineSelected, Datas);
 
-                        beam.Position = (int)((beam.MidPoint - per.PickedPoint).Length - beam.Length / 2d);
+                        beam.Position = (int)((Tools.MidPoint(beam.startPoint, beam.endPoint) - per.PickedPoint).Length - beam.Length / 2d);
                         beam.GetLine(false, -2);
                         //提交事务
                         mTransaction.Commit();
@@ -100,7 +100,7 @@ namespace CADDraw.Control
                     if (pline != null && sType == 17)
                     {
                         PolyLineShape beam = new PolyLineShape(pline, Datas);
-                        beam.Position = (int)((beam.MidPoint - per.PickedPoint).Length - beam.Length / 2d);
+                        beam.Position = (int)((Tools.MidPoint(beam.startPoint, beam.endPoint) - per.PickedPoint).Length - beam.Length / 2d);
                         beam.GetLine(false, -2);
                         //提交事务
                         mTransaction.Commit();
@@ -121,7 +121,7 @@ namespace CADDraw.Control
                             //初始化块参照对象
                             pHBProp = new Q_SPJ(br, Datas);
                             //获得主基线对象
-                            OldBlock = pHBProp.MainBlock;
+                            OldBlock = pHBProp.BlockRef;
                         }
 
                         if (sType == 6)
@@ -152,22 +152,22 @@ namespace CADDraw.Control
 
 
 
-                                    LineSegment2d lineSeg = new LineSegment2d(Tools.ToPoint2d(beamInBlock.MidPoint + moveVect), Tools.ToPoint2d(beamInBlock.endPoint + moveVect));
+                                    LineSegment2d lineSeg = new LineSegment2d(Tools.ToPoint2d(Tools.MidPoint(beamInBlock.startPoint, beamInBlock.endPoint) + moveVect), Tools.ToPoint2d(beamInBlock.endPoint + moveVect));
                                     //点到线的距离小于50就修改参数
                                     double d = lineSeg.GetDistanceTo(Tools.ToPoint2d(per.PickedPoint));
                                     if (Math.Abs(d) < 50)
                                     {
-                                        beamInBlock.Position = (int)((beamInBlock.MidPoint + moveVect - per.PickedPoint).Length - beamInBlock.Length / 2d);
+                                        beamInBlock.Position = (int)((Tools.MidPoint(beamInBlock.startPoint, beamInBlock.endPoint) + moveVect - per.PickedPoint).Length - beamInBlock.Length / 2d);
                                         beamInBlock.GetLine(false, -2);
 
                                         if (sType == 3)
                                         {
                                             //设置参数并重绘
-                                            pHBProp.ReSetPara(mTransaction);
+                                            pHBProp.UpdateXData(mTransaction);
                                         }
                                         else
                                         {
-                                            pHBPropDD.ReDraw();
+                                            pHBPropDD.UpdateXData();
                                         }
                                         //提交事务
                                         mTransaction.Commit();
@@ -332,20 +332,20 @@ namespace CADDraw.Control
                                     if (line != null && (sType == 1 || sType == 6 || sType == 13 || sType == 14))
                                     {
                                         SteelShape beam = new SteelShape(line, Datas);
-                                        beam.ExplodeSteelShape(dbObjCollection);
+                                        beam.Explode(dbObjCollection);
                                         isbook = true;
 
                                     }
                                     else if ((obj is AcDb.Line) && sType == 4)
                                     {
                                         Q_LiJin w = new Q_LiJin(obj as AcDb.Line, Datas);
-                                        w.ExplodeLiJin(dbObjCollection);
+                                        w.CollectEntities(dbObjCollection);
                                         isbook = true;
                                     }
                                     else if ((obj is AcDb.Line) && sType == 18)
                                     {
                                         GuJin w = new GuJin(obj as AcDb.Line, Datas);
-                                        w.ExplodeGuJin(dbObjCollection);
+                                        w.Explode(dbObjCollection);
                                         isbook = true;
                                     }
                                     else
@@ -356,17 +356,17 @@ namespace CADDraw.Control
                                             if (sType == 17)
                                             {
                                                 PolyLineShape y = new PolyLineShape(pline, Datas);
-                                                y.ExplodejGx(dbObjCollection);
+                                                y.WorldDraw(dbObjCollection);
                                             }
                                             else if (sType == 19)
                                             {
                                                 LaGou p = new LaGou(pline, Datas);
-                                                p.ExplodeLaGou(dbObjCollection);
+                                                p.SetToDBC(dbObjCollection);
                                             }
                                             else if (sType == 40 || sType == 42)
                                             {
                                                 MuBanPolyline m = new MuBanPolyline(pline, Datas);
-                                                m.ExplodeMuBanPolyline(dbObjCollection);
+                                                m.WorldDraw1(dbObjCollection);
                                             }
                                             isbook = true;
                                         }
@@ -382,7 +382,7 @@ namespace CADDraw.Control
                                                 else if (sType == 21 || sType == 22)
                                                 {
                                                     Ban_JianBan ss = new Ban_JianBan(dbText, Datas);
-                                                    ss.ExplodeJianBan(dbObjCollection);
+                                                    ss.RenovationDisplay(dbObjCollection);
                                                 }
                                                 isbook = true;
                                             }
