@@ -18,7 +18,7 @@ namespace CADDraw.Control
     {
         static FaBanChengTai()
         {
-            fCP2bnBlcA = new string[]{""};
+            inputValues = new string[]{""};
             gridItem = null;
             ItemValue = "";
             form = new CADDraw.Forms.ChengTaiTable();

@@ -84,7 +84,7 @@ namespace CADDraw
 
                     if (yongHuLiJins.Count == 0) return;
 
-                    bool isx = Tools.IsX(new LineSegment2d(yongHuLiJins[0].Spt.pruxxpP8ut(), yongHuLiJins[0].Ept.pruxxpP8ut()));
+                    bool isx = Tools.IsX(new LineSegment2d(yongHuLiJins[0].Spt.ToPoint2d(), yongHuLiJins[0].Ept.ToPoint2d()));
                     List<Q_LiJin>[] isxms = new List<Q_LiJin>[] { new List<Q_LiJin>(), new List<Q_LiJin>() };
                     for (int i = 0; i < yongHuLiJins.Count; i++)
                     {
@@ -151,10 +151,10 @@ namespace CADDraw
 
 
                     //标注拉筋
-                    Polyline3d hengxiangDiJlpoly3d = GetCutLineXy(new LineSegment2d(q_sj.Spt.pruxxpP8ut(), q_sj.vSHIRGgri1.pruxxpP8ut()));//创建一个底层的图形
+                    Polyline3d hengxiangDiJlpoly3d = GetCutLineXy(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.vSHIRGgri1.ToPoint2d()));//创建一个底层的图形
                     if (hengxiangDiJlpoly3d == null)
                     {
-                        hengxiangDiJlpoly3d = JiKengSolid3D.GetDiXingPolyline3d(new LineSegment2d(q_sj.Spt.pruxxpP8ut(), q_sj.vSHIRGgri1.pruxxpP8ut()));
+                        hengxiangDiJlpoly3d = JiKengSolid3D.GetDiXingPolyline3d(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.vSHIRGgri1.ToPoint2d()));
                     }
 
                     Vector2d vector2X = new Vector2d(1, 0);
@@ -165,7 +165,7 @@ namespace CADDraw
                     if (pPtRes.Status == PromptStatus.OK)
                     {
                         int duanBuhouchang = EQiangMenu.Current.SPJ_DuanBHC;
-                        Point2d qiadianpt = pPtRes.Value.pruxxpP8ut() + vector2X * duanBuhouchang;
+                        Point2d qiadianpt = pPtRes.Value.ToPoint2d() + vector2X * duanBuhouchang;
                         int zhuanwandianbiaoshi = 10;
                         if (EQiangMenu.Current.HZPBT == PBTXX.单侧上接)
                         {
@@ -194,7 +194,7 @@ namespace CADDraw
                             {
                                 qiadianpt = qiadianpt.Add(vector2X * (hdHcD + 400));
                             }
-                            Point3d InsertPtZJ = qiadianpt.Add(-vector2X * duanBuhouchang).ttsxuLOHrs();
+                            Point3d InsertPtZJ = qiadianpt.Add(-vector2X * duanBuhouchang).ToPoint3d();
                             for (int i = 0; i < 2; i++)
                             {
                                 for (int j = 0; j < 2; j++)
@@ -202,23 +202,23 @@ namespace CADDraw
                                     Line line = null;
                                     if (i == 0)//水平两条线
                                     {
-                                        line = new Line(InsertPtZJ, InsertPtZJ.Add(vector2X.MQOxYxdx9H() * hdHcD));
+                                        line = new Line(InsertPtZJ, InsertPtZJ.Add(vector2X.ToVector3d() * hdHcD));
                                         if (j == 1)
                                         {
                                             if (zhuanwandianbiaoshi % 10 < 1)
                                             {
                                                 continue;
                                             }
-                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2Y.MQOxYxdx9H() * q_sj.CengGao) - InsertPtZJ));
+                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2Y.ToVector3d() * q_sj.CengGao) - InsertPtZJ));
                                         }
                                     }
                                     else//垂直两条线
                                     {
-                                        Point3d spt = InsertPtZJ.Add(-vector2Y.MQOxYxdx9H() * isxms[0][0].XCCD);
+                                        Point3d spt = InsertPtZJ.Add(-vector2Y.ToVector3d() * isxms[0][0].XCCD);
                                         Point3d ept;
                                         if (zhuanwandianbiaoshi % 10 >= 1)
                                         {
-                                            ept = InsertPtZJ.Add(vector2Y.MQOxYxdx9H() * q_sj.CengGao);
+                                            ept = InsertPtZJ.Add(vector2Y.ToVector3d() * q_sj.CengGao);
                                         }
                                         else
                                         {
@@ -227,7 +227,7 @@ namespace CADDraw
                                         line = new Line(spt, ept);
                                         if (j == 1)
                                         {
-                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2X.MQOxYxdx9H() * hdHcD) - InsertPtZJ));
+                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2X.ToVector3d() * hdHcD) - InsertPtZJ));
                                         }
                                     }
                                     line.Color=Autodesk.AutoCAD.Colors.Color.FromRgb(248, 153, 30);
@@ -239,7 +239,7 @@ namespace CADDraw
                             if (hengxiangDiJlpoly3d != null)
                             {
                                 Point3d ept = pPtRes.Value;
-                                Point3d ipfr = ept.Add(vector2X.MQOxYxdx9H() * duanBuhouchang);
+                                Point3d ipfr = ept.Add(vector2X.ToVector3d() * duanBuhouchang);
                                 if (mm == 0)
                                 {
                                     hengxiangDiJlpoly3d.TransformBy(Matrix3d.Displacement(ipfr - q_sj.Spt));//水平中线移动到标注的拉筋点的位置
@@ -248,7 +248,7 @@ namespace CADDraw
                                 else
                                 {
                                     Polyline3d hengxinag1 = (Polyline3d)hengxiangDiJlpoly3d.Clone();
-                                    hengxinag1.TransformBy(Matrix3d.Displacement(qiadianpt.ttsxuLOHrs() - ipfr));//水平中线移动到标注的拉筋点的位置
+                                    hengxinag1.TransformBy(Matrix3d.Displacement(qiadianpt.ToPoint3d() - ipfr));//水平中线移动到标注的拉筋点的位置
                                     Tools.AddEntity(acTrans, hengxinag1, "墙身钢筋");
                                 }
                             }
@@ -272,13 +272,13 @@ namespace CADDraw
 
                                     SteelShape qdSS = shangXiaCengUp[mm].uWkwUkoym5();
 
-                                    Point2d zxpt = new Point2d().qWoxlS6pDh(new LineSegment2d(qdSS.WQiwLtUbaZ.pruxxpP8ut(), qdSS.n6rw6V2KnU.pruxxpP8ut()));
-                                    Point3d qdSpt = qiadianpt.Add(vector2X * (zxpt - qdSS.WQiwLtUbaZ.pruxxpP8ut()).Length).ttsxuLOHrs();
+                                    Point2d zxpt = new Point2d().GetProjectedPoint(new LineSegment2d(qdSS.WQiwLtUbaZ.ToPoint2d(), qdSS.n6rw6V2KnU.ToPoint2d()));
+                                    Point3d qdSpt = qiadianpt.Add(vector2X * (zxpt - qdSS.WQiwLtUbaZ.ToPoint2d()).Length).ToPoint3d();
 
-                                    Point3d lxpt = qdSpt.Add(vector2X.MQOxYxdx9H() * qdSS.Length);
+                                    Point3d lxpt = qdSpt.Add(vector2X.ToVector3d() * qdSS.Length);
                                     for (int k = 0; k < gangJinShu; k++)
                                     {
-                                        Vector3d wyi = vector2Y.MQOxYxdx9H() * (50 + qdSS.JbZj.jj1 * k);
+                                        Vector3d wyi = vector2Y.ToVector3d() * (50 + qdSS.JbZj.jj1 * k);
                                         if (i2 == 0)
                                         {
                                             wyi = -wyi;
@@ -342,8 +342,8 @@ namespace CADDraw
                                             {
                                                 liJinHeng[jj % 2].CopyTo(cjjg[mmmjj].JbZj);
                                             }
-                                            cjjg[mmmjj].WQiwLtUbaZ = (cspoint.Add(vector2X * cjjg[mmmjj].JbZj.jj1 * jj)).ttsxuLOHrs();//起点
-                                            cjjg[mmmjj].n6rw6V2KnU = cjjg[mmmjj].WQiwLtUbaZ.Add(vector2Y.MQOxYxdx9H() * chaJins[mmmjj].kVeXnTwg3g);
+                                            cjjg[mmmjj].WQiwLtUbaZ = (cspoint.Add(vector2X * cjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
+                                            cjjg[mmmjj].n6rw6V2KnU = cjjg[mmmjj].WQiwLtUbaZ.Add(vector2Y.ToVector3d() * chaJins[mmmjj].kVeXnTwg3g);
                                             Tools.AddEntity(acTrans, cjjg[mmmjj].GetLine(), AutoDraw.LayerName_QiangLJ);
                                         }
                                     }
@@ -374,8 +374,8 @@ namespace CADDraw
                                             {
                                                 liJinHeng[mmmjj].CopyTo(jjjg[mmmjj].JbZj);
                                             }
-                                            jjjg[mmmjj].WQiwLtUbaZ = (jjspoints[jj % 2].Add(vector2X * jjjg[mmmjj].JbZj.jj1 * jj)).ttsxuLOHrs();//起点
-                                            jjjg[mmmjj].n6rw6V2KnU = jjjg[mmmjj].WQiwLtUbaZ.Add(vector2Y.MQOxYxdx9H() * jiejins[mmmjj].kVeXnTwg3g);
+                                            jjjg[mmmjj].WQiwLtUbaZ = (jjspoints[jj % 2].Add(vector2X * jjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
+                                            jjjg[mmmjj].n6rw6V2KnU = jjjg[mmmjj].WQiwLtUbaZ.Add(vector2Y.ToVector3d() * jiejins[mmmjj].kVeXnTwg3g);
                                             Tools.AddEntity(acTrans, jjjg[mmmjj].GetLine(), AutoDraw.LayerName_GaiJin);
                                         }
                                     }

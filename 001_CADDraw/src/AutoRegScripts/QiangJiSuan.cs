@@ -73,16 +73,16 @@ namespace CADDraw
             var direction = ((LinearEntity2d)line).Direction;
             var normal = direction.RotateBy(Math.PI / 2);
             Point3dCollection corners = new Point3dCollection();
-            corners.Add(line.StartPoint.ttsxuLOHrs());//corners[0]
-            corners.Add(line.EndPoint.ttsxuLOHrs());//corners[1]
-            corners.Add((line.EndPoint + normal * width).ttsxuLOHrs());//corners[2]
-            corners.Add((line.StartPoint + normal * width).ttsxuLOHrs());//corners[3]
+            corners.Add(line.StartPoint.ToPoint3d());//corners[0]
+            corners.Add(line.EndPoint.ToPoint3d());//corners[1]
+            corners.Add((line.EndPoint + normal * width).ToPoint3d());//corners[2]
+            corners.Add((line.StartPoint + normal * width).ToPoint3d());//corners[3]
 
             var firstSide = Tools.WorkingEditor.SelectWindowPolygon(corners, new SelectionFilter(new TypedValue[] { new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start, "LwPolyline") }));
             if (firstSide.Value != null && firstSide.Value.Count > 0)
             {
-                corners[2] = (line.EndPoint - normal * width).ttsxuLOHrs();
-                corners[3] = (line.StartPoint - normal * width).ttsxuLOHrs();
+                corners[2] = (line.EndPoint - normal * width).ToPoint3d();
+                corners[3] = (line.StartPoint - normal * width).ToPoint3d();
                 var secondSide = Tools.WorkingEditor.SelectWindowPolygon(corners, new SelectionFilter(new TypedValue[] { new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start, "*POLYLINE") }));
                 if (secondSide.Value != null && secondSide.Value.Count > 0)
                 {
@@ -96,7 +96,7 @@ namespace CADDraw
                             var Pline = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
                             if (Pline != null && Pline.Length > 150)
                             {
-                                LineSegment2d temp = new LineSegment2d(Pline.StartPoint.pruxxpP8ut(), Pline.EndPoint.pruxxpP8ut());
+                                LineSegment2d temp = new LineSegment2d(Pline.StartPoint.ToPoint2d(), Pline.EndPoint.ToPoint2d());
                                 if (((LinearEntity2d)line).IsParallelTo(temp, new Tolerance(0.1, 10d)))
                                 {
                                     nearst.Add(temp);
@@ -111,16 +111,16 @@ namespace CADDraw
                                 Line pLine = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
                                 if (pLine != null && pLine.Length > 150)
                                 {
-                                    LineSegment2d temp = new LineSegment2d(pLine.StartPoint.pruxxpP8ut(), pLine.EndPoint.pruxxpP8ut());
+                                    LineSegment2d temp = new LineSegment2d(pLine.StartPoint.ToPoint2d(), pLine.EndPoint.ToPoint2d());
                                     if (((LinearEntity2d)line).IsParallelTo(temp, new Tolerance(0.1, 10d)))
                                     {
-                                        Tuple<Point2d, double> t = nearst[0].StartPoint.dqIxhpX1Sn(temp.StartPoint, temp.EndPoint); //计算点到线的距离，最近点，
+                                        Tuple<Point2d, double> t = nearst[0].StartPoint.GetPerpendicularFoot(temp.StartPoint, temp.EndPoint); //计算点到线的距离，最近点，
                                         if (t.Item2 > width / 2 && t.Item2 < width * 1.5)//小于最少墙厚的一半小于最大厚度1.5
                                         {
-                                            position = Tools.MidPoint(nearst[0].StartPoint, t.Item1).pruxxpP8ut();
+                                            position = Tools.MidPoint(nearst[0].StartPoint, t.Item1).ToPoint2d();
                                             var dir = ((LinearEntity2d)nearst[0]).Direction;
                                             LineSegment2d newTemp = new LineSegment2d(position + (-dir * line.Length), position + dir * line.Length);
-                                            line = new LineSegment2d(line.StartPoint.qWoxlS6pDh( newTemp), line.EndPoint.qWoxlS6pDh(newTemp));
+                                            line = new LineSegment2d(line.StartPoint.GetProjectedPoint( newTemp), line.EndPoint.GetProjectedPoint(newTemp));
                                             break;
                                         }
                                     }
@@ -283,7 +283,7 @@ namespace CADDraw
 
                 if (_list.Count > 0)
                 {
-                    if (Tools.IsX(_list[0].Spt.pruxxpP8ut(), _list[0].Ept.pruxxpP8ut(), 0))
+                    if (Tools.IsX(_list[0].Spt.ToPoint2d(), _list[0].Ept.ToPoint2d(), 0))
                     {
                         _list = _list.OrderBy(u => u.Spt.X).ToList();
                     }

@@ -88,8 +88,8 @@ namespace CADDraw.Control
                             Point2d[] intPs = line.IntersectWith(speLines[i].Line2d);
                             if (intPs != null)
                             {
-                                int spaceIndex = i % fCP2bnBlcA.Length;
-                                int dir = GetIndex(speLines[i].Data.zj1, fCP2bnBlcA[spaceIndex]);
+                                int spaceIndex = i % inputValues.Length;
+                                int dir = GetIndex(speLines[i].Data.zj1, inputValues[spaceIndex]);
                                 if ((intPs[0] - speLines[i].Line2d.StartPoint).Length < (intPs[0] - speLines[i].Line2d.EndPoint).Length)
                                 {
                                     for (int j = 0; j <= speLines[i].pIndex; j++)
@@ -126,8 +126,8 @@ namespace CADDraw.Control
                             Point2d[] intPs = line.IntersectWith(horLines[i].Line2d);
                             if (intPs != null)
                             {
-                                int spaceIndex = i % fCP2bnBlcA.Length;
-                                int dir = GetIndex(horLines[i].Data.zj1, fCP2bnBlcA[spaceIndex]);
+                                int spaceIndex = i % inputValues.Length;
+                                int dir = GetIndex(horLines[i].Data.zj1, inputValues[spaceIndex]);
                                 Vector3d vec = Tools.p3d(horLines[i].Vec);
                                 if ((intPs[0] - horLines[i].Line2d.StartPoint).Length < (intPs[0] - horLines[i].Line2d.EndPoint).Length)
                                 {
@@ -219,7 +219,7 @@ namespace CADDraw.Control
                     Vector2d vecCorss = lines[0].Vec;//得到交点垂直方向向量
                     for (int i = 0; i < lines.Count; i++)
                     {
-                        Point2d pIn = Tools.ClosestPoint(TKS[i % TKS.Count].Item1, lines[i].Line2d);
+                        Point2d pIn = Tools.GetProjectedPoint(TKS[i % TKS.Count].Item1, lines[i].Line2d);
                         double dis = TKS[i % TKS.Count].Item2 / 2;
                         if (dis > 10)
                         {
@@ -242,7 +242,7 @@ namespace CADDraw.Control
         }
         private void cbLineCutGYDY_CheckedChanged(object sender, EventArgs e)
         {
-            if (RNVkDUPKhG.Checked)
+            if (mergeNumberCheckBox.Checked)
             {
                 IsGYDY = true;
             }
@@ -318,7 +318,7 @@ namespace CADDraw.Control
         }
         private void ckGYDY_CheckedChanged(object sender, EventArgs e)
         {
-            if (RNVkDUPKhG.Checked)
+            if (mergeNumberCheckBox.Checked)
             {
                 IsGYDY = true;
             }
@@ -343,7 +343,7 @@ namespace CADDraw.Control
 
         private void cbIsGYDY_CheckedChanged(object sender, EventArgs e)
         {
-            if (RNVkDUPKhG.Checked)
+            if (mergeNumberCheckBox.Checked)
             {
                 IsGYDY = true;
             }

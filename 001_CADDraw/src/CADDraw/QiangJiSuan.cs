@@ -21,8 +21,8 @@ namespace CADDraw
         Polyline3d GetCutLineXy(LineSegment2d seg)
         {
             Point3dCollection pl = new Point3dCollection();
-            pl.Add(CADDraw.Tool.Tools.ttsxuLOHrs(seg.StartPoint));
-            pl.Add(CADDraw.Tool.Tools.ttsxuLOHrs(seg.EndPoint));
+            pl.Add(CADDraw.Tool.Tools.ToPoint3d(seg.StartPoint));
+            pl.Add(CADDraw.Tool.Tools.ToPoint3d(seg.EndPoint));
 
             var values = new List<TypedValue>();
             values.Add(new TypedValue((int)DxfCode.Operator, "<AND"));
@@ -38,13 +38,13 @@ namespace CADDraw
             {
                 var id = res.Value[i].ObjectId;
                 var line = id.GetObject(OpenMode.ForRead) as Line;
-                var point2ds = seg.IntersectWith(new LineSegment2d(Tool.Tools.pruxxpP8ut(line.StartPoint), Tool.Tools.pruxxpP8ut(line.EndPoint)));
+                var point2ds = seg.IntersectWith(new LineSegment2d(Tool.Tools.ToPoint2d(line.StartPoint), Tool.Tools.ToPoint2d(line.EndPoint)));
                 if (point2ds == null) continue;
                 var bool0 = false;
                 var extrude0 = GetExtrude(line, point2ds[0]);
                 for (int j = 0; j < rst.Count; j++)
                 {
-                    var xyDev = point2ds[0] - Tool.Tools.pruxxpP8ut(rst[j]);
+                    var xyDev = point2ds[0] - Tool.Tools.ToPoint2d(rst[j]);
                     if (xyDev.Length < 5 && Math.Abs(extrude0 - rst[j].Z) < 5)
                     {
                         bool0 = true;
@@ -71,9 +71,9 @@ namespace CADDraw
                 pts.Add(new Point3d(seg.EndPoint.X, seg.EndPoint.Y, rst[rst.Count - 1].Z));
                 Polyline3d line33 = new Polyline3d(Poly3dType.SimplePoly, pts, false);
                 var uvec = seg.Direction;
-                var matrix = Matrix3d.Rotation(-uvec.Angle, Vector3d.ZAxis, Tool.Tools.ttsxuLOHrs(seg.StartPoint));
+                var matrix = Matrix3d.Rotation(-uvec.Angle, Vector3d.ZAxis, Tool.Tools.ToPoint3d(seg.StartPoint));
                 line33.TransformBy(matrix);
-                line33.TransformBy(Matrix3d.Rotation(Math.PI / 2, new Vector3d(-1, 0, 0), Tool.Tools.ttsxuLOHrs(seg.StartPoint)));
+                line33.TransformBy(Matrix3d.Rotation(Math.PI / 2, new Vector3d(-1, 0, 0), Tool.Tools.ToPoint3d(seg.StartPoint)));
                 line33.TransformBy(Matrix3d.Displacement(new Vector3d(0, 1, 0) * 50));
                 return line33;
             }
@@ -86,9 +86,9 @@ namespace CADDraw
             var deltaExtrude = line.EndPoint.Z - line.StartPoint.Z;
             if (Math.Abs(deltaExtrude) > 5)
             {
-                var a = Tool.Tools.pruxxpP8ut(line.StartPoint) - p;
+                var a = Tool.Tools.ToPoint2d(line.StartPoint) - p;
                 var a1 = a.Length;
-                var b = Tool.Tools.pruxxpP8ut(line.StartPoint) - Tool.Tools.pruxxpP8ut(line.EndPoint);
+                var b = Tool.Tools.ToPoint2d(line.StartPoint) - Tool.Tools.ToPoint2d(line.EndPoint);
                 var b1 = b.Length;
                 var c = line.StartPoint - line.EndPoint;
                 var c1 = c.Length;
@@ -127,7 +127,7 @@ namespace CADDraw
                         continue;
                     if ((short)td[1].Value == (short)WallInType.DuanBHCG)
                     {
-                        lis[Tool.Tools.IsX(Tool.Tools.pruxxpP8ut(line.StartPoint), Tool.Tools.pruxxpP8ut(line.EndPoint), 0) ? 0 : 1].Add(new SteelShape(line, td));
+                        lis[Tool.Tools.IsX(Tool.Tools.ToPoint2d(line.StartPoint), Tool.Tools.ToPoint2d(line.EndPoint), 0) ? 0 : 1].Add(new SteelShape(line, td));
                     }
                 }
                 var out0 = Attributes.EQiangMenu.Current.SPJ_DuanBHC;

@@ -32,7 +32,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void FaBanChengTai_Load(object a, EventArgs b)
         {
-            this.propertyGrid1.SelectedObject = EFaBan.Current;
+            this.propertyGrid.SelectedObject = EFaBan.Current;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -436,90 +436,90 @@ namespace CADDraw.Control
 
         private IContainer components;
 
-        private Button button1;
+        private Button selectRowButton;
 
-        private Button button2;
+        private Button selectTableButton;
 
-        private Button button3;
+        private Button centerTextButton;
 
-        private Button button4;
+        private Button centerLineButton;
 
-        private Button button5;
+        private Button numsButton;
 
-        private Button button6;
+        private Button createTableButton;
 
-        private ToolTip toolTip1;
+        private ToolTip toolTip;
 
-        private Button button7;
+        private Button compareNumberButton;
 
-        private Button button8;
+        private Button splitNumberButton;
 
-        private ContextMenuStrip contextMenuStrip1;
+        private ContextMenuStrip contextMenuStrip;
 
-        private ToolStripMenuItem toolStripMenuItem1;
+        private ToolStripMenuItem partialMoveMenuItem;
 
-        private Button button9;
+        private Button imageToTableButton;
 
-        private ToolStripMenuItem toolStripMenuItem2;
+        private ToolStripMenuItem taperMenuItem;
 
-        private Button button10;
+        private Button selectOverlapIconButton;
 
-        private CheckBox checkBox1;
+        private CheckBox mergeNumberCheckBox;
 
-        private Button button11;
+        private Button overlapSelectButton;
 
-        internal PropertyGrid propertyGrid1;
+        internal PropertyGrid propertyGrid;
 
-        private CheckBox checkBox2;
+        private CheckBox mergeDimensionCheckBox;
 
-        private ToolStripMenuItem toolStripMenuItem3;
+        private ToolStripMenuItem spliceMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem4;
+        private ToolStripMenuItem batchEditDimensionMenuItem;
 
-        private Button button12;
+        private Button spanElevationButton;
 
-        private ToolStripMenuItem toolStripMenuItem5;
+        private ToolStripMenuItem singleLayerRaftRebarMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem6;
+        private ToolStripMenuItem axisDrawMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem7;
+        private ToolStripMenuItem singleFoundationModelMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem8;
+        private ToolStripMenuItem multiFoundationModelMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem9;
+        private ToolStripMenuItem stairSlabThicknessMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem10;
+        private ToolStripMenuItem brickMouldMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem11;
+        private ToolStripMenuItem brickMould2MenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem12;
+        private ToolStripMenuItem planDrawingMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem13;
+        private ToolStripMenuItem cornerBarTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem14;
+        private ToolStripMenuItem bottomCornerBarTypeMenuItem;
 
-        private Button button13;
+        private Button reselectButton;
 
-        private ToolStripMenuItem toolStripMenuItem15;
+        private ToolStripMenuItem atlasTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem16;
+        private ToolStripMenuItem capGeometryTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem17;
+        private ToolStripMenuItem edgeColumnMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem18;
+        private ToolStripMenuItem capDetailGeometryMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem19;
+        private ToolStripMenuItem capDetailRebarMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem20;
+        private ToolStripMenuItem rebarLengthTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem21;
+        private ToolStripMenuItem addFFRebarTypeMenuItem;
 
-        private Button button14;
+        private Button beamLongitudinalBarButton;
 
-        private ToolStripMenuItem toolStripMenuItem22;
+        private ToolStripMenuItem batchCapThicknessMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem23;
+        private ToolStripMenuItem batchCapTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem24;
+        private ToolStripMenuItem batchCapBottomRebarMenuItem;
     }
 }

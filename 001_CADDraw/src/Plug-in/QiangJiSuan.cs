@@ -52,7 +52,7 @@ namespace CADDraw
                             if (Math.Abs(current.QiangHou - next.QiangHou) < 20
                                 && (next.QiangType.Length == 0 || next.QiangType == current.QiangType)
                                 && (next.QiangBH.Length == 0 || next.QiangBH == current.QiangBH)
-                                && Tools.GetPointToLineDistance(next.Line.StartPoint, current.Line.StartPoint, current.Line.EndPoint, 10).Item2 < 10)
+                                && Tools.GetPerpendicularFoot(next.Line.StartPoint, current.Line.StartPoint, current.Line.EndPoint, 10).Item2 < 10)
                             {
                                 current.Line = new LineSegment2d(current.Line.StartPoint, next.Line.EndPoint);
                                 current.EndWanGou = next.EndWanGou;
@@ -104,7 +104,7 @@ namespace CADDraw
                         new Q_SPJ(info, qiangBH, true).DrawSpj();//绘制石膏板
                         for (int w = 0; w < info.LiJinLines.Count; w++)
                         {
-                            new Q_LiJin(Tools.Point2dTo3d(info.LiJinLines[w].StartPoint), Tools.Point2dTo3d(info.LiJinLines[w].EndPoint), qiangBH);
+                            new Q_LiJin(Tools.ToPoint3d(info.LiJinLines[w].StartPoint), Tools.ToPoint3d(info.LiJinLines[w].EndPoint), qiangBH);
                         }
                         if (EQiangMenu.Current.SPJ_Number.Contains("<墙编号"))
                         {
@@ -211,20 +211,20 @@ namespace CADDraw
             promptPointOptions1.AllowNone = true;
             PromptPointResult promptPointResult1 = Tools.WorkingEditor.GetPoint(promptPointOptions1);
             if (promptPointResult1.Status != PromptStatus.OK) return;
-            point2s.Add(Tools.Point3dTo2d(promptPointResult1.Value));
+            point2s.Add(Tools.ToPoint2d(promptPointResult1.Value));
 
             for (int i = 0; i < 41; i++)
             {
                 PromptPointOptions pointOption2 = new PromptPointOptions("请指定墙的下一个点或[撤消(U)]:");
                 pointOption2.AllowNone = true;
-                pointOption2.BasePoint = Tools.Point2dTo3d(point2s.Last());
+                pointOption2.BasePoint = Tools.ToPoint3d(point2s.Last());
                 pointOption2.UseBasePoint = true;
                 PromptPointResult promptPointResult = Tools.WorkingEditor.GetPoint(pointOption2);
                 if (promptPointResult.Status != PromptStatus.OK && i >= 0)
                 {
                     break;
                 }
-                point2s.Add(Tools.Point3dTo2d(promptPointResult.Value));
+                point2s.Add(Tools.ToPoint2d(promptPointResult.Value));
             } 
             if (point2s.Count < 2) return;
 
@@ -238,7 +238,7 @@ namespace CADDraw
             {
                 for (int i = 0; i < point2s.Count; i++)
                 {
-                    point2s[i] = Tools.GetLinesegment2dPoint(point2s[i], jzLineSG);
+                    point2s[i] = Tools.GetProjectedPoint(point2s[i], jzLineSG);
                 }
             }
 
@@ -252,8 +252,8 @@ namespace CADDraw
                     new TypedValue(-4,"OR>")
                 };
                 Point3dCollection pts = new Point3dCollection();
-                pts.Add(Tools.Point2dTo3d(jzLineSG.StartPoint));
-                pts.Add(Tools.Point2dTo3d(jzLineSG.EndPoint));
+                pts.Add(Tools.ToPoint3d(jzLineSG.StartPoint));
+                pts.Add(Tools.ToPoint3d(jzLineSG.EndPoint));
                 PromptSelectionResult promptSelectionResult = Tools.WorkingEditor.SelectFence(pts, new SelectionFilter(acTypValAr));
                 if (promptSelectionResult.Status == PromptStatus.OK && promptSelectionResult.Value.Count > 1)
                 {
@@ -323,7 +323,7 @@ namespace CADDraw
 
                 for (int i = 1; i < point2s.Count - 1; i += 2)
                 {
-                    new Q_LiJin(Tools.Point2dTo3d(point2s[i]), Tools.Point2dTo3d(point2s[i + 1]), QiangBH);//绘制墙体
+                    new Q_LiJin(Tools.ToPoint3d(point2s[i]), Tools.ToPoint3d(point2s[i + 1]), QiangBH);//绘制墙体
                 }
 
                 if (EQiangMenu.Current.SPJ_Number.Contains("<墙编号"))
@@ -351,7 +351,7 @@ namespace CADDraw
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Calc_point2s(LineSegment2d a , Point3d b, Point3d d, List<LineS2d_Q> Ls2D_Qs, List<Point2d> point2s)
         {
-            LineSegment2d lineSegment = new LineSegment2d(Tools.Point3dTo2d(b), Tools.Point3dTo2d(d));
+            LineSegment2d lineSegment = new LineSegment2d(Tools.ToPoint2d(b), Tools.ToPoint2d(d));
             if (a.IsParallelTo(lineSegment, new Tolerance(0.1, 10)))
             {
                 Ls2D_Qs.Add(new LineS2d_Q(new Line(b, d)));

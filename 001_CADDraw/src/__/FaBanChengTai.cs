@@ -28,7 +28,7 @@ namespace CADDraw.Control
     {
         private void propertyGrid1_Selecting(object sender, CancelEventArgs e)
         {
-            var grid = VCWkY6DO7v.SelectedGridItem.Label;
+            var grid = propertyGrid.SelectedGridItem.Label;
             if (grid.Contains("隔水层"))
             {
                 if (grid.Contains("厚度"))
@@ -88,11 +88,11 @@ namespace CADDraw.Control
             {
                 if (indexes.Contains(i))
                 {
-                    arC2FUh7yC.Items[i].Visible = true;
+                    contextMenuStrip.Items[i].Visible = true;
                 }
                 else
                 {
-                    arC2FUh7yC.Items[i].Visible = false;
+                    contextMenuStrip.Items[i].Visible = false;
                 }
             }
 
@@ -418,7 +418,7 @@ namespace CADDraw.Control
                         {
                             for (int j = 0; j < lsti.Count; j++)
                             {
-                                var p0 = Tools.pruxxpP8ut(lsti[j].Position);
+                                var p0 = Tools.ToPoint2d(lsti[j].Position);
                                 if (Tools.PointInPolygon(p0, polyLineList[i]) > 0)
                                 {
                                     string matvalue = Regex.Match(lsti[j].TextString, @"(?<=底板).*").Value;

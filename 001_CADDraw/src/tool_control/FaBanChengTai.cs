@@ -89,10 +89,10 @@ namespace CADDraw.Control
                             }
                             for (int l = 0; l < numberOfVertices; l++)
                             {
-                                LineSegment2d slopeLine = new LineSegment2d(outerLines[l].MidPoint, Tools.qWoxlS6pDh(outerLines[l].MidPoint, innerLines[l]));
+                                LineSegment2d slopeLine = new LineSegment2d(outerLines[l].MidPoint, Tools.GetProjectedPoint(outerLines[l].MidPoint, innerLines[l]));
                                 this.DrawSlopeSteel(transaction, jiKen, outerLines[l], slopeLine, banSign);
                             }
-                            this.iqEg6BNF4M();
+                            IncreaseBianHao();
                         }
                     }
                     bool hasBorders = borders.Count > 0;
@@ -216,8 +216,8 @@ namespace CADDraw.Control
                         next = 0;
                     }
                     int index = next;
-                    outerLines.Add(new LineSegment2d(Tools.pruxxpP8ut(outerPoints[k]), Tools.pruxxpP8ut(outerPoints[index])));
-                    innerLines.Add(new LineSegment2d(Tools.pruxxpP8ut(innerPoints[k]), Tools.pruxxpP8ut(innerPoints[index])));
+                    outerLines.Add(new LineSegment2d(Tools.ToPoint2d(outerPoints[k]), Tools.ToPoint2d(outerPoints[index])));
+                    innerLines.Add(new LineSegment2d(Tools.ToPoint2d(innerPoints[k]), Tools.ToPoint2d(innerPoints[index])));
                 }
             }
         }
@@ -275,7 +275,7 @@ namespace CADDraw.Control
                 }
             }
             lineSegment2d = new LineSegment2d(array[0], array[1]);
-            lineSegment2d.TransformBy(Matrix2d.Displacement(spreadEdge.MidPoint - Tools.qWoxlS6pDh(spreadEdge.MidPoint, lineSegment2d)));
+            lineSegment2d.TransformBy(Matrix2d.Displacement(spreadEdge.MidPoint - Tools.GetProjectedPoint(spreadEdge.MidPoint, lineSegment2d)));
             this.AddSteelLine(transaction, jiKen, lineSegment2d, (int)(((spreadEdge.Length - (double)((short)jiKen.CYCVkdahjI[0]) * 2.0 - 50.0) / jiKen.fQKVsRUHVA.jj1) + 1.65), false, banSign, isX);
         }
 

@@ -109,7 +109,7 @@ namespace CADDraw.Control
 					Line line = obj as Line;
 					if (line != null && line.Length > 300 && obj.GetXDataForApplication(AutoDraw.AppName) == null)
 					{
-						LineSegment2d line2D = new LineSegment2d(Tools.Point3d_V2d(line.StartPoint), Tools.Point3d_V2d(line.EndPoint));
+						LineSegment2d line2D = new LineSegment2d(Tools.ToPoint2d(line.StartPoint), Tools.ToPoint2d(line.EndPoint));
 
 						if (!IsColinearTo(lines, line2D))
 							lines.Add(line2D);
@@ -163,8 +163,8 @@ namespace CADDraw.Control
 					}
 					if (lines_h.Count == 2 && lines_v.Count == 2)
 					{
-						double v_length2 = Tools.getLineIntersection(lines_h[0].MidPoint, lines_h[1].StartPoint, lines_h[1].EndPoint, 5000).Item2;
-						double h_length2 = Tools.getLineIntersection(lines_v[0].MidPoint, lines_v[1].StartPoint, lines_v[1].EndPoint, 5000).Item2;
+						double v_length2 = Tools.GetPerpendicularFoot(lines_h[0].MidPoint, lines_h[1].StartPoint, lines_h[1].EndPoint, 5000).Item2;
+						double h_length2 = Tools.GetPerpendicularFoot(lines_v[0].MidPoint, lines_v[1].StartPoint, lines_v[1].EndPoint, 5000).Item2;
 						if (v_length2 < 501 && h_length2 < 501)
 						{
 							isDoorJin = false;

@@ -208,7 +208,7 @@ namespace CADDraw.Control
                     {
                         return;
                     }
-                    GJLineS2ds.Add(Tools.Point2dToLineS2d(Tools.Point3dTopoint2d(ep), Tools.Point3dTopoint2d(ep2)));
+                    GJLineS2ds.Add(Tools.Point2dToLineS2d(Tools.ToPoint2d(ep), Tools.ToPoint2d(ep2)));
                 }
 
             }
@@ -299,7 +299,7 @@ namespace CADDraw.Control
                     PromptPointOptions PPO = new PromptPointOptions($"选择第{count}根边线钢筋端点{i}");
                     if (list_pts.Count > 0)
                     {
-                        PPO.BasePoint = Tools.Point2dTopoint3d(list_pts.Last());
+                        PPO.BasePoint = Tools.ToPoint3d(list_pts.Last());
                         PPO.UseBasePoint = true;
                     }
                     PPO.AllowNone = true;
@@ -312,7 +312,7 @@ namespace CADDraw.Control
                         }
                         break;
                     }
-                    list_pts.Add(Tools.Point3dTopoint2d(PPR.Value));
+                    list_pts.Add(Tools.ToPoint2d(PPR.Value));
                 }
 
                 if (list_pts.Count == 2 || list_pts.Count == 4)
@@ -344,7 +344,7 @@ namespace CADDraw.Control
                         lspts_1_1.Add(Tuple.Create(lspts_1[i], (i == 0 || i == lspts_1.Count - 1) ? 1 : 0));
                     }
 
-                    var vd2 = Tools.PerpVector(vd1);
+                    var vd2 = Tools.RotateLeft90(vd1);
                     var lspts_2 = bfbj.ProjectPoints(lists_pts[1],
                         new LineSegment2d(ls2d_1.StartPoint.Add(-vd2 * 15000), ls2d_1.StartPoint.Add(vd2 * 15000)));
                     //生成指引线
@@ -442,7 +442,7 @@ namespace CADDraw.Control
                     var line = ent as Line;
                     if (line != null)//是指引线
                     {
-                        ZhiyinLS2ds.Add(new LineSegment2d(Tools.Point3dTopoint2d(line.StartPoint), Tools.Point3dTopoint2d(line.EndPoint)));
+                        ZhiyinLS2ds.Add(new LineSegment2d(Tools.ToPoint2d(line.StartPoint), Tools.ToPoint2d(line.EndPoint)));
                         continue;
                     }
                     var text = ent as DBText;

@@ -406,15 +406,15 @@ namespace CADDraw.Control
                     Point2d _point2d1 = point2dCollection[i + 1 >= point2dCollection.Count ? 0 : i + 1];
                     // 这个dir其实是垂直方向
 
-                    Vector2d dir = Tools.tLhxVhyVE9((_point2d1 - point2dCollection[i]).GetNormal());
+                    Vector2d dir = Tools.RotateLeft90((_point2d1 - point2dCollection[i]).GetNormal());
                     Point2d midPoint = point2dCollection[i] + ((_point2d1 - point2dCollection[i]) / 2);
                     var ray = new LineSegment2d(midPoint - dir * 50, midPoint + dir * 10000);
 
                     List<double> dList = new List<double>();
                     for (int j = 0; j < _lines.Count; j++)
                     {
-                        var r = ray.IntersectWith(new LineSegment2d(Tools.pruxxpP8ut(_lines[j].StartPoint),
-                            Tools.pruxxpP8ut(_lines[j].EndPoint)));
+                        var r = ray.IntersectWith(new LineSegment2d(Tools.ToPoint2d(_lines[j].StartPoint),
+                            Tools.ToPoint2d(_lines[j].EndPoint)));
                         if (r != null)
                         {
                             dList.Add((r[0] - midPoint).Length);
@@ -445,8 +445,8 @@ namespace CADDraw.Control
 
                     for (int j = 0; j < _lines.Count; j++)
                     {
-                        Point2d _start = Tools.pruxxpP8ut(_lines[j].StartPoint);
-                        Point2d _stop = Tools.pruxxpP8ut(_lines[j].EndPoint);
+                        Point2d _start = Tools.ToPoint2d(_lines[j].StartPoint);
+                        Point2d _stop = Tools.ToPoint2d(_lines[j].EndPoint);
                         bool _sameEdge = ((point2dCollection[i] - _start).Length < 10 && (_point2d1 - _stop).Length < 10)
                             || ((point2dCollection[i] - _stop).Length < 10 && (_point2d1 - _start).Length < 10);
                         if (!_sameEdge)

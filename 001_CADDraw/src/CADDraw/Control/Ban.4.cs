@@ -149,7 +149,7 @@ namespace CADDraw.Control
             {
                 var pt1 = polyline.GetPoint3dAt(i);
                 var pt2 = polyline.GetPoint3dAt(i >= n - 1 ? 0 : i + 1);
-                var nn = Tools.GetFootPoint(centerPoint, pt1, pt2);
+                var nn = Tools.GetPerpendicularFoot(centerPoint, pt1, pt2);
                 var eLine = new ELine(new Line(pt1, pt2), nn.Item1, nn.Item2, centerPoint);
                 if (!f && polyline.GetLineSegment2dAt(i).IsOn(Tools.ToPoint2d(cenPoint)))
                 {
@@ -200,7 +200,7 @@ namespace CADDraw.Control
                                 dbLines[j].IsIntersects = 0;
                                 if (eLines[i].Segment.IsParallelTo(dbLines[j].Segment, new Tolerance(0.5, 1)))
                                 {
-                                    var res = Tools.GetFootPointWithin(eLines[i].Segment.MidPoint, dbLines[j].Segment.StartPoint, dbLines[j].Segment.EndPoint);
+                                    var res = Tools.GetPerpendicularFoot(eLines[i].Segment.MidPoint, dbLines[j].Segment.StartPoint, dbLines[j].Segment.EndPoint);
                                     if (res.Item2 > 199 && res.Item2 < 3000)
                                     {
                                         dbLines[j].Distance = res.Item2;

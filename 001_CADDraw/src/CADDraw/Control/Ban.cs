@@ -122,17 +122,17 @@ namespace CADDraw.Control
 					{
 						int numberOfVertices = polyline.NumberOfVertices;
 						List<Point2d> list = new List<Point2d>();
-						list.Add(Tools.pruxxpP8ut(polyline.GetPoint3dAt(0)));
+						list.Add(Tools.ToPoint2d(polyline.GetPoint3dAt(0)));
 						for (int i = 1; i < numberOfVertices; i++)
 						{
 							int num2 = (i + 1 <= numberOfVertices - 1) ? (i + 1) : 0;
-							Point2d point2d = Tools.pruxxpP8ut(polyline.GetPoint3dAt(i));
-							if (Tools.dqIxhpX1Sn(point2d, list[list.Count - 1], Tools.pruxxpP8ut(polyline.GetPoint3dAt(num2)), 10.0).Item2 > 2.0)
+							Point2d point2d = Tools.ToPoint2d(polyline.GetPoint3dAt(i));
+							if (Tools.GetPerpendicularFoot(point2d, list[list.Count - 1], Tools.ToPoint2d(polyline.GetPoint3dAt(num2)), 10.0).Item2 > 2.0)
 							{
 								list.Add(point2d);
 							}
 						}
-						if (list.Count > 2 && Tools.dqIxhpX1Sn(list[0], list[list.Count - 1], list[1], 10.0).Item2 < 3.0)
+						if (list.Count > 2 && Tools.GetPerpendicularFoot(list[0], list[list.Count - 1], list[1], 10.0).Item2 < 3.0)
 						{
 							list.RemoveAt(0);
 						}
@@ -232,7 +232,7 @@ namespace CADDraw.Control
 				Point2d point2d;
 				Point2d point2d2 = (point2d = eLines[i].KomuaZlxJR.StartPoint).Add(vector2d * num);
 				LineSegment2d lineSegment2d = new LineSegment2d(point2d2, (point2d = eLines[i].KomuaZlxJR.EndPoint).Add(vector2d * num));
-				bool pointContainment = Tools.GetPointContainment(boundary, Tools.ttsxuLOHrs(lineSegment2d.MidPoint));
+				bool pointContainment = Tools.GetPointContainment(boundary, Tools.ToPoint3d(lineSegment2d.MidPoint));
 				if ((num > 0.0 && pointContainment) || (num < 0.0 && !pointContainment))
 				{
 					point2d2 = (point2d = eLines[i].KomuaZlxJR.StartPoint).Add(-vector2d * num);

@@ -331,8 +331,8 @@ namespace CADDraw.Control
             if (isBBK)
             {
                 Point2d mid = gj.juDingHuaQu.MidPoint;
-                gj.JuDingJLQY.TransformBy(Matrix2d.Displacement(mid - Tools.GetOffsetPoints(mid, gj.JuDingJLQY.StartPoint, gj.JuDingJLQY.EndPoint, 200).Item1));
-                bEtxets[0].Midpoint = Tools.ToPoint3d(Tools.GetProjectPoint(Tools.ToPoint2d(bEtxets[0].Midpoint), gj.JuDingJLQY));
+                gj.JuDingJLQY.TransformBy(Matrix2d.Displacement(mid - Tools.GetPerpendicularFoot(mid, gj.JuDingJLQY.StartPoint, gj.JuDingJLQY.EndPoint, 200).Item1));
+                bEtxets[0].Midpoint = Tools.ToPoint3d(Tools.GetProjectedPoint(Tools.ToPoint2d(bEtxets[0].Midpoint), gj.JuDingJLQY));
             }
             if (!gj.SetType(BJJLines, jdyd))       //确定类型
             {

@@ -156,7 +156,7 @@ namespace CADDraw.Control
 				Tools.BoBao_("\n请选择边界线右起始点:");
 			}
 			LineSegment2d bJFW_point2 = Tools.GetBJFW_point("\n请选择边界线右起始点:", "请选择边界线右起始点:");
-			LineSegment2d lineSegment2d = new LineSegment2d(bJFW_point.MidPoint, Tools.qWoxlS6pDh(bJFW_point.MidPoint, bJFW_point2));
+			LineSegment2d lineSegment2d = new LineSegment2d(bJFW_point.MidPoint, Tools.GetProjectedPoint(bJFW_point.MidPoint, bJFW_point2));
 			LineSegment2d lineSegment2d2 = new LineSegment2d();
 			if (lineSegment2d.Length < 100.0)
 			{
@@ -189,11 +189,11 @@ namespace CADDraw.Control
 					JC_JiKen jc_JiKen = new JC_JiKen(text2, "", text, EFaBan.Current.JBZJ_FB_X);
 					if (lineSegment2d2.Length > 100.0)
 					{
-						Sxs2TQ1jX6(transaction, jc_JiKen, bJFW_point, lineSegment2d2, 11111L);
+						DrawBottomSteel(transaction, jc_JiKen, bJFW_point, lineSegment2d2, 11111L);
 					}
 					else
 					{
-						jZG2SbomyN(transaction, jc_JiKen, bJFW_point, lineSegment2d, 11111L);
+						DrawSlopeSteel(transaction, jc_JiKen, bJFW_point, lineSegment2d, 11111L);
 					}
 					transaction.Commit();
 				}
@@ -204,14 +204,14 @@ namespace CADDraw.Control
 						transaction.Dispose();
 					}
 				}
-				iqEg6BNF4M();
+				IncreaseBianHao();
 				Tools.WorkingDocument.SendStringToExecute("(command \"_.point\" (setq GetPoint_a (getpoint)))\n", false, false, false);
 			}
 		}
 
 		private double GetSignedOffset(LineSegment2d boundary, Point2d point, int d)
 		{
-			Point2d point2d = Tools.qWoxlS6pDh(point, boundary);
+			Point2d point2d = Tools.GetProjectedPoint(point, boundary);
 			LineSegment2d lineSegment2d = ((d != 0) ? new LineSegment2d(boundary.EndPoint, point2d) : new LineSegment2d(point2d, boundary.StartPoint));
 			int num = 1;
 			if (lineSegment2d.Direction != boundary.Direction)
@@ -223,12 +223,12 @@ namespace CADDraw.Control
 
 		private void ZDQGCheckBox_CheckedChanged(object sender, EventArgs e)
 		{
-			IsZDQG = aKPkxLFykp.Checked;
+			IsZDQG = mergeDimensionCheckBox.Checked;
 		}
 
 		private void GYDYCheckBox_CheckedChanged(object sender, EventArgs e)
 		{
-			IsGYDY = RNVkDUPKhG.Checked;
+			IsGYDY = mergeNumberCheckBox.Checked;
 		}
 
 		private void PropertyGrid_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e)
@@ -237,8 +237,8 @@ namespace CADDraw.Control
 
 		public void Set_Select()
 		{
-			VCWkY6DO7v.SelectedObject = EFaBan.Current;
-			VCWkY6DO7v.Focus();
+			propertyGrid.SelectedObject = EFaBan.Current;
+			propertyGrid.Focus();
 		}
 
 		private void XieJiaoCheng_Click(object sender, EventArgs e)
@@ -329,9 +329,9 @@ namespace CADDraw.Control
 
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && mGV21pFTDV != null)
+			if (disposing && components != null)
 			{
-				mGV21pFTDV.Dispose();
+				components.Dispose();
 			}
 			base.Dispose(disposing);
 		}

@@ -176,7 +176,7 @@ namespace CADDraw
                             {
                                 if (c < m)
                                 {
-                                    var fPoint = Tools.GetClosestPoint2d(linesQ_Qing[i].StartPoint, linesQ_Qing[k].Curve.StartPoint, linesQ_Qing[k].Curve.EndPoint, 10.0);
+                                    var fPoint = Tools.GetPerpendicularFoot(linesQ_Qing[i].StartPoint, linesQ_Qing[k].Curve.StartPoint, linesQ_Qing[k].Curve.EndPoint, 10.0);
                                     var d = fPoint.Item2;
 
                                     if (d < 100.0)
@@ -280,7 +280,7 @@ namespace CADDraw
                             {
                                 if (!texts[i].Mark)
                                 {
-                                    var dis = Tools.GetClosestPoint(texts[i].Midpoint, Tools.ToPoint3d(heightLine.StartPoint), Tools.ToPoint3d(heightLine.EndPoint), 10.0).Item2;
+                                    var dis = Tools.GetPerpendicularFoot(texts[i].Midpoint, Tools.ToPoint3d(heightLine.StartPoint), Tools.ToPoint3d(heightLine.EndPoint), 10.0).Item2;
                                     var isBianHao = Regex.IsMatch(texts[i].Text, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3672));
                                     if (isBianHao && qiangs[idx].BianHao.Length < 5)
                                     {

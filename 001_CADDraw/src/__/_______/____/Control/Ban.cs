@@ -161,7 +161,7 @@ namespace CADDraw.Control
 
                 if (kind == "板_一压切不干胶")
                 {
-                    Tuple<Point2d, double> foot = Tools.dqIxhpX1Sn(eLines[2].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.EndPoint, 10);
+                    Tuple<Point2d, double> foot = Tools.GetPerpendicularFoot(eLines[2].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.EndPoint, 10);
                     angle = Math.Atan(EBan.Current.YG_JYB / foot.Item2) / Math.PI * 180;
                     rotation = eLines[0].xkIul4UmEt;
                 }
@@ -234,8 +234,8 @@ namespace CADDraw.Control
                                 {
                                     if ((Lines[i].JbZj.Equal(Lines[other].JbZj) && (Math.Abs(Lines[i].SL - Lines[other].SL) < 2) && Lines[i].rPmeI1lPZT == Lines[other].rPmeI1lPZT))
                                     {
-                                        LineSegment2d firstSeg = new LineSegment2d(Lines[i].WQiwLtUbaZ.pruxxpP8ut(), Lines[i].n6rw6V2KnU.pruxxpP8ut());
-                                        LineSegment2d otherSeg = new LineSegment2d(Lines[other].WQiwLtUbaZ.pruxxpP8ut(), Lines[other].n6rw6V2KnU.pruxxpP8ut());
+                                        LineSegment2d firstSeg = new LineSegment2d(Lines[i].WQiwLtUbaZ.ToPoint2d(), Lines[i].n6rw6V2KnU.ToPoint2d());
+                                        LineSegment2d otherSeg = new LineSegment2d(Lines[other].WQiwLtUbaZ.ToPoint2d(), Lines[other].n6rw6V2KnU.ToPoint2d());
 
                                         if (Tools.IsAdjoin(firstSeg, otherSeg, 200))
                                         {
@@ -264,7 +264,7 @@ namespace CADDraw.Control
                     {
                         if (!merged.Contains(i))
                         {
-                            var segment = new LineSegment2d(Lines[i].WQiwLtUbaZ.pruxxpP8ut(), Lines[i].n6rw6V2KnU.pruxxpP8ut());
+                            var segment = new LineSegment2d(Lines[i].WQiwLtUbaZ.ToPoint2d(), Lines[i].n6rw6V2KnU.ToPoint2d());
                             AddMergedLine(acTrans, Lines[i], null, segment, null, false);
                         }
                     }
@@ -323,20 +323,20 @@ namespace CADDraw.Control
                 double rise = reach / Math.Tan((90 - first.JYB.X) * Math.PI / 180);
                 Point2d along = start.Add(direction * reach);
                 Point2d corner = along.Add(normal * rise);
-                points.Add(start.ttsxuLOHrs());
-                points.Add(corner.ttsxuLOHrs());
+                points.Add(start.ToPoint3d());
+                points.Add(corner.ToPoint3d());
                 if ((int)EBan.Current.HBJYJ_JYB == (int)HBXS_JYB.U型)
                 {
-                    points.Add(corner.Add(direction * first.JYB.Y).ttsxuLOHrs());
+                    points.Add(corner.Add(direction * first.JYB.Y).ToPoint3d());
                 }
-                points.Add(end.ttsxuLOHrs());
+                points.Add(end.ToPoint3d());
             }
             else
             {
                 firstSeg.RotateBy(first.JYB.X * Math.PI / 180, firstSeg.MidPoint);
 
-                points.Add(firstSeg.StartPoint.ttsxuLOHrs());
-                points.Add(firstSeg.EndPoint.ttsxuLOHrs());
+                points.Add(firstSeg.StartPoint.ToPoint3d());
+                points.Add(firstSeg.EndPoint.ToPoint3d());
             }
 
             List<double> k = new List<double>(new double[4]);
