@@ -112,11 +112,11 @@ namespace CADDraw.Control
                         if (polyLineShapeList[polyLineShapeList.IndexOf(pl)].JbZj.jj1 > 0)
                             pl.BZ += "Φ" + polyLineShapeList[polyLineShapeList.IndexOf(pl)].JbZj.jj1.ToString() +
                                 (polyLineShapeList[polyLineShapeList.IndexOf(pl)].JbZj.jj2 > 0 ? "/" + polyLineShapeList[polyLineShapeList.IndexOf(pl)].JbZj.jj2.ToString() : "");
-                        polyLineShapeList[polyLineShapeList.IndexOf(pl)].GetPolyLine(false, -1);
+                        polyLineShapeList[polyLineShapeList.IndexOf(pl)].UpdatePolyline(false, -1);
                     }
                     foreach (Q_SPJ qspj in SPJList)
                     {
-                        qspj.ModifySpacing(tr, 0, 0, null, EMenu.Current.GSLZJ);
+                        qspj.ChangeSteel(tr, 0, 0, null, EMenu.Current.GSLZJ);
                     }
                     tr.Commit();
                 }
@@ -133,7 +133,7 @@ namespace CADDraw.Control
                     {
                         newd = Convert.ToInt32(EMenu.Current.GSLZJ);
                     }
-                    foreach (SteelShape ss in steelShapeList) ss.ChangeDiameter(newd, method);
+                    foreach (SteelShape ss in steelShapeList) ss.ChangeQuantity(newd, method);
                     tr.Commit();
                 }
                 else
@@ -143,18 +143,18 @@ namespace CADDraw.Control
                     GangJinS newSpacing = new GangJinS();
                     analysisString(EMenu.Current.GSLZJ, ref newd, ref JJ,ref newSpacing);
                     foreach (SteelShape ss in steelShapeList)
-                        ss.ModifySpacing(newd, JJ, newSpacing);
+                        ss.UpdateRebar(newd, JJ, newSpacing);
                     foreach (PolyLineShape pl in polyLineShapeList)
-                        pl.ModifySpacing(newd, JJ, newSpacing);
+                        pl.UpdateQuantity(newd, JJ, newSpacing);
                     foreach (Ban_FenBuJin ban in bANList)
-                        ban.ModifySpacing(newd, newSpacing);
+                        ban.UpdateText(newd, newSpacing);
                     foreach (Ban_FenBuJin ban in FBJList)
-                        ban.ModifySpacing(newd, newSpacing);
+                        ban.UpdateText(newd, newSpacing);
                     foreach (Q_SPJ qspj in SPJList)
-                        qspj.ModifySpacing(tr, newd, JJ, newSpacing, "");
+                        qspj.ChangeSteel(tr, newd, JJ, newSpacing, "");
                     foreach (Q_LiJin liJin in LiJinList)
-                        liJin.ModifySpacing(newd, newSpacing);
-                    foreach (JC_ChengTai cz in ChengTaiList) cz.ModifySpacing(newd, newSpacing, tr);
+                        liJin.ChangeGangJin(newd, newSpacing);
+                    foreach (JC_ChengTai cz in ChengTaiList) cz.ReplaceReinforcement(newd, newSpacing, tr);
                     tr.Commit();
                 }
             }
@@ -244,7 +244,7 @@ namespace CADDraw.Control
                                                         (ss.JbZj.jj2 > 0 ? "/" + ss.JbZj.jj2.ToString() : "");
                                                 ss.GetLine(false, -1);
                                             }
-                                            else ss.ModifySpacing(d, mm, Spacing);
+                                            else ss.UpdateRebar(d, mm, Spacing);
                                             flage = true;
                                         }
                                     }
@@ -254,15 +254,15 @@ namespace CADDraw.Control
                                         PolyLineShape pl = new PolyLineShape(polyline, rd.AsArray());
                                         if (pl.IsSelSteel(entRes.PickedPoint - vv))//鼠标点选构件线
                                         {
-                                            pl.ModifySpacing(d, mm, Spacing);
+                                            pl.UpdateQuantity(d, mm, Spacing);
                                             flage = true;
                                         }
                                     }
 
                                     if (flage)
                                     {
-                                        if (label == 3) currSPJ.Redraw(tr);
-                                        else currQZ.Redraw();
+                                        if (label == 3) currSPJ.UpdateXData(tr);
+                                        else currQZ.UpdateXData();
                                         tr.Commit();
                                         break;
                                     }
@@ -395,7 +395,7 @@ namespace CADDraw.Control
                             if (pl.BZ.Length > 2)
                                 pl.BZ = Regex.Replace(pl.BZ, @"[dq圆]@[1-9][0-9]+", "@" + newJJ);
                             pl.JbZj.jj1 = d;
-                            pl.GetPolyLine(false, -1);
+                            pl.UpdatePolyline(false, -1);
                         }
                     }
                 }

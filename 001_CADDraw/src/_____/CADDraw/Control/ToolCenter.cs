@@ -89,7 +89,7 @@ namespace CADDraw.Control
                                 {
                                     polyLineShape.SL += Tools.GetQuantity(lines[j].Length, polyLineShape.JbZj.jj1, EMenu.Current.QBJ);
                                 }
-                                polyLineShape.DrawPolyLine(false, -1);
+                                polyLineShape.UpdatePolyline(false, -1);
                             }
                             else
                                 System.Windows.Forms.MessageBox.Show("基础板保护层不支持修改钢筋方向！");
@@ -281,7 +281,7 @@ namespace CADDraw.Control
                                 else if (sortID == 4)
                                 {
                                     Q_LiJin q_LiJin = new Q_LiJin(line, resultBuffer.AsArray());
-                                    int num = Array.IndexOf(array2, option_bjys != 1 ? q_LiJin.LjZj.jj1 : (int)q_LiJin.LjZj.zj1);
+                                    int num = Array.IndexOf(array2, option_bjys != 1 ? q_LiJin.Jbz.jj1 : (int)q_LiJin.Jbz.zj1);
                                     ((Entity)line).ColorIndex = ((num >= 0) ? array3[num] : 7);
                                 }
                             }

@@ -165,13 +165,13 @@ namespace CADDraw.Control
 
                 foreach (var ban in neiZhiJins)
                 {
-                    ban.Label = ApplyFix(ban.Label);
-                    ban.Redraw("PLACEHOLDER_TEXT_1", colorIndex);
+                    ban.BianHao = ApplyFix(ban.BianHao);
+                    ban.BuildText("PLACEHOLDER_TEXT_1", colorIndex);
                 }
                 foreach (var ban in xiaZhiJins)
                 {
-                    ban.Label = ApplyFix(ban.Label);
-                    ban.Redraw("PLACEHOLDER_TEXT_2", colorIndex);
+                    ban.BianHao = ApplyFix(ban.BianHao);
+                    ban.BuildText("PLACEHOLDER_TEXT_2", colorIndex);
                 }
                 foreach (var steel in steels)
                 {
@@ -187,18 +187,18 @@ namespace CADDraw.Control
                 {
                     string number = ApplyFix(spj.Number);
                     spj.Number = number;
-                    spj.ClearLabel(trans);
-                    spj.DrawLabel(trans, number, colorIndex);
+                    spj.UpdateXData(trans);
+                    spj.UpdateTextAndColor(trans, number, colorIndex);
                 }
                 foreach (var jc in chengTais)
                 {
                     jc.BH = ApplyFix(jc.BH);
-                    jc.Redraw(trans, colorIndex);
+                    jc.ReplaceTextAndBlock(trans, colorIndex);
                 }
                 foreach (var shp in plines)
                 {
                     shp.BH = ApplyFix(shp.BH);
-                    shp.GetPolyline(false, colorIndex);
+                    shp.UpdatePolyline(false, colorIndex);
                 }
                 trans.Commit();
             }
@@ -240,7 +240,7 @@ namespace CADDraw.Control
                             {
                                 Polyline pLine = ClonePolyLineShape(shp);
                                 Tools.AddEntity(trans, pLine, ent.Layer);
-                                shp.GetPolyline(false, -1);
+                                shp.UpdatePolyline(false, -1);
                             }
                         }
                         else if (ent is BlockReference br)
@@ -288,7 +288,7 @@ namespace CADDraw.Control
 
                                         jxWall.BlockRef.Erase(true);
                                         jxWall.BlockDefId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, trans, vs);
-                                        jxWall.Redraw();
+                                        jxWall.InsertBlock();
                                         jxWall.BlockRef.Dispose();
                                     }
                                 }
@@ -345,8 +345,8 @@ namespace CADDraw.Control
                                             item.TransformBy(Matrix3d.Displacement(offV));
                                         }
                                         var newjc = new JC_ChengTai(vs, newBasePoint+ offV, xmBH);
-                                        newjc.InitLablePoints();
-                                        newjc.Draw();
+                                        newjc.CreateBlock();
+                                        newjc.InsertBlock();
                                         tr.Dispose();
                                     }
                                 }
@@ -356,7 +356,7 @@ namespace CADDraw.Control
                     trans.Commit();
                 }
 
-                ToolCenter_Load(this, new EventArgs());
+                timer2_Tick(this, new EventArgs());
             }
         }
 
@@ -380,7 +380,7 @@ namespace CADDraw.Control
             {
                 clrIndex += 1;
             }
-            var ent = newsteel.GetPolyline(false, clrIndex);
+            var ent = newsteel.UpdatePolyline(false, clrIndex);
             SteelShape_Jig jig = new SteelShape_Jig(newsteel);
             var dResult = Tools.WorkingEditor.Drag(jig);//设置钢筋第二个画点的位置
             if (dResult.Status != PromptStatus.OK)
@@ -412,7 +412,7 @@ namespace CADDraw.Control
             if (hasJT)
             {
                 Jietou.ComputeJt_pl(newsteel, true, true);
-                newsteel.GetPolyline(false, -1);
+                newsteel.UpdatePolyline(false, -1);
             }
             return ent;
         }
@@ -459,8 +459,8 @@ namespace CADDraw.Control
                 newsteel.JbZj.zj1 = steel.JbZj.zj2;
                 newsteel.JbZj.zj2 = 0;
                 steel.JbZj.zj2 = 0;
-                newsteel.UpdateAnchor(newsteel.Zwz, newsteel.LDbJT,true);
-                newsteel.UpdateAnchor(newsteel.Ywz, newsteel.RDbJT,false);
+                newsteel.SetEndData(newsteel.Zwz, newsteel.LDbJT,true);
+                newsteel.SetEndData(newsteel.Ywz, newsteel.RDbJT,false);
                 
                 if (steel.Length > EMenu.Current.Yccd)
                 {
