@@ -15,8 +15,9 @@ using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace CADDraw.Tool
 {
-	public static class Tools
+	public static partial class Tools
 	{
+#if DUPLICATE_OF_Tool_Tools // the kept copy of WorkingEditor stands in Tool/Tools.cs
 		public static Editor WorkingEditor
 		{
 			get
@@ -25,6 +26,7 @@ namespace CADDraw.Tool
 				return mdiActiveDocument.Editor;
 			}
 		}
+#endif
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void LoadSettings()

@@ -89,7 +89,7 @@ namespace CADDraw.Tool
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static int ceiling(double num, int intr = 0)
+		public static int ceiling(this double num, int intr = 0)
 		{
 			if (intr > 0)
 			{
@@ -118,7 +118,7 @@ namespace CADDraw.Tool
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static TextStyle[] ZiGao(string ZG)
+		public static TextStyle[] ZiGao(this string ZG)
 		{
 			if (ZG.Length == 0)
 			{
@@ -273,7 +273,7 @@ namespace CADDraw.Tool
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static int GetLae(string La, float zj, int Option = 0)
+		public static int GetLae(this string La, float zj, int Option = 0)
 		{
 			int result = 0;
 			if (Regex.IsMatch(La, "^\\d+$"))

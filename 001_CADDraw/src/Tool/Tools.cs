@@ -159,7 +159,7 @@ namespace CADDraw.Tool
             return result;
         }
 
-        public static void BoBao_(string txt)
+        public static void BoBao_(this string txt)
         {
             try
             {

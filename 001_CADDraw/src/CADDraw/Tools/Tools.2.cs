@@ -48,7 +48,7 @@ namespace CADDraw.Tool
         /// <param name="dist">容许距离</param>
         /// <returns>返回映射的点与点到映射点的距离；超出范围时返回原点与10000</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Tuple<Point3d, double> GetPerpendicularFoot(Point3d point, Point3d start, Point3d end, double dist = 10)
+        internal static Tuple<Point3d, double> GetPerpendicularFoot(this Point3d point, Point3d start, Point3d end, double dist = 10)
         {
             var vLine = end - start;                     //直线矢量
             var n = vLine.GetNormal();                   //单位矢量
@@ -69,7 +69,7 @@ namespace CADDraw.Tool
         /// <param name="dist">容许距离</param>
         /// <returns>返回映射的点与点到映射点的距离；超出范围时返回原点与100000</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Tuple<Point2d, double> GetPerpendicularFoot(Point2d point, Point2d start, Point2d end, double dist = 10)
+        internal static Tuple<Point2d, double> GetPerpendicularFoot(this Point2d point, Point2d start, Point2d end, double dist = 10)
         {
             var vLine = end - start;                     //直线矢量
             var n = vLine.GetNormal();                   //单位矢量
@@ -88,7 +88,7 @@ namespace CADDraw.Tool
         /// <param name="L">直线</param>
         /// <returns>返回映射的点</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Point2d GetProjectedPoint(Point2d Point, LineSegment2d L)
+        internal static Point2d GetProjectedPoint(this Point2d Point, LineSegment2d L)
         {
             var A = L.Direction;
             var B = Point - L.StartPoint;

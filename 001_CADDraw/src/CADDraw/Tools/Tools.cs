@@ -623,7 +623,7 @@ namespace CADDraw.Tool
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static int getArcLength(Point3d sp, Point3d ep, double bulge)
+        public static int getArcLength(this Point3d sp, Point3d ep, double bulge)
         {
             double h = Math.Atan(bulge);
             double fangjiao = h * 4;

@@ -4,19 +4,11 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using CADDraw.Attributes;
 using CADDraw.Control;
-using CADEntry = CADDraw.Attributes.CADEntry;
-using CADDraw.FireFighting;
 using System.Windows.Forms;
-using CADDraw.StructuredDiagram;
 using CADDraw.Shape;
-using CADDraw.Buildings;
-using CADDraw.Pipe;
-using CADDraw.Window;
-using CADDraw.Elevator;
 using System;
 using System.Runtime.CompilerServices;
 using System.Speech.Synthesis;
-using CADDraw.Excel;
 
 namespace CADDraw.Tool
 {
@@ -435,7 +427,7 @@ namespace CADDraw.Tool
         /// </summary>
         /// <param name="points"></param>
         /// <returns></returns>
-        public static bool PolygonDirection(List<Point2d> points)
+        public static bool PolygonDirection(this List<Point2d> points)
         {
             int i, j, k;
             int count = 0;
