@@ -36,10 +36,10 @@ namespace CADDraw.Control
                 {
                     for (int i = 0; i < DiJing.Count; i++)
                     {
-                        DiJing[i].zuidachangduKZC = Tools.ceiling(DiJing[i].Length, DiJing[i].QZ);
-                        DiJing[i].shuliang = (int)(DiJing[i].zuidachangduKZC + DiJing[i].fujiaChangdu1 + DiJing[i].fujiaChangdu2);
+                        DiJing[i].auxValue2 = Tools.ceiling(DiJing[i].Length, DiJing[i].QZ);
+                        DiJing[i].auxValue1 = (int)(DiJing[i].auxValue2 + DiJing[i].leftExtraLength + DiJing[i].rightExtraLength);
                     }
-                    DiJing2 = DiJing.OrderByDescending(p => p.shuliang).OrderByDescending(p2 => p2.PaiXuHao).OrderByDescending(p3 => p3.zuidachangduKZC).OrderByDescending(p4 => p4.ZhiJing).ToList();
+                    DiJing2 = DiJing.OrderByDescending(p => p.auxValue1).OrderByDescending(p2 => p2.auxValue3).OrderByDescending(p3 => p3.auxValue2).OrderByDescending(p4 => p4.JbZj.zj1).ToList();
                     for (int j = 0; j < DiJing2.Count; j++)
                     {
                         if (j > 0)
@@ -50,12 +50,12 @@ namespace CADDraw.Control
                             }
                         }
                         DiJing2[j].BH = BianHaoFenGe[0] + num + BianHaoFenGe[3];
-                        DiJing2[j].GetLine(isSync: false, f);
+                        DiJing2[j].GetLine(newLine: false, f);
                     }
                 }
                 else
                 {
-                    DiJing2 = DiJing.OrderByDescending(p5 => p5.WeiZhi).OrderByDescending(p6 => p6.BanSign).ToList();
+                    DiJing2 = DiJing.OrderByDescending(p5 => p5.Position).OrderByDescending(p6 => p6.BanSign).ToList();
                     int num3;
                     for (int k = 0; k < DiJing2.Count; k = num3 + 1)
                     {
@@ -73,14 +73,14 @@ namespace CADDraw.Control
                         }
                         for (int m = num2; m <= num3; m++)
                         {
-                            DiJing2[m].shuliang = num5;
-                            DiJing2[m].GroupDesc = text;
+                            DiJing2[m].auxValue1 = num5;
+                            DiJing2[m].auxText1 = text;
                         }
                     }
-                    List<SteelShape> DiJing3 = DiJing2.OrderByDescending(p7 => p7.WeiZhi).OrderByDescending(p8 => p8.GroupDesc).OrderByDescending(p9 => p9.BanSign).OrderByDescending(p10 => p10.shuliang).ToList();
+                    List<SteelShape> DiJing3 = DiJing2.OrderByDescending(p7 => p7.Position).OrderByDescending(p8 => p8.auxText1).OrderByDescending(p9 => p9.BanSign).OrderByDescending(p10 => p10.auxValue1).ToList();
                     for (int n = 0; n < DiJing3.Count; n++)
                     {
-                        if (n == 0 || DiJing3[n].BanSign == DiJing3[n - 1].BanSign || DiJing3[n].shuliang == DiJing3[n - 1].shuliang && DiJing3[n].GroupDesc == DiJing3[n - 1].GroupDesc)
+                        if (n == 0 || DiJing3[n].BanSign == DiJing3[n - 1].BanSign || DiJing3[n].auxValue1 == DiJing3[n - 1].auxValue1 && DiJing3[n].auxText1 == DiJing3[n - 1].auxText1)
                         {
                             DiJing3[n].BH = BianHaoFenGe[0] + num + BianHaoFenGe[3];
                         }
@@ -89,7 +89,7 @@ namespace CADDraw.Control
                             num++;
                             DiJing3[n].BH = BianHaoFenGe[0] + num + BianHaoFenGe[3];
                         }
-                        DiJing3[n].GetLine(isSync: false, f);
+                        DiJing3[n].GetLine(newLine: false, f);
                     }
                 }
                 a = BianHaoFenGe[0] + (num + 1) + BianHaoFenGe[2] + BianHaoFenGe[3];
@@ -104,54 +104,54 @@ namespace CADDraw.Control
                 int num = Convert.ToInt32(BianHaoFenGe[1]);
                 if (a.Contains("-"))
                 {
-                    List<Ban_FenBuJin> list = fbj.OrderByDescending(p => p.hidden).OrderByDescending(p1 => p1.ZhiJing).ToList();
+                    List<Ban_FenBuJin> list = fbj.OrderByDescending(p => p.FigureType).OrderByDescending(p1 => p1.GangJinZhiJu.zj1).ToList();
                     for (int i = 0; i < list.Count; i++)
                     {
-                        if (i > 0 && (list[i].GangJin.zj1 != list[i - 1].GangJin.zj1 || list[i].shuliang != list[i - 1].shuliang))
+                        if (i > 0 && (list[i].GangJinZhiJu.zj1 != list[i - 1].GangJinZhiJu.zj1 || list[i].GenShu != list[i - 1].GenShu))
                         {
                             num++;
                         }
-                        list[i].bianhao = BianHaoFenGe[0] + num + BianHaoFenGe[3];
-                        list[i].SetShape(b, d);
+                        list[i].BianHao = BianHaoFenGe[0] + num + BianHaoFenGe[3];
+                        list[i].BuildText(b, d);
                     }
                 }
                 else
                 {
                     List<Ban_FenBuJin> list2 = new List<Ban_FenBuJin>();
-                    list2 = fbj.OrderByDescending(p2 => p2.hidden).OrderByDescending(p3 => p3.PaiXu).ToList();
+                    list2 = fbj.OrderByDescending(p2 => p2.FigureType).OrderByDescending(p3 => p3.ChangDu).ToList();
                     int num3;
                     for (int j = 0; j < list2.Count; j = num3 + 1)
                     {
                         int num2 = j;
                         num3 = j;
-                        int num4 = list2[j].shuliang;
-                        string text = (list2[j].shuliang + list2[j].ewaiShuliang).ToString();
-                        for (int k = j + 1; k < list2.Count && list2[j].GroupSign == list2[k].GroupSign; k++)
+                        int num4 = list2[j].GenShu;
+                        string text = (list2[j].GenShu + list2[j].Reserved1).ToString();
+                        for (int k = j + 1; k < list2.Count && list2[j].Sign == list2[k].Sign; k++)
                         {
-                            num4 += list2[k].shuliang;
-                            text = text + "/" + (list2[k].shuliang + list2[k].ewaiShuliang);
+                            num4 += list2[k].GenShu;
+                            text = text + "/" + (list2[k].GenShu + list2[k].Reserved1);
                             num3 = k;
                         }
                         for (int l = num2; l <= num3; l++)
                         {
-                            list2[l].TotalCount = num4;
-                            list2[l].GroupDesc = text;
+                            list2[l].Reserved2 = num4;
+                            list2[l].ExtraInfo = text;
                         }
                     }
                     List<Ban_FenBuJin> list3 = new List<Ban_FenBuJin>();
-                    list3 = list2.OrderByDescending(p4 => p4.GroupDesc).OrderByDescending(p5 => p5.PaiXu).OrderByDescending(p6 => p6.hidden).ToList();
+                    list3 = list2.OrderByDescending(p4 => p4.ExtraInfo).OrderByDescending(p5 => p5.ChangDu).OrderByDescending(p6 => p6.FigureType).ToList();
                     for (int m = 0; m < list3.Count; m++)
                     {
-                        if (m == 0 || list3[m].GroupSign == list3[m - 1].GroupSign || list3[m].TotalCount == list3[m - 1].TotalCount && list3[m].GroupDesc == list3[m - 1].GroupDesc)
+                        if (m == 0 || list3[m].Sign == list3[m - 1].Sign || list3[m].Reserved2 == list3[m - 1].Reserved2 && list3[m].ExtraInfo == list3[m - 1].ExtraInfo)
                         {
-                            list3[m].bianhao = BianHaoFenGe[0] + num + BianHaoFenGe[3];
+                            list3[m].BianHao = BianHaoFenGe[0] + num + BianHaoFenGe[3];
                         }
                         else
                         {
                             num++;
-                            list3[m].bianhao = BianHaoFenGe[0] + num + BianHaoFenGe[3];
+                            list3[m].BianHao = BianHaoFenGe[0] + num + BianHaoFenGe[3];
                         }
-                        list3[m].SetShape(b, d);
+                        list3[m].BuildText(b, d);
                     }
                 }
                 a = BianHaoFenGe[0] + (num + 1) + BianHaoFenGe[2] + BianHaoFenGe[3];
@@ -214,7 +214,7 @@ namespace CADDraw.Control
                             steelShape.ShapeType = 13;
                             line.Layer = AutoDraw.LayerName_DiJin;
                         }
-                        steelShape.GetLine(isSync: false, -1);
+                        steelShape.GetLine(newLine: false, -1);
                     }
                 }
                 if (num != 0L)
