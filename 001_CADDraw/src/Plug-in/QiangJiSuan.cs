@@ -330,7 +330,7 @@ namespace CADDraw
                 {
                     string[] fd = Tools.SplitBianHao(EQiangMenu.Current.SPJ_Number);
                     EQiangMenu.Current.SPJ_Number = fd[0] + (Convert.ToInt32(fd[1]) + 1).ToString() + fd[2] + fd[3];
-                    Palettes.main_QiangJiSuan.InitData();//2021.03.01
+                    Palettes.main_QiangJiSuan.RefreshProperty();//2021.03.01
                 }
             }
             else

@@ -10,7 +10,7 @@ using Autodesk.AutoCAD.Geometry;
 using CADDraw.Tool;
 using CADDraw.Shape;
 using CADDraw.Attributes;
-using CADDraw.Palettes;
+using static CADDraw.Palettes;
 using System.Text.RegularExpressions;
 
 namespace CADDraw.Control
@@ -154,7 +154,7 @@ namespace CADDraw.Control
                     }
                 }
                 trans.Commit();
-                UpdatePaletteSets();
+                ShowCurrentBan();
                 OnePointGJ();
             }
             finally { if (trans != null) { trans.Dispose(); } }
@@ -365,7 +365,7 @@ namespace CADDraw.Control
                 finally { if (trans != null) { trans.Dispose(); } }
             }
             #endregion
-            UpdatePaletteSets();
+            ShowCurrentBan();
             Tools.WorkingDocument.SendStringToExecute(BaoZhu.CMD.TBFBJ, false, false, false);
         }
 
@@ -503,7 +503,7 @@ namespace CADDraw.Control
                 if (BH[1].Length > 0)
                 {
                     EBan.Current.BH_PB = BH[0] + bh_shu.ToString() + BH[2] + BH[3];
-                    main_Ban.BZUpdateData();
+                    main_Ban.ShowCurrentBan();
                 }
 
                 Tools.WorkingDocument.SendStringToExecute(BaoZhu.CMD.TBFBJ, false, false, false);

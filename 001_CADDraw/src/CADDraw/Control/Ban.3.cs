@@ -18,7 +18,7 @@ namespace CADDraw.Control
     {
         private void MenuOpening(object a, System.ComponentModel.CancelEventArgs b)
         {
-            string text = this.ECrZ58qusR.SelectedGridItem.Label;
+            string text = this.gd_Data.SelectedGridItem.Label;
             if (text.Contains("成品参数"))
             {
                 ShowMenuItems(b, new int[1]);
@@ -83,15 +83,15 @@ namespace CADDraw.Control
             {
                 if (((IEnumerable<int>)b).Contains(i))
                 {
-                    this.xN1dcuIUHC.Items[i].Visible = true;
+                    this.contextMenuStrip1.Items[i].Visible = true;
                 }
                 else
                 {
-                    this.xN1dcuIUHC.Items[i].Visible = false;
+                    this.contextMenuStrip1.Items[i].Visible = false;
                 }
             }
-            Ban.gridItem = this.ECrZ58qusR.SelectedGridItem;
-            Ban.ItemValue = this.ECrZ58qusR.SelectedGridItem.Value.ToString();
+            Ban.gridItem = this.gd_Data.SelectedGridItem;
+            Ban.ItemValue = this.gd_Data.SelectedGridItem.Value.ToString();
             a.Cancel = false;
         }
 
@@ -177,7 +177,7 @@ namespace CADDraw.Control
                             EBan.Current.JBZJ_JYB = value;
                         }
                     }
-                    Palettes.main_Ban.e6NZwcJj6a();
+                    Palettes.main_Ban.ShowCurrentBan();
                 }
                 if (QiangJiSuan.gridItem != null && array[0].Length > 4)
                 {
@@ -189,7 +189,7 @@ namespace CADDraw.Control
                     {
                         EQiangMenu.Current.SPJ_PJ = string.Join("+", array);
                     }
-                    Palettes.main_QiangJiSuan.gahPYF9Zfg();
+                    Palettes.main_QiangJiSuan.RefreshProperty();
                 }
             }
         }
@@ -270,7 +270,7 @@ namespace CADDraw.Control
         }
         private void MJCheckBox_CheckedChanged(object a, System.EventArgs b)
         {
-            IsMJ = this.aMRdIH3rpn.Checked;
+            IsMJ = this.chk_IsMJ.Checked;
         }
 
         

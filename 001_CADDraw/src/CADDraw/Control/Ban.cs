@@ -101,7 +101,7 @@ namespace CADDraw.Control
 				Tools.WorkingDocument.SendStringToExecute("_BoundingRecTo ", false, false, false);
 				return;
 			}
-			Ban.OnRZj1EwQi(pt, polyline);
+			Ban.LayoutSlabRebar(pt, polyline);
 			if (Ban.isRectDJ)
 			{
 				Tools.WorkingDocument.SendStringToExecute("_AddDJ ", false, false, false);
@@ -295,7 +295,7 @@ namespace CADDraw.Control
 				{
 					Point3d point3d = polyline.GetPoint3dAt(0) + (polyline.GetPoint3dAt(1) - polyline.GetPoint3dAt(0)).GetNormal() * (polyline.GetPoint3dAt(1) - polyline.GetPoint3dAt(0)).Length / 4.0;
 					Point3d point3d2 = point3d + (polyline.GetPoint3dAt(2) - point3d).GetNormal() * (polyline.GetPoint3dAt(2) - point3d).Length / 10.0;
-					Ban.OnRZj1EwQi(point3d2, polyline);
+					Ban.LayoutSlabRebar(point3d2, polyline);
 				}
 				Tools.WorkingDocument.SendStringToExecute("_SelDiJinLayers ", true, false, false);
 			}

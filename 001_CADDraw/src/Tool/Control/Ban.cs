@@ -173,7 +173,7 @@ namespace CADDraw.Control
                     Tools.DrawBBKpolyline(djObj.PLine, 40, null, "");
                 }
                 t.Commit();      //数据库结束提交
-                RefreshPanel();
+                ShowCurrentBan();
             }
         }
 
@@ -295,7 +295,7 @@ namespace CADDraw.Control
                         }
                     }
                 }
-                RefreshPanel();
+                ShowCurrentBan();
 
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Tools.WorkingDocument;
                 doc.SendStringToExecute("PickGaiJin ", false, false, false);   //可以继续选择

@@ -388,7 +388,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void NrUZQGL6IX(object sender, EventArgs e)
         {
-            if (MZMZFr7i4Y.Checked)
+            if (chk_OnlyDraw.Checked)
             {
                 Isckecked = true;
             }
@@ -428,7 +428,7 @@ namespace CADDraw.Control
             {
                 string[] parts = Tools.SplitBianHao(EBan.Current.BH_PB);
                 EBan.Current.BH_PB = parts[0] + (Convert.ToInt32(parts[1]) + 1).ToString() + parts[2] + parts[3];
-                Palettes.main_Ban.e6NZwcJj6a();
+                Palettes.main_Ban.ShowCurrentBan();
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -440,7 +440,7 @@ namespace CADDraw.Control
             }
             Tools.WorkingDocument.LockDocument();
             EBan.Current.BH_PB = ToolCenter.CoverBianHao(EBan.Current.BH_PB);
-            Palettes.main_Ban.e6NZwcJj6a();
+            Palettes.main_Ban.ShowCurrentBan();
 
         }
         #endregion
@@ -449,9 +449,9 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (YmbZvsdr5U != null))
+            if (disposing && (components != null))
             {
-                YmbZvsdr5U.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }
