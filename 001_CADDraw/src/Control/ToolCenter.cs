@@ -163,11 +163,11 @@ namespace CADDraw.Control
                         #endregion
                         #region 批量修改集合
                         //编辑
-                        ChangeList(BEditor, ref ExBH, "/B", XZColor);
+                        SetFenBuJinBianHao(BEditor, ref ExBH, "/B", XZColor);
                         //巷道
-                        ChangeList(LEditor, ref ExBH, "/L", XZColor);
+                        SetFenBuJinBianHao(LEditor, ref ExBH, "/L", XZColor);
                         //钢梁
-                        _ChangeList(BL, ref ExBH, XZColor);
+                        SetDiJinBianHao(BL, ref ExBH, XZColor);
                         if (GL.Count > 0)
                         {
                             for (int i = 0; i < GL.Count; i++)
@@ -201,7 +201,7 @@ namespace CADDraw.Control
                             {
                                 if (i > 0 && SPJ_L[i].CheckEqual(SPJ_L[i - 1]) == false)
                                     _BianHao++;
-                                SPJ_L[i].Number = MergeNumber(SPJ_L[i].Number, BH[0] + _BianHao + BH[3]);
+                                SPJ_L[i].Number = AddBianHaoPrefix(SPJ_L[i].Number, BH[0] + _BianHao + BH[3]);
                                 SPJ_L[i].JiSuanSPJ(trans, SPJ_L[i].Number, XZColor);
                                 SPJ_L[i].JiSuanCX(trans);
                             }
@@ -456,7 +456,7 @@ namespace CADDraw.Control
                                 QSPJList = SPJ.OrderBy(a => a.Spb.X).OrderBy(a => a.InsertionPoint.X).ToList();
                             for (int i = 0; i < QSPJList.Count; i++)
                             {
-                                string BHHHH = MergeNumber(QSPJList[i].Number, BH[0] + _BianHao + BH[3]);
+                                string BHHHH = AddBianHaoPrefix(QSPJList[i].Number, BH[0] + _BianHao + BH[3]);
                                 QSPJList[i].Number = BHHHH;
                                 QSPJList[i].JiSuanSPJ(trans, BHHHH, XZColor);
                                 QSPJList[i].JiSuanCX(trans);
@@ -527,10 +527,10 @@ namespace CADDraw.Control
                     }
                     trans.Commit();
                 }
-                CurrentBianHao = ExBH;
+                optionName = ExBH;
                 CoverBianHao(ExBH);
             }
-            return CurrentBianHao;
+            return optionName;
         }
     }
 }
