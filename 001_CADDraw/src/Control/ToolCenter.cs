@@ -184,7 +184,7 @@ namespace CADDraw.Control
                             //开始修改名称
                             for (int i = 0; i < list.Count; i++)
                             {
-                                if (i > 0 && list[i].IsEqual(list[i - 1]) == false)
+                                if (i > 0 && list[i].IsSameAs(list[i - 1]) == false)
                                     _BianHao++;
                                 list[i].BH = BH[0] + _BianHao + BH[3];
                                 list[i].GetLine(false, XZColor);
@@ -246,7 +246,7 @@ namespace CADDraw.Control
                             //开始修改名称
                             for (int i = 0; i < plist.Count; i++)
                             {
-                                if (i > 0 && plist[i].IsEqual(plist[i - 1]) == false)
+                                if (i > 0 && plist[i].IsSameShape(plist[i - 1]) == false)
                                     _BianHao++;
                                 plist[i].BH = BH[0] + _BianHao + BH[3];
                                 plist[i].CXGS_ZhuTu(false, XZColor);
