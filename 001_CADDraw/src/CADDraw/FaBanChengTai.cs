@@ -27,8 +27,8 @@ namespace CADDraw.Control
             Point2d newEndpoint = line.EndPoint + line.Direction * 10;
             line = new LineSegment2d(newStartpoint, newEndpoint);
             Point3dCollection fence = new Point3dCollection();
-            fence.Add(Tools.p3d(line.StartPoint));
-            fence.Add(Tools.p3d(line.EndPoint));
+            fence.Add(Tools.ToPoint3d(line.StartPoint));
+            fence.Add(Tools.ToPoint3d(line.EndPoint));
             PromptSelectionResult result = Tools.WorkingEditor.SelectFence(fence, Tools.SelFilter("*7"));
             if (result.Status == PromptStatus.OK)
             {
@@ -52,12 +52,12 @@ namespace CADDraw.Control
                                 GJLine GJ = new GJLine((Polyline3d)ent, xData.AsArray());
                                 Point3dCollection vertices = new Point3dCollection();
                                 ent.GetStretchPoints(vertices);
-                                if (line.IsPerpendicularTo(new LineSegment2d(Tools.p2d(vertices[GJ.pIndex]), Tools.p2d(vertices[GJ.pIndex + 1])), new Tolerance(0.1, 1)))
+                                if (line.IsPerpendicularTo(new LineSegment2d(Tools.ToPoint2d(vertices[GJ.pIndex]), Tools.ToPoint2d(vertices[GJ.pIndex + 1])), new Tolerance(0.1, 1)))
                                 {
                                     speLinesList.Add(GJ);
                                 }
                             }
-                            else if (ent is Line && line.IsPerpendicularTo(new LineSegment2d(Tools.p2d(((Line)ent).StartPoint), Tools.p2d(((Line)ent).EndPoint)), new Tolerance(0.1, 1)))
+                            else if (ent is Line && line.IsPerpendicularTo(new LineSegment2d(Tools.ToPoint2d(((Line)ent).StartPoint), Tools.ToPoint2d(((Line)ent).EndPoint)), new Tolerance(0.1, 1)))
                             {
                                 horLinesList.Add(new GJLine((Line)ent));
                             }
@@ -89,7 +89,7 @@ namespace CADDraw.Control
                             if (intPs != null)
                             {
                                 int spaceIndex = i % inputValues.Length;
-                                int dir = GetIndex(speLines[i].Data.zj1, inputValues[spaceIndex]);
+                                int dir = CalcExtension(speLines[i].Data.zj1, inputValues[spaceIndex]);
                                 if ((intPs[0] - speLines[i].Line2d.StartPoint).Length < (intPs[0] - speLines[i].Line2d.EndPoint).Length)
                                 {
                                     for (int j = 0; j <= speLines[i].pIndex; j++)
@@ -127,8 +127,8 @@ namespace CADDraw.Control
                             if (intPs != null)
                             {
                                 int spaceIndex = i % inputValues.Length;
-                                int dir = GetIndex(horLines[i].Data.zj1, inputValues[spaceIndex]);
-                                Vector3d vec = Tools.p3d(horLines[i].Vec);
+                                int dir = CalcExtension(horLines[i].Data.zj1, inputValues[spaceIndex]);
+                                Vector3d vec = Tools.ToVector3d(horLines[i].Vec);
                                 if ((intPs[0] - horLines[i].Line2d.StartPoint).Length < (intPs[0] - horLines[i].Line2d.EndPoint).Length)
                                 {
                                     horLines[i].Line.StartPoint += -vec * dir;
@@ -188,12 +188,12 @@ namespace CADDraw.Control
                     {
                         Polyline line = ent as Polyline;
                         Point3d mid = Tools.MidPoint(line.GetPoint3dAt(0), line.GetPoint3dAt(1));
-                        TKS.Add(new Tuple<Point2d, double>(Tools.p2d(mid), line.Length));
+                        TKS.Add(new Tuple<Point2d, double>(Tools.ToPoint2d(mid), line.Length));
                     }
                     else if (ent is Circle)
                     {
                         Circle cic = ent as Circle;
-                        TKS.Add(new Tuple<Point2d, double>(Tools.p2d(cic.Center), 0));
+                        TKS.Add(new Tuple<Point2d, double>(Tools.ToPoint2d(cic.Center), 0));
                     }
                 }
                 if (EMenu.Current.CADversion < 25)
@@ -223,13 +223,13 @@ namespace CADDraw.Control
                         double dis = TKS[i % TKS.Count].Item2 / 2;
                         if (dis > 10)
                         {
-                            ModifyLine(tran, lines[i], lines[i].Line2d.StartPoint, pIn + vecCorss * dis, -1);
-                            ModifyLine(tran, lines[i], pIn - vecCorss * dis, lines[i].Line2d.EndPoint, -2);
+                            AddBarSegment(tran, lines[i], lines[i].Line2d.StartPoint, pIn + vecCorss * dis, -1);
+                            AddBarSegment(tran, lines[i], pIn - vecCorss * dis, lines[i].Line2d.EndPoint, -2);
                         }
                         else
                         {
-                            ModifyLine(tran, lines[i], lines[i].Line2d.StartPoint, pIn, -1);
-                            ModifyLine(tran, lines[i], pIn, lines[i].Line2d.EndPoint, -2);
+                            AddBarSegment(tran, lines[i], lines[i].Line2d.StartPoint, pIn, -1);
+                            AddBarSegment(tran, lines[i], pIn, lines[i].Line2d.EndPoint, -2);
                         }
                     }
                     tran.Commit();
@@ -267,15 +267,15 @@ namespace CADDraw.Control
             Point2d newEndpoint = line.EndPoint + line.Direction * 10;
             line = new LineSegment2d(newStartpoint, newEndpoint);
             Point3dCollection fence = new Point3dCollection();
-            fence.Add(Tools.p3d(line.StartPoint));
-            fence.Add(Tools.p3d(line.EndPoint));
+            fence.Add(Tools.ToPoint3d(line.StartPoint));
+            fence.Add(Tools.ToPoint3d(line.EndPoint));
             PromptSelectionResult result = Tools.WorkingEditor.SelectFence(fence, Tools.SelFilter("<OR<and:*5,geID>geID>"));
             if (result.Status == PromptStatus.OK)
             {
                 Transaction tran = Tools.WorkingTransaction();
                 try
                 {
-                    List<List<GJLine>> Lines = GetLinesList(result.Value);
+                    List<List<GJLine>> Lines = GroupBarLines(result.Value);
                     for (int k = 0; k < 2; k++)
                     {
                         if (Lines[k].Count > 0)
@@ -290,18 +290,18 @@ namespace CADDraw.Control
                                 Point2d[] intPs = line.IntersectWith(Lines[k][i].Line2d);
                                 if (intPs != null)
                                 {
-                                    Point2d p2ds = Tools.p2d(Lines[k][i].Line.StartPoint);
-                                    Point2d p2de = Tools.p2d(Lines[k][i].Line.EndPoint);
-                                    int dir = GetIndex(Lines[k][i].Data.zj1, "");
+                                    Point2d p2ds = Tools.ToPoint2d(Lines[k][i].Line.StartPoint);
+                                    Point2d p2de = Tools.ToPoint2d(Lines[k][i].Line.EndPoint);
+                                    int dir = CalcExtension(Lines[k][i].Data.zj1, "");
                                     Vector2d v=p2ds-intPs[0];
                                     if (v.Length>200)//200是图块长度
                                     {
-                                        ModifyLine(tran, Lines[k][i], p2ds, intPs[0] + Lines[k][i].Vec * dir, -1);
+                                        AddBarSegment(tran, Lines[k][i], p2ds, intPs[0] + Lines[k][i].Vec * dir, -1);
                                     }
                                     v = intPs[0]-p2de;
                                     if (v.Length > 200)
                                     {
-                                        ModifyLine(tran, Lines[k][i], intPs[0] - Lines[k][i].Vec * dir, p2de, -2);
+                                        AddBarSegment(tran, Lines[k][i], intPs[0] - Lines[k][i].Vec * dir, p2de, -2);
                                     }
                                 }
                             }
@@ -336,7 +336,7 @@ namespace CADDraw.Control
             Polyline recLine = Tools.GetRecPolyline();
             if (recLine != null)
             {
-                ByPolyline(recLine);
+                TrimBarsByOutline(recLine);
                 Tools.WorkingDocument.SendStringToExecute("RegenAll RecCut ", false, false, false);
             }
         }
@@ -359,7 +359,7 @@ namespace CADDraw.Control
             Polyline bbLine = Tools.DrawBanBianKuan();
             if (bbLine != null)
             {
-                ByPolyline(bbLine);
+                TrimBarsByOutline(bbLine);
                 Tools.WorkingDocument.SendStringToExecute("RegenAll CoverCut ", false, false, false);
             }
         }

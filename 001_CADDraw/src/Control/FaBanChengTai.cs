@@ -52,8 +52,8 @@ namespace CADDraw.Control
                 jc_FaBan.BuGangJinWangGe(ref polyline, polyline.GetPoint3dAt(0));
                 if (FaBanChengTai.IsZDQG && jc_FaBan.Bhc_S > 10)
                 {
-                    this.AutoCutBorder(polyline);
-                    this.DrawCutBorder(polyline);
+                    this.TrimBarsAlongEdges(polyline);
+                    this.BreakBarsAtOpenings(polyline);
                 }
                 if (EFaBan.Current.IsDelWGX_SC == IsDelWGX.不删除)
                 {
@@ -99,8 +99,8 @@ namespace CADDraw.Control
                             transaction.Commit();
                             if (FaBanChengTai.IsZDQG && jc_FaBan.Bhc_S > 0)
                             {
-                                this.AutoCutBorder(polyline);
-                                this.DrawCutBorder(polyline);
+                                this.TrimBarsAlongEdges(polyline);
+                                this.BreakBarsAtOpenings(polyline);
                             }
                             if (EFaBan.Current.IsDelWGX_SC == IsDelWGX.不删除 && jc_FaBan.Bhc_S > 0)
                             {
@@ -212,7 +212,7 @@ namespace CADDraw.Control
                 Transaction transaction = Tools.WorkingTransaction();
                 try
                 {
-                    List<List<GJLine>> list = this.GetGJLines(selection.Value);
+                    List<List<GJLine>> list = this.GroupBarLines(selection.Value);
                     List<SteelShape> list2 = new List<SteelShape>();
                     int i = 0;
                     while (i < list.Count)
@@ -339,7 +339,7 @@ namespace CADDraw.Control
                 Transaction transaction = Tools.WorkingTransaction();
                 try
                 {
-                    List<List<GJLine>> list = this.GetGJLines(selection.Value);
+                    List<List<GJLine>> list = this.GroupBarLines(selection.Value);
                     int num = (list[0].Count <= 2) ? 0 : 1;
                     int num2 = (list[1].Count > 2) ? 1 : 0;
                     int num3 = num + num2;

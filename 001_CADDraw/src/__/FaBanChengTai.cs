@@ -96,8 +96,8 @@ namespace CADDraw.Control
                 }
             }
 
-            gridItem = this.VCWkY6DO7v.SelectedGridItem;
-            ItemValue = this.VCWkY6DO7v.SelectedGridItem.Value.ToString();
+            gridItem = this.propertyGrid.SelectedGridItem;
+            ItemValue = this.propertyGrid.SelectedGridItem.Value.ToString();
             e.Cancel = false;
             return;
         }
@@ -333,12 +333,12 @@ namespace CADDraw.Control
                     if (Option_JK == -1)
                     {
                         JC_JiKen jiken = new JC_JiKen(EFaBan.Current.KS_JK, EFaBan.Current.PD_JK, EFaBan.Current.PK_JK, EFaBan.Current.JBZJ_FB_X);
-                        HuiZhi_JiKeng(tr, jiken, ref polyLine, li, li2);
+                        DrawJiKenBody(tr, jiken, ref polyLine, li, li2);
                     }
                     else
                     {
-                        JC_JiKen jiken = Huizhijiken(polyLine, prompt);
-                        HuiZhi_JiKeng(tr, jiken, ref polyLine, li, li2);
+                        JC_JiKen jiken = GetJiKenParameters(polyLine, prompt);
+                        DrawJiKenBody(tr, jiken, ref polyLine, li, li2);
                     }
 
                     tr.Commit();   

@@ -273,7 +273,7 @@ namespace CADDraw.Control
 					}
 				}
 				trans.Commit();
-				DiJinWinReset();
+				ShowCurrentBan();
 				PickDiJin();
 			}
 		}
@@ -478,7 +478,7 @@ namespace CADDraw.Control
 					Tools.AddEntity(trans, steel.GetLine(false, -2), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(57920));
 					trans.Commit();
 				}
-				DiJinWinReset();
+				ShowCurrentBan();
 			}
 			else
 			{
@@ -517,7 +517,7 @@ namespace CADDraw.Control
 				DiJin dijin = new DiJin(0);
 				if (dijin.UserDefine(trans, PPR.Value.X, PPR.Value.Y, 0))
 				{
-					DiJinWinReset();
+					ShowCurrentBan();
 				}
 				trans.Commit();
 			}

@@ -301,14 +301,14 @@ namespace CADDraw.Control
                     Math.Abs(eLines[1].Segment.Length - eLines[3].Segment.Length) < 10;
                     if (!isRectangle && EBan.Current.MRZZ_DJ.Contains("环抱加密区"))
                     {
-                        sw = AddSupportRebarPolyLine(lista, polyline);
+                        sw = OffsetEdgeLines(lista, polyline, null);
                     }
-                    DrawKouKuanJin(t, lista, eTexts, uid, "板底口宽筋", sw);
+                    sFgZsgB1d4(t, lista, eTexts, uid, "板底口宽筋", sw);
 
                 }
                 else
                 {
-                    DrawKouKuanJin(t, eLines, eTexts, uid, "板边口宽筋", sw);
+                    sFgZsgB1d4(t, eLines, eTexts, uid, "板边口宽筋", sw);
                 }
 
                 for (int i = 0; i < 4; i++)
@@ -323,12 +323,12 @@ namespace CADDraw.Control
                         eLs.Add(new ELine(a.GetPoint2dAt(i), polyline.GetPoint2dAt(i)));
                         eLs[0].KouKuan = eLines[i].KouKuan;
                         eLs[0].IsClickedEdge = 1;
-                        DrawKouKuanJin(t, eLs, eTexts, uid, "板边口宽封板筋", sw);
+                        sFgZsgB1d4(t, eLs, eTexts, uid, "板边口宽封板筋", sw);
                     }
                 }
                 Tools.DrawBBKpolyline(polyline, 40);
                 t.Commit();
-                FinishKouKuan();
+                ql6ZblSPcm();
                 Tools.WorkingDocument.SendStringToExecute("qxbb" + "\n", false, false, false);
             }
         }

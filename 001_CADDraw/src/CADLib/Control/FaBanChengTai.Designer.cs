@@ -282,7 +282,7 @@ namespace CADDraw.Control
 			imageToTableButton.UseVisualStyleBackColor = true;
 			imageToTableButton.MouseUp += new System.Windows.Forms.MouseEventHandler(ExportButton_MouseUp);
 			selectOverlapIconButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
-			selectOverlapIconButton.Image = Resources.SelectOverlapIcon();
+			selectOverlapIconButton.Image = Resources.SelectOverlapIcon;
 			selectOverlapIconButton.Location = new System.Drawing.Point(-2, 401);
 			selectOverlapIconButton.Margin = new System.Windows.Forms.Padding(1);
 			selectOverlapIconButton.Name = "选重线";

@@ -125,7 +125,7 @@ namespace CADDraw.Control
                     List<LineSegment2d> bjj = new List<LineSegment2d>();
                     if (isSameDir && (IsMJ || EBan.Current.MRZZ_DJ.Contains("搭接")) && oneScaleNumELines.Count < 7)
                     {
-                        bjj = GetBanJianLines(oneScaleNumELines, b, djObj);
+                        bjj = OffsetEdgeLines(oneScaleNumELines, b, djObj);
                     }
 
                     //确认布局防止间距过小
