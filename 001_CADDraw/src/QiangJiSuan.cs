@@ -270,10 +270,10 @@ namespace CADDraw
                                         isHEngWQf = true;
                                     }
 
-                                    SteelShape qdSS = shangXiaCengUp[mm].uWkwUkoym5();
+                                    SteelShape qdSS = shangXiaCengUp[mm].CloneSteel();
 
-                                    Point2d zxpt = new Point2d().GetProjectedPoint(new LineSegment2d(qdSS.WQiwLtUbaZ.ToPoint2d(), qdSS.n6rw6V2KnU.ToPoint2d()));
-                                    Point3d qdSpt = qiadianpt.Add(vector2X * (zxpt - qdSS.WQiwLtUbaZ.ToPoint2d()).Length).ToPoint3d();
+                                    Point2d zxpt = new Point2d().GetProjectedPoint(new LineSegment2d(qdSS.startPoint.ToPoint2d(), qdSS.endPoint.ToPoint2d()));
+                                    Point3d qdSpt = qiadianpt.Add(vector2X * (zxpt - qdSS.startPoint.ToPoint2d()).Length).ToPoint3d();
 
                                     Point3d lxpt = qdSpt.Add(vector2X.ToVector3d() * qdSS.Length);
                                     for (int k = 0; k < gangJinShu; k++)
@@ -283,9 +283,9 @@ namespace CADDraw
                                         {
                                             wyi = -wyi;
                                         }
-                                        qdSS.WQiwLtUbaZ = qdSpt.Add(wyi);//起点
-                                        qdSS.n6rw6V2KnU = lxpt.Add(wyi);//终点
-                                        qdSS.jRvwv0HgeJ=new Line(qdSS.WQiwLtUbaZ,qdSS.n6rw6V2KnU);
+                                        qdSS.startPoint = qdSpt.Add(wyi);//起点
+                                        qdSS.endPoint = lxpt.Add(wyi);//终点
+                                        qdSS.sourceLine=new Line(qdSS.startPoint,qdSS.endPoint);
                                         qdSS.SL = 1;
                                         qdSS.ZG = "墙身钢筋";
                                         if (isHEngWQf)
@@ -342,8 +342,8 @@ namespace CADDraw
                                             {
                                                 liJinHeng[jj % 2].CopyTo(cjjg[mmmjj].JbZj);
                                             }
-                                            cjjg[mmmjj].WQiwLtUbaZ = (cspoint.Add(vector2X * cjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
-                                            cjjg[mmmjj].n6rw6V2KnU = cjjg[mmmjj].WQiwLtUbaZ.Add(vector2Y.ToVector3d() * chaJins[mmmjj].kVeXnTwg3g);
+                                            cjjg[mmmjj].startPoint = (cspoint.Add(vector2X * cjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
+                                            cjjg[mmmjj].endPoint = cjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * chaJins[mmmjj].kVeXnTwg3g);
                                             Tools.AddEntity(acTrans, cjjg[mmmjj].GetLine(), AutoDraw.LayerName_QiangLJ);
                                         }
                                     }
@@ -374,8 +374,8 @@ namespace CADDraw
                                             {
                                                 liJinHeng[mmmjj].CopyTo(jjjg[mmmjj].JbZj);
                                             }
-                                            jjjg[mmmjj].WQiwLtUbaZ = (jjspoints[jj % 2].Add(vector2X * jjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
-                                            jjjg[mmmjj].n6rw6V2KnU = jjjg[mmmjj].WQiwLtUbaZ.Add(vector2Y.ToVector3d() * jiejins[mmmjj].kVeXnTwg3g);
+                                            jjjg[mmmjj].startPoint = (jjspoints[jj % 2].Add(vector2X * jjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
+                                            jjjg[mmmjj].endPoint = jjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * jiejins[mmmjj].kVeXnTwg3g);
                                             Tools.AddEntity(acTrans, jjjg[mmmjj].GetLine(), AutoDraw.LayerName_GaiJin);
                                         }
                                     }

@@ -135,18 +135,18 @@ namespace CADDraw
                 {
                     if (lis[i].Count > 0)
                     {
-                        var nor = (lis[i][0].n6rw6V2KnU - lis[i][0].WQiwLtUbaZ).GetNormal();
+                        var nor = (lis[i][0].endPoint - lis[i][0].startPoint).GetNormal();
                         foreach (var item in lis[i])
                         {
                             Point3dCollection rstpoint = new Point3dCollection();
-                            item.jRvwv0HgeJ.IntersectWith(pl, Intersect.OnBothOperands, rstpoint, (IntPtr)0, (IntPtr)0);
+                            item.sourceLine.IntersectWith(pl, Intersect.OnBothOperands, rstpoint, (IntPtr)0, (IntPtr)0);
                             if (rstpoint.Count == 1)
                             {
-                                if (Tool.Tools.GetPointContainment(pl, item.n6rw6V2KnU)) //夹子在内部
+                                if (Tool.Tools.GetPointContainment(pl, item.endPoint)) //夹子在内部
                                 {
                                     TrimToPoint(item, nor, rstpoint[0], 2);
                                 }
-                                else if (Tool.Tools.GetPointContainment(pl, item.WQiwLtUbaZ))
+                                else if (Tool.Tools.GetPointContainment(pl, item.startPoint))
                                 {
                                     TrimToPoint(item, nor, rstpoint[0], 1);
                                 }
@@ -158,21 +158,21 @@ namespace CADDraw
                                     cutPts.Sort((a, b) => a.X.CompareTo(b.X));
                                 else
                                     cutPts.Sort((a, b) => a.Y.CompareTo(b.Y));
-                                var vec1 = cutPts[1] - item.n6rw6V2KnU;
+                                var vec1 = cutPts[1] - item.endPoint;
                                 if (vec1.Length > 300)
                                 {
-                                    var clone = item.uWkwUkoym5();
+                                    var clone = item.CloneSteel();
                                     TrimToPoint(clone, nor, cutPts[1], 1);
-                                    Tool.Tools.AddEntity(t, clone.jRvwv0HgeJ, item.jRvwv0HgeJ.Layer);
+                                    Tool.Tools.AddEntity(t, clone.sourceLine, item.sourceLine.Layer);
                                 }
-                                var vec0 = cutPts[0] - item.WQiwLtUbaZ;
+                                var vec0 = cutPts[0] - item.startPoint;
                                 if (vec0.Length > 300)
                                 {
                                     TrimToPoint(item, nor, cutPts[0], 2);
                                 }
                                 else
                                 {
-                                    item.jRvwv0HgeJ.Erase();
+                                    item.sourceLine.Erase();
                                 }
                             }
                         }
@@ -193,9 +193,9 @@ namespace CADDraw
             var num = Attributes.EQiangMenu.Current.SPJ_DuanBHC;
             if (sp == 2)
             {
-                entity.n6rw6V2KnU = p.Add(vec * (-num));
-                if (entity.jRvwv0HgeJ != null)
-                    ((Curve)entity.jRvwv0HgeJ).EndPoint = entity.n6rw6V2KnU;
+                entity.endPoint = p.Add(vec * (-num));
+                if (entity.sourceLine != null)
+                    ((Curve)entity.sourceLine).EndPoint = entity.endPoint;
                 if (entity.SPJType == "直行传感器" || entity.SPJType == "U型传感器" || entity.SPJType == "外角传感器")
                     entity.Ywz = "直角";
                 else entity.Ywz = "钝角";
@@ -203,9 +203,9 @@ namespace CADDraw
             }
             else if (sp == 1)
             {
-                entity.WQiwLtUbaZ = p.Add(vec * (num));
-                if (entity.jRvwv0HgeJ != null)
-                    ((Curve)entity.jRvwv0HgeJ).StartPoint = entity.WQiwLtUbaZ;
+                entity.startPoint = p.Add(vec * (num));
+                if (entity.sourceLine != null)
+                    ((Curve)entity.sourceLine).StartPoint = entity.startPoint;
                 if (entity.SPJType == "竖直传感器" || entity.SPJType == "双排传感器")
                     entity.Zwz = "直角";
                 else entity.Zwz = "钝角";
@@ -216,7 +216,7 @@ namespace CADDraw
                 entity.JieTous.Clear();
                 CADDraw.Shape.Jietou.ComputeJt(entity, false, false);
             }
-            entity.jRvwv0HgeJ = entity.GetLine(false, -2);
+            entity.sourceLine = entity.GetLine(false, -2);
         }
 
         void UpdateCallBack(object sender, EventArgs e)

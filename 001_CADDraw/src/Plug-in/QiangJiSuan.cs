@@ -31,12 +31,12 @@ namespace CADDraw
             using (Transaction trans = Tools.WorkingTransaction())
             {
                 List<List<QiangInfo>> groups = new List<List<QiangInfo>>();
-                List<QiangInfo> xInfos = infos.FindAll(x => Tools.IsX(x.Line, 0));
-                List<QiangInfo> yInfos = infos.FindAll(x => !Tools.IsX(x.Line, 0));
+                List<QiangInfo> xInfos = infos.FindAll(x => Tools.IsX(x.S1, 0));
+                List<QiangInfo> yInfos = infos.FindAll(x => !Tools.IsX(x.S1, 0));
                 if (xInfos.Count > 0)
-                    groups.Add(xInfos.OrderBy(x => x.Line.StartPoint.X).ToList());
+                    groups.Add(xInfos.OrderBy(x => x.S1.StartPoint.X).ToList());
                 if (yInfos.Count > 0)
-                    groups.Add(yInfos.OrderBy(x => x.Line.StartPoint.Y).ToList());
+                    groups.Add(yInfos.OrderBy(x => x.S1.StartPoint.Y).ToList());
 
                 //合并共线的墙体
                 foreach (List<QiangInfo> group in groups)
@@ -44,21 +44,21 @@ namespace CADDraw
                     for (int g = 0; g < group.Count; g++)
                     {
                         QiangInfo current = group[g];
-                        if (current.QiangHou <= 0)
+                        if (current.QiangH <= 0)
                             continue;
                         for (int h = g + 1; h < group.Count; h++)
                         {
                             QiangInfo next = group[h];
-                            if (Math.Abs(current.QiangHou - next.QiangHou) < 20
+                            if (Math.Abs(current.QiangH - next.QiangH) < 20
                                 && (next.QiangType.Length == 0 || next.QiangType == current.QiangType)
                                 && (next.QiangBH.Length == 0 || next.QiangBH == current.QiangBH)
-                                && Tools.GetPerpendicularFoot(next.Line.StartPoint, current.Line.StartPoint, current.Line.EndPoint, 10).Item2 < 10)
+                                && Tools.GetPerpendicularFoot(next.S1.StartPoint, current.S1.StartPoint, current.S1.EndPoint, 10).Item2 < 10)
                             {
-                                current.Line = new LineSegment2d(current.Line.StartPoint, next.Line.EndPoint);
+                                current.S1 = new LineSegment2d(current.S1.StartPoint, next.S1.EndPoint);
                                 current.EndWanGou = next.EndWanGou;
                                 if (next.LiJinLines.Count > 0)
                                     current.LiJinLines.Add(next.LiJinLines[0]);
-                                next.QiangHou = 0;
+                                next.QiangH = 0;
                             }
                         }
                     }
@@ -70,25 +70,25 @@ namespace CADDraw
                     for (int i = 0; i < groups[0].Count; i++)
                     {
                         QiangInfo first = groups[0][i];
-                        if (first.QiangHou <= 0 || !IsJoinWanGou(first))
+                        if (first.QiangH <= 0 || !IsJoinWanGou(first))
                             continue;
                         for (int m = 0; m < groups[1].Count; m++)
                         {
                             QiangInfo second = groups[1][m];
-                            if (second.QiangHou <= 0 || !IsJoinWanGou(second))
+                            if (second.QiangH <= 0 || !IsJoinWanGou(second))
                                 continue;
-                            Point2d[] pts = first.Line.IntersectWith(second.Line);
+                            Point2d[] pts = first.S1.IntersectWith(second.S1);
                             if (pts == null)
                                 continue;
 
-                            if ((pts[0] - first.Line.StartPoint).Length < 300 && first.StartWanGou < 5)
+                            if ((pts[0] - first.S1.StartPoint).Length < 300 && first.StartWanGou < 5)
                                 first.StartWanGou *= 10;
-                            else if ((pts[0] - first.Line.EndPoint).Length < 300 && first.EndWanGou < 5)
+                            else if ((pts[0] - first.S1.EndPoint).Length < 300 && first.EndWanGou < 5)
                                 first.EndWanGou *= 10;
 
-                            if ((pts[0] - second.Line.StartPoint).Length < 300 && second.StartWanGou < 5)
+                            if ((pts[0] - second.S1.StartPoint).Length < 300 && second.StartWanGou < 5)
                                 second.StartWanGou *= 10;
-                            else if ((pts[0] - second.Line.EndPoint).Length < 300 && second.EndWanGou < 5)
+                            else if ((pts[0] - second.S1.EndPoint).Length < 300 && second.EndWanGou < 5)
                                 second.EndWanGou *= 10;
                         }
                     }
@@ -98,7 +98,7 @@ namespace CADDraw
                 {
                     foreach (QiangInfo info in group)
                     {
-                        if (info.QiangHou <= 0)
+                        if (info.QiangH <= 0)
                             continue;
                         string qiangBH = dic_Qiang_Key.Length <= 0 ? "" : info.QiangBH;
                         new Q_SPJ(info, qiangBH, true).DrawSpj();//绘制石膏板
@@ -316,8 +316,8 @@ namespace CADDraw
                 if (EQiangMenu.Current.SPJ_WanGouFS == "按避边进行计算" && point2s.Count > 3 && ls2d_Qs.Count > 3)
                 {
                     //判断是否有与墙体平行的线
-                    qiangInfo.StartWanGou = GetEndState(ls2d_Qs, qiangInfo.Normal, SPJ_QiangHou, point2s[1] + qiangInfo.Direction * -duanBHC, qiangInfo.Line.StartPoint);
-                    qiangInfo.EndWanGou = GetEndState(ls2d_Qs, qiangInfo.Normal, SPJ_QiangHou, point2s[point2s.Count - 2] + qiangInfo.Direction * duanBHC, qiangInfo.Line.EndPoint);
+                    qiangInfo.StartWanGou = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[1] + qiangInfo.D1 * -duanBHC, qiangInfo.S1.StartPoint);
+                    qiangInfo.EndWanGou = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[point2s.Count - 2] + qiangInfo.D1 * duanBHC, qiangInfo.S1.EndPoint);
                 }
                 new Q_SPJ(qiangInfo, QiangBH,false).DrawSpj();//绘制石膏板 2021.03.01
 

@@ -311,7 +311,7 @@ namespace CADDraw.Control
 						int num3 = list.Count - 1;
 						for (int j = num2; j <= num3; j++)
 						{
-							list[j].jRvwv0HgeJ.Erase();
+							list[j].sourceLine.Erase();
 						}
 						transaction.Commit();
 					}

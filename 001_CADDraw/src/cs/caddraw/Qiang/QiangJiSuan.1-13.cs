@@ -154,43 +154,43 @@ namespace CADDraw
             // 确认墙问题
             List<QiangInfo> qiangs = new List<QiangInfo>();
 
-            linesQ_Qing = linesQ_Qing.OrderBy(it => it.Length).OrderBy(it => it.Thickness).ToList();
+            linesQ_Qing = linesQ_Qing.OrderBy(it => it.lineSegment2d.Length).OrderBy(it => it.Thickness).ToList();
 
             bool flag = false;
 
             for (int i = 0; i < linesQ_Qing.Count - 1; ++i)
             {
-                if (linesQ_Qing[i].ClumpIndex < 0)
+                if (linesQ_Qing[i].num < 0)
                 {
-                    linesQ_Qing[i].ClumpIndex = i;
+                    linesQ_Qing[i].num = i;
 
                     flag = false;
 
                     for (int k = i + 1; k < linesQ_Qing.Count; ++k)
                     {
-                        if (linesQ_Qing[k].ClumpIndex < 0 && linesQ_Qing[i].Curve.IsParallelTo(linesQ_Qing[k].Curve, new Tolerance(0.01, 0.0)))
+                        if (linesQ_Qing[k].num < 0 && linesQ_Qing[i].lineSegment2d.IsParallelTo(linesQ_Qing[k].lineSegment2d, new Tolerance(0.01, 0.0)))
                         {
-                            var c = (linesQ_Qing[i].StartPoint - linesQ_Qing[k].StartPoint).Length;
+                            var c = (linesQ_Qing[i].lineSegment2d.StartPoint - linesQ_Qing[k].lineSegment2d.StartPoint).Length;
                             var m = p;
                             for (var n = 0; n < 3; ++n)
                             {
                                 if (c < m)
                                 {
-                                    var fPoint = Tools.GetPerpendicularFoot(linesQ_Qing[i].StartPoint, linesQ_Qing[k].Curve.StartPoint, linesQ_Qing[k].Curve.EndPoint, 10.0);
+                                    var fPoint = Tools.GetPerpendicularFoot(linesQ_Qing[i].lineSegment2d.StartPoint, linesQ_Qing[k].lineSegment2d.StartPoint, linesQ_Qing[k].lineSegment2d.EndPoint, 10.0);
                                     var d = fPoint.Item2;
 
                                     if (d < 100.0)
                                     {
-                                        linesQ_Qing[k].ClumpIndex = 100000;
+                                        linesQ_Qing[k].num = 100000;
                                         break;
                                     }
                                     if (d < m)
                                     {
-                                        linesQ_Qing[k].ClumpIndex = i;
+                                        linesQ_Qing[k].num = i;
 
-                                        var dir = fPoint.Item1 - linesQ_Qing[i].StartPoint;
+                                        var dir = fPoint.Item1 - linesQ_Qing[i].lineSegment2d.StartPoint;
 
-                                        qiangs.Add(new QiangInfo(linesQ_Qing[i].Curve, dir, d + 0.01, linesQ_Qing[i].Thickness));
+                                        qiangs.Add(new QiangInfo(linesQ_Qing[i].lineSegment2d, dir, d + 0.01, linesQ_Qing[i].Thickness));
                                         flag = true;
                                         break;
                                     }
@@ -212,14 +212,14 @@ namespace CADDraw
             // 处理同线合并
             for (var i = 0; i < qiangs.Count - 1; ++i)
             {
-                if (qiangs[i].Thickness > 0)
+                if (qiangs[i].QiangH > 0)
                 {
-                    var xLine = qiangs[i].Line;
+                    var xLine = qiangs[i].S1;
                     for (var k = i + 1; k < qiangs.Count; ++k)
                     {
-                        if (qiangs[k].Thickness > 0)
+                        if (qiangs[k].QiangH > 0)
                         {
-                            var iLine = qiangs[k].Line;
+                            var iLine = qiangs[k].S1;
                             if (xLine.IsColinearTo(iLine, new Tolerance(0.01, 3.0)))
                             {
                                 var selectorIndex = 0;
@@ -234,9 +234,9 @@ namespace CADDraw
 
                                 if (selectorIndex > 0)
                                 {
-                                    qiangs[i].Line = new LineSegment2d(selectorIndex == 1 ? xLine.StartPoint : iLine.StartPoint, selectorIndex == 1 ? iLine.EndPoint : xLine.EndPoint);
-                                    qiangs[k].Thickness = 0;
-                                    xLine = qiangs[i].Line;
+                                    qiangs[i].S1 = new LineSegment2d(selectorIndex == 1 ? xLine.StartPoint : iLine.StartPoint, selectorIndex == 1 ? iLine.EndPoint : xLine.EndPoint);
+                                    qiangs[k].QiangH = 0;
+                                    xLine = qiangs[i].S1;
                                 }
                             }
                         }
@@ -247,14 +247,14 @@ namespace CADDraw
 
             for (var idx = 0; idx < qiangs.Count; ++idx)
             {
-                if (qiangs[idx].Thickness != 0)
+                if (qiangs[idx].QiangH != 0)
                 {
-                    FindAxisPoints(qiangs[idx].StartPoints, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].Line.StartPoint.Add(qiangs[idx].Direction * (-600.0)), qiangs[idx].MidPoint), qiangs[idx].Direction, true);
-                    FindAxisPoints(qiangs[idx].EndPoints, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].MidPoint, qiangs[idx].Line.EndPoint.Add(qiangs[idx].Direction * (600.0))), qiangs[idx].Direction, false);
+                    FindAxisPoints(qiangs[idx].StartPoints, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].S1.StartPoint.Add(qiangs[idx].D1 * (-600.0)), qiangs[idx].MidP), qiangs[idx].D1, true);
+                    FindAxisPoints(qiangs[idx].EndPoints, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].MidP, qiangs[idx].S1.EndPoint.Add(qiangs[idx].D1 * (600.0))), qiangs[idx].D1, false);
 
                     if (qiangs[idx].StartPoints.Count > 1 && qiangs[idx].EndPoints.Count > 1)
                     {
-                        if (!Tools.IsX(qiangs[idx].Line, 0))
+                        if (!Tools.IsX(qiangs[idx].S1, 0))
                         {
                             qiangs[idx].StartPoints = qiangs[idx].StartPoints.OrderByDescending(it => it.X).ToList();
                             qiangs[idx].EndPoints = qiangs[idx].EndPoints.OrderBy(it => it.X).ToList();
@@ -266,12 +266,12 @@ namespace CADDraw
                         }
 
                         var readLIne = new LineSegment2d(qiangs[idx].StartPoints[0], qiangs[idx].EndPoints[0]);
-                        qiangs[idx].OuterLines.Add(readLIne);
+                        qiangs[idx].UD.Add(readLIne);
 
                         var heightLine = new LineSegment2d(qiangs[idx].StartPoints[1], qiangs[idx].EndPoints[1]);
 
                         var offset = EQiangMenu.Current.SPJ_DuanBHC;
-                        qiangs[idx].Line = new LineSegment2d(heightLine.StartPoint.Add(qiangs[idx].Direction * offset), heightLine.EndPoint.Add(qiangs[idx].Direction * (-offset)));
+                        qiangs[idx].S1 = new LineSegment2d(heightLine.StartPoint.Add(qiangs[idx].D1 * offset), heightLine.EndPoint.Add(qiangs[idx].D1 * (-offset)));
 
 
                         if (texts.Count > 0)
@@ -284,7 +284,7 @@ namespace CADDraw
                                     var isBianHao = Regex.IsMatch(texts[i].Text, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3672));
                                     if (isBianHao && qiangs[idx].BianHao.Length < 5)
                                     {
-                                        if (Math.Abs(qiangs[idx].Rotation - texts[i].Rotation) < 0.1 && dis < 900)
+                                        if (Math.Abs(qiangs[idx].jdRad - texts[i].Rotation) < 0.1 && dis < 900)
                                         {
                                             qiangs[idx].BianHao = Tools.ChuLIne(texts[i].Text);
                                             texts[i].Mark = true;
@@ -303,7 +303,7 @@ namespace CADDraw
                                                 texts[i].Mark = true;
                                                 break;
                                             }
-                                            if (Math.Abs(qiangs[idx].Rotation - texts[i].Rotation) < 0.1)
+                                            if (Math.Abs(qiangs[idx].jdRad - texts[i].Rotation) < 0.1)
                                             {
                                                 value += 200.0;
                                             }
@@ -321,13 +321,13 @@ namespace CADDraw
                         // 添加整体布局的构件
                         if (EQiangMenu.Current.SPJ_WanGouFS == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3708))
                         {
-                            qiangs[idx].StartState = GetEndState(linxxQ_ZhuL, qiangs[idx].Normal, qiangs[idx].Thickness, readLIne.StartPoint.Add(qiangs[idx].Direction * (-offset)), qiangs[idx].Line.StartPoint);
-                            qiangs[idx].EndState = GetEndState(linxxQ_ZhuL, qiangs[idx].Normal, qiangs[idx].Thickness, readLIne.EndPoint.Add(qiangs[idx].Direction * (offset)), qiangs[idx].Line.EndPoint);
+                            qiangs[idx].StartState = GetEndState(linxxQ_ZhuL, qiangs[idx].V1, qiangs[idx].QiangH, readLIne.StartPoint.Add(qiangs[idx].D1 * (-offset)), qiangs[idx].S1.StartPoint);
+                            qiangs[idx].EndState = GetEndState(linxxQ_ZhuL, qiangs[idx].V1, qiangs[idx].QiangH, readLIne.EndPoint.Add(qiangs[idx].D1 * (offset)), qiangs[idx].S1.EndPoint);
                         }
                     }
                     else
                     {
-                        qiangs[idx].Thickness = 0;
+                        qiangs[idx].QiangH = 0;
                     }
                 }
             }
@@ -345,9 +345,9 @@ namespace CADDraw
             {
                 for (var i = 0; i < zhuL2ds.Count; ++i)
                 {
-                    if (!line.IsParallelTo(zhuL2ds[i].Curve, new Tolerance(0.1, 0.0)))
+                    if (!line.IsParallelTo(zhuL2ds[i].lineSegment2d, new Tolerance(0.1, 0.0)))
                     {
-                        var aPoints = line.IntersectWith(zhuL2ds[i].Curve);
+                        var aPoints = line.IntersectWith(zhuL2ds[i].lineSegment2d);
                         if (aPoints != null)
                         {
                             var hasPoint = false;
@@ -405,7 +405,7 @@ namespace CADDraw
 
             for (var i = 0; i < zhuL2ds.Count; ++i)
             {
-                var line = zhuL2ds[i].Curve;
+                var line = zhuL2ds[i].lineSegment2d;
                 if (probeLines[0].IsPerpendicularTo(line, new Tolerance(0.1, 0.0)))
                 {
                     for (var j = 0; j < 4; ++j)

@@ -234,8 +234,8 @@ namespace CADDraw.Control
                                 {
                                     if ((Lines[i].JbZj.Equal(Lines[other].JbZj) && (Math.Abs(Lines[i].SL - Lines[other].SL) < 2) && Lines[i].rPmeI1lPZT == Lines[other].rPmeI1lPZT))
                                     {
-                                        LineSegment2d firstSeg = new LineSegment2d(Lines[i].WQiwLtUbaZ.ToPoint2d(), Lines[i].n6rw6V2KnU.ToPoint2d());
-                                        LineSegment2d otherSeg = new LineSegment2d(Lines[other].WQiwLtUbaZ.ToPoint2d(), Lines[other].n6rw6V2KnU.ToPoint2d());
+                                        LineSegment2d firstSeg = new LineSegment2d(Lines[i].startPoint.ToPoint2d(), Lines[i].endPoint.ToPoint2d());
+                                        LineSegment2d otherSeg = new LineSegment2d(Lines[other].startPoint.ToPoint2d(), Lines[other].endPoint.ToPoint2d());
 
                                         if (Tools.IsAdjoin(firstSeg, otherSeg, 200))
                                         {
@@ -264,7 +264,7 @@ namespace CADDraw.Control
                     {
                         if (!merged.Contains(i))
                         {
-                            var segment = new LineSegment2d(Lines[i].WQiwLtUbaZ.ToPoint2d(), Lines[i].n6rw6V2KnU.ToPoint2d());
+                            var segment = new LineSegment2d(Lines[i].startPoint.ToPoint2d(), Lines[i].endPoint.ToPoint2d());
                             AddMergedLine(acTrans, Lines[i], null, segment, null, false);
                         }
                     }
@@ -272,7 +272,7 @@ namespace CADDraw.Control
                     //最后删除所有老块
                     for (int i = 0; i < Lines.Count; i++)
                     {
-                        Lines[i].jRvwv0HgeJ.Erase();
+                        Lines[i].sourceLine.Erase();
                     }
                 }
                 acTrans.Commit();
@@ -375,7 +375,7 @@ namespace CADDraw.Control
                 }
             }
 
-            Tools.AddEntity(trans, shape.B3pX6Iftsc(), first.jRvwv0HgeJ.Layer);
+            Tools.AddEntity(trans, shape.B3pX6Iftsc(), first.sourceLine.Layer);
         }
         #endregion
 
