@@ -5,12 +5,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using CADDraw.Shape;
 using Autodesk.AutoCAD.EditorInput;
-using CADDraw.Method;
-using CADDraw.Baocun;
-using CADDraw.Calculation;
-using CADDraw.AutoCAD;
-using CADDraw.GJTZB;
-using CADDraw.Result;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 namespace CADDraw.Control
 {

@@ -11,8 +11,6 @@ using CADDraw.Tool;
 using CADDraw.Shape;
 using CADDraw.Control;
 using CADDraw.Attributes;
-using CADDraw.Inspector;
-using CADDraw.Furnish;
 
 
 

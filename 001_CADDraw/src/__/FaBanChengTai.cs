@@ -10,8 +10,6 @@ using CADDraw.Control;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.ApplicationServices;
 using CADDraw.Attributes;
-using CADDraw.Tool.General;
-using CADDraw.Tool.Ore;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
@@ -20,7 +18,6 @@ using System.Text.RegularExpressions;
 using CADDraw.Tool;
 using Autodesk.AutoCAD.Colors;
 using System.Linq;
-using CADDraw.Tool.Jsgs;
 
 namespace CADDraw.Control
 {

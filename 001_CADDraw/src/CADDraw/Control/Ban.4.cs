@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using CADDraw.Attributes;
-using CADDraw.LineSeg;
 using CADDraw.Shape;
 using CADDraw.Tool;
 using NPOI.SS.Formula.Functions;

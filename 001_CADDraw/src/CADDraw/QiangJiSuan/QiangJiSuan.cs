@@ -1,15 +1,5 @@
-using CADAssistant;
-using CADDraw.CadControl.Cad;
-using CADDraw.Comand;
-using CADDraw.Excel;
 using CADDraw.Helper;
-using CADDraw.Models.Dal;
 using CADDraw.Shape;
-using CADDraw.Utility.Common;
-using CADDraw.Utility.Database;
-using CADDraw.Utility.FileSystem;
-using CADDraw.Utility.GJS;
-using CADDraw.Utility.Helper;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
@@ -17,10 +7,8 @@ using System.Windows.Forms;
 using System;
 using NPOI.Util;
 using CADDraw.Properties;
-using static CADDraw.Shape.ShapeHelper;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using CADDraw.GdsFile.gdsII;
 using DataTable = System.Data.DataTable;
 
 namespace CADDraw
