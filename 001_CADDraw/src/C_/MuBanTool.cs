@@ -264,13 +264,13 @@ namespace CADDraw.Control
 					List<int> list2 = new List<int>();
 					for (int j = 0; j < list.Count; j++)
 					{
-						if (list[j].State <= 0)
+						if (list[j].cloneSL <= 0)
 						{
 							continue;
 						}
 						for (int k = 0; k < list.Count; k++)
 						{
-							if (k != j && list[k].State > 0 && ((Curve)(object)list[j].Pline).Area + ((Curve)(object)list[k].Pline).Area <= (double)MuBanPolyline.Area0)
+							if (k != j && list[k].cloneSL > 0 && ((Curve)(object)list[j].Pline).Area + ((Curve)(object)list[k].Pline).Area <= (double)MuBanPolyline.Area0)
 							{
 								Autodesk.AutoCAD.Geometry.Vector3d vector3d = Tools.Centre(list[j].Pline.Bounds.Value) - Tools.Centre(list[k].Pline.Bounds.Value);
 								if (vector3d.Length < MuBanPolyline.CC2 + 10)
@@ -285,8 +285,8 @@ namespace CADDraw.Control
 										muBanPolyline.Ltype = 1;
 										muBanPolyline.SaveXData();
 										Tools.AddEntity(transaction, muBanPolyline.Pline, AutoDraw.LayerName_FenBuJin);
-										list[j].State = 0;
-										list[k].State = 0;
+										list[j].cloneSL = 0;
+										list[k].cloneSL = 0;
 										list2.Add(j);
 										list2.Add(k);
 										break;
@@ -379,13 +379,13 @@ namespace CADDraw.Control
 			Autodesk.AutoCAD.DatabaseServices.Polyline polyline3 = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)((Autodesk.AutoCAD.Runtime.RXObject)(object)polyline2).Clone();
 			int num7 = 0;
 			double length = polyline3.GetLineSegment2dAt(0).Length;
-			double item2 = Tools.DistanceToSegment(pickPoint, polyline3.GetPoint2dAt(0), polyline3.GetPoint2dAt(1), 10.0).Item2;
+			double item2 = Tools.GetPerpendicularFoot(pickPoint, polyline3.GetPoint2dAt(0), polyline3.GetPoint2dAt(1), 10.0).Item2;
 			for (int j = 1; j < polyline3.NumberOfVertices; j++)
 			{
 				if (pickPoint.X != 0.0)
 				{
 					int next = (j + 1 < polyline3.NumberOfVertices) ? (j + 1) : 0;
-					double item3 = Tools.DistanceToSegment(pickPoint, polyline3.GetPoint2dAt(j), polyline3.GetPoint2dAt(next), 10.0).Item2;
+					double item3 = Tools.GetPerpendicularFoot(pickPoint, polyline3.GetPoint2dAt(j), polyline3.GetPoint2dAt(next), 10.0).Item2;
 					if (item3 < item2)
 					{
 						item2 = item3;

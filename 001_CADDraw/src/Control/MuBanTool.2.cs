@@ -174,11 +174,11 @@ namespace CADDraw.Control
                                 if (shapeType_1 == 3 || shapeType_1 == 4)
                                 {
                                     MuBanPolyline mubanPolyline = new MuBanPolyline(42, shapeType);
-                                    mubanPolyline.mUMitos6EI = (Polyline)p1.Clone();
+                                    mubanPolyline.Pline = (Polyline)p1.Clone();
                                     double k = 0;
-                                    for (int l = 0; l < mubanPolyline.mUMitos6EI.NumberOfVertices; l++)
+                                    for (int l = 0; l < mubanPolyline.Pline.NumberOfVertices; l++)
                                     {
-                                        CircularArc2d circularArc2d = mubanPolyline.mUMitos6EI.GetArcSegment2dAt(l);
+                                        CircularArc2d circularArc2d = mubanPolyline.Pline.GetArcSegment2dAt(l);
                                         if (circularArc2d.Radius > 200)
                                         {
                                             Vector2d vector2d1 = circularArc2d.EndPoint - circularArc2d.StartPoint;
@@ -188,7 +188,7 @@ namespace CADDraw.Control
                                         }
                                     }
                                     Matrix3d matrix3d = Matrix3d.Rotation(-k, Vector3d.ZAxis, minPoint);
-                                    mubanPolyline.mUMitos6EI.TransformBy(matrix3d);
+                                    mubanPolyline.Pline.TransformBy(matrix3d);
                                     mubanPolyline.TextV = new Vector3d(1, 0, 0);
                                     mubanPolyline.Ltype = 6;
                                     mubanPolyline.SaveXData();
@@ -231,7 +231,7 @@ namespace CADDraw.Control
                         polyline.AddVertexAt(3, new Point2d(0, height), 0, 0, 0);
                         polyline.Closed = true;
                         MuBanPolyline mubanPolyline = new MuBanPolyline(42, shapeType);
-                        mubanPolyline.mUMitos6EI = polyline;
+                        mubanPolyline.Pline = polyline;
                         mubanPolyline.TextV = new Vector3d(1, 0, 0);
                         mubanPolyline.Ltype = 6;
                         mubanPolyline.SaveXData();
@@ -279,31 +279,31 @@ namespace CADDraw.Control
             Point3d pt = new Point3d(x, y, 0);
             for (int i = 0; i < polylines.Count; i++)
             {
-                Extents3d? bounds = polylines[i].mUMitos6EI.Bounds;
+                Extents3d? bounds = polylines[i].Pline.Bounds;
                 Extents3d value = bounds.Value;
                 Point3d point3d = value.MinPoint;
-                bounds = polylines[i].mUMitos6EI.Bounds;
+                bounds = polylines[i].Pline.Bounds;
                 value = bounds.Value;
                 Point3d point3d2 = value.MaxPoint;
                 if (i == 0)
                 {
                     AddDBText(trans, new Point3d(x - 1000, y + MuBan.Current.CG - 400, 0), new Vector2d(1, 0), name + ((polylines[i].Ltype != 6) ? "" : "(开0角度)"), 400, "缺省", -1);
                 }
-                polylines[i].mUMitos6EI.TransformBy(Matrix3d.Displacement(pt - point3d));
+                polylines[i].Pline.TransformBy(Matrix3d.Displacement(pt - point3d));
                 polylines[i].ShapeType1 = shapeType;
                 polylines[i].BH1 = name + "-" + (i + 1);
                 polylines[i].BH2 = i + 1;
                 polylines[i].SaveXData();
-                Tools.AddEntity(trans, polylines[i].mUMitos6EI, "LAYER_PLACEHOLDER");
+                Tools.AddEntity(trans, polylines[i].Pline, "LAYER_PLACEHOLDER");
                 if (MuBan.Current.LZPB == Bool.是)
                 {
-                    bounds = polylines[i].mUMitos6EI.Bounds;
+                    bounds = polylines[i].Pline.Bounds;
                     value = bounds.Value;
                     Point3d minPoint = value.MinPoint;
                     List<Polyline> ployMTopBtm = new List<Polyline>
                     {
-                        polylines[i].mUMitos6EI,
-                        polylines[i].mUMitos6EI
+                        polylines[i].Pline,
+                        polylines[i].Pline
                     };
                     Vector2d textNor = new Vector2d(1, 0);
                     Point2d basePoint = new Point2d();
@@ -330,10 +330,10 @@ namespace CADDraw.Control
             Point3d pt = new Point3d(x, y, 0);
             for (int i = 0; i < polylines.Count; i++)
             {
-                Extents3d? bounds = polylines[i].mUMitos6EI.Bounds;
+                Extents3d? bounds = polylines[i].Pline.Bounds;
                 Extents3d value = bounds.Value;
                 Point3d point3d = value.MinPoint;
-                bounds = polylines[i].mUMitos6EI.Bounds;
+                bounds = polylines[i].Pline.Bounds;
                 value = bounds.Value;
                 Point3d point3d2 = value.MaxPoint;
                 if (i == 0)
@@ -342,21 +342,21 @@ namespace CADDraw.Control
                 }
                 y = pt.Y - (point3d2.Y - point3d.Y) - ((i == 0) ? 0 : 200);
                 pt = new Point3d(pt.X, y, 0);
-                polylines[i].mUMitos6EI.TransformBy(Matrix3d.Displacement(pt - point3d));
+                polylines[i].Pline.TransformBy(Matrix3d.Displacement(pt - point3d));
                 polylines[i].ShapeType1 = shapeType;
                 polylines[i].BH1 = name + "-" + (i + 1);
                 polylines[i].BH2 = i + 1;
                 polylines[i].SaveXData();
-                Tools.AddEntity(trans, polylines[i].mUMitos6EI, "LAYER_PLACEHOLDER");
+                Tools.AddEntity(trans, polylines[i].Pline, "LAYER_PLACEHOLDER");
                 if (MuBan.Current.LZPB == Bool.是)
                 {
-                    bounds = polylines[i].mUMitos6EI.Bounds;
+                    bounds = polylines[i].Pline.Bounds;
                     value = bounds.Value;
                     Point3d minPoint = value.MinPoint;
                     List<Polyline> ployLftRit = new List<Polyline>
                     {
-                        polylines[i].mUMitos6EI,
-                        polylines[i].mUMitos6EI
+                        polylines[i].Pline,
+                        polylines[i].Pline
                     };
                     Vector2d textNor = new Vector2d(1, 0);
                     Point2d basePoint = new Point2d();
@@ -364,24 +364,24 @@ namespace CADDraw.Control
                     if (i == 0)
                     {
                         List<LineSegment2d> getLines = new List<LineSegment2d>();
-                        MuBanSolid3d.GetMaxLengthID(polylines[i].mUMitos6EI, getLines);
+                        MuBanSolid3d.GetMaxLengthID(polylines[i].Pline, getLines);
                         int indexOfMinPoint = 0;
                         if (Math.Abs(getLines[0].Length - getLines[2].Length) > 10)
                         {
-                            for (int j = 0; j < polylines[i].mUMitos6EI.NumberOfVertices; j++)
+                            for (int j = 0; j < polylines[i].Pline.NumberOfVertices; j++)
                             {
-                                if (Math.Abs(minPoint.X - polylines[i].mUMitos6EI.GetPoint3dAt(j).X) < 5)
+                                if (Math.Abs(minPoint.X - polylines[i].Pline.GetPoint3dAt(j).X) < 5)
                                 {
                                     indexOfMinPoint = j;
-                                    if (Math.Abs(minPoint.Y - polylines[i].mUMitos6EI.GetPoint3dAt(j).Y) < 5)
+                                    if (Math.Abs(minPoint.Y - polylines[i].Pline.GetPoint3dAt(j).Y) < 5)
                                     {
                                         break;
                                     }
                                 }
                             }
-                            if (Math.Abs(polylines[i].mUMitos6EI.GetPoint3dAt(indexOfMinPoint).Y - polylines[i].mUMitos6EI.Bounds.Value.MaxPoint.Y) < 5)
+                            if (Math.Abs(polylines[i].Pline.GetPoint3dAt(indexOfMinPoint).Y - polylines[i].Pline.Bounds.Value.MaxPoint.Y) < 5)
                             {
-                                pointLXK = new Point3d(minPoint.X + 150, polylines[i].mUMitos6EI.Bounds.Value.MaxPoint.Y - 5, 0);
+                                pointLXK = new Point3d(minPoint.X + 150, polylines[i].Pline.Bounds.Value.MaxPoint.Y - 5, 0);
                             }
                         }
                     }

@@ -49,7 +49,7 @@ namespace CADDraw.Control
                     }
                     var height_pj = height_dt / points_sl;
                     //计算起点到终点
-                    var point_mid = Tools.QeZxadRo43(startpoint.X, startpoint.Y, endpoint.X, endpoint.Y, bulge);
+                    var point_mid = Tools.GetArcCenter(startpoint.X, startpoint.Y, endpoint.X, endpoint.Y, bulge);
                     var pian_angle = Math.Atan(bulge) * 4 ; //偏转角度
                     pian_angle = pian_angle / points_sl;
                     var height_yswz = heights[i - 1];
@@ -404,7 +404,7 @@ namespace CADDraw.Control
         private  void CutBeamHole(List<Solid3d> solids_zhu, Solid3d hole)
         {
             var bounds = hole.Bounds;
-            var center = Tools.pruxxpP8ut(Tools.Centre(bounds.Value));
+            var center = Tools.ToPoint2d(Tools.Centre(bounds.Value));
             for (int j = 0; j < solids_zhu.Count; j++)
             {
                 DBObjectCollection dbs = new DBObjectCollection();
@@ -427,8 +427,8 @@ namespace CADDraw.Control
                         foreach (var line in lines)
                         {
                             Line line1 = (Line)line;
-                            data.Add(new MBLine(new LineSegment2d(Tools.pruxxpP8ut(line1.StartPoint),
-                                Tools.pruxxpP8ut(line1.EndPoint))));
+                            data.Add(new MBLine(new LineSegment2d(Tools.ToPoint2d(line1.StartPoint),
+                                Tools.ToPoint2d(line1.EndPoint))));
                         }
                         zhu_polyline = MuBan.CreatePolyline(data, ref isdo);
 

@@ -327,7 +327,7 @@ namespace CADDraw.MoBan
                 Point3d P = (Point3d)xData[12].Value;
                 TextV = new Vector3d(P.X, P.Y, P.Z);
                 TextStyles = Tools.ZiGao(MuBan.Current.MBZG);
-                U1 = Tools.Vector2dRotation90(Tools.Normalize(V2));
+                U1 = Tools.RotateLeft90(V2.GetNormal()).ToVector3d();
 
             }
             catch (System.Exception ex)
@@ -474,7 +474,7 @@ namespace CADDraw.MoBan
         {
             var e1 = Solid.Bounds.Value;
             var P1 = Tools.MidPoint(e1.MinPoint, e1.MaxPoint) + TextV;
-            var text = new LText(P1 , Data, Tools.Vector2dRotation90(V2), TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
+            var text = new LText(P1 , Data, Tools.RotateLeft90(V2).ToVector3d(), TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
             if (ms == null)
                 text.DrawText(wd, TextStyles[2], 10);
             else            

@@ -55,7 +55,7 @@ namespace CADDraw.Control
 						string text = ((MuBan.Current.HZGJXX != default(GJOption)) ? q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83244) : "墙线");
 						string text2 = text;
 						CADDraw.Tool.LayerTools.CreateLayer(text2, (short)((text2 != q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83288)) ? 171 : 181));
-						Tools.AddEntity(transaction, muBanPolyline.mUMitos6EI, text);
+						Tools.AddEntity(transaction, muBanPolyline.Pline, text);
 						if (num > 0)
 						{
 							num++;
@@ -85,7 +85,7 @@ namespace CADDraw.Control
 						{
 							Vector2d vector2d = polyline2.GetPoint2dAt(1) - polyline2.GetPoint2dAt(0);
 							Vector2d normal = vector2d.GetNormal();
-							muBanSolid3d.ctQ0yhWpfH(solid3d, 3, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83310), 0, -1, 1000, Tools.MQOxYxdx9H(Tools.tLhxVhyVE9(normal)), "", 1);
+							muBanSolid3d.ctQ0yhWpfH(solid3d, 3, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83310), 0, -1, 1000, Tools.ToVector3d(Tools.RotateLeft90(normal)), "", 1);
 							((Entity)muBanSolid3d.hsy00e50tr).ColorIndex = 6;
 							Tools.AddEntity(transaction, muBanSolid3d.hsy00e50tr, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83318));
 							if (MuBan.Current.HZGJXX == GJOption.梁口)
@@ -120,7 +120,7 @@ namespace CADDraw.Control
 							muBanPolyline2.Ltype = 6;
 						}
 						KZNkfNXmjX(muBanPolyline2, array[0], index, new string[2] { array[1], array[2] });
-						Tools.AddEntity(transaction, muBanPolyline2.mUMitos6EI, text4);
+						Tools.AddEntity(transaction, muBanPolyline2.Pline, text4);
 						index++;
 					}
 				}
@@ -328,19 +328,19 @@ namespace CADDraw.Control
 			{
 				for (int i = 0; i < ptCollection.Count; i++)
 				{
-					polyline.AddVertexAt(i, Tools.pruxxpP8ut(ptCollection[i]), 0.0, 0.0, 0.0);
+					polyline.AddVertexAt(i, Tools.ToPoint2d(ptCollection[i]), 0.0, 0.0, 0.0);
 				}
 			}
 			else if (ptCollection.Count == 2)
 			{
-				Point2d point2d = Tools.pruxxpP8ut(ptCollection[0]);
-				Point2d point2d2 = Tools.pruxxpP8ut(ptCollection[1]);
+				Point2d point2d = Tools.ToPoint2d(ptCollection[0]);
+				Point2d point2d2 = Tools.ToPoint2d(ptCollection[1]);
 				polyline.AddVertexAt(0, point2d, 0.0, 0.0, 0.0);
 				if (width > 0)
 				{
 					Vector2d vector2d;
 					Vector2d vector2d2 = (point2d2 - point2d).GetNormal();
-					vector2d = Tools.tLhxVhyVE9(vector2d2);
+					vector2d = Tools.RotateLeft90(vector2d2);
 					polyline.AddVertexAt(1, point2d2, 0.0, 0.0, 0.0);
 					polyline.AddVertexAt(2, point2d2 + vector2d * width, 0.0, 0.0, 0.0);
 					polyline.AddVertexAt(3, point2d + vector2d * width, 0.0, 0.0, 0.0);

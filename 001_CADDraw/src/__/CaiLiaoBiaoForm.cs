@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using CADDraw;
-using CADDraw.DataFiles.XLSHelper;
-using CADDraw.Swap;
 
 namespace CADDraw.MoBan
 {
@@ -15,54 +13,54 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void dataGridView_ColumnWidthChanged(object sender, DataGridViewColumnEventArgs e)
 		{
-			if (!owKyZQiPAp)
+			if (!isLoaded)
 			{
 				return;
 			}
 			MuBan.Current.PWidth = 0;
 			int col = 0;
-			while (col < GFdhc2h2L6.ColumnCount)
+			while (col < dataGridView1.ColumnCount)
 			{
-				pVly2CTjQY[col] = GFdhc2h2L6.Columns[col].Width;
-				if (GFdhc2h2L6.Columns[col].Visible)
+				columnWidths[col] = dataGridView1.Columns[col].Width;
+				if (dataGridView1.Columns[col].Visible)
 				{
 					MuBan pWidth;
-					(pWidth = MuBan.Current).PWidth = pWidth.PWidth + GFdhc2h2L6.Columns[col].Width;
+					(pWidth = MuBan.Current).PWidth = pWidth.PWidth + dataGridView1.Columns[col].Width;
 				}
 				col++;
 			}
 			if (jsbsf > 1f)
 			{
 				int i = 0;
-				while (i < pVly2CTjQY.Length)
+				while (i < columnWidths.Length)
 				{
-					pVly2CTjQY[i] = Common.ceiling((double)(pVly2CTjQY[i] / jsbsf));
+					columnWidths[i] = Common.ceiling((double)(columnWidths[i] / jsbsf));
 					i++;
 				}
 			}
 			if (e != null)
 			{
-				aBVymw9IoV.Show(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33534) + GFdhc2h2L6.Columns[e.Column.Index].Width.ToString(), GFdhc2h2L6, gDQy4Tklkf - 25, h0ByBnqXwp - 25);
+				toolTip.Show(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33534) + dataGridView1.Columns[e.Column.Index].Width.ToString(), dataGridView1, startX - 25, startY - 25);
 			}
-			if (GFdhc2h2L6.Columns[e.Column.Index].Name == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33546))
+			if (dataGridView1.Columns[e.Column.Index].Name == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33546))
 			{
-				mbjtsf = (((float)GFdhc2h2L6.Columns[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33558)].Width - 40f * jsbsf) / (float)MuBan.Current.CC2);
-				AdjustRowHeights(0, GFdhc2h2L6.RowCount - 1, true);
+				mbjtsf = (((float)dataGridView1.Columns[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33558)].Width - 40f * jsbsf) / (float)MuBan.Current.CC2);
+				AdjustRowHeights(0, dataGridView1.RowCount - 1, true);
 			}
-			else if (GFdhc2h2L6.Columns[e.Column.Index].Name == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33570))
+			else if (dataGridView1.Columns[e.Column.Index].Name == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33570))
 			{
-				int maxLength = Common.ceiling((double)((float)GFdhc2h2L6.Columns[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33578)].Width / (7f * jsbsf) - 6f * jsbsf));
+				int maxLength = Common.ceiling((double)((float)dataGridView1.Columns[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33578)].Width / (7f * jsbsf) - 6f * jsbsf));
 				int row = 0;
-				int lastRow = GFdhc2h2L6.RowCount - 1;
+				int lastRow = dataGridView1.RowCount - 1;
 				while (row < lastRow)
 				{
-					string cellText = GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33586), row].Value?.ToString() ?? "";
+					string cellText = dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33586), row].Value?.ToString() ?? "";
 					if (cellText.Length > maxLength)
 					{
-						List<string> list = ln8aq0P3OV(GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33594), row].Value.ToString().Replace(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33602), ""), maxLength - 10, maxLength);
+						List<string> list = WrapText(dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33594), row].Value.ToString().Replace(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33602), ""), maxLength - 10, maxLength);
 						if (list.Count > 0)
 						{
-							GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33608), row].Value = string.Join(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33616), list);
+							dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33608), row].Value = string.Join(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33616), list);
 						}
 					}
 					row++;
@@ -75,7 +73,7 @@ namespace CADDraw.MoBan
 		{
 			for (int row = firstRow; row <= lastRow; row++)
 			{
-				string text = GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33622), row].Value?.ToString() ?? "";
+				string text = dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33622), row].Value?.ToString() ?? "";
 				if (text.Length > 20)
 				{
 					float minValue = 0f;
@@ -101,7 +99,7 @@ namespace CADDraw.MoBan
 					float span = maxValue - minValue;
 					if (span > 100f)
 					{
-						GFdhc2h2L6.Rows[row].Height = (int)(span * mbjtsf + 250f * mbjtsf);
+						dataGridView1.Rows[row].Height = (int)(span * mbjtsf + 250f * mbjtsf);
 						UpdateRowProp(row, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33634));
 						if (markSaved)
 						{
@@ -115,27 +113,27 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void UpdateRowProp(int rowIndex, string kind)
 		{
-			RowProp rowProp = new RowProp(GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33642), rowIndex].Value?.ToString() ?? "");
+			RowProp rowProp = new RowProp(dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33642), rowIndex].Value?.ToString() ?? "");
 			if (kind == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33652))
 			{
-				if (GFdhc2h2L6.Rows[rowIndex].DefaultCellStyle.BackColor == Color.White)
+				if (dataGridView1.Rows[rowIndex].DefaultCellStyle.BackColor == Color.White)
 				{
 					rowProp.Colors = "";
 				}
 				else
 				{
-					rowProp.Colors = ColorTranslator.ToHtml(GFdhc2h2L6.Rows[rowIndex].DefaultCellStyle.BackColor);
+					rowProp.Colors = ColorTranslator.ToHtml(dataGridView1.Rows[rowIndex].DefaultCellStyle.BackColor);
 				}
 			}
 			else if (kind == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33660))
 			{
 				float scale = jsbsf;
-				rowProp.RowH = ((!(scale > 1f)) ? GFdhc2h2L6.Rows[rowIndex].Height : Common.ceiling((double)(GFdhc2h2L6.Rows[rowIndex].Height / scale)));
+				rowProp.RowH = ((!(scale > 1f)) ? dataGridView1.Rows[rowIndex].Height : Common.ceiling((double)(dataGridView1.Rows[rowIndex].Height / scale)));
 			}
 			else if (kind == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33668))
 			{
 				float scale = jsbsf;
-				rowProp.RowH = ((!(scale > 1f)) ? GFdhc2h2L6.Rows[rowIndex].Height : Common.ceiling((double)(GFdhc2h2L6.Rows[rowIndex].Height / scale)));
+				rowProp.RowH = ((!(scale > 1f)) ? dataGridView1.Rows[rowIndex].Height : Common.ceiling((double)(dataGridView1.Rows[rowIndex].Height / scale)));
 				rowProp.Merge = true;
 				rowProp.Classify = 3;
 			}
@@ -145,7 +143,7 @@ namespace CADDraw.MoBan
 				rowProp.Classify = 2;
 				rowProp.FontSize = MuBan.Current.FontSize;
 				rowProp.FontAlign = MuBan.Current.FontAlign;
-				GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33698), rowIndex].Value = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33710);
+				dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33698), rowIndex].Value = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33710);
 			}
 			else if (kind == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33716))
 			{
@@ -155,7 +153,7 @@ namespace CADDraw.MoBan
 			{
 				rowProp.Hide = false;
 			}
-			GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33736), rowIndex].Value = rowProp.Write_RowProp();
+			dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33736), rowIndex].Value = rowProp.Write_RowProp();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -163,19 +161,19 @@ namespace CADDraw.MoBan
 		{
 			for (int row = firstRow; row <= lastRow; row++)
 			{
-				if (row < GFdhc2h2L6.Rows.Count)
+				if (row < dataGridView1.Rows.Count)
 				{
-					string text = GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33746), row].Value?.ToString() ?? "";
+					string text = dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33746), row].Value?.ToString() ?? "";
 					if (text.Length > 20)
 					{
-						RowProp rowProp = new RowProp(GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33756), row].Value?.ToString() ?? "");
+						RowProp rowProp = new RowProp(dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33756), row].Value?.ToString() ?? "");
 						if (rowProp.RowH > 30)
 						{
-							GFdhc2h2L6.Rows[row].Height = Common.ceiling((double)rowProp.RowH);
+							dataGridView1.Rows[row].Height = Common.ceiling((double)rowProp.RowH);
 						}
 						if (rowProp.Colors.Length > 1)
 						{
-							GFdhc2h2L6.Rows[row].DefaultCellStyle.BackColor = ColorTranslator.FromHtml(rowProp.Colors);
+							dataGridView1.Rows[row].DefaultCellStyle.BackColor = ColorTranslator.FromHtml(rowProp.Colors);
 						}
 					}
 				}
@@ -185,7 +183,7 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void Grid_RowChanged(object sender, DataGridViewRowEventArgs e)
 		{
-			if (owKyZQiPAp)
+			if (isLoaded)
 			{
 				UpdateRowProp(e.Row.Index, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33766));
 				MuBan.Current.Lb_save = true;
@@ -195,8 +193,8 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void Grid_Scroll(object sender, ScrollEventArgs e)
 		{
-			mL8yATUhNf.Visible = false;
-			mL8yATUhNf.Width = 0;
+			editTextBox.Visible = false;
+			editTextBox.Width = 0;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -204,16 +202,16 @@ namespace CADDraw.MoBan
 		{
 			if (e.KeyCode == Keys.Return)
 			{
-				mL8yATUhNf.Visible = false;
+				editTextBox.Visible = false;
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void EditBox_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			if (gqwyTM99iV.Length > 10 && Ho5y9jdIBv.Merge)
+			if (currentText.Length > 10 && rowProp.Merge)
 			{
-				GFdhc2h2L6[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33774), IKCySjjlNZ].Value = mL8yATUhNf.Text;
+				dataGridView1[D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33774), rowPropIndex].Value = editTextBox.Text;
 				SaveTemp();
 			}
 		}
@@ -221,15 +219,15 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void Grid_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
 		{
-			int lastCol = GFdhc2h2L6.ColumnCount - 1;
+			int lastCol = dataGridView1.ColumnCount - 1;
 			if (bool_select)
 			{
 				lastCol = lastCol - 1;
 			}
-			if (filter && e.ColumnIndex <= lastCol && GFdhc2h2L6.Columns[e.ColumnIndex].Name != D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33786))
+			if (filter && e.ColumnIndex <= lastCol && dataGridView1.Columns[e.ColumnIndex].Name != D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33786))
 			{
 				SelectedCol = e.ColumnIndex;
-				range = GFdhc2h2L6.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, cutOverflow: false);
+				range = dataGridView1.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, cutOverflow: false);
 				dLeft = range.Left;
 				dTop = range.Top;
 				dHeight = range.Height;
@@ -241,12 +239,12 @@ namespace CADDraw.MoBan
 				comboBox1.Items.Add(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33824));
 				System.Collections.Generic.HashSet<string> hashSet = new System.Collections.Generic.HashSet<string>();
 				int row = 0;
-				int lastRow = GFdhc2h2L6.RowCount - 1;
+				int lastRow = dataGridView1.RowCount - 1;
 				while (row < lastRow)
 				{
-					if (GFdhc2h2L6[SelectedCol, row].Visible && (GFdhc2h2L6[SelectedCol, row].Value?.ToString() ?? "") != "")
+					if (dataGridView1[SelectedCol, row].Visible && (dataGridView1[SelectedCol, row].Value?.ToString() ?? "") != "")
 					{
-						hashSet.Add(GFdhc2h2L6[SelectedCol, row].Value?.ToString() ?? "");
+						hashSet.Add(dataGridView1[SelectedCol, row].Value?.ToString() ?? "");
 					}
 					row++;
 				}
@@ -286,13 +284,13 @@ namespace CADDraw.MoBan
 					{
 						if (array[i] != "")
 						{
-							for (int row = 0; row < GFdhc2h2L6.RowCount - 1; row++)
+							for (int row = 0; row < dataGridView1.RowCount - 1; row++)
 							{
-								if ((GFdhc2h2L6[SelectedCol, row].Value?.ToString() ?? "") == array[i])
+								if ((dataGridView1[SelectedCol, row].Value?.ToString() ?? "") == array[i])
 								{
 									try
 									{
-										GFdhc2h2L6.Rows[row].Visible = false;
+										dataGridView1.Rows[row].Visible = false;
 									}
 									catch
 									{
@@ -308,9 +306,9 @@ namespace CADDraw.MoBan
 					{
 						','
 					});
-					for (int row = 0; row < GFdhc2h2L6.RowCount - 1; row++)
+					for (int row = 0; row < dataGridView1.RowCount - 1; row++)
 					{
-						string text2 = GFdhc2h2L6[SelectedCol, row].Value?.ToString() ?? "";
+						string text2 = dataGridView1[SelectedCol, row].Value?.ToString() ?? "";
 						bool flag = false;
 						for (int i = 0; i < array2.Length; i++)
 						{
@@ -323,7 +321,7 @@ namespace CADDraw.MoBan
 						{
 							if (!flag)
 							{
-								GFdhc2h2L6.Rows[row].Visible = false;
+								dataGridView1.Rows[row].Visible = false;
 							}
 						}
 						catch
@@ -335,14 +333,14 @@ namespace CADDraw.MoBan
 			else
 			{
 				int row = 0;
-				while (row < GFdhc2h2L6.RowCount - 1)
+				while (row < dataGridView1.RowCount - 1)
 				{
-					string text2 = GFdhc2h2L6[SelectedCol, row].Value?.ToString() ?? "";
+					string text2 = dataGridView1[SelectedCol, row].Value?.ToString() ?? "";
 					if (text == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33946) && text2 != "" || (text == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33958) && text2 == "") || (text != D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33972) && text != D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33984) && text2 != text))
 					{
 						try
 						{
-							GFdhc2h2L6.Rows[row].Visible = false;
+							dataGridView1.Rows[row].Visible = false;
 						}
 						catch
 						{
@@ -361,12 +359,12 @@ namespace CADDraw.MoBan
 		private void FilterCheckBox_Click(object sender, EventArgs e)
 		{
 			int row = 0;
-			int lastRow = GFdhc2h2L6.RowCount - 1;
+			int lastRow = dataGridView1.RowCount - 1;
 			while (row <= lastRow)
 			{
-				if (!GFdhc2h2L6.Rows[row].Visible)
+				if (!dataGridView1.Rows[row].Visible)
 				{
-					GFdhc2h2L6.Rows[row].Visible = true;
+					dataGridView1.Rows[row].Visible = true;
 					UpdateRowProp(row, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(33998));
 				}
 				row++;
@@ -378,13 +376,13 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ContextMenu_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
 		{
-			qIQy3IWKt2.Close();
-			if (dfUyr6NQ3j == -1)
+			symbolMenu.Close();
+			if (lastColumnIndex == -1)
 			{
 				HandleRowMenu(e.ClickedItem.Text);
 				return;
 			}
-			if (dfUyr6NQ3j > -1)
+			if (lastColumnIndex > -1)
 			{
 				HandleCellMenu(e.ClickedItem.Text);
 			}
@@ -395,31 +393,31 @@ namespace CADDraw.MoBan
 		{
 			if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34010))
 			{
-				LDryn296Vw = dgvCopySelectedCell(GFdhc2h2L6, 0);
+				sharedTable = dgvCopySelectedCell(dataGridView1, 0);
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34018))
 			{
-				SumCell(GFdhc2h2L6);
+				SumCell(dataGridView1);
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34030))
 			{
-				SumColumn(GFdhc2h2L6);
+				SumColumn(dataGridView1);
 			}
-			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34042) && LDryn296Vw.Rows.Count >= 0)
+			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34042) && sharedTable.Rows.Count >= 0)
 			{
-				dgvPasteCell(GFdhc2h2L6, 1);
+				dgvPasteCell(dataGridView1, 1);
 				SaveTemp();
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34050))
 			{
-				dgvDeleteSelectedCell(GFdhc2h2L6);
+				dgvDeleteSelectedCell(dataGridView1);
 				SaveTemp();
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34066))
 			{
 				if (MessageBox.Show(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34082), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34112), System.Windows.Forms.MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
 				{
-					dgvDeleteSelectedColumn(GFdhc2h2L6);
+					dgvDeleteSelectedColumn(dataGridView1);
 					SaveTemp();
 				}
 			}
@@ -427,7 +425,7 @@ namespace CADDraw.MoBan
 			{
 				if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34136))
 				{
-					dgvIncreaseFilling(GFdhc2h2L6);
+					dgvIncreaseFilling(dataGridView1);
 					SaveTemp();
 				}
 				else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34148))
@@ -440,58 +438,58 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void HandleRowMenu(string command)
 		{
-			owKyZQiPAp = false;
+			isLoaded = false;
 			if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34162))
 			{
-				if (MHuyKVP77y.Count > 0)
+				if (sharedList.Count > 0)
 				{
-					MHuyKVP77y.Clear();
+					sharedList.Clear();
 				}
-				MHuyKVP77y = dgvCopySelectedRows(GFdhc2h2L6);
+				sharedList = dgvCopySelectedRows(dataGridView1);
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34170))
 			{
-				MHuyKVP77y = dgvCopySelectedRows(GFdhc2h2L6);
-				dgvDeleteSelectedRows(GFdhc2h2L6);
+				sharedList = dgvCopySelectedRows(dataGridView1);
+				dgvDeleteSelectedRows(dataGridView1);
 				SaveTemp();
 			}
-			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34178) && MHuyKVP77y.Count > 0)
+			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34178) && sharedList.Count > 0)
 			{
-				dgvPaste(GFdhc2h2L6);
-				ApplyRowProps(EjXydhUNHH, EjXydhUNHH + MHuyKVP77y.Count - 1);
+				dgvPaste(dataGridView1);
+				ApplyRowProps(lastRowIndex, lastRowIndex + sharedList.Count - 1);
 				SaveTemp();
 			}
-			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34186) && MHuyKVP77y.Count > 0)
+			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34186) && sharedList.Count > 0)
 			{
-				dgvInsertCopy(GFdhc2h2L6, 18);
-				ApplyRowProps(EjXydhUNHH, EjXydhUNHH + MHuyKVP77y.Count - 1);
+				dgvInsertCopy(dataGridView1, 18);
+				ApplyRowProps(lastRowIndex, lastRowIndex + sharedList.Count - 1);
 				SaveTemp();
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34200))
 			{
-				dgvInsertSelectedRows(GFdhc2h2L6);
+				dgvInsertSelectedRows(dataGridView1);
 				SaveTemp();
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34208))
 			{
-				foreach (DataGridViewRow item in GFdhc2h2L6.SelectedRows)
+				foreach (DataGridViewRow item in dataGridView1.SelectedRows)
 				{
-					GFdhc2h2L6.Rows[item.Index].DefaultCellStyle.BackColor = ColorTranslator.FromHtml(MuBan.Current.Colors);
-					GFdhc2h2L6.Rows[item.Index].Selected = false;
+					dataGridView1.Rows[item.Index].DefaultCellStyle.BackColor = ColorTranslator.FromHtml(MuBan.Current.Colors);
+					dataGridView1.Rows[item.Index].Selected = false;
 					UpdateRowProp(item.Index, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34220));
 				}
 				SaveTemp();
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34228))
 			{
-				foreach (DataGridViewRow item2 in GFdhc2h2L6.SelectedRows)
+				foreach (DataGridViewRow item2 in dataGridView1.SelectedRows)
 				{
-					if (GFdhc2h2L6.Rows[item2.Index].DefaultCellStyle.BackColor != Color.White)
+					if (dataGridView1.Rows[item2.Index].DefaultCellStyle.BackColor != Color.White)
 					{
-						GFdhc2h2L6.Rows[item2.Index].DefaultCellStyle.BackColor = Color.White;
+						dataGridView1.Rows[item2.Index].DefaultCellStyle.BackColor = Color.White;
 						UpdateRowProp(item2.Index, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34240));
 					}
-					GFdhc2h2L6.Rows[item2.Index].Selected = false;
+					dataGridView1.Rows[item2.Index].Selected = false;
 				}
 				SaveTemp();
 			}
@@ -505,9 +503,9 @@ namespace CADDraw.MoBan
 				else
 				{
 					int val = int.Parse(inputStr);
-					foreach (DataGridViewRow item3 in GFdhc2h2L6.SelectedRows)
+					foreach (DataGridViewRow item3 in dataGridView1.SelectedRows)
 					{
-						GFdhc2h2L6.Rows[item3.Index].Height = Common.ceiling((double)(val * jsbsf));
+						dataGridView1.Rows[item3.Index].Height = Common.ceiling((double)(val * jsbsf));
 						UpdateRowProp(item3.Index, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34404));
 					}
 					SaveTemp();
@@ -515,22 +513,22 @@ namespace CADDraw.MoBan
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34412))
 			{
-				GFdhc2h2L6.Rows.Insert(EjXydhUNHH, new object[0]);
-				GFdhc2h2L6.Rows[EjXydhUNHH].ReadOnly = true;
-				UpdateRowProp(EjXydhUNHH, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34426));
+				dataGridView1.Rows.Insert(lastRowIndex, new object[0]);
+				dataGridView1.Rows[lastRowIndex].ReadOnly = true;
+				UpdateRowProp(lastRowIndex, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34426));
 				SaveTemp();
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34440))
 			{
-				new RowSetupForm(GFdhc2h2L6).ShowDialog();
+				new RowSetupForm(dataGridView1).ShowDialog();
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34454))
 			{
 				int i = 0;
-				while (i < GFdhc2h2L6.SelectedRows.Count)
+				while (i < dataGridView1.SelectedRows.Count)
 				{
-					GFdhc2h2L6.SelectedRows[i].Visible = false;
-					UpdateRowProp(GFdhc2h2L6.SelectedRows[i].Index, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34462));
+					dataGridView1.SelectedRows[i].Visible = false;
+					UpdateRowProp(dataGridView1.SelectedRows[i].Index, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34462));
 					i++;
 				}
 				checkBox1.Location = new System.Drawing.Point(15, 15);
@@ -540,16 +538,16 @@ namespace CADDraw.MoBan
 			}
 			else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34470))
 			{
-				foreach (DataGridViewRow item4 in GFdhc2h2L6.SelectedRows)
+				foreach (DataGridViewRow item4 in dataGridView1.SelectedRows)
 				{
-					if (item4.Index != GFdhc2h2L6.RowCount - 1 && item4.Visible)
+					if (item4.Index != dataGridView1.RowCount - 1 && item4.Visible)
 					{
-						GFdhc2h2L6.Rows.Remove(item4);
+						dataGridView1.Rows.Remove(item4);
 					}
 				}
 				SaveTemp();
 			}
-			owKyZQiPAp = true;
+			isLoaded = true;
 		}
 	}
 }

@@ -23,38 +23,38 @@ namespace CADDraw.MoBan
             int x;
             int y;
             Point mousePosition;
-            mousePosition = Control.MousePosition;
+            mousePosition = MousePosition;
             x = mousePosition.X;
-            mousePosition = Control.MousePosition;
+            mousePosition = MousePosition;
             y = mousePosition.Y;
-            BwchDyp89h.SelectedNode = b.Node;
+            treeView1.SelectedNode = b.Node;
             if (b.Node.Name.Contains(".csv"))
             {
-                string text = KALypVBfrU.Text.Replace("材料表 - ", "");
-                LB3yo6EKKQ = "";
-                RefreshFileName(BwchDyp89h, b.Node);
-                if (text != LB3yo6EKKQ)
+                string text = libraryPathLabel.Text.Replace("材料表 - ", "");
+                selectedPath = "";
+                BuildNodePath(treeView1, b.Node);
+                if (text != selectedPath)
                 {
                     if (MuBan.Current.Lb_save)
                     {
                         if (File.Exists(MuBan.Current.Lb_path1 + text + ".csv"))
                         {
-                            if (MessageBox.Show(KALypVBfrU.Text + "已修改,需要保存吗?", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
+                            if (MessageBox.Show(libraryPathLabel.Text + "已修改,需要保存吗?", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
                             {
                                 SaveTable("");
                             }
                         }
                     }
-                    drawlb(text, LB3yo6EKKQ);
-                    MB_Table dt = OpenTable(GFdhc2h2L6, MuBan.Current.Lb_path1 + LB3yo6EKKQ);
+                    MarkNodes(text, selectedPath);
+                    MB_Table dt = OpenTable(dataGridView1, MuBan.Current.Lb_path1 + selectedPath);
                     if (dt != null)
                     {
-                        ShowTable(LB3yo6EKKQ, dt);
+                        ShowTable(selectedPath, dt);
                     }
                     else
                     {
-                        KALypVBfrU.Text = "未命名";
-                        GFdhc2h2L6.Enabled = false;
+                        libraryPathLabel.Text = "未命名";
+                        dataGridView1.Enabled = false;
                     }
                 }
             }
@@ -142,16 +142,16 @@ namespace CADDraw.MoBan
                 if (b.Label.IndexOfAny(new char[] { '\\', '/', ':', '*', '?', '\"', '>', '<', '|', '：', '[', ']', ' ' }) == -1)
                 {
                     b.Node.EndEdit(false);
-                    LB3yo6EKKQ = "";
-                    RefreshFileName(BwchDyp89h, b.Node);
-                    XmYyqJ0IGv = "";
-                    ShowFolder(BwchDyp89h, b.Node);
-                    string path2 = MuBan.Current.Lb_path1 + XmYyqJ0IGv + b.Label;
+                    selectedPath = "";
+                    BuildNodePath(treeView1, b.Node);
+                    selectedName = "";
+                    BuildParentPath(treeView1, b.Node);
+                    string path2 = MuBan.Current.Lb_path1 + selectedName + b.Label;
                     if (!b.Node.Name.Contains(".csv"))
                     {
                         if (!Directory.Exists(path2))
                         {
-                            Directory.Move(MuBan.Current.Lb_path1 + LB3yo6EKKQ, path2);
+                            Directory.Move(MuBan.Current.Lb_path1 + selectedPath, path2);
                         }
                         else
                         {
@@ -163,8 +163,8 @@ namespace CADDraw.MoBan
                     {
                         if (!File.Exists(path2 + ".csv"))
                         {
-                            File.Move(MuBan.Current.Lb_path1 + LB3yo6EKKQ + ".csv", path2 + ".csv");
-                            KALypVBfrU.Text = XmYyqJ0IGv.Replace("材料表", "") + b.Label;
+                            File.Move(MuBan.Current.Lb_path1 + selectedPath + ".csv", path2 + ".csv");
+                            libraryPathLabel.Text = selectedName.Replace("材料表", "") + b.Label;
                         }
                         else
                         {
@@ -189,23 +189,23 @@ namespace CADDraw.MoBan
                 MenuStrip2.Close();
                 if (b.ClickedItem.Text == "重命名文件名")
                 {
-                    BwchDyp89h.SelectedNode.BeginEdit();
+                    treeView1.SelectedNode.BeginEdit();
                 }
                 else if (b.ClickedItem.Text == "显示树状图")
                 {
-                    if (BwchDyp89h.CheckBoxes)
+                    if (treeView1.CheckBoxes)
                     {
-                        BwchDyp89h.CheckBoxes = false;
+                        treeView1.CheckBoxes = false;
                     }
                     else
                     {
-                        BwchDyp89h.CheckBoxes = true;
+                        treeView1.CheckBoxes = true;
                     }
-                    MuBan.Current.bool_checked = BwchDyp89h.CheckBoxes;
+                    MuBan.Current.bool_checked = treeView1.CheckBoxes;
                 }
                 else if (b.ClickedItem.Text == "显示文件夹")
                 {
-                    Show(BwchDyp89h.SelectedNode);
+                    Show(treeView1.SelectedNode);
                 }
                 else if (b.ClickedItem.Text == "材料表文件路径设置")
                 {
@@ -223,9 +223,9 @@ namespace CADDraw.MoBan
                     {
                         MuBan.Current.Lb_path1 += "材料表\\";
                     }
-                    UwPyQrYg8j = MuBan.Current.Lb_path1 + "Temp\\";
+                    dataFilePath = MuBan.Current.Lb_path1 + "Temp\\";
                     contextmenuStrip2_Opening(null, null);
-                    CADDraw.Tool.Tools.SaveSetting();
+                    CADDraw.Tool.Tools.SaveSettings();
                 }
                 else if (b.ClickedItem.Text == "刷新目录")
                 {
@@ -234,33 +234,33 @@ namespace CADDraw.MoBan
                 }
                 else if (b.ClickedItem.Text.Contains("新增"))
                 {
-                    Adds(BwchDyp89h.SelectedNode, b.ClickedItem.Text);
+                    Adds(treeView1.SelectedNode, b.ClickedItem.Text);
                 }
                 else if (b.ClickedItem.Text == "统计工程量")
                 {
-                    Statistics(BwchDyp89h.SelectedNode);
+                    Statistics(treeView1.SelectedNode);
                 }
-                else if (b.ClickedItem.Text == "材料表对应楼栋" && agjyCAZ6Jv[1] != "")
+                else if (b.ClickedItem.Text == "材料表对应楼栋" && infoTexts[1] != "")
                 {
-                    MaterialsBindBuildings(BwchDyp89h.SelectedNode);
+                    MaterialsBindBuildings(treeView1.SelectedNode);
                 }
                 else if (b.ClickedItem.Text == "删除文件")
                 {
-                    DelFile(BwchDyp89h.SelectedNode);
-                    LB3yo6EKKQ = "";
-                    RefreshFileName(BwchDyp89h, BwchDyp89h.SelectedNode);
-                    KALypVBfrU.Text = "未命名";
-                    if (!File.Exists(MuBan.Current.Lb_path1 + LB3yo6EKKQ + ".csv"))
+                    DelFile(treeView1.SelectedNode);
+                    selectedPath = "";
+                    BuildNodePath(treeView1, treeView1.SelectedNode);
+                    libraryPathLabel.Text = "未命名";
+                    if (!File.Exists(MuBan.Current.Lb_path1 + selectedPath + ".csv"))
                     {
-                        GFdhc2h2L6.Rows.Clear();
-                        GFdhc2h2L6.Enabled = false;
+                        dataGridView1.Rows.Clear();
+                        dataGridView1.Enabled = false;
                     }
                     else
                     {
-                        MB_Table dt = OpenTable(GFdhc2h2L6, MuBan.Current.Lb_path1 + LB3yo6EKKQ);
+                        MB_Table dt = OpenTable(dataGridView1, MuBan.Current.Lb_path1 + selectedPath);
                         if (dt != null)
                         {
-                            ShowTable(LB3yo6EKKQ, dt);
+                            ShowTable(selectedPath, dt);
                         }
                     }
                 }
@@ -284,9 +284,9 @@ namespace CADDraw.MoBan
                 {
                     SelectedNode = SelectedNode.Parent;
                 }
-                LB3yo6EKKQ = "";
-                RefreshFileName(BwchDyp89h, SelectedNode);
-                path = MuBan.Current.Lb_path1 + LB3yo6EKKQ;
+                selectedPath = "";
+                BuildNodePath(treeView1, SelectedNode);
+                path = MuBan.Current.Lb_path1 + selectedPath;
             }
             if (path == "" || !Directory.Exists(path))
             {
@@ -300,19 +300,19 @@ namespace CADDraw.MoBan
 
         private void DelFile(TreeNode SelectedNode)
         {
-            if (MessageBox.Show("确定要将" + BwchDyp89h.SelectedNode.Text + "清除吗?", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK)
+            if (MessageBox.Show("确定要将" + treeView1.SelectedNode.Text + "清除吗?", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK)
             {
-                LB3yo6EKKQ = "";
-                RefreshFileName(BwchDyp89h, SelectedNode);
-                if (BwchDyp89h.SelectedNode.Name.Contains(".csv"))
+                selectedPath = "";
+                BuildNodePath(treeView1, SelectedNode);
+                if (treeView1.SelectedNode.Name.Contains(".csv"))
                 {
-                    FileSystem.DeleteFile(MuBan.Current.Lb_path1 + LB3yo6EKKQ + ".csv", UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
+                    FileSystem.DeleteFile(MuBan.Current.Lb_path1 + selectedPath + ".csv", UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
                 }
                 else
                 {
-                    FileSystem.DeleteDirectory(MuBan.Current.Lb_path1 + LB3yo6EKKQ, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
+                    FileSystem.DeleteDirectory(MuBan.Current.Lb_path1 + selectedPath, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
                 }
-                BwchDyp89h.Nodes.Remove(SelectedNode);
+                treeView1.Nodes.Remove(SelectedNode);
             }
         }
 
@@ -387,13 +387,13 @@ namespace CADDraw.MoBan
             node.SelectedImageIndex = imageIndex + 1;
             if (RFP == "项目")
             {
-                this.BwchDyp89h.Nodes.Add(node);
+                this.treeView1.Nodes.Add(node);
             }
             else
             {
                 SelectedNode.Nodes.Add(node);
             }
-            this.BwchDyp89h.SelectedNode = node;
+            this.treeView1.SelectedNode = node;
         }
 
         /// <summary>
@@ -403,7 +403,7 @@ namespace CADDraw.MoBan
         {
             if (MuBan.Current.Lb_save)
             {
-                if (MessageBox.Show(KALypVBfrU.Text + "已修改,需要保存吗?", "材料表", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
+                if (MessageBox.Show(libraryPathLabel.Text + "已修改,需要保存吗?", "材料表", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
                 {
                     SaveTable("");
                 }
@@ -413,29 +413,29 @@ namespace CADDraw.MoBan
             {
                 SelectedNode = SelectedNode.Parent;
             }
-            RefreshFileName(BwchDyp89h, SelectedNode);
-            int count_Csv = TableCount(MuBan.Current.Lb_path1 + LB3yo6EKKQ + itemText);
-            string path = MuBan.Current.Lb_path1 + LB3yo6EKKQ + itemText + count_Csv.ToString() + ".csv";
+            BuildNodePath(treeView1, SelectedNode);
+            int count_Csv = TableCount(MuBan.Current.Lb_path1 + selectedPath + itemText);
+            string path = MuBan.Current.Lb_path1 + selectedPath + itemText + count_Csv.ToString() + ".csv";
 
-            if (GFdhc2h2L6.RowCount > 1)
+            if (dataGridView1.RowCount > 1)
             {
-                GFdhc2h2L6.Rows.Clear();
+                dataGridView1.Rows.Clear();
             }
-            f22hP0I38v.Text = "0";
-            fvChWwCAGl.Text = "";
-            KALypVBfrU.Text = (LB3yo6EKKQ + "材料表" + count_Csv.ToString()).Replace("/未命名", "");
+            scaleTextBox.Text = "0";
+            fileNameTextBox.Text = "";
+            libraryPathLabel.Text = (selectedPath + "材料表" + count_Csv.ToString()).Replace("/未命名", "");
             SaveTable("");
             DeleteTemp();
             MuBan.Current.Lb_save = false;
-            oishyt59ee.Enabled = false;
-            GFdhc2h2L6.Enabled = true;
+            saveButton.Enabled = false;
+            dataGridView1.Enabled = true;
             TreeNode node = new TreeNode();
             node.Text = "材料表" + count_Csv.ToString();
             node.Name = path;
             node.ImageIndex = 6;
             node.SelectedImageIndex = 7;
             SelectedNode.Nodes.Add(node);
-            this.BwchDyp89h.SelectedNode = node;
+            this.treeView1.SelectedNode = node;
         }
 
         private int FileShowName(string Suffix)
@@ -476,11 +476,11 @@ namespace CADDraw.MoBan
                 return;
             }
 
-            TreeNode SelectedNode = BwchDyp89h.SelectedNode;
+            TreeNode SelectedNode = treeView1.SelectedNode;
             if (SelectedNode == null)
             {
                 Adds(null, "材料表");
-                SelectedNode = BwchDyp89h.SelectedNode;
+                SelectedNode = treeView1.SelectedNode;
             }
             int i = SelectedNode.Level;
             if (itemText == "标段")
@@ -521,7 +521,7 @@ namespace CADDraw.MoBan
                 FileIssue(SelectedNode, itemText, MuBan.Current.Lb_path1, bgs);
                 return;
             }
-            LB3yo6EKKQ = "";
+            selectedPath = "";
             int i = SelectedNode.Level;
             if (itemText == "材料表")
             {
@@ -533,8 +533,8 @@ namespace CADDraw.MoBan
                 {
                     SelectedNode = SelectedNode.Parent;
                 }
-                RefreshFileName(BwchDyp89h, SelectedNode);
-                string szs = MuBan.Current.Lb_path1 + LB3yo6EKKQ + itemText;
+                BuildNodePath(treeView1, SelectedNode);
+                string szs = MuBan.Current.Lb_path1 + selectedPath + itemText;
                 bgs = 2;
                 FileIssue(SelectedNode, itemText, szs, bgs);
             }

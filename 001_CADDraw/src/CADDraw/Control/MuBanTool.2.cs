@@ -144,8 +144,8 @@ namespace CADDraw.Control
                         muBanPolyline.BH1 = array[0] + num + array[3];
                         MuBanPolyline muBanPolyline2 = muBanPolyline;
                         muBanPolyline2.SaveXData();
-                        muBanPolyline2.mUMitos6EI.ConstantWidth = 10.0;
-                        Tools.AddEntity(transaction, muBanPolyline2.mUMitos6EI, str);
+                        muBanPolyline2.Pline.ConstantWidth = 10.0;
+                        Tools.AddEntity(transaction, muBanPolyline2.Pline, str);
                         num++;
                     }
 
@@ -171,11 +171,11 @@ namespace CADDraw.Control
             if (muBanPolyline.ShapeType1 == 1)
             {
                 List<LineSegment2d> list = new List<LineSegment2d>();
-                MuBanSolid3d.GetMaxLengthID(muBanPolyline.mUMitos6EI, list);
-                flag = muBanPolyline.mUMitos6EI.NumberOfVertices == 4 && Math.Abs(list[0].Direction.GetAngleTo(list[1].Direction) - Math.PI / 2.0) < 0.01 && Math.Abs(list[0].Length - list[2].Length) < 10.0 && Math.Abs(list[1].Length - list[3].Length) < 10.0;
+                MuBanSolid3d.GetMaxLengthID(muBanPolyline.Pline, list);
+                flag = muBanPolyline.Pline.NumberOfVertices == 4 && Math.Abs(list[0].Direction.GetAngleTo(list[1].Direction) - Math.PI / 2.0) < 0.01 && Math.Abs(list[0].Length - list[2].Length) < 10.0 && Math.Abs(list[1].Length - list[3].Length) < 10.0;
             }
 
-            List<Point2d> list2 = GetSortedPoints(muBanPolyline.mUMitos6EI);
+            List<Point2d> list2 = GetSortedPoints(muBanPolyline.Pline);
             if (list2.Count < 3)
             {
                 return;
@@ -309,8 +309,8 @@ namespace CADDraw.Control
             }
 
             Vector2d normal4 = (point2d2 - point2d).GetNormal();
-            Vector2d vector2d = -Tools.tLhxVhyVE9(normal4);
-            muBanSolid3d.ctQ0yhWpfH(solid3d, muBanPolyline.ShapeType1, muBanPolyline.BH1, muBanPolyline.BH2, j, iD, Tools.MQOxYxdx9H(vector2d), ((int)(point2d2 - point2d).Length * muBanPolyline.GJGao).ToString(), 1);
+            Vector2d vector2d = -Tools.RotateLeft90(normal4);
+            muBanSolid3d.ctQ0yhWpfH(solid3d, muBanPolyline.ShapeType1, muBanPolyline.BH1, muBanPolyline.BH2, j, iD, Tools.ToVector3d(vector2d), ((int)(point2d2 - point2d).Length * muBanPolyline.GJGao).ToString(), 1);
             if (j % 2 == 0)
             {
                 muBanSolid3d.hsy00e50tr.ColorIndex = 151;
@@ -333,7 +333,7 @@ namespace CADDraw.Control
                 points.Reverse();
             }
 
-            Point2d point2d = Tools.pruxxpP8ut(p.Bounds.Value.MinPoint);
+            Point2d point2d = Tools.ToPoint2d(p.Bounds.Value.MinPoint);
             int index = 0;
             double value = (point2d - points[0]).Length;
             int count = points.Count;

@@ -96,7 +96,7 @@ namespace CADDraw.Control
                         if (Tools.WorkingEditor.Drag(jig_1).Status != PromptStatus.OK) { return; }
                         Vector3d nz = jig_1.TemPoint - phswwk.Value;
                         Vector3d zx = nz.GetNormal();
-                        Vector3d yx = Tools.Perpendicular(zx);
+                        Vector3d yx = Tools.RotateLeft90(zx);
                         Point3d p1 = phswwk.Value + zx * 50;
                         Point3d p2 = jig_1.TemPoint - zx * 50;
                         PromptSelectionResult JJX = Tools.WorkingEditor.SelectFence(new Point3dCollection() { p1, p2 }, Tools.SelFilter("*POLYLINE"));
@@ -333,13 +333,13 @@ namespace CADDraw.Control
                     {
                         if (!xinLine[i].IsParallelTo(list[j].L, new Tolerance(0.1, 5)))
                         {
-                            double csd = Tools.DistanceToSegment(list[j].L.StartPoint, xinLine[i].StartPoint, xinLine[i].EndPoint, 10).Item2;
+                            double csd = Tools.GetPerpendicularFoot(list[j].L.StartPoint, xinLine[i].StartPoint, xinLine[i].EndPoint, 10).Item2;
                             if (csd > 0.1 && csd < MuBan.Current.L_LTJL)
                             {
                                 Point2d[] p2p = list[j].L.IntersectWith(xinLine[i], new Tolerance(0.1, MuBan.Current.L_LTJL));
                                 if (p2p != null) { list[j].L.Set(p2p[0], list[j].L.EndPoint); }
                             }
-                            csd = Tools.DistanceToSegment(list[j].L.EndPoint, xinLine[i].StartPoint, xinLine[i].EndPoint, 10).Item2;
+                            csd = Tools.GetPerpendicularFoot(list[j].L.EndPoint, xinLine[i].StartPoint, xinLine[i].EndPoint, 10).Item2;
                             if (csd > 0.1 && csd < MuBan.Current.L_LTJL)
                             {
                                 Point2d[] p2p = list[j].L.IntersectWith(xinLine[i], new Tolerance(0.1, MuBan.Current.L_LTJL));

@@ -23,7 +23,7 @@ namespace CADDraw.Control
 		private void GkdHDGlYN3(Transaction transaction, MuBanPolyline outline)
 		{
 			int number = tykkvbIj2h(outline.BH1, outline.BH2);
-			List<Point3d> list = l0gHPLYPBI(outline.mUMitos6EI);
+			List<Point3d> list = l0gHPLYPBI(outline.Pline);
 			if (list.Count != 4)
 			{
 				return;
@@ -34,7 +34,7 @@ namespace CADDraw.Control
 				start++;
 			}
 			MuBanSolid3d muBanSolid3d = new MuBanSolid3d();
-			Solid3d solid3d = muBanSolid3d.SKZ0a57glm(outline.mUMitos6EI, outline.XDBG - outline.GJGao, MuBan.Current.L_DBHD, outline.ShapeType1, true);
+			Solid3d solid3d = muBanSolid3d.SKZ0a57glm(outline.Pline, outline.XDBG - outline.GJGao, MuBan.Current.L_DBHD, outline.ShapeType1, true);
 			if (solid3d == null)
 			{
 				return;
@@ -73,20 +73,20 @@ namespace CADDraw.Control
 				return;
 			}
 			Vector2d normal = (point2d2 - point2d).GetNormal();
-			Vector2d vector2d = Tools.tLhxVhyVE9(normal);
+			Vector2d vector2d = Tools.RotateLeft90(normal);
 			if (side == 1)
 			{
 				vector2d = -vector2d;
 			}
 			if (side % 2 == 0)
 			{
-				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bianHao1, bianHao2, -1, number, Tools.MQOxYxdx9H(vector2d), ((int)(point2d2 - point2d).Length * MuBan.Current.CG).ToString(), 1);
+				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bianHao1, bianHao2, -1, number, Tools.ToVector3d(vector2d), ((int)(point2d2 - point2d).Length * MuBan.Current.CG).ToString(), 1);
 				muBanSolid3d.hsy00e50tr.ColorIndex = ((shapeType == 4) ? 6 : 2);
 			}
 			else
 			{
 				muBanSolid3d.V2 = (point2d2 - point2d).GetNormal();
-				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bianHao1, bianHao2, side, number, Tools.MQOxYxdx9H(vector2d), "82874", 6);
+				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bianHao1, bianHao2, side, number, Tools.ToVector3d(vector2d), "82874", 6);
 			}
 			Tools.AddEntity(transaction, muBanSolid3d.hsy00e50tr, "82884");
 			if (side % 2 == 0)
@@ -100,7 +100,7 @@ namespace CADDraw.Control
 		{
 			int num = -MuBan.Current.MBHD - 4;
 			Vector2d normal = (end - start).GetNormal();
-			Vector2d vector2d = -Tools.tLhxVhyVE9(normal);
+			Vector2d vector2d = -Tools.RotateLeft90(normal);
 			start = start + vector2d * 2.0;
 			end = end + vector2d * 2.0;
 			if (startExtend != 0)
@@ -195,8 +195,8 @@ namespace CADDraw.Control
 			};
 			muBanPolyline.SaveXData();
 			LayerTools.CreateLayer("0-EJMB-MBMB-LXX", 71);
-			muBanPolyline.mUMitos6EI.ConstantWidth = 10.0;
-			Tools.AddEntity(transaction, muBanPolyline.mUMitos6EI, "82982");
+			muBanPolyline.Pline.ConstantWidth = 10.0;
+			Tools.AddEntity(transaction, muBanPolyline.Pline, "82982");
 			MuBan.Current.BH = array[0] + num.ToString() + array[2] + array[3];
 			this.dpOHF3MIBr.SelectedObject = MuBan.Current;
 			Vector2d normal = new Vector2d(1.0, 0.0);
@@ -239,16 +239,16 @@ namespace CADDraw.Control
 		{
 			int num = tykkvbIj2h(outline.BH1, outline.BH2);
 			MuBanSolid3d muBanSolid3d = new MuBanSolid3d();
-			Solid3d solid3d = muBanSolid3d.SKZ0a57glm(outline.mUMitos6EI, outline.XDBG - outline.GJGao, MuBan.Current.MBHD, 5, true);
+			Solid3d solid3d = muBanSolid3d.SKZ0a57glm(outline.Pline, outline.XDBG - outline.GJGao, MuBan.Current.MBHD, 5, true);
 			if (solid3d == null)
 			{
 				return;
 			}
-			muBanSolid3d.ctQ0yhWpfH(solid3d, 5, outline.BH1, outline.BH2, 0, num, default(Vector3d), ((int)outline.mUMitos6EI.Area).ToString(), 1);
+			muBanSolid3d.ctQ0yhWpfH(solid3d, 5, outline.BH1, outline.BH2, 0, num, default(Vector3d), ((int)outline.Pline.Area).ToString(), 1);
 			Tools.AddEntity(transaction, muBanSolid3d.hsy00e50tr, "82928");
-			Polyline polyline = Tools.GetPolyline(outline.mUMitos6EI, 1.0);
+			Polyline polyline = Tools.GetPolyline(outline.Pline, 1.0);
 			Solid3d solid3d2 = muBanSolid3d.SKZ0a57glm(polyline, outline.XDBG, outline.GJGao + MuBan.Current.MBHD, 5, true);
-			this.upaH3qlNe3(transaction, this.WAfHwnjCFL(transaction, outline.mUMitos6EI, null, 5, default(Vector2d)), solid3d2);
+			this.upaH3qlNe3(transaction, this.WAfHwnjCFL(transaction, outline.Pline, null, 5, default(Vector2d)), solid3d2);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -326,7 +326,7 @@ namespace CADDraw.Control
 		private Polyline BE7H7podqG(Point2d start, Point2d end, int width, int startExtend, int endExtend)
 		{
 			Vector2d normal = (end - start).GetNormal();
-			Vector2d vector2d = -Tools.tLhxVhyVE9(normal);
+			Vector2d vector2d = -Tools.RotateLeft90(normal);
 			if (startExtend != 0)
 			{
 				start = start - normal * (double)startExtend;

@@ -176,11 +176,11 @@ namespace CADDraw.Control
                     }
                 }
                 MuBanPolyline muBanPolyline = new MuBanPolyline(42, view);
-                muBanPolyline.mUMitos6EI = polyline2;
+                muBanPolyline.Pline = polyline2;
                 List<Autodesk.AutoCAD.Geometry.LineSegment2d> borderSegments = new List<Autodesk.AutoCAD.Geometry.LineSegment2d>();
                 MuBanSolid3d.GetMaxLengthID(polyline2, borderSegments);
-                muBanPolyline.v4Zi8PQR4i = ((polyline2.NumberOfVertices == 4 && System.Math.Abs(borderSegments[0].Direction.GetAngleTo(borderSegments[1].Direction) - System.Math.PI / 2.0) < 0.01 && System.Math.Abs(borderSegments[0].Length - borderSegments[2].Length) < 10.0 && System.Math.Abs(borderSegments[1].Length - borderSegments[3].Length) < 10.0) ? true : false);
-                if (muBanPolyline.v4Zi8PQR4i)
+                muBanPolyline.isTK = ((polyline2.NumberOfVertices == 4 && System.Math.Abs(borderSegments[0].Direction.GetAngleTo(borderSegments[1].Direction) - System.Math.PI / 2.0) < 0.01 && System.Math.Abs(borderSegments[0].Length - borderSegments[2].Length) < 10.0 && System.Math.Abs(borderSegments[1].Length - borderSegments[3].Length) < 10.0) ? true : false);
+                if (muBanPolyline.isTK)
                 {
                     int side1 = (int)(borderSegments[0].Length + 0.501);
                     int side2 = (int)(borderSegments[1].Length + 0.501);
@@ -196,7 +196,7 @@ namespace CADDraw.Control
                 }
                 if (polyline != null)
                 {
-                    Autodesk.AutoCAD.Geometry.Point3d minPoint = muBanPolyline.mUMitos6EI.Bounds.Value.MinPoint;
+                    Autodesk.AutoCAD.Geometry.Point3d minPoint = muBanPolyline.Pline.Bounds.Value.MinPoint;
                     Autodesk.AutoCAD.Geometry.Point3d minPoint2 = polyline.Bounds.Value.MinPoint;
                     if (minPoint.X < minPoint2.X)
                     {
@@ -212,10 +212,10 @@ namespace CADDraw.Control
 
         private List<Autodesk.AutoCAD.Geometry.Point2d> ProjectToPlan(Autodesk.AutoCAD.Geometry.Point3dCollection points, Autodesk.AutoCAD.Geometry.Vector3d direction)
         {
-            Autodesk.AutoCAD.Geometry.Vector2d v = Tools.KU4xciD2cN(direction);
+            Autodesk.AutoCAD.Geometry.Vector2d v = Tools.ToVector2d(direction);
             double angle = System.Math.Acos(v.DotProduct(new Autodesk.AutoCAD.Geometry.Vector2d(1.0, 0.0)));
             Autodesk.AutoCAD.Geometry.Vector3d xAxis = Autodesk.AutoCAD.Geometry.Vector3d.XAxis;
-            xAxis = xAxis.CrossProduct(Tools.MQOxYxdx9H(Tools.KU4xciD2cN(direction)));
+            xAxis = xAxis.CrossProduct(Tools.ToVector3d(Tools.ToVector2d(direction)));
             if (xAxis.Z < 0.0)
             {
                 angle = 0.0 - angle;

@@ -16,30 +16,30 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void goujianheji()
 		{
-			if (this.GFdhc2h2L6.RowCount < 3)
+			if (this.dataGridView1.RowCount < 3)
 			{
 				return;
 			}
-			int rowCount = this.GFdhc2h2L6.RowCount - 1;
+			int rowCount = this.dataGridView1.RowCount - 1;
 			for (int j = 0; j < rowCount; j++)
 			{
-				object value = this.GFdhc2h2L6["Col_A", j].Value;
+				object value = this.dataGridView1["Col_A", j].Value;
 				bool flag = (((value != null) ? value.ToString() : null) ?? "") == "";
 				if (flag)
 				{
-					object value2 = this.GFdhc2h2L6["Col_B", j].Value;
+					object value2 = this.dataGridView1["Col_B", j].Value;
 					bool flag2 = (((value2 != null) ? value2.ToString() : null) ?? "") == "";
 					if (flag2)
 					{
-						object value3 = this.GFdhc2h2L6["Col_C", j].Value;
+						object value3 = this.dataGridView1["Col_C", j].Value;
 						bool flag3 = (((value3 != null) ? value3.ToString() : null) ?? "") != "";
 						if (flag3)
 						{
-							object value4 = this.GFdhc2h2L6["Col_D", j].Value;
+							object value4 = this.dataGridView1["Col_D", j].Value;
 							bool flag4 = Regex.IsMatch(((value4 != null) ? value4.ToString() : null) ?? "", "Pattern_D");
 							if (flag4)
 							{
-								this.GFdhc2h2L6.FirstDisplayedScrollingRowIndex = j;
+								this.dataGridView1.FirstDisplayedScrollingRowIndex = j;
 								j = this.SumComponentGroup(j, rowCount);
 							}
 						}
@@ -59,39 +59,39 @@ namespace CADDraw.MoBan
 			int num5 = 0;
 			for (int i = startRow + 1; i < endRow; i++)
 			{
-				object value = this.GFdhc2h2L6["Col_Item", i].Value;
+				object value = this.dataGridView1["Col_Item", i].Value;
 				bool flag = (((value != null) ? value.ToString() : null) ?? "") != "";
 				if (flag)
 				{
-					object value2 = this.GFdhc2h2L6["Col_Sum1", i].Value;
+					object value2 = this.dataGridView1["Col_Sum1", i].Value;
 					bool flag2 = (((value2 != null) ? value2.ToString() : null) ?? "") != "";
 					if (flag2)
 					{
 						float num6 = num2;
-						object value3 = this.GFdhc2h2L6["Col_Sum1", i].Value;
+						object value3 = this.dataGridView1["Col_Sum1", i].Value;
 						num2 = num6 + Common.TextToNum(((value3 != null) ? value3.ToString() : null) ?? "", 3);
 					}
-					object value4 = this.GFdhc2h2L6["Col_Sum2", i].Value;
+					object value4 = this.dataGridView1["Col_Sum2", i].Value;
 					bool flag3 = (((value4 != null) ? value4.ToString() : null) ?? "") != "";
 					if (flag3)
 					{
 						float num7 = num3;
-						object value5 = this.GFdhc2h2L6["Col_Sum2", i].Value;
+						object value5 = this.dataGridView1["Col_Sum2", i].Value;
 						num3 = num7 + Common.TextToNum(((value5 != null) ? value5.ToString() : null) ?? "", 3);
 					}
-					object value6 = this.GFdhc2h2L6["Col_Sum3", i].Value;
+					object value6 = this.dataGridView1["Col_Sum3", i].Value;
 					bool flag4 = (((value6 != null) ? value6.ToString() : null) ?? "") != "";
 					if (flag4)
 					{
 						float num8 = num4;
-						object value7 = this.GFdhc2h2L6["Col_Sum3", i].Value;
+						object value7 = this.dataGridView1["Col_Sum3", i].Value;
 						num4 = num8 + Common.TextToNum(((value7 != null) ? value7.ToString() : null) ?? "", 3);
 					}
 					num5++;
 				}
 				else
 				{
-					object value8 = this.GFdhc2h2L6["Col_Check", i].Value;
+					object value8 = this.dataGridView1["Col_Check", i].Value;
 					bool flag5 = (((value8 != null) ? value8.ToString() : null) ?? "") == "";
 					if (flag5)
 					{
@@ -102,10 +102,10 @@ namespace CADDraw.MoBan
 			bool flag6 = num5 > 1;
 			if (flag6)
 			{
-				this.GFdhc2h2L6["Col_Count", num].Value = "Count_Prefix " + num5.ToString() + " Count_Suffix";
-				this.GFdhc2h2L6["Col_Sum1", num].Value = Math.Round((double)num2, 3);
-				this.GFdhc2h2L6["Col_Sum2", num].Value = Math.Round((double)num3, 3);
-				this.GFdhc2h2L6["Col_Sum3", num].Value = Math.Round((double)num4, 3);
+				this.dataGridView1["Col_Count", num].Value = "Count_Prefix " + num5.ToString() + " Count_Suffix";
+				this.dataGridView1["Col_Sum1", num].Value = Math.Round((double)num2, 3);
+				this.dataGridView1["Col_Sum2", num].Value = Math.Round((double)num3, 3);
+				this.dataGridView1["Col_Sum3", num].Value = Math.Round((double)num4, 3);
 			}
 			return num + num5;
 		}
@@ -114,30 +114,30 @@ namespace CADDraw.MoBan
 		public void shuaxinxuhao(List<int> List_xh)
 		{
 			int num = 1;
-			for (int i = 0; i < this.GFdhc2h2L6.Rows.Count - 1; i++)
+			for (int i = 0; i < this.dataGridView1.Rows.Count - 1; i++)
 			{
-				object value = this.GFdhc2h2L6["Col_Item", i].Value;
+				object value = this.dataGridView1["Col_Item", i].Value;
 				bool flag = (((value != null) ? value.ToString() : null) ?? "") != "";
 				if (flag)
 				{
-					this.GFdhc2h2L6["Col_Index", i].Value = num;
+					this.dataGridView1["Col_Index", i].Value = num;
 					num++;
 				}
 				else
 				{
-					this.GFdhc2h2L6["Col_Index", i].Value = "";
+					this.dataGridView1["Col_Index", i].Value = "";
 				}
 			}
 			bool flag2 = List_xh != null && List_xh.Count > 0;
 			if (flag2)
 			{
-				object value2 = this.GFdhc2h2L6["Col_Index", List_xh[0]].Value;
+				object value2 = this.dataGridView1["Col_Index", List_xh[0]].Value;
 				string text = ((value2 != null) ? value2.ToString() : null) ?? "";
 				for (int i = 1; i < List_xh.Count; i++)
 				{
 					string text2 = text;
 					string text3 = ", ";
-					object value3 = this.GFdhc2h2L6["Col_Index", List_xh[i]].Value;
+					object value3 = this.dataGridView1["Col_Index", List_xh[i]].Value;
 					text = text2 + text3 + ((value3 != null) ? value3.ToString() : null);
 				}
 				MessageBox.Show("Message_Prefix " + text + " Message_Suffix");
@@ -148,18 +148,18 @@ namespace CADDraw.MoBan
 		public void shuaxinxuhao()
 		{
 			int num = 1;
-			for (int i = 0; i < this.GFdhc2h2L6.Rows.Count - 1; i++)
+			for (int i = 0; i < this.dataGridView1.Rows.Count - 1; i++)
 			{
-				object value = this.GFdhc2h2L6["Col_Item", i].Value;
+				object value = this.dataGridView1["Col_Item", i].Value;
 				bool flag = (((value != null) ? value.ToString() : null) ?? "") != "";
 				if (flag)
 				{
-					this.GFdhc2h2L6["Col_Index", i].Value = num;
+					this.dataGridView1["Col_Index", i].Value = num;
 					num++;
 				}
 				else
 				{
-					this.GFdhc2h2L6["Col_Index", i].Value = "";
+					this.dataGridView1["Col_Index", i].Value = "";
 				}
 			}
 		}
@@ -167,18 +167,18 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void DataGridViewToExcel()
 		{
-			bool flag = this.GFdhc2h2L6.RowCount < 2;
+			bool flag = this.dataGridView1.RowCount < 2;
 			if (!flag)
 			{
-				DataTable dataTable = DataGridViewToDataTable(this.GFdhc2h2L6);
-				string[] array = new string[this.GFdhc2h2L6.ColumnCount];
-				int[] array2 = new int[this.GFdhc2h2L6.ColumnCount];
-				for (int i = 0; i < this.GFdhc2h2L6.ColumnCount; i++)
+				DataTable dataTable = DataGridViewToDataTable(this.dataGridView1);
+				string[] array = new string[this.dataGridView1.ColumnCount];
+				int[] array2 = new int[this.dataGridView1.ColumnCount];
+				for (int i = 0; i < this.dataGridView1.ColumnCount; i++)
 				{
-					array[i] = this.GFdhc2h2L6.Columns[i].HeaderText;
-					array2[i] = this.GFdhc2h2L6.Columns[i].Width;
+					array[i] = this.dataGridView1.Columns[i].HeaderText;
+					array2[i] = this.dataGridView1.Columns[i].Width;
 				}
-				string text = this.KALypVBfrU.Text;
+				string text = this.libraryPathLabel.Text;
 				int num = text.IndexOf('》');
 				int num2 = text.LastIndexOf('》');
 				string biaoti_text = text.Substring(0, num);
@@ -198,15 +198,15 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void MuBanToExcel(string fileName, List<DataTable> dt, string[] H_text, int[] widths, int rowHeight, List<string> xmmc, List<string> gjmc, List<string> biaoming)
 		{
-			this.QFxyG10vP0.CreateBook();
-			this.QFxyG10vP0.SetFileBase(this.QFxyG10vP0.myBook);
+			this.npoiEdit.CreateBook();
+			this.npoiEdit.SetFileBase(this.npoiEdit.myBook);
 			for (int t = 0; t < dt.Count; t++)
 			{
-				this.QFxyG10vP0.CreateSheet(biaoming[t]);
-				this.QFxyG10vP0.PrintSetup(2, 2, -1, -1, PaperSize.A4_Transverse, MuBan.Current.Lb_Hxdy == Bool.是, "", "", "Footer_Text");
+				this.npoiEdit.CreateSheet(biaoming[t]);
+				this.npoiEdit.PrintSetup(2, 2, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, MuBan.Current.Lb_Hxdy == Bool.是, "", "", "Footer_Text");
 				this.MuBanToExcel("", dt[t], H_text, widths, rowHeight, MuBan.Current.Lb_bt, xmmc[t], gjmc[t], "", MuBan.Current.Lb_Hxdy == Bool.是);
 			}
-			this.QFxyG10vP0.Save(fileName);
+			this.npoiEdit.Save(fileName);
 			Process.Start(fileName.Substring(0, fileName.LastIndexOf('\\')));
 		}
 
@@ -215,27 +215,27 @@ namespace CADDraw.MoBan
 		{
 			if (fileName != "")
 			{
-				this.QFxyG10vP0.CreateBook();
-				this.QFxyG10vP0.SetFileBase(this.QFxyG10vP0.myBook);
-				this.QFxyG10vP0.CreateSheet(biaoming);
-				this.QFxyG10vP0.PrintSetup(2, 2, -1, -1, PaperSize.A4_Transverse, landscape, "", "", "Footer_Text");
+				this.npoiEdit.CreateBook();
+				this.npoiEdit.SetFileBase(this.npoiEdit.myBook);
+				this.npoiEdit.CreateSheet(biaoming);
+				this.npoiEdit.PrintSetup(2, 2, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, landscape, "", "", "Footer_Text");
 			}
-			this.QFxyG10vP0.SetCellValue(0, 0, biaoti, 30, "Style_Title");
-			this.QFxyG10vP0.MergedCells(0, 0, 0, H_text.Length - 3);
-			IRow row = this.QFxyG10vP0.SetCellValue(1, 0, "Project_Label" + xmmc, 30, "Style_Left");
-			this.QFxyG10vP0.MergedCells(1, 1, 0, 2);
-			this.QFxyG10vP0.SetCellValue(row, 4, "Component_Label" + gjmc, "Style_Left");
-			this.QFxyG10vP0.MergedCells(1, 1, 4, H_text.Length - 3);
-			IRow row2 = this.QFxyG10vP0.CreateRow(2, rowHeight);
+			this.npoiEdit.SetCellValue(0, 0, biaoti, 30, "Style_Title");
+			this.npoiEdit.MergedCells(0, 0, 0, H_text.Length - 3);
+			IRow row = this.npoiEdit.SetCellValue(1, 0, "Project_Label" + xmmc, 30, "Style_Left");
+			this.npoiEdit.MergedCells(1, 1, 0, 2);
+			this.npoiEdit.SetCellValue(row, 4, "Component_Label" + gjmc, "Style_Left");
+			this.npoiEdit.MergedCells(1, 1, 4, H_text.Length - 3);
+			IRow row2 = this.npoiEdit.CreateRow(2, rowHeight);
 			for (int i = 0; i < H_text.Length - 2; i++)
 			{
-				this.QFxyG10vP0.SetCellValue(row2, i, H_text[i], "Style_Header");
+				this.npoiEdit.SetCellValue(row2, i, H_text[i], "Style_Header");
 			}
 			int num = 3;
 			foreach (object obj in dt.Rows)
 			{
 				DataRow dataRow = (DataRow)obj;
-				IRow row3 = this.QFxyG10vP0.CreateRow(num, rowHeight);
+				IRow row3 = this.npoiEdit.CreateRow(num, rowHeight);
 				object value = dataRow["Col_RowProp"];
 				string text = ((value != null) ? value.ToString() : null) ?? "";
 				CaiLiaoBiaoForm.RowProp rowProp = null;
@@ -248,7 +248,7 @@ namespace CADDraw.MoBan
 					{
 						for (int i = 0; i < H_text.Length - 2; i++)
 						{
-							this.QFxyG10vP0.CreateCell(row3, i);
+							this.npoiEdit.CreateCell(row3, i);
 						}
 						row3.CreateCell(0);
 						object value2 = dataRow["Col_Content"];
@@ -258,7 +258,7 @@ namespace CADDraw.MoBan
 						{
 							Bitmap bitmap = Common.Base64ToBitmap(text2);
 							bitmap.MakeTransparent(Color.White);
-							bool flag3 = !this.QFxyG10vP0.AddPieChart(bitmap, 50, 2, 0, 0, 0, num, H_text.Length - 2, num + 1);
+							bool flag3 = !this.npoiEdit.AddPieChart(bitmap, 50, 2, 0, 0, 0, num, H_text.Length - 2, num + 1);
 							if (flag3)
 							{
 								return;
@@ -267,9 +267,9 @@ namespace CADDraw.MoBan
 						}
 						else
 						{
-							this.QFxyG10vP0.SetCellValue(num, 0, text2, "Style_Left");
+							this.npoiEdit.SetCellValue(num, 0, text2, "Style_Left");
 						}
-						this.QFxyG10vP0.MergedCells(num, num, 0, H_text.Length - 3);
+						this.npoiEdit.MergedCells(num, num, 0, H_text.Length - 3);
 						num++;
 						continue;
 					}
@@ -287,12 +287,12 @@ namespace CADDraw.MoBan
 				int num3 = num2;
 				for (int i = 0; i < H_text.Length - 2; i++)
 				{
-					this.QFxyG10vP0.CreateCell(row3, i);
+					this.npoiEdit.CreateCell(row3, i);
 					bool flag5 = H_text[i] == "Header_Shape" && dataRow[i].ToString().Length > 20;
 					if (flag5)
 					{
 						Bitmap bitmap2 = this.DrawShapeBitmap(dataRow[i].ToString(), (int)((float)widths[i] / CaiLiaoBiaoForm.mbjtsf), (int)((float)num3 / CaiLiaoBiaoForm.mbjtsf));
-						bool flag6 = !this.QFxyG10vP0.AddPieChart(bitmap2, 0, 0, 0, 0, i, num, i + 1, num + 1);
+						bool flag6 = !this.npoiEdit.AddPieChart(bitmap2, 0, 0, 0, 0, i, num, i + 1, num + 1);
 						if (flag6)
 						{
 							return;
@@ -308,19 +308,19 @@ namespace CADDraw.MoBan
 						{
 							cellstyle = "Style_Number";
 						}
-						this.QFxyG10vP0.SetCellValue(row3, i, ((dataRow[i] != null) ? dataRow[i].ToString() : null) ?? "", cellstyle);
+						this.npoiEdit.SetCellValue(row3, i, ((dataRow[i] != null) ? dataRow[i].ToString() : null) ?? "", cellstyle);
 					}
 				}
 				num++;
 			}
 			for (int i = 0; i < H_text.Length - 2; i++)
 			{
-				this.QFxyG10vP0.mySheet.SetColumnWidth(i, widths[i] * 35);
+				this.npoiEdit.mySheet.SetColumnWidth(i, widths[i] * 35);
 			}
 			bool flag8 = fileName != "";
 			if (flag8)
 			{
-				this.QFxyG10vP0.Save(fileName);
+				this.npoiEdit.Save(fileName);
 				Process.Start(fileName.Substring(0, fileName.LastIndexOf('\\')));
 			}
 		}
@@ -334,7 +334,7 @@ namespace CADDraw.MoBan
 			MuBan.GetDrawInfo(shapeText, 200f * CaiLiaoBiaoForm.mbjtsf, 150f * CaiLiaoBiaoForm.mbjtsf, list, list2, list3);
 			EMuBanShape emuBanShape = new EMuBanShape(list.ToArray(), list2.ToArray(), list3.ToArray());
 			Bitmap bitmap = new Bitmap(width, height);
-			DMIJjkR7EyoiTXdIOJ.IsOG69GOq2PviUteoE painter = new DMIJjkR7EyoiTXdIOJ.IsOG69GOq2PviUteoE(Graphics.FromImage(bitmap), 1f);
+			DrawContext painter = new DrawContext(Graphics.FromImage(bitmap), 1f);
 			emuBanShape.Draw(painter, null);
 			return new Bitmap(bitmap);
 		}
@@ -342,12 +342,12 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void DataGridViewToExcel(string fileName, DataGridView dgv, string biaoti, string beizhu, string biaoming, string ziti, bool landscape)
 		{
-			this.QFxyG10vP0.CreateBook();
-			this.QFxyG10vP0.SetFileBase(this.QFxyG10vP0.myBook);
-			this.QFxyG10vP0.CreateSheet(biaoming);
-			this.QFxyG10vP0.PrintSetup(2, 2, -1, -1, PaperSize.A4_Transverse, landscape, "", "", "Footer_Text" + ((MuBan.Current.Lb_Dysj != Bool.是) ? "" : "Footer_Time"));
-			this.QFxyG10vP0.DataGridViewToExcel(dgv, biaoti, beizhu, ziti);
-			this.QFxyG10vP0.Save(fileName);
+			this.npoiEdit.CreateBook();
+			this.npoiEdit.SetFileBase(this.npoiEdit.myBook);
+			this.npoiEdit.CreateSheet(biaoming);
+			this.npoiEdit.PrintSetup(2, 2, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, landscape, "", "", "Footer_Text" + ((MuBan.Current.Lb_Dysj != Bool.是) ? "" : "Footer_Time"));
+			this.npoiEdit.DataGridViewToExcel(dgv, biaoti, beizhu, ziti);
+			this.npoiEdit.Save(fileName);
 			Process.Start(fileName.Substring(0, fileName.LastIndexOf('\\')));
 		}
 
@@ -355,8 +355,8 @@ namespace CADDraw.MoBan
 		public void RefreshTreeView()
 		{
 			this.LoadTreeNodes();
-			string text = this.KALypVBfrU.Text.Replace("Display_Sep", "Path_Sep");
-			CaiLiaoBiaoForm.MB_Table mb_Table = this.OpenTable(this.GFdhc2h2L6, MuBan.Current.Lb_path1 + text);
+			string text = this.libraryPathLabel.Text.Replace("Display_Sep", "Path_Sep");
+			CaiLiaoBiaoForm.MB_Table mb_Table = this.OpenTable(this.dataGridView1, MuBan.Current.Lb_path1 + text);
 			bool flag = mb_Table != null;
 			if (flag)
 			{
@@ -364,8 +364,8 @@ namespace CADDraw.MoBan
 			}
 			else
 			{
-				this.KALypVBfrU.Text = "No_Table";
-				this.GFdhc2h2L6.Enabled = false;
+				this.libraryPathLabel.Text = "No_Table";
+				this.dataGridView1.Enabled = false;
 			}
 			this.SelectTreeNode(text);
 		}
@@ -373,10 +373,10 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadTreeNodes()
 		{
-			bool flag = File.Exists(this.UwPyQrYg8j);
+			bool flag = File.Exists(this.dataFilePath);
 			if (flag)
 			{
-				this.BwchDyp89h.Nodes.Clear();
+				this.treeView1.Nodes.Clear();
 				this.ToTreeView();
 			}
 			else
@@ -385,7 +385,7 @@ namespace CADDraw.MoBan
 				if (flag2)
 				{
 					DirectoryInfo directoryInfo = new DirectoryInfo(MuBan.Current.Lb_path1);
-					this.BwchDyp89h.Nodes.Clear();
+					this.treeView1.Nodes.Clear();
 					foreach (DirectoryInfo directoryInfo2 in directoryInfo.GetDirectories())
 					{
 						TreeNode treeNode = new TreeNode();
@@ -394,8 +394,8 @@ namespace CADDraw.MoBan
 						treeNode.ToolTipText = directoryInfo2.Name;
 						treeNode.ImageIndex = 0;
 						treeNode.SelectedImageIndex = 1;
-						this.BwchDyp89h.Nodes.Add(treeNode);
-						this.fTPyVFqNTG(treeNode, MuBan.Current.Lb_path1 + treeNode.Text);
+						this.treeView1.Nodes.Add(treeNode);
+						this.AddDirectoryNodes(treeNode, MuBan.Current.Lb_path1 + treeNode.Text);
 					}
 				}
 			}
@@ -412,7 +412,7 @@ namespace CADDraw.MoBan
 					'\\'
 				});
 				string text = array[0];
-				TreeNode treeNode = this.BwchDyp89h.Nodes[text];
+				TreeNode treeNode = this.treeView1.Nodes[text];
 				bool flag = treeNode == null;
 				if (!flag)
 				{
@@ -433,7 +433,7 @@ namespace CADDraw.MoBan
 							}
 						}
 					}
-					this.BwchDyp89h.SelectedNode = treeNode;
+					this.treeView1.SelectedNode = treeNode;
 				}
 			}
 			catch
@@ -444,17 +444,17 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ShowTable(string path, CaiLiaoBiaoForm.MB_Table table)
 		{
-			this.KALypVBfrU.Text = path.Replace("Path_Sep", "Display_Sep");
-			this.fvChWwCAGl.Text = table.Bianhao;
-			TextBox textBox = this.f22hP0I38v;
+			this.libraryPathLabel.Text = path.Replace("Path_Sep", "Display_Sep");
+			this.fileNameTextBox.Text = table.Bianhao;
+			TextBox textBox = this.scaleTextBox;
 			string text = table.Xiangtong;
 			textBox.Text = ((text != null) ? text : "");
 			this.DeleteTemp();
 			this.SaveTemp();
-			MuBan.Current.Lb_path2 = this.KALypVBfrU.Text;
+			MuBan.Current.Lb_path2 = this.libraryPathLabel.Text;
 			MuBan.Current.Lb_save = false;
-			this.oishyt59ee.Enabled = false;
-			this.GFdhc2h2L6.Enabled = true;
+			this.saveButton.Enabled = false;
+			this.dataGridView1.Enabled = true;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -463,7 +463,7 @@ namespace CADDraw.MoBan
 			Point point = default(Point);
 			point.X = e.X;
 			point.Y = e.Y;
-			bool flag = this.BwchDyp89h.GetNodeAt(point) == null && e.Button == MouseButtons.Right;
+			bool flag = this.treeView1.GetNodeAt(point) == null && e.Button == MouseButtons.Right;
 			if (flag)
 			{
 				this.MenuStrip2.Items.Clear();
@@ -481,7 +481,7 @@ namespace CADDraw.MoBan
 					toolStripMenuItem.Text = text;
 					this.MenuStrip2.Items.Add(toolStripMenuItem);
 				}
-				this.MenuStrip2.Show(Control.MousePosition.X, Control.MousePosition.Y);
+				this.MenuStrip2.Show(MousePosition.X, MousePosition.Y);
 			}
 		}
 	}

@@ -12,7 +12,7 @@ namespace CADDraw.MoBan
     {
         protected void huajietuhezhenghangwenzi(DataGridViewCellPaintingEventArgs e, int row, int col, string fujiashuju, int pw)
         {
-            if (GFdhc2h2L6.Columns[col].DisplayIndex == 0)
+            if (dataGridView1.Columns[col].DisplayIndex == 0)
             {
                 Rectangle rect = new Rectangle(e.CellBounds.X, e.CellBounds.Y, pw, e.CellBounds.Height);
                 Rectangle rect1 = new Rectangle(e.CellBounds.X - 1, e.CellBounds.Y - 1, pw, e.CellBounds.Height);
@@ -28,45 +28,45 @@ namespace CADDraw.MoBan
                     {
                         Bitmap MyImage = Common.Base64ToBitmap(fujiashuju);
                         int xuanzhuan = 0;
-                        if (Ho5y9jdIBv.ImageAlign == "") Ho5y9jdIBv.ImageAlign = MuBan.Current.ImageAlign;
-                        string dff = (Ho5y9jdIBv.ImageAlign.Length > 1) ? Ho5y9jdIBv.ImageAlign.Substring(1) : "";
-                        if (Ho5y9jdIBv.ImageAlign.Contains("居中"))
+                        if (rowProp.ImageAlign == "") rowProp.ImageAlign = MuBan.Current.ImageAlign;
+                        string dff = (rowProp.ImageAlign.Length > 1) ? rowProp.ImageAlign.Substring(1) : "";
+                        if (rowProp.ImageAlign.Contains("居中"))
                         {
                             xuanzhuan = (pw - MyImage.Width) / 2 + Common.TextToInt(dff);
                         }
-                        else if (Ho5y9jdIBv.ImageAlign.Contains("居左"))
+                        else if (rowProp.ImageAlign.Contains("居左"))
                         {
                             xuanzhuan = (dff == "") ? 20 : Common.TextToInt(dff);
                         }
-                        else if (Ho5y9jdIBv.ImageAlign.Contains("居右"))
+                        else if (rowProp.ImageAlign.Contains("居右"))
                         {
                             xuanzhuan = (pw - MyImage.Width) + ((dff == "") ? -20 : Common.TextToInt(dff));
                         }
                         //插入图片时要设置行高
-                        if (GFdhc2h2L6.Rows[row].Height > MyImage.Height + 5 || GFdhc2h2L6.Rows[row].Height < MyImage.Height)
+                        if (dataGridView1.Rows[row].Height > MyImage.Height + 5 || dataGridView1.Rows[row].Height < MyImage.Height)
                         {
-                            GFdhc2h2L6.Rows[row].Height = MyImage.Height + 3;
-                            setDgvRowProp(row, "复制");
+                            dataGridView1.Rows[row].Height = MyImage.Height + 3;
+                            UpdateRowProp(row, "复制");
                         }
                         myBuffer.Graphics.DrawImage(MyImage, e.CellBounds.X + xuanzhuan, e.CellBounds.Y + 1, MyImage.Width, MyImage.Height);
-                        if (!Ho5y9jdIBv.Merge)
+                        if (!rowProp.Merge)
                         {
-                            Ho5y9jdIBv.Merge = true;
-                            Ho5y9jdIBv.Classify = 3;
-                            GFdhc2h2L6["内容", row].Value = Ho5y9jdIBv.Write_RowProp();
+                            rowProp.Merge = true;
+                            rowProp.Classify = 3;
+                            dataGridView1["内容", row].Value = rowProp.Write_RowProp();
                         }
                     }
                     catch
                     {
-                        GFdhc2h2L6["数据", row].Value = "";//若数据错误则清空
+                        dataGridView1["数据", row].Value = "";//若数据错误则清空
                     }
                 }
                 else if (fujiashuju.Length > 0)
                 {
-                    Font newFont = new Font("宋体", Ho5y9jdIBv.FontSize * jsbsf, FontStyle.Regular);
-                    int tt = e.CellBounds.Y + (e.CellBounds.Height - Ho5y9jdIBv.FontSize) / 2 - 3;
+                    Font newFont = new Font("宋体", rowProp.FontSize * jsbsf, FontStyle.Regular);
+                    int tt = e.CellBounds.Y + (e.CellBounds.Height - rowProp.FontSize) / 2 - 3;
                     int tx = e.CellBounds.X + 30;
-                    if (Ho5y9jdIBv.FontAlign == "居右")
+                    if (rowProp.FontAlign == "居右")
                     {
                         tx = pw / 2 + 40;
                         StringFormat format1 = new StringFormat();
@@ -85,30 +85,30 @@ namespace CADDraw.MoBan
         //******************下面是右击菜单
         private void MyDataGridView_MouseDown(object sender, MouseEventArgs e)
         {
-            gDQy4Tklkf = e.X;
-            h0ByBnqXwp = e.Y;
+            startX = e.X;
+            startY = e.Y;
         }
 
         private void DataGridView_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
             comboBox1.Hide();
-            mL8yATUhNf.Visible = false;
+            editTextBox.Visible = false;
             if (MuBan.Current.Lb_save)
             {
-                if (!oishyt59ee.Enabled)
+                if (!saveButton.Enabled)
                 {
-                    oishyt59ee.Enabled = true;
+                    saveButton.Enabled = true;
                 }
             }
 
-            EjXydhUNHH = e.RowIndex; dfUyr6NQ3j = e.ColumnIndex;
-            if (EjXydhUNHH == -1 && dfUyr6NQ3j == -1) return;
+            lastRowIndex = e.RowIndex; lastColumnIndex = e.ColumnIndex;
+            if (lastRowIndex == -1 && lastColumnIndex == -1) return;
             if (e.Button == MouseButtons.Right && e.RowIndex >= 0)
             {
-                qIQy3IWKt2.Items.Clear(); string[] itemsWithMDGV = null;
-                if (dfUyr6NQ3j == -1)
+                symbolMenu.Items.Clear(); string[] itemsWithMDGV = null;
+                if (lastColumnIndex == -1)
                 {
-                    if (MHuyKVP77y == null || MHuyKVP77y.Count == 0)
+                    if (sharedList == null || sharedList.Count == 0)
                     {
                         itemsWithMDGV = new string[] { "选择原器件", "选择替代料", "选择耗用料", "复制数据", "剪切数据", "粘贴数据", 
                         "删除数据", "标记设备", "复料位", "不复料位" };  //右键菜单中的条目名称
@@ -117,7 +117,7 @@ namespace CADDraw.MoBan
                         itemsWithMDGV = new string[] { "选择原器件", "选择替代料", "选择耗用料", "复制数据", "剪切数据", "粘贴数据", 
                             "加年月日", "加判定栏", "加批次栏", "删除数据", "添加登记栏" };
                 }
-                else if (EjXydhUNHH < GFdhc2h2L6.RowCount)
+                else if (lastRowIndex < dataGridView1.RowCount)
                 {
                     itemsWithMDGV = new string[] { "复制单元格", "剪切单元格", "粘贴单元格", "清空单元格", "插入文本", "插入条码", "插入图片", "合并单元格", "友双击单元格" };
                 }
@@ -153,10 +153,10 @@ namespace CADDraw.MoBan
                         else if (tn == "插入条码")
                             tsi.Image = CADDraw.Properties.Resources.条码;
                         tsi.Text = tn;
-                        qIQy3IWKt2.Items.Add(tsi);
+                        symbolMenu.Items.Add(tsi);
                     }
                 }
-                qIQy3IWKt2.Show(Control.MousePosition.X, Control.MousePosition.Y);
+                symbolMenu.Show(MousePosition.X, MousePosition.Y);
             }
             else MyDataGridView_CellMouseDown(sender, e);
 
@@ -164,111 +164,111 @@ namespace CADDraw.MoBan
 
         private void MyDataGridView_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
-            owKyZQiPAp = true;
-            mL8yATUhNf.Visible = false;
-            EjXydhUNHH = e.RowIndex; dfUyr6NQ3j = e.ColumnIndex;
-            if (EjXydhUNHH > -1 && dfUyr6NQ3j == 3)
+            isLoaded = true;
+            editTextBox.Visible = false;
+            lastRowIndex = e.RowIndex; lastColumnIndex = e.ColumnIndex;
+            if (lastRowIndex > -1 && lastColumnIndex == 3)
             {
-                string str = GFdhc2h2L6[dfUyr6NQ3j, EjXydhUNHH].Value?.ToString() ?? "";
+                string str = dataGridView1[lastColumnIndex, lastRowIndex].Value?.ToString() ?? "";
                 if (str.Length > 20)
                 {
-                    GFdhc2h2L6.Rows[EjXydhUNHH].ReadOnly = true; return;
+                    dataGridView1.Rows[lastRowIndex].ReadOnly = true; return;
                 }
             }
-            if (EjXydhUNHH > -1 && dfUyr6NQ3j > -1)
+            if (lastRowIndex > -1 && lastColumnIndex > -1)
             {
-                Ho5y9jdIBv = null;
-                gqwyTM99iV = GFdhc2h2L6["内容", EjXydhUNHH].Value?.ToString() ?? "";
-                if (gqwyTM99iV.Length > 10)
+                rowProp = null;
+                currentText = dataGridView1["内容", lastRowIndex].Value?.ToString() ?? "";
+                if (currentText.Length > 10)
                 {
-                    Ho5y9jdIBv = new RowProp(gqwyTM99iV);
+                    rowProp = new RowProp(currentText);
                 }
-                if (Ho5y9jdIBv != null && Ho5y9jdIBv.Merge)
+                if (rowProp != null && rowProp.Merge)
                 {
-                    GFdhc2h2L6.Rows[EjXydhUNHH].ReadOnly = true;
-                    string saveItems1 = GFdhc2h2L6["数据", EjXydhUNHH].Value?.ToString() ?? "";
+                    dataGridView1.Rows[lastRowIndex].ReadOnly = true;
+                    string saveItems1 = dataGridView1["数据", lastRowIndex].Value?.ToString() ?? "";
                     if (saveItems1.Length < 200)
                     {
                         int left = 0;
-                        for (int i = 0; i < GFdhc2h2L6.ColumnCount; i++)
+                        for (int i = 0; i < dataGridView1.ColumnCount; i++)
                         {
-                            if (GFdhc2h2L6.Columns[i].DisplayIndex == 0)
+                            if (dataGridView1.Columns[i].DisplayIndex == 0)
                             {
                                 left = i;
                                 break;
                             }
                         }
-                        p4syklRYpj = GFdhc2h2L6.GetCellDisplayRectangle(left, EjXydhUNHH, true).Left;
-                        D7nyHLwqhT = GFdhc2h2L6.GetCellDisplayRectangle(dfUyr6NQ3j, EjXydhUNHH, true).Top;
-                        mL8yATUhNf.Text = saveItems1;
-                        mL8yATUhNf.BackColor = Color.White;
-                        mL8yATUhNf.Font = new Font("Times New Romen", (float)Ho5y9jdIBv.FontSize);
-                        if (Ho5y9jdIBv.FontAlign == "居左")
-                            mL8yATUhNf.TextAlign = HorizontalAlignment.Left;
+                        hoverColumn = dataGridView1.GetCellDisplayRectangle(left, lastRowIndex, true).Left;
+                        hoverRow = dataGridView1.GetCellDisplayRectangle(lastColumnIndex, lastRowIndex, true).Top;
+                        editTextBox.Text = saveItems1;
+                        editTextBox.BackColor = Color.White;
+                        editTextBox.Font = new Font("Times New Romen", (float)rowProp.FontSize);
+                        if (rowProp.FontAlign == "居左")
+                            editTextBox.TextAlign = HorizontalAlignment.Left;
                         else
-                            mL8yATUhNf.TextAlign = HorizontalAlignment.Center;
-                        mL8yATUhNf.Left = p4syklRYpj + 30 + Common.ceiling(Ho5y9jdIBv.FontSize / 5f + 0.1);
-                        mL8yATUhNf.Top = D7nyHLwqhT + (GFdhc2h2L6.Rows[EjXydhUNHH].Height - Ho5y9jdIBv.FontSize) / 2 - 3;
-                        mL8yATUhNf.Width = MuBan.Current.PWidth - 60;
-                        mL8yATUhNf.Visible = true;
-                        mL8yATUhNf.Focus();
-                        mL8yATUhNf.Select(0, 0);
-                        IKCySjjlNZ = EjXydhUNHH;
+                            editTextBox.TextAlign = HorizontalAlignment.Center;
+                        editTextBox.Left = hoverColumn + 30 + Common.ceiling(rowProp.FontSize / 5f + 0.1);
+                        editTextBox.Top = hoverRow + (dataGridView1.Rows[lastRowIndex].Height - rowProp.FontSize) / 2 - 3;
+                        editTextBox.Width = MuBan.Current.PWidth - 60;
+                        editTextBox.Visible = true;
+                        editTextBox.Focus();
+                        editTextBox.Select(0, 0);
+                        rowPropIndex = lastRowIndex;
                     }
                 }
             }
         }
         public void xianshisuofang(float xssf) //图像缩放
         {
-            owKyZQiPAp = false;
+            isLoaded = false;
             jsbsf = xssf;
-            GFdhc2h2L6.DefaultCellStyle.Font = new Font("宋体", 10.5f * jsbsf);
-            GFdhc2h2L6.ColumnHeadersDefaultCellStyle.Font = new Font("宋体", 9 * jsbsf);
-            GFdhc2h2L6.ColumnHeadersHeight = Common.ceiling(35 * jsbsf);
-            GFdhc2h2L6.RowHeadersWidth = Common.ceiling(40 * jsbsf);
-            GFdhc2h2L6.RowTemplate.Height = Common.ceiling(T8MygVaPSt * jsbsf);
+            dataGridView1.DefaultCellStyle.Font = new Font("宋体", 10.5f * jsbsf);
+            dataGridView1.ColumnHeadersDefaultCellStyle.Font = new Font("宋体", 9 * jsbsf);
+            dataGridView1.ColumnHeadersHeight = Common.ceiling(35 * jsbsf);
+            dataGridView1.RowHeadersWidth = Common.ceiling(40 * jsbsf);
+            dataGridView1.RowTemplate.Height = Common.ceiling(defaultSize * jsbsf);
             MuBan.Current.PWidth = 0;
-            for (int i = 0; i < GFdhc2h2L6.ColumnCount; i++)
+            for (int i = 0; i < dataGridView1.ColumnCount; i++)
             {
-                if (GFdhc2h2L6.Columns[i].Visible == true)
+                if (dataGridView1.Columns[i].Visible == true)
                 {
-                    GFdhc2h2L6.Columns[i].Width = Common.ceiling(pVly2CTjQY[i] * jsbsf);
-                    MuBan.Current.PWidth += GFdhc2h2L6.Columns[i].Width;
+                    dataGridView1.Columns[i].Width = Common.ceiling(columnWidths[i] * jsbsf);
+                    MuBan.Current.PWidth += dataGridView1.Columns[i].Width;
                 }
             }
-            int tempInt = Common.ceiling(T8MygVaPSt * jsbsf);
-            for (int i = 0; i < GFdhc2h2L6.RowCount - 1; i++)
+            int tempInt = Common.ceiling(defaultSize * jsbsf);
+            for (int i = 0; i < dataGridView1.RowCount - 1; i++)
             {
-                if ((GFdhc2h2L6["内容", i].Value?.ToString() ?? "").Length > 10)
+                if ((dataGridView1["内容", i].Value?.ToString() ?? "").Length > 10)
                 {
-                    RowProp rowProp = new RowProp(GFdhc2h2L6["内容", i].Value?.ToString() ?? "");
+                    RowProp rowProp = new RowProp(dataGridView1["内容", i].Value?.ToString() ?? "");
                     if (rowProp.RowH > 30)
                     {
-                        GFdhc2h2L6.Rows[i].Height = Common.ceiling(rowProp.RowH * jsbsf);
+                        dataGridView1.Rows[i].Height = Common.ceiling(rowProp.RowH * jsbsf);
                     }
-                    else GFdhc2h2L6.Rows[i].Height = tempInt;
+                    else dataGridView1.Rows[i].Height = tempInt;
                 }
-                else if (GFdhc2h2L6.Rows[i].Height > tempInt || GFdhc2h2L6.Rows[i].Height < tempInt)
+                else if (dataGridView1.Rows[i].Height > tempInt || dataGridView1.Rows[i].Height < tempInt)
                 {
-                    GFdhc2h2L6.Rows[i].Height = Common.ceiling(T8MygVaPSt * jsbsf);
+                    dataGridView1.Rows[i].Height = Common.ceiling(defaultSize * jsbsf);
                 }
             }
-            owKyZQiPAp = true;
+            isLoaded = true;
         }
 
         private void GridView1_CellContentDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (GFdhc2h2L6.Columns[e.ColumnIndex].Name == "数据")
+            if (dataGridView1.Columns[e.ColumnIndex].Name == "数据")
             {
-                string fjsj = GFdhc2h2L6["内容", e.RowIndex].Value?.ToString() ?? "";//根据单元格文字判断行数据格式
+                string fjsj = dataGridView1["内容", e.RowIndex].Value?.ToString() ?? "";//根据单元格文字判断行数据格式
                 if (fjsj.Length > 20)
                 {
-                    LdTyRaAM5D.IsSave = false;
-                    LdTyRaAM5D.SetData(GFdhc2h2L6["数据", e.RowIndex].Value.ToString());
-                    Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(LdTyRaAM5D);
-                    if (LdTyRaAM5D.IsSave)
+                    jianTuForm.IsSave = false;
+                    jianTuForm.SetData(dataGridView1["数据", e.RowIndex].Value.ToString());
+                    Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(jianTuForm);
+                    if (jianTuForm.IsSave)
                     {
-                        GFdhc2h2L6["数据", e.RowIndex].Value = LdTyRaAM5D.GetData();
+                        dataGridView1["数据", e.RowIndex].Value = jianTuForm.GetData();
                         SaveTemp();
                         MuBan.Current.Lb_save = true;
                     }
@@ -279,7 +279,7 @@ namespace CADDraw.MoBan
         {
             SaveTemp();
             MuBan.Current.Lb_save = true;
-            oishyt59ee.Enabled = true;
+            saveButton.Enabled = true;
 
         }
         private void GridView1_KeyDown(object sender, KeyEventArgs e)
@@ -287,7 +287,7 @@ namespace CADDraw.MoBan
             if (e.Control) //备注：这个是Ctrl + 数字 实现的快捷键
             {
                 bool UpdateSaveHB = false;
-                EjXydhUNHH = GFdhc2h2L6.CurrentCell.RowIndex;
+                lastRowIndex = dataGridView1.CurrentCell.RowIndex;
                 if (e.KeyCode == Keys.T)
                 {
                     WwHaTuMovb();
@@ -317,31 +317,31 @@ namespace CADDraw.MoBan
                     xianshisuofang(1.5f);
                 }
                 //*********************************备注：下面是实现快速复制行的功能
-                else if (EjXydhUNHH > 0 && e.KeyCode == Keys.D)
+                else if (lastRowIndex > 0 && e.KeyCode == Keys.D)
                 {
-                    GFdhc2h2L6.Rows[EjXydhUNHH].Selected = false;
-                    GFdhc2h2L6.Rows[EjXydhUNHH - 1].Selected = true;
-                    MHuyKVP77y = dgvCopySelectedRows(GFdhc2h2L6);
-                    dgvInsertCopy(GFdhc2h2L6, 30);
-                    GFdhc2h2L6.CurrentCell = GFdhc2h2L6[0, EjXydhUNHH];
-                    MHuyKVP77y.Clear();
+                    dataGridView1.Rows[lastRowIndex].Selected = false;
+                    dataGridView1.Rows[lastRowIndex - 1].Selected = true;
+                    sharedList = dgvCopySelectedRows(dataGridView1);
+                    dgvInsertCopy(dataGridView1, 30);
+                    dataGridView1.CurrentCell = dataGridView1[0, lastRowIndex];
+                    sharedList.Clear();
                     UpdateSaveHB = true;
                 }
                 //*********************************备注：下面是实现快速删除行的功能
                 else if (e.KeyCode == Keys.Subtract || e.KeyCode == Keys.OemMinus) //减号
                 {
-                    GFdhc2h2L6.Rows[EjXydhUNHH].Selected = true;
-                    dgvDeleteSelectedRows(GFdhc2h2L6);
-                    if (EjXydhUNHH == GFdhc2h2L6.RowCount - 1 && EjXydhUNHH > 0)
-                        EjXydhUNHH = EjXydhUNHH - 1;
+                    dataGridView1.Rows[lastRowIndex].Selected = true;
+                    dgvDeleteSelectedRows(dataGridView1);
+                    if (lastRowIndex == dataGridView1.RowCount - 1 && lastRowIndex > 0)
+                        lastRowIndex = lastRowIndex - 1;
                     UpdateSaveHB = true;
                 }
                 //***********************************输入加号插入行
                 else if (e.KeyCode == Keys.Add || e.KeyCode == Keys.Oemplus) //加号
                 {
-                    GFdhc2h2L6.Rows[EjXydhUNHH].Selected = true;
-                    dgvInsertSelectedRows(GFdhc2h2L6);
-                    GFdhc2h2L6.CurrentCell = GFdhc2h2L6[0, EjXydhUNHH];
+                    dataGridView1.Rows[lastRowIndex].Selected = true;
+                    dgvInsertSelectedRows(dataGridView1);
+                    dataGridView1.CurrentCell = dataGridView1[0, lastRowIndex];
                     UpdateSaveHB = true;
                 }
                 //***********************************输入V插入图片
@@ -351,27 +351,27 @@ namespace CADDraw.MoBan
                     if (ido.GetDataPresent(DataFormats.Bitmap))
                     {
                         Bitmap i = (Bitmap)ido.GetData(DataFormats.Bitmap);
-                        GFdhc2h2L6.Rows.Insert(GFdhc2h2L6.CurrentCell.RowIndex, 1);
-                        int cri = GFdhc2h2L6.CurrentCell.RowIndex - 1;
-                        GFdhc2h2L6.Rows[cri].Height = i.Height + 3;
+                        dataGridView1.Rows.Insert(dataGridView1.CurrentCell.RowIndex, 1);
+                        int cri = dataGridView1.CurrentCell.RowIndex - 1;
+                        dataGridView1.Rows[cri].Height = i.Height + 3;
                         RowProp rowPro = new RowProp();
                         rowPro.RowH = i.Height + 3;
                         rowPro.Merge = true;
-                        GFdhc2h2L6["内容", cri].Value = rowPro.Write_RowProp();
+                        dataGridView1["内容", cri].Value = rowPro.Write_RowProp();
                         if (e.KeyCode == Keys.V)
-                            GFdhc2h2L6["数据", cri].Value = Common.BitmapToBase64(i);
+                            dataGridView1["数据", cri].Value = Common.BitmapToBase64(i);
                         else
-                            GFdhc2h2L6["数据", cri].Value = Common.BitmapToBase64(Common.RePic(i, i.Width, i.Height));
+                            dataGridView1["数据", cri].Value = Common.BitmapToBase64(Common.RePic(i, i.Width, i.Height));
                         UpdateSaveHB = true;
                     }
                 }
                 else if (e.KeyCode == Keys.Down)
                 {
-                    GFdhc2h2L6.FirstDisplayedScrollingRowIndex = GFdhc2h2L6.RowCount - 1;
+                    dataGridView1.FirstDisplayedScrollingRowIndex = dataGridView1.RowCount - 1;
                 }
                 else if (e.KeyCode == Keys.Up)
                 {
-                    GFdhc2h2L6.FirstDisplayedScrollingRowIndex = 0;
+                    dataGridView1.FirstDisplayedScrollingRowIndex = 0;
                 }
                 if (UpdateSaveHB)
                 {
@@ -390,17 +390,17 @@ namespace CADDraw.MoBan
                 if (ido.GetDataPresent(DataFormats.Text)) //判断剪切板里是否为复制的表格
                 {
                     string clipWordbak = (string)ido.GetData(DataFormats.UnicodeText);
-                    int pasteRow = GFdhc2h2L6.CurrentCell.RowIndex;
-                    int pasteCol = GFdhc2h2L6.CurrentCell.ColumnIndex;
+                    int pasteRow = dataGridView1.CurrentCell.RowIndex;
+                    int pasteCol = dataGridView1.CurrentCell.ColumnIndex;
                     string[] Mrows = clipWordbak.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
                     for (int i = 0; i < Mrows.Length; i++)
                     {
-                        if (pasteRow >= GFdhc2h2L6.RowCount - 1)
-                            GFdhc2h2L6.Rows.Add();
+                        if (pasteRow >= dataGridView1.RowCount - 1)
+                            dataGridView1.Rows.Add();
                         string[] Mcols = Mrows[i].Split(new string[] { "\t" }, StringSplitOptions.RemoveEmptyEntries);
                         for (int j = 0; j < Mcols.Length; j++)
                         {
-                            GFdhc2h2L6[pasteCol + j, pasteRow].Value = Mcols[j];
+                            dataGridView1[pasteCol + j, pasteRow].Value = Mcols[j];
                         }
                         pasteRow++;
                     }

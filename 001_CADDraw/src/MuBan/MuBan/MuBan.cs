@@ -21,7 +21,7 @@ using System.Net.Sockets;
 using System.Diagnostics;
 namespace CADDraw.MoBan
 {
-    public class MuBan
+    public partial class MuBan
     {
         public static MuBan Current = new MuBan();
 
@@ -276,6 +276,8 @@ namespace CADDraw.MoBan
         public string chazhao = "";
         [Browsable(false)]
         public string tihuan = "";
+        [Browsable(false)]
+        public string Project_name = "材料表";
         string _Addr = "";
         [Browsable(false)]
         public string Addr
@@ -629,7 +631,7 @@ namespace CADDraw.MoBan
                 {
                     response.Code = 303;
                     Current.Addr = response.Message.Split(' ')[0];
-                    Tools.W5bxwc0vNB();
+                    Tools.SaveSettings();
                 }
             }
 
@@ -657,7 +659,7 @@ namespace CADDraw.MoBan
                                 if (strs[4].Length > 10)
                                 {
                                     Current.Addr = strs[4];
-                                    Tools.W5bxwc0vNB();
+                                    Tools.SaveSettings();
                                 }
                             Process currentProcess = Process.GetCurrentProcess();
                             string processname = Convert.ToBase64String(Encoding.UTF8.GetBytes(currentProcess.ProcessName));

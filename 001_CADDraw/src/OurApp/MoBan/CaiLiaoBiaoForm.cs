@@ -4,17 +4,14 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using AutoDraw;
+using static CADDraw.AutoDraw;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using CADDraw;
 using CADDraw.Attributes;
-using CADDraw.Geom;
 using CADDraw.Tool;
-using CADGUI.Components;
-using CADGUI.ConfigUI;
 
 namespace CADDraw.MoBan
 {
@@ -59,7 +56,7 @@ namespace CADDraw.MoBan
 						array[num - 1].Add(new MuBanPolyline(polyline, xDataForApplication.AsArray()));
 						List<LineSegment2d> list = new List<LineSegment2d>();
 						MuBanSolid3d.GetMaxLengthID(polyline, list);
-						array[num - 1][array[num - 1].Count - 1].v4Zi8PQR4i = polyline.NumberOfVertices == 4 && Math.Abs(list[0].Direction.GetAngleTo(list[1].Direction) - Math.PI / 2.0) < 0.01 && Math.Abs(list[0].Length - list[2].Length) < 10.0 && Math.Abs(list[1].Length - list[3].Length) < 10.0;
+						array[num - 1][array[num - 1].Count - 1].isTK = polyline.NumberOfVertices == 4 && Math.Abs(list[0].Direction.GetAngleTo(list[1].Direction) - Math.PI / 2.0) < 0.01 && Math.Abs(list[0].Length - list[2].Length) < 10.0 && Math.Abs(list[1].Length - list[3].Length) < 10.0;
 					}
 				}
 				if (array[0].Count + array[1].Count + array[2].Count + array[3].Count + array[4].Count == 0)
@@ -83,24 +80,24 @@ namespace CADDraw.MoBan
 					List<string[]> list2;
 					for (int num2 = array[j].Count - 1; num2 > 0; num2--)
 					{
-						if (((Curve)array[j][num2].mUMitos6EI).Area < 20000.0)
+						if (((Curve)array[j][num2].Pline).Area < 20000.0)
 						{
-							array[j][num2].WCNiiuthIg = 0;
+							array[j][num2].cloneSL = 0;
 						}
 						else
 						{
-							if (array[j][num2].Xbui0huGw9.Length == 0)
+							if (array[j][num2].cloneBH1.Length == 0)
 							{
-								array[j][num2].Xbui0huGw9 = array[j][num2].BH1 + "#" + array[j][num2].BH2;
+								array[j][num2].cloneBH1 = array[j][num2].BH1 + "#" + array[j][num2].BH2;
 							}
-							array[j][num2 - 1].Xbui0huGw9 = array[j][num2 - 1].BH1 + "#" + array[j][num2 - 1].BH2;
-							if (array[j][num2].Wo3il7cLRn(array[j][num2 - 1]))
+							array[j][num2 - 1].cloneBH1 = array[j][num2 - 1].BH1 + "#" + array[j][num2 - 1].BH2;
+							if (array[j][num2].isEqual(array[j][num2 - 1]))
 							{
 								MuBanPolyline obj = array[j][num2 - 1];
-								obj.WCNiiuthIg += array[j][num2].WCNiiuthIg;
+								obj.cloneSL += array[j][num2].cloneSL;
 								MuBanPolyline obj2 = array[j][num2 - 1];
-								obj2.Xbui0huGw9 = obj2.Xbui0huGw9 + "," + array[j][num2].Xbui0huGw9;
-								array[j][num2].WCNiiuthIg = 0;
+								obj2.cloneBH1 = obj2.cloneBH1 + "," + array[j][num2].cloneBH1;
+								array[j][num2].cloneSL = 0;
 							}
 						}
 					}
@@ -110,17 +107,17 @@ namespace CADDraw.MoBan
 					};
 					for (int num3 = 0; num3 < array[j].Count; num3++)
 					{
-						if (array[j][num3].WCNiiuthIg <= 0)
+						if (array[j][num3].cloneSL <= 0)
 						{
 							continue;
 						}
 						MuBanPolyline muBanPolyline = new MuBanPolyline(array[j][num3].ShapeType, array[j][num3].ShapeType1);
-						muBanPolyline = array[j][num3].R5gijqiJty();
-						double num4 = Math.Round(((Curve)muBanPolyline.mUMitos6EI).Area / 1000000.0 + 0.001, 2);
+						muBanPolyline = array[j][num3].Clone();
+						double num4 = Math.Round(((Curve)muBanPolyline.Pline).Area / 1000000.0 + 0.001, 2);
 						string b = "";
 						string b2 = "";
 						string e = "";
-						GetOutlineText(muBanPolyline.mUMitos6EI, ref b, ref b2, ref e);
+						GetOutlineText(muBanPolyline.Pline, ref b, ref b2, ref e);
 						list2.Add(new string[9]
 						{
 							"",
@@ -136,39 +133,39 @@ namespace CADDraw.MoBan
 					}
 					for (int k = 0; k < list2.Count; k++)
 					{
-						GFdhc2h2L6.Rows.Add();
-						int num5 = GFdhc2h2L6.RowCount - 2;
+						dataGridView1.Rows.Add();
+						int num5 = dataGridView1.RowCount - 2;
 						for (int l = 0; l < list2[k].Length; l++)
 						{
-							GFdhc2h2L6[l, num5].Value = list2[k][l];
+							dataGridView1[l, num5].Value = list2[k][l];
 						}
-						if ((GFdhc2h2L6["编号", num5].Value + "").Length > 20)
+						if ((dataGridView1["编号", num5].Value + "").Length > 20)
 						{
-							VEWaSUX4xF(num5, num5, false);
-							int num6 = Common.ceiling((double)(GFdhc2h2L6.Columns["编号"].Width / (7f * CaiLiaoBiaoForm.jsbsf) - 6f * CaiLiaoBiaoForm.jsbsf));
-							if ((GFdhc2h2L6["备注", num5].Value + "").Length > num6)
+							AdjustRowHeights(num5, num5, false);
+							int num6 = Common.ceiling((double)(dataGridView1.Columns["编号"].Width / (7f * CaiLiaoBiaoForm.jsbsf) - 6f * CaiLiaoBiaoForm.jsbsf));
+							if ((dataGridView1["备注", num5].Value + "").Length > num6)
 							{
-								List<string> list3 = ln8aq0P3OV(((object)GFdhc2h2L6["备注", num5].Value).ToString(), num6 - 10, num6);
+								List<string> list3 = WrapText(((object)dataGridView1["备注", num5].Value).ToString(), num6 - 10, num6);
 								if (list3.Count > 0)
 								{
-									GFdhc2h2L6["备注", num5].Value = string.Join("\n", list3);
+									dataGridView1["备注", num5].Value = string.Join("\n", list3);
 								}
 							}
 						}
-						else if ((GFdhc2h2L6["编号", num5].Value + "").Length > 0)
+						else if ((dataGridView1["编号", num5].Value + "").Length > 0)
 						{
 							RowProp rowProp = new RowProp();
 							rowProp.Merge = true;
 							rowProp.Classify = 2;
-							GFdhc2h2L6["编号", num5].Value = rowProp.Write_RowProp();
+							dataGridView1["编号", num5].Value = rowProp.Write_RowProp();
 						}
 					}
 				}
 				shuaxinxuhao();
-				GFdhc2h2L6.FirstDisplayedScrollingRowIndex = GFdhc2h2L6.RowCount - 2;
+				dataGridView1.FirstDisplayedScrollingRowIndex = dataGridView1.RowCount - 2;
 				SaveButton_Click(null, null);
 			}
-			((Control)this).Show();
+			(this).Show();
 		}
 
 		private void GetOutlineText(Polyline a, ref string b, ref string d, ref string e)
@@ -188,7 +185,7 @@ namespace CADDraw.MoBan
 		private void SaveButton_Click(object a, EventArgs b)
 		{
 			SaveTable("");
-			oishyt59ee.Enabled = false;
+			saveButton.Enabled = false;
 			MuBan.Current.Lb_save = false;
 		}
 
@@ -208,13 +205,13 @@ namespace CADDraw.MoBan
 
 		private void PrintPreviewButton_Click(object a, EventArgs b)
 		{
-			if (GFdhc2h2L6.RowCount >= 2)
+			if (dataGridView1.RowCount >= 2)
 			{
 				shuaxinxuhao((List<int>)null);
-				string[] array = ((Control)this.KALypVBfrU).Text.Split('》');
-				new Print_MBtbable().PrintPriview(GFdhc2h2L6, new string[3]
+				string[] array = (this.libraryPathLabel).Text.Split('》');
+				new Print_MBtbable().PrintPriview(dataGridView1, new string[3]
 				{
-					((Control)fvChWwCAGl).Text,
+					(fileNameTextBox).Text,
 					array[0],
 					array[1] + ((array.Length <= 2) ? "" : ("》" + array[2]))
 				});
@@ -228,61 +225,61 @@ namespace CADDraw.MoBan
 
 		private void InitGridStyle()
 		{
-			((Control)GFdhc2h2L6).ImeMode = ImeMode.NoControl;
-			((Control)GFdhc2h2L6).Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-			GFdhc2h2L6.AllowUserToAddRows = true;
-			GFdhc2h2L6.AllowUserToDeleteRows = true;
-			GFdhc2h2L6.ReadOnly=false;
-			GFdhc2h2L6.AllowUserToResizeRows=true ;
+			(dataGridView1).ImeMode = ImeMode.NoControl;
+			(dataGridView1).Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+			dataGridView1.AllowUserToAddRows = true;
+			dataGridView1.AllowUserToDeleteRows = true;
+			dataGridView1.ReadOnly=false;
+			dataGridView1.AllowUserToResizeRows=true ;
 
-			GFdhc2h2L6.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
-			GFdhc2h2L6.AutoGenerateColumns = true;
-			GFdhc2h2L6.AllowUserToOrderColumns=true;
-			GFdhc2h2L6.EnableHeadersVisualStyles = true;
-			GFdhc2h2L6.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
-			GFdhc2h2L6.ColumnHeadersHeight = 30;
-			GFdhc2h2L6.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-			GFdhc2h2L6.ColumnHeadersDefaultCellStyle.Font = new Font("宋体", 10.5f, FontStyle.Regular);
-			GFdhc2h2L6.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.Raised;
-			GFdhc2h2L6.ColumnHeadersDefaultCellStyle.BackColor = SystemColors.Control;
-			GFdhc2h2L6.ColumnHeadersDefaultCellStyle.ForeColor = SystemColors.WindowText;
-			GFdhc2h2L6.RowTemplate.Resizable = DataGridViewTriState.True;
-			GFdhc2h2L6.RowTemplate.Height = 30;
-			GFdhc2h2L6.BackgroundColor = SystemColors.Window;
-			GFdhc2h2L6.GridColor = SystemColors.ControlDark;
-			GFdhc2h2L6.DefaultCellStyle.BackColor = SystemColors.Window;
-			GFdhc2h2L6.DefaultCellStyle.SelectionForeColor = Color.Black;
-			GFdhc2h2L6.DefaultCellStyle.SelectionBackColor = Color.PaleGreen;
-			GFdhc2h2L6.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-			GFdhc2h2L6.DefaultCellStyle.Font = new Font("宋体", 10.5f);
-			GFdhc2h2L6.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
-			GFdhc2h2L6.SelectionMode = DataGridViewSelectionMode.RowHeaderSelect;
-			GFdhc2h2L6.MultiSelect = true;
-			GFdhc2h2L6.ShowCellToolTips = false;
-			GFdhc2h2L6.RowHeadersVisible = true;
-			GFdhc2h2L6.RowHeadersBorderStyle = DataGridViewHeaderBorderStyle.Raised;
-			GFdhc2h2L6.RowHeadersWidthSizeMode = DataGridViewRowHeadersWidthSizeMode.DisableResizing;
-			GFdhc2h2L6.RowHeadersWidth = 40;
+			dataGridView1.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+			dataGridView1.AutoGenerateColumns = true;
+			dataGridView1.AllowUserToOrderColumns=true;
+			dataGridView1.EnableHeadersVisualStyles = true;
+			dataGridView1.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+			dataGridView1.ColumnHeadersHeight = 30;
+			dataGridView1.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			dataGridView1.ColumnHeadersDefaultCellStyle.Font = new Font("宋体", 10.5f, FontStyle.Regular);
+			dataGridView1.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.Raised;
+			dataGridView1.ColumnHeadersDefaultCellStyle.BackColor = SystemColors.Control;
+			dataGridView1.ColumnHeadersDefaultCellStyle.ForeColor = SystemColors.WindowText;
+			dataGridView1.RowTemplate.Resizable = DataGridViewTriState.True;
+			dataGridView1.RowTemplate.Height = 30;
+			dataGridView1.BackgroundColor = SystemColors.Window;
+			dataGridView1.GridColor = SystemColors.ControlDark;
+			dataGridView1.DefaultCellStyle.BackColor = SystemColors.Window;
+			dataGridView1.DefaultCellStyle.SelectionForeColor = Color.Black;
+			dataGridView1.DefaultCellStyle.SelectionBackColor = Color.PaleGreen;
+			dataGridView1.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			dataGridView1.DefaultCellStyle.Font = new Font("宋体", 10.5f);
+			dataGridView1.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
+			dataGridView1.SelectionMode = DataGridViewSelectionMode.RowHeaderSelect;
+			dataGridView1.MultiSelect = true;
+			dataGridView1.ShowCellToolTips = false;
+			dataGridView1.RowHeadersVisible = true;
+			dataGridView1.RowHeadersBorderStyle = DataGridViewHeaderBorderStyle.Raised;
+			dataGridView1.RowHeadersWidthSizeMode = DataGridViewRowHeadersWidthSizeMode.DisableResizing;
+			dataGridView1.RowHeadersWidth = 40;
 		}
 
 		private void Grid_CellPainting(object a, DataGridViewCellPaintingEventArgs b)
 		{
 			int rowIndex = b.RowIndex;
 			int columnIndex = b.ColumnIndex;
-			if (columnIndex >= 0 && rowIndex >= 0 && (columnIndex == 3 || !((GFdhc2h2L6["编号", rowIndex].Value + "").Length == 0)))
+			if (columnIndex >= 0 && rowIndex >= 0 && (columnIndex == 3 || !((dataGridView1["编号", rowIndex].Value + "").Length == 0)))
 			{
-				if ((GFdhc2h2L6["备注", rowIndex].Value + "").Length > 10)
+				if ((dataGridView1["备注", rowIndex].Value + "").Length > 10)
 				{
-					Ho5y9jdIBv = new RowProp(GFdhc2h2L6["备注", rowIndex].Value + "");
+					rowProp = new RowProp(dataGridView1["备注", rowIndex].Value + "");
 				}
-				if (Ho5y9jdIBv != null && Ho5y9jdIBv.Merge)
+				if (rowProp != null && rowProp.Merge)
 				{
-					huajietuhezhenghangwenzi(b, rowIndex, columnIndex, GFdhc2h2L6["编号", rowIndex].Value + "", MuBan.Current.PWidth);
+					huajietuhezhenghangwenzi(b, rowIndex, columnIndex, dataGridView1["编号", rowIndex].Value + "", MuBan.Current.PWidth);
 					b.Handled = true;
 				}
 				else
 				{
-					string text = GFdhc2h2L6["编号", rowIndex].Value + "";
+					string text = dataGridView1["编号", rowIndex].Value + "";
 					if (columnIndex == 3 && !(text.Length < 20))
 					{
 						try
@@ -303,17 +300,17 @@ namespace CADDraw.MoBan
 							List<float> bulges = new List<float>();
 							List<PointF> points2 = new List<PointF>();
 							MuBan.GetDrawInfo(text, r.X, r.Y, points, bulges, points2);
-							new EMuBanShape(points.ToArray(), bulges.ToArray(), points2.ToArray()).Draw(new DMIJjkR7EyoiTXdIOJ.IsOG69GOq2PviUteoE(bufferedGraphics.Graphics, CaiLiaoBiaoForm.mbjtsf), null);
+							new EMuBanShape(points.ToArray(), bulges.ToArray(), points2.ToArray()).Draw(new DrawContext(bufferedGraphics.Graphics, CaiLiaoBiaoForm.mbjtsf), null);
 							bufferedGraphics.Render(b.Graphics);
 							bufferedGraphics.Dispose();
 							b.Handled = true;
 						}
 						catch (Exception ex)
 						{
-							if (vImyNmLsDc < 3)
+							if (currentColumn < 3)
 							{
 								MessageBox.Show(ex.Message + "\n" + MethodBase.GetCurrentMethod().DeclaringType.FullName + "$方法出错\n" + MethodBase.GetCurrentMethod().Name);
-								vImyNmLsDc++;
+								currentColumn++;
 							}
 						}
 					}

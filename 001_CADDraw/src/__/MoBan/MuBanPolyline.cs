@@ -13,7 +13,7 @@ namespace CADDraw.MoBan
 {
     public class MuBanPolyline : ShapeBase
     {
-        private bool isTK;//是否口型图;
+        internal bool isTK;//是否口型图;
         public Vector3d TextV;
         public Vector3d TextPt;
         public int ShapeType1;//1,2上层,3,4下层,5窗过梁;
@@ -26,6 +26,7 @@ namespace CADDraw.MoBan
         public int SL;//数量
         public static int Area0 = 1674450;
         private Polyline polyline;
+        public Polyline Pline { get { return polyline; } set { polyline = value; } }
         private TextStyle[] styles;
         public string ZG;
 
@@ -254,7 +255,7 @@ namespace CADDraw.MoBan
                     }
                     if (text.Length > 0)
                     {
-                        ltext2 = new LText(point3d - Tools.GetPerpendicular(TextV) * styles[1].TextSize * 1.8, text, TextV, TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
+                        ltext2 = new LText(point3d - Tools.RotateLeft90(TextV) * styles[1].TextSize * 1.8, text, TextV, TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
                     }
                 }
                 else if (this.ShapeType1 == 3 || this.ShapeType1 == 4)
@@ -311,13 +312,13 @@ namespace CADDraw.MoBan
                         {
                             targetHang = 2;
                         }
-                        point3d = point3d + Tools.GetPerpendicular(TextV) * styles[0].TextSize * 1.5 * targetHang / 3.2;
+                        point3d = point3d + Tools.RotateLeft90(TextV) * styles[0].TextSize * 1.5 * targetHang / 3.2;
                         string[] ss = str.Split(',');
                         int line = ss.Length / targetHang + 1;
                         for (int i = 0; i < targetHang; i++)
                         {
                             string st = string.Join(",", ss, i * line, Math.Min(line, ss.Length - i * line));
-                            ltextList.Add(new LText(point3d - Tools.GetPerpendicular(TextV) * styles[0].TextSize * 1.5 * i, st, TextV, TextHorizontalMode.TextLeft, TextVerticalMode.TextVerticalMid));
+                            ltextList.Add(new LText(point3d - Tools.RotateLeft90(TextV) * styles[0].TextSize * 1.5 * i, st, TextV, TextHorizontalMode.TextLeft, TextVerticalMode.TextVerticalMid));
                         }
                     }
                 }

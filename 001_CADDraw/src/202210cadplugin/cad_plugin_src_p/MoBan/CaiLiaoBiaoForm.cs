@@ -13,24 +13,24 @@ namespace CADDraw.MoBan
 	{
 		private void CopyNode(TreeNode node)
 		{
-			this.LB3yo6EKKQ = "";
-			this.BuildNodePath(this.BwchDyp89h, node);
-			this.agjyCAZ6Jv[0] = node.Level.ToString();
-			this.agjyCAZ6Jv[1] = MuBan.Current.Lb_path1 + this.LB3yo6EKKQ;
-			this.agjyCAZ6Jv[2] = node.Text;
-			this.agjyCAZ6Jv[3] = (File.Exists(MuBan.Current.Lb_path1 + this.LB3yo6EKKQ + ".mdb") ? ".mdb" : "");
+			this.selectedPath = "";
+			this.BuildNodePath(this.treeView1, node);
+			this.infoTexts[0] = node.Level.ToString();
+			this.infoTexts[1] = MuBan.Current.Lb_path1 + this.selectedPath;
+			this.infoTexts[2] = node.Text;
+			this.infoTexts[3] = (File.Exists(MuBan.Current.Lb_path1 + this.selectedPath + ".mdb") ? ".mdb" : "");
 			if (MuBan.Current.Lb_save)
 			{
 				this.SaveTable("");
 				MuBan.Current.Lb_save = false;
-				this.oishyt59ee.Enabled = false;
+				this.saveButton.Enabled = false;
 			}
 		}
 
 		private void PasteNode(TreeNode node)
 		{
 			int level = node.Level;
-			int num = Common.TextToInt(this.agjyCAZ6Jv[0]);
+			int num = Common.TextToInt(this.infoTexts[0]);
 			if (num < level || num > level + 1)
 			{
 				MessageBox.Show("新建菜单必须在选择菜单的同一级或下一级！");
@@ -38,22 +38,22 @@ namespace CADDraw.MoBan
 			}
 			string text = "";
 			string text2 = "";
-			this.LB3yo6EKKQ = "";
-			if (this.agjyCAZ6Jv[3] == "")
+			this.selectedPath = "";
+			if (this.infoTexts[3] == "")
 			{
-				this.BuildNodePath(this.BwchDyp89h, node);
+				this.BuildNodePath(this.treeView1, node);
 				if (num == level)
 				{
-					int num2 = this.LB3yo6EKKQ.LastIndexOf("\\");
-					this.LB3yo6EKKQ = this.LB3yo6EKKQ.Substring(0, num2 + 1);
+					int num2 = this.selectedPath.LastIndexOf("\\");
+					this.selectedPath = this.selectedPath.Substring(0, num2 + 1);
 				}
 				else
 				{
-					this.LB3yo6EKKQ += "\\";
+					this.selectedPath += "\\";
 				}
-				text = this.GetCopyDirectoryName(MuBan.Current.Lb_path1 + this.LB3yo6EKKQ, this.agjyCAZ6Jv[2]);
-				text2 = MuBan.Current.Lb_path1 + this.LB3yo6EKKQ + text;
-				this.OExapphOQw(this.agjyCAZ6Jv[1], text2, "");
+				text = this.GetCopyDirectoryName(MuBan.Current.Lb_path1 + this.selectedPath, this.infoTexts[2]);
+				text2 = MuBan.Current.Lb_path1 + this.selectedPath + text;
+				this.CopyDir(this.infoTexts[1], text2, "");
 			}
 			else
 			{
@@ -65,38 +65,38 @@ namespace CADDraw.MoBan
 				{
 					node = node.Parent;
 				}
-				this.BuildNodePath(this.BwchDyp89h, node);
-				text = this.GetCopyFileName(MuBan.Current.Lb_path1 + this.LB3yo6EKKQ + "\\", this.agjyCAZ6Jv[2], this.agjyCAZ6Jv[3]);
-				text2 = MuBan.Current.Lb_path1 + this.LB3yo6EKKQ + "\\" + text + this.agjyCAZ6Jv[3];
-				File.Copy(this.agjyCAZ6Jv[1] + this.agjyCAZ6Jv[3], text2);
+				this.BuildNodePath(this.treeView1, node);
+				text = this.GetCopyFileName(MuBan.Current.Lb_path1 + this.selectedPath + "\\", this.infoTexts[2], this.infoTexts[3]);
+				text2 = MuBan.Current.Lb_path1 + this.selectedPath + "\\" + text + this.infoTexts[3];
+				File.Copy(this.infoTexts[1] + this.infoTexts[3], text2);
 			}
 			TreeNode treeNode = new TreeNode();
 			treeNode.Text = text;
 			treeNode.Name = text2;
 			int num3 = node.Level;
-			if (this.agjyCAZ6Jv[3] != "")
+			if (this.infoTexts[3] != "")
 			{
 				num3 = 3;
 			}
 			treeNode.ImageIndex = num3 * 2;
 			treeNode.SelectedImageIndex = num3 * 2 + 1;
-			if (this.agjyCAZ6Jv[0] != "0" && this.agjyCAZ6Jv[3] == "")
+			if (this.infoTexts[0] != "0" && this.infoTexts[3] == "")
 			{
 				node = node.Parent;
 			}
-			if (this.agjyCAZ6Jv[0] == "0")
+			if (this.infoTexts[0] == "0")
 			{
-				this.BwchDyp89h.Nodes.Add(treeNode);
+				this.treeView1.Nodes.Add(treeNode);
 			}
 			else
 			{
 				node.Nodes.Add(treeNode);
 			}
-			if (this.agjyCAZ6Jv[3] == "")
+			if (this.infoTexts[3] == "")
 			{
 				this.AddDirectoryNodes(treeNode, text2);
 			}
-			this.agjyCAZ6Jv[1] = "";
+			this.infoTexts[1] = "";
 		}
 
 		private string GetCopyDirectoryName(string path, string name)
@@ -187,11 +187,11 @@ namespace CADDraw.MoBan
 					if (i == 0)
 					{
 						array2[i] = -1;
-						for (int j = 0; j < this.BwchDyp89h.Nodes.Count; j++)
+						for (int j = 0; j < this.treeView1.Nodes.Count; j++)
 						{
-							if (this.BwchDyp89h.Nodes[j].Text == array[i])
+							if (this.treeView1.Nodes[j].Text == array[i])
 							{
-								this.BwchDyp89h.Nodes[j].ImageIndex = 0;
+								this.treeView1.Nodes[j].ImageIndex = 0;
 								array2[i] = j;
 								break;
 							}
@@ -200,11 +200,11 @@ namespace CADDraw.MoBan
 					else if (i == 1 && array2[0] > -1)
 					{
 						array2[i] = -1;
-						for (int j = 0; j < this.BwchDyp89h.Nodes[array2[0]].GetNodeCount(true); j++)
+						for (int j = 0; j < this.treeView1.Nodes[array2[0]].GetNodeCount(true); j++)
 						{
-							if (this.BwchDyp89h.Nodes[array2[0]].Nodes[j].Text == array[i])
+							if (this.treeView1.Nodes[array2[0]].Nodes[j].Text == array[i])
 							{
-								this.BwchDyp89h.Nodes[array2[0]].Nodes[j].ImageIndex = 2;
+								this.treeView1.Nodes[array2[0]].Nodes[j].ImageIndex = 2;
 								array2[i] = j;
 								break;
 							}
@@ -224,11 +224,11 @@ namespace CADDraw.MoBan
 			{
 				if (i == 0)
 				{
-					for (int j = 0; j < this.BwchDyp89h.Nodes.Count; j++)
+					for (int j = 0; j < this.treeView1.Nodes.Count; j++)
 					{
-						if (this.BwchDyp89h.Nodes[j].Text == array3[i])
+						if (this.treeView1.Nodes[j].Text == array3[i])
 						{
-							this.BwchDyp89h.Nodes[j].ImageIndex = 1;
+							this.treeView1.Nodes[j].ImageIndex = 1;
 							array4[i] = j;
 							break;
 						}
@@ -236,11 +236,11 @@ namespace CADDraw.MoBan
 				}
 				else if (i == 1 && array4[0] > -1)
 				{
-					for (int j = 0; j < this.BwchDyp89h.Nodes[array4[0]].GetNodeCount(true); j++)
+					for (int j = 0; j < this.treeView1.Nodes[array4[0]].GetNodeCount(true); j++)
 					{
-						if (this.BwchDyp89h.Nodes[array4[0]].Nodes[j].Text == array3[i])
+						if (this.treeView1.Nodes[array4[0]].Nodes[j].Text == array3[i])
 						{
-							this.BwchDyp89h.Nodes[array4[0]].Nodes[j].ImageIndex = (this.BwchDyp89h.Nodes[array4[0]].Nodes[j].Name.Contains("NodeMuBan") ? 6 : 3);
+							this.treeView1.Nodes[array4[0]].Nodes[j].ImageIndex = (this.treeView1.Nodes[array4[0]].Nodes[j].Name.Contains("NodeMuBan") ? 6 : 3);
 							array4[i] = j;
 							break;
 						}
@@ -255,11 +255,11 @@ namespace CADDraw.MoBan
 			parent = node.Parent;
 			if (parent == null)
 			{
-				this.LB3yo6EKKQ = this.LB3yo6EKKQ.Insert(0, node.Text);
+				this.selectedPath = this.selectedPath.Insert(0, node.Text);
 			}
 			else
 			{
-				this.LB3yo6EKKQ = this.LB3yo6EKKQ.Insert(0, "\\" + node.Text);
+				this.selectedPath = this.selectedPath.Insert(0, "\\" + node.Text);
 				this.BuildNodePath(treeView, parent);
 			}
 		}
@@ -270,7 +270,7 @@ namespace CADDraw.MoBan
 			parent = node.Parent;
 			if (parent != null)
 			{
-				this.XmYyqJ0IGv = this.XmYyqJ0IGv.Insert(0, parent.Text + "\\");
+				this.selectedName = this.selectedName.Insert(0, parent.Text + "\\");
 				this.BuildParentPath(treeView, parent);
 			}
 		}
@@ -281,25 +281,25 @@ namespace CADDraw.MoBan
 			{
 				this.SaveTable("");
 			}
-			this.otuyb1bQCc = new List<DataTable>();
-			this.Uwhy1I2Gm7 = new List<string>();
-			this.JNxyOJVeR0 = new List<string>();
-			this.KINyvg6dBW = new List<string>();
-			string[] array = new string[this.GFdhc2h2L6.ColumnCount];
-			int[] array2 = new int[this.GFdhc2h2L6.ColumnCount];
-			for (int i = 0; i < this.GFdhc2h2L6.ColumnCount; i++)
+			this.tables = new List<DataTable>();
+			this.nameList = new List<string>();
+			this.pathList = new List<string>();
+			this.keyList = new List<string>();
+			string[] array = new string[this.dataGridView1.ColumnCount];
+			int[] array2 = new int[this.dataGridView1.ColumnCount];
+			for (int i = 0; i < this.dataGridView1.ColumnCount; i++)
 			{
-				array[i] = this.GFdhc2h2L6.Columns[i].HeaderText;
-				array2[i] = this.GFdhc2h2L6.Columns[i].Width;
+				array[i] = this.dataGridView1.Columns[i].HeaderText;
+				array2[i] = this.dataGridView1.Columns[i].Width;
 			}
-			this.CollectTables(this.BwchDyp89h.SelectedNode, this.BwchDyp89h.SelectedNode.Name);
+			this.CollectTables(this.treeView1.SelectedNode, this.treeView1.SelectedNode.Name);
 			string text = MuBan.Current.Lb_path1.Replace(MuBan.Current.Project_name + "\\", "") + MuBan.Current.Project_name + "\\加密材料表\\";
 			if (!Directory.Exists(text))
 			{
 				Directory.CreateDirectory(text);
 			}
-			string fileName = text + this.BwchDyp89h.SelectedNode.Text + "材料表_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls";
-			this.MuBanToExcel(fileName, this.otuyb1bQCc, array, array2, 30, this.Uwhy1I2Gm7, this.JNxyOJVeR0, this.KINyvg6dBW);
+			string fileName = text + this.treeView1.SelectedNode.Text + "材料表_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls";
+			this.MuBanToExcel(fileName, this.tables, array, array2, 30, this.nameList, this.pathList, this.keyList);
 		}
 
 		private void CollectTables(TreeNode parentNode, string rootName)
@@ -310,17 +310,17 @@ namespace CADDraw.MoBan
 				{
 					if (parentNode.Nodes[i].Name.Contains("NodeMuBan"))
 					{
-						this.LB3yo6EKKQ = "";
-						this.BuildNodePath(this.BwchDyp89h, parentNode.Nodes[i]);
-						DataTable dataTable = this.XmlToDataTable_mb(MuBan.Current.Lb_path1 + this.LB3yo6EKKQ + ".mdb");
+						this.selectedPath = "";
+						this.BuildNodePath(this.treeView1, parentNode.Nodes[i]);
+						DataTable dataTable = this.XmlToDataTable_mb(MuBan.Current.Lb_path1 + this.selectedPath + ".mdb");
 						if (dataTable.Rows.Count > 0)
 						{
-							this.otuyb1bQCc.Add(dataTable);
-							this.Uwhy1I2Gm7.Add(rootName);
-							string text = this.LB3yo6EKKQ.Replace(rootName + "\\", "");
+							this.tables.Add(dataTable);
+							this.nameList.Add(rootName);
+							string text = this.selectedPath.Replace(rootName + "\\", "");
 							text = text.Replace("\\" + Path.GetFileNameWithoutExtension(parentNode.Nodes[i].Text) + "\\", "\\");
-							this.JNxyOJVeR0.Add(text);
-							this.KINyvg6dBW.Add(text);
+							this.pathList.Add(text);
+							this.keyList.Add(text);
 						}
 					}
 					else
@@ -355,19 +355,19 @@ namespace CADDraw.MoBan
 		{
 			TreeNode clickNode = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
 			Point pt = ((TreeView)sender).PointToClient(new Point(e.X, e.Y));
-			TreeNode nodeAt = this.BwchDyp89h.GetNodeAt(pt);
+			TreeNode nodeAt = this.treeView1.GetNodeAt(pt);
 			TreeNode treeNode = (TreeNode)clickNode.Clone();
 			if (nodeAt != null && nodeAt.Parent == clickNode.Parent)
 			{
 				if (clickNode.Level == 0)
 				{
-					this.BwchDyp89h.Nodes.Insert(nodeAt.Index, treeNode);
+					this.treeView1.Nodes.Insert(nodeAt.Index, treeNode);
 				}
 				else
 				{
 					nodeAt.Parent.Nodes.Insert(nodeAt.Index, treeNode);
 				}
-				this.BwchDyp89h.SelectedNode = treeNode;
+				this.treeView1.SelectedNode = treeNode;
 				clickNode.Remove();
 				this.ToDatatable();
 			}
@@ -375,11 +375,11 @@ namespace CADDraw.MoBan
 
 		public void ToDatatable()
 		{
-			if (this.BwchDyp89h.Nodes.Count > 0)
+			if (this.treeView1.Nodes.Count > 0)
 			{
 				List<string> list = new List<string>();
-				this.NodeToTxt(this.BwchDyp89h.Nodes, list);
-				StreamWriter streamWriter = new StreamWriter(this.UwPyQrYg8j, false, Encoding.UTF8);
+				this.NodeToTxt(this.treeView1.Nodes, list);
+				StreamWriter streamWriter = new StreamWriter(this.dataFilePath, false, Encoding.UTF8);
 				using (List<string>.Enumerator enumerator = list.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
@@ -390,9 +390,9 @@ namespace CADDraw.MoBan
 				}
 				streamWriter.Close();
 			}
-			else if (File.Exists(this.UwPyQrYg8j))
+			else if (File.Exists(this.dataFilePath))
 			{
-				File.Delete(this.UwPyQrYg8j);
+				File.Delete(this.dataFilePath);
 			}
 		}
 
@@ -526,16 +526,16 @@ namespace CADDraw.MoBan
 		{
 			try
 			{
-				DataTable dt = this.abtylixhBQ();
+				DataTable dt = this.GetAcadPath();
 				if (dt.Rows.Count >= 2)
 				{
 					DataTable dataTable = new DataTable();
-					if (File.Exists(this.UwPyQrYg8j))
+					if (File.Exists(this.dataFilePath))
 					{
 						dataTable.Columns.Add("表", Type.GetType("System.String"));
 						dataTable.Columns.Add("工作表", Type.GetType("System.String"));
 						dataTable.Columns.Add("序号", Type.GetType("System.String"));
-						using (StreamReader streamReader = new StreamReader(this.UwPyQrYg8j, Encoding.UTF8))
+						using (StreamReader streamReader = new StreamReader(this.dataFilePath, Encoding.UTF8))
 						{
 							string text;
 							while ((text = streamReader.ReadLine()) != null)
@@ -600,7 +600,7 @@ namespace CADDraw.MoBan
 							dataTable2.Rows.RemoveAt(j);
 						}
 					}
-					this.c8hyhsvywu(dataTable2, this.BwchDyp89h.Nodes);
+					this.CaiLiaoBiaoForm_Load(dataTable2, this.treeView1.Nodes);
 				}
 			}
 			catch (Exception ex)

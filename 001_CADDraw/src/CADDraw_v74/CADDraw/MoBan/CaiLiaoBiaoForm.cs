@@ -95,11 +95,11 @@ namespace CADDraw.MoBan
         {
             try
             {
-                if (LDryn296Vw.Rows.Count > 0)
+                if (sharedTable.Rows.Count > 0)
                 {
-                    LDryn296Vw.DefaultView.Sort = "Row";
-                    DataTable dt = LDryn296Vw.DefaultView.ToTable();
-                    if (LDryn296Vw.Rows.Count > 1)
+                    sharedTable.DefaultView.Sort = "Row";
+                    DataTable dt = sharedTable.DefaultView.ToTable();
+                    if (sharedTable.Rows.Count > 1)
                     {
                         int r = 0;
                         int c = 0;
@@ -119,7 +119,7 @@ namespace CADDraw.MoBan
                             }
                         }
                     }
-                    else if (LDryn296Vw.Rows.Count == 1)
+                    else if (sharedTable.Rows.Count == 1)
                     {
                         if (lwy > 0)
                         {
@@ -230,7 +230,7 @@ namespace CADDraw.MoBan
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void dgvPaste(DataGridView dgv)
         {
-            owKyZQiPAp = false;
+            isLoaded = false;
             try
             {
                 List<int> rows = new List<int>();
@@ -242,7 +242,7 @@ namespace CADDraw.MoBan
                 int a = rows[0];
                 do
                 {
-                    for (int i = 0; i < MHuyKVP77y.Count; i++)
+                    for (int i = 0; i < sharedList.Count; i++)
                     {
                         if (a > rows[rows.Count - 1])
                         {
@@ -252,7 +252,7 @@ namespace CADDraw.MoBan
                         {
                             dgv.Rows.Add();
                         }
-                        ArrayList arrayList = (ArrayList)MHuyKVP77y[i];
+                        ArrayList arrayList = (ArrayList)sharedList[i];
                         for (int j = 0; j < arrayList.Count; j++)
                         {
                             dgv[j, a].Value = arrayList[j];
@@ -260,13 +260,13 @@ namespace CADDraw.MoBan
                         a++;
                     }
                 }
-                while (MHuyKVP77y.Count > 0 && a <= rows[rows.Count - 1]);
+                while (sharedList.Count > 0 && a <= rows[rows.Count - 1]);
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);       
             }
-            owKyZQiPAp = true;
+            isLoaded = true;
         }
 
         /// <summary>
@@ -376,16 +376,16 @@ namespace CADDraw.MoBan
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void dgvInsertCopy(DataGridView dgv, int lb_hg)
         {
-            owKyZQiPAp = false;
+            isLoaded = false;
             int index = dgv.CurrentRow.Index;
-            dgv.Rows.Insert(index, MHuyKVP77y.Count);
+            dgv.Rows.Insert(index, sharedList.Count);
             try
             {
-                if (((ArrayList)MHuyKVP77y[0]).Count == dgv.ColumnCount)
+                if (((ArrayList)sharedList[0]).Count == dgv.ColumnCount)
                 {
-                    for (int i = 0; i < MHuyKVP77y.Count; i++)
+                    for (int i = 0; i < sharedList.Count; i++)
                     {
-                        ArrayList arrayList = (ArrayList)MHuyKVP77y[i];
+                        ArrayList arrayList = (ArrayList)sharedList[i];
                         for (int j = 0; j < dgv.ColumnCount; j++)
                         {
                             dgv[j, i + index].Value = arrayList[j];
@@ -401,7 +401,7 @@ namespace CADDraw.MoBan
             {
                 MessageBox.Show(ex.Message);
             }
-            owKyZQiPAp = true;
+            isLoaded = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -490,7 +490,7 @@ namespace CADDraw.MoBan
                     {
                         dgv.Rows.Clear();
                     }                    
-                    owKyZQiPAp = false;
+                    isLoaded = false;
                     convertToDataGrid(tb.Biao);
                     dgv.FirstDisplayedScrollingRowIndex = Math.Min(tb.Shouhang, dgv.RowCount - 1);
                     if (System.IO.File.Exists(path + "ming1_BF.bj1"))
@@ -516,10 +516,10 @@ namespace CADDraw.MoBan
         public bool SaveTable(string bc_bf)
         {
             // 模板路径
-            string[] sr = KALypVBfrU.Text.Split('》');
+            string[] sr = libraryPathLabel.Text.Split('》');
 
             // 判断DataGridView中是否有数据
-            if (this.GFdhc2h2L6 == null || this.GFdhc2h2L6.ColumnCount == 0)
+            if (this.dataGridView1 == null || this.dataGridView1.ColumnCount == 0)
             {
                 return false;
             }
@@ -549,12 +549,12 @@ namespace CADDraw.MoBan
                 }
             
                 MB_Table tb = new MB_Table();
-                tb.Biao = Convert_Table(this.GFdhc2h2L6);
+                tb.Biao = Convert_Table(this.dataGridView1);
                 if (tb.Biao == "")
                     return false;
-                tb.Bianhao = this.fvChWwCAGl.Text;
-                tb.Xiangtong = this.f22hP0I38v.Text;
-                tb.Shouhang = this.GFdhc2h2L6.FirstDisplayedScrollingRowIndex;
+                tb.Bianhao = this.fileNameTextBox.Text;
+                tb.Xiangtong = this.scaleTextBox.Text;
+                tb.Shouhang = this.dataGridView1.FirstDisplayedScrollingRowIndex;
                 tb.Rq = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 tb.BH = MuBan.Current.p1;
 
@@ -591,7 +591,7 @@ namespace CADDraw.MoBan
                 MessageBox.Show(ex.Message);
                 return false;
             }
-            MuBan.Current.Lb_path2 = KALypVBfrU.Text;
+            MuBan.Current.Lb_path2 = libraryPathLabel.Text;
             return true;
         }
 
@@ -640,19 +640,19 @@ namespace CADDraw.MoBan
             List<string[]> list = jsc.Deserialize<List<string[]>>(a);   //将jason字符串转换为List<string[]>            
             if(list.Count > 1)
             {
-                int c = Math.Min(list[0].Length, GFdhc2h2L6.ColumnCount);                // 还原 明细表的列
+                int c = Math.Min(list[0].Length, dataGridView1.ColumnCount);                // 还原 明细表的列
                 for (int r = 1; r < list.Count; r++)
                 {
-                    GFdhc2h2L6.Rows.Add();
+                    dataGridView1.Rows.Add();
                     for (int i = 0; i < c; i++)
                     {
                         if ((list[r][i] + "") != "")
                         {
-                            GFdhc2h2L6[i, r - 1].Value = list[r][i];
+                            dataGridView1[i, r - 1].Value = list[r][i];
                         }
                     }
                 }
-                hangzhonglei(0,GFdhc2h2L6.RowCount -2);
+                ApplyRowProps(0,dataGridView1.RowCount -2);
             }            
         }
     }

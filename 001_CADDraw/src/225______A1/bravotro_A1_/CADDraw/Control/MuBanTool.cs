@@ -122,7 +122,7 @@ namespace CADDraw.Control
                 for (int index = 0; index < 5; ++index)
                 {
                     for (int index2 = 0; index2 < list[index].Count; ++index2)
-                        numArray[index] += list[index][index2].mUMitos6EI.Area * list[index][index2].GJGao;
+                        numArray[index] += list[index][index2].Pline.Area * list[index][index2].GJGao;
                 }
 
                 var temppoint = "请输入重量值插入点";
@@ -205,7 +205,7 @@ namespace CADDraw.Control
                                         isCadrat = Math.Abs(segments[1].Length - segments[3].Length) < 10.0;
                                 }
 
-                                muBanPolyline.v4Zi8PQR4i = isCadrat;
+                                muBanPolyline.isTK = isCadrat;
                             }
                         }
                     }
@@ -235,48 +235,48 @@ namespace CADDraw.Control
                 {
                     if (muBanPolylineListArr[index3].Count != 0)
                     {
-                        muBanPolylineListArr[index3] = muBanPolylineListArr[index3].OrderBy<MuBanPolyline, int>(item => item.type).OrderBy<MuBanPolyline, string>(item => item.mx_type).OrderBy<MuBanPolyline, double>(item => item.SL).OrderBy<MuBanPolyline, int>(item => item.FSCMShape1).OrderBy<MuBanPolyline, bool>(item => item.v4Zi8PQR4i).OrderByDescending<MuBanPolyline, double>(item => item.mUMitos6EI.Area).ToList<MuBanPolyline>();
+                        muBanPolylineListArr[index3] = muBanPolylineListArr[index3].OrderBy<MuBanPolyline, int>(item => item.ShapeType).OrderBy<MuBanPolyline, string>(item => item.BH1).OrderBy<MuBanPolyline, double>(item => item.SL).OrderBy<MuBanPolyline, int>(item => item.ShapeType1).OrderBy<MuBanPolyline, bool>(item => item.isTK).OrderByDescending<MuBanPolyline, double>(item => item.Pline.Area).ToList<MuBanPolyline>();
 
                         int store_limit = 20000;  // 面积低于该值时重量清零
                         for (int index4 = muBanPolylineListArr[index3].Count - 1; index4 > 0; --index4)
                         {
-                            if (muBanPolylineListArr[index3][index4].mUMitos6EI.Area < (double)store_limit)
+                            if (muBanPolylineListArr[index3][index4].Pline.Area < (double)store_limit)
                             {
-                                muBanPolylineListArr[index3][index4].WCNiiuthIg = 0;
+                                muBanPolylineListArr[index3][index4].cloneSL = 0;
                             }
                             else
                             {
-                                if (muBanPolylineListArr[index3][index4].Xbui0huGw9.Length == 0)
+                                if (muBanPolylineListArr[index3][index4].cloneBH1.Length == 0)
                                 {
-                                    muBanPolylineListArr[index3][index4].Xbui0huGw9 = muBanPolylineListArr[index3][index4].BH1 + " + " + muBanPolylineListArr[index3][index4].BH2.ToString();
+                                    muBanPolylineListArr[index3][index4].cloneBH1 = muBanPolylineListArr[index3][index4].BH1 + " + " + muBanPolylineListArr[index3][index4].BH2.ToString();
                                 }
 
-                                muBanPolylineListArr[index3][index4 - 1].Xbui0huGw9 = muBanPolylineListArr[index3][index4 - 1].BH1 + " B " + muBanPolylineListArr[index3][index4 - 1].BH2.ToString();
+                                muBanPolylineListArr[index3][index4 - 1].cloneBH1 = muBanPolylineListArr[index3][index4 - 1].BH1 + " B " + muBanPolylineListArr[index3][index4 - 1].BH2.ToString();
 
-                                if (muBanPolylineListArr[index3][index4].Wo3il7cLRn(muBanPolylineListArr[index3][index4 - 1]))
+                                if (muBanPolylineListArr[index3][index4].isEqual(muBanPolylineListArr[index3][index4 - 1]))
                                 {
-                                    muBanPolylineListArr[index3][index4 - 1].WCNiiuthIg += muBanPolylineListArr[index3][index4].WCNiiuthIg;
-                                    muBanPolylineListArr[index3][index4 - 1].Xbui0huGw9 += " + " + muBanPolylineListArr[index3][index4].Xbui0huGw9;
+                                    muBanPolylineListArr[index3][index4 - 1].cloneSL += muBanPolylineListArr[index3][index4].cloneSL;
+                                    muBanPolylineListArr[index3][index4 - 1].cloneBH1 += " + " + muBanPolylineListArr[index3][index4].cloneBH1;
 
-                                    muBanPolylineListArr[index3][index4].WCNiiuthIg = 0;
+                                    muBanPolylineListArr[index3][index4].cloneSL = 0;
                                 }
                             }
                         }
                         double num = 0.0;
                         for (int index5 = 0; index5 < muBanPolylineListArr[index3].Count; ++index5)
                         {
-                            if (muBanPolylineListArr[index3][index5].WCNiiuthIg > 0)
+                            if (muBanPolylineListArr[index3][index5].cloneSL > 0)
                             {
-                                MuBanPolyline copyPl = muBanPolylineListArr[index3][index5].R5gijqiJty();
-                                Extents3d extents3d = copyPl.mUMitos6EI.Bounds.Value;
+                                MuBanPolyline copyPl = muBanPolylineListArr[index3][index5].Clone();
+                                Extents3d extents3d = copyPl.Pline.Bounds.Value;
                                 Point3d minPoint = extents3d.MinPoint;
-                                extents3d = copyPl.mUMitos6EI.Bounds.Value;
+                                extents3d = copyPl.Pline.Bounds.Value;
                                 Point3d maxPoint = extents3d.MaxPoint;
                                 y -= Math.Max(maxPoint.Y - minPoint.Y + 200.0, 700.0);
-                                copyPl.mUMitos6EI.TransformBy(Matrix3d.Displacement(new Point3d(workingPoint.X, y, 0.0) - minPoint));
+                                copyPl.Pline.TransformBy(Matrix3d.Displacement(new Point3d(workingPoint.X, y, 0.0) - minPoint));
                                 copyPl.SaveXData();
-                                Tools.AddEntity(transaction, copyPl.mUMitos6EI, "轴网编号_图纸");
-                                num += copyPl.mUMitos6EI.Area * copyPl.SL;
+                                Tools.AddEntity(transaction, copyPl.Pline, "轴网编号_图纸");
+                                num += copyPl.Pline.Area * copyPl.SL;
                             }
                         }
                         y -= 1000.0;

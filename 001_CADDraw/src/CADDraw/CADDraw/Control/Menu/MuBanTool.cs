@@ -19,13 +19,13 @@ namespace CADDraw.Control
 			{
 				polyline.XDBG = (int)(float.Parse(Regex.Match(texts[1], D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82570)).Value) * 1000f);
 			}
-			double distance = CADDraw.Tool.Tools.dqIxhpX1Sn(polyline.mUMitos6EI.GetLineSegment2dAt(2).MidPoint, polyline.mUMitos6EI.GetPoint2dAt(0), polyline.mUMitos6EI.GetPoint2dAt(1), 10.0).Item2;
+			double distance = CADDraw.Tool.Tools.GetPerpendicularFoot(polyline.Pline.GetLineSegment2dAt(2).MidPoint, polyline.Pline.GetPoint2dAt(0), polyline.Pline.GetPoint2dAt(1), 10.0).Item2;
 			if (Math.Abs((double)width - distance) > 1.0)
 			{
-				polyline.mUMitos6EI.ColorIndex = 1;
+				polyline.Pline.ColorIndex = 1;
 			}
-			Autodesk.AutoCAD.Geometry.LineSegment2d lineSegment2dAt = polyline.mUMitos6EI.GetLineSegment2dAt(0);
-			polyline.TextV = CADDraw.Tool.Tools.MQOxYxdx9H(lineSegment2dAt.Direction);
+			Autodesk.AutoCAD.Geometry.LineSegment2d lineSegment2dAt = polyline.Pline.GetLineSegment2dAt(0);
+			polyline.TextV = CADDraw.Tool.Tools.ToVector3d(lineSegment2dAt.Direction);
 			polyline.TextPt = -polyline.TextV * (lineSegment2dAt.Length / 2.0 - (double)((lineSegment2dAt.Length >= 3000.0) ? 500 : 200));
 			polyline.SaveXData();
 		}
@@ -36,13 +36,13 @@ namespace CADDraw.Control
 			{
 				if (liangs.Count == 0)
 				{
-					direction = (CADDraw.Tool.Tools.pruxxpP8ut(line.EndPoint) - CADDraw.Tool.Tools.pruxxpP8ut(line.StartPoint)).GetNormal();
-					isX = CADDraw.Tool.Tools.IsX(CADDraw.Tool.Tools.pruxxpP8ut(line.EndPoint), CADDraw.Tool.Tools.pruxxpP8ut(line.StartPoint), 0);
+					direction = (CADDraw.Tool.Tools.ToPoint2d(line.EndPoint) - CADDraw.Tool.Tools.ToPoint2d(line.StartPoint)).GetNormal();
+					isX = CADDraw.Tool.Tools.IsX(CADDraw.Tool.Tools.ToPoint2d(line.EndPoint), CADDraw.Tool.Tools.ToPoint2d(line.StartPoint), 0);
 					liangs.Add(new CADDraw.MoBan.MBLine(line, isX));
 				}
 				else
 				{
-					double angleTo = direction.GetAngleTo((CADDraw.Tool.Tools.pruxxpP8ut(line.EndPoint) - CADDraw.Tool.Tools.pruxxpP8ut(line.StartPoint)).GetNormal());
+					double angleTo = direction.GetAngleTo((CADDraw.Tool.Tools.ToPoint2d(line.EndPoint) - CADDraw.Tool.Tools.ToPoint2d(line.StartPoint)).GetNormal());
 					if (angleTo < 0.05 || angleTo > 3.13)
 					{
 						liangs.Add(new CADDraw.MoBan.MBLine(line, isX));
@@ -60,7 +60,7 @@ namespace CADDraw.Control
 			};
 			for (int i = 0; i < biaozhus.Count; i++)
 			{
-				if (CADDraw.Tool.Tools.dqIxhpX1Sn(CADDraw.Tool.Tools.pruxxpP8ut(biaozhus[i].Position), start, end, 10.0).Item2 >= 2000.0)
+				if (CADDraw.Tool.Tools.GetPerpendicularFoot(CADDraw.Tool.Tools.ToPoint2d(biaozhus[i].Position), start, end, 10.0).Item2 >= 2000.0)
 				{
 					continue;
 				}
@@ -88,12 +88,12 @@ namespace CADDraw.Control
 		{
 			int bh = tykkvbIj2h(muBan.BH1, muBan.BH2);
 			List<Autodesk.AutoCAD.Geometry.LineSegment2d> segments = new List<Autodesk.AutoCAD.Geometry.LineSegment2d>();
-			for (int i = 0; i < muBan.mUMitos6EI.NumberOfVertices; i++)
+			for (int i = 0; i < muBan.Pline.NumberOfVertices; i++)
 			{
-				segments.Add(muBan.mUMitos6EI.GetLineSegment2dAt(i));
+				segments.Add(muBan.Pline.GetLineSegment2dAt(i));
 			}
 			bool isRect = Math.Abs(segments[0].Direction.GetAngleTo(segments[1].Direction) - Math.PI / 2.0) < 0.01 && Math.Abs(segments[0].Length - segments[2].Length) < 10.0;
-			List<Autodesk.AutoCAD.Geometry.Point2d> points = Xxpk6uwCZQ(muBan.mUMitos6EI);
+			List<Autodesk.AutoCAD.Geometry.Point2d> points = Xxpk6uwCZQ(muBan.Pline);
 			int start = 0;
 			if ((points[1] - points[0]).Length < (points[2] - points[1]).Length)
 			{
@@ -108,14 +108,14 @@ namespace CADDraw.Control
 				points[start + 1] -= direction * (double)mbhd;
 				points[vohkz0DADm(4, start - 1)] += direction * (double)mbhd;
 				points[vohkz0DADm(4, start + 2)] -= direction * (double)mbhd;
-				muBan.mUMitos6EI = new Autodesk.AutoCAD.DatabaseServices.Polyline();
+				muBan.Pline = new Autodesk.AutoCAD.DatabaseServices.Polyline();
 				for (int i = 0; i < 4; i++)
 				{
-					muBan.mUMitos6EI.AddVertexAt(i, points[i], 0.0, 0.0, 0.0);
+					muBan.Pline.AddVertexAt(i, points[i], 0.0, 0.0, 0.0);
 				}
 			}
 			CADDraw.MoBan.MuBanSolid3d muBanSolid3d = new CADDraw.MoBan.MuBanSolid3d();
-			if ((int)CADDraw.MoBan.MuBan.Current.L_SFBB == 0 && muBan.mUMitos6EI.NumberOfVertices == 4)
+			if ((int)CADDraw.MoBan.MuBan.Current.L_SFBB == 0 && muBan.Pline.NumberOfVertices == 4)
 			{
 				Autodesk.AutoCAD.Geometry.Point2d[] expanded = new Autodesk.AutoCAD.Geometry.Point2d[4];
 				int previous = vohkz0DADm(4, start - 1);
@@ -125,18 +125,18 @@ namespace CADDraw.Control
 				Autodesk.AutoCAD.Geometry.Vector2d direction2 = (points[start + 2] - points[start + 1]).GetNormal();
 				expanded[start + 1] = points[start + 1] - direction2 * (double)mbhd;
 				expanded[start + 2] = points[start + 2] + direction2 * (double)mbhd;
-				muBan.mUMitos6EI = new Autodesk.AutoCAD.DatabaseServices.Polyline();
+				muBan.Pline = new Autodesk.AutoCAD.DatabaseServices.Polyline();
 				for (int i = 0; i < 4; i++)
 				{
-					muBan.mUMitos6EI.AddVertexAt(i, expanded[i], 0.0, 0.0, 0.0);
+					muBan.Pline.AddVertexAt(i, expanded[i], 0.0, 0.0, 0.0);
 				}
 			}
-			Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d = muBanSolid3d.SKZ0a57glm(muBan.mUMitos6EI, muBan.XDBG - muBan.GJGao, CADDraw.MoBan.MuBan.Current.L_DBHD, muBan.ShapeType1, false);
+			Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d = muBanSolid3d.SKZ0a57glm(muBan.Pline, muBan.XDBG - muBan.GJGao, CADDraw.MoBan.MuBan.Current.L_DBHD, muBan.ShapeType1, false);
 			if (solid3d == null)
 			{
 				return;
 			}
-			Autodesk.AutoCAD.Geometry.LineSegment2d lineSegment2d = muBan.mUMitos6EI.GetLineSegment2dAt(start);
+			Autodesk.AutoCAD.Geometry.LineSegment2d lineSegment2d = muBan.Pline.GetLineSegment2dAt(start);
 			Autodesk.AutoCAD.Geometry.Vector2d vector = (points[start + 1] - points[start]).GetNormal();
 			int length = (int)(lineSegment2d.Length + 0.501);
 			muBanSolid3d.ctQ0yhWpfH(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, 0, bh, new Autodesk.AutoCAD.Geometry.Vector3d(vector.X, vector.Y, 1.0), length.ToString(), 1);
@@ -164,7 +164,7 @@ namespace CADDraw.Control
 				}
 				else
 				{
-					Autodesk.AutoCAD.Geometry.Vector2d offset = -CADDraw.Tool.Tools.tLhxVhyVE9((end - start).GetNormal());
+					Autodesk.AutoCAD.Geometry.Vector2d offset = -CADDraw.Tool.Tools.RotateLeft90((end - start).GetNormal());
 					if (ltype == 0 && shapeType == 4 && (int)CADDraw.MoBan.MuBan.Current.L_CLSRZL == 0)
 					{
 						start -= offset * 2.0;
@@ -218,7 +218,7 @@ namespace CADDraw.Control
 			{
 				return;
 			}
-			Autodesk.AutoCAD.Geometry.Vector2d vector = CADDraw.Tool.Tools.tLhxVhyVE9((end - start).GetNormal());
+			Autodesk.AutoCAD.Geometry.Vector2d vector = CADDraw.Tool.Tools.RotateLeft90((end - start).GetNormal());
 			if (side == 1)
 			{
 				vector = -vector;
@@ -226,13 +226,13 @@ namespace CADDraw.Control
 			if (side % 2 == 0)
 			{
 				int length = (int)(end - start).Length * CADDraw.MoBan.MuBan.Current.CG;
-				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bh1, bh2, -1, bh, CADDraw.Tool.Tools.MQOxYxdx9H(vector), length.ToString(), 1);
+				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bh1, bh2, -1, bh, CADDraw.Tool.Tools.ToVector3d(vector), length.ToString(), 1);
 				muBanSolid3d.hsy00e50tr.ColorIndex = ((shapeType != 4) ? 2 : 6);
 			}
 			else
 			{
 				muBanSolid3d.V2 = (end - start).GetNormal();
-				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bh1, bh2, side, bh, CADDraw.Tool.Tools.MQOxYxdx9H(vector), ((int)((end - start).Length + 0.501)).ToString(), 1);
+				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bh1, bh2, side, bh, CADDraw.Tool.Tools.ToVector3d(vector), ((int)((end - start).Length + 0.501)).ToString(), 1);
 			}
 			CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.hsy00e50tr, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82790));
 			if (side % 2 == 0)
@@ -296,7 +296,7 @@ namespace CADDraw.Control
 		private void D4aHWj1reD(Autodesk.AutoCAD.DatabaseServices.Transaction tr, CADDraw.MoBan.MuBanPolyline muBan)
 		{
 			int bh = tykkvbIj2h(muBan.BH1, muBan.BH2);
-			List<Autodesk.AutoCAD.Geometry.Point3d> list = l0gHPLYPBI(muBan.mUMitos6EI);
+			List<Autodesk.AutoCAD.Geometry.Point3d> list = l0gHPLYPBI(muBan.Pline);
 			if (list.Count != 4)
 			{
 				return;
@@ -321,7 +321,7 @@ namespace CADDraw.Control
 				{
 					return;
 				}
-				Autodesk.AutoCAD.Geometry.Vector2d vector = CADDraw.Tool.Tools.tLhxVhyVE9((p2 - p1).GetNormal());
+				Autodesk.AutoCAD.Geometry.Vector2d vector = CADDraw.Tool.Tools.RotateLeft90((p2 - p1).GetNormal());
 				if (side == 1)
 				{
 					vector = -vector;
@@ -329,13 +329,13 @@ namespace CADDraw.Control
 				if (side % 2 == 0)
 				{
 					int length = (int)(p2 - p1).Length * CADDraw.MoBan.MuBan.Current.CG;
-					muBanSolid3d.ctQ0yhWpfH(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, -1, bh, CADDraw.Tool.Tools.MQOxYxdx9H(vector), length.ToString(), 1);
+					muBanSolid3d.ctQ0yhWpfH(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, -1, bh, CADDraw.Tool.Tools.ToVector3d(vector), length.ToString(), 1);
 					muBanSolid3d.hsy00e50tr.ColorIndex = 2;
 				}
 				else
 				{
 					muBanSolid3d.V2 = (p2 - p1).GetNormal();
-					muBanSolid3d.ctQ0yhWpfH(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, side, bh, CADDraw.Tool.Tools.MQOxYxdx9H(vector), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82812), 6);
+					muBanSolid3d.ctQ0yhWpfH(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, side, bh, CADDraw.Tool.Tools.ToVector3d(vector), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82812), 6);
 				}
 				CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.hsy00e50tr, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82820));
 			}
@@ -356,7 +356,7 @@ namespace CADDraw.Control
 				list2.Reverse();
 			}
 			Autodesk.AutoCAD.DatabaseServices.Extents3d extents = polyline.Bounds.Value;
-			Autodesk.AutoCAD.Geometry.Point2d minPoint = CADDraw.Tool.Tools.pruxxpP8ut(extents.MinPoint);
+			Autodesk.AutoCAD.Geometry.Point2d minPoint = CADDraw.Tool.Tools.ToPoint2d(extents.MinPoint);
 			int nearest = 0;
 			double length = (minPoint - new Autodesk.AutoCAD.Geometry.Point2d(list2[0].X, list2[0].Y)).Length;
 			int count = list.Count;

@@ -17,7 +17,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.GraphicsInterface;
-using CADDraw.Tool.Support;
 
 namespace CADDraw.MoBan
 {
@@ -123,7 +122,7 @@ namespace CADDraw.MoBan
             checkBox1.Size = new System.Drawing.Size(15, 14);
             checkBox1.Hide();
             checkBox1.UseVisualStyleBackColor = false;
-            checkBox1.Click += checkBox1_Click;
+            checkBox1.Click += FilterCheckBox_Click;
 
             dataGridView1.Controls.Add(comboBox1);
             this.comboBox1.FormattingEnabled = true;
@@ -131,29 +130,29 @@ namespace CADDraw.MoBan
             this.comboBox1.Name = "comboBox1";
             this.comboBox1.Size = new System.Drawing.Size(27, 20);
             this.comboBox1.Hide();
-            this.comboBox1.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+            this.comboBox1.SelectedIndexChanged += new System.EventHandler(this.FilterComboBox_SelectedIndexChanged);
 
-            InitializeCustomControls();
+            InitGridStyle();
 
             dataGridView1.ColumnWidthChanged += dataGridView_ColumnWidthChanged;
-            dataGridView1.CellPainting += dataGridView1_CellPainting;
-            dataGridView1.CellMouseDown += dataGridView1_CellMouseDown;
-            dataGridView1.CellDoubleClick += dataGridView1_CellDoubleClick;
-            dataGridView1.RowHeightChanged += dataGridView1_RowHeightChanged;
-            dataGridView1.MouseDown += dataGridView1_MouseDown;
-            dataGridView1.KeyDown += dataGridView1_KeyDown;
-            dataGridView1.CellEndEdit += dataGridView1_CellEndEdit;
+            dataGridView1.CellPainting += Grid_CellPainting;
+            dataGridView1.CellMouseDown += DataGridView_CellMouseDown;
+            dataGridView1.CellDoubleClick += GridView1_CellContentDoubleClick;
+            dataGridView1.RowHeightChanged += Grid_RowChanged;
+            dataGridView1.MouseDown += MyDataGridView_MouseDown;
+            dataGridView1.KeyDown += GridView1_KeyDown;
+            dataGridView1.CellEndEdit += GridView1_CellValueChanged;
             fileNameTextBox.Leave += fileNameTextBox_Leave;
-            dataGridView1.Scroll += dataGridView1_Scroll;
+            dataGridView1.Scroll += Grid_Scroll;
             dataGridView1.Controls.Add(this.editTextBox);
             editTextBox.Visible = false;
             editTextBox.BorderStyle = BorderStyle.None;
             editTextBox.BackColor = System.Drawing.Color.CornflowerBlue;
-            editTextBox.PreviewKeyDown += editTextBox_PreviewKeyDown;
-            editTextBox.Validating += editTextBox_Validating;
+            editTextBox.PreviewKeyDown += EditBox_PreviewKeyDown;
+            editTextBox.Validating += EditBox_Validating;
 
-            symbolMenu.ItemClicked += symbolMenu_ItemClicked;
-            dataGridView1.ColumnHeaderMouseClick += dataGridView1_ColumnHeaderMouseClick;
+            symbolMenu.ItemClicked += ContextMenu_ItemClicked;
+            dataGridView1.ColumnHeaderMouseClick += Grid_ColumnHeaderMouseClick;
             treeView1.AllowDrop = true;
             treeView1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             treeView1.DrawMode = TreeViewDrawMode.OwnerDrawAll;
@@ -161,25 +160,25 @@ namespace CADDraw.MoBan
             treeView1.HideSelection = false;
             treeView1.ItemHeight = 22;
             treeView1.LabelEdit = true;
-            treeView1.AfterCheck += treeView1_AfterCheck;
-            treeView1.AfterCollapse += treeView1_AfterCollapse;
+            treeView1.AfterCheck += BaogaonBiao_FromTreeviewAfterCheck;
+            treeView1.AfterCollapse += TreeView_ResetNodeImage;
             treeView1.DrawNode += treeView1_DrawNode;
-            treeView1.ItemDrag += treeView1_ItemDrag;
-            treeView1.DragDrop += treeView1_DragDrop;
-            treeView1.DragEnter += treeView1_DragEnter;
-            treeView1.MouseDown += treeView1_MouseDown;
-            treeView1.NodeMouseClick += treeView1_NodeMouseClick;
-            treeView1.AfterLabelEdit += treeView1_AfterLabelEdit;
+            treeView1.ItemDrag += TreeView_ItemDrag;
+            treeView1.DragDrop += TreeView_DragDrop;
+            treeView1.DragEnter += TreeView_DragEnter;
+            treeView1.MouseDown += TreeView_MouseDown;
+            treeView1.NodeMouseClick += TreeView_NodeMouseClick;
+            treeView1.AfterLabelEdit += TreeView_AfterLabelEdit;
             MenuStrip2.ItemClicked += MenuStrip2_ItemClicked;
             treeView1.ImageList = new ImageList();
-            treeView1.ImageList.Images.Add("mulu", Properties.Resources.hta7mV1tsn());
-            treeView1.ImageList.Images.Add("h0", Properties.Resources.UdZ7n3Dn8P());
-            treeView1.ImageList.Images.Add("h1", Properties.Resources.z2t7NCGbFl());
-            treeView1.ImageList.Images.Add("h2", Properties.Resources.II57sPHnWG());
-            treeView1.ImageList.Images.Add("h3", Properties.Resources.Qao7YSxhbt());
-            treeView1.ImageList.Images.Add("h4", Properties.Resources.mYU7uOBi11());
-            treeView1.ImageList.Images.Add("h5", Properties.Resources.RV67Mlp60G());
-            treeView1.ImageList.Images.Add("file", Properties.Resources.AbW7JBQqfq());
+            treeView1.ImageList.Images.Add("mulu", Properties.Resources.Image01);
+            treeView1.ImageList.Images.Add("h0", Properties.Resources.Image02);
+            treeView1.ImageList.Images.Add("h1", Properties.Resources.Image03);
+            treeView1.ImageList.Images.Add("h2", Properties.Resources.Image04);
+            treeView1.ImageList.Images.Add("h3", Properties.Resources.Image05);
+            treeView1.ImageList.Images.Add("h4", Properties.Resources.Image06);
+            treeView1.ImageList.Images.Add("h5", Properties.Resources.Image07);
+            treeView1.ImageList.Images.Add("file", Properties.Resources.Image08);
 
             if (File.Exists(MuBan.Current.Lb_path1 + MuBan.Current.Lb_path2.Replace(".json", ".xml")))
             {

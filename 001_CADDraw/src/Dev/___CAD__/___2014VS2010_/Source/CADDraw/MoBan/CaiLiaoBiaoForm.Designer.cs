@@ -145,13 +145,13 @@ namespace CADDraw.MoBan
 
         void BaogaonBiao_FromTreeviewAfterCheck(object sender, TreeViewEventArgs e)
         {   
-            if (!this.UWmyLUAgdw)
+            if (!this.firstLoad)
             {
                 return;
             }
-            this.UWmyLUAgdw = false;
+            this.firstLoad = false;
             SetChildNodeCheckedState(e.Node, e.Node.Checked);
-            this.UWmyLUAgdw = true;
+            this.firstLoad = true;
         }
 
         void SetChildNodeCheckedState(TreeNode parentNode, bool isChecked)
@@ -186,9 +186,9 @@ namespace CADDraw.MoBan
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (this.N3ay6fY4tG != null))
+            if (disposing && (this.components != null))
             {
-                this.N3ay6fY4tG.Dispose();
+                this.components.Dispose();
             }
             base.Dispose(disposing);
         }
