@@ -292,7 +292,7 @@ namespace CADDraw
                                         {
                                             henggjs[k % 2].CopyTo(qdSS.JbZj);
                                         }
-                                        Tools.AddEntity(acTrans, qdSS.GetLine(), EQiangMenu.Current.HZPBT==PBTXX.无?AutoDraw.LayerName_QiangSPJ: AutoDraw.LayerName_DiJin);
+                                        Tools.AddEntity(acTrans, qdSS.GetLine(false, -2), EQiangMenu.Current.HZPBT==PBTXX.无?AutoDraw.LayerName_QiangSPJ: AutoDraw.LayerName_DiJin);
                                     }
                                 }
                             }
@@ -344,7 +344,7 @@ namespace CADDraw
                                             }
                                             cjjg[mmmjj].startPoint = (cspoint.Add(vector2X * cjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
                                             cjjg[mmmjj].endPoint = cjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * chaJins[mmmjj].kVeXnTwg3g);
-                                            Tools.AddEntity(acTrans, cjjg[mmmjj].GetLine(), AutoDraw.LayerName_QiangLJ);
+                                            Tools.AddEntity(acTrans, cjjg[mmmjj].GetLine(false, -2), AutoDraw.LayerName_QiangLJ);
                                         }
                                     }
 
@@ -376,7 +376,7 @@ namespace CADDraw
                                             }
                                             jjjg[mmmjj].startPoint = (jjspoints[jj % 2].Add(vector2X * jjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
                                             jjjg[mmmjj].endPoint = jjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * jiejins[mmmjj].kVeXnTwg3g);
-                                            Tools.AddEntity(acTrans, jjjg[mmmjj].GetLine(), AutoDraw.LayerName_GaiJin);
+                                            Tools.AddEntity(acTrans, jjjg[mmmjj].GetLine(false, -2), AutoDraw.LayerName_GaiJin);
                                         }
                                     }
                                 }

@@ -150,7 +150,7 @@ namespace CADDraw.Control
                         sh.SetSteelLength();
                         SteelShape StShape = new SteelShape(sh.SteelLine.StartPoint, sh.SteelLine.EndPoint, false);
                         StShape.ApplyGaiJin(sh, false);
-                        Tools.AddEntity(trans, StShape.GetLine(false), AutoDraw.LayerName_GaiJin);
+                        Tools.AddEntity(trans, StShape.GetLine(false, -2), AutoDraw.LayerName_GaiJin);
                     }
                 }
                 trans.Commit();

@@ -45,7 +45,7 @@ namespace CADDraw
                             {
                                 qitas.Add(new CADDraw.Shape.SteelShape(line, buffer.AsArray()));
                             }
-                            if (CADDraw.Attributes.EMenu.Current.ExportColor != Attributes.Mode.Disable)
+                            if (CADDraw.Attributes.EMenu.Current.ExportColor != Attributes.IsChangeColor.不改变)
                             {
                                 if (type != 3 && type != 1 && type != 14 && type != 4)
                                     continue;

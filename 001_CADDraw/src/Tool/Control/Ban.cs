@@ -173,7 +173,7 @@ namespace CADDraw.Control
                     Tools.DrawBBKpolyline(djObj.PLine, 40, null, "");
                 }
                 t.Commit();      //数据库结束提交
-                ShowCurrentBan();
+                Palettes.main_Ban.ShowCurrentBan();
             }
         }
 
@@ -300,6 +300,48 @@ namespace CADDraw.Control
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Tools.WorkingDocument;
                 doc.SendStringToExecute("PickGaiJin ", false, false, false);   //可以继续选择
             }
+        }
+
+        /// <summary>
+        /// 选择盖筋的区域线、钢筋线和钢筋内容：0 没有选中，1 有主筋，2 只画了加筋
+        /// </summary>
+        int SelectGaiJinObjects(Transaction t, List<Polyline> loopLines, List<LineSegment2d> mainRebarSegs, List<LineSegment2d> addiBarLine, List<EText> etests, List<LineSegment2d> BJJline, ref bool isBBK)
+        {
+            PromptSelectionOptions pso = new PromptSelectionOptions();
+            pso.MessageForAdding = "选择区域线、钢筋线和钢筋内容";
+            PromptSelectionResult res = Tools.WorkingEditor.GetSelection(pso, new SelectionFilter(new TypedValue[] {
+                new TypedValue((int)DxfCode.Operator, "<OR"), new TypedValue((int)DxfCode.Start, "TEXT"), new TypedValue((int)DxfCode.Start, "LINE"),
+                new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), new TypedValue((int)DxfCode.Operator, "OR>") }));
+            if (res.Status != PromptStatus.OK)
+            {
+                return 0;
+            }
+            foreach (SelectedObject so in res.Value)
+            {
+                Entity ent = (Entity)t.GetObject(so.ObjectId, OpenMode.ForRead);
+                if (ent is DBText text)
+                {
+                    etests.Add(new EText(text));
+                }
+                else if (ent is Polyline pl)
+                {
+                    loopLines.Add(pl);
+                    isBBK |= pl.Layer == AutoDraw.LayerName_BanBorder;
+                }
+                else if (ent is Line line)
+                {
+                    LineSegment2d seg = new LineSegment2d(line.StartPoint.ToPoint2d(), line.EndPoint.ToPoint2d());
+                    if (line.Layer == AutoDraw.LayerName_GaiJin)
+                        addiBarLine.Add(seg);
+                    else if (line.GetXDataForApplication(AutoDraw.AppName) != null)
+                        BJJline.Add(seg);
+                    else
+                        mainRebarSegs.Add(seg);
+                }
+            }
+            if (mainRebarSegs.Count > 0)
+                return 1;
+            return addiBarLine.Count > 0 ? 2 : 0;
         }
 
         int SetGaiJinInfo(Transaction t, GaiJin gj, List<LineSegment2d> mainBars, List<EText> bEtxets, List<LineSegment2d> BJJLines, bool isBBK)

@@ -306,7 +306,7 @@ namespace CADDraw.Control
 							list[0].RDbJT = "不等边角钢";
 							list[0].SPJType = "斜钢支撑（自交）" + EFaBan.Current.SPJWZ_ZD;
 						}
-						list[0].GetLine(Draw_steel: false);
+						list[0].GetLine(false, -2);
 						int num2 = 1;
 						int num3 = list.Count - 1;
 						for (int j = num2; j <= num3; j++)
