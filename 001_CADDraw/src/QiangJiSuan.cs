@@ -75,7 +75,7 @@ namespace CADDraw
                     List<Q_LiJin> yongHuLiJins = new List<Q_LiJin>();
                     for (int i = 0; i < liJins.Count; i++)
                     {
-                        if (q_sj.yDZIgR2FIa(liJins[i]))
+                        if (q_sj.IsInOpening(liJins[i]))
                         {
                             liJins[i].wyZXoTkZrq = 1;
                         }
@@ -127,7 +127,7 @@ namespace CADDraw
 
                     //生成墙身，筋
                     BlockTable bt = BlockTools.WorkingBlockTable(acTrans);//图块表
-                    BlockTableRecord bti = acTrans.GetObject(bt[q_sj.DXBInOk5jE.Name], OpenMode.ForRead) as BlockTableRecord;
+                    BlockTableRecord bti = acTrans.GetObject(bt[q_sj.BlockRef.Name], OpenMode.ForRead) as BlockTableRecord;
                     SteelShape[] shangXiaCengUp = new SteelShape[2];
                     foreach (ObjectId id in bti)
                     {
@@ -151,10 +151,10 @@ namespace CADDraw
 
 
                     //标注拉筋
-                    Polyline3d hengxiangDiJlpoly3d = GetCutLineXy(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.vSHIRGgri1.ToPoint2d()));//创建一个底层的图形
+                    Polyline3d hengxiangDiJlpoly3d = GetCutLineXy(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.Ept.ToPoint2d()));//创建一个底层的图形
                     if (hengxiangDiJlpoly3d == null)
                     {
-                        hengxiangDiJlpoly3d = JiKengSolid3D.GetDiXingPolyline3d(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.vSHIRGgri1.ToPoint2d()));
+                        hengxiangDiJlpoly3d = JiKengSolid3D.GetDiXingPolyline3d(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.Ept.ToPoint2d()));
                     }
 
                     Vector2d vector2X = new Vector2d(1, 0);
@@ -187,7 +187,7 @@ namespace CADDraw
                         {
                             zhuanwandianbiaoshi = 22;
                         }
-                        double hdHcD = q_sj.hWxINW4ANi.Length + duanBuhouchang * 2;
+                        double hdHcD = q_sj.LineVector.Length + duanBuhouchang * 2;
                         for (int mm = 0; mm < (zhuanwandianbiaoshi > 19 ? 2 : 1); mm++)
                         {
                             if (mm == 1)//标第二个转弯点时，右平行方向偏移
@@ -315,22 +315,22 @@ namespace CADDraw
                                     double nextSpace = distence.Length + liJin.aGrXCXNadX;//当前筋距离底边平行方向长度
                                     GangJinS[] liJinHeng = null;
                                     bool isLJHWQF = false;
-                                    if (liJin.f0WXm9bY6v.zj2 > 0)
+                                    if (liJin.Jbz.zj2 > 0)
                                     {
-                                        liJinHeng = ChaiFenGangJin(liJin.f0WXm9bY6v);
+                                        liJinHeng = ChaiFenGangJin(liJin.Jbz);
                                         isLJHWQF = true;
                                     }
 
                                     Point2d ljpt = qiadianpt.Add(vector2X * nextSpace);//标墙身筋插筋或锚固长度
 
                                     //插筋结束钢筋处理
-                                    List<Q_LiJin> chaJins = liJin.T1GXr2VOQD(liJin.XiaCha, false);//获取所有的盖筋
+                                    List<Q_LiJin> chaJins = liJin.ParseJieJin(liJin.XiaCha, false);//获取所有的盖筋
                                     if (chaJins.Count == 1)
                                     {
                                         chaJins.Add(chaJins[0]);
                                     }
 
-                                    SteelShape[] cjjg = new SteelShape[] { chaJins[0].qiFXdWBK7b(), chaJins.Count > 1 ? chaJins[1].qiFXdWBK7b() : chaJins[0].qiFXdWBK7b() };
+                                    SteelShape[] cjjg = new SteelShape[] { chaJins[0].ToSteelShape(), chaJins.Count > 1 ? chaJins[1].ToSteelShape() : chaJins[0].ToSteelShape() };
                                     if (zhuanwandianbiaoshi % 10 != 1)//插筋筋
                                     {
                                         if (liJin.XiaCha.Length < 3) continue;
@@ -343,7 +343,7 @@ namespace CADDraw
                                                 liJinHeng[jj % 2].CopyTo(cjjg[mmmjj].JbZj);
                                             }
                                             cjjg[mmmjj].startPoint = (cspoint.Add(vector2X * cjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
-                                            cjjg[mmmjj].endPoint = cjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * chaJins[mmmjj].kVeXnTwg3g);
+                                            cjjg[mmmjj].endPoint = cjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * chaJins[mmmjj].Jscd);
                                             Tools.AddEntity(acTrans, cjjg[mmmjj].GetLine(false, -2), AutoDraw.LayerName_QiangLJ);
                                         }
                                     }
@@ -351,18 +351,18 @@ namespace CADDraw
                                     //接筋结束钢筋处理
                                     if (zhuanwandianbiaoshi % 10 > 0 && liJin.ShangJie.Length >= 3)
                                     {
-                                        List<Q_LiJin> jiejins = liJin.T1GXr2VOQD(liJin.ShangJie, true);//获取所有的盖筋
+                                        List<Q_LiJin> jiejins = liJin.ParseJieJin(liJin.ShangJie, true);//获取所有的盖筋
                                         if (jiejins.Count == 1)
                                         {
                                             jiejins.Add(jiejins[0]);
                                         }
-                                        SteelShape[] jjjg = new SteelShape[] { jiejins[0].qiFXdWBK7b(), jiejins.Count > 1 ? jiejins[1].qiFXdWBK7b() : jiejins[0].qiFXdWBK7b() };
+                                        SteelShape[] jjjg = new SteelShape[] { jiejins[0].ToSteelShape(), jiejins.Count > 1 ? jiejins[1].ToSteelShape() : jiejins[0].ToSteelShape() };
 
                                         //获取插筋间距（标筋）
-                                        int[] mdxas = new int[2] { chaJins[0].kVeXnTwg3g - chaJins[0].XCCD, chaJins[0].kVeXnTwg3g - chaJins[0].XCCD };
+                                        int[] mdxas = new int[2] { chaJins[0].Jscd - chaJins[0].XCCD, chaJins[0].Jscd - chaJins[0].XCCD };
                                         if (chaJins.Count > 1)
                                         {
-                                            mdxas[1] = chaJins[1].kVeXnTwg3g - chaJins[1].XCCD;
+                                            mdxas[1] = chaJins[1].Jscd - chaJins[1].XCCD;
                                         }
                                         Point2d[] jjspoints = new Point2d[2];//接筋拉筋第一根起点
                                         jjspoints[0] = ljpt.Add(vector2Y * (mdxas[0] - Tools.CalcByJs(chaJins[0].Jtcd.Replace("L", jjjg[0].JbZj.zj))));//吧jt1的值代入jtcd计算
@@ -375,7 +375,7 @@ namespace CADDraw
                                                 liJinHeng[mmmjj].CopyTo(jjjg[mmmjj].JbZj);
                                             }
                                             jjjg[mmmjj].startPoint = (jjspoints[jj % 2].Add(vector2X * jjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
-                                            jjjg[mmmjj].endPoint = jjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * jiejins[mmmjj].kVeXnTwg3g);
+                                            jjjg[mmmjj].endPoint = jjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * jiejins[mmmjj].Jscd);
                                             Tools.AddEntity(acTrans, jjjg[mmmjj].GetLine(false, -2), AutoDraw.LayerName_GaiJin);
                                         }
                                     }

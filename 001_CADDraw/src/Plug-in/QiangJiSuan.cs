@@ -101,7 +101,7 @@ namespace CADDraw
                         if (info.QiangH <= 0)
                             continue;
                         string qiangBH = dic_Qiang_Key.Length <= 0 ? "" : info.QiangBH;
-                        new Q_SPJ(info, qiangBH, true).DrawSpj();//绘制石膏板
+                        new Q_SPJ(info, qiangBH, true).InsertBlock();//绘制石膏板
                         for (int w = 0; w < info.LiJinLines.Count; w++)
                         {
                             new Q_LiJin(Tools.ToPoint3d(info.LiJinLines[w].StartPoint), Tools.ToPoint3d(info.LiJinLines[w].EndPoint), qiangBH);
@@ -319,7 +319,7 @@ namespace CADDraw
                     qiangInfo.StartWanGou = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[1] + qiangInfo.D1 * -duanBHC, qiangInfo.S1.StartPoint);
                     qiangInfo.EndWanGou = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[point2s.Count - 2] + qiangInfo.D1 * duanBHC, qiangInfo.S1.EndPoint);
                 }
-                new Q_SPJ(qiangInfo, QiangBH,false).DrawSpj();//绘制石膏板 2021.03.01
+                new Q_SPJ(qiangInfo, QiangBH,false).InsertBlock();//绘制石膏板 2021.03.01
 
                 for (int i = 1; i < point2s.Count - 1; i += 2)
                 {

@@ -474,7 +474,7 @@ namespace CADDraw.Control
 				steel.SetArcSteel(arc.Length, (int)arc_min.Distance, (int)arc_max.Distance);
 				using (Transaction trans = Tools.WorkingTransaction())
 				{
-					Tools.AddEntity(trans, polyLineShape.GetPolyline(true, -2), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(57914));
+					Tools.AddEntity(trans, polyLineShape.UpdatePolyline(true, -2), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(57914));
 					Tools.AddEntity(trans, steel.GetLine(false, -2), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(57920));
 					trans.Commit();
 				}

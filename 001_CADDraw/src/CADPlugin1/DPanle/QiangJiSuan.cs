@@ -73,9 +73,9 @@ namespace CADDraw
                             Autodesk.AutoCAD.Geometry.Vector3d v1 = (line_LJ[i].Ept - line_LJ[i].Spt).GetNormal();
                             if (v.GetAngleTo(v1) < 0.1 || v.GetAngleTo(-v1) < 0.1)
                             {
-                                if (pts_SPJ[pi].MaximizedLineAndPolyline(line_LJ[i]))
+                                if (pts_SPJ[pi].IsInOpening(line_LJ[i]))
                                 {
-                                    pts_SPJ[pi].lijin_list.Add(line_LJ[i]);
+                                    pts_SPJ[pi].LiJinList.Add(line_LJ[i]);
                                     line_LJ.RemoveAt(i);
                                     i = i - 1;
                                 }
@@ -104,21 +104,21 @@ namespace CADDraw
                             {
                                 if (old_pt != null)
                                 {
-                                    old_pt.AddToTable(transaction, alldata, form, wall_thick);
-                                    if (old_pt.lijin_list.Count > 0)
+                                    old_pt.CollectLines(transaction, alldata, form, wall_thick);
+                                    if (old_pt.LiJinList.Count > 0)
                                     {
-                                        if (old_pt.lijin_list.Count == 1)
+                                        if (old_pt.LiJinList.Count == 1)
                                         {
-                                            old_pt.lijin_list[0].count = old_pt.region_count;
-                                            old_pt.lijin_list[0].AddToTable(alldata, form);
+                                            old_pt.LiJinList[0].count = old_pt.region_count;
+                                            old_pt.LiJinList[0].ExportJieJin(alldata, form);
                                         }
                                         else
                                         {
-                                            for (int i = 0; i < old_pt.lijin_list.Count; i++)
+                                            for (int i = 0; i < old_pt.LiJinList.Count; i++)
                                             {
-                                                old_pt.lijin_list[i].ZhiJing = (int)old_pt.lijin_list[i].GangJin.zj1;
+                                                old_pt.LiJinList[i].ZhiJing = (int)old_pt.LiJinList[i].Jbz.zj1;
                                             }
-                                            var paixu_line_LJ = old_pt.lijin_list.OrderByDescending(p => p.TuKuang).
+                                            var paixu_line_LJ = old_pt.LiJinList.OrderByDescending(p => p.TuKuang).
                                                     OrderByDescending(p => p.Material).
                                                     OrderByDescending(p => p.NS).
                                                     OrderBy(p => p.HouDu).ToList();
@@ -135,10 +135,10 @@ namespace CADDraw
                                                     }
                                                 }
                                                 list[i].count = old_pt.region_count;
-                                                list[i].AddToTable(alldata, form);
+                                                list[i].ExportJieJin(alldata, form);
                                             }
                                         }
-                                        old_pt.addLaGou(alldata, form, old_pt.lijin_list);
+                                        old_pt.addLaGou(alldata, form, old_pt.LiJinList);
                                     }
                                 }
                                 old_pt = paixu_pts_SPJ[ipoint];
@@ -160,7 +160,7 @@ namespace CADDraw
                         bool first = alldata.Count == 0;
                         for (int i = 0; i < paixu_line_LJ.Count; i = i + 1)
                         {
-                            paixu_line_LJ[i].AddToTable(alldata, form);
+                            paixu_line_LJ[i].ExportJieJin(alldata, form);
                         }
                         if (first && alldata.Count > 1)
                         {
@@ -193,7 +193,7 @@ namespace CADDraw
 
         private bool IsSameLiJin(CADDraw.Shape.Q_LiJin a, CADDraw.Shape.Q_LiJin b, bool d)
         {
-            if (a.BH != b.BH || !a.GangJin.Equal(b.GangJin) || a.JianJu != b.JianJu)
+            if (a.BH != b.BH || !a.Jbz.Equal(b.Jbz) || a.JianJu != b.JianJu)
             {
                 return false;
             }

@@ -302,7 +302,7 @@ namespace CADDraw
 		private void CalcShangJie_Click(object a, EventArgs b)
 		{
 			GangJinS gangJinS = new GangJinS(EQiangMenu.Current.LJ_LiJin);
-			List<Q_LiJin> list = new Q_LiJin().CommonJiaoJin(EQiangMenu.Current.LJ_XiaCha, false);
+			List<Q_LiJin> list = new Q_LiJin().ParseJieJin(EQiangMenu.Current.LJ_XiaCha, false);
 			int num = Tools.ceiling(EQiangMenu.Current.SPJ_CengGao + (float)Tools.CalcByJs(EQiangMenu.Current.LJ_JTCD.Replace("L", gangJinS.zj1.ToString())) + 2f, 10);
 			EQiangMenu current = EQiangMenu.Current;
 			string text;
@@ -365,16 +365,16 @@ namespace CADDraw
 			int spj_CengGao = EQiangMenu.Current.SPJ_CengGao;
 			string lj_JTCD = EQiangMenu.Current.LJ_JTCD;
 			int num = int.Parse(EQiangMenu.Current.LJ_XiaChaCD);
-			List<Q_LiJin> list = new Q_LiJin().CommonJiaoJin(EQiangMenu.Current.LJ_XiaCha, false);
+			List<Q_LiJin> list = new Q_LiJin().ParseJieJin(EQiangMenu.Current.LJ_XiaCha, false);
 			int[] array = new int[]
 			{
-				list[0].JsCD - num,
-				list[0].JsCD - num
+				list[0].Jscd - num,
+				list[0].Jscd - num
 			};
 			bool flag = list.Count > 1;
 			if (flag)
 			{
-				array[1] = list[1].JsCD - num;
+				array[1] = list[1].Jscd - num;
 			}
 			int num2 = Tools.ceiling(12f * gangJinS.zj1 + 2f, 10);
 			float num3 = (float)Tools.CalcByJs(lj_JTCD.Replace("L", gangJinS.zj1.ToString())) + 2f;
@@ -492,17 +492,17 @@ namespace CADDraw
 							if (flag3)
 							{
 								Q_SPJ q_SPJ = new Q_SPJ(blockReference, xdataForApplication.AsArray());
-								bool flag4 = q_SPJ.SpjBlock == null;
+								bool flag4 = q_SPJ.BlockRef == null;
 								if (flag4)
 								{
-									q_SPJ.SpjBlock = (transaction.GetObject(q_SPJ.SpjBlockId, OpenMode.ForWrite) as BlockReference);
+									q_SPJ.BlockRef = (transaction.GetObject(q_SPJ.BlockRefId, OpenMode.ForWrite) as BlockReference);
 								}
 								bool flag5 = num3 != q_SPJ.CengGao;
 								if (flag5)
 								{
 									q_SPJ.CengGao = num3;
 									BlockTable blockTable = BlockTools.WorkingBlockTable(transaction);
-									using (IEnumerator<Line> enumerator = (from ObjectId o in (transaction.GetObject(blockTable[q_SPJ.SpjBlock.Name], OpenMode.ForWrite) as BlockTableRecord)
+									using (IEnumerator<Line> enumerator = (from ObjectId o in (transaction.GetObject(blockTable[q_SPJ.BlockRef.Name], OpenMode.ForWrite) as BlockTableRecord)
 									let e = transaction.GetObject(o, OpenMode.ForWrite, false, false) as Entity
 									where e is Line
 									select e as Line).GetEnumerator())
@@ -516,7 +516,7 @@ namespace CADDraw
 											steelShape.GetLine(false, -1);
 										}
 									}
-									q_SPJ.updateSPJStrSy(transaction);
+									q_SPJ.UpdateXData(transaction);
 								}
 							}
 						}

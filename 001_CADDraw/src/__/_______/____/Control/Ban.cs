@@ -375,7 +375,7 @@ namespace CADDraw.Control
                 }
             }
 
-            Tools.AddEntity(trans, shape.B3pX6Iftsc(), first.sourceLine.Layer);
+            Tools.AddEntity(trans, shape.UpdatePolyline(false, -1), first.sourceLine.Layer);
         }
         #endregion
 
