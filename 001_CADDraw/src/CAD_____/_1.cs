@@ -282,7 +282,7 @@ namespace CADDraw.Shape
                                 }
                                 else
                                 {
-                                    t.AddText(entitySet, ts[1], 2);
+                                    t.AddToCollection(entitySet, ts[1], 2);
                                 }
                             }
                         }
@@ -314,7 +314,7 @@ namespace CADDraw.Shape
                             }
                             else
                             {
-                                t.AddText(entitySet, ts[1],2);
+                                t.AddToCollection(entitySet, ts[1],2);
                             }                            
                         }
                     }
@@ -487,7 +487,7 @@ namespace CADDraw.Shape
             {
                 EMenu.Current.yccds.Add(EMenu.Current.Yccd);
             }
-            if(EMenu.Current.yccds[0] < steel.StartLength + JTDijian)
+            if(EMenu.Current.yccds[0] < steel.leftExtraLength + JTDijian)
             {
                 return;
             }
@@ -495,17 +495,17 @@ namespace CADDraw.Shape
             {
                 steel.JieTous = new List<Jietou>();
             }
-            if (EMenu.Current.yccds[0] > SteelLength + steel.StartLength)
+            if (EMenu.Current.yccds[0] > SteelLength + steel.leftExtraLength)
             {
                 steel.JieTous.Clear();
                 return;
             }
             int dj1 = EMenu.Current.Yccd;
-            if(EMenu.Current.yccds.Count > 1 && EMenu.Current.yccds.Sum() + dj1 < SteelLength + steel.StartLength)
+            if(EMenu.Current.yccds.Count > 1 && EMenu.Current.yccds.Sum() + dj1 < SteelLength + steel.leftExtraLength)
             {
                 dj1 = EMenu.Current.yccds[EMenu.Current.yccds.Count - 1];
             }
-            while (EMenu.Current.yccds.Sum() - (EMenu.Current.yccds.Count - 1) * JTDijian < SteelLength + steel.StartLength)
+            while (EMenu.Current.yccds.Sum() - (EMenu.Current.yccds.Count - 1) * JTDijian < SteelLength + steel.leftExtraLength)
             {
                 EMenu.Current.yccds.Add(dj1);
             }
@@ -513,7 +513,7 @@ namespace CADDraw.Shape
             for(int i = 0; i < EMenu.Current.yccds.Count; i++)
             {
                 sum += EMenu.Current.yccds[i];
-                if (sum >= SteelLength + steel.StartLength - 50)
+                if (sum >= SteelLength + steel.leftExtraLength - 50)
                 {
                     break;
                 }

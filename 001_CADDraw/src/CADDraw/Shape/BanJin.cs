@@ -19,34 +19,34 @@ namespace CADDraw.Shape
     // 板筋类
     public class BanJin
     {
-        int fueinyhcrx;
+        internal int fueinyhcrx;
         // 板筋线
-        Line _MidLine;
+        internal Line _MidLine;
         // 线方向
-        LineSegment2d mindLine2d;
+        internal LineSegment2d mindLine2d;
         // 对齐线
-        LineSegment2d toLine;
+        internal LineSegment2d toLine;
         // 钢筋信息
-        GangJinS gangJinS;
+        internal GangJinS gangJinS;
         // 原始钢筋信息
-        string ybanJin;
+        internal string ybanJin;
         // 起步距H
-        int QiBuH;
+        internal int QiBuH;
         // 起步距V
-        int QiBuV;
+        internal int QiBuV;
         // 起步基数
-        int QiBuBouShu;
-        long memoryAdress;
+        internal int QiBuBouShu;
+        internal long memoryAdress;
         // 左右端
-        double lCaptain;
-        double rCaptain;
+        internal double lCaptain;
+        internal double rCaptain;
         // 扩展辅助线
-        List<Point2d> ExTendLine;
+        internal List<Point2d> ExTendLine;
         // 左右端
-        int LCapValue;
-        int RCapValue;
-        string _LeftLable;
-        string _RightLable;
+        internal int LCapValue;
+        internal int RCapValue;
+        internal string _LeftLable;
+        internal string _RightLable;
 
         public BanJin() : base() 
         {
@@ -124,7 +124,7 @@ namespace CADDraw.Shape
         /// </summary>
         /// <param name="ETexts"></param>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal void InitDimMiddleText(List<EText> ETexts, int layoutNum)
+        internal void InitDimMiddleText(List<EText> ETexts, int layoutNum = 0)
         {
             string BGLetterStr = "";
             double mindLineAngle;
@@ -217,7 +217,7 @@ namespace CADDraw.Shape
             // base钢筋信息
             gangJinS = new GangJinS(BGLetterStr);
             // 起始距H
-            QiBuH = Tools.QiBuJu(EBan.Current.QBJ_PB, gangJinS.ZJ);
+            QiBuH = Tools.QiBuJu(EBan.Current.QBJ_PB, gangJinS.jj1);
         }
 
         /// <summary>

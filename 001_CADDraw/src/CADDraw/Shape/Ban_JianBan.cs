@@ -104,7 +104,7 @@ namespace CADDraw.Shape
 
             for (int i = 0; i < _opolyline.NumberOfVertices; i++)
             {
-                _opolyline.SetPointAt(i, Tools.poitcopy(_opolyline.GetPoint3dAt(i).TransformBy(mt)));
+                _opolyline.SetPointAt(i, Tools.ToPoint2d(_opolyline.GetPoint3dAt(i).TransformBy(mt)));
             }
             SaveXData(dmtext, ShapeType);
         }

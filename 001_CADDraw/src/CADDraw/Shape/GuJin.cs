@@ -352,7 +352,7 @@ namespace CADDraw.Shape
                 }
                 else
                 {
-                    lText.iJyeLgSdXo(va, textStyles[0], 10);
+                    lText.AddToCollection(va, textStyles[0], 10);
                 }
             }
             if (PJ.Length > 0 && textStyles[1].TextSize > 10.0)
@@ -364,7 +364,7 @@ namespace CADDraw.Shape
                 }
                 else
                 {
-                    lText2.iJyeLgSdXo(va, textStyles[1], 10);
+                    lText2.AddToCollection(va, textStyles[1], 10);
                 }
             }
             if (Data.Length > 0 && textStyles[2].TextSize > 10.0)
@@ -376,7 +376,7 @@ namespace CADDraw.Shape
                 }
                 else
                 {
-                    lText3.iJyeLgSdXo(va, textStyles[2], 10);
+                    lText3.AddToCollection(va, textStyles[2], 10);
                 }
             }
             return true;
@@ -385,8 +385,8 @@ namespace CADDraw.Shape
         private void AddLine(DBObjectCollection objs, Point3d sp, Point3d ep)
         {
             Polyline polyline = new Polyline(2);
-            polyline.AddVertexAt(0, Tools.pruxxpP8ut(sp), 0.0, 0.0, 0.0);
-            polyline.AddVertexAt(0, Tools.pruxxpP8ut(ep), 0.0, 0.0, 0.0);
+            polyline.AddVertexAt(0, Tools.ToPoint2d(sp), 0.0, 0.0, 0.0);
+            polyline.AddVertexAt(0, Tools.ToPoint2d(ep), 0.0, 0.0, 0.0);
             objs.Add(polyline);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -495,7 +495,7 @@ namespace CADDraw.Shape
                 {
                     gangJinS.gs = CalcCount(gangJinS);
                 }
-                if (text == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(22898) && gangJinS.Nn7eh8uMs2()[0] == 'A')
+                if (text == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(22898) && gangJinS.GetLevelDiameterText()[0] == 'A')
                 {
                     text = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(22912);
                 }
@@ -504,7 +504,7 @@ namespace CADDraw.Shape
                     (i == 0) ? BH : "",
                     text,
                     text2,
-                    gangJinS.Nn7eh8uMs2(),
+                    gangJinS.GetLevelDiameterText(),
                     gangJinS.gs + text3,
                     D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(22926) + gangJinS.jj1 + ((gangJinS.jj2 > 2) ? (D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(22932) + gangJinS.jj2) : ""),
                     ""
@@ -576,7 +576,7 @@ namespace CADDraw.Shape
                 (i == 0) ? BH : "",
                 array2[0],
                 text2,
-                gangJin.Nn7eh8uMs2(),
+                gangJin.GetLevelDiameterText(),
                 text3,
                 text,
                 ""

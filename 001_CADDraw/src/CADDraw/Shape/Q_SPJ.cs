@@ -91,8 +91,8 @@ namespace CADDraw.Shape
         }
         private void LoadMenuDefaults(QiangInfo a)
         {
-            Spt = Tools.ttsxuLOHrs(a.GolI5EkuxI.StartPoint);
-            Ept = Tools.ttsxuLOHrs(a.GolI5EkuxI.EndPoint);
+            Spt = Tools.ToPoint3d(a.GolI5EkuxI.StartPoint);
+            Ept = Tools.ToPoint3d(a.GolI5EkuxI.EndPoint);
             LineVector = Ept - Spt;
             Number = EQiangMenu.Current.SPJ_Number.Replace("%", "").Replace("$", "");
             Pianyi = EQiangMenu.Current.QT_ShuiPingJinOffset;

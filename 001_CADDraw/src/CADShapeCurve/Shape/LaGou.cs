@@ -125,8 +125,8 @@ namespace CADDraw.Shape
             ry1 = strData[2];
             ry2 = (strData[0] == "B" || strData[0] == "H") ? "@" : "";
             ry2 += strData[0] == "M" ? strData[5] : strData[3];
-            Point2d min = Tools.p3to2(polyline.Bounds.Value.MinPoint); Point2d max = Tools.p3to2(polyline.Bounds.Value.MaxPoint);
-            Point2d o = Tools.p3to2(Tools.Centre(polyline.Bounds.Value));
+            Point2d min = Tools.ToPoint2d(polyline.Bounds.Value.MinPoint); Point2d max = Tools.ToPoint2d(polyline.Bounds.Value.MaxPoint);
+            Point2d o = Tools.ToPoint2d(Tools.Centre(polyline.Bounds.Value));
             Vector2d l = max - min;
             double L = l.Length;
 
@@ -313,7 +313,7 @@ namespace CADDraw.Shape
         {
             if (style == null) return;
             Point3d m = Tools.Centre(polyline.Bounds.Value);
-            grips.Add(new EGrip("文字偏移", "", m + TextV + Tools.aitowwlCs(v2j) * style[0].TextSize * 1.5));
+            grips.Add(new EGrip("文字偏移", "", m + TextV + Tools.ToVector3d(v2j) * style[0].TextSize * 1.5));
         }
         internal void MoveGripPoints(GripDataCollection grips, Vector3d v)
         {
@@ -329,7 +329,7 @@ namespace CADDraw.Shape
                     Point2d[] vertices = new Point2d[n];
                     for (int i = 0; i < n; i++) vertices[i] = polylineNew.GetPoint2dAt(i);
 
-                    if (Tools.PointInPolygon(Tools.p3to2(pt3), null, vertices) != 0)
+                    if (Tools.PointInPolygon(Tools.ToPoint2d(pt3), null, vertices) != 0)
                     {
                         TextV = pt3 - c;
                         SaveXData(-2);
@@ -360,9 +360,9 @@ namespace CADDraw.Shape
                         if (Tools.PointInPolygon(pt, null, vertices) > 0)
                         {
                             if (vs != null)
-                                vs.Geometry.Circle(Tools.v2to3(pt), 20, Vector3d.ZAxis);
+                                vs.Geometry.Circle(Tools.ToPoint3d(pt), 20, Vector3d.ZAxis);
                             else if (vsCollection != null)
-                                vsCollection.Add(new Circle(Tools.v2to3(pt), Vector3d.ZAxis, 20));
+                                vsCollection.Add(new Circle(Tools.ToPoint3d(pt), Vector3d.ZAxis, 20));
                             SL++;
                         }
                     }
@@ -395,13 +395,13 @@ namespace CADDraw.Shape
 
             }
             Point3d pt = Tools.Centre(polyline.Bounds.Value);
-            LText topText = new LText(pt + TextV + Tools.aitowwlCs(v2j) * style[0].TextSize, BH, Tools.aitowwlCs(Vector2), TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
-            if (vsCollection == null) topText.DrawText(vs, style[0], 10); else topText.SetDbText(vsCollection, style[0], 10);
-            LText midText = new LText(pt + TextV, ry1 + "根@" + ry2, Tools.aitowwlCs(Vector2), TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
-            if (vsCollection == null) midText.DrawText(vs, style[1], 10); else midText.SetDbText(vsCollection, style[1], 10);
-            Point3d pt2 = pt + TextV - Tools.aitowwlCs(v2j) * style[1].TextSize;
-            LText botText = new LText(pt2, SL.ToString() + gangjin.ToSymbol(PJ) + BJFS[0].ToString(), Tools.aitowwlCs(Vector2), TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
-            if (vsCollection == null) botText.DrawText(vs, style[1], 10); else botText.SetDbText(vsCollection, style[1], 10);
+            LText topText = new LText(pt + TextV + Tools.ToVector3d(v2j) * style[0].TextSize, BH, Tools.ToVector3d(Vector2), TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
+            if (vsCollection == null) topText.DrawText(vs, style[0], 10); else topText.AddToCollection(vsCollection, style[0], 10);
+            LText midText = new LText(pt + TextV, ry1 + "根@" + ry2, Tools.ToVector3d(Vector2), TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
+            if (vsCollection == null) midText.DrawText(vs, style[1], 10); else midText.AddToCollection(vsCollection, style[1], 10);
+            Point3d pt2 = pt + TextV - Tools.ToVector3d(v2j) * style[1].TextSize;
+            LText botText = new LText(pt2, SL.ToString() + gangjin.ToSymbol(PJ) + BJFS[0].ToString(), Tools.ToVector3d(Vector2), TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
+            if (vsCollection == null) botText.DrawText(vs, style[1], 10); else botText.AddToCollection(vsCollection, style[1], 10);
             return true;
         }
         #endregion
@@ -411,7 +411,7 @@ namespace CADDraw.Shape
             if (SL > 0)
             {
                 string a0 = string.Join(",", strData, 3, strData.Length - 3);
-                string[] LTstr = { BH, strData[1], a0, gangjin.Nn7eh8uMs2(), SL.ToString(), "@" + PJ.Split('@')[1] + BJFS[0].ToString(), "" };
+                string[] LTstr = { BH, strData[1], a0, gangjin.GetLevelDiameterText(), SL.ToString(), "@" + PJ.Split('@')[1] + BJFS[0].ToString(), "" };
                 Est.Add(LTstr);
             }
         }

@@ -120,26 +120,26 @@ namespace CADDraw.Shape
             LengthMatch = -1;
 
             CadLine = line;//原始Cad对象
-            Point2d L0 = line.StartPoint.Point3dToPoint2d();
-            Point2d L1 = line.EndPoint.Point3dToPoint2d();
-            StartPoint3d = Tools.Point2dTO3d(L0);//构造三维始端点
-            EndPoint3d = Tools.Point2dTO3d(L1);//构造三维末端点
+            Point2d L0 = line.StartPoint.ToPoint2d();
+            Point2d L1 = line.EndPoint.ToPoint2d();
+            StartPoint3d = Tools.ToPoint3d(L0);//构造三维始端点
+            EndPoint3d = Tools.ToPoint3d(L1);//构造三维末端点
 
             var xd = line.XData; //读取扩展数据
             if (xd != null && (short)xd.AsArray()[1].Value == 5)
             {
                 //如果是自定义数据并且是平法配置
                 ReadXData();//读扩展数据
-                XnCelqVF5W = new LineSegment2d(L0, L1);//线段
+                this.line = new LineSegment2d(L0, L1);//线段
             }
             else
             {
                 //如果自动识别
-                XnCelqVF5W = Tools.Point2dToLineS2d(L0, L1);//通过反复判定确定标注方向
-                if (Tools.IsX(XnCelqVF5W, 0)) { dNNe0C042n = 0; }
+                this.line = Tools.Point2dToLineS2d(L0, L1);//通过反复判定确定标注方向
+                if (Tools.IsX(this.line, 0)) { axleNumber = 0; }
             }
-            vtAejRL6HE = XnCelqVF5W.Direction;//赋值
-            vDAei5QGCj = XnCelqVF5W.MidPoint;//中点先赋值
+            moveVector1 = this.line.Direction;//赋值
+            midPoint = this.line.MidPoint;//中点先赋值
         }
 
         /// <summary>
@@ -161,11 +161,11 @@ namespace CADDraw.Shape
                 CadPolyline = polyline3;
                 //扩展数据
                 DrawType = (Int16)xData[2].Value;
-                dNNe0C042n = (Int16)xData[3].Value;
+                axleNumber = (Int16)xData[3].Value;
                 StartIndex = (Int32)xData[4].Value;
                 LengthMatch = (Int32)xData[5].Value;
-                c37e8G2sgj = (Int32)xData[6].Value;
-                JJCetm1x8P = (Int32)xData[7].Value;
+                LeftSign = (Int32)xData[6].Value;
+                MiddleSign = (Int32)xData[7].Value;
                 GangJin = new GangJinS((String)xData[8].Value);
                 LeftMark = (String)xData[9].Value; RightMark = (String)xData[10].Value;
 
@@ -178,15 +178,15 @@ namespace CADDraw.Shape
                 Direction3d = (EndPoint3d - StartPoint3d).GetNormal();/////求方向
                 ZValue = StartPoint3d.Z;//三维Z坐标
 
-                if (JJCetm1x8P != -1000 && JJCetm1x8P != -500)//阴影筏板已转换为二维线&&柱下筏板
+                if (MiddleSign != -1000 && MiddleSign != -500)//阴影筏板已转换为二维线&&柱下筏板
                 {
                     StartPoint3d = new Point3d(StartPoint3d.X, StartPoint3d.Y, 0);//需去除Z值
                     EndPoint3d = new Point3d(EndPoint3d.X, EndPoint3d.Y, 0);//需去除Z值
                 }
-                XnCelqVF5W = new LineSegment2d(StartPoint3d.Point3dToPoint2d(), EndPoint3d.Point3dToPoint2d());
+                line = new LineSegment2d(StartPoint3d.ToPoint2d(), EndPoint3d.ToPoint2d());
 
-                vtAejRL6HE = XnCelqVF5W.Direction;//赋值
-                vDAei5QGCj = XnCelqVF5W.MidPoint;//中点先赋值
+                moveVector1 = line.Direction;//赋值
+                midPoint = line.MidPoint;//中点先赋值
             }
             catch (Exception ex)
             {
@@ -209,12 +209,12 @@ namespace CADDraw.Shape
             LeftMark = ""; RightMark = ""; ConfigText = "";//初始马凳为空
             LengthMatch = -1;
 
-            XnCelqVF5W = L0;
-            vDAei5QGCj = XnCelqVF5W.MidPoint;
-            dNNe0C042n = type;//1:Y方向标注
+            line = L0;
+            midPoint = line.MidPoint;
+            axleNumber = type;//1:Y方向标注
 
-            StartPoint3d = Tools.Point2dTO3d(XnCelqVF5W.StartPoint);//构造三维始端点//CAD在轴为Y
-            EndPoint3d = Tools.Point2dTO3d(XnCelqVF5W.EndPoint);//构造三维末端点
+            StartPoint3d = Tools.ToPoint3d(line.StartPoint);//构造三维始端点//CAD在轴为Y
+            EndPoint3d = Tools.ToPoint3d(line.EndPoint);//构造三维末端点
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace CADDraw.Shape
             LeftMark = ""; RightMark = ""; ConfigText = "";//初始马凳为空
             LengthMatch = -1;
 
-            dNNe0C042n = !isX ? 1 : 0;//区域影线方向
+            axleNumber = !isX ? 1 : 0;//区域影线方向
 
             pj.CopyTo(GangJin);//钢筋通用属性
             if (GangJin.zj2 > 0) { GangJin.zj2 = 0; }//没有箍筋
@@ -253,14 +253,14 @@ namespace CADDraw.Shape
             {
                 var xd = CadLine.XData.AsArray();//cad自定义数据
                 DrawType = (Int16)xd[2].Value;
-                dNNe0C042n = (Int16)xd[3].Value;//北斗方向
+                axleNumber = (Int16)xd[3].Value;//北斗方向
                 if (DrawType == 3)//平法配置
                 {
                     GangJin = new GangJinS((String)xd[4].Value); OffsetX = (Int32)xd[5].Value;
                     OffsetY = (Int32)xd[6].Value; SlopeDistance = (Int32)xd[7].Value; LeftMark = (String)xd[8].Value;
                     RightMark = (String)xd[9].Value;
-                    c37e8G2sgj = (Int32)xd[10].Value;
-                    JJCetm1x8P = (Int32)xd[11].Value;//筏板方向线
+                    LeftSign = (Int32)xd[10].Value;
+                    MiddleSign = (Int32)xd[11].Value;//筏板方向线
                 }
             }
             catch (Exception ex)
@@ -278,12 +278,12 @@ namespace CADDraw.Shape
             LayerType = 5; DrawType = 3;
             List<TypedValue> arr = new List<TypedValue>();
             arr.Add(new TypedValue(1001, AutoDraw.AppName)); arr.Add(new TypedValue(1070, LayerType));
-            arr.Add(new TypedValue(1070, DrawType)); arr.Add(new TypedValue(1070, dNNe0C042n));
+            arr.Add(new TypedValue(1070, DrawType)); arr.Add(new TypedValue(1070, axleNumber));
             arr.Add(new TypedValue(1000, GangJin.ToString())); arr.Add(new TypedValue(1071, OffsetX));
             arr.Add(new TypedValue(1071, OffsetY)); arr.Add(new TypedValue(1071, SlopeDistance));
             arr.Add(new TypedValue(1000, LeftMark)); arr.Add(new TypedValue(1000, RightMark));
-            arr.Add(new TypedValue(1071, c37e8G2sgj));
-            arr.Add(new TypedValue(1071, JJCetm1x8P));//筏板方向线
+            arr.Add(new TypedValue(1071, LeftSign));
+            arr.Add(new TypedValue(1071, MiddleSign));//筏板方向线
             CadLine.XData = new ResultBuffer(arr.ToArray());
         }
 
@@ -294,10 +294,10 @@ namespace CADDraw.Shape
         /// <param name="target"></param>
         internal void CopyTo(GJLine target)
         {
-            target.dNNe0C042n = dNNe0C042n;
+            target.axleNumber = axleNumber;
             GangJin.CopyTo(target.GangJin);
             target.OffsetX = OffsetX; target.OffsetY = OffsetY; target.SlopeDistance = SlopeDistance;
-            target.LeftMark = LeftMark; target.RightMark = RightMark; target.c37e8G2sgj = c37e8G2sgj;
+            target.LeftMark = LeftMark; target.RightMark = RightMark; target.LeftSign = LeftSign;
         }
 
 
@@ -328,13 +328,13 @@ namespace CADDraw.Shape
             List<GJLine> sortedLines; Boolean flag = true;
             if (type == "JibengangjinH")
             {
-                sortedLines = L2ds.OrderBy(x => x.c37e8G2sgj).OrderBy(x => x.JJCetm1x8P).OrderBy(x => x.LengthMatch).ToList();
+                sortedLines = L2ds.OrderBy(x => x.LeftSign).OrderBy(x => x.MiddleSign).OrderBy(x => x.LengthMatch).ToList();
                 distance = (sortedLines[0].GangJin.jj1 * 2.5);
                 if (EFaBan.Current.SCCL_SC == SCCL.不合并) { flag = false; }
             }
             else if (type == "JibengangjinM")
             {
-                sortedLines = L2ds.OrderBy(x => L2ds[0].dNNe0C042n != 0 ? x.vDAei5QGCj.X : x.vDAei5QGCj.Y).ToList();
+                sortedLines = L2ds.OrderBy(x => L2ds[0].axleNumber != 0 ? x.midPoint.X : x.midPoint.Y).ToList();
                 flag = EMenu.Current.IsMerge == isDel.是;//筏板在此处设定
             }
             else { sortedLines = L2ds; }
@@ -366,14 +366,14 @@ namespace CADDraw.Shape
             for (int i = 0; i < arrL.Count; i++)
             {
                 List<GJLine> L2ds_sort = arrL[i].OrderBy(x => arrL[i][0].LengthMatch <= 1000 ?
-                                                              (arrL[i][0].dNNe0C042n != 0 ? x.vDAei5QGCj.X : x.vDAei5QGCj.Y) :
-                                                              x.c37e8G2sgj).ToList();
+                                                              (arrL[i][0].axleNumber != 0 ? x.midPoint.X : x.midPoint.Y) :
+                                                              x.LeftSign).ToList();
                 var max = L2ds_sort.Count;
 
                 SteelShape st;
-                if (L2ds_sort[0].JJCetm1x8P != -1000 && L2ds_sort[0].JJCetm1x8P != -500)//筏板柱下
+                if (L2ds_sort[0].MiddleSign != -1000 && L2ds_sort[0].MiddleSign != -500)//筏板柱下
                 {
-                    st = new SteelShape(L2ds_sort[0].XnCelqVF5W);
+                    st = new SteelShape(L2ds_sort[0].line);
                 }
                 else
                 {
@@ -384,20 +384,20 @@ namespace CADDraw.Shape
 
                 if (max > 1)
                 {
-                    if (Math.Abs(L2ds_sort[0].XnCelqVF5W.Length - L2ds_sort[max - 1].XnCelqVF5W.Length) > 100
+                    if (Math.Abs(L2ds_sort[0].line.Length - L2ds_sort[max - 1].line.Length) > 100
                         || L2ds_sort[0].LeftMark != L2ds_sort[max - 1].LeftMark
                         || L2ds_sort[0].RightMark != L2ds_sort[max - 1].RightMark)
                     {
                         Boolean tosx = false;
-                        if (Math.Abs(L2ds_sort[0].XnCelqVF5W.Length - L2ds_sort[max - 1].XnCelqVF5W.Length) > 100)
+                        if (Math.Abs(L2ds_sort[0].line.Length - L2ds_sort[max - 1].line.Length) > 100)
                         {
-                            if (L2ds_sort[max - 1].XnCelqVF5W.Length > L2ds_sort[0].XnCelqVF5W.Length)
+                            if (L2ds_sort[max - 1].line.Length > L2ds_sort[0].line.Length)
                             {
-                                st.CD = $"{L2ds_sort[0].XnCelqVF5W.Length.ceiling(10)}+{L2ds_sort[max - 1].XnCelqVF5W.Length.ceiling(10)}";
+                                st.CD = $"{L2ds_sort[0].line.Length.ceiling(10)}+{L2ds_sort[max - 1].line.Length.ceiling(10)}";
                             }
                             else
                             {
-                                st.CD = $"{L2ds_sort[max - 1].XnCelqVF5W.Length.ceiling(10)}%{L2ds_sort[0].XnCelqVF5W.Length.ceiling(10)}";
+                                st.CD = $"{L2ds_sort[max - 1].line.Length.ceiling(10)}%{L2ds_sort[0].line.Length.ceiling(10)}";
                                 tosx = true;
                             }
                         }
@@ -408,15 +408,15 @@ namespace CADDraw.Shape
                         }
                     }
 
-                    if (!(flag3 && st.CD.Length <= 2 && L2ds_sort[0].XnCelqVF5W.StartPoint != L2ds[0].XnCelqVF5W.StartPoint && L2ds_sort[max - 1].XnCelqVF5W.StartPoint != L2ds[0].XnCelqVF5W.StartPoint))
+                    if (!(flag3 && st.CD.Length <= 2 && L2ds_sort[0].line.StartPoint != L2ds[0].line.StartPoint && L2ds_sort[max - 1].line.StartPoint != L2ds[0].line.StartPoint))
                     {
-                        st.WQiwLtUbaZ = L2ds_sort[0].StartPoint3d.MidPoint(L2ds_sort[max - 1].StartPoint3d);
-                        st.n6rw6V2KnU = L2ds_sort[0].EndPoint3d.MidPoint(L2ds_sort[max - 1].EndPoint3d);
+                        st.startPoint = L2ds_sort[0].StartPoint3d.MidPoint(L2ds_sort[max - 1].StartPoint3d);
+                        st.endPoint = L2ds_sort[0].EndPoint3d.MidPoint(L2ds_sort[max - 1].EndPoint3d);
                     }
                     else
                     {
-                        st.WQiwLtUbaZ = L2ds[0].StartPoint3d;
-                        st.n6rw6V2KnU = L2ds[0].EndPoint3d;
+                        st.startPoint = L2ds[0].StartPoint3d;
+                        st.endPoint = L2ds[0].EndPoint3d;
                     }
                 }
 
@@ -428,13 +428,13 @@ namespace CADDraw.Shape
                     {
                         if (L2ds_sort[0].LayerType == 2)//非筏板图层
                         {
-                            bj.agrxUrsYXa = L2ds_sort[0].LeftMark;
-                            bj.d9VxGNKOXk = L2ds_sort[0].RightMark;
+                            bj._LeftLable = L2ds_sort[0].LeftMark;
+                            bj._RightLable = L2ds_sort[0].RightMark;
                         }
-                        else { bj.agrxUrsYXa = bj.d9VxGNKOXk = EBan.Current.ZZWG_GaiJ; }
-                        bj.ImYxsrSfOJ = 2;//绘制双筋
+                        else { bj._LeftLable = bj._RightLable = EBan.Current.ZZWG_GaiJ; }
+                        bj.RCapValue = 2;//绘制双筋
                     }
-                    st.LLTwd7iYLE(bj, true);//钢筋体Xdata写入(输入上下保护层）
+                    st.SetBanJinXData(bj, true);//钢筋体Xdata写入(输入上下保护层）
                     if (L2ds_sort[0].LeftMark.Length > 0) { st.Zwz = L2ds_sort[0].LeftMark; }
                     if (L2ds_sort[0].RightMark.Length > 0) { st.Ywz = L2ds_sort[0].RightMark; }
                 }
@@ -444,7 +444,7 @@ namespace CADDraw.Shape
                     if (IsArrayed(results, st)) { st.Position = st.Position + 1100; }//错开
 
                     var L = L2ds_sort[0];
-                    L.X77eA7FIx6 = st.SL;//赋值回去
+                    L.RightSign = st.SL;//赋值回去
                     L.ConfigText = st.CD;
                     if (L2ds_sort[0].LengthMatch > -1)
                     {
@@ -455,30 +455,30 @@ namespace CADDraw.Shape
                         }
                     }
 
-                    L.StartPoint3d = st.WQiwLtUbaZ;
-                    L.EndPoint3d = st.n6rw6V2KnU;
+                    L.StartPoint3d = st.startPoint;
+                    L.EndPoint3d = st.endPoint;
                     st.SetFaBanXData(L, i + 1);
                 }
 
                 if (max > 1)
                 {
-                    st.AXDw8EHNAM(L2ds_sort[0].vDAei5QGCj.Point2dTO3d(),
-                              L2ds_sort[max - 1].vDAei5QGCj.Point2dTO3d());
+                    st.SetDiagonal(L2ds_sort[0].midPoint.ToPoint3d(),
+                              L2ds_sort[max - 1].midPoint.ToPoint3d());
                 }
 
                 //出现相同几何位置的循环钢筋体
                 if (split && st.SL > 1 && st.CD.Length < 3 && st.Length > EMenu.Current.Yccd
                     && st.JbZj.zj2 == 0 && st.Zwz != st.Ywz)
                 {
-                    SteelShape st2 = st.uWkwUkoym5();
+                    SteelShape st2 = st.CloneSteel();
                     st2.SL = (Int32)(st.SL / 2F + 0.51);
                     st.SL = st.SL / 2;
                     st.JbZj.CopyTo(st2.JbZj);//通用属性
                     st2.nCwws0uPt1();
                     Vector3d vec;
-                    vec = (st2.n6rw6V2KnU - st2.WQiwLtUbaZ).GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis);
-                    st2.WQiwLtUbaZ = st2.WQiwLtUbaZ.Add(-vec * 800);
-                    st2.n6rw6V2KnU = st2.n6rw6V2KnU.Add(-vec * 800);//整体移动
+                    vec = (st2.endPoint - st2.startPoint).GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis);
+                    st2.startPoint = st2.startPoint.Add(-vec * 800);
+                    st2.endPoint = st2.endPoint.Add(-vec * 800);//整体移动
                     results.Add(st2);
                 }
                 results.Add(st); //放进去这是个钢筋体列表
@@ -492,10 +492,10 @@ namespace CADDraw.Shape
         /// <param name="shape"></param>
         private Boolean IsArrayed(List<SteelShape> result, SteelShape shape)
         {
-            Point3d pd3 = shape.WQiwLtUbaZ.MidPoint(shape.n6rw6V2KnU);//构造中点
+            Point3d pd3 = shape.startPoint.MidPoint(shape.endPoint);//构造中点
             for (int i = 0; i < result.Count; i++)
             {
-                Point3d pd32 = result[i].WQiwLtUbaZ.MidPoint(result[i].n6rw6V2KnU);
+                Point3d pd32 = result[i].startPoint.MidPoint(result[i].endPoint);
                 Vector3d vec = pd3 - pd32;
                 if (vec.Length < 300 && result[i].Position == 0)//负筋阵列距离小于300
                 {
@@ -550,15 +550,15 @@ namespace CADDraw.Shape
         {
             for (int i = 0; i < L2ds_sort.Count; i++)
             {
-                if (L2ds_sort[i].X77eA7FIx6 < 0)//还未加入
+                if (L2ds_sort[i].RightSign < 0)//还未加入
                 {
                     List<GJLine> newList = new List<GJLine>();
                     newList.Add(L2ds_sort[i]);
-                    L2ds_sort[i].X77eA7FIx6 = 0;
+                    L2ds_sort[i].RightSign = 0;
                     for (int j = i + 1; j < L2ds_sort.Count; j++)
                     {
                         //已生成的线和未生成的线相比
-                        if (L2ds_sort[j].X77eA7FIx6 < 0)
+                        if (L2ds_sort[j].RightSign < 0)
                         {
                             L2ds_sort[j].TryJoin(newList, L2ds_sort, j, distance, merge);
                         }
@@ -580,15 +580,15 @@ namespace CADDraw.Shape
             GJLine l_1 = newList[newList.Count - 1];
             GJLine l0 = L2ds_sort[index];
             var flag = false;//判断可以相连
-            if (Tools.IsAdjoin(l_1.XnCelqVF5W, l0.XnCelqVF5W, distance))
+            if (Tools.IsAdjoin(l_1.line, l0.line, distance))
             {
                 if ((l_1.LeftMark == l0.LeftMark && l_1.RightMark == l0.RightMark)//有一种特殊情况上下不一样时
                     || (l_1.LengthMatch > -1 && l_1.LengthMatch == l0.LengthMatch &&
                     IsMarkMatch(l_1.LeftMark, l0.LeftMark, merge) && IsMarkMatch(l_1.RightMark, l0.RightMark, merge)))
                 {
-                    var lenth1 = l_1.XnCelqVF5W.Length;
-                    var lenth0 = l0.XnCelqVF5W.Length;
-                    var lenth_1 = newList.Count <= 1 ? 0 : newList[newList.Count - 2].XnCelqVF5W.Length;//倒数第二
+                    var lenth1 = l_1.line.Length;
+                    var lenth0 = l0.line.Length;
+                    var lenth_1 = newList.Count <= 1 ? 0 : newList[newList.Count - 2].line.Length;//倒数第二
                     //判断是否连接之后的渲染
                     bool IsJoin = l_1.LengthMatch > 1000 ? (newList.Count == 1 || index == L2ds_sort.Count - 1 ? true : L2ds_sort[index + 1].LengthMatch != l0.LengthMatch) : false;
                     if (newList.Count < 2 && Math.Abs(lenth1 - lenth0) < 1
@@ -618,7 +618,7 @@ namespace CADDraw.Shape
                                 if (flag && index < L2ds_sort.Count - 1)
                                 {
                                     //如果是一横线跨4孔结束时，可能前后都会匹配到
-                                    if (Math.Abs(lenth) > 1 && Math.Abs(lenth0 - L2ds_sort[index + 1].XnCelqVF5W.Length) < 1)
+                                    if (Math.Abs(lenth) > 1 && Math.Abs(lenth0 - L2ds_sort[index + 1].line.Length) < 1)
                                     {
                                         flag = false;
                                     }
@@ -633,9 +633,9 @@ namespace CADDraw.Shape
                                 var lenth = lenth0 - lenth1;
                                 for (int j = index + 1; j < L2ds_sort.Count; j++)
                                 {
-                                    if (L2ds_sort[j].X77eA7FIx6 >= 0) { continue; }
-                                    if (!Tools.IsAdjoin(l0.XnCelqVF5W, L2ds_sort[j].XnCelqVF5W, distance)) { continue; }
-                                    if (Math.Abs(L2ds_sort[j].XnCelqVF5W.Length - lenth0 - lenth) < valueI
+                                    if (L2ds_sort[j].RightSign >= 0) { continue; }
+                                    if (!Tools.IsAdjoin(l0.line, L2ds_sort[j].line, distance)) { continue; }
+                                    if (Math.Abs(L2ds_sort[j].line.Length - lenth0 - lenth) < valueI
                                         && (l_1.LengthMatch == -1 || IsMarkSequence(l_1, l0, L2ds_sort[j], IsJoin, merge))) { flag = true; }
                                     break;
                                 }
@@ -647,7 +647,7 @@ namespace CADDraw.Shape
             if (flag)
             {
                 newList.Add(l0);//添加这个线
-                l0.X77eA7FIx6 = 0;//表示以添加
+                l0.RightSign = 0;//表示以添加
 
             }
         }

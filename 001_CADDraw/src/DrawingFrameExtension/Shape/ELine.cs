@@ -76,7 +76,7 @@ namespace CADDraw.Shape
                     }
                 }
             }
-            Segment = new LineSegment2d(Tools.pruxxpP8ut(line.StartPoint), Tools.pruxxpP8ut(line.EndPoint));
+            Segment = new LineSegment2d(Tools.ToPoint2d(line.StartPoint), Tools.ToPoint2d(line.EndPoint));
             Distance = Item2;
         }
     }

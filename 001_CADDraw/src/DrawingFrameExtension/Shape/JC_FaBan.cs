@@ -152,7 +152,7 @@ namespace CADDraw.Shape
             #region//获得布筋的钢筋信息
             GangJinS aso = !isX ? JBY : JBX;
             GJLine rso = new GJLine(this, aso, isX);
-            int aMin = rso.Wu1eR1ViRX - rso.Qt0esIIXlc >= 20 ? rso.Wu1eR1ViRX - rso.Qt0esIIXlc : 20;
+            int aMin = rso.OffsetX - rso.OffsetY >= 20 ? rso.OffsetX - rso.OffsetY : 20;
             #endregion
             int zjbg = 0;
             bool goOn = true;
@@ -160,7 +160,7 @@ namespace CADDraw.Shape
             Vector2d uVector = dir.RotateBy(Math.PI / 2);
             while (goOn)
             {
-                basePt = basePt.Add(uVector * (zjbg == 0 ? aMin : rso.YbgeN5Pdum.jj1));
+                basePt = basePt.Add(uVector * (zjbg == 0 ? aMin : rso.GangJin.jj1));
                 LineSegment2d scanLine = new LineSegment2d(basePt.Add(-dir * halfLength)
                     , basePt.Add(dir * halfLength));
                 List<Point2d> lpts = new List<Point2d>();
@@ -188,30 +188,30 @@ namespace CADDraw.Shape
                         Vector2d uVector3 = lpts[j] - lpts[j + 1];
                         if (uVector3.Length >= 200)
                         {
-                            rso.fWWeBpeym2 = Tools.Point2dsToLine(lpts[j], lpts[j + 1], isX);
+                            rso.CadLine = Tools.Point2dsToLine(lpts[j], lpts[j + 1], isX);
                             if (zjbg % 2 == 1)
                             {
-                                rso.fWWeBpeym2.ColorIndex = !isX ? 4 : 7;
+                                rso.CadLine.ColorIndex = !isX ? 4 : 7;
                             }
                             else
                             {
-                                rso.fWWeBpeym2.ColorIndex = !isX ? 6 : 1;
+                                rso.CadLine.ColorIndex = !isX ? 6 : 1;
                             }
                             if (aso.zj2 > 0)
                             {
                                 if (zjbg % 2 == 1)
                                 {
-                                    rso.YbgeN5Pdum.zj1 = aso.zj2;
+                                    rso.GangJin.zj1 = aso.zj2;
                                 }
                                 else
                                 {
-                                    rso.YbgeN5Pdum.zj1 = aso.zj1;
+                                    rso.GangJin.zj1 = aso.zj1;
                                 }
                             }
-                            rso.c37e8G2sgj = zjbg;
-                            rso.tLTeZrM92g();
-                            Tools.AddEntity(trans, rso.fWWeBpeym2, !isX ? AutoDraw.LayerName_FB_YW : AutoDraw.LayerName_FB_XW);
-                            rso.fWWeBpeym2.Dispose();
+                            rso.LeftSign = zjbg;
+                            rso.WriteXData();
+                            Tools.AddEntity(trans, rso.CadLine, !isX ? AutoDraw.LayerName_FB_YW : AutoDraw.LayerName_FB_XW);
+                            rso.CadLine.Dispose();
                             v = true;
                         }
                     }
@@ -222,7 +222,7 @@ namespace CADDraw.Shape
                 }
                 else if (gs == 0 && zjbg > 0)
                 {
-                    basePt = basePt.Add(-uVector * rso.YbgeN5Pdum.jj1 * (2f - EMenu.Current.Gssr));
+                    basePt = basePt.Add(-uVector * rso.GangJin.jj1 * (2f - EMenu.Current.Gssr));
                     gs++;
                 }
                 else
@@ -241,14 +241,14 @@ namespace CADDraw.Shape
             #region//根据坐标轴调整钢筋
             if (!isX)
             {
-                dir = Tools.tLhxVhyVE9(dir);
+                dir = Tools.RotateLeft90(dir);
             }
             #endregion
 
 
             //获取多段线基础信息
-            Point2d poimin = Tools.pruxxpP8ut(polyline.Bounds.Value.MinPoint);//图纸的最小点
-            Point2d poimax = Tools.pruxxpP8ut(polyline.Bounds.Value.MaxPoint);//图纸的最大点
+            Point2d poimin = Tools.ToPoint2d(polyline.Bounds.Value.MinPoint);//图纸的最小点
+            Point2d poimax = Tools.ToPoint2d(polyline.Bounds.Value.MaxPoint);//图纸的最大点
             double[] minMax = new double[]{poimax.Y - poimin.Y, poimax.X - poimin.X};//取得基础坐标
             Point2d poiCenter = new Point2d((poimax.X + poimin.X) * 0.5, (poimax.Y + poimin.Y) * 0.5);
 
@@ -273,8 +273,8 @@ namespace CADDraw.Shape
                 {
                     //得到成组的基础线
                     Line line = new Line(
-                        Tools.ttsxuLOHrs(baseLinePOINT.Add(-dir * minMax[1 - f]))
-                        , Tools.ttsxuLOHrs(baseLinePOINT.Add(dir * minMax[1 - f])));
+                        Tools.ToPoint3d(baseLinePOINT.Add(-dir * minMax[1 - f]))
+                        , Tools.ToPoint3d(baseLinePOINT.Add(dir * minMax[1 - f])));
                     baseLinePOINT = baseLinePOINT.Add(-vDROTATEd * asa.jj1);
 
                     //找到与图框内线的交点
@@ -300,32 +300,32 @@ namespace CADDraw.Shape
                                 lines.Sort((s, t) => { return s.X.CompareTo(t.X); });
                             }
 
-                            rsin.fWWeBpeym2 = Tools.Point2dsToLine(Tools.pruxxpP8ut(lines[0]), Tools.pruxxpP8ut(lines[1]), f == 0);
-                            rsin.fWWeBpeym2.Color = AcCm.Color.FromColor(Color.Red);
+                            rsin.CadLine = Tools.Point2dsToLine(Tools.ToPoint2d(lines[0]), Tools.ToPoint2d(lines[1]), f == 0);
+                            rsin.CadLine.Color = AcCm.Color.FromColor(Color.Red);
 
                             //一级钢筋
                             if (asa.zj2 > 0)
                             {
                                 if (j % 2 == 1)
                                 {
-                                    rsin.YbgeN5Pdum.zj1 = asa.zj2;
+                                    rsin.GangJin.zj1 = asa.zj2;
                                 }
                                 else
                                 {
-                                    rsin.YbgeN5Pdum.zj1 = asa.zj1;
+                                    rsin.GangJin.zj1 = asa.zj1;
                                 }
                             }
 
 
-                            rsin.c37e8G2sgj = j;
-                            rsin.tLTeZrM92g();
+                            rsin.LeftSign = j;
+                            rsin.WriteXData();
 
-                            Tools.AddEntity(trans, rsin.fWWeBpeym2, f != 0? AutoDraw.LayerName_FB_YW : AutoDraw.LayerName_FB_XW);
-                            rsin.fWWeBpeym2.Dispose();
+                            Tools.AddEntity(trans, rsin.CadLine, f != 0? AutoDraw.LayerName_FB_YW : AutoDraw.LayerName_FB_XW);
+                            rsin.CadLine.Dispose();
                         }
                     }
                 }
-                dir = Tools.tLhxVhyVE9(dir);
+                dir = Tools.RotateLeft90(dir);
             }
         }
         #endregion
@@ -372,7 +372,7 @@ namespace CADDraw.Shape
                     endPoint = (f != 0)
                         ? new Point2d(endPoint.X + off, endPoint.Y)
                         : new Point2d(endPoint.X, endPoint.Y + off);  //得到终止点
-                    Line line = new Line(Tools.ttsxuLOHrs(startPoint), Tools.ttsxuLOHrs(endPoint));  //得到基线
+                    Line line = new Line(Tools.ToPoint3d(startPoint), Tools.ToPoint3d(endPoint));  //得到基线
                     off = aso.jj1; //恢复偏移值
 
                     Point3dCollection points = new Point3dCollection();
@@ -396,26 +396,26 @@ namespace CADDraw.Shape
                                 //X坐标由小到大排列
                                 lines.Sort((s, t) => { return s.X.CompareTo(t.X); });
                             }
-                            rso.fWWeBpeym2 = new Line(lines[0], lines[1]);
-                            rso.fWWeBpeym2.Color = AcCm.Color.FromColor(Color.Red);
+                            rso.CadLine = new Line(lines[0], lines[1]);
+                            rso.CadLine.Color = AcCm.Color.FromColor(Color.Red);
 
                             //一级钢筋
                             if (aso.zj2 > 0)
                             {
                                 if (j % 2 == 1)
                                 {
-                                    rso.YbgeN5Pdum.zj1 = aso.zj2;
+                                    rso.GangJin.zj1 = aso.zj2;
                                 }
                                 else
                                 {
-                                    rso.YbgeN5Pdum.zj1 = aso.zj1;
+                                    rso.GangJin.zj1 = aso.zj1;
                                 }
                             }
 
-                            rso.c37e8G2sgj = j;
-                            rso.tLTeZrM92g();
-                            Tools.AddEntity(trans, rso.fWWeBpeym2, f != 0 ? AutoDraw.LayerName_FB_YW : AutoDraw.LayerName_FB_XW);
-                            rso.fWWeBpeym2.Dispose();
+                            rso.LeftSign = j;
+                            rso.WriteXData();
+                            Tools.AddEntity(trans, rso.CadLine, f != 0 ? AutoDraw.LayerName_FB_YW : AutoDraw.LayerName_FB_XW);
+                            rso.CadLine.Dispose();
                         }
                     }
                 }

@@ -111,8 +111,8 @@ namespace CADDraw.Shape
             this.auxText1 = "";
             this.auxText2 = "";
             this.groupCount = 1;
-            this.startPoint = zy.ttsxuLOHrs(L2d.StartPoint);
-            this.endPoint = zy.ttsxuLOHrs(L2d.EndPoint);
+            this.startPoint = zy.ToPoint3d(L2d.StartPoint);
+            this.endPoint = zy.ToPoint3d(L2d.EndPoint);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -649,22 +649,22 @@ namespace CADDraw.Shape
         public void SetFaBanXData(GJLine fb, int bh)
         {
             this.ShapeType = (short)6;
-            this.startPoint = fb.mUlem97FDS;
-            this.endPoint = fb.iyoeKVfHcg;
-            if (fb.JJCetm1x8P == -1000)
+            this.startPoint = fb.StartPoint3d;
+            this.endPoint = fb.EndPoint3d;
+            if (fb.MiddleSign == -1000)
             {
-                this.flangeSign = fb.JJCetm1x8P;
+                this.flangeSign = fb.MiddleSign;
                 this.BH = "法兰";
             }
             else
-                this.BH = (fb.dNNe0C042n != 0 ? "YBH" : "ZBH") + bh.ToString();
-            this.JbZj = fb.YbgeN5Pdum;
-            this.SL = Math.Max(fb.X77eA7FIx6, 1);
-            this.CD = fb.lBteQvtCwV;
+                this.BH = (fb.axleNumber != 0 ? "YBH" : "ZBH") + bh.ToString();
+            this.JbZj = fb.GangJin;
+            this.SL = Math.Max(fb.RightSign, 1);
+            this.CD = fb.ConfigText;
             this.BZ = "方钢管壁厚 " + this.JbZj.jj1.ToString();
-            this.Qbj = fb.Wu1eR1ViRX;
-            string strZbj = fb.ukVeGTMjSq;
-            string str2 = fb.EBkeCWmnjX;
+            this.Qbj = fb.OffsetX;
+            string strZbj = fb.LeftMark;
+            string str2 = fb.RightMark;
             if (EFaBan.Current.WGMS_SC != WGMS.规格)
             {
                 strZbj = EFaBan.Current.ZWG_FB;
@@ -770,25 +770,25 @@ namespace CADDraw.Shape
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetBanJinXData(BanJin banJin, bool isBc = false)
         {
-            this.ShapeType = banJin.jwrxgeil7i;
+            this.ShapeType = banJin.fueinyhcrx;
             this.BH = EBan.Current.BH_PB.Replace("YBH^", "").Replace("ZBH^", "");
-            this.BanSign = banJin.TqqxKrosLm;
-            this.JbZj = banJin.aBsxT6Wn51;
-            if (banJin.VxtxHfHxHL != null)
+            this.BanSign = banJin.memoryAdress;
+            this.JbZj = banJin.gangJinS;
+            if (banJin.mindLine2d != null)
             {
-                this.SetDiagonal(la.ttsxuLOHrs(banJin.VxtxHfHxHL.StartPoint), la.ttsxuLOHrs(banJin.VxtxHfHxHL.EndPoint));
-                this.SL1 = isBc ? 0 : banJin.unPxRYkh4A;
-                this.SL = la.GetQuantity((banJin.VxtxHfHxHL.EndPoint - banJin.VxtxHfHxHL.StartPoint).Length, banJin.aBsxT6Wn51.jj1, banJin.fJTx4EHBUX) + banJin.unPxRYkh4A;
+                this.SetDiagonal(la.ToPoint3d(banJin.mindLine2d.StartPoint), la.ToPoint3d(banJin.mindLine2d.EndPoint));
+                this.SL1 = isBc ? 0 : banJin.LCapValue;
+                this.SL = la.GetQuantity((banJin.mindLine2d.EndPoint - banJin.mindLine2d.StartPoint).Length, banJin.gangJinS.jj1, banJin.QiBuH) + banJin.LCapValue;
             }
-            this.BZ = "方钢管壁厚 " + banJin.aBsxT6Wn51.jj1.ToString();
-            this.Qbj = banJin.fJTx4EHBUX;
-            this.QZ = banJin.U5XxB0pM0q;
-            if (this.ShapeType == (short)14 || banJin.agrxUrsYXa.Length > 1)
+            this.BZ = "方钢管壁厚 " + banJin.gangJinS.jj1.ToString();
+            this.Qbj = banJin.QiBuH;
+            this.QZ = banJin.QiBuBouShu;
+            if (this.ShapeType == (short)14 || banJin._LeftLable.Length > 1)
             {
-                if (banJin.ImYxsrSfOJ == 2)
+                if (banJin.RCapValue == 2)
                     this.Position = (int)this.Length / 4;
-                this.SetEndData(banJin.agrxUrsYXa, "", true);
-                this.SetEndData(banJin.d9VxGNKOXk, "", false);
+                this.SetEndData(banJin._LeftLable, "", true);
+                this.SetEndData(banJin._RightLable, "", false);
             }
             else
                 this.Position = Math.Min((int)this.Length / 6, 900);
@@ -898,12 +898,12 @@ namespace CADDraw.Shape
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void AdjustDiagonal(int sjPBlen)
         {
-            LineSegment2d lineSegment2d1 = new LineSegment2d(la.pruxxpP8ut(this.Bjfw_s), la.pruxxpP8ut(this.Bjfw_e));
-            LineSegment2d second = new LineSegment2d(la.pruxxpP8ut(this.startPoint), la.pruxxpP8ut(this.endPoint));
+            LineSegment2d lineSegment2d1 = new LineSegment2d(la.ToPoint2d(this.Bjfw_s), la.ToPoint2d(this.Bjfw_e));
+            LineSegment2d second = new LineSegment2d(la.ToPoint2d(this.startPoint), la.ToPoint2d(this.endPoint));
             Point2d[] point2dArray = lineSegment2d1.IntersectWith(second);
             if (point2dArray != null)
             {
-                Point3d point = la.ttsxuLOHrs(point2dArray[0]);
+                Point3d point = la.ToPoint3d(point2dArray[0]);
                 Vector3d vector3d = (this.Bjfw_s - this.Bjfw_e).GetNormal();
                 if (this.Bjfw_s.DistanceTo(point) != 0.0 || this.Bjfw_e.DistanceTo(point) != 0.0)
                 {
@@ -1015,12 +1015,12 @@ namespace CADDraw.Shape
         {
             this.isModified = false;
             bool flag1 = true;
-            LineSegment2d lineSegment2d1 = new LineSegment2d(la.pruxxpP8ut(this.Bjfw_s), la.pruxxpP8ut(this.Bjfw_e));
-            LineSegment2d second = new LineSegment2d(la.pruxxpP8ut(this.startPoint), la.pruxxpP8ut(this.endPoint));
+            LineSegment2d lineSegment2d1 = new LineSegment2d(la.ToPoint2d(this.Bjfw_s), la.ToPoint2d(this.Bjfw_e));
+            LineSegment2d second = new LineSegment2d(la.ToPoint2d(this.startPoint), la.ToPoint2d(this.endPoint));
             Point2d[] point2dArray = lineSegment2d1.IntersectWith(second);
             Point3d point3 = this.Bjfw_s;
             if (point2dArray != null)
-                point3 = la.ttsxuLOHrs(point2dArray[0]);
+                point3 = la.ToPoint3d(point2dArray[0]);
             lineSegment2d1.Dispose();
             second.Dispose();
             foreach (GripData data in gripDataCollection)
@@ -1249,8 +1249,8 @@ namespace CADDraw.Shape
         public override bool IsSelSteel(Point3d p)
         {
             bool flag = false;
-            LineSegment2d lineSegment2d = new LineSegment2d(la.pruxxpP8ut(this.startPoint), la.pruxxpP8ut(this.endPoint));
-            if (Math.Abs(lineSegment2d.GetDistanceTo(la.pruxxpP8ut(p))) < 50.0)
+            LineSegment2d lineSegment2d = new LineSegment2d(la.ToPoint2d(this.startPoint), la.ToPoint2d(this.endPoint));
+            if (Math.Abs(lineSegment2d.GetDistanceTo(la.ToPoint2d(p))) < 50.0)
                 flag = true;
             lineSegment2d.Dispose();
             return flag;
@@ -1444,7 +1444,7 @@ namespace CADDraw.Shape
             {
                 EGrip egrip = gripDataCollection[index] as EGrip;
                 if (egrip != null && egrip.Tag == "交角度数" && egrip.str.Length > 1)
-                    new LText(egrip.GripPoint, egrip.str, egrip.Direction, TextHorizontalMode.TextMid, TextVerticalMode.TextBase).iJyeLgSdXo(entities, this.textStyles[3], 2);
+                    new LText(egrip.GripPoint, egrip.str, egrip.Direction, TextHorizontalMode.TextMid, TextVerticalMode.TextBase).AddToCollection(entities, this.textStyles[3], 2);
             }
         }
 
@@ -1600,7 +1600,7 @@ namespace CADDraw.Shape
                         }
                         else
                         {
-                            ltext.iJyeLgSdXo(dBObjectCollection, this.textStyles[2], 4);
+                            ltext.AddToCollection(dBObjectCollection, this.textStyles[2], 4);
                             jieTou.Draw((WorldDraw)null, ptEnd1, normal1, (double)this.LineWidth, dBObjectCollection);
                         }
                         pt1 = ptEnd1;
@@ -1614,7 +1614,7 @@ namespace CADDraw.Shape
                     if (dBObjectCollection == null)
                         ltext1.DrawText(wd, this.textStyles[2], 4.0);
                     else
-                        ltext1.iJyeLgSdXo(dBObjectCollection, this.textStyles[2], 4);
+                        ltext1.AddToCollection(dBObjectCollection, this.textStyles[2], 4);
                 }
                 else if (this.SPJType == "" && this.textStyles[2].TextSize > 10.0)
                 {
@@ -1629,7 +1629,7 @@ namespace CADDraw.Shape
                     if (dBObjectCollection == null)
                         ltext.DrawText(wd, this.textStyles[2], 4.0);
                     else
-                        ltext.iJyeLgSdXo(dBObjectCollection, this.textStyles[2], 4);
+                        ltext.AddToCollection(dBObjectCollection, this.textStyles[2], 4);
                 }
                 if (this.BH != "" && this.textStyles[0].TextSize > 10.0)
                 {
@@ -1645,7 +1645,7 @@ namespace CADDraw.Shape
                         if (dBObjectCollection == null)
                             ltext.DrawText(wd, this.textStyles[0], 2.0);
                         else
-                            ltext.iJyeLgSdXo(dBObjectCollection, this.textStyles[0], 2);
+                            ltext.AddToCollection(dBObjectCollection, this.textStyles[0], 2);
                     }
                 }
                 if (this.JbZj.zj1 > 0f && this.textStyles[1].TextSize > 10.0)
@@ -1669,7 +1669,7 @@ namespace CADDraw.Shape
                     if (dBObjectCollection == null)
                         ltext.DrawText(wd, this.textStyles[1], 4.0);
                     else
-                        ltext.iJyeLgSdXo(dBObjectCollection, this.textStyles[1], 4);
+                        ltext.AddToCollection(dBObjectCollection, this.textStyles[1], 4);
                 }
                 if (dBObjectCollection == null)
                 {
@@ -1715,7 +1715,7 @@ namespace CADDraw.Shape
           this.BH,
           str1,
           str3,
-          this.JbZj.Nn7eh8uMs2(),
+          this.JbZj.GetLevelDiameterText(),
           str4,
           this.BZ,
           ""
@@ -1726,7 +1726,7 @@ namespace CADDraw.Shape
             Hashtable ht = new Hashtable();
             if (this.BH != "")
                 ht.Add((object)"标号", (object)this.BH.Replace("#", ""));
-            ht.Add((object)"角钢做参照，否则水平距离为中心线", (object)this.JbZj.Nn7eh8uMs2());
+            ht.Add((object)"角钢做参照，否则水平距离为中心线", (object)this.JbZj.GetLevelDiameterText());
             if (this.groupCount > 1)
                 ht.Add((object)"根数", (object)(this.SL.ToString() + "(x" + this.groupCount.ToString()));
             else

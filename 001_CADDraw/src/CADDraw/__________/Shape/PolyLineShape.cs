@@ -457,7 +457,7 @@ namespace CADDraw.Shape
                                 else
                                 {
                                     vectors[i].jietous[j].Draw(null, c0, nomal, LineWidth, objs);
-                                    te.AddText(objs, TextStyles[3], 2);
+                                    te.AddToCollection(objs, TextStyles[3], 2);
                                 }
                             }
                         }
@@ -504,9 +504,9 @@ namespace CADDraw.Shape
                             {
                                 vectors[i].jietous[j].Draw(null, c0, normal, LineWidth, objs);
                                 if (te != null)
-                                    te.AddText(objs, TextStyles[2], 2);
+                                    te.AddToCollection(objs, TextStyles[2], 2);
                                 if (te1 != null)
-                                    te1.AddText(objs, TextStyles[2], 2);
+                                    te1.AddToCollection(objs, TextStyles[2], 2);
                             }
                         }
                     }
@@ -543,7 +543,7 @@ namespace CADDraw.Shape
                     }
                     else
                     {
-                        te.AddText(objs, TextStyles[2], 2);
+                        te.AddToCollection(objs, TextStyles[2], 2);
                     }
                 }
                 if (l1.X == 0 && l1.Y == 0)
@@ -591,7 +591,7 @@ namespace CADDraw.Shape
             }
             else
             {
-                te.AddText(objs, lfs[k], k == 0 ? 2 : 10);
+                te.AddToCollection(objs, lfs[k], k == 0 ? 2 : 10);
             }
         }
         /// <summary>

@@ -20,15 +20,15 @@ namespace CADDraw.Shape
         public static Polyline mPolyline = new Polyline();
         public DiJin(long sign)
         {
-            TqqxKrosLm = sign;
+            memoryAdress = sign;
             if (Regex.IsMatch(CADDraw.Attributes.EBan.Current.BHC_DJ, "^\\d+$"))
             {
-                ToGxmgilPu = int.Parse(CADDraw.Attributes.EBan.Current.BHC_DJ);
+                QiBuV = int.Parse(CADDraw.Attributes.EBan.Current.BHC_DJ);
             }
             //一般情景地筋起始标号和图号
             if (CADDraw.Attributes.EBan.Current.QZ_DJ > 0)
             {
-                U5XxB0pM0q = CADDraw.Attributes.EBan.Current.QZ_DJ;
+                QiBuBouShu = CADDraw.Attributes.EBan.Current.QZ_DJ;
             }
         }
         /// <summary>
@@ -37,66 +37,66 @@ namespace CADDraw.Shape
         internal void g5NxFQNWEs(DiJin a = null)
         {
             Point2d point2d;
-            if (a != null && a.RcpxNSZrcq.Count == 6)
+            if (a != null && a.ExTendLine.Count == 6)
             {
-                int num = (!(a.wboxnjxrAy > 0.0)) ? 0 : 1;
-                Point2d point2d2 = a.RcpxNSZrcq[num];
+                int num = (!(a.lCaptain > 0.0)) ? 0 : 1;
+                Point2d point2d2 = a.ExTendLine[num];
                 double x = point2d2.X;
-                point2d2 = a.RcpxNSZrcq[num + 1];
+                point2d2 = a.ExTendLine[num + 1];
                 double num2 = (x + (double)point2d2.X) / 2.0;
-                point2d2 = a.RcpxNSZrcq[num];
+                point2d2 = a.ExTendLine[num];
                 double y = point2d2.Y;
-                point2d2 = a.RcpxNSZrcq[num + 1];
+                point2d2 = a.ExTendLine[num + 1];
                 point2d = new Point2d(num2, (y + (double)point2d2.Y) / 2.0);
             }
             else if (CADDraw.Control.Ban.IsMJ)
             {
-                point2d = ((!(VxtxHfHxHL.Length <= 1400.0)) ? VxtxHfHxHL.StartPoint.Add(((LinearEntity2d)VxtxHfHxHL).Direction * (VxtxHfHxHL.Length / 2.0 + 700.0)) : VxtxHfHxHL.MidPoint);
+                point2d = ((!(mindLine2d.Length <= 1400.0)) ? mindLine2d.StartPoint.Add(((LinearEntity2d)mindLine2d).Direction * (mindLine2d.Length / 2.0 + 700.0)) : mindLine2d.MidPoint);
             }
-            else if (VxtxHfHxHL.Length > 1600.0)
+            else if (mindLine2d.Length > 1600.0)
             {
-                point2d = (VxtxHfHxHL.StartPoint.Add(((LinearEntity2d)VxtxHfHxHL).Direction * (VxtxHfHxHL.Length / 2.0 - 700.0)));
+                point2d = (mindLine2d.StartPoint.Add(((LinearEntity2d)mindLine2d).Direction * (mindLine2d.Length / 2.0 - 700.0)));
             }
-            else if (VxtxHfHxHL.Length > 1200.0)
+            else if (mindLine2d.Length > 1200.0)
             {
-                point2d = (VxtxHfHxHL.StartPoint.Add(((LinearEntity2d)VxtxHfHxHL).Direction * (VxtxHfHxHL.Length / 2.0 - 500.0)));
+                point2d = (mindLine2d.StartPoint.Add(((LinearEntity2d)mindLine2d).Direction * (mindLine2d.Length / 2.0 - 500.0)));
             }
-            else if (VxtxHfHxHL.Length > 1000.0)
+            else if (mindLine2d.Length > 1000.0)
             {
-                point2d = (VxtxHfHxHL.StartPoint.Add(((LinearEntity2d)VxtxHfHxHL).Direction * (VxtxHfHxHL.Length / 2.0 - 300.0)));
+                point2d = (mindLine2d.StartPoint.Add(((LinearEntity2d)mindLine2d).Direction * (mindLine2d.Length / 2.0 - 300.0)));
             }
             else
             {
-                point2d = VxtxHfHxHL.MidPoint;
+                point2d = mindLine2d.MidPoint;
             }
 
-            Point2d point2d3 = CADDraw.Tool.Tools.qWoxlS6pDh(point2d, Gj9xkxLlZk);
-            ((Entity2d)Gj9xkxLlZk).TransformBy(Matrix2d.Displacement(point2d - point2d3));
-            int num3 = CADDraw.Control.Ban.IsMJ ? int.Parse(CADDraw.Attributes.EBan.Current.BHC_GaiJ) : ToGxmgilPu;
+            Point2d point2d3 = CADDraw.Tool.Tools.qWoxlS6pDh(point2d, toLine);
+            ((Entity2d)toLine).TransformBy(Matrix2d.Displacement(point2d - point2d3));
+            int num3 = CADDraw.Control.Ban.IsMJ ? int.Parse(CADDraw.Attributes.EBan.Current.BHC_GaiJ) : QiBuV;
             if (Regex.IsMatch(CADDraw.Attributes.EBan.Current.BHC_DJ, "^\\d+\\*"))
             {
-                num3 = CADDraw.Tool.Tools.ceiling(int.Parse(Regex.Match(CADDraw.Attributes.EBan.Current.BHC_DJ, "\\d+").Value) * (float)aBsxT6Wn51.zj1, 0);
+                num3 = CADDraw.Tool.Tools.ceiling(int.Parse(Regex.Match(CADDraw.Attributes.EBan.Current.BHC_DJ, "\\d+").Value) * (float)gangJinS.zj1, 0);
             }
-            int num4 = (!CADDraw.Control.Ban.IsMJ && !(wboxnjxrAy < 1.0)) ? GetMRZZCD(wboxnjxrAy.ToString(), aBsxT6Wn51.zj) : ((int)wboxnjxrAy - num3);
-            int num5 = (!CADDraw.Control.Ban.IsMJ && !(d1jx9YvPfJ < 1.0)) ? GetMRZZCD(d1jx9YvPfJ.ToString(), aBsxT6Wn51.zj) : ((int)d1jx9YvPfJ - num3);
-            XXux2sHfyy = new Line(CADDraw.Tool.Tools.ttsxuLOHrs(Gj9xkxLlZk.StartPoint.Add(-((LinearEntity2d)Gj9xkxLlZk).Direction * num4)), CADDraw.Tool.Tools.ttsxuLOHrs(Gj9xkxLlZk.EndPoint.Add(((LinearEntity2d)Gj9xkxLlZk).Direction * num5)));
+            int num4 = (!CADDraw.Control.Ban.IsMJ && !(lCaptain < 1.0)) ? GetMRZZCD(lCaptain.ToString(), gangJinS.zj) : ((int)lCaptain - num3);
+            int num5 = (!CADDraw.Control.Ban.IsMJ && !(rCaptain < 1.0)) ? GetMRZZCD(rCaptain.ToString(), gangJinS.zj) : ((int)rCaptain - num3);
+            _MidLine = new Line(CADDraw.Tool.Tools.ToPoint3d(toLine.StartPoint.Add(-((LinearEntity2d)toLine).Direction * num4)), CADDraw.Tool.Tools.ToPoint3d(toLine.EndPoint.Add(((LinearEntity2d)toLine).Direction * num5)));
         }
 
         internal bool ruexpyhFF0(List<LineSegment2d> ZZLine, List<Control.EText> ETexts)
         {
-            Vector2d direction = ((LinearEntity2d)VxtxHfHxHL).Direction;
+            Vector2d direction = ((LinearEntity2d)mindLine2d).Direction;
             Vector2d vector2d = ((Vector2d)direction).RotateBy(-Math.PI / 2.0);
-            Point2d point2d = (!(VxtxHfHxHL.Length > 1400.0)) ? VxtxHfHxHL.MidPoint : VxtxHfHxHL.StartPoint.Add(((LinearEntity2d)VxtxHfHxHL).Direction * (VxtxHfHxHL.Length / 2.0 + 700.0));
+            Point2d point2d = (!(mindLine2d.Length > 1400.0)) ? mindLine2d.MidPoint : mindLine2d.StartPoint.Add(((LinearEntity2d)mindLine2d).Direction * (mindLine2d.Length / 2.0 + 700.0));
 
             LineSegment2d curve = new LineSegment2d(point2d.Add(-vector2d * 20000.0), point2d.Add(vector2d * 20000.0));
-            O1Hxr9r40u(ZZLine, curve, 0, false);
-            if (RcpxNSZrcq.Count < 2)
+            BoundsBanJinS(ZZLine, curve, 0, false);
+            if (ExTendLine.Count < 2)
             {
                 return false;
             }
             if (!CADDraw.Tool.Tools.IsX(curve, 0))
             {
-                RcpxNSZrcq.Sort(new Comparison<Point2d>(delegate (Point2d a, Point2d b)
+                ExTendLine.Sort(new Comparison<Point2d>(delegate (Point2d a, Point2d b)
                {
                    double y2 = a.Y;
                    Point2d pt = b;
@@ -105,45 +105,45 @@ namespace CADDraw.Shape
             }
             else
             {
-                RcpxNSZrcq.Sort(new Comparison<Point2d>(delegate (Point2d a, Point2d b)
+                ExTendLine.Sort(new Comparison<Point2d>(delegate (Point2d a, Point2d b)
                {
                    double x = a.X;
                    Point2d pt = b;
                    return x.CompareTo(pt.X);
                }));
             }
-            SetEndLengths(RcpxNSZrcq, ETexts);
+            SetEndLengths(ExTendLine, ETexts);
             return true;
         }
 
         internal bool aexxzWCdfT(List<LineSegment2d> ZZLine, List<Control.EText> ETexts)
         {
-            Vector2d direction = ((LinearEntity2d)VxtxHfHxHL).Direction;
+            Vector2d direction = ((LinearEntity2d)mindLine2d).Direction;
             Vector2d vector2d = ((Vector2d)direction).RotateBy(-Math.PI / 2.0);
             List<LineSegment2d> list = new List<LineSegment2d>();
             List<LineSegment2d> list2 = list;
-            Point2d point2d = VxtxHfHxHL.MidPoint;
+            Point2d point2d = mindLine2d.MidPoint;
             list2.Add(new LineSegment2d(point2d.Add(-vector2d * 20000.0), point2d.Add(vector2d * 20000.0)));
-            Point2d point2d2 = VxtxHfHxHL.StartPoint;
-            Point2d point = point2d2.Add(direction * (double)fJTx4EHBUX);
+            Point2d point2d2 = mindLine2d.StartPoint;
+            Point2d point = point2d2.Add(direction * (double)QiBuH);
             list.Add(new LineSegment2d(point.Add(-vector2d * 20000.0), point.Add(vector2d * 20000.0)));
-            Point2d point2d3 = VxtxHfHxHL.EndPoint;
-            Point2d point2 = point2d3.Add(-direction * (double)fJTx4EHBUX);
+            Point2d point2d3 = mindLine2d.EndPoint;
+            Point2d point2 = point2d3.Add(-direction * (double)QiBuH);
             list.Add(new LineSegment2d(point2.Add(-vector2d * 20000.0), point2.Add(vector2d * 20000.0)));
             List<LineSegment2d> list3 = list;
-            point2d3 = VxtxHfHxHL.StartPoint;
+            point2d3 = mindLine2d.StartPoint;
             Point2d point2d4 = point2d3.Add(-vector2d * 20000.0);
-            point2d3 = VxtxHfHxHL.StartPoint;
+            point2d3 = mindLine2d.StartPoint;
             list3.Add(new LineSegment2d(point2d4, point2d3.Add(vector2d * 20000.0)));
             List<LineSegment2d> list4 = list;
-            point2d3 = VxtxHfHxHL.EndPoint;
+            point2d3 = mindLine2d.EndPoint;
             Point2d point2d5 = point2d3.Add(-vector2d * 20000.0);
-            point2d3 = VxtxHfHxHL.EndPoint;
+            point2d3 = mindLine2d.EndPoint;
             list4.Add(new LineSegment2d(point2d5, point2d3.Add(vector2d * 20000.0)));
             List<List<Point2d>> list5 = new List<List<Point2d>>();
             for (int i = 0; i < list.Count; i++)
             {
-                list5.Add(O1Hxr9r40u(ZZLine, list[i], i, true));
+                list5.Add(BoundsBanJinS(ZZLine, list[i], i, true));
             }
             if (list5.Count < 5)
             {
@@ -172,13 +172,13 @@ namespace CADDraw.Shape
                 }
             }
             int fuban = SetEndLengths(list5[0], ETexts);
-            int num6 = (!(wboxnjxrAy > 0.0)) ? 0 : 1;
-            int num7 = (!(d1jx9YvPfJ > 0.0)) ? (list5[0].Count - 1) : (list5[0].Count - 2);
+            int num6 = (!(lCaptain > 0.0)) ? 0 : 1;
+            int num7 = (!(rCaptain > 0.0)) ? (list5[0].Count - 1) : (list5[0].Count - 2);
             Vector2d val = list5[1][num6] - list5[1][num7];
             int num8 = (int)(((Vector2d)val).Length + (double)fuban);
             val = list5[2][num6] - list5[2][num7];
             int num9 = (int)(((Vector2d)val).Length + (double)fuban);
-            xjOxSNnPbg = ((Math.Abs(num8 - num9) >= 50) ? (Math.Min(num8, num9).ToString() + "/" + Math.Max(num8, num9).ToString()) : "");
+            ybanJin = ((Math.Abs(num8 - num9) >= 50) ? (Math.Min(num8, num9).ToString() + "/" + Math.Max(num8, num9).ToString()) : "");
 
             Tools.DrawBBKpolyline(null, 40.0, new Point2d[4]
             {
@@ -232,21 +232,21 @@ namespace CADDraw.Shape
             }
             if (num > -1)
             {
-                wboxnjxrAy = (pts[num] - pts[num + 1]).Length;
+                lCaptain = (pts[num] - pts[num + 1]).Length;
             }
             if (num2 > -1)
             {
-                d1jx9YvPfJ = (pts[num2] - pts[num2 + 1]).Length;
+                rCaptain = (pts[num2] - pts[num2 + 1]).Length;
             }
             if (num2 < num)
             {
                 num2 = num + 1;
             }
-            Gj9xkxLlZk = new LineSegment2d(pts[num + 1], pts[(num2 == num + 1) ? (num2 + 1) : num2]);
-            RrcxdF71Eb(ETexts);
-            int num3 = (!(wboxnjxrAy > 0.0)) ? (-ToGxmgilPu) : GetMRZZCD(wboxnjxrAy.ToString(), aBsxT6Wn51.zj);
-            int num4 = (!(d1jx9YvPfJ > 0.0)) ? (-ToGxmgilPu) : GetMRZZCD(d1jx9YvPfJ.ToString(), aBsxT6Wn51.zj);
-            XXux2sHfyy = new Line(CADDraw.Tool.Tools.ttsxuLOHrs(Gj9xkxLlZk.StartPoint.Add(-((LinearEntity2d)Gj9xkxLlZk).Direction * num3)), CADDraw.Tool.Tools.ttsxuLOHrs(Gj9xkxLlZk.EndPoint.Add(((LinearEntity2d)Gj9xkxLlZk).Direction * num4)));
+            toLine = new LineSegment2d(pts[num + 1], pts[(num2 == num + 1) ? (num2 + 1) : num2]);
+            InitDimMiddleText(ETexts);
+            int num3 = (!(lCaptain > 0.0)) ? (-QiBuV) : GetMRZZCD(lCaptain.ToString(), gangJinS.zj);
+            int num4 = (!(rCaptain > 0.0)) ? (-QiBuV) : GetMRZZCD(rCaptain.ToString(), gangJinS.zj);
+            _MidLine = new Line(CADDraw.Tool.Tools.ToPoint3d(toLine.StartPoint.Add(-((LinearEntity2d)toLine).Direction * num3)), CADDraw.Tool.Tools.ToPoint3d(toLine.EndPoint.Add(((LinearEntity2d)toLine).Direction * num4)));
             return num3 + num4;
         }
 
@@ -275,30 +275,30 @@ namespace CADDraw.Shape
 
         internal bool nPvuDyraeV(Transaction tr, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2, List<CADDraw.Control.EText> ETexts = null)
         {
-            DiJin diJin = new DiJin(TqqxKrosLm);
-            if (!XblxZIQDVO(diJin, ZZLine1, ZZLine2[0]) || !diJin.XblxZIQDVO(this, ZZLine2, ZZLine1[0]))
+            DiJin diJin = new DiJin(memoryAdress);
+            if (!Init(diJin, ZZLine1, ZZLine2[0]) || !diJin.Init(this, ZZLine2, ZZLine1[0]))
             {
                 return false;
             }
             if (ETexts != null)
             {
-                RrcxdF71Eb(ETexts);
-                diJin.RrcxdF71Eb(ETexts, 1);
+                InitDimMiddleText(ETexts);
+                diJin.InitDimMiddleText(ETexts, 1);
             }
-            Vector2d direction = ((LinearEntity2d)VxtxHfHxHL).Direction;
-            Vector2d direction2 = ((LinearEntity2d)diJin.VxtxHfHxHL).Direction;
+            Vector2d direction = ((LinearEntity2d)mindLine2d).Direction;
+            Vector2d direction2 = ((LinearEntity2d)diJin.mindLine2d).Direction;
             List<Polyline> list = new List<Polyline>();
             List<double[]> list2 = new List<double[]>();
             for (int i = 0; i < 4; i += 2)
             {
-                Vector2d val = diJin.RcpxNSZrcq[1 + i] - diJin.RcpxNSZrcq[2 + i];
+                Vector2d val = diJin.ExTendLine[1 + i] - diJin.ExTendLine[2 + i];
                 double length = ((Vector2d)val).Length;
                 for (int j = 0; j < 4; j += 2)
                 {
-                    val = RcpxNSZrcq[1 + j] - RcpxNSZrcq[2 + j];
+                    val = ExTendLine[1 + j] - ExTendLine[2 + j];
                     double length2 = ((Vector2d)val).Length;
                     Point2d[] array = new Point2d[4];
-                    array[0] = Tools.dqIxhpX1Sn(diJin.RcpxNSZrcq[1 + i], RcpxNSZrcq[1 + j].Add(-direction * 20000.0), RcpxNSZrcq[1 + j].Add(direction * 20000.0), 10.0).Item1;
+                    array[0] = Tools.dqIxhpX1Sn(diJin.ExTendLine[1 + i], ExTendLine[1 + j].Add(-direction * 20000.0), ExTendLine[1 + j].Add(direction * 20000.0), 10.0).Item1;
                     array[1] = array[0].Add(direction * length);
                     array[2] = array[1].Add(direction2 * length2);
                     array[3] = array[0].Add(direction2 * length2);
@@ -310,13 +310,13 @@ namespace CADDraw.Shape
                     polyline.Closed = true;
                     list.Add(polyline);
                     double[] array2 = new double[4];
-                    val = RcpxNSZrcq[j] - RcpxNSZrcq[1 + j];
+                    val = ExTendLine[j] - ExTendLine[1 + j];
                     array2[0] = (double)val.Length;
-                    val = RcpxNSZrcq[2 + j] - RcpxNSZrcq[3 + j];
+                    val = ExTendLine[2 + j] - ExTendLine[3 + j];
                     array2[1] = (double)val.Length;
-                    val = diJin.RcpxNSZrcq[i] - diJin.RcpxNSZrcq[1 + i];
+                    val = diJin.ExTendLine[i] - diJin.ExTendLine[1 + i];
                     array2[2] = (double)val.Length;
-                    val = diJin.RcpxNSZrcq[2 + i] - diJin.RcpxNSZrcq[3 + i];
+                    val = diJin.ExTendLine[2 + i] - diJin.ExTendLine[3 + i];
                     array2[3] = (double)val.Length;
                     list2.Add(array2);
                 }
@@ -334,39 +334,39 @@ namespace CADDraw.Shape
                 {
                     continue;
                 }
-                array3[l] = new DiJin(TqqxKrosLm);
-                array4[l] = new DiJin(TqqxKrosLm);
-                array3[l].VxtxHfHxHL = ExtendSide(jig.cG6aXycGNW, l, false, Tools.pruxxpP8ut(list[l].GetPoint3dAt(0)), Tools.pruxxpP8ut(list[l].GetPoint3dAt(1)), new double[2]
+                array3[l] = new DiJin(memoryAdress);
+                array4[l] = new DiJin(memoryAdress);
+                array3[l].mindLine2d = ExtendSide(jig.cG6aXycGNW, l, false, Tools.ToPoint2d(list[l].GetPoint3dAt(0)), Tools.ToPoint2d(list[l].GetPoint3dAt(1)), new double[2]
                 {
             list2[l][2],
             list2[l][3]
                 });
-                array3[l].wboxnjxrAy = list2[l][0];
-                array3[l].d1jx9YvPfJ = list2[l][1];
-                array4[l].VxtxHfHxHL = ExtendSide(jig.cG6aXycGNW, l, true, Tools.pruxxpP8ut(list[l].GetPoint3dAt(1)), Tools.pruxxpP8ut(list[l].GetPoint3dAt(2)), new double[2]
+                array3[l].lCaptain = list2[l][0];
+                array3[l].rCaptain = list2[l][1];
+                array4[l].mindLine2d = ExtendSide(jig.cG6aXycGNW, l, true, Tools.ToPoint2d(list[l].GetPoint3dAt(1)), Tools.ToPoint2d(list[l].GetPoint3dAt(2)), new double[2]
                 {
             list2[l][0],
             list2[l][1]
                 });
-                array4[l].wboxnjxrAy = list2[l][2];
-                array4[l].d1jx9YvPfJ = list2[l][3];
-                array3[l].Gj9xkxLlZk = new LineSegment2d(array4[l].VxtxHfHxHL.StartPoint, array4[l].VxtxHfHxHL.EndPoint);
-                array4[l].Gj9xkxLlZk = new LineSegment2d(array3[l].VxtxHfHxHL.StartPoint, array3[l].VxtxHfHxHL.EndPoint);
-                aBsxT6Wn51.CopyTo(array3[l].aBsxT6Wn51);
-                diJin.aBsxT6Wn51.CopyTo(array4[l].aBsxT6Wn51);
+                array4[l].lCaptain = list2[l][2];
+                array4[l].rCaptain = list2[l][3];
+                array3[l].toLine = new LineSegment2d(array4[l].mindLine2d.StartPoint, array4[l].mindLine2d.EndPoint);
+                array4[l].toLine = new LineSegment2d(array3[l].mindLine2d.StartPoint, array3[l].mindLine2d.EndPoint);
+                gangJinS.CopyTo(array3[l].gangJinS);
+                diJin.gangJinS.CopyTo(array4[l].gangJinS);
                 array3[l].g5NxFQNWEs();
                 array4[l].g5NxFQNWEs();
                 if (l == 1 || l == 3)
                 {
                     if (array3[l - 1] != null)
                     {
-                        array3[l - 1].XXux2sHfyy.EndPoint = array3[l].XXux2sHfyy.EndPoint;
+                        array3[l - 1]._MidLine.EndPoint = array3[l]._MidLine.EndPoint;
                         array3[l] = null;
                     }
                 }
                 if ((l == 2 || l == 3) && array4[l - 2] != null)
                 {
-                    array4[l - 2].XXux2sHfyy.EndPoint = array4[l].XXux2sHfyy.EndPoint;
+                    array4[l - 2]._MidLine.EndPoint = array4[l]._MidLine.EndPoint;
                     array4[l] = null;
                 }
             }
@@ -374,14 +374,14 @@ namespace CADDraw.Shape
             {
                 if (array3[m] != null)
                 {
-                    SteelShape steelShape = new SteelShape(array3[m].XXux2sHfyy.StartPoint, array3[m].XXux2sHfyy.EndPoint);
-                    steelShape.LLTwd7iYLE(array3[m]);
+                    SteelShape steelShape = new SteelShape(array3[m]._MidLine.StartPoint, array3[m]._MidLine.EndPoint);
+                    steelShape.SetBanJinXData(array3[m]);
                     Tools.AddEntity(tr, steelShape.GetLine(false, -2), AutoDraw.LayerName_DiJin);
                 }
                 if (array4[m] != null)
                 {
-                    SteelShape steelShape2 = new SteelShape(array4[m].XXux2sHfyy.StartPoint, array4[m].XXux2sHfyy.EndPoint);
-                    steelShape2.LLTwd7iYLE(array4[m]);
+                    SteelShape steelShape2 = new SteelShape(array4[m]._MidLine.StartPoint, array4[m]._MidLine.EndPoint);
+                    steelShape2.SetBanJinXData(array4[m]);
                     Tools.AddEntity(tr, steelShape2.GetLine(false, -2), AutoDraw.LayerName_DiJin);
                 }
             }
@@ -474,7 +474,7 @@ namespace CADDraw.Shape
             Point2d[] array7 = new Point2d[6];
             for (int n = 0; n < 6; n++)
             {
-                array7[n] = Tools.pruxxpP8ut(list[array5[n]].GetPoint3dAt(array6[n]));
+                array7[n] = Tools.ToPoint2d(list[array5[n]].GetPoint3dAt(array6[n]));
             }
             Tools.DrawBBKpolyline(null, 40.0, array7, "");
             return true;
@@ -535,8 +535,8 @@ namespace CADDraw.Shape
 
         internal bool V2UuYE2rKA(Transaction trans, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2)
         {
-            List<Point2d> list = O1Hxr9r40u(ZZLine1, ZZLine2[0]);
-            List<Point2d> list2 = O1Hxr9r40u(ZZLine2, ZZLine1[0]);
+            List<Point2d> list = BoundsBanJinS(ZZLine1, ZZLine2[0]);
+            List<Point2d> list2 = BoundsBanJinS(ZZLine2, ZZLine1[0]);
             if (list.Count % 2 > 0 || list2.Count % 2 > 0)
             {
                 return false;
@@ -730,47 +730,47 @@ namespace CADDraw.Shape
 
         internal void VcouVWobdE(Transaction trans, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2, List<CADDraw.Control.EText> ETexts, int res_ = 0)
         {
-            DiJin diJin = new DiJin(TqqxKrosLm);
-            if (!XblxZIQDVO(diJin, ZZLine1, ZZLine2[0]) || !diJin.XblxZIQDVO(this, ZZLine2, ZZLine1[0]))
+            DiJin diJin = new DiJin(memoryAdress);
+            if (!Init(diJin, ZZLine1, ZZLine2[0]) || !diJin.Init(this, ZZLine2, ZZLine1[0]))
             {
                 return;
             }
-            if (res_ > 0 && (VxtxHfHxHL.Length < 351.0 || diJin.VxtxHfHxHL.Length < 351.0))
+            if (res_ > 0 && (mindLine2d.Length < 351.0 || diJin.mindLine2d.Length < 351.0))
             {
                 return;
             }
             if (ETexts != null)
             {
-                RrcxdF71Eb(ETexts);
-                diJin.RrcxdF71Eb(ETexts, 1);
+                InitDimMiddleText(ETexts);
+                diJin.InitDimMiddleText(ETexts, 1);
             }
-            Vector2d direction = ((LinearEntity2d)VxtxHfHxHL).Direction;
+            Vector2d direction = ((LinearEntity2d)mindLine2d).Direction;
             int num = 0;
             int num2 = 0;
-            int num3 = (!(wboxnjxrAy > 0.0)) ? 0 : 1;
-            int num4 = (!(diJin.wboxnjxrAy > 0.0)) ? 0 : 1;
+            int num3 = (!(lCaptain > 0.0)) ? 0 : 1;
+            int num4 = (!(diJin.lCaptain > 0.0)) ? 0 : 1;
             Point2d[] array = null;
-            for (int i = 0; i < diJin.RcpxNSZrcq.Count - ((diJin.RcpxNSZrcq.Count > 2) ? 2 : 1); i += 2)
+            for (int i = 0; i < diJin.ExTendLine.Count - ((diJin.ExTendLine.Count > 2) ? 2 : 1); i += 2)
             {
-                Vector2d val = diJin.RcpxNSZrcq[num4 + i] - diJin.RcpxNSZrcq[num4 + 1 + i];
+                Vector2d val = diJin.ExTendLine[num4 + i] - diJin.ExTendLine[num4 + 1 + i];
                 double length = ((Vector2d)val).Length;
                 if (ETexts != null)
                 {
-                    num += Tools.GetQuantity(length, aBsxT6Wn51.jj1, fJTx4EHBUX);
+                    num += Tools.GetQuantity(length, gangJinS.jj1, QiBuH);
                 }
-                for (int j = 0; j < RcpxNSZrcq.Count - ((RcpxNSZrcq.Count > 2) ? 2 : 1); j += 2)
+                for (int j = 0; j < ExTendLine.Count - ((ExTendLine.Count > 2) ? 2 : 1); j += 2)
                 {
                     array = new Point2d[4];
                     Vector2d val2 = direction * 30000.0;
-                    Point2d point2d = RcpxNSZrcq[num3 + j];
+                    Point2d point2d = ExTendLine[num3 + j];
                     LineSegment2d curve = new LineSegment2d(point2d.Add(-val2), point2d.Add(val2));
-                    array[0] = Tools.qWoxlS6pDh(diJin.RcpxNSZrcq[num4 + i], curve);
-                    array[1] = Tools.qWoxlS6pDh(diJin.RcpxNSZrcq[num4 + 1 + i], curve);
+                    array[0] = Tools.qWoxlS6pDh(diJin.ExTendLine[num4 + i], curve);
+                    array[1] = Tools.qWoxlS6pDh(diJin.ExTendLine[num4 + 1 + i], curve);
                     val2 = direction * 30000.0;
-                    point2d = RcpxNSZrcq[num3 + 1 + j];
+                    point2d = ExTendLine[num3 + 1 + j];
                     LineSegment2d curve2 = new LineSegment2d(point2d.Add(-val2), point2d.Add(val2));
-                    array[2] = Tools.qWoxlS6pDh(diJin.RcpxNSZrcq[num4 + 1 + i], curve2);
-                    array[3] = Tools.qWoxlS6pDh(diJin.RcpxNSZrcq[num4 + i], curve2);
+                    array[2] = Tools.qWoxlS6pDh(diJin.ExTendLine[num4 + 1 + i], curve2);
+                    array[3] = Tools.qWoxlS6pDh(diJin.ExTendLine[num4 + i], curve2);
                     if (!CADDraw.Control.Ban.IsMJ)
                     {
                         mPolyline = Tools.DrawBBKpolyline(null, 40.0, array);
@@ -778,22 +778,22 @@ namespace CADDraw.Shape
                     if (i == 0 && ETexts != null)
                     {
                         int num5 = num2;
-                        val = RcpxNSZrcq[num3 + j] - RcpxNSZrcq[num3 + 1 + j];
-                        num2 = num5 + Tools.GetQuantity(((Vector2d)val).Length, diJin.aBsxT6Wn51.jj1, diJin.fJTx4EHBUX);
+                        val = ExTendLine[num3 + j] - ExTendLine[num3 + 1 + j];
+                        num2 = num5 + Tools.GetQuantity(((Vector2d)val).Length, diJin.gangJinS.jj1, diJin.QiBuH);
                     }
                 }
             }
             if (ETexts != null)
             {
-                unPxRYkh4A = num - Tools.GetQuantity(VxtxHfHxHL.Length, aBsxT6Wn51.jj1, fJTx4EHBUX);
-                diJin.unPxRYkh4A = num2 - Tools.GetQuantity(diJin.VxtxHfHxHL.Length, diJin.aBsxT6Wn51.jj1, diJin.fJTx4EHBUX);
+                LCapValue = num - Tools.GetQuantity(mindLine2d.Length, gangJinS.jj1, QiBuH);
+                diJin.LCapValue = num2 - Tools.GetQuantity(diJin.mindLine2d.Length, diJin.gangJinS.jj1, diJin.QiBuH);
             }
             if (ETexts == null && array != null)
             {
                 Point3dCollection point3dCollection = new Point3dCollection();
                 for (int k = 0; k < array.Length; k++)
                 {
-                    point3dCollection.Add(Tools.ttsxuLOHrs(array[k]));
+                    point3dCollection.Add(Tools.ToPoint3d(array[k]));
                 }
                 ETexts = new List<CADDraw.Control.EText>();
                 PromptSelectionResult promptSelectionResult = Tools.WorkingEditor.SelectCrossingPolygon(point3dCollection, new SelectionFilter(new TypedValue[1]
@@ -807,10 +807,10 @@ namespace CADDraw.Shape
                         ETexts.Add(new CADDraw.Control.EText(item.ObjectId.GetObject(OpenMode.ForRead) as DBText));
                     }
                 }
-                RrcxdF71Eb(ETexts);
-                diJin.RrcxdF71Eb(ETexts, 1);
+                InitDimMiddleText(ETexts);
+                diJin.InitDimMiddleText(ETexts, 1);
             }
-            if (aBsxT6Wn51 == null && diJin.aBsxT6Wn51 == null)
+            if (gangJinS == null && diJin.gangJinS == null)
             {
                 return;
             }
@@ -819,17 +819,17 @@ namespace CADDraw.Shape
             string text = AutoDraw.LayerName_DiJin;
             if (CADDraw.Control.Ban.IsMJ)
             {
-                diJin.jwrxgeil7i = (jwrxgeil7i = 14);
-                diJin.agrxUrsYXa = (diJin.d9VxGNKOXk = (agrxUrsYXa = (d9VxGNKOXk = CADDraw.Attributes.EBan.Current.ZZWG_GaiJ)));
-                diJin.TqqxKrosLm = (TqqxKrosLm = 0L);
+                diJin.fueinyhcrx = (fueinyhcrx = 14);
+                diJin._LeftLable = (diJin._RightLable = (_LeftLable = (_RightLable = CADDraw.Attributes.EBan.Current.ZZWG_GaiJ)));
+                diJin.memoryAdress = (memoryAdress = 0L);
                 text = AutoDraw.LayerName_GaiJin;
             }
-            SteelShape steelShape = new SteelShape(XXux2sHfyy.StartPoint, XXux2sHfyy.EndPoint);
-            steelShape.LLTwd7iYLE(this, false);
+            SteelShape steelShape = new SteelShape(_MidLine.StartPoint, _MidLine.EndPoint);
+            steelShape.SetBanJinXData(this, false);
             if (!CADDraw.Control.Ban.IsMJ && Regex.IsMatch(CADDraw.Attributes.EBan.Current.MRZZ_DJ, "^ZZ1>\\d+$") && steelShape.JbZj.zj2 > 0)
             {
                 int zj = steelShape.JbZj.zj2;
-                double num6 = GetMRZZCD(wboxnjxrAy.ToString(), (zj - steelShape.JbZj.zj1).ToString());
+                double num6 = GetMRZZCD(lCaptain.ToString(), (zj - steelShape.JbZj.zj1).ToString());
                 int[] array2 = new int[2]
                 {
             (int)((float)(int)steelShape.SL / 2.0f + 0.51),
@@ -838,8 +838,8 @@ namespace CADDraw.Shape
                 steelShape.SL = array2[0];
                 steelShape.JbZj.zj2 = 0;
                 Tools.AddEntity(trans, steelShape.GetLine(false), text);
-                steelShape.WQiwLtUbaZ = steelShape.WQiwLtUbaZ - steelShape.Normal * num6;
-                steelShape.n6rw6V2KnU = steelShape.n6rw6V2KnU + steelShape.Normal * num6;
+                steelShape.startPoint = steelShape.startPoint - steelShape.Normal * num6;
+                steelShape.endPoint = steelShape.endPoint + steelShape.Normal * num6;
                 steelShape.SL = array2[1];
                 steelShape.JbZj.zj1 = zj;
                 steelShape.Position -= 900;
@@ -849,12 +849,12 @@ namespace CADDraw.Shape
             {
                 Tools.AddEntity(trans, steelShape.GetLine(false), text);
             }
-            SteelShape steelShape2 = new SteelShape(diJin.XXux2sHfyy.StartPoint, diJin.XXux2sHfyy.EndPoint);
-            steelShape2.LLTwd7iYLE(diJin, false);
+            SteelShape steelShape2 = new SteelShape(diJin._MidLine.StartPoint, diJin._MidLine.EndPoint);
+            steelShape2.SetBanJinXData(diJin, false);
             if (!CADDraw.Control.Ban.IsMJ && Regex.IsMatch(CADDraw.Attributes.EBan.Current.MRZZ_DJ, "^ZZ2>\\d+$") && steelShape2.JbZj.zj2 > 0)
             {
                 int zj2 = steelShape2.JbZj.zj2;
-                double num7 = GetMRZZCD(wboxnjxrAy.ToString(), (zj2 - steelShape2.JbZj.zj1).ToString());
+                double num7 = GetMRZZCD(lCaptain.ToString(), (zj2 - steelShape2.JbZj.zj1).ToString());
                 int[] array3 = new int[2]
                 {
             (int)((float)(int)steelShape2.SL / 2.0f + 0.51),
@@ -863,8 +863,8 @@ namespace CADDraw.Shape
                 steelShape2.SL = array3[0];
                 steelShape2.JbZj.zj2 = 0;
                 Tools.AddEntity(trans, steelShape2.GetLine(false), text);
-                steelShape2.WQiwLtUbaZ = steelShape2.WQiwLtUbaZ - steelShape2.Normal * num7;
-                steelShape2.n6rw6V2KnU = steelShape2.n6rw6V2KnU + steelShape2.Normal * num7;
+                steelShape2.startPoint = steelShape2.startPoint - steelShape2.Normal * num7;
+                steelShape2.endPoint = steelShape2.endPoint + steelShape2.Normal * num7;
                 steelShape2.SL = array3[1];
                 steelShape2.JbZj.zj1 = zj2;
                 steelShape2.Position -= 900;
@@ -887,7 +887,7 @@ namespace CADDraw.Shape
                 Point3d pt2 = PJou7pFupZ.GetPoint3dAt((i + 1 > numberOfVertices - 1) ? 0 : (i + 1));
                 Tuple<Point3d, double> tuple = Tools.oivxyMfufe(pt, point3dAt, pt2, 10.0);
                 ELine eLine = new ELine(new Line(point3dAt, pt2), tuple.Item1, tuple.Item2, pt);
-                if (!flag && PJou7pFupZ.GetLineSegment2dAt(i).IsOn(Tools.pruxxpP8ut(closestPointTo)))
+                if (!flag && PJou7pFupZ.GetLineSegment2dAt(i).IsOn(Tools.ToPoint2d(closestPointTo)))
                 {
                     eLine.XR0u0LRhXB = 1;
                     flag = true;
@@ -926,7 +926,7 @@ namespace CADDraw.Shape
                     Line line = transaction.GetObject(item2.ObjectId, OpenMode.ForWrite) as Line;
                     if (CADDraw.Control.Ban.DJlayerNames.Contains(line.Layer) && line.Length > 250.0)
                     {
-                        list.Add(new ELine(Tools.pruxxpP8ut(line.StartPoint), Tools.pruxxpP8ut(line.EndPoint)));
+                        list.Add(new ELine(Tools.ToPoint2d(line.StartPoint), Tools.ToPoint2d(line.EndPoint)));
                     }
                 }
                 if (list.Count < eLines.Count)
@@ -982,13 +982,13 @@ namespace CADDraw.Shape
             List<GJLine> list = new List<GJLine>();
             bool flag = true;
             Vector2d vector2d = v.RotateBy(Math.PI / 2.0);
-            int num2 = GJ1.aBsxT6Wn51.jj1 + ((option == "纵筋") ? 1 : 0);
+            int num2 = GJ1.gangJinS.jj1 + ((option == "纵筋") ? 1 : 0);
             int count = lines.Count;
             bool isCL = (option == "" || (option.Contains("纵筋") && CADDraw.Attributes.EBan.Current.DJLa_JYB == CADDraw.Attributes.DJMG_JYB.按板底筋)) && count > 2;
             bool flag2 = false;
             while (flag)
             {
-                sPt = sPt.Add(vector2d * (double)((num == 0) ? GJ1.fJTx4EHBUX : GJ1.aBsxT6Wn51.jj1));
+                sPt = sPt.Add(vector2d * (double)((num == 0) ? GJ1.QiBuH : GJ1.gangJinS.jj1));
                 LineSegment2d curve = new LineSegment2d(sPt.Add(-v * len), sPt.Add(v * len));
                 List<Point3d> list2 = new List<Point3d>();
                 for (int i = 0; i < eLines.Count; i++)
@@ -998,7 +998,7 @@ namespace CADDraw.Shape
                     {
                         if (!isCL)
                         {
-                            double z = (option.Contains("分布纵筋") || (option.Contains("钢筋") && CADDraw.Attributes.EBan.Current.DJLa_JYB == default(CADDraw.Attributes.DJMG_JYB))) ? ZD2.Z : GetEndLength(eLines[i].xkIul4UmEt, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].KomuaZlxJR).Direction.Angle) % Math.PI, GJ1.aBsxT6Wn51.zj1, GJ1.ToGxmgilPu);
+                            double z = (option.Contains("分布纵筋") || (option.Contains("钢筋") && CADDraw.Attributes.EBan.Current.DJLa_JYB == default(CADDraw.Attributes.DJMG_JYB))) ? ZD2.Z : GetEndLength(eLines[i].xkIul4UmEt, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].KomuaZlxJR).Direction.Angle) % Math.PI, GJ1.gangJinS.zj1, GJ1.QiBuV);
                             list2.Add(new Point3d(array[0].X, array[0].Y, z));
                             continue;
                         }
@@ -1010,7 +1010,7 @@ namespace CADDraw.Shape
                                 bool flag3 = false;
                                 for (int k = 0; k < list2.Count; k++)
                                 {
-                                    if ((CADDraw.Tool.Tools.pruxxpP8ut(list2[k]) - array2[0]).Length < 10.0)
+                                    if ((CADDraw.Tool.Tools.ToPoint2d(list2[k]) - array2[0]).Length < 10.0)
                                     {
                                         flag3 = true;
                                         break;
@@ -1050,7 +1050,7 @@ namespace CADDraw.Shape
                     {
                         if (!((list2[l] - list2[l + 1]).Length < 150.0) && !((list2[l] - list2[l + 1]).Length + list2[l].Z + list2[l + 1].Z < 250.0))
                         {
-                            LineSegment2d lineSegment2d = new LineSegment2d(CADDraw.Tool.Tools.pruxxpP8ut(list2[l]), CADDraw.Tool.Tools.pruxxpP8ut(list2[l + 1]));
+                            LineSegment2d lineSegment2d = new LineSegment2d(CADDraw.Tool.Tools.ToPoint2d(list2[l]), CADDraw.Tool.Tools.ToPoint2d(list2[l + 1]));
                             if (!isCL)
                             {
                                 Vector2d direction = ((LinearEntity2d)lineSegment2d).Direction;
@@ -1060,7 +1060,7 @@ namespace CADDraw.Shape
                             flag4 = true;
                             if (CADDraw.Attributes.EBan.Current.DBBHRCD % 100 == 2)
                             {
-                                Line line = new Line(CADDraw.Tool.Tools.ttsxuLOHrs(lineSegment2d.StartPoint), CADDraw.Tool.Tools.ttsxuLOHrs(lineSegment2d.EndPoint));
+                                Line line = new Line(CADDraw.Tool.Tools.ToPoint3d(lineSegment2d.StartPoint), CADDraw.Tool.Tools.ToPoint3d(lineSegment2d.EndPoint));
                                 line.Color = Autodesk.AutoCAD.Colors.Color.FromColor(System.Drawing.Color.Red);
                                 ResultBuffer xdata = new ResultBuffer(new TypedValue(1001, AutoDraw.AppName), new TypedValue(1070, 0), new TypedValue(1071, CADDraw.Attributes.EBan.Current.BH_DJ));
                                 line.XData = xdata;
@@ -1075,7 +1075,7 @@ namespace CADDraw.Shape
                 }
                 else if (num > 0 && !flag2)
                 {
-                    sPt = sPt.Add(-vector2d * (GJ1.aBsxT6Wn51.jj1 * (2.01 - CADDraw.Attributes.EMenu.Current.Gssr) - (double)GJ1.fJTx4EHBUX));
+                    sPt = sPt.Add(-vector2d * (GJ1.gangJinS.jj1 * (2.01 - CADDraw.Attributes.EMenu.Current.Gssr) - (double)GJ1.QiBuH));
                     flag2 = true;
                 }
                 else
@@ -1085,7 +1085,7 @@ namespace CADDraw.Shape
             }
             if (num > 0)
             {
-                List<SteelShape> list3 = list[0].jIKegUJcp6(list, "平", GJ1, GJ1.aBsxT6Wn51.jj1 * 2.5, false);
+                List<SteelShape> list3 = list[0].CreateSteelShapes(list, "平", GJ1, GJ1.gangJinS.jj1 * 2.5, false);
                 for (int m = 0; m < list3.Count; m++)
                 {
                     if (option == "带筋")
@@ -1097,10 +1097,10 @@ namespace CADDraw.Shape
                         if (num5 > 10.0)
                         {
                             double num6 = num5 / 2.0;
-                            Vector3d vector3d = list3[m].n6rw6V2KnU - list3[m].WQiwLtUbaZ;
+                            Vector3d vector3d = list3[m].endPoint - list3[m].startPoint;
                             Vector3d normal = vector3d.GetNormal();
-                            list3[m].WQiwLtUbaZ = list3[m].WQiwLtUbaZ.Add(-normal * num6);
-                            list3[m].n6rw6V2KnU = list3[m].n6rw6V2KnU.Add(normal * num6);
+                            list3[m].startPoint = list3[m].startPoint.Add(-normal * num6);
+                            list3[m].endPoint = list3[m].endPoint.Add(normal * num6);
                         }
                         list3[m].JbZj.jj1 = num2;
                         list3[m].BZ = "DJ" + num2.ToString();
@@ -1152,11 +1152,11 @@ namespace CADDraw.Shape
             Vector2d vector2d = v.RotateBy(Math.PI / 2.0);
             int count = lines.Count;
             bool isCL = count > 2;
-            int lae = CADDraw.Tool.Tools.GetLae(CADDraw.Attributes.EMenu.Current.Lae, GJ1.aBsxT6Wn51.zj1);
+            int lae = CADDraw.Tool.Tools.GetLae(CADDraw.Attributes.EMenu.Current.Lae, GJ1.gangJinS.zj1);
             bool flag2 = false;
             while (flag)
             {
-                sPt = sPt.Add(vector2d * (double)((num == 0) ? GJ1.fJTx4EHBUX : GJ1.aBsxT6Wn51.jj1));
+                sPt = sPt.Add(vector2d * (double)((num == 0) ? GJ1.QiBuH : GJ1.gangJinS.jj1));
                 LineSegment2d curve = new LineSegment2d(sPt.Add(-v * len), sPt.Add(v * len));
                 List<Point3d> list3 = new List<Point3d>();
                 for (int i = 0; i < eLines.Count; i++)
@@ -1166,7 +1166,7 @@ namespace CADDraw.Shape
                     {
                         if (!isCL)
                         {
-                            double z = GetEndLength(eLines[i].xkIul4UmEt, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].KomuaZlxJR).Direction.Angle) % Math.PI, GJ1.aBsxT6Wn51.zj1, GJ1.ToGxmgilPu);
+                            double z = GetEndLength(eLines[i].xkIul4UmEt, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].KomuaZlxJR).Direction.Angle) % Math.PI, GJ1.gangJinS.zj1, GJ1.QiBuV);
                             list3.Add(new Point3d(array[0].X, array[0].Y, z));
                             continue;
                         }
@@ -1178,7 +1178,7 @@ namespace CADDraw.Shape
                                 bool flag3 = false;
                                 for (int k = 0; k < list3.Count; k++)
                                 {
-                                    if ((Tools.pruxxpP8ut(list3[k]) - array2[0]).Length < 10.0)
+                                    if ((Tools.ToPoint2d(list3[k]) - array2[0]).Length < 10.0)
                                     {
                                         flag3 = true;
                                         break;
@@ -1218,7 +1218,7 @@ namespace CADDraw.Shape
                     {
                         if ((!((list3[l] - list3[l + 1]).Length < 150.0) && !((list3[l] - list3[l + 1]).Length + list3[l].Z + list3[l + 1].Z < 250.0)))
                         {
-                            LineSegment2d curve2 = new LineSegment2d(CADDraw.Tool.Tools.pruxxpP8ut(list3[l]), CADDraw.Tool.Tools.pruxxpP8ut(list3[l + 1]));
+                            LineSegment2d curve2 = new LineSegment2d(CADDraw.Tool.Tools.ToPoint2d(list3[l]), CADDraw.Tool.Tools.ToPoint2d(list3[l + 1]));
                             if (!isCL)
                             {
                                 curve2 = new LineSegment2d(curve2.StartPoint.Add(-curve2.Direction * list3[l].Z), curve2.EndPoint.Add(curve2.Direction * list3[l + 1].Z));
@@ -1241,7 +1241,7 @@ namespace CADDraw.Shape
                                     }
                                     if (jianBans[m].ShapeType == 21 && list4.Count == 2)
                                     {
-                                        flag5 = SplitAtJianBanEdge(list, list2, curve2, jianBans[m], list4, isX, lae, GJ1.aBsxT6Wn51.zj1);
+                                        flag5 = SplitAtJianBanEdge(list, list2, curve2, jianBans[m], list4, isX, lae, GJ1.gangJinS.zj1);
                                         list4 = new List<GangJinPoint>();
                                     }
                                     else if (jianBans[m].ShapeType == 22)
@@ -1269,7 +1269,7 @@ namespace CADDraw.Shape
                 }
                 else if (num > 0 && !flag2)
                 {
-                    sPt = sPt.Add(-vector2d * (GJ1.aBsxT6Wn51.jj1 * (2.01 - CADDraw.Attributes.EMenu.Current.Gssr) - (double)GJ1.fJTx4EHBUX));
+                    sPt = sPt.Add(-vector2d * (GJ1.gangJinS.jj1 * (2.01 - CADDraw.Attributes.EMenu.Current.Gssr) - (double)GJ1.QiBuH));
                     flag2 = true;
                 }
                 else
@@ -1283,7 +1283,7 @@ namespace CADDraw.Shape
                 {
                     list.Add(list2[num2]);
                 }
-                List<SteelShape> list5 = list[0].jIKegUJcp6(list, "平", GJ1, GJ1.aBsxT6Wn51.jj1 * 2.5);
+                List<SteelShape> list5 = list[0].CreateSteelShapes(list, "平", GJ1, GJ1.gangJinS.jj1 * 2.5);
                 for (int num3 = 0; num3 < list5.Count; num3++)
                 {
                     if (CADDraw.Control.Ban.IsMJ)
@@ -1333,12 +1333,12 @@ namespace CADDraw.Shape
                 {
                     if (flag)
                     {
-                        gJLine.ukVeGTMjSq = "J" + (lae - num + 25);
+                        gJLine.LeftMark = "J" + (lae - num + 25);
                     }
                 }
                 else
                 {
-                    gJLine.ukVeGTMjSq = "J" + num2 + "+" + num3;
+                    gJLine.LeftMark = "J" + num2 + "+" + num3;
                 }
             }
             if (points_jb[1].width > 0)
@@ -1347,15 +1347,15 @@ namespace CADDraw.Shape
                 {
                     if (flag)
                     {
-                        gJLine.EBkeCWmnjX = "J" + (lae - num + 25);
+                        gJLine.RightMark = "J" + (lae - num + 25);
                     }
                 }
                 else
                 {
-                    gJLine.EBkeCWmnjX = "J" + num2 + "+" + num3;
+                    gJLine.RightMark = "J" + num2 + "+" + num3;
                 }
             }
-            gJLine.ymFenQAQX4 = 2;
+            gJLine.LayerType = 2;
             jinLines_JB.Add(gJLine);
             int num4 = ((points_jb[0].width > 0) ? 1 : 0) + ((points_jb[1].width > 0) ? 2 : 0);
             if (num4 == 1 || num4 == 3)
@@ -1365,11 +1365,11 @@ namespace CADDraw.Shape
                 jinLines.Add(new GJLine(new LineSegment2d(startPoint, point2d3), isX ? 0 : 1));
                 if (CADDraw.Control.Ban.IsMJ)
                 {
-                    jinLines[jinLines.Count - 1].EBkeCWmnjX = "J" + num2 + "+" + num3;
+                    jinLines[jinLines.Count - 1].RightMark = "J" + num2 + "+" + num3;
                 }
                 else if (flag)
                 {
-                    jinLines[jinLines.Count - 1].EBkeCWmnjX = (lae - num + 25).ToString();
+                    jinLines[jinLines.Count - 1].RightMark = (lae - num + 25).ToString();
                 }
             }
             if (num4 == 2 || num4 == 3)
@@ -1379,11 +1379,11 @@ namespace CADDraw.Shape
                 jinLines.Add(new GJLine(new LineSegment2d(point2d4, endPoint), isX ? 0 : 1));
                 if (CADDraw.Control.Ban.IsMJ)
                 {
-                    jinLines[jinLines.Count - 1].ukVeGTMjSq = "J" + num2 + "+" + num3;
+                    jinLines[jinLines.Count - 1].LeftMark = "J" + num2 + "+" + num3;
                 }
                 else if (flag)
                 {
-                    jinLines[jinLines.Count - 1].ukVeGTMjSq = (lae - num + 25).ToString();
+                    jinLines[jinLines.Count - 1].LeftMark = (lae - num + 25).ToString();
                 }
             }
             return true;
@@ -1421,9 +1421,9 @@ namespace CADDraw.Shape
                     if (points_jb[i + 1].width == 0)
                     {
                         GJLine gJLine = new GJLine(new LineSegment2d(points_jb[i].pt, points_jb[i + 1].pt - direction * 25.0), isX ? 0 : 1);
-                        if (gJLine.XnCelqVF5W.Length > 250.0)
+                        if (gJLine.line.Length > 250.0)
                         {
-                            gJLine.EBkeCWmnjX = text;
+                            gJLine.RightMark = text;
                             jinLines.Add(gJLine);
                         }
                     }
@@ -1434,20 +1434,20 @@ namespace CADDraw.Shape
                     if (points_jb[i].width == 0)
                     {
                         GJLine gJLine2 = new GJLine(new LineSegment2d(points_jb[i].pt + direction * 25.0, points_jb[i + 1].pt), isX ? 0 : 1);
-                        if (gJLine2.XnCelqVF5W.Length > 250.0)
+                        if (gJLine2.line.Length > 250.0)
                         {
-                            gJLine2.ukVeGTMjSq = text;
+                            gJLine2.LeftMark = text;
                             jinLines.Add(gJLine2);
                         }
                     }
                     continue;
                 }
                 GJLine gJLine3 = new GJLine(new LineSegment2d(points_jb[i].pt + direction * 25.0, points_jb[i + 1].pt - direction * 25.0), isX ? 0 : 1);
-                if (gJLine3.XnCelqVF5W.Length > 250.0)
+                if (gJLine3.line.Length > 250.0)
                 {
                     string ukVeGTMjSq = text;
-                    string ukVeGTMjSq2 = gJLine3.EBkeCWmnjX = ukVeGTMjSq;
-                    gJLine3.ukVeGTMjSq = ukVeGTMjSq2;
+                    string ukVeGTMjSq2 = gJLine3.RightMark = ukVeGTMjSq;
+                    gJLine3.LeftMark = ukVeGTMjSq2;
                     jinLines.Add(gJLine3);
                 }
             }

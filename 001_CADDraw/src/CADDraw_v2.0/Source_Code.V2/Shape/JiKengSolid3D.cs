@@ -80,7 +80,7 @@ namespace CADDraw.Shape
                         try
                         {
                             slot3d.CreateSweptSolid(circle, polyline3d, new SweepOptions());
-                            bool dingPV3d = IsX(Tools.pruxxpP8ut(pts[0]), Tools.pruxxpP8ut(pts[pts.Count - 1]), 0);
+                            bool dingPV3d = IsX(Tools.ToPoint2d(pts[0]), Tools.ToPoint2d(pts[pts.Count - 1]), 0);
                             AddEntity(tr, slot3d, dingPV3d ? layerName : layerName2);
                         }
                         catch (System.Exception ex)
@@ -235,7 +235,7 @@ namespace CADDraw.Shape
                         {
                             foreach (var v2 in v0)
                             {
-                                if (PointInPolygon(Tools.pruxxpP8ut(v2.Item1), fnkPtl, null) == 0 || PointInPolygon(Tools.pruxxpP8ut(v2.Item2), fnkPtl, null) == 0)
+                                if (PointInPolygon(Tools.ToPoint2d(v2.Item1), fnkPtl, null) == 0 || PointInPolygon(Tools.ToPoint2d(v2.Item2), fnkPtl, null) == 0)
                                 {
                                     v0.Enabled = false;
                                     break;
@@ -245,13 +245,13 @@ namespace CADDraw.Shape
                     }
 
                     var bounds = kdS.Bounds.Value;
-                    var minPt = Tools.pruxxpP8ut(bounds.MinPoint);
-                    var maxPt = Tools.pruxxpP8ut(bounds.MaxPoint);
+                    var minPt = Tools.ToPoint2d(bounds.MinPoint);
+                    var maxPt = Tools.ToPoint2d(bounds.MaxPoint);
 
                     Point3dCollection pts2 = new Point3dCollection();
-                    pts2.Add(Tools.ttsxuLOHrs(minPt));
+                    pts2.Add(Tools.ToPoint3d(minPt));
                     pts2.Add(new Point3d(minPt.X, maxPt.Y, 0));
-                    pts2.Add(Tools.ttsxuLOHrs(maxPt));
+                    pts2.Add(Tools.ToPoint3d(maxPt));
                     pts2.Add(new Point3d(maxPt.X, minPt.Y, 0));
 
                     PromptSelectionResult pr = WorkingEditor.SelectCrossingPolygon(pts2, new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "POLYLINE") }));
@@ -271,9 +271,9 @@ namespace CADDraw.Shape
                                     {
                                         GJLine gjLine = new GJLine(polyline3d, res.AsArray());
 
-                                        if (gjLine.JJCetm1x8P != -1000)
+                                        if (gjLine.MiddleSign != -1000)
                                         {
-                                            pl.Add(new Point3d[] { Tools.MidPoint(gjLine.mUlem97FDS, gjLine.iyoeKVfHcg), gjLine.mUlem97FDS, gjLine.iyoeKVfHcg });
+                                            pl.Add(new Point3d[] { Tools.MidPoint(gjLine.StartPoint3d, gjLine.EndPoint3d), gjLine.StartPoint3d, gjLine.EndPoint3d });
                                         }
                                     }
                                 }
@@ -316,19 +316,19 @@ namespace CADDraw.Shape
                     }
 
                     Vector2d v2d = new Vector2d(1, 0);
-                    Point2d perP = Tools.pruxxpP8ut(per.PickedPoint);
+                    Point2d perP = Tools.ToPoint2d(per.PickedPoint);
                     bool found = false;
                     foreach (var v0 in regions)
                     {
                         foreach (var item in v0)
                         {
-                            if (Tools.dqIxhpX1Sn(perP, Tools.pruxxpP8ut(item.Item1), Tools.pruxxpP8ut(item.Item2), 10).Item2 < 500)
+                            if (Tools.dqIxhpX1Sn(perP, Tools.ToPoint2d(item.Item1), Tools.ToPoint2d(item.Item2), 10).Item2 < 500)
                             {
-                                var l2d = Tools.Point2dToLineS2d(Tools.pruxxpP8ut(item.Item1), Tools.pruxxpP8ut(item.Item2));
+                                var l2d = Tools.Point2dToLineS2d(Tools.ToPoint2d(item.Item1), Tools.ToPoint2d(item.Item2));
                                 v2d = l2d.Direction;
                                 if (!IsX(l2d, 0))
                                 {
-                                    v2d = -Tools.tLhxVhyVE9(v2d);
+                                    v2d = -Tools.RotateLeft90(v2d);
                                 }
                                 found = true;
                                 break;
@@ -844,8 +844,8 @@ namespace CADDraw.Shape
         public static Polyline3d GetDiXingPolyline3d(LineSegment2d L0)
         {
             Point3dCollection pts = new Point3dCollection();
-            pts.Add(Tools.ttsxuLOHrs(L0.StartPoint));
-            pts.Add(Tools.ttsxuLOHrs(L0.EndPoint));
+            pts.Add(Tools.ToPoint3d(L0.StartPoint));
+            pts.Add(Tools.ToPoint3d(L0.EndPoint));
             var ps = WorkingEditor.SelectFence(pts, new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "SOLID3D") }));
             if (ps.Status != (PromptStatus.OK) || ps.Value.Count == 0)
             {
@@ -887,7 +887,7 @@ namespace CADDraw.Shape
                     {
                         continue;
                     }
-                    var vt_a1_DGE = regions[i].Intersect(Tools.ttsxuLOHrs(L0.StartPoint), Tools.MQOxYxdx9H(Tools.tLhxVhyVE9(L0.Direction)), Tools.MQOxYxdx9H(L0.Direction));
+                    var vt_a1_DGE = regions[i].Intersect(Tools.ToPoint3d(L0.StartPoint), Tools.ToVector3d(Tools.RotateLeft90(L0.Direction)), Tools.ToVector3d(L0.Direction));
                     for (int j = 0; j < vt_a1_DGE.Count; j++)
                     {
                         if ((isX && vt_a1_DGE[j].Item1.X >= L0.StartPoint.X && vt_a1_DGE[j].Item1.X <= L0.EndPoint.X) ||
@@ -916,8 +916,8 @@ namespace CADDraw.Shape
                         pl.Sort((a, b) => a[2].Y.CompareTo(b[2].Y));
                     }
 
-                    var pt = Tools.oivxyMfufe(Tools.ttsxuLOHrs(L0.StartPoint), pl[0][0], pl[0][1], 10);
-                    var pt_2 = Tools.oivxyMfufe(Tools.ttsxuLOHrs(L0.EndPoint), pl[pl.Count - 1][0], pl[pl.Count - 1][1], 10);
+                    var pt = Tools.oivxyMfufe(Tools.ToPoint3d(L0.StartPoint), pl[0][0], pl[0][1], 10);
+                    var pt_2 = Tools.oivxyMfufe(Tools.ToPoint3d(L0.EndPoint), pl[pl.Count - 1][0], pl[pl.Count - 1][1], 10);
                     Point3dCollection pts2 = new Point3dCollection();
 
                     for (var il = 0; il < pl.Count; il++)
@@ -930,10 +930,10 @@ namespace CADDraw.Shape
 
                     var pr = new Polyline3d(Poly3dType.SimplePoly, pts2, false);
                     var v2 = L0.Direction;
-                    var matx = Matrix3d.Rotation(-v2.Angle, Vector3d.ZAxis, Tools.ttsxuLOHrs(L0.StartPoint));
+                    var matx = Matrix3d.Rotation(-v2.Angle, Vector3d.ZAxis, Tools.ToPoint3d(L0.StartPoint));
 
                     pr.TransformBy(matx);
-                    pr.TransformBy(Matrix3d.Rotation(Math.PI / 2, new Vector3d(-1, 0, 0), Tools.ttsxuLOHrs(L0.StartPoint)));
+                    pr.TransformBy(Matrix3d.Rotation(Math.PI / 2, new Vector3d(-1, 0, 0), Tools.ToPoint3d(L0.StartPoint)));
                     return pr;
                 }
 
@@ -973,7 +973,7 @@ namespace CADDraw.Shape
                 var pt1 = jig.Pts[i];
                 var pt = pt1.Convert2d(Eplane());
                 rect.AddVertexAt(i, pt, 0, 0, 0);
-                fwPts.Add(Tools.ttsxuLOHrs(pt));
+                fwPts.Add(Tools.ToPoint3d(pt));
             }
             rect.Closed = true;
 
@@ -1004,11 +1004,11 @@ namespace CADDraw.Shape
                         pl3d.GetStretchPoints(pts);
                         int t = 0;
                         //获取有效节点
-                        if (PointInPolygon(Tools.pruxxpP8ut(pts[gjLine.X6ee1qTYg3]), rect, null) > 0)
+                        if (PointInPolygon(Tools.ToPoint2d(pts[gjLine.StartIndex]), rect, null) > 0)
                         {
                             t = 1;
                         }
-                        if (PointInPolygon(Tools.pruxxpP8ut(pts[gjLine.X6ee1qTYg3 + 1]), rect, null) > 0)
+                        if (PointInPolygon(Tools.ToPoint2d(pts[gjLine.StartIndex + 1]), rect, null) > 0)
                         {
                             t = t == 1 ? 3 : 2;
                         }
@@ -1018,7 +1018,7 @@ namespace CADDraw.Shape
                             string s1 = EFaBan.Current.ZWG_FB;
                             if (FaBanChengTai.ChangeValue != 0)
                             {
-                                string nr = t == 1 ? gjLine.ukVeGTMjSq : gjLine.EBkeCWmnjX;
+                                string nr = t == 1 ? gjLine.LeftMark : gjLine.RightMark;
                                 s1 = ModifySXG(nr, FaBanChengTai.ChangeValue);
                             }
 
@@ -1038,12 +1038,12 @@ namespace CADDraw.Shape
         {
             var p3 = new Polyline3d(Poly3dType.SimplePoly, pts, false);
             RebarPolyline rp = new RebarPolyline();
-            rp.MainIndex = gJLine.X6ee1qTYg3;
-            rp.Number = gJLine.c37e8G2sgj;
-            rp.SubIndex = gJLine.JJCetm1x8P;
-            rp.StartHook = gJLine.ukVeGTMjSq;
-            rp.EndHook = gJLine.EBkeCWmnjX;
-            rp.SetXdata(p3, gJLine.dNNe0C042n, gJLine.EcTeO5JatI, gJLine.YbgeN5Pdum.ToString());
+            rp.MainIndex = gJLine.StartIndex;
+            rp.Number = gJLine.LeftSign;
+            rp.SubIndex = gJLine.MiddleSign;
+            rp.StartHook = gJLine.LeftMark;
+            rp.EndHook = gJLine.RightMark;
+            rp.SetXdata(p3, gJLine.axleNumber, gJLine.LengthMatch, gJLine.GangJin.ToString());
             if (ent != null)
             {
                 AddEntity(tr, p3, ent.Layer);
@@ -1086,7 +1086,7 @@ namespace CADDraw.Shape
                             Point3dCollection pts = new Point3dCollection();
                             pl3d.GetStretchPoints(pts);//获取polyline有效节点
                             int t = 1;  //=1为起始处弯钩
-                            if (per.PickedPoint.DistanceTo(pts[gjLine.X6ee1qTYg3]) > per.PickedPoint.DistanceTo(pts[gjLine.X6ee1qTYg3 + 1]))
+                            if (per.PickedPoint.DistanceTo(pts[gjLine.StartIndex]) > per.PickedPoint.DistanceTo(pts[gjLine.StartIndex + 1]))
                             {
                                 t = 2;//=2为结束处弯钩
                             }
@@ -1094,7 +1094,7 @@ namespace CADDraw.Shape
                             string s1 = EFaBan.Current.YWG_FB;
                             if (FaBanChengTai.ChangeValue != 0)
                             {
-                                string nr = t == 1 ? gjLine.ukVeGTMjSq : gjLine.EBkeCWmnjX;
+                                string nr = t == 1 ? gjLine.LeftMark : gjLine.RightMark;
                                 s1 = ModifySXG(nr, FaBanChengTai.ChangeValue);
                             }
 
@@ -1156,11 +1156,11 @@ namespace CADDraw.Shape
 
         private static void ApplyHook(GJLine gJLine, string sXG, Point3dCollection pts, int t)
         {
-            int c22 = gJLine.X6ee1qTYg3;
+            int c22 = gJLine.StartIndex;
             int[] wgds = null;
             int wgAngle = 0;
             int wg1st = 0;
-            GetWGxateData(sXG, gJLine.YbgeN5Pdum.zj1.ToString(), ref wgds, ref wgAngle, ref wg1st);//明细表中弯钩数据
+            GetWGxateData(sXG, gJLine.GangJin.zj1.ToString(), ref wgds, ref wgAngle, ref wg1st);//明细表中弯钩数据
             Vector3d peo = pts[c22 + 1] - pts[c22];
             var xie = peo.GetNormal();//筋朝向
             if (t != 2)
@@ -1190,7 +1190,7 @@ namespace CADDraw.Shape
                         }
                     }
                 }
-                gJLine.ukVeGTMjSq = sXG;
+                gJLine.LeftMark = sXG;
             }
 
             if (t > 1)
@@ -1216,9 +1216,9 @@ namespace CADDraw.Shape
                     }
                 }
 
-                gJLine.EBkeCWmnjX = sXG;
+                gJLine.RightMark = sXG;
             }
-            gJLine.X6ee1qTYg3 = c22;
+            gJLine.StartIndex = c22;
         }
 
         private static Vector3d RotateVector(Vector3d v, double a, double l)
@@ -1342,7 +1342,7 @@ namespace CADDraw.Shape
                     var line1 = ceiling(vt3_AHH.Length, 5);
                     if (b.MainIndex == 2)
                     {
-                        var vt2_AHH = Tools.pruxxpP8ut(b[b.MainIndex - 1]) - Tools.pruxxpP8ut(b[b.MainIndex - 2]);
+                        var vt2_AHH = Tools.ToPoint2d(b[b.MainIndex - 1]) - Tools.ToPoint2d(b[b.MainIndex - 2]);
                         if (vt2_AHH.Length < 10) //水平投影长度为0时
                         {
                             b.StartHook = b.StartHook + "," + line1 + ",5";
@@ -1385,7 +1385,7 @@ namespace CADDraw.Shape
                     var line2 = ceiling(vt4_AHH.Length, 5);
                     if (b.Count - et == 3)
                     {
-                        var vt2_AHH = Tools.pruxxpP8ut(b[et + 1]) - Tools.pruxxpP8ut(b[et + 2]);
+                        var vt2_AHH = Tools.ToPoint2d(b[et + 1]) - Tools.ToPoint2d(b[et + 2]);
                         if (vt2_AHH.Length < 10) //水平投影长度为0时
                         {
                             b.EndHook = b.EndHook + "," + line2 + ",5";
@@ -1672,7 +1672,7 @@ namespace CADDraw.Shape
             internal static void SetRebars(List<RegionFace> rs, int xa, int xb, int xd, int xe, List<List<RebarPolyline>> xjns, List<List<RebarPolyline>> yjns, Vector2d v2d, int mode, int stepOverride = 0, int grooveStep = 0)
             {
                 //筋的正负方向
-                Vector2d v2 = -Tools.tLhxVhyVE9(v2d);
+                Vector2d v2 = -Tools.RotateLeft90(v2d);
 
                 int AdjustStep(Vector3d n, int step)
                 {
@@ -1704,11 +1704,11 @@ namespace CADDraw.Shape
                     {
                         if (v0.Enabled && v0.Orientation == 0)
                         {
-                            if (Math.Abs(Tools.MQOxYxdx9H(v2d).DotProduct(v0.Normal)) < 1E-06)
+                            if (Math.Abs(Tools.ToVector3d(v2d).DotProduct(v0.Normal)) < 1E-06)
                             {
                                 v0.CreateGrooveRebars(rs, v2d, grooveStep, true, xjns);
                             }
-                            else if (Math.Abs(Tools.MQOxYxdx9H(v2).DotProduct(v0.Normal)) < 1E-06)
+                            else if (Math.Abs(Tools.ToVector3d(v2).DotProduct(v0.Normal)) < 1E-06)
                             {
                                 v0.CreateGrooveRebars(rs, v2, grooveStep, false, yjns);
                             }
@@ -1726,11 +1726,11 @@ namespace CADDraw.Shape
 
                     if (v0.Enabled && (v0.Orientation == 0 || v0.Orientation == 4))
                     {
-                        if (Math.Abs(Tools.MQOxYxdx9H(v2d).DotProduct(v0.Normal)) < 0.001)
+                        if (Math.Abs(Tools.ToVector3d(v2d).DotProduct(v0.Normal)) < 0.001)
                         {
                             v0.CreateVerticalRebars(rs, v2d, AdjustStep(v0.Normal, stepOverride > 0 ? stepOverride : xa), xd, mode, xjns);
                         }
-                        else if (Math.Abs(Tools.MQOxYxdx9H(v2).DotProduct(v0.Normal)) < 0.001)
+                        else if (Math.Abs(Tools.ToVector3d(v2).DotProduct(v0.Normal)) < 0.001)
                         {
                             v0.CreateVerticalRebars(rs, v2, AdjustStep(v0.Normal, stepOverride > 0 ? stepOverride : xb), (mode == 1 || mode == 3) ? xd : xe, mode, yjns);
                         }
@@ -1741,11 +1741,11 @@ namespace CADDraw.Shape
                 {
                     if (v0.ExtraRebars != null)
                     {
-                        if (Math.Abs(Tools.MQOxYxdx9H(v2d).DotProduct(v0.Normal)) < 0.001)
+                        if (Math.Abs(Tools.ToVector3d(v2d).DotProduct(v0.Normal)) < 0.001)
                         {
                             yjns.Add(v0.ExtraRebars);
                         }
-                        else if (Math.Abs(Tools.MQOxYxdx9H(v2).DotProduct(v0.Normal)) < 0.001)
+                        else if (Math.Abs(Tools.ToVector3d(v2).DotProduct(v0.Normal)) < 0.001)
                         {
                             xjns.Add(v0.ExtraRebars);
                         }
@@ -1829,7 +1829,7 @@ namespace CADDraw.Shape
                 //最低点 到最高点
                 this.GetLowHigh(out Point3d q1, out Point3d q2);
 
-                var v1 = Tools.MQOxYxdx9H(v2d);
+                var v1 = Tools.ToVector3d(v2d);
                 var v3 = this.Normal.CrossProduct(v1);
 
                 v3 = v3.GetNormal();
@@ -1866,7 +1866,7 @@ namespace CADDraw.Shape
             /// </summary>
             private void CreateRebarsAt(List<RegionFace> rs, Point3d a, Vector3d v1, Vector2d v2d, int jcp1, int jcp2, int kzj3, List<RebarPolyline> polys)
             {
-                var v2 = Tools.MQOxYxdx9H(v2d);//垂直方向向量
+                var v2 = Tools.ToVector3d(v2d);//垂直方向向量
                 //与各多边形边的交点
                 var pts = this.Intersect(a, v1, v2);
 
@@ -1925,7 +1925,7 @@ namespace CADDraw.Shape
                     bool grooveMode = Orientation == 4 || (step & 1) == 1;//齿槽处/反箍处
                     if (grooveMode)
                     {
-                        pts = v0.Intersect(pStart, Vector3d.ZAxis, -Tools.MQOxYxdx9H(Tools.KU4xciD2cN(Normal).GetNormal()));
+                        pts = v0.Intersect(pStart, Vector3d.ZAxis, -Tools.ToVector3d(Tools.ToVector2d(Normal).GetNormal()));
                     }
                     else
                     {
@@ -2008,7 +2008,7 @@ namespace CADDraw.Shape
                     var vt3 = p1[p1.Count - 2] - p1[p1.Count - 1];
                     var v4 = vt3.GetNormal();
 
-                    vt3 = Tools.MQOxYxdx9H(Tools.KU4xciD2cN(p1[p1.Count - 1] - p1[p1.Count - 2]));
+                    vt3 = Tools.ToVector3d(Tools.ToVector2d(p1[p1.Count - 1] - p1[p1.Count - 2]));
                     var v5 = vt3.GetNormal();
 
                     var v6 = v4 + v5;
@@ -2029,7 +2029,7 @@ namespace CADDraw.Shape
 
                 if (Math.Abs(q1.Z - q2.Z) < 100) return;
 
-                var v2 = Tools.MQOxYxdx9H(v2d);
+                var v2 = Tools.ToVector3d(v2d);
 
                 var pts1 = new List<Tuple<Point3d, double>>();
 
@@ -2064,7 +2064,7 @@ namespace CADDraw.Shape
 
                         Point3d p1 = pt1.Item1;
                         Point3d p2 = pt2.Item1;
-                        Vector3d shp3 = Tools.MQOxYxdx9H(Tools.KU4xciD2cN(p2 - p1).GetNormal()) * 100;
+                        Vector3d shp3 = Tools.ToVector3d(Tools.ToVector2d(p2 - p1).GetNormal()) * 100;
                         int bz = 0; //筋号
                         List<RebarPolyline> pt_new3 = new List<RebarPolyline>();
 

@@ -196,8 +196,8 @@ namespace CADDraw.Shape
         {
             SteelShape sst = new SteelShape();
             GangJinZhiJu.CopyTo(sst.JbZj);
-            sst.WQiwLtUbaZ = Point3d.Origin;
-            sst.n6rw6V2KnU = sst.WQiwLtUbaZ.Add(Vector3d.XAxis * ChangDu);
+            sst.startPoint = Point3d.Origin;
+            sst.endPoint = sst.startPoint.Add(Vector3d.XAxis * ChangDu);
             sst.sUmwNtqNPK(GangJinZhiJu.ToString());
             sst.SL = GenShu;
             sst.grseXkH8FK = Multiplier;
@@ -205,8 +205,8 @@ namespace CADDraw.Shape
             if (fw == '温' && WanGou.Length > 0)
             {
                 sst.Zwz = sst.Ywz = WanGou;
-                sst.NUGw3VDCH0(sst.Zwz, "", true);
-                sst.NUGw3VDCH0(sst.Ywz, "", false);
+                sst.SetEndData(sst.Zwz, "", true);
+                sst.SetEndData(sst.Ywz, "", false);
             }
             sst.BZ = fw + DdNo3[21352] + GangJinZhiJu.jj1;
             sst.t2WwqQMyGm(lar);
@@ -252,10 +252,10 @@ namespace CADDraw.Shape
             List<LineSegment2d> fJLines = new List<LineSegment2d>();
             if (vtsCount == 4 || vtsCount == 6)
             {
-                fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(0).pruxxpP8ut(), pline.GetPoint3dAt(1).pruxxpP8ut()));
+                fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(0).ToPoint2d(), pline.GetPoint3dAt(1).ToPoint2d()));
                 for (int i = 1; i < vtsCount; i++)
                 {
-                    fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(i).pruxxpP8ut(), pline.GetPoint3dAt(i + 1 < vtsCount ? i + 1 : 0).pruxxpP8ut()));
+                    fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(i).ToPoint2d(), pline.GetPoint3dAt(i + 1 < vtsCount ? i + 1 : 0).ToPoint2d()));
                     if (!fJLines[i - 1].IsPerpendicularTo(fJLines[i], new Tolerance(0.1, 1)))
                     {
                         flag = false;
@@ -270,11 +270,11 @@ namespace CADDraw.Shape
             Point2d rectCenter = new Point2d((ext1.X + ext2.X) / 2.0, (ext1.Y + ext2.Y) / 2.0);
             if (vtsCount == 6)
             {
-                double minDist = (pline.GetPoint3dAt(0).pruxxpP8ut() - rectCenter).Length;
+                double minDist = (pline.GetPoint3dAt(0).ToPoint2d() - rectCenter).Length;
                 int indexP = 0;
                 for (int v = 1; v < vtsCount; v++)
                 {
-                    double dist = (pline.GetPoint3dAt(v).pruxxpP8ut() - rectCenter).Length;
+                    double dist = (pline.GetPoint3dAt(v).ToPoint2d() - rectCenter).Length;
                     if (dist < minDist)
                     {
                         minDist = dist;
@@ -288,8 +288,8 @@ namespace CADDraw.Shape
                     int indexS = j % vtsCount;
                     int indexE = (j + 1) % vtsCount;
                     if (indexS != indexP && indexE != indexP)
-                        fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(indexS).pruxxpP8ut(),
-                        pline.GetPoint3dAt(indexE).pruxxpP8ut()));
+                        fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(indexS).ToPoint2d(),
+                        pline.GetPoint3dAt(indexE).ToPoint2d()));
                 }
             }
             //对用户选择的线段做处理,得到配筋数据
@@ -454,7 +454,7 @@ namespace CADDraw.Shape
                 //确定插入位置      
                 if (points2.Count == 2)
                 {
-                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[1].Item1, points1[2].Item1), points2[0].Item1.ttsxuLOHrs(), points2[1].Item1.ttsxuLOHrs());
+                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[1].Item1, points1[2].Item1), points2[0].Item1.ToPoint3d(), points2[1].Item1.ToPoint3d());
                 }
                 else if (points2.Count > 3)
                 {
@@ -480,11 +480,11 @@ namespace CADDraw.Shape
                             n4ac = 20;
                         }
                     }
-                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[n4ac == 10 ? 0 : 1].Item1, points1[n4ac == 10 ? 3 : 2].Item1), points2[0].Item1.ttsxuLOHrs(), points2[1].Item1.ttsxuLOHrs());
-                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[n4ac == 10 ? 0 : 1].Item1, points1[n4ac == 10 ? 3 : 2].Item1), points2[2].Item1.ttsxuLOHrs(), points2[3].Item1.ttsxuLOHrs());
+                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[n4ac == 10 ? 0 : 1].Item1, points1[n4ac == 10 ? 3 : 2].Item1), points2[0].Item1.ToPoint3d(), points2[1].Item1.ToPoint3d());
+                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[n4ac == 10 ? 0 : 1].Item1, points1[n4ac == 10 ? 3 : 2].Item1), points2[2].Item1.ToPoint3d(), points2[3].Item1.ToPoint3d());
 
-                    DrawFenBuJinLine(tr, dir2, new LineSegment2d(points2[n4ac == 20 ? 0 : 1].Item1, points2[n4ac == 20 ? 3 : 2].Item1), points1[0].Item1.ttsxuLOHrs(), points1[1].Item1.ttsxuLOHrs());
-                    DrawFenBuJinLine(tr, dir2, new LineSegment2d(points2[n4ac == 20 ? 0 : 1].Item1, points2[n4ac == 20 ? 3 : 2].Item1), points1[2].Item1.ttsxuLOHrs(), points1[3].Item1.ttsxuLOHrs());
+                    DrawFenBuJinLine(tr, dir2, new LineSegment2d(points2[n4ac == 20 ? 0 : 1].Item1, points2[n4ac == 20 ? 3 : 2].Item1), points1[0].Item1.ToPoint3d(), points1[1].Item1.ToPoint3d());
+                    DrawFenBuJinLine(tr, dir2, new LineSegment2d(points2[n4ac == 20 ? 0 : 1].Item1, points2[n4ac == 20 ? 3 : 2].Item1), points1[2].Item1.ToPoint3d(), points1[3].Item1.ToPoint3d());
                 }
             }
             if (EBan.Current.JBZJ_WDJ.Length > 5 && points1.Count > 3 && points2.Count > 3)
@@ -494,8 +494,8 @@ namespace CADDraw.Shape
                     if (points2[0].Item1 - points2[3].Item1 is Vector2d vec2 && vec2.Length > EBan.Current.CD_WDJ)
                     {
                         Ban_FenBuJin pBan2 = new Ban_FenBuJin(Sign + 1, BianHao, DdNo3[21358]);
-                        DrawWenDuJinLine(pBan2, tr, dir1, new LineSegment2d(points1[1].Item1, points1[2].Item1), points2[1].Item1.ttsxuLOHrs(), points2[2].Item1.ttsxuLOHrs());
-                        DrawWenDuJinLine(pBan2, tr, dir2, new LineSegment2d(points2[1].Item1, points2[2].Item1), points1[1].Item1.ttsxuLOHrs(), points1[2].Item1.ttsxuLOHrs());
+                        DrawWenDuJinLine(pBan2, tr, dir1, new LineSegment2d(points1[1].Item1, points1[2].Item1), points2[1].Item1.ToPoint3d(), points2[2].Item1.ToPoint3d());
+                        DrawWenDuJinLine(pBan2, tr, dir2, new LineSegment2d(points2[1].Item1, points2[2].Item1), points1[1].Item1.ToPoint3d(), points1[2].Item1.ToPoint3d());
                     }
                 }
             }
@@ -508,7 +508,7 @@ namespace CADDraw.Shape
             ln2d.TransformBy(Matrix2d.Displacement(mPt - testPt));//线段平移至两点中点
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * FJJBan.YanShenChangDu, ln2d.EndPoint + dir * FJJBan.YanShenChangDu);
             SteelShape newSt = new SteelShape(ln2d);
-            newSt.AXDw8EHNAM(p1, p2);
+            newSt.SetDiagonal(p1, p2);
             newSt.SL = (int)Tools.GetQuantity(newSt.Bjfw_s.DistanceTo(newSt.Bjfw_e), FJJBan.GangJinZhiJu.jj1, FJJBan.QiBuJu);
             newSt.Zwz = FJJBan.WanGou; newSt.Ywz = FJJBan.WanGou;
             newSt.SetFenBuJinXData(FJJBan, DdNo3[21364]);
@@ -522,7 +522,7 @@ namespace CADDraw.Shape
             ln2d.TransformBy(Matrix2d.Displacement(mPt - testPt));//线段平移至两点中点
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * YanShenChangDu, ln2d.EndPoint + dir * YanShenChangDu);
             SteelShape newSt = new SteelShape(ln2d);
-            newSt.AXDw8EHNAM(p1, p2);
+            newSt.SetDiagonal(p1, p2);
             newSt.SL = (int)Tools.GetQuantity(newSt.Bjfw_s.DistanceTo(newSt.Bjfw_e), GangJinZhiJu.jj1, QiBuJu);
             newSt.SetFenBuJinXData(this, DdNo3[21370]);
             Tools.AddEntity(tr, newSt.GetLine(false, -2), AutoDraw.LayerName);
@@ -538,7 +538,7 @@ namespace CADDraw.Shape
         {
             Vector2d dir1, dir2;
             dir1 = (points1[1].Item1 - points1[0].Item1).GetNormal();
-            dir2 = dir1.tLhxVhyVE9();
+            dir2 = dir1.RotateLeft90();
             double q2;
             q2 = dir1.Angle;
             double[] dist1 = new double[2], dist2 = new double[2];
@@ -558,7 +558,7 @@ namespace CADDraw.Shape
             cPoints[3] = cPoints[0].Add(dir1 * d1);
             for (int k2 = 0; k2 < cPoints.Length; k2++)
             {
-                Tools.WorkingEditor.DrawVector(cPoints[k2].ttsxuLOHrs(), cPoints[k2 + 1 < cPoints.Length ? k2 + 1 : 0].ttsxuLOHrs(), 6, true);
+                Tools.WorkingEditor.DrawVector(cPoints[k2].ToPoint3d(), cPoints[k2 + 1 < cPoints.Length ? k2 + 1 : 0].ToPoint3d(), 6, true);
             }
             if (points2.Count == 2 && EBan.Current.JBZJ_FBJ.Length > 5)
             {
@@ -677,17 +677,17 @@ namespace CADDraw.Shape
         public void CreateSteel(int len, int gs, Point2d mpt, double angle, string fw = "分")
         {
             PeiLiaoText = new DBText();
-            TextContent = BianHao + fw + len + DdNo3[21436] + gs + DdNo3[21442] + GangJinZhiJu.Nn7eh8uMs2();
+            TextContent = BianHao + fw + len + DdNo3[21436] + gs + DdNo3[21442] + GangJinZhiJu.GetLevelDiameterText();
             TextContent += fw == DdNo3[21448] ? DdNo3[21454] + WanGou : "";
             GenShu = gs;
             ChangDu = len;
             PeiLiaoText.TextString = TextContent;
             PeiLiaoText.Height = FontHeight;
-            PeiLiaoText.Position = mpt.ttsxuLOHrs();
+            PeiLiaoText.Position = mpt.ToPoint3d();
             PeiLiaoText.Rotation = angle;
             PeiLiaoText.VerticalMode = TextVerticalMode.TextVerticalMid;
             PeiLiaoText.HorizontalMode = TextHorizontalMode.TextCenter;
-            PeiLiaoText.AlignmentPoint = mpt.ttsxuLOHrs();
+            PeiLiaoText.AlignmentPoint = mpt.ToPoint3d();
         }
         /// <summary>
         /// 依据闭合多段线及所选线段生成分布筋
@@ -701,10 +701,10 @@ namespace CADDraw.Shape
 
             int vtsCount = pline.NumberOfVertices;//闭合线端点数
             List<EFBJData> efbjDatas = new List<EFBJData>();
-            efbjDatas.Add(new EFBJData(pline.GetPoint3dAt(0).pruxxpP8ut(), pline.GetPoint3dAt(1).pruxxpP8ut()));
+            efbjDatas.Add(new EFBJData(pline.GetPoint3dAt(0).ToPoint2d(), pline.GetPoint3dAt(1).ToPoint2d()));
             for (int i = 1; i < vtsCount; i++)
             {
-                efbjDatas.Add(new EFBJData(pline.GetPoint3dAt(i).pruxxpP8ut(), pline.GetPoint3dAt(i + 1 < vtsCount ? i + 1 : 0).pruxxpP8ut()));
+                efbjDatas.Add(new EFBJData(pline.GetPoint3dAt(i).ToPoint2d(), pline.GetPoint3dAt(i + 1 < vtsCount ? i + 1 : 0).ToPoint2d()));
             }
             int lineCount = 0;
             for (int i = 0; i < lines.Count; i++)

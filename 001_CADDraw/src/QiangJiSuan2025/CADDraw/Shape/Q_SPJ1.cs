@@ -39,22 +39,22 @@ namespace CADDraw.Shape
             LoadWallBaseData(info.tLgwc6xq8r, info.AD3wXl4vI3, key);
             SetWGFS();
             int num = Qianghou / 2 + Pianyi + ZgValues[1] + ZgValues[0];
-            Point3d pt1 = Tools.ttsxuLOHrs(info.GolI5EkuxI.MidPoint).Add(Tools.MQOxYxdx9H(info.YWLIzhpiiu) * (double)(-num));
+            Point3d pt1 = Tools.ToPoint3d(info.GolI5EkuxI.MidPoint).Add(Tools.ToVector3d(info.YWLIzhpiiu) * (double)(-num));
             if (WGFS == 1 || WGFS == 0)
             {
-                BuildDoubleFace(pt1, Tools.MQOxYxdx9H(info.YWLIzhpiiu), info.HQMwYu2XDj, info.jyiwx9G7x5);
+                BuildDoubleFace(pt1, Tools.ToVector3d(info.YWLIzhpiiu), info.HQMwYu2XDj, info.jyiwx9G7x5);
             }
             else if (WGFS == 2)
             {
-                BuildTemplateFace(pt1, Tools.MQOxYxdx9H(info.YWLIzhpiiu));
+                BuildTemplateFace(pt1, Tools.ToVector3d(info.YWLIzhpiiu));
             }
             else if (WGFS == 3)
             {
-                BuildLintel(pt1, Tools.MQOxYxdx9H(info.YWLIzhpiiu), autoid);
+                BuildLintel(pt1, Tools.ToVector3d(info.YWLIzhpiiu), autoid);
             }
             else if (WGFS > 3)
             {
-                BuildStandFace(pt1, Tools.MQOxYxdx9H(info.YWLIzhpiiu));
+                BuildStandFace(pt1, Tools.ToVector3d(info.YWLIzhpiiu));
             }
             AddIdAttribute();
         }
@@ -317,26 +317,26 @@ namespace CADDraw.Shape
             int num2 = Qianghou - CeBhc * 2;
             if (WGFS == 4)
             {
-                SteelShape.NUGw3VDCH0(string.Format("{0},{1};{2},{1}", 90, num2, "200,300"), "", true);
-                SteelShape.NUGw3VDCH0("0,300,300", "", false);
-                steelShape.NUGw3VDCH0("0,300,300", "", true);
-                steelShape.NUGw3VDCH0(string.Format("{0},{1};{2},{1}", -90, num2, "200,300"), "", false);
+                SteelShape.SetEndData(string.Format("{0},{1};{2},{1}", 90, num2, "200,300"), "", true);
+                SteelShape.SetEndData("0,300,300", "", false);
+                steelShape.SetEndData("0,300,300", "", true);
+                steelShape.SetEndData(string.Format("{0},{1};{2},{1}", -90, num2, "200,300"), "", false);
             }
             else if (WGFS == 5)
             {
-                SteelShape.NUGw3VDCH0("" + num2, "0,300,300", true);
+                SteelShape.SetEndData("" + num2, "0,300,300", true);
                 SteelShape.RDbJT = "0,300,300";
                 int num3 = -num2;
-                steelShape.NUGw3VDCH0(num3.ToString(), "0,300,300", false);
+                steelShape.SetEndData(num3.ToString(), "0,300,300", false);
                 steelShape.LDbJT = "0,300,300";
             }
             else if (WGFS == 6)
             {
-                SteelShape.NUGw3VDCH0("" + num2, "0,300,300", true);
-                SteelShape.NUGw3VDCH0("" + num2, "0,300,300", false);
+                SteelShape.SetEndData("" + num2, "0,300,300", true);
+                SteelShape.SetEndData("" + num2, "0,300,300", false);
                 num2 = -num2;
-                steelShape.NUGw3VDCH0("" + num2, "0,300,300", true);
-                steelShape.NUGw3VDCH0("" + num2, "0,300,300", false);
+                steelShape.SetEndData("" + num2, "0,300,300", true);
+                steelShape.SetEndData("" + num2, "0,300,300", false);
             }
             BuildBlock(pt1, SteelShape, steelShape);
         }
@@ -421,8 +421,8 @@ namespace CADDraw.Shape
 
             SteelShape.SetQiangXData(3, this);
             SteelShape2.SetQiangXData(1, this);
-            SteelShape.NUGw3VDCH0(string.Format("{0},{1};{2},{1}", 90, Qianghou - CeBhc * 2, -L), "", true);
-            SteelShape2.NUGw3VDCH0(string.Format("{0},{1};{2},{1}", -90, Qianghou - CeBhc * 2, -L), "", false);
+            SteelShape.SetEndData(string.Format("{0},{1};{2},{1}", 90, Qianghou - CeBhc * 2, -L), "", true);
+            SteelShape2.SetEndData(string.Format("{0},{1};{2},{1}", -90, Qianghou - CeBhc * 2, -L), "", false);
             BuildBlock(pt1, SteelShape, SteelShape2);
         }
 
@@ -625,23 +625,23 @@ namespace CADDraw.Shape
                         }
                         if (SteelShape.SPJType.Contains("洞口左") || SteelShape.SPJType.Contains("窗下墙左"))
                         {
-                            pt3Coll.Add(SteelShape.WQiwLtUbaZ);
-                            pt3Coll.Add(SteelShape.n6rw6V2KnU);
+                            pt3Coll.Add(SteelShape.startPoint);
+                            pt3Coll.Add(SteelShape.endPoint);
                         }
                         else if (SteelShape.SPJType.Contains("洞口右") || SteelShape.SPJType.Contains("窗下墙右"))
                         {
-                            pt3Coll.Add(SteelShape.WQiwLtUbaZ);
-                            pt3Coll.Add(SteelShape.n6rw6V2KnU);
+                            pt3Coll.Add(SteelShape.startPoint);
+                            pt3Coll.Add(SteelShape.endPoint);
                         }
                         else if (SteelShape.SPJType == "墙体基础边线")
                         {
-                            pt3Coll.Add(SteelShape.WQiwLtUbaZ);
-                            pt3Coll.Add(SteelShape.n6rw6V2KnU);
-                            Vector3d vector3d2 = SteelShape.n6rw6V2KnU - SteelShape.WQiwLtUbaZ;
+                            pt3Coll.Add(SteelShape.startPoint);
+                            pt3Coll.Add(SteelShape.endPoint);
+                            Vector3d vector3d2 = SteelShape.endPoint - SteelShape.startPoint;
                             vector3d2 = vector3d2.GetNormal();
                             Vector3d vector3d = vector3d2.RotateBy(-Math.PI / 2.0, Vector3d.ZAxis);
-                            pt3Coll.Add(SteelShape.WQiwLtUbaZ.Add(vector3d * (double)(Qianghou + Pianyi * 2)));
-                            pt3Coll.Add(SteelShape.n6rw6V2KnU.Add(vector3d * (double)(Qianghou + Pianyi * 2)));
+                            pt3Coll.Add(SteelShape.startPoint.Add(vector3d * (double)(Qianghou + Pianyi * 2)));
+                            pt3Coll.Add(SteelShape.endPoint.Add(vector3d * (double)(Qianghou + Pianyi * 2)));
                         }
                     }
                     else if (entity is Polyline)
@@ -1001,13 +1001,13 @@ namespace CADDraw.Shape
                         string value = (string)array[18].Value;
                         Vector3d offst = BlockRef.Position - blockTableRecord.Origin;
                         SteelShape SteelShape = new SteelShape(line, array);
-                        SteelShape.WQiwLtUbaZ = SteelShape.WQiwLtUbaZ.Add(offst);
-                        SteelShape.n6rw6V2KnU = SteelShape.n6rw6V2KnU.Add(offst);
+                        SteelShape.startPoint = SteelShape.startPoint.Add(offst);
+                        SteelShape.endPoint = SteelShape.endPoint.Add(offst);
                         SteelShape.jNswTxvQyg(a);
-                        a.Add(new EGrip("上部急拉起点", value, SteelShape.WQiwLtUbaZ));
-                        a.Add(new EGrip("上部急拉终点", value, SteelShape.n6rw6V2KnU));
-                        EGrip grip2 = new EGrip("挑出量的夹点", value, Tools.MidPoint(SteelShape.WQiwLtUbaZ, SteelShape.n6rw6V2KnU));
-                        grip2.Direction = (SteelShape.n6rw6V2KnU - SteelShape.WQiwLtUbaZ).GetNormal();
+                        a.Add(new EGrip("上部急拉起点", value, SteelShape.startPoint));
+                        a.Add(new EGrip("上部急拉终点", value, SteelShape.endPoint));
+                        EGrip grip2 = new EGrip("挑出量的夹点", value, Tools.MidPoint(SteelShape.startPoint, SteelShape.endPoint));
+                        grip2.Direction = (SteelShape.endPoint - SteelShape.startPoint).GetNormal();
                         a.Add(grip2);
                     }
                 }

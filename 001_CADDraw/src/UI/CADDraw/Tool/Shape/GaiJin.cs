@@ -184,11 +184,11 @@ namespace CADDraw.Shape
             gaiJin1.borderCurves2d.TransformBy(Matrix2d.Displacement(point_T - tuple1.Item1));
             var xoffset = int.Parse(EBan.Current.BHC_GaiJ);
             this.entityGaiJ = new Line(
-               Tools.PointToPoint3d(borderCurves2d.StartPoint.Add(borderCurves2d.Direction * xoffset)),
-               Tools.PointToPoint3d(borderCurves2d.EndPoint.Add(-borderCurves2d.Direction * xoffset)));
+               Tools.ToPoint3d(borderCurves2d.StartPoint.Add(borderCurves2d.Direction * xoffset)),
+               Tools.ToPoint3d(borderCurves2d.EndPoint.Add(-borderCurves2d.Direction * xoffset)));
             gaiJin1.entityGaiJ = new Line(
-                Tools.PointToPoint3d(gaiJin1.borderCurves2d.StartPoint.Add(gaiJin1.borderCurves2d.Direction * xoffset)),
-                Tools.PointToPoint3d(gaiJin1.borderCurves2d.EndPoint.Add(-gaiJin1.borderCurves2d.Direction * xoffset)));
+                Tools.ToPoint3d(gaiJin1.borderCurves2d.StartPoint.Add(gaiJin1.borderCurves2d.Direction * xoffset)),
+                Tools.ToPoint3d(gaiJin1.borderCurves2d.EndPoint.Add(-gaiJin1.borderCurves2d.Direction * xoffset)));
             this.zzType1 = this.zzType2 = gaiJin1.zzType1 = gaiJin1.zzType2 = EBan.Current.ZZWG_GaiJ;
             if (breakPoints.Count > 4 && breakPoints.Count % 2 == 0)
             {
@@ -258,8 +258,8 @@ namespace CADDraw.Shape
             SetPeiJinByTexts(ETexts, 0);
             var xoffset = int.Parse(EBan.Current.BHC_GaiJ);
             this.entityGaiJ = new Line(
-               Tools.PointToPoint3d(borderCurves2d.StartPoint.Add(borderCurves2d.Direction * xoffset)),
-               Tools.PointToPoint3d(borderCurves2d.EndPoint.Add(-borderCurves2d.Direction * xoffset)));
+               Tools.ToPoint3d(borderCurves2d.StartPoint.Add(borderCurves2d.Direction * xoffset)),
+               Tools.ToPoint3d(borderCurves2d.EndPoint.Add(-borderCurves2d.Direction * xoffset)));
             this.zzType1 = this.zzType2 = EBan.Current.ZZWG_GaiJ;
             SteelShape steelShape = new SteelShape(this.entityGaiJ.StartPoint, this.entityGaiJ.EndPoint, false);
             var dfr = a2[0] - a2[a2.Count - 1];
@@ -273,10 +273,10 @@ namespace CADDraw.Shape
             steelShape.SetSteelData(this, false);
             Tools.AddEntity(tr, steelShape.GetLine(false, -2), AutoDraw.LayerName_GaiJin);
             tr.Commit();
-            Tools.WorkingEditor.DrawVector(Tools.PointToPoint3d(a2[0]), Tools.PointToPoint3d(a2[a2.Count - 1]), 6, true);
-            Tools.WorkingEditor.DrawVector(Tools.PointToPoint3d(a3[0]), Tools.PointToPoint3d(a3[a3.Count - 1]), 6, true);
-            Tools.WorkingEditor.DrawVector(Tools.PointToPoint3d(a2[0]), Tools.PointToPoint3d(a3[0]), 6, true);
-            Tools.WorkingEditor.DrawVector(Tools.PointToPoint3d(a2[a2.Count - 1]), Tools.PointToPoint3d(a3[a3.Count - 1]), 6, true);
+            Tools.WorkingEditor.DrawVector(Tools.ToPoint3d(a2[0]), Tools.ToPoint3d(a2[a2.Count - 1]), 6, true);
+            Tools.WorkingEditor.DrawVector(Tools.ToPoint3d(a3[0]), Tools.ToPoint3d(a3[a3.Count - 1]), 6, true);
+            Tools.WorkingEditor.DrawVector(Tools.ToPoint3d(a2[0]), Tools.ToPoint3d(a3[0]), 6, true);
+            Tools.WorkingEditor.DrawVector(Tools.ToPoint3d(a2[a2.Count - 1]), Tools.ToPoint3d(a3[a3.Count - 1]), 6, true);
             return true;
         }
 
@@ -302,7 +302,7 @@ namespace CADDraw.Shape
                             int vi8 = BBKpls[i].NumberOfVertices;
                             for (int j = 0; j < vi8; j++)
                             {
-                                var lineS2d1 = new LineSegment2d(Tools.Point3dToPoint2d(BBKpls[i].GetPoint3dAt(j)), Tools.Point3dToPoint2d(BBKpls[i].GetPoint3dAt(j >= vi8 - 1 ? 0 : j + 1)));
+                                var lineS2d1 = new LineSegment2d(Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j)), Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j >= vi8 - 1 ? 0 : j + 1)));
                                 if (!borderCurves2d.IsParallelTo(lineS2d1, new Tolerance(0.1, 0)))
                                 {
                                     var pt12 = borderCurves2d.IntersectWith(lineS2d1);
@@ -447,11 +447,11 @@ namespace CADDraw.Shape
                      && ETexts[i].Midpoint.Y < dmaxY + llaa7
                     && !ETexts[i].Mark && ETexts[i].Text.Length > 0
                     && Math.Abs(angle_Degree - ETexts[i].Rotation) < 0.1
-                    && Tools.GetPointToLinesMinDistance(Tools.Point3dToPoint2d(ETexts[i].Midpoint), borderCurves2d.StartPoint, borderCurves2d.EndPoint, llaa7).Item2 < llaa7)
+                    && Tools.GetPointToLinesMinDistance(Tools.ToPoint2d(ETexts[i].Midpoint), borderCurves2d.StartPoint, borderCurves2d.EndPoint, llaa7).Item2 < llaa7)
                 {
                     if (Regex.IsMatch(ETexts[i].Text, @"^[0-9]+$"))
                     {
-                        bans.Add(new int[2] { int.Parse(ETexts[i].Text), (int)(borderCurves2d.StartPoint - Tools.Point3dToPoint2d(ETexts[i].Midpoint)).Length });
+                        bans.Add(new int[2] { int.Parse(ETexts[i].Text), (int)(borderCurves2d.StartPoint - Tools.ToPoint2d(ETexts[i].Midpoint)).Length });
                     }
                     else
                     {
@@ -564,7 +564,7 @@ namespace CADDraw.Shape
             {
                 junctions.Sort((a, b) => a.X.CompareTo(b.X));
             }
-            entityGaiJ = new Line(Tools.PointToPoint3d(junctions[0]), Tools.PointToPoint3d(junctions[lzi - 1]));
+            entityGaiJ = new Line(Tools.ToPoint3d(junctions[0]), Tools.ToPoint3d(junctions[lzi - 1]));
             int xoffset = int.Parse(EBan.Current.BHC_GaiJ);
             double first = entityGaiJ.Length;
             double second = entityGaiJ.Length;
@@ -594,19 +594,19 @@ namespace CADDraw.Shape
 
             if (HaveDim == 1 || HaveDim == 2)
             {
-                entityGaiJ.StartPoint -= Tools.QOfMoveVector(vector_D) * (bancd1 - dfva);
+                entityGaiJ.StartPoint -= Tools.ToVector3d(vector_D) * (bancd1 - dfva);
             }
             if (HaveDim == 3 || HaveDim == 2)
             {
-                entityGaiJ.EndPoint += Tools.QOfMoveVector(vector_D) * (bancd2 - dfva2);
+                entityGaiJ.EndPoint += Tools.ToVector3d(vector_D) * (bancd2 - dfva2);
             }
             if (HaveDim < 2)
             {
-                entityGaiJ.EndPoint -= Tools.QOfMoveVector(vector_D) * xoffset;
+                entityGaiJ.EndPoint -= Tools.ToVector3d(vector_D) * xoffset;
             }
             if (HaveDim == 0 || HaveDim == 3)
             {
-                entityGaiJ.StartPoint += Tools.QOfMoveVector(vector_D) * xoffset;
+                entityGaiJ.StartPoint += Tools.ToVector3d(vector_D) * xoffset;
             }
         }
 
@@ -634,7 +634,7 @@ namespace CADDraw.Shape
                             int vi8 = BBKpls[i].NumberOfVertices;
                             for (int j = 0; j < vi8; j++)
                             {
-                                var lineS2d1 = new LineSegment2d(Tools.Point3dToPoint2d(BBKpls[i].GetPoint3dAt(j)), Tools.Point3dToPoint2d(BBKpls[i].GetPoint3dAt(j >= vi8 - 1 ? 0 : j + 1)));
+                                var lineS2d1 = new LineSegment2d(Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j)), Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j >= vi8 - 1 ? 0 : j + 1)));
                                 if (!lineS2d.IsParallelTo(lineS2d1, new Tolerance(0.1, 10)))
                                 {
                                     var pt12 = lineS2d.IntersectWith(lineS2d1);
@@ -675,7 +675,7 @@ namespace CADDraw.Shape
                         int vi8 = BBKpls[i].NumberOfVertices;
                         for (int j = 0; j < vi8; j++)
                         {
-                            var lineS2d1 = new LineSegment2d(Tools.Point3dToPoint2d(BBKpls[i].GetPoint3dAt(j)), Tools.Point3dToPoint2d(BBKpls[i].GetPoint3dAt(j >= vi8 - 1 ? 0 : j + 1)));
+                            var lineS2d1 = new LineSegment2d(Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j)), Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j >= vi8 - 1 ? 0 : j + 1)));
                             if (!borderCurves2d.IsParallelTo(lineS2d1, new Tolerance(0.1, 10)))
                             {
                                 var pt12 = borderCurves2d.IntersectWith(lineS2d1);
@@ -713,7 +713,7 @@ namespace CADDraw.Shape
             var corner1 = maxyindex + vd * 8000;
             var minSegyindex = pta1 - vector_D * 1000;
             var corner2 = minSegyindex - vd * 8000;
-            var pLdRS2dResult = Tools.WorkingEditor.SelectCrossingWindow(Tools.PointToPoint3d(corner1), Tools.PointToPoint3d(corner2), new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "LINE") }));
+            var pLdRS2dResult = Tools.WorkingEditor.SelectCrossingWindow(Tools.ToPoint3d(corner1), Tools.ToPoint3d(corner2), new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "LINE") }));
             if (pLdRS2dResult.Value != null && pLdRS2dResult.Value.Count > 0)
             {
                 using (Transaction transaction = Tools.WorkingTransaction())
@@ -725,7 +725,7 @@ namespace CADDraw.Shape
                         Entity entity = transaction.GetObject(selectedObject.ObjectId, OpenMode.ForRead) as Line;
                         if (entity != null && (entity as Line).Length > 301)
                         {
-                            LineSegment2d lineS2d2 = new LineSegment2d(Tools.Point3dToPoint2d((entity as Line).StartPoint), Tools.Point3dToPoint2d((entity as Line).EndPoint));
+                            LineSegment2d lineS2d2 = new LineSegment2d(Tools.ToPoint2d((entity as Line).StartPoint), Tools.ToPoint2d((entity as Line).EndPoint));
                             if (!lineS2d1.IsParallelTo(lineS2d2, new Tolerance(0.1, 10)))
                             {
                                 Point2d[] point2ds = lineS2d1.IntersectWith(lineS2d2, new Tolerance(0, 126));

@@ -345,7 +345,7 @@ namespace CADDraw.Shape
         internal void AddGrips(GripDataCollection grips)
         {
             Point3d m1 = Tools.MidPoint(Spt, Ept);
-            Vector3d v1 = Tools.d4NxX81w6X((Ept - Spt).GetNormal());//中点垂线
+            Vector3d v1 = Tools.RotateLeft90((Ept - Spt).GetNormal());//中点垂线
             grips.Add(new EGrip("Double", "", m1 + to + v1 * tzif[1].TextSize * 1.5));
         }
 
@@ -402,7 +402,7 @@ namespace CADDraw.Shape
                 else if (EQiangMenu.Current.LJ_XSXX == LJ_XSXX.上接与下插) wenz += "\\P" + ShangJie + "\\P" + XiaCha;
                 LText ltext = new LText(mpt + to, wenz, v1, TextHorizontalMode.TextMid, TextVerticalMode.TextBase);
                 if (tzif == null) tzif = Tools.ZiGao(ZG);
-                if (DB == null) ltext.DrawText(wd, tzif[1], 10); else ltext.AddToDBC(DB, tzif[1], 10);
+                if (DB == null) ltext.DrawText(wd, tzif[1], 10); else ltext.AddToCollection(DB, tzif[1], 10);
             }
             return true;
         }
