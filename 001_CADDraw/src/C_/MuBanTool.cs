@@ -18,6 +18,7 @@ namespace CADDraw.Control
 {
     public partial class MuBanTool : UserControl
     {
+#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
 		public static int ZJCC;
 
 		public static int bubanOption;
@@ -27,10 +28,13 @@ namespace CADDraw.Control
 		public static string collectOption;
 
 		public static bool GuDaoTiShi = false;
+#endif
 
 		public static GridItem gridItem;
 
+#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
 		public static string ItemValue;
+#endif
 
 		private IContainer components = null;
 
@@ -88,11 +92,13 @@ namespace CADDraw.Control
 
 		private Button jfdyb;
 
+#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
 		public static int option_LS;
 
 		public static string changeOption;
 
 		public static CaiLiaoBiaoForm form;
+#endif
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public MuBanTool()
