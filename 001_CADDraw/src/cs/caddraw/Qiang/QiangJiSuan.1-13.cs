@@ -154,7 +154,7 @@ namespace CADDraw
             // 确认墙问题
             List<QiangInfo> qiangs = new List<QiangInfo>();
 
-            linesQ_Qing = linesQ_Qing.OrderBy(it => it.lineSegment2d.Length).OrderBy(it => it.Thickness).ToList();
+            linesQ_Qing = linesQ_Qing.OrderBy(it => it.lineSegment2d.Length).OrderBy(it => it.IsX).ToList();
 
             bool flag = false;
 
@@ -190,7 +190,7 @@ namespace CADDraw
 
                                         var dir = fPoint.Item1 - linesQ_Qing[i].lineSegment2d.StartPoint;
 
-                                        qiangs.Add(new QiangInfo(linesQ_Qing[i].lineSegment2d, dir, d + 0.01, linesQ_Qing[i].Thickness));
+                                        qiangs.Add(new QiangInfo(linesQ_Qing[i].lineSegment2d, dir, d + 0.01, linesQ_Qing[i].IsX));
                                         flag = true;
                                         break;
                                     }
