@@ -186,7 +186,7 @@ namespace CADDraw.Control
 					if (((PromptResult)(object)point).Status == PromptStatus.OK)
 					{
 						point3d = ((PromptPointResult)(object)point).Value;
-						list = this.FindBoundaries(point3d, true);
+						list = this.HuaFen(point3d, true);
 						if (list == null)
 						{
 							return;
@@ -223,8 +223,8 @@ namespace CADDraw.Control
 					MuBanPolyline muBanPolyline = new MuBanPolyline(list[0], resultBuffer.AsArray());
 					Autodesk.AutoCAD.Geometry.Vector2d vector2d = new Autodesk.AutoCAD.Geometry.Vector2d(1.0, 0.0);
 					Point2d point2d = default(Point2d);
-					this.GetInsertFrame(list[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
-					this.DrawBoards(transaction, 42, muBanPolyline.ShapeType1, list, point2d, vector2d, muBanPolyline.BH1, 1, -1);
+					this.HuaFen(list[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
+					this.HuaFenALL(transaction, 42, muBanPolyline.ShapeType1, list, point2d, vector2d, muBanPolyline.BH1, 1, -1);
 					transaction.Commit();
 					Tools.WorkingDocument.SendStringToExecute(EncryptedStrings.Get(81016), true, false, false);
 				}
@@ -381,7 +381,7 @@ namespace CADDraw.Control
 				return null;
 			}
 			List<Point2d> list4 = new List<Point2d>();
-			Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = this.SimplifyPolyline(polyline, list4, 0);
+			Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = this.HPline(polyline, list4, 0);
 			Autodesk.AutoCAD.DatabaseServices.Polyline polyline3 = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)((Autodesk.AutoCAD.Runtime.RXObject)(object)polyline2).Clone();
 			int num7 = 0;
 			double length = polyline3.GetLineSegment2dAt(0).Length;
@@ -489,8 +489,8 @@ namespace CADDraw.Control
 								List<Autodesk.AutoCAD.DatabaseServices.Polyline> list3 = list2;
 								Autodesk.AutoCAD.Geometry.Vector2d vector2d = new Autodesk.AutoCAD.Geometry.Vector2d(1.0, 0.0);
 								Point2d point2d = default(Point2d);
-								this.GetInsertFrame(list3[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
-								this.DrawBoards(transaction, 42, 5, list3, point2d, vector2d, list[0].BH1, list[0].BH2, list[1].BH2);
+								this.HuaFen(list3[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
+								this.HuaFenALL(transaction, 42, 5, list3, point2d, vector2d, list[0].BH1, list[0].BH2, list[1].BH2);
 								((DBObject)(object)polyline).Erase();
 								((DBObject)(object)polyline2).Erase();
 								transaction.Commit();

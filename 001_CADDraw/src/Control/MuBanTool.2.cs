@@ -131,7 +131,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SJD_Sld3dGetPolyline(MuBanSolid3d solid3D, List<MuBanPolyline> polylines, int shapeType, int id)
         {
-            Solid3d solid3d = (Solid3d)solid3D.hsy00e50tr.Clone();
+            Solid3d solid3d = (Solid3d)solid3D.Solid.Clone();
             DBObjectCollection solid3Ds = new DBObjectCollection();
             solid3d.Explode(solid3Ds);
             for (int i = 0; i < solid3Ds.Count; i++)
@@ -246,7 +246,7 @@ namespace CADDraw.Control
         private void SJD_Sld3dGetPolyline(MuBanSolid3d solid3D, List<MuBanPolyline> polylines, int shapeType)
         {
             int id = solid3D.ID;
-            Solid3d solid3d = (Solid3d)solid3D.hsy00e50tr.Clone();
+            Solid3d solid3d = (Solid3d)solid3D.Solid.Clone();
             DBObjectCollection solid3Ds = new DBObjectCollection();
             solid3d.Explode(solid3Ds);
             for (int i = 0; i < solid3Ds.Count; i++)
@@ -258,12 +258,12 @@ namespace CADDraw.Control
                     {
                         if (region.Normal.Z > 0.900000)
                         {
-                            PanSldGetPolylineByRegion(polylines, region, shapeType, solid3D);
+                            AddRegionPolyline(polylines, region, shapeType, solid3D);
                         }
                     }
                     else if (Math.Abs(region.Normal.Z) <= 0.100000 && Math.Abs(solid3D.V3.Y - region.Normal.Y) < 0.100000 && Math.Abs(solid3D.V3.X - region.Normal.X) < 0.100000)
                     {
-                        PanSldGetPolylineByRegion(polylines, region, shapeType, solid3D);
+                        AddRegionPolyline(polylines, region, shapeType, solid3D);
                     }
                 }
             }
@@ -308,8 +308,8 @@ namespace CADDraw.Control
                     Vector2d textNor = new Vector2d(1, 0);
                     Point2d basePoint = new Point2d();
                     Point3d pointLXK = new Point3d(minPoint.X + 5, minPoint.Y + 10, 0);
-                    GetLXKPoint(ployMTopBtm[1], pointLXK, ref basePoint, ref textNor);
-                    RecreateShapeEntituleF(trans, 42, shapeType, ployMTopBtm, basePoint, textNor, name + "-" + (i + 1), 1, -1);
+                    HuaFen(ployMTopBtm[1], pointLXK, ref basePoint, ref textNor);
+                    HuaFenALL(trans, 42, shapeType, ployMTopBtm, basePoint, textNor, name + "-" + (i + 1), 1, -1);
                 }
                 pt = new Point3d(pt.X + (point3d2.X - point3d.X) + 500, pt.Y, 0);
                 if (pt.X - 500 > maxX)
@@ -385,8 +385,8 @@ namespace CADDraw.Control
                             }
                         }
                     }
-                    GetLXKPoint(ployLftRit[1], pointLXK, ref basePoint, ref textNor);
-                    RecreateShapeEntituleF(trans, 42, shapeType, ployLftRit, basePoint, textNor, name + "-" + (i + 1), 1, -1);
+                    HuaFen(ployLftRit[1], pointLXK, ref basePoint, ref textNor);
+                    HuaFenALL(trans, 42, shapeType, ployLftRit, basePoint, textNor, name + "-" + (i + 1), 1, -1);
                 }
                 maxX = ((x + (point3d2.X - point3d.X) > maxX) ? (x + (point3d2.X - point3d.X)) : maxX);
             }

@@ -207,7 +207,7 @@ namespace CADDraw.Control
                             }
                             else
                             {
-                                UfGkORYNJb(tr, muBanPolylines[j][index]);
+                                CreateWallSolids(tr, muBanPolylines[j][index]);
                             }
                         }
                         else if (j == 2 || j == 3)
@@ -293,13 +293,13 @@ namespace CADDraw.Control
                     {
                         muban[j].ID = muban[j].Mark - 100;
                         muban[j].Mark = -1;
-                        muban[j].hsy00e50tr.ColorIndex = muban[j].ShapeType1 >= 3 ? 4 : 9;
+                        muban[j].Solid.ColorIndex = muban[j].ShapeType1 >= 3 ? 4 : 9;
                     }
                     else
                     {
                         muban[j].Mark = muban[j].ID + 100;
                         muban[j].ID = -1;
-                        muban[j].hsy00e50tr.ColorIndex = 2;
+                        muban[j].Solid.ColorIndex = 2;
                     }
                     muban[j].SaveXData();
                 }
@@ -387,7 +387,7 @@ namespace CADDraw.Control
                 {
                     Solid3d solid3d = (Solid3d)solid.Clone();
                     Tools.AddEntity(ts, solid3d, MuBan.CADlayers[5]);
-                    muBans[j].hsy00e50tr.BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
+                    muBans[j].Solid.BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
                     muBans[j].Mark = 9;
                     muBans[j].SaveXData();
                     solid3d.Erase();

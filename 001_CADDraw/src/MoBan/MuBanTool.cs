@@ -32,7 +32,7 @@ namespace CADDraw.Control
 					}
 					if (MuBan.Current.HZGJXX == GJOption.顶板)
 					{
-						if (CHWkQn8L71(polyline2, true) is List<Autodesk.AutoCAD.DatabaseServices.Polyline> loops)
+						if (GetRegions(polyline2, true) is List<Autodesk.AutoCAD.DatabaseServices.Polyline> loops)
 						{
 							Point3d point3d = Tools.MidPoint(polyline2.GetPoint3dAt(0), polyline2.GetPoint3dAt(1));
 							vQHHVNd6uw(transaction, loops, Tools.MidPoint(polyline2.GetPoint3dAt(0), point3d));
@@ -80,21 +80,21 @@ namespace CADDraw.Control
 							list2 = HUbHev7plQ(transaction, null, point3dCollection, 5);
 						}
 						MuBanSolid3d muBanSolid3d = new MuBanSolid3d();
-						Solid3d solid3d = muBanSolid3d.SKZ0a57glm(Tools.GetPolyline(polyline2, 1.0), MuBan.Current.XDBG * 1000.0, MuBan.Current.LDKGD + ((MuBan.Current.HZGJXX == GJOption.梁口) ? MuBan.Current.L_DBHD : 0), 3, false);
+						Solid3d solid3d = muBanSolid3d.GetSolid3d(Tools.GetPolyline(polyline2, 1.0), MuBan.Current.XDBG * 1000.0, MuBan.Current.LDKGD + ((MuBan.Current.HZGJXX == GJOption.梁口) ? MuBan.Current.L_DBHD : 0), 3, false);
 						if (solid3d != null)
 						{
 							Vector2d vector2d = polyline2.GetPoint2dAt(1) - polyline2.GetPoint2dAt(0);
 							Vector2d normal = vector2d.GetNormal();
-							muBanSolid3d.ctQ0yhWpfH(solid3d, 3, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83310), 0, -1, 1000, Tools.ToVector3d(Tools.RotateLeft90(normal)), "", 1);
-							((Entity)muBanSolid3d.hsy00e50tr).ColorIndex = 6;
-							Tools.AddEntity(transaction, muBanSolid3d.hsy00e50tr, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83318));
+							muBanSolid3d.Update3dSolid(solid3d, 3, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83310), 0, -1, 1000, Tools.ToVector3d(Tools.RotateLeft90(normal)), "", 1);
+							((Entity)muBanSolid3d.Solid).ColorIndex = 6;
+							Tools.AddEntity(transaction, muBanSolid3d.Solid, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83318));
 							if (MuBan.Current.HZGJXX == GJOption.梁口)
 							{
-								p26HtA7smm(list, muBanSolid3d.hsy00e50tr);
+								CutBeamHole(list, muBanSolid3d.Solid);
 							}
 							else
 							{
-								PgrH8ehAlq(transaction, list2, muBanSolid3d.hsy00e50tr);
+								CutWallHoles(transaction, list2, muBanSolid3d.Solid);
 							}
 						}
 					}
@@ -163,8 +163,8 @@ namespace CADDraw.Control
 						if (list4.Count == 2 && list4[0].NumberOfVertices == list4[1].NumberOfVertices && list3.Count == list4[0].NumberOfVertices)
 						{
 							LoftProfile[] array2 = new LoftProfile[2];
-							array2[0] = new LoftProfile(uKdHjGMTEK(list4[0], list3));
-							array2[1] = new LoftProfile(uKdHjGMTEK(list4[1], list3));
+							array2[0] = new LoftProfile(PolylineToSpline(list4[0], list3));
+							array2[1] = new LoftProfile(PolylineToSpline(list4[1], list3));
 							LoftProfile[] array3 = new LoftProfile[2];
 							Point3d startPoint = list4[0].StartPoint;
 							Point3d point3d2 = new Point3d(startPoint.X, list4[0].StartPoint.Y, list3[0]);
@@ -180,9 +180,9 @@ namespace CADDraw.Control
 							Solid3d solid3d2 = surface.Thicken(MuBan.Current.PDBH, true);
 							MuBanSolid3d muBanSolid3d2 = new MuBanSolid3d();
 							double area = Math.Round(surface.GetArea() / 1000000.0, 2);
-							muBanSolid3d2.ctQ0yhWpfH(solid3d2, 6, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83618), 0, 0, 1000, default(Vector3d), q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83544) + area + q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83554) + Math.Round(area * MuBan.Current.PDBH / 1000.0, 3) + q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83590), 7);
+							muBanSolid3d2.Update3dSolid(solid3d2, 6, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83618), 0, 0, 1000, default(Vector3d), q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83544) + area + q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83554) + Math.Round(area * MuBan.Current.PDBH / 1000.0, 3) + q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83590), 7);
 							LayerTools.CreateLayer(q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83626), 121);
-							Tools.AddEntity(transaction, muBanSolid3d2.hsy00e50tr, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83648));
+							Tools.AddEntity(transaction, muBanSolid3d2.Solid, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83648));
 						}
 						else if (list4.Count != 2)
 						{

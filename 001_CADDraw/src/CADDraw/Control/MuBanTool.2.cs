@@ -151,7 +151,7 @@ namespace CADDraw.Control
 
                     transaction.Commit();
                     MuBan.Current.BH = array[0] + num + array[2] + array[3];
-                    dpOHF3MIBr.SelectedObject = MuBan.Current;
+                    Grid.SelectedObject = MuBan.Current;
                     Tools.WorkingDocument.SendStringToExecute("\r".ibnnlmtQUS(81436), false, false, false);
                 }
                 finally
@@ -302,7 +302,7 @@ namespace CADDraw.Control
             }
 
             muBanSolid3d = new MuBanSolid3d();
-            Solid3d solid3d = muBanSolid3d.SKZ0a57glm(outline, muBanPolyline.XDBG, muBanPolyline.GJGao, 1, false);
+            Solid3d solid3d = muBanSolid3d.GetSolid3d(outline, muBanPolyline.XDBG, muBanPolyline.GJGao, 1, false);
             if (solid3d == null)
             {
                 return;
@@ -310,13 +310,13 @@ namespace CADDraw.Control
 
             Vector2d normal4 = (point2d2 - point2d).GetNormal();
             Vector2d vector2d = -Tools.RotateLeft90(normal4);
-            muBanSolid3d.ctQ0yhWpfH(solid3d, muBanPolyline.ShapeType1, muBanPolyline.BH1, muBanPolyline.BH2, j, iD, Tools.ToVector3d(vector2d), ((int)(point2d2 - point2d).Length * muBanPolyline.GJGao).ToString(), 1);
+            muBanSolid3d.Update3dSolid(solid3d, muBanPolyline.ShapeType1, muBanPolyline.BH1, muBanPolyline.BH2, j, iD, Tools.ToVector3d(vector2d), ((int)(point2d2 - point2d).Length * muBanPolyline.GJGao).ToString(), 1);
             if (j % 2 == 0)
             {
-                muBanSolid3d.hsy00e50tr.ColorIndex = 151;
+                muBanSolid3d.Solid.ColorIndex = 151;
             }
 
-            Tools.AddEntity(transaction, muBanSolid3d.hsy00e50tr, "\ued30\udcf3\uf48e\ue718".ibnnlmtQUS(81494));
+            Tools.AddEntity(transaction, muBanSolid3d.Solid, "\ued30\udcf3\uf48e\ue718".ibnnlmtQUS(81494));
         }
 
         private List<Point2d> GetSortedPoints(Polyline p)

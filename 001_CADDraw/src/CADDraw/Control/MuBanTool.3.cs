@@ -72,7 +72,7 @@ namespace CADDraw.Control
                     Line line = ent as Line;
                     if (line != null)
                     {
-                        Line2EJMB(line, list, WFH, ref nx, ref ZS);
+                        zFTkJP1Mcj(line, list, WFH, ref nx, ref ZS);
                         continue;
                     }
                 }
@@ -133,7 +133,7 @@ namespace CADDraw.Control
                             double ang = vx.GetAngleTo(vl.GetNormal());
                             if (ang < 0.3 || ang > 2.84)
                             {
-                                Line2EJMB(tl, list, WFH, ref nx, ref ZS);
+                                zFTkJP1Mcj(tl, list, WFH, ref nx, ref ZS);
                             }
                         }
                         if (CPL > 1)
@@ -184,7 +184,7 @@ namespace CADDraw.Control
                             Line line = ent as Line;
                             if (line != null)
                             {
-                                Line2EJMB(line, list, WFH, ref nx, ref ZS);
+                                zFTkJP1Mcj(line, list, WFH, ref nx, ref ZS);
                                 continue;
                             }
                             DBText txt = ent as DBText;
@@ -386,8 +386,8 @@ namespace CADDraw.Control
                                     if (LType > 0) { dad.Ltype = LType; }
                                     LineSegment2d cv = new LineSegment2d(ll2.StartPoint, list[u].L.StartPoint);
                                     //加载标记
-                                    string[] opm = XianKuang(txl, cv.MidPoint, cv.MidPoint + ll2.Direction * ll2.Length, L_CLCC, xm);
-                                    GenMark(dad, lh, s, opm);
+                                    string[] opm = whskEpLNvo(txl, cv.MidPoint, cv.MidPoint + ll2.Direction * ll2.Length, L_CLCC, xm);
+                                    KZNkfNXmjX(dad, lh, s, opm);
                                     dad.Pline.ConstantWidth = 10;//加载线宽
                                     Tools.AddEntity(Trans, dad.Pline, WFH ? "小绿图号" : "小绿图廓");
                                     list[u].Mark = 1;

@@ -22,7 +22,7 @@ namespace CADDraw.Control
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void GkdHDGlYN3(Transaction transaction, MuBanPolyline outline)
 		{
-			int number = tykkvbIj2h(outline.BH1, outline.BH2);
+			int number = CreateId(outline.BH1, outline.BH2);
 			List<Point3d> list = l0gHPLYPBI(outline.Pline);
 			if (list.Count != 4)
 			{
@@ -34,15 +34,15 @@ namespace CADDraw.Control
 				start++;
 			}
 			MuBanSolid3d muBanSolid3d = new MuBanSolid3d();
-			Solid3d solid3d = muBanSolid3d.SKZ0a57glm(outline.Pline, outline.XDBG - outline.GJGao, MuBan.Current.L_DBHD, outline.ShapeType1, true);
+			Solid3d solid3d = muBanSolid3d.GetSolid3d(outline.Pline, outline.XDBG - outline.GJGao, MuBan.Current.L_DBHD, outline.ShapeType1, true);
 			if (solid3d == null)
 			{
 				return;
 			}
 			Vector2d normal = (new Point2d(list[start + 1].X, list[start + 1].Y) - new Point2d(list[start].X, list[start].Y)).GetNormal();
-			muBanSolid3d.ctQ0yhWpfH(solid3d, outline.ShapeType1, outline.BH1, outline.BH2, 0, number, new Vector3d(normal.X, normal.Y, 1.0), "82842", 6);
-			muBanSolid3d.hsy00e50tr.ColorIndex = 134;
-			Tools.AddEntity(transaction, muBanSolid3d.hsy00e50tr, "82852");
+			muBanSolid3d.Update3dSolid(solid3d, outline.ShapeType1, outline.BH1, outline.BH2, 0, number, new Vector3d(normal.X, normal.Y, 1.0), "82842", 6);
+			muBanSolid3d.Solid.ColorIndex = 134;
+			Tools.AddEntity(transaction, muBanSolid3d.Solid, "82852");
 			for (int i = start; i < 4 + start; i++)
 			{
 				this.Hx1HcBPv7v(transaction, list, i, outline.ShapeType1, outline.Ltype, outline.BH1, outline.BH2, (start != 1) ? (i + 1) : i, number, outline.XDBG, outline.GJGao);
@@ -67,7 +67,7 @@ namespace CADDraw.Control
 				polyline = this.ANJHxyhfs0(points, index, MuBan.Current.MBHD);
 			}
 			MuBanSolid3d muBanSolid3d = new MuBanSolid3d();
-			Solid3d solid3d = muBanSolid3d.SKZ0a57glm(polyline, elevation, depth + MuBan.Current.L_DBHD, shapeType, true);
+			Solid3d solid3d = muBanSolid3d.GetSolid3d(polyline, elevation, depth + MuBan.Current.L_DBHD, shapeType, true);
 			if (solid3d == null)
 			{
 				return;
@@ -80,18 +80,18 @@ namespace CADDraw.Control
 			}
 			if (side % 2 == 0)
 			{
-				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bianHao1, bianHao2, -1, number, Tools.ToVector3d(vector2d), ((int)(point2d2 - point2d).Length * MuBan.Current.CG).ToString(), 1);
-				muBanSolid3d.hsy00e50tr.ColorIndex = ((shapeType == 4) ? 6 : 2);
+				muBanSolid3d.Update3dSolid(solid3d, shapeType, bianHao1, bianHao2, -1, number, Tools.ToVector3d(vector2d), ((int)(point2d2 - point2d).Length * MuBan.Current.CG).ToString(), 1);
+				muBanSolid3d.Solid.ColorIndex = ((shapeType == 4) ? 6 : 2);
 			}
 			else
 			{
 				muBanSolid3d.V2 = (point2d2 - point2d).GetNormal();
-				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bianHao1, bianHao2, side, number, Tools.ToVector3d(vector2d), "82874", 6);
+				muBanSolid3d.Update3dSolid(solid3d, shapeType, bianHao1, bianHao2, side, number, Tools.ToVector3d(vector2d), "82874", 6);
 			}
-			Tools.AddEntity(transaction, muBanSolid3d.hsy00e50tr, "82884");
+			Tools.AddEntity(transaction, muBanSolid3d.Solid, "82884");
 			if (side % 2 == 0)
 			{
-				this.p26HtA7smm(this.WAfHwnjCFL(transaction, polyline, null, 4, default(Vector2d)), muBanSolid3d.hsy00e50tr);
+				this.CutBeamHole(this.WAfHwnjCFL(transaction, polyline, null, 4, default(Vector2d)), muBanSolid3d.Solid);
 			}
 		}
 
@@ -163,7 +163,7 @@ namespace CADDraw.Control
 			{
 				using (Transaction transaction = Tools.WorkingTransaction())
 				{
-					List<Polyline> list = this.zN5kCUhqMr(point.Value, false);
+					List<Polyline> list = this.HuaFen(point.Value, false);
 					if (list == null)
 					{
 						return;
@@ -198,11 +198,11 @@ namespace CADDraw.Control
 			muBanPolyline.Pline.ConstantWidth = 10.0;
 			Tools.AddEntity(transaction, muBanPolyline.Pline, "82982");
 			MuBan.Current.BH = array[0] + num.ToString() + array[2] + array[3];
-			this.dpOHF3MIBr.SelectedObject = MuBan.Current;
+			this.Grid.SelectedObject = MuBan.Current;
 			Vector2d normal = new Vector2d(1.0, 0.0);
 			Point2d point = default(Point2d);
-			this.u2vknFmbEL(polylines[1], pickPoint, ref point, ref normal);
-			this.xEFkNpeLSf(transaction, 42, 5, polylines, point, normal, "", 1, -1);
+			this.HuaFen(polylines[1], pickPoint, ref point, ref normal);
+			this.HuaFenALL(transaction, 42, 5, polylines, point, normal, "", 1, -1);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -237,18 +237,18 @@ namespace CADDraw.Control
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void pN4HI4ZO9M(Transaction transaction, MuBanPolyline outline)
 		{
-			int num = tykkvbIj2h(outline.BH1, outline.BH2);
+			int num = CreateId(outline.BH1, outline.BH2);
 			MuBanSolid3d muBanSolid3d = new MuBanSolid3d();
-			Solid3d solid3d = muBanSolid3d.SKZ0a57glm(outline.Pline, outline.XDBG - outline.GJGao, MuBan.Current.MBHD, 5, true);
+			Solid3d solid3d = muBanSolid3d.GetSolid3d(outline.Pline, outline.XDBG - outline.GJGao, MuBan.Current.MBHD, 5, true);
 			if (solid3d == null)
 			{
 				return;
 			}
-			muBanSolid3d.ctQ0yhWpfH(solid3d, 5, outline.BH1, outline.BH2, 0, num, default(Vector3d), ((int)outline.Pline.Area).ToString(), 1);
-			Tools.AddEntity(transaction, muBanSolid3d.hsy00e50tr, "82928");
+			muBanSolid3d.Update3dSolid(solid3d, 5, outline.BH1, outline.BH2, 0, num, default(Vector3d), ((int)outline.Pline.Area).ToString(), 1);
+			Tools.AddEntity(transaction, muBanSolid3d.Solid, "82928");
 			Polyline polyline = Tools.GetPolyline(outline.Pline, 1.0);
-			Solid3d solid3d2 = muBanSolid3d.SKZ0a57glm(polyline, outline.XDBG, outline.GJGao + MuBan.Current.MBHD, 5, true);
-			this.upaH3qlNe3(transaction, this.WAfHwnjCFL(transaction, outline.Pline, null, 5, default(Vector2d)), solid3d2);
+			Solid3d solid3d2 = muBanSolid3d.GetSolid3d(polyline, outline.XDBG, outline.GJGao + MuBan.Current.MBHD, 5, true);
+			this.SubtractSolid(transaction, this.WAfHwnjCFL(transaction, outline.Pline, null, 5, default(Vector2d)), solid3d2);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

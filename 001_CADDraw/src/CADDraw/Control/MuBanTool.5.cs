@@ -20,7 +20,7 @@ namespace CADDraw.Control
     {
         private void ContextMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            string text = dpOHF3MIBr.SelectedGridItem.Label;
+            string text = Grid.SelectedGridItem.Label;
             if (text.Contains("线条颜色"))
             {
                 ShowMenuItems(e, new int[2]
@@ -90,15 +90,15 @@ namespace CADDraw.Control
             {
                 if (Enumerable.Contains(items, i))
                 {
-                    X8ITWH8bPh.Items[i].Visible = true;
+                    xzgdzz.Items[i].Visible = true;
                 }
                 else
                 {
-                    X8ITWH8bPh.Items[i].Visible = false;
+                    xzgdzz.Items[i].Visible = false;
                 }
             }
-            gridItem = dpOHF3MIBr.SelectedGridItem;
-            ItemValue = dpOHF3MIBr.SelectedGridItem.Value.ToString();
+            gridItem = Grid.SelectedGridItem;
+            ItemValue = Grid.SelectedGridItem.Value.ToString();
             e.Cancel = false;
         }
 
@@ -109,14 +109,14 @@ namespace CADDraw.Control
             Vector3d normal = region.Normal;
             DBObjectCollection dBObjectCollection = new DBObjectCollection();
             region.Explode(dBObjectCollection);
-            List<MuBanTool.gjQtxeOo3YHHNSowQ7> list = new List<MuBanTool.gjQtxeOo3YHHNSowQ7>();
+            List<MuBanTool.LineEntry> list = new List<MuBanTool.LineEntry>();
             int i = 0;
             while (i < dBObjectCollection.Count)
             {
                 Autodesk.AutoCAD.DatabaseServices.Line line = dBObjectCollection[i] as Autodesk.AutoCAD.DatabaseServices.Line;
                 if (line != null && line.Length > 4.0)
                 {
-                    list.Add(new MuBanTool.gjQtxeOo3YHHNSowQ7(line));
+                    list.Add(new MuBanTool.LineEntry(line));
                 }
                 i++;
             }
@@ -258,40 +258,40 @@ namespace CADDraw.Control
         {
             DBObjectCollection dBObjectCollection = new DBObjectCollection();
             region.Explode(dBObjectCollection);
-            List<MuBanTool.gjQtxeOo3YHHNSowQ7> list = new List<MuBanTool.gjQtxeOo3YHHNSowQ7>();
+            List<MuBanTool.LineEntry> list = new List<MuBanTool.LineEntry>();
             int i = 0;
             while (i < dBObjectCollection.Count)
             {
                 Autodesk.AutoCAD.DatabaseServices.Line line = dBObjectCollection[i] as Autodesk.AutoCAD.DatabaseServices.Line;
                 if (line != null && line.Length > 4.0)
                 {
-                    list.Add(new MuBanTool.gjQtxeOo3YHHNSowQ7(line));
+                    list.Add(new MuBanTool.LineEntry(line));
                 }
                 i++;
             }
             Autodesk.AutoCAD.Geometry.Point3dCollection point3dCollection = new Autodesk.AutoCAD.Geometry.Point3dCollection();
             for (int j = 0; j < list.Count; j++)
             {
-                if (list[j].IkKKpUIoGy == 0)
+                if (list[j].Index == 0)
                 {
-                    point3dCollection.Add(list[j].MVqKz1vFcK.StartPoint);
-                    point3dCollection.Add(list[j].MVqKz1vFcK.EndPoint);
-                    list[j].IkKKpUIoGy = -1;
+                    point3dCollection.Add(list[j].SourceLine.StartPoint);
+                    point3dCollection.Add(list[j].SourceLine.EndPoint);
+                    list[j].Index = -1;
                     for (int k = j + 1; k < list.Count; k++)
                     {
                         for (int m = j + 1; m < list.Count; m++)
                         {
-                            if (list[m].IkKKpUIoGy == 0)
+                            if (list[m].Index == 0)
                             {
                                 int nextEnd = -1;
-                                Autodesk.AutoCAD.Geometry.Vector3d vector = list[m].MVqKz1vFcK.StartPoint - point3dCollection[point3dCollection.Count - 1];
+                                Autodesk.AutoCAD.Geometry.Vector3d vector = list[m].SourceLine.StartPoint - point3dCollection[point3dCollection.Count - 1];
                                 if (vector.Length < 5.0)
                                 {
                                     nextEnd = 1;
                                 }
                                 else
                                 {
-                                    vector = (list[m].MVqKz1vFcK.EndPoint - point3dCollection[point3dCollection.Count - 1]);
+                                    vector = (list[m].SourceLine.EndPoint - point3dCollection[point3dCollection.Count - 1]);
                                     if (vector.Length < 5.0)
                                     {
                                         nextEnd = 0;
@@ -299,13 +299,13 @@ namespace CADDraw.Control
                                 }
                                 if (nextEnd >= 0)
                                 {
-                                    Autodesk.AutoCAD.Geometry.Point3d point3d = (nextEnd != 0) ? list[m].MVqKz1vFcK.EndPoint : list[m].MVqKz1vFcK.StartPoint;
+                                    Autodesk.AutoCAD.Geometry.Point3d point3d = (nextEnd != 0) ? list[m].SourceLine.EndPoint : list[m].SourceLine.StartPoint;
                                     vector = point3d - point3dCollection[0];
                                     if (vector.Length > 5.0)
                                     {
                                         point3dCollection.Add(point3d);
                                     }
-                                    list[m].IkKKpUIoGy = -1;
+                                    list[m].Index = -1;
                                 }
                             }
                         }
@@ -315,31 +315,31 @@ namespace CADDraw.Control
             return point3dCollection;
         }
 
-        private Autodesk.AutoCAD.Geometry.Point3dCollection GetLoopPoints(List<MuBanTool.gjQtxeOo3YHHNSowQ7> Lis)
+        private Autodesk.AutoCAD.Geometry.Point3dCollection GetLoopPoints(List<MuBanTool.LineEntry> Lis)
         {
             Autodesk.AutoCAD.Geometry.Point3dCollection point3dCollection = new Autodesk.AutoCAD.Geometry.Point3dCollection();
             for (int i = 0; i < Lis.Count; i++)
             {
-                if (Lis[i].IkKKpUIoGy == 0)
+                if (Lis[i].Index == 0)
                 {
-                    point3dCollection.Add(Lis[i].MVqKz1vFcK.StartPoint);
-                    point3dCollection.Add(Lis[i].MVqKz1vFcK.EndPoint);
-                    Lis[i].IkKKpUIoGy = -1;
+                    point3dCollection.Add(Lis[i].SourceLine.StartPoint);
+                    point3dCollection.Add(Lis[i].SourceLine.EndPoint);
+                    Lis[i].Index = -1;
                     for (int j = i + 1; j < Lis.Count; j++)
                     {
                         for (int k = i + 1; k < Lis.Count; k++)
                         {
-                            if (Lis[k].IkKKpUIoGy == 0)
+                            if (Lis[k].Index == 0)
                             {
                                 int nextEnd = -1;
-                                Autodesk.AutoCAD.Geometry.Vector3d vector = Lis[k].MVqKz1vFcK.StartPoint - point3dCollection[point3dCollection.Count - 1];
+                                Autodesk.AutoCAD.Geometry.Vector3d vector = Lis[k].SourceLine.StartPoint - point3dCollection[point3dCollection.Count - 1];
                                 if (vector.Length < 5.0)
                                 {
                                     nextEnd = 1;
                                 }
                                 else
                                 {
-                                    vector = (Lis[k].MVqKz1vFcK.EndPoint - point3dCollection[point3dCollection.Count - 1]);
+                                    vector = (Lis[k].SourceLine.EndPoint - point3dCollection[point3dCollection.Count - 1]);
                                     if (vector.Length < 5.0)
                                     {
                                         nextEnd = 0;
@@ -347,8 +347,8 @@ namespace CADDraw.Control
                                 }
                                 if (nextEnd >= 0)
                                 {
-                                    Autodesk.AutoCAD.Geometry.Point3d point3d = (nextEnd != 0) ? Lis[k].MVqKz1vFcK.EndPoint : Lis[k].MVqKz1vFcK.StartPoint;
-                                    Lis[k].IkKKpUIoGy = -1;
+                                    Autodesk.AutoCAD.Geometry.Point3d point3d = (nextEnd != 0) ? Lis[k].SourceLine.EndPoint : Lis[k].SourceLine.StartPoint;
+                                    Lis[k].Index = -1;
                                     vector = point3d - point3dCollection[0];
                                     if (!(vector.Length > 5.0))
                                     {
@@ -407,7 +407,7 @@ namespace CADDraw.Control
                     }
                     if (list.Count > 0)
                     {
-                        UMoHRTjDlW(transaction, list, text, number);
+                        SetBianHao(transaction, list, text, number);
                     }
                     transaction.Commit();
                     if (array[0].Contains("FY") && number > 0)
@@ -423,7 +423,7 @@ namespace CADDraw.Control
                     {
                         MuBan.Current.BH = array[0] + ((Convert.ToInt32(array[1]) + 1)).ToString() + array[2] + array[3];
                     }
-                    dpOHF3MIBr.SelectedObject = MuBan.Current;
+                    Grid.SelectedObject = MuBan.Current;
                     Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[4] + "EJMJC", true, false, false);
                 }
                 finally

@@ -293,9 +293,9 @@ namespace CADDraw.Control
         }
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (nM4HL2e9J3 != null))
+            if (disposing && (components != null))
             {
-                nM4HL2e9J3.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }

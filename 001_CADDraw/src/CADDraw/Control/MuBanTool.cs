@@ -72,7 +72,7 @@ namespace CADDraw.Control
             else
                 mptab.BH1 = bh;
             mptab.BH2 = bh2;
-            var lines = GetPlines(polyline0[1]);//获取面域各边
+            var lines = GetRectangleEdges(polyline0[1]);//获取面域各边
             if (lines != null)
             {
                 HuaFen1(trans, mptab, polyline0, ptStart, lines, vUnit, v2, bh2_start);

@@ -27,6 +27,8 @@ namespace CADDraw.MoBan
         public static int Area0 = 1674450;
         private Polyline polyline;
         public Polyline Pline { get { return polyline; } set { polyline = value; } }
+        internal Point2d OldCentre;//排序用的中心点(米)
+        internal double Y { get { return Centre(polyline.Bounds.Value).Y; } }
         private TextStyle[] styles;
         public string ZG;
 

@@ -86,14 +86,14 @@ namespace CADDraw.Control
 
 		private void XwYk5wA1A2(Autodesk.AutoCAD.DatabaseServices.Transaction tr, CADDraw.MoBan.MuBanPolyline muBan)
 		{
-			int bh = tykkvbIj2h(muBan.BH1, muBan.BH2);
+			int bh = CreateId(muBan.BH1, muBan.BH2);
 			List<Autodesk.AutoCAD.Geometry.LineSegment2d> segments = new List<Autodesk.AutoCAD.Geometry.LineSegment2d>();
 			for (int i = 0; i < muBan.Pline.NumberOfVertices; i++)
 			{
 				segments.Add(muBan.Pline.GetLineSegment2dAt(i));
 			}
 			bool isRect = Math.Abs(segments[0].Direction.GetAngleTo(segments[1].Direction) - Math.PI / 2.0) < 0.01 && Math.Abs(segments[0].Length - segments[2].Length) < 10.0;
-			List<Autodesk.AutoCAD.Geometry.Point2d> points = Xxpk6uwCZQ(muBan.Pline);
+			List<Autodesk.AutoCAD.Geometry.Point2d> points = GetSortedPoints(muBan.Pline);
 			int start = 0;
 			if ((points[1] - points[0]).Length < (points[2] - points[1]).Length)
 			{
@@ -131,7 +131,7 @@ namespace CADDraw.Control
 					muBan.Pline.AddVertexAt(i, expanded[i], 0.0, 0.0, 0.0);
 				}
 			}
-			Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d = muBanSolid3d.SKZ0a57glm(muBan.Pline, muBan.XDBG - muBan.GJGao, CADDraw.MoBan.MuBan.Current.L_DBHD, muBan.ShapeType1, false);
+			Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d = muBanSolid3d.GetSolid3d(muBan.Pline, muBan.XDBG - muBan.GJGao, CADDraw.MoBan.MuBan.Current.L_DBHD, muBan.ShapeType1, false);
 			if (solid3d == null)
 			{
 				return;
@@ -139,9 +139,9 @@ namespace CADDraw.Control
 			Autodesk.AutoCAD.Geometry.LineSegment2d lineSegment2d = muBan.Pline.GetLineSegment2dAt(start);
 			Autodesk.AutoCAD.Geometry.Vector2d vector = (points[start + 1] - points[start]).GetNormal();
 			int length = (int)(lineSegment2d.Length + 0.501);
-			muBanSolid3d.ctQ0yhWpfH(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, 0, bh, new Autodesk.AutoCAD.Geometry.Vector3d(vector.X, vector.Y, 1.0), length.ToString(), 1);
-			muBanSolid3d.hsy00e50tr.ColorIndex = 134;
-			CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.hsy00e50tr, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82768));
+			muBanSolid3d.Update3dSolid(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, 0, bh, new Autodesk.AutoCAD.Geometry.Vector3d(vector.X, vector.Y, 1.0), length.ToString(), 1);
+			muBanSolid3d.Solid.ColorIndex = 134;
+			CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82768));
 			for (int j = start; j < 4 + start; j++)
 			{
 				PcNkFS2Ryb(tr, points, j, muBan.ShapeType1, muBan.Ltype, muBan.BH1, muBan.BH2, (start != 1) ? (j + 1) : j, bh, muBan.XDBG, muBan.GJGao, isRect);
@@ -213,7 +213,7 @@ namespace CADDraw.Control
 			{
 				dbhd = 0;
 			}
-			Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d = muBanSolid3d.SKZ0a57glm(polyline, xdbg, gjgao + dbhd, shapeType, false);
+			Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d = muBanSolid3d.GetSolid3d(polyline, xdbg, gjgao + dbhd, shapeType, false);
 			if (solid3d == null)
 			{
 				return;
@@ -226,25 +226,25 @@ namespace CADDraw.Control
 			if (side % 2 == 0)
 			{
 				int length = (int)(end - start).Length * CADDraw.MoBan.MuBan.Current.CG;
-				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bh1, bh2, -1, bh, CADDraw.Tool.Tools.ToVector3d(vector), length.ToString(), 1);
-				muBanSolid3d.hsy00e50tr.ColorIndex = ((shapeType != 4) ? 2 : 6);
+				muBanSolid3d.Update3dSolid(solid3d, shapeType, bh1, bh2, -1, bh, CADDraw.Tool.Tools.ToVector3d(vector), length.ToString(), 1);
+				muBanSolid3d.Solid.ColorIndex = ((shapeType != 4) ? 2 : 6);
 			}
 			else
 			{
 				muBanSolid3d.V2 = (end - start).GetNormal();
-				muBanSolid3d.ctQ0yhWpfH(solid3d, shapeType, bh1, bh2, side, bh, CADDraw.Tool.Tools.ToVector3d(vector), ((int)((end - start).Length + 0.501)).ToString(), 1);
+				muBanSolid3d.Update3dSolid(solid3d, shapeType, bh1, bh2, side, bh, CADDraw.Tool.Tools.ToVector3d(vector), ((int)((end - start).Length + 0.501)).ToString(), 1);
 			}
-			CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.hsy00e50tr, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82790));
+			CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82790));
 			if (side % 2 == 0)
 			{
 				List<Autodesk.AutoCAD.DatabaseServices.Solid3d> heads = WAfHwnjCFL(tr, polyline, null, 4, default(Autodesk.AutoCAD.Geometry.Vector2d));
-				p26HtA7smm(heads, muBanSolid3d.hsy00e50tr);
+				CutBeamHole(heads, muBanSolid3d.Solid);
 				return;
 			}
 			if (side % 2 == 1)
 			{
 				List<Autodesk.AutoCAD.DatabaseServices.Solid3d> head = WAfHwnjCFL(tr, polyline, null, 3, vector);
-				X5lHAthZSe(tr, head, muBanSolid3d.hsy00e50tr);
+				CreateHoles(tr, head, muBanSolid3d.Solid);
 			}
 		}
 
@@ -295,7 +295,7 @@ namespace CADDraw.Control
 
 		private void D4aHWj1reD(Autodesk.AutoCAD.DatabaseServices.Transaction tr, CADDraw.MoBan.MuBanPolyline muBan)
 		{
-			int bh = tykkvbIj2h(muBan.BH1, muBan.BH2);
+			int bh = CreateId(muBan.BH1, muBan.BH2);
 			List<Autodesk.AutoCAD.Geometry.Point3d> list = l0gHPLYPBI(muBan.Pline);
 			if (list.Count != 4)
 			{
@@ -316,7 +316,7 @@ namespace CADDraw.Control
 				Autodesk.AutoCAD.Geometry.Point2d p2 = new Autodesk.AutoCAD.Geometry.Point2d(list[vohkz0DADm(count, i + 1)].X, list[vohkz0DADm(count, i + 1)].Y);
 				Autodesk.AutoCAD.DatabaseServices.Polyline polyline = (side % 2 != 0) ? ANJHxyhfs0(list, i, CADDraw.MoBan.MuBan.Current.MBHD) : HC3HYM1Ovq(p1, p2, CADDraw.MoBan.MuBan.Current.MBHD, CADDraw.MoBan.MuBan.Current.MBHD);
 				CADDraw.MoBan.MuBanSolid3d muBanSolid3d = new CADDraw.MoBan.MuBanSolid3d();
-				Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d = muBanSolid3d.SKZ0a57glm(polyline, muBan.XDBG, muBan.GJGao, 1, true);
+				Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d = muBanSolid3d.GetSolid3d(polyline, muBan.XDBG, muBan.GJGao, 1, true);
 				if (solid3d == null)
 				{
 					return;
@@ -329,15 +329,15 @@ namespace CADDraw.Control
 				if (side % 2 == 0)
 				{
 					int length = (int)(p2 - p1).Length * CADDraw.MoBan.MuBan.Current.CG;
-					muBanSolid3d.ctQ0yhWpfH(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, -1, bh, CADDraw.Tool.Tools.ToVector3d(vector), length.ToString(), 1);
-					muBanSolid3d.hsy00e50tr.ColorIndex = 2;
+					muBanSolid3d.Update3dSolid(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, -1, bh, CADDraw.Tool.Tools.ToVector3d(vector), length.ToString(), 1);
+					muBanSolid3d.Solid.ColorIndex = 2;
 				}
 				else
 				{
 					muBanSolid3d.V2 = (p2 - p1).GetNormal();
-					muBanSolid3d.ctQ0yhWpfH(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, side, bh, CADDraw.Tool.Tools.ToVector3d(vector), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82812), 6);
+					muBanSolid3d.Update3dSolid(solid3d, muBan.ShapeType1, muBan.BH1, muBan.BH2, side, bh, CADDraw.Tool.Tools.ToVector3d(vector), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82812), 6);
 				}
-				CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.hsy00e50tr, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82820));
+				CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82820));
 			}
 		}
 
