@@ -238,7 +238,7 @@ namespace CADDraw.Shape
                 for (int i = 0; i < ZZLine.Count; i++)
                 {
                     // 判定布筋线中中点是否在标高线内
-                    Point2d pp = Tools.CalcPointSaid(ZZLine[i].MidPoint, _BgLine);
+                    Point2d pp = Tools.GetProjectedPoint(ZZLine[i].MidPoint, _BgLine);
                     bool sameOne = false;
                     // 计算是否与之前添加的线几乎重叠
                     if (itemState == 0)

@@ -230,7 +230,7 @@ namespace CADDraw.Shape
                 {
                     (en as DBText).TextString = BH;
                 }
-                if(EMenu.Current.IsChangeColor!= IsChangeColor.不改颜色)
+                if(EMenu.Current.IsChangeColor!= IsChangeColor.不改变)
                 {
                     if (v > -1&& EMenu.Current.IsChangeColor == IsChangeColor.循环色)
                         en.ColorIndex = v;

@@ -91,8 +91,8 @@ namespace CADDraw.Shape
         }
         private void LoadMenuDefaults(QiangInfo a)
         {
-            Spt = Tools.ToPoint3d(a.GolI5EkuxI.StartPoint);
-            Ept = Tools.ToPoint3d(a.GolI5EkuxI.EndPoint);
+            Spt = Tools.ToPoint3d(a.S1.StartPoint);
+            Ept = Tools.ToPoint3d(a.S1.EndPoint);
             LineVector = Ept - Spt;
             Number = EQiangMenu.Current.SPJ_Number.Replace("%", "").Replace("$", "");
             Pianyi = EQiangMenu.Current.QT_ShuiPingJinOffset;
@@ -180,20 +180,20 @@ namespace CADDraw.Shape
                 BlockTools.WorkingBlockTable(transaction);
 
                 List<Entity> list = new List<Entity>();
-                Line line = b.GetLine(isAcadY: false, -2);
+                Line line = b.GetLine(newLine: false, -2);
                 line.TransformBy(Matrix3d.Displacement(-Spt.GetAsVector()));
                 line.ColorIndex = 0;
                 list.Add(line);
                 if (d != null)
                 {
-                    Line line2 = d.GetLine(isAcadY: false, -2);
+                    Line line2 = d.GetLine(newLine: false, -2);
                     line2.TransformBy(Matrix3d.Displacement(-Spt.GetAsVector()));
                     line2.ColorIndex = 0;
                     list.Add(line2);
                 }
                 if (e != null)
                 {
-                    Line line3 = e.GetLine(isAcadY: false, -2);
+                    Line line3 = e.GetLine(newLine: false, -2);
                     line3.TransformBy(Matrix3d.Displacement(-Spt.GetAsVector()));
                     line3.ColorIndex = 0;
                     list.Add(line3);

@@ -175,8 +175,8 @@ namespace CADDraw.Shape
 
                 for (int i = 0; i < polyline.NumberOfVertices; i++)
                 {
-                    lstV.Add(Tools.GetNearestPointBy2D(polyline.GetPoint2dAt(i), LineV));//得到外边的点
-                    lstH.Add(Tools.GetNearestPointBy2D(polyline.GetPoint2dAt(i), LineH));//得到外边的点
+                    lstV.Add(Tools.GetProjectedPoint(polyline.GetPoint2dAt(i), LineV));//得到外边的点
+                    lstH.Add(Tools.GetProjectedPoint(polyline.GetPoint2dAt(i), LineH));//得到外边的点
                 }
                 //计算第一根钢筋的起点  不需要由Polyline的左下方得来！不需要用Bounds 重复计算降低性能
                 lstV.Sort((a, b) => a.X.CompareTo(b.X));
@@ -184,7 +184,7 @@ namespace CADDraw.Shape
 
                 Point2d p0 = lstH[0]; LineSegment2d LineW = new LineSegment2d(p0 + (-Vector2 * L), p0 + (Vector2 * L));
 
-                pt0 = Tools.GetNearestPointBy2D(lstV[0], LineW);
+                pt0 = Tools.GetProjectedPoint(lstV[0], LineW);
                 pt0 = pt0 + Vector2 * spacing1 + v2j * spacing1;//起点坐标
 
                 Vector2d v;

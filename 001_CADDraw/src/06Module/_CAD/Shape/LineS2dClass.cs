@@ -14,7 +14,7 @@ namespace CADDraw.Shape
         internal LineS2d_Q(Line line)
         {
             num = -1;
-           lineSegment2d = Tools.Point2dToLineS2d(line.StartPoint.Tran(), line.EndPoint.Tran());
+           lineSegment2d = Tools.Point2dToLineS2d(line.StartPoint.ToPoint2d(), line.EndPoint.ToPoint2d());
             IsX = Tools.IsX(lineSegment2d, 0);
             midle = lineSegment2d.MidPoint;
         }

@@ -631,9 +631,9 @@ namespace CADDraw.Shape
         public void SetFenBuJinXData(Ban_FenBuJin fenBu, string fw)
         {
             this.ShapeType = (short)1;
-            this.BH = fenBu.kGtu1ku5cy;
-            fenBu.MfEuvrmolE.CopyTo(this.JbZj);
-            this.Qbj = fenBu.a5kuLMSn7G;
+            this.BH = fenBu.BianHao;
+            fenBu.GangJinZhiJu.CopyTo(this.JbZj);
+            this.Qbj = fenBu.QiBuJu;
             if (fw == "正")
                 this.QZ = EBan.Current.QZ_FBJ;
             else
@@ -734,25 +734,25 @@ namespace CADDraw.Shape
                 string str2 = strArray4.Length <= 1 ? str1 : Math.Round(int.Parse(strArray4[0]) * 0.8).ToString() + "*60";
                 if (type == 1)
                 {
-                    if (spj.h1CIUqwPMr < 0 && spj.hU9ICXT9iY > 0)
-                        this.Zwz = (spj.h1CIUqwPMr >= 0 || !(dbwz != "") ? "" : "-p20") + dbwz;
+                    if (spj.StartSideA < 0 && spj.StartSideB > 0)
+                        this.Zwz = (spj.StartSideA >= 0 || !(dbwz != "") ? "" : "-p20") + dbwz;
                     else
-                        this.Zwz = (spj.h1CIUqwPMr >= 0 ? "" : "-p20") + (Math.Abs(spj.h1CIUqwPMr) <= 1 ? str1 : str2);
-                    if (spj.CSJIGBM1p5 < 0 && spj.mRWIQp6D5g > 0)
-                        this.Ywz = (spj.CSJIGBM1p5 >= 0 || !(dbwz != "") ? "" : "-p20") + dbwz;
+                        this.Zwz = (spj.StartSideA >= 0 ? "" : "-p20") + (Math.Abs(spj.StartSideA) <= 1 ? str1 : str2);
+                    if (spj.EndSideA < 0 && spj.EndSideB > 0)
+                        this.Ywz = (spj.EndSideA >= 0 || !(dbwz != "") ? "" : "-p20") + dbwz;
                     else
-                        this.Ywz = (spj.CSJIGBM1p5 >= 0 ? "" : "-p20") + (Math.Abs(spj.CSJIGBM1p5) <= 1 ? str1 : str2);
+                        this.Ywz = (spj.EndSideA >= 0 ? "" : "-p20") + (Math.Abs(spj.EndSideA) <= 1 ? str1 : str2);
                 }
                 else if (type == 3)
                 {
-                    if (spj.h1CIUqwPMr < 0 && spj.hU9ICXT9iY > 0)
-                        this.Zwz = (spj.hU9ICXT9iY >= 0 || !(dbwz != "") ? "" : "-p20") + dbwz;
+                    if (spj.StartSideA < 0 && spj.StartSideB > 0)
+                        this.Zwz = (spj.StartSideB >= 0 || !(dbwz != "") ? "" : "-p20") + dbwz;
                     else
-                        this.Zwz = (spj.hU9ICXT9iY >= 0 ? "" : "-p20") + (Math.Abs(spj.hU9ICXT9iY) <= 1 ? str1 : str2);
-                    if (spj.CSJIGBM1p5 < 0 && spj.mRWIQp6D5g > 0)
-                        this.Ywz = (spj.mRWIQp6D5g >= 0 || !(dbwz != "") ? "" : "-p20") + dbwz;
+                        this.Zwz = (spj.StartSideB >= 0 ? "" : "-p20") + (Math.Abs(spj.StartSideB) <= 1 ? str1 : str2);
+                    if (spj.EndSideA < 0 && spj.EndSideB > 0)
+                        this.Ywz = (spj.EndSideB >= 0 || !(dbwz != "") ? "" : "-p20") + dbwz;
                     else
-                        this.Ywz = (spj.mRWIQp6D5g >= 0 ? "" : "-p20") + (Math.Abs(spj.mRWIQp6D5g) <= 1 ? str1 : str2);
+                        this.Ywz = (spj.EndSideB >= 0 ? "" : "-p20") + (Math.Abs(spj.EndSideB) <= 1 ? str1 : str2);
                 }
             }
             if (type == 2 && dbwz != "无底板")

@@ -333,7 +333,7 @@ namespace CADDraw.Shape
 
         Point3d setpt(int l, Point3d pt)
         {
-            Point3d mpt = Tools.ArcCenter(vectors[0].Pt.X, vectors[0].Pt.Y, vectors[1].Pt.X, vectors[1].Pt.Y, vectors[0].Bulge);
+            Point3d mpt = Tools.GetArcCenter(vectors[0].Pt.X, vectors[0].Pt.Y, vectors[1].Pt.X, vectors[1].Pt.Y, vectors[0].Bulge);
             var v = pt - mpt;
             double d = pt.DistanceTo(mpt);
             var an = Math.Asin(l / 2 / d);
@@ -437,7 +437,7 @@ namespace CADDraw.Shape
                         if (vectors[i].jietous.Count > 0)
                         {
                             var c0 = vectors[i].Pt;
-                            var c = Tools.ArcCenter(vectors[i].Pt.X, vectors[i].Pt.Y, vectors[i + 1].Pt.X, vectors[i + 1].Pt.Y, vectors[i].Bulge);
+                            var c = Tools.GetArcCenter(vectors[i].Pt.X, vectors[i].Pt.Y, vectors[i + 1].Pt.X, vectors[i + 1].Pt.Y, vectors[i].Bulge);
                             var v1 = c0 - c;
                             for (int j = 0; j < vectors[i].jietous.Count; j++)
                             {
@@ -826,7 +826,7 @@ namespace CADDraw.Shape
                             Point3d cc = vectors[i].Pt;
                             if (vectors[i].Bulge != 0)
                             {
-                                var c = Tools.ArcCenter(vectors[i].Pt.X, vectors[i].Pt.Y, vectors[i + 1].Pt.X, vectors[i + 1].Pt.Y, vectors[i].Bulge);
+                                var c = Tools.GetArcCenter(vectors[i].Pt.X, vectors[i].Pt.Y, vectors[i + 1].Pt.X, vectors[i + 1].Pt.Y, vectors[i].Bulge);
                                 nomal = cc - c;
                                 for (int j = 0; j < vectors[i].jietous.Count; j++)
                                 {
@@ -1208,7 +1208,7 @@ namespace CADDraw.Shape
                     if (vectors[i].jietous.Count > 0)
                     {
                         var c0 = vectors[i].Pt;
-                        var c = Tools.ArcCenter(vectors[i].Pt.X, vectors[i].Pt.Y, vectors[i + 1].Pt.X, vectors[i + 1].Pt.Y, vectors[i].Bulge);
+                        var c = Tools.GetArcCenter(vectors[i].Pt.X, vectors[i].Pt.Y, vectors[i + 1].Pt.X, vectors[i + 1].Pt.Y, vectors[i].Bulge);
                         var v1 = c0 - c;
                         for (int k = 0; k < vectors[i].jietous.Count; k++)
                         {
@@ -1229,7 +1229,7 @@ namespace CADDraw.Shape
                 }
                 else
                 {
-                    var len = Tools.PointToSegment(b, vectors[i].Pt, vectors[i + 1].Pt, 5);
+                    var len = Tools.GetPerpendicularFoot(b, vectors[i].Pt, vectors[i + 1].Pt, 5);
                     if (len.Item2 < 80)
                     {
                         var len1 = b.DistanceTo(vectors[i].Pt);

@@ -70,7 +70,7 @@ namespace CADDraw.Shape
                 point2d = mindLine2d.MidPoint;
             }
 
-            Point2d point2d3 = CADDraw.Tool.Tools.qWoxlS6pDh(point2d, toLine);
+            Point2d point2d3 = CADDraw.Tool.Tools.GetProjectedPoint(point2d, toLine);
             ((Entity2d)toLine).TransformBy(Matrix2d.Displacement(point2d - point2d3));
             int num3 = CADDraw.Control.Ban.IsMJ ? int.Parse(CADDraw.Attributes.EBan.Current.BHC_GaiJ) : QiBuV;
             if (Regex.IsMatch(CADDraw.Attributes.EBan.Current.BHC_DJ, "^\\d+\\*"))
@@ -298,7 +298,7 @@ namespace CADDraw.Shape
                     val = ExTendLine[1 + j] - ExTendLine[2 + j];
                     double length2 = ((Vector2d)val).Length;
                     Point2d[] array = new Point2d[4];
-                    array[0] = Tools.dqIxhpX1Sn(diJin.ExTendLine[1 + i], ExTendLine[1 + j].Add(-direction * 20000.0), ExTendLine[1 + j].Add(direction * 20000.0), 10.0).Item1;
+                    array[0] = Tools.GetPerpendicularFoot(diJin.ExTendLine[1 + i], ExTendLine[1 + j].Add(-direction * 20000.0), ExTendLine[1 + j].Add(direction * 20000.0), 10.0).Item1;
                     array[1] = array[0].Add(direction * length);
                     array[2] = array[1].Add(direction2 * length2);
                     array[3] = array[0].Add(direction2 * length2);
@@ -668,7 +668,7 @@ namespace CADDraw.Shape
                 Line line = trans.GetObject(item.ObjectId, OpenMode.ForWrite) as Line;
                 if (line != null && CADDraw.Control.Ban.DJlayerNames.Contains(line.Layer) && line.Length > 250.0)
                 {
-                    Tuple<Point3d, double> tuple = Tools.oivxyMfufe(new Point3d(clickX, clickY, 0.0), line.StartPoint, line.EndPoint, 150.0);
+                    Tuple<Point3d, double> tuple = Tools.GetPerpendicularFoot(new Point3d(clickX, clickY, 0.0), line.StartPoint, line.EndPoint, 150.0);
                     if (!(tuple.Item2 >= 12000.0))
                     {
                         ELine eLine = new ELine(line, tuple.Item1, tuple.Item2, new Point3d(clickX, clickY, 0.0));
@@ -764,13 +764,13 @@ namespace CADDraw.Shape
                     Vector2d val2 = direction * 30000.0;
                     Point2d point2d = ExTendLine[num3 + j];
                     LineSegment2d curve = new LineSegment2d(point2d.Add(-val2), point2d.Add(val2));
-                    array[0] = Tools.qWoxlS6pDh(diJin.ExTendLine[num4 + i], curve);
-                    array[1] = Tools.qWoxlS6pDh(diJin.ExTendLine[num4 + 1 + i], curve);
+                    array[0] = Tools.GetProjectedPoint(diJin.ExTendLine[num4 + i], curve);
+                    array[1] = Tools.GetProjectedPoint(diJin.ExTendLine[num4 + 1 + i], curve);
                     val2 = direction * 30000.0;
                     point2d = ExTendLine[num3 + 1 + j];
                     LineSegment2d curve2 = new LineSegment2d(point2d.Add(-val2), point2d.Add(val2));
-                    array[2] = Tools.qWoxlS6pDh(diJin.ExTendLine[num4 + 1 + i], curve2);
-                    array[3] = Tools.qWoxlS6pDh(diJin.ExTendLine[num4 + i], curve2);
+                    array[2] = Tools.GetProjectedPoint(diJin.ExTendLine[num4 + 1 + i], curve2);
+                    array[3] = Tools.GetProjectedPoint(diJin.ExTendLine[num4 + i], curve2);
                     if (!CADDraw.Control.Ban.IsMJ)
                     {
                         mPolyline = Tools.DrawBBKpolyline(null, 40.0, array);
@@ -885,7 +885,7 @@ namespace CADDraw.Shape
             {
                 Point3d point3dAt = PJou7pFupZ.GetPoint3dAt(i);
                 Point3d pt2 = PJou7pFupZ.GetPoint3dAt((i + 1 > numberOfVertices - 1) ? 0 : (i + 1));
-                Tuple<Point3d, double> tuple = Tools.oivxyMfufe(pt, point3dAt, pt2, 10.0);
+                Tuple<Point3d, double> tuple = Tools.GetPerpendicularFoot(pt, point3dAt, pt2, 10.0);
                 ELine eLine = new ELine(new Line(point3dAt, pt2), tuple.Item1, tuple.Item2, pt);
                 if (!flag && PJou7pFupZ.GetLineSegment2dAt(i).IsOn(Tools.ToPoint2d(closestPointTo)))
                 {
@@ -940,7 +940,7 @@ namespace CADDraw.Shape
                         list[m].DyOuinsvfi = 0;
                         if (eLines[l].KomuaZlxJR.IsParallelTo(list[m].KomuaZlxJR, new Tolerance(1.0, 1.0)))
                         {
-                            double item3 = Tools.dqIxhpX1Sn(eLines[l].KomuaZlxJR.MidPoint, list[m].KomuaZlxJR.StartPoint, list[m].KomuaZlxJR.EndPoint, 400.0).Item2;
+                            double item3 = Tools.GetPerpendicularFoot(eLines[l].KomuaZlxJR.MidPoint, list[m].KomuaZlxJR.StartPoint, list[m].KomuaZlxJR.EndPoint, 400.0).Item2;
                             if (item3 > 50.0 && item3 < 1200.0)
                             {
                                 list[m].EefuhndSAZ = item3;

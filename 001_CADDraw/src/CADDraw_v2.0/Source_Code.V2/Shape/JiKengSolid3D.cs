@@ -322,7 +322,7 @@ namespace CADDraw.Shape
                     {
                         foreach (var item in v0)
                         {
-                            if (Tools.dqIxhpX1Sn(perP, Tools.ToPoint2d(item.Item1), Tools.ToPoint2d(item.Item2), 10).Item2 < 500)
+                            if (Tools.GetPerpendicularFoot(perP, Tools.ToPoint2d(item.Item1), Tools.ToPoint2d(item.Item2), 10).Item2 < 500)
                             {
                                 var l2d = Tools.Point2dToLineS2d(Tools.ToPoint2d(item.Item1), Tools.ToPoint2d(item.Item2));
                                 v2d = l2d.Direction;
@@ -916,8 +916,8 @@ namespace CADDraw.Shape
                         pl.Sort((a, b) => a[2].Y.CompareTo(b[2].Y));
                     }
 
-                    var pt = Tools.oivxyMfufe(Tools.ToPoint3d(L0.StartPoint), pl[0][0], pl[0][1], 10);
-                    var pt_2 = Tools.oivxyMfufe(Tools.ToPoint3d(L0.EndPoint), pl[pl.Count - 1][0], pl[pl.Count - 1][1], 10);
+                    var pt = Tools.GetPerpendicularFoot(Tools.ToPoint3d(L0.StartPoint), pl[0][0], pl[0][1], 10);
+                    var pt_2 = Tools.GetPerpendicularFoot(Tools.ToPoint3d(L0.EndPoint), pl[pl.Count - 1][0], pl[pl.Count - 1][1], 10);
                     Point3dCollection pts2 = new Point3dCollection();
 
                     for (var il = 0; il < pl.Count; il++)

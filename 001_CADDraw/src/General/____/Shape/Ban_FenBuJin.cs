@@ -153,7 +153,7 @@ namespace CADDraw.Shape
                 c = PeiLiaoText.ColorIndex % 7;
                 c = (c <= 5) ? ((c == 4) ? (c + 2) : (c + 1)) : (c - 5);
             }
-            if (c > -2 && EMenu.Current.IsChangeColor != IsChangeColor.不改变色)
+            if (c > -2 && EMenu.Current.IsChangeColor != IsChangeColor.不改变)
             {
                 if (c > -1 && EMenu.Current.IsChangeColor == IsChangeColor.循环色)
                 {
@@ -198,9 +198,9 @@ namespace CADDraw.Shape
             GangJinZhiJu.CopyTo(sst.JbZj);
             sst.startPoint = Point3d.Origin;
             sst.endPoint = sst.startPoint.Add(Vector3d.XAxis * ChangDu);
-            sst.sUmwNtqNPK(GangJinZhiJu.ToString());
+            sst.SetRebarText(GangJinZhiJu.ToString());
             sst.SL = GenShu;
-            sst.grseXkH8FK = Multiplier;
+            sst.groupCount = Multiplier;
             sst.BH = BianHao;
             if (fw == '温' && WanGou.Length > 0)
             {
@@ -209,7 +209,7 @@ namespace CADDraw.Shape
                 sst.SetEndData(sst.Ywz, "", false);
             }
             sst.BZ = fw + DdNo3[21352] + GangJinZhiJu.jj1;
-            sst.t2WwqQMyGm(lar);
+            sst.AddToTable(lar);
         }
         /// <summary>
         /// 将点投影到线段方向并排序
@@ -388,7 +388,7 @@ namespace CADDraw.Shape
             LineSegment2d zHLine = new LineSegment2d(points[0].Item1, points[1].Item1);
             for (int m = 2; m < points.Count; m++)
             {
-                points[m] = Tuple.Create(points[m].Item1.qWoxlS6pDh(zHLine), points[m].Item2);
+                points[m] = Tuple.Create(points[m].Item1.GetProjectedPoint(zHLine), points[m].Item2);
             }
             if (zHLine.IsX())
             {
@@ -504,7 +504,7 @@ namespace CADDraw.Shape
         private void DrawWenDuJinLine(Ban_FenBuJin FJJBan, Transaction tr, Vector2d dir, LineSegment2d ln2d, Point3d p1, Point3d p2)
         {
             Point2d mPt = p1.MidPoint(p2).pruxxpP8ut();
-            Point2d testPt = mPt.qWoxlS6pDh(ln2d);
+            Point2d testPt = mPt.GetProjectedPoint(ln2d);
             ln2d.TransformBy(Matrix2d.Displacement(mPt - testPt));//线段平移至两点中点
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * FJJBan.YanShenChangDu, ln2d.EndPoint + dir * FJJBan.YanShenChangDu);
             SteelShape newSt = new SteelShape(ln2d);
@@ -518,7 +518,7 @@ namespace CADDraw.Shape
         private void DrawFenBuJinLine(Transaction tr, Vector2d dir, LineSegment2d ln2d, Point3d p1, Point3d p2)
         {
             Point2d mPt = p1.MidPoint(p2).pruxxpP8ut();
-            Point2d testPt = mPt.qWoxlS6pDh(ln2d);
+            Point2d testPt = mPt.GetProjectedPoint(ln2d);
             ln2d.TransformBy(Matrix2d.Displacement(mPt - testPt));//线段平移至两点中点
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * YanShenChangDu, ln2d.EndPoint + dir * YanShenChangDu);
             SteelShape newSt = new SteelShape(ln2d);
@@ -547,7 +547,7 @@ namespace CADDraw.Shape
             GetDistances(points2, ref dist2, ref ptS2);
             Point2d mpt1 = new LineSegment2d(ptS1[0], ptS1[1]).MidPoint;
             Point2d mpt2 = new LineSegment2d(ptS2[0], ptS2[1]).MidPoint;
-            var nearest = mpt2.dqIxhpX1Sn(mpt1.Add(-dir2 * 20000), mpt1.Add(dir2 * 20000), 10);
+            var nearest = mpt2.GetPerpendicularFoot(mpt1.Add(-dir2 * 20000), mpt1.Add(dir2 * 20000), 10);
             Point2d nearestPt = nearest.Item1;
             double d1 = (ptS1[0] - ptS1[1]).Length;
             double d2 = (ptS2[0] - ptS2[1]).Length;
@@ -712,30 +712,30 @@ namespace CADDraw.Shape
                 int tmpCount = 0; int tmpIndex = 0;
                 for (int k = 0; k < efbjDatas.Count; k++)
                 {
-                    if (!lines[i].IsParallelTo(efbjDatas[k].Momu2dsPl2, new Tolerance(0.1, 0)))
+                    if (!lines[i].IsParallelTo(efbjDatas[k].SelectedLine, new Tolerance(0.1, 0)))
                     {
-                        Point2d[] rts = lines[i].IntersectWith(efbjDatas[k].Momu2dsPl2);
+                        Point2d[] rts = lines[i].IntersectWith(efbjDatas[k].SelectedLine);
                         if (rts != null)
                         {
                             if (efbjDatas.Count == 4 && Tools.PointInPolygon(lines[i].StartPoint, pline) < 1 && Tools.PointInPolygon(lines[i].EndPoint, pline) < 1)
                             {
-                                if (efbjDatas[k].arLudab6nT != -2)
+                                if (efbjDatas[k].FitError != -2)
                                 {
                                     int opIndex = k + 2 <= 3 ? k + 2 : k - 2;
-                                    efbjDatas[k].s96u30UorJ = rts[0];
-                                    efbjDatas[opIndex].s96u30UorJ = rts[0].qWoxlS6pDh(efbjDatas[opIndex].Momu2dsPl2);
-                                    efbjDatas[k].arLudab6nT = efbjDatas[opIndex].arLudab6nT = -2; tmpCount = 2;
+                                    efbjDatas[k].PointA = rts[0];
+                                    efbjDatas[opIndex].PointA = rts[0].GetProjectedPoint(efbjDatas[opIndex].SelectedLine);
+                                    efbjDatas[k].FitError = efbjDatas[opIndex].FitError = -2; tmpCount = 2;
                                 }
                             }
                             else
                             {
-                                if (!efbjDatas[k].poiuHklCwI && efbjDatas[k].arLudab6nT != -2)
+                                if (!efbjDatas[k].ShowRed && efbjDatas[k].FitError != -2)
                                 {
                                     tmpIndex = k;
                                     tmpCount = tmpCount + 1;
-                                    efbjDatas[k].s96u30UorJ = rts[0];
-                                    efbjDatas[k].arLudab6nT = 0;
-                                    efbjDatas[k].poiuHklCwI = true;
+                                    efbjDatas[k].PointA = rts[0];
+                                    efbjDatas[k].FitError = 0;
+                                    efbjDatas[k].ShowRed = true;
                                 }
                             }
                         }
@@ -745,13 +745,13 @@ namespace CADDraw.Shape
                 {
                     if (Tools.PointInPolygon(lines[i].StartPoint, pline) > 0)
                     {
-                        efbjDatas[tmpIndex].Nr1uZbf6FF = lines[i].StartPoint;
+                        efbjDatas[tmpIndex].PointB = lines[i].StartPoint;
                     }
                     else if (Tools.PointInPolygon(lines[i].EndPoint, pline) > 0)
                     {
-                        efbjDatas[tmpIndex].Nr1uZbf6FF = lines[i].EndPoint;
+                        efbjDatas[tmpIndex].PointB = lines[i].EndPoint;
                     }
-                    efbjDatas[tmpIndex].arLudab6nT = (efbjDatas[tmpIndex].Nr1uZbf6FF - efbjDatas[tmpIndex].s96u30UorJ).Length;
+                    efbjDatas[tmpIndex].FitError = (efbjDatas[tmpIndex].PointB - efbjDatas[tmpIndex].PointA).Length;
                     lineCount = lineCount + 1;
                 }
                 else if (tmpCount > 1)
@@ -764,10 +764,10 @@ namespace CADDraw.Shape
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    if (efbjDatas[i].arLudab6nT == -2)
+                    if (efbjDatas[i].FitError == -2)
                     {
                         resetCount = resetCount + 1;
-                        efbjDatas[i].arLudab6nT = 0;
+                        efbjDatas[i].FitError = 0;
                     }
                 }
             }
@@ -777,32 +777,32 @@ namespace CADDraw.Shape
             }
             if (resetCount == 2)
             {
-                int index = efbjDatas[0].arLudab6nT > 200 ? 1 : 0;
+                int index = efbjDatas[0].FitError > 200 ? 1 : 0;
                 var pt = GetOffsetPoints(efbjDatas, index);
-                DrawFenBuJinLine(tr, efbjDatas[index].dVCukVDOM1, new LineSegment2d(pt[0], pt[1]), efbjDatas[index].s96u30UorJ.ttsxuLOHrs(), efbjDatas[index <= 1 ? index + 2 : index - 2].s96u30UorJ.ttsxuLOHrs());
+                DrawFenBuJinLine(tr, efbjDatas[index].MoveVector, new LineSegment2d(pt[0], pt[1]), efbjDatas[index].PointA.ToPoint3d(), efbjDatas[index <= 1 ? index + 2 : index - 2].PointA.ToPoint3d());
                 return;
             }
             for (int i = 0; i < efbjDatas.Count; i++)
             {
-                if (efbjDatas[i].arLudab6nT > 200)
+                if (efbjDatas[i].FitError > 200)
                 {
                     var pt = GetOffsetPoints(efbjDatas, i);
-                    DrawFenBuJinLine(tr, efbjDatas[i].dVCukVDOM1, new LineSegment2d(pt[0], pt[1]), efbjDatas[i].Nr1uZbf6FF.ttsxuLOHrs(), efbjDatas[i].s96u30UorJ.ttsxuLOHrs());
+                    DrawFenBuJinLine(tr, efbjDatas[i].MoveVector, new LineSegment2d(pt[0], pt[1]), efbjDatas[i].PointB.ToPoint3d(), efbjDatas[i].PointA.ToPoint3d());
                 }
             }
             if (EBan.Current.JBZJ_WDJ.Length > 5 && efbjDatas.Count == 4 && lineCount == 4)
             {
                 double[] dens = new double[2];
-                dens[0] = (efbjDatas[1].jnkugNsj3t - efbjDatas[1].MyDurNOjYc).Length;
-                dens[1] = (efbjDatas[0].jnkugNsj3t - efbjDatas[0].MyDurNOjYc).Length;
+                dens[0] = (efbjDatas[1].NearestPoint - efbjDatas[1].FirstPoint).Length;
+                dens[1] = (efbjDatas[0].NearestPoint - efbjDatas[0].FirstPoint).Length;
                 if (dens.Min() > EBan.Current.CD_WDJ)
                 {
                     Ban_FenBuJin pBan2 = new Ban_FenBuJin(Sign + 1, BianHao, DdNo3[21460]);
                     for (int i = 0; i < 2; i++)
                     {
-                        Vector2d dir = (efbjDatas[1 + i].Momu2dsPl2.EndPoint - efbjDatas[1 + i].Momu2dsPl2.StartPoint).GetNormal();
-                        var ePt = efbjDatas[i].Nr1uZbf6FF + dir * (dens[i] - efbjDatas[i].arLudab6nT - efbjDatas[i + 2].arLudab6nT);
-                        DrawWenDuJinLine(pBan2, tr, dir, new LineSegment2d(efbjDatas[i].Nr1uZbf6FF, ePt), efbjDatas[1 - i].Nr1uZbf6FF.ttsxuLOHrs(), efbjDatas[3 - i].Nr1uZbf6FF.ttsxuLOHrs());
+                        Vector2d dir = (efbjDatas[1 + i].SelectedLine.EndPoint - efbjDatas[1 + i].SelectedLine.StartPoint).GetNormal();
+                        var ePt = efbjDatas[i].PointB + dir * (dens[i] - efbjDatas[i].FitError - efbjDatas[i + 2].FitError);
+                        DrawWenDuJinLine(pBan2, tr, dir, new LineSegment2d(efbjDatas[i].PointB, ePt), efbjDatas[1 - i].PointB.ToPoint3d(), efbjDatas[3 - i].PointB.ToPoint3d());
                     }
                 }
             }
@@ -818,29 +818,29 @@ namespace CADDraw.Shape
         {
             int count = fbjData.Count;
             int indexN = index != 0 ? index - 1 : count - 1;
-            Point2d pt1 = fbjData[index].MyDurNOjYc;
-            if (fbjData[indexN].arLudab6nT > 200)
+            Point2d pt1 = fbjData[index].FirstPoint;
+            if (fbjData[indexN].FitError > 200)
             {
-                if (fbjData[indexN].Nr1uZbf6FF.dqIxhpX1Sn(fbjData[index].MyDurNOjYc, fbjData[index].jnkugNsj3t, 10).Item2 < 100000)
+                if (fbjData[indexN].PointB.GetPerpendicularFoot(fbjData[index].FirstPoint, fbjData[index].NearestPoint, 10).Item2 < 100000)
                 {
-                    pt1 = pt1 + fbjData[index].dVCukVDOM1 * fbjData[indexN].arLudab6nT;
+                    pt1 = pt1 + fbjData[index].MoveVector * fbjData[indexN].FitError;
                 }
                 else
                 {
-                    pt1 = pt1 - fbjData[index].dVCukVDOM1 * (fbjData[indexN].arLudab6nT - YanShenChangDu);
+                    pt1 = pt1 - fbjData[index].MoveVector * (fbjData[indexN].FitError - YanShenChangDu);
                 }
             }
             int indexP = index + 1 <= count - 1 ? index + 1 : index + 1 - count;
-            Point2d pt2 = fbjData[index].jnkugNsj3t;
-            if (fbjData[indexP].arLudab6nT > 200)
+            Point2d pt2 = fbjData[index].NearestPoint;
+            if (fbjData[indexP].FitError > 200)
             {
-                if (fbjData[indexP].Nr1uZbf6FF.dqIxhpX1Sn(fbjData[index].MyDurNOjYc, fbjData[index].jnkugNsj3t, 10).Item2 < 100000)
+                if (fbjData[indexP].PointB.GetPerpendicularFoot(fbjData[index].FirstPoint, fbjData[index].NearestPoint, 10).Item2 < 100000)
                 {
-                    pt2 = pt2 - fbjData[index].dVCukVDOM1 * fbjData[indexP].arLudab6nT;
+                    pt2 = pt2 - fbjData[index].MoveVector * fbjData[indexP].FitError;
                 }
                 else
                 {
-                    pt2 = pt2 + fbjData[index].dVCukVDOM1 * (fbjData[indexP].arLudab6nT - YanShenChangDu);
+                    pt2 = pt2 + fbjData[index].MoveVector * (fbjData[indexP].FitError - YanShenChangDu);
                 }
             }
             return new Point2d[2] { pt1, pt2 };

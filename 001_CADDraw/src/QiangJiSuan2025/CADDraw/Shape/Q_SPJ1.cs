@@ -36,25 +36,25 @@ namespace CADDraw.Shape
             Remark = "";
             Multiple = 1;
             LoadMenuDefaults(info);
-            LoadWallBaseData(info.tLgwc6xq8r, info.AD3wXl4vI3, key);
+            LoadWallBaseData(info.QiangH, info.QiangLevel, key);
             SetWGFS();
             int num = Qianghou / 2 + Pianyi + ZgValues[1] + ZgValues[0];
-            Point3d pt1 = Tools.ToPoint3d(info.GolI5EkuxI.MidPoint).Add(Tools.ToVector3d(info.YWLIzhpiiu) * (double)(-num));
+            Point3d pt1 = Tools.ToPoint3d(info.S1.MidPoint).Add(Tools.ToVector3d(info.V1) * (double)(-num));
             if (WGFS == 1 || WGFS == 0)
             {
-                BuildDoubleFace(pt1, Tools.ToVector3d(info.YWLIzhpiiu), info.HQMwYu2XDj, info.jyiwx9G7x5);
+                BuildDoubleFace(pt1, Tools.ToVector3d(info.V1), info.LQH, info.RQH);
             }
             else if (WGFS == 2)
             {
-                BuildTemplateFace(pt1, Tools.ToVector3d(info.YWLIzhpiiu));
+                BuildTemplateFace(pt1, Tools.ToVector3d(info.V1));
             }
             else if (WGFS == 3)
             {
-                BuildLintel(pt1, Tools.ToVector3d(info.YWLIzhpiiu), autoid);
+                BuildLintel(pt1, Tools.ToVector3d(info.V1), autoid);
             }
             else if (WGFS > 3)
             {
-                BuildStandFace(pt1, Tools.ToVector3d(info.YWLIzhpiiu));
+                BuildStandFace(pt1, Tools.ToVector3d(info.V1));
             }
             AddIdAttribute();
         }
@@ -470,7 +470,7 @@ namespace CADDraw.Shape
                     int num = shapes.Count - 1;
                     while (num > 0)
                     {
-                        if (shapes[0].F7qwbnhLfE(shapes[num]))
+                        if (shapes[0].IsSameAs(shapes[num]))
                         {
                             shapes[0].SL += shapes[num].SL;
                             if (shapes[0].BZ.IndexOf('@') > 0)
@@ -486,12 +486,12 @@ namespace CADDraw.Shape
 
                 for (int i = 0; i < shapes.Count; i++)
                 {
-                    shapes[i].grseXkH8FK = Multiple;
+                    shapes[i].groupCount = Multiple;
                     if (num2 == 0)
                     {
                         shapes[i].BH = Number + ((Multiple > 1) ? ("<" + Multiple.ToString() + ">") : "");
                     }
-                    shapes[i].t2WwqQMyGm(b);
+                    shapes[i].AddToTable(b);
                     num2++;
                 }
             }
@@ -557,7 +557,7 @@ namespace CADDraw.Shape
             int result = 0;
             LaGouClass laGouClass = new LaGouClass(LaGou);
             double triShu, num;
-            triShu = (a.Ept - a.Spt).Length + 80.0 - (double)((2 * a.f0WXm9bY6v.jj1));
+            triShu = (a.Ept - a.Spt).Length + 80.0 - (double)((2 * a.Jbz.jj1));
             num = CengGao;
             if (!laGouClass.IsMei)
             {
@@ -743,7 +743,7 @@ namespace CADDraw.Shape
                 }
                 for (int j = 0; j < array2[0].Count; j++)
                 {
-                    if (!array2[0][j].F7qwbnhLfE(array2[1][j]))
+                    if (!array2[0][j].IsSameAs(array2[1][j]))
                     {
                         return false;
                     }
@@ -752,7 +752,7 @@ namespace CADDraw.Shape
                 {
                     for (int k = 0; k < LiJinList.Count; k++)
                     {
-                        if (!LiJinList[k].f0WXm9bY6v.Equal(a.LiJinList[k].f0WXm9bY6v) || LiJinList[k].T7SX4tlwB0 != a.LiJinList[k].T7SX4tlwB0 || LiJinList[k].JtrXBo3HA1 != a.LiJinList[k].JtrXBo3HA1 || LiJinList[k].ShangJie != a.LiJinList[k].ShangJie || LiJinList[k].XiaCha != a.LiJinList[k].XiaCha)
+                        if (!LiJinList[k].Jbz.Equal(a.LiJinList[k].Jbz) || LiJinList[k].DS != a.LiJinList[k].DS || LiJinList[k].JS != a.LiJinList[k].JS || LiJinList[k].ShangJie != a.LiJinList[k].ShangJie || LiJinList[k].XiaCha != a.LiJinList[k].XiaCha)
                         {
                             return false;
                         }
@@ -798,7 +798,7 @@ namespace CADDraw.Shape
                     }                    
                     else
                     {
-                        SteelShape.k79wmxmOur(b, d, e);
+                        SteelShape.UpdateRebar(b, d, e);
                     }
                     
                 }
@@ -943,7 +943,7 @@ namespace CADDraw.Shape
                         Line line = entity as Line;
                         ResultBuffer xDataForApplication = line.GetXDataForApplication(AutoDraw.AppName);
                         SteelShape SteelShape = new SteelShape(line, xDataForApplication.AsArray());
-                        SteelShape.XFTwGgy1IQ(a);
+                        SteelShape.SetTextHeight(a);
                         SteelShape.GetLine(false, -2);
                     }
                     else if (entity is DBText)
@@ -1003,7 +1003,7 @@ namespace CADDraw.Shape
                         SteelShape SteelShape = new SteelShape(line, array);
                         SteelShape.startPoint = SteelShape.startPoint.Add(offst);
                         SteelShape.endPoint = SteelShape.endPoint.Add(offst);
-                        SteelShape.jNswTxvQyg(a);
+                        SteelShape.GetGrips(a);
                         a.Add(new EGrip("上部急拉起点", value, SteelShape.startPoint));
                         a.Add(new EGrip("上部急拉终点", value, SteelShape.endPoint));
                         EGrip grip2 = new EGrip("挑出量的夹点", value, Tools.MidPoint(SteelShape.startPoint, SteelShape.endPoint));

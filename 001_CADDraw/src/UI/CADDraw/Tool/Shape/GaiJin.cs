@@ -56,7 +56,7 @@ namespace CADDraw.Shape
             {
                 for (int i = 0; i < ZZLine.Count; i++)
                 {
-                    var tuple = Tools.GetPointToLinesMinDistance(mpt, ZZLine[i].StartPoint, ZZLine[i].EndPoint, 5000);
+                    var tuple = Tools.GetPerpendicularFoot(mpt, ZZLine[i].StartPoint, ZZLine[i].EndPoint, 5000);
                     if (tuple.Item2 < 1000 * 100)
                     {
                         junctions.Add(tuple.Item1);
@@ -169,7 +169,7 @@ namespace CADDraw.Shape
                 var point = mainSegment.StartPoint;
                 point_T = point.Add(mainSegment.Direction * (mainSegment.Length / 2 + 700));
             }
-            var tuple = Tools.GetPointToLinesMinDistance(point_T, borderCurves2d.StartPoint, borderCurves2d.EndPoint, 200);
+            var tuple = Tools.GetPerpendicularFoot(point_T, borderCurves2d.StartPoint, borderCurves2d.EndPoint, 200);
             borderCurves2d.TransformBy(Matrix2d.Displacement(point_T - tuple.Item1));
             if (gaiJin1.mainSegment.Length <= 1400)
             {
@@ -180,7 +180,7 @@ namespace CADDraw.Shape
                 var point = gaiJin1.mainSegment.StartPoint;
                 point_T = point.Add(gaiJin1.mainSegment.Direction * (gaiJin1.mainSegment.Length / 2 + 700));
             }
-            var tuple1 = Tools.GetPointToLinesMinDistance(point_T, gaiJin1.borderCurves2d.StartPoint, gaiJin1.borderCurves2d.EndPoint, 200);
+            var tuple1 = Tools.GetPerpendicularFoot(point_T, gaiJin1.borderCurves2d.StartPoint, gaiJin1.borderCurves2d.EndPoint, 200);
             gaiJin1.borderCurves2d.TransformBy(Matrix2d.Displacement(point_T - tuple1.Item1));
             var xoffset = int.Parse(EBan.Current.BHC_GaiJ);
             this.entityGaiJ = new Line(
@@ -447,7 +447,7 @@ namespace CADDraw.Shape
                      && ETexts[i].Midpoint.Y < dmaxY + llaa7
                     && !ETexts[i].Mark && ETexts[i].Text.Length > 0
                     && Math.Abs(angle_Degree - ETexts[i].Rotation) < 0.1
-                    && Tools.GetPointToLinesMinDistance(Tools.ToPoint2d(ETexts[i].Midpoint), borderCurves2d.StartPoint, borderCurves2d.EndPoint, llaa7).Item2 < llaa7)
+                    && Tools.GetPerpendicularFoot(Tools.ToPoint2d(ETexts[i].Midpoint), borderCurves2d.StartPoint, borderCurves2d.EndPoint, llaa7).Item2 < llaa7)
                 {
                     if (Regex.IsMatch(ETexts[i].Text, @"^[0-9]+$"))
                     {
@@ -818,7 +818,7 @@ namespace CADDraw.Shape
             {
                 lineS2d1 = new LineSegment2d(lineS2d1.EndPoint, lineS2d1.StartPoint);
             }
-            var tuple = Tools.GetPointToLinesMinDistance(lineS2d1.StartPoint, mainSegment.StartPoint, mainSegment.EndPoint, 200);
+            var tuple = Tools.GetPerpendicularFoot(lineS2d1.StartPoint, mainSegment.StartPoint, mainSegment.EndPoint, 200);
             if (tuple.Item2 < 10000)
             {
                 var ccf = tuple.Item1 - mainSegment.StartPoint;
@@ -827,7 +827,7 @@ namespace CADDraw.Shape
                     i = 1;
                 }
             }
-            var tuple1 = Tools.GetPointToLinesMinDistance(lineS2d1.EndPoint, mainSegment.StartPoint, mainSegment.EndPoint, 200);
+            var tuple1 = Tools.GetPerpendicularFoot(lineS2d1.EndPoint, mainSegment.StartPoint, mainSegment.EndPoint, 200);
             if (tuple1.Item2 < 10000)
             {
                 var endOffset = tuple1.Item1 - mainSegment.EndPoint;

@@ -189,7 +189,7 @@ namespace CADDraw.Shape
                 colorID = colorID <= 5 ? (colorID == 4 ? colorID + 2 : colorID + 1) : colorID - 5;
             }
             SaveXData();
-            if (colorID > -2 && EMenu.Current.IsChangeColor != IsChangeColor.ByLuaer)
+            if (colorID > -2 && EMenu.Current.IsChangeColor != IsChangeColor.不改变)
             {
                 if (colorID > -1 && EMenu.Current.IsChangeColor == IsChangeColor.循环色)
                     line.ColorIndex = colorID;
