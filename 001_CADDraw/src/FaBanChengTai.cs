@@ -33,25 +33,25 @@ namespace CADDraw.Control
 				    {
 					    if (list[i].Count > 0)
 					    {
-						    list[i].Sort((GJLine x, GJLine y) => x.EndPoint.Y.CompareTo(y.EndPoint.Y));
+						    list[i].Sort((GJLine x, GJLine y) => x.EndPoint3d.Y.CompareTo(y.EndPoint3d.Y));
 						    bool isX = list[i][0].Direction == 0;
 						    for (int j = 0; j < list[i].Count; j++)
 						    {
 							    if (!IsGYDY || list[i][j].Index % 2 != 1)
 							    {
 								    Point3dCollection point3DCollection2 = new Point3dCollection();
-								    if (list[i][j].Path3d != null)
+								    if (list[i][j].CadPolyline != null)
 								    {
-									    list[i][j].LineEntity = new Line(list[i][j].StartPoint, list[i][j].EndPoint);
+									    list[i][j].CadLine = new Line(list[i][j].StartPoint3d, list[i][j].EndPoint3d);
 								    }
-								    list[i][j].LineEntity.IntersectWith(outline, Intersect.OnBothOperands, point3DCollection2, new IntPtr(0), new IntPtr(0));
+								    list[i][j].CadLine.IntersectWith(outline, Intersect.OnBothOperands, point3DCollection2, new IntPtr(0), new IntPtr(0));
 								    List<Point2d> list2 = new List<Point2d>();
 								    for (int num = 0; num < point3DCollection2.Count; num++)
 								    {
 									    list2.Add(Tools.ToPoint2d(point3DCollection2[num]));
 								    }
 								    int num2 = CalcExtension(list[i][j].Rebar.Diameter, "");
-								    if (list[i][j].Path3d != null)
+								    if (list[i][j].CadPolyline != null)
 								    {
 									    if (list2.Count > 0 && list2.Count < 3)
 									    {
@@ -61,21 +61,21 @@ namespace CADDraw.Control
 										    int bendIndex = list[i][j].BendIndex;
 										    for (int num = 0; num < bendIndex + 1; num++)
 										    {
-											    point3DCollection3.Add(list[i][j].Vertices[num]);
+											    point3DCollection3.Add(list[i][j].TopPoints[num]);
 										    }
-										    point3DCollection3.Add(new Point3d(list2[0].X, list2[0].Y, list[i][j].Elevation) + (double)num2 * list[i][j].Direction3d);
+										    point3DCollection3.Add(new Point3d(list2[0].X, list2[0].Y, list[i][j].ZValue) + (double)num2 * list[i][j].Direction3d);
 										    list[i][j].EndAnchor = "outline";
-										    JiKengSolid3D.ModifyDB(transaction, list[i][j].Path3d, list[i][j], point3DCollection3);
+										    JiKengSolid3D.ModifyDB(transaction, list[i][j].CadPolyline, list[i][j], point3DCollection3);
 										    Point3dCollection point3DCollection4 = new Point3dCollection();
-										    point3DCollection4.Add(new Point3d(list2[list2.Count - 1].X, list2[list2.Count - 1].Y, list[i][j].Elevation) - (double)num2 * list[i][j].Direction3d);
-										    for (int num3 = bendIndex + 1; num3 < list[i][j].Vertices.Count; num3++)
+										    point3DCollection4.Add(new Point3d(list2[list2.Count - 1].X, list2[list2.Count - 1].Y, list[i][j].ZValue) - (double)num2 * list[i][j].Direction3d);
+										    for (int num3 = bendIndex + 1; num3 < list[i][j].TopPoints.Count; num3++)
 										    {
-											    point3DCollection4.Add(list[i][j].Vertices[num3]);
+											    point3DCollection4.Add(list[i][j].TopPoints[num3]);
 										    }
 										    list[i][j].BendIndex = 0;
 										    list[i][j].StartAnchor = "line";
 										    list[i][j].EndAnchor = endAnchor;
-										    JiKengSolid3D.ModifyDB(transaction, null, list[i][j], point3DCollection4, list[i][j].Path3d.Layer);
+										    JiKengSolid3D.ModifyDB(transaction, null, list[i][j], point3DCollection4, list[i][j].CadPolyline.Layer);
 									    }
 								    }
 								    else if (FilterIntersections(list2, num2, isX))
@@ -86,13 +86,13 @@ namespace CADDraw.Control
 								    {
 									    try
 									    {
-										    if (Tools.GetPointContainment(outline, list[i][j].EndPoint))
+										    if (Tools.GetPointContainment(outline, list[i][j].EndPoint3d))
 										    {
-											    AddBarSegment(transaction, list[i][j], Tools.ToPoint2d(list[i][j].StartPoint), list2[0].Add(list[i][j].Direction2d * (double)num2), -1);
+											    AddBarSegment(transaction, list[i][j], Tools.ToPoint2d(list[i][j].StartPoint3d), list2[0].Add(list[i][j].Direction2d * (double)num2), -1);
 										    }
-										    else if (Tools.GetPointContainment(outline, list[i][j].StartPoint))
+										    else if (Tools.GetPointContainment(outline, list[i][j].StartPoint3d))
 										    {
-											    AddBarSegment(transaction, list[i][j], list2[0].Add(-list[i][j].Direction2d * (double)num2), Tools.ToPoint2d(list[i][j].EndPoint), -2);
+											    AddBarSegment(transaction, list[i][j], list2[0].Add(-list[i][j].Direction2d * (double)num2), Tools.ToPoint2d(list[i][j].EndPoint3d), -2);
 										    }
 									    }
 									    catch (Exception)
@@ -188,7 +188,7 @@ namespace CADDraw.Control
 										    for (int m = 0; m < list.Count; m++)
 										    {
 											    Point3dCollection point3DCollection2 = new Point3dCollection();
-											    list2[k][l].LineEntity.IntersectWith(list[m], Intersect.OnBothOperands, point3DCollection2, new IntPtr(0), new IntPtr(0));
+											    list2[k][l].CadLine.IntersectWith(list[m], Intersect.OnBothOperands, point3DCollection2, new IntPtr(0), new IntPtr(0));
 											    if (point3DCollection2.Count > 1)
 											    {
 												    List<Point2d> list4 = new List<Point2d>();
@@ -343,16 +343,16 @@ namespace CADDraw.Control
 		    List<List<GJLine>> list2 = new List<List<GJLine>>();
 		    list2.Add(list.FindAll((GJLine x) => x.Direction == 0));
 		    list2.Add(list.FindAll((GJLine x) => x.Direction == 1));
-		    list2[0].Sort((GJLine x, GJLine y) => x.EndPoint.Y.CompareTo(y.StartPoint.Y));
-		    list2[1].Sort((GJLine x, GJLine y) => x.EndPoint.X.CompareTo(y.StartPoint.X));
+		    list2[0].Sort((GJLine x, GJLine y) => x.EndPoint3d.Y.CompareTo(y.StartPoint3d.Y));
+		    list2[1].Sort((GJLine x, GJLine y) => x.EndPoint3d.X.CompareTo(y.StartPoint3d.X));
 		    return list2;
 	    }
 
 	    [MethodImpl(MethodImplOptions.NoInlining)]
 	    private void SplitBarAtPoints(Transaction transaction, GJLine bar, List<Point2d> points, int extension)
 	    {
-		    Point2d point = Tools.ToPoint2d(((Curve)bar.LineEntity).StartPoint);
-		    Point2d point2d = Tools.ToPoint2d(((Curve)bar.LineEntity).EndPoint);
+		    Point2d point = Tools.ToPoint2d(((Curve)bar.CadLine).StartPoint);
+		    Point2d point2d = Tools.ToPoint2d(((Curve)bar.CadLine).EndPoint);
 		    Vector2d direction = bar.Direction2d;
 		    Vector2d val = point - points[0];
 		    if (val.Length > 100.0)
@@ -391,8 +391,8 @@ namespace CADDraw.Control
 	    private void AddBarSegment(Transaction transaction, GJLine bar, Point2d start, Point2d end, int segmentType)
 	    {
 		    GJLine gJLine = new GJLine(new Line(Tools.ToPoint3d(start), Tools.ToPoint3d(end)));
-		    ((Entity)gJLine.LineEntity).ColorIndex = ((Entity)bar.LineEntity).ColorIndex;
-		    bar.CopyPropertiesTo(gJLine);
+		    ((Entity)gJLine.CadLine).ColorIndex = ((Entity)bar.CadLine).ColorIndex;
+		    bar.CopyTo(gJLine);
 		    if ((segmentType > 0 && segmentType < 4) || segmentType == -2)
 		    {
 			    gJLine.StartAnchor = EFaBan.Current.WG_QG;
@@ -402,10 +402,10 @@ namespace CADDraw.Control
 			    gJLine.EndAnchor = EFaBan.Current.WG_QG;
 		    }
 		    gJLine.SegmentType = segmentType;
-		    gJLine.UpdateXData();
-		    Tools.AddEntity(transaction, gJLine.LineEntity, ((Entity)bar.LineEntity).Layer);
-		    ((DBObject)bar.LineEntity).Erase();
-		    gJLine.LineEntity.Dispose();
+		    gJLine.WriteXData();
+		    Tools.AddEntity(transaction, gJLine.CadLine, ((Entity)bar.CadLine).Layer);
+		    ((DBObject)bar.CadLine).Erase();
+		    gJLine.CadLine.Dispose();
 	    }
     }
 }

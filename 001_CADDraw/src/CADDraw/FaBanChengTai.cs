@@ -85,26 +85,26 @@ namespace CADDraw.Control
                         }
                         for (int i = 0; i < speLines.Count; i++)
                         {
-                            Point2d[] intPs = line.IntersectWith(speLines[i].Line2d);
+                            Point2d[] intPs = line.IntersectWith(speLines[i].line);
                             if (intPs != null)
                             {
                                 int spaceIndex = i % inputValues.Length;
-                                int dir = CalcExtension(speLines[i].Data.zj1, inputValues[spaceIndex]);
-                                if ((intPs[0] - speLines[i].Line2d.StartPoint).Length < (intPs[0] - speLines[i].Line2d.EndPoint).Length)
+                                int dir = CalcExtension(speLines[i].GangJin.zj1, inputValues[spaceIndex]);
+                                if ((intPs[0] - speLines[i].line.StartPoint).Length < (intPs[0] - speLines[i].line.EndPoint).Length)
                                 {
                                     for (int j = 0; j <= speLines[i].pIndex; j++)
                                     {
-                                        speLines[i].Points[j] -= speLines[i].Offset * dir;
+                                        speLines[i].TopPoints[j] -= speLines[i].Offset * dir;
                                     }
                                 }
                                 else
                                 {
-                                    for (int j = speLines[i].pIndex + 1; j < speLines[i].Points.Count; j++)
+                                    for (int j = speLines[i].pIndex + 1; j < speLines[i].TopPoints.Count; j++)
                                     {
-                                        speLines[i].Points[j] += speLines[i].Offset * dir;
+                                        speLines[i].TopPoints[j] += speLines[i].Offset * dir;
                                     }
                                 }
-                                JiKengSolid3D.ModifyDB(tran, speLines[i].Id, speLines[i], speLines[i].Points, "");
+                                JiKengSolid3D.ModifyDB(tran, speLines[i].CadPolyline, speLines[i], speLines[i].TopPoints, "");
                             }
                         }
                     }
@@ -123,19 +123,19 @@ namespace CADDraw.Control
 
                         for (int i = 0; i < horLines.Count; i++)
                         {
-                            Point2d[] intPs = line.IntersectWith(horLines[i].Line2d);
+                            Point2d[] intPs = line.IntersectWith(horLines[i].line);
                             if (intPs != null)
                             {
                                 int spaceIndex = i % inputValues.Length;
-                                int dir = CalcExtension(horLines[i].Data.zj1, inputValues[spaceIndex]);
+                                int dir = CalcExtension(horLines[i].GangJin.zj1, inputValues[spaceIndex]);
                                 Vector3d vec = Tools.ToVector3d(horLines[i].Vec);
-                                if ((intPs[0] - horLines[i].Line2d.StartPoint).Length < (intPs[0] - horLines[i].Line2d.EndPoint).Length)
+                                if ((intPs[0] - horLines[i].line.StartPoint).Length < (intPs[0] - horLines[i].line.EndPoint).Length)
                                 {
-                                    horLines[i].Line.StartPoint += -vec * dir;
+                                    horLines[i].CadLine.StartPoint += -vec * dir;
                                 }
                                 else
                                 {
-                                    horLines[i].Line.EndPoint += vec * dir;
+                                    horLines[i].CadLine.EndPoint += vec * dir;
                                 }
                             }
                         }
@@ -219,17 +219,17 @@ namespace CADDraw.Control
                     Vector2d vecCorss = lines[0].Vec;//得到交点垂直方向向量
                     for (int i = 0; i < lines.Count; i++)
                     {
-                        Point2d pIn = Tools.GetProjectedPoint(TKS[i % TKS.Count].Item1, lines[i].Line2d);
+                        Point2d pIn = Tools.GetProjectedPoint(TKS[i % TKS.Count].Item1, lines[i].line);
                         double dis = TKS[i % TKS.Count].Item2 / 2;
                         if (dis > 10)
                         {
-                            AddBarSegment(tran, lines[i], lines[i].Line2d.StartPoint, pIn + vecCorss * dis, -1);
-                            AddBarSegment(tran, lines[i], pIn - vecCorss * dis, lines[i].Line2d.EndPoint, -2);
+                            AddBarSegment(tran, lines[i], lines[i].line.StartPoint, pIn + vecCorss * dis, -1);
+                            AddBarSegment(tran, lines[i], pIn - vecCorss * dis, lines[i].line.EndPoint, -2);
                         }
                         else
                         {
-                            AddBarSegment(tran, lines[i], lines[i].Line2d.StartPoint, pIn, -1);
-                            AddBarSegment(tran, lines[i], pIn, lines[i].Line2d.EndPoint, -2);
+                            AddBarSegment(tran, lines[i], lines[i].line.StartPoint, pIn, -1);
+                            AddBarSegment(tran, lines[i], pIn, lines[i].line.EndPoint, -2);
                         }
                     }
                     tran.Commit();
@@ -287,12 +287,12 @@ namespace CADDraw.Control
                                 {
                                     continue;
                                 }
-                                Point2d[] intPs = line.IntersectWith(Lines[k][i].Line2d);
+                                Point2d[] intPs = line.IntersectWith(Lines[k][i].line);
                                 if (intPs != null)
                                 {
-                                    Point2d p2ds = Tools.ToPoint2d(Lines[k][i].Line.StartPoint);
-                                    Point2d p2de = Tools.ToPoint2d(Lines[k][i].Line.EndPoint);
-                                    int dir = CalcExtension(Lines[k][i].Data.zj1, "");
+                                    Point2d p2ds = Tools.ToPoint2d(Lines[k][i].CadLine.StartPoint);
+                                    Point2d p2de = Tools.ToPoint2d(Lines[k][i].CadLine.EndPoint);
+                                    int dir = CalcExtension(Lines[k][i].GangJin.zj1, "");
                                     Vector2d v=p2ds-intPs[0];
                                     if (v.Length>200)//200是图块长度
                                     {

@@ -221,11 +221,11 @@ namespace CADDraw.Control
                         {
                             if (list2.Count == 0)
                             {
-                                list2 = list[i][0].ToSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2750\u2752\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
+                                list2 = list[i][0].CreateSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2750\u2752\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
                             }
                             else
                             {
-                                List<SteelShape> list3 = list[i][0].ToSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2754\u2795\u2763\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
+                                List<SteelShape> list3 = list[i][0].CreateSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2754\u2795\u2763\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
                                 int j = 0;
                                 while (j < list3.Count)
                                 {
@@ -289,10 +289,10 @@ namespace CADDraw.Control
                             {
                                 foreach (GJLine gjline in list[n])
                                 {
-                                    if (gjline.LineEntity != null)
+                                    if (gjline.CadLine != null)
                                     {
-                                        gjline.LineEntity.Erase();
-                                        gjline.LineEntity.Dispose();
+                                        gjline.CadLine.Erase();
+                                        gjline.CadLine.Dispose();
                                     }
                                     else if (gjline.MarkEntity != null)
                                     {
@@ -355,18 +355,18 @@ namespace CADDraw.Control
                                     double num4 = (list[i][j].Vector.Length + list[i][j].Margin * 2.0) * 0.1 - list[i][j].Margin * 2.0;
                                     if (j % 2 == 1)
                                     {
-                                        Line lineEntity = list[i][j].LineEntity;
-                                        Point3d point3d = list[i][j].LineEntity.StartPoint;
+                                        Line lineEntity = list[i][j].CadLine;
+                                        Point3d point3d = list[i][j].CadLine.StartPoint;
                                         lineEntity.StartPoint = point3d.Add(Tools.ToVector3d(direction) * num4);
-                                        list[i][j].StartText = "\u2E80\u2E83\u2E86\u2E89\u000D\u000A";
+                                        list[i][j].LeftMark = "\u2E80\u2E83\u2E86\u2E89\u000D\u000A";
                                         list[i][j].ShrinkSide = -2;
                                     }
                                     else
                                     {
-                                        Line lineEntity2 = list[i][j].LineEntity;
-                                        Point3d point3d = list[i][j].LineEntity.EndPoint;
+                                        Line lineEntity2 = list[i][j].CadLine;
+                                        Point3d point3d = list[i][j].CadLine.EndPoint;
                                         lineEntity2.EndPoint = point3d.Add(-Tools.ToVector3d(direction) * num4);
-                                        list[i][j].EndText = "\u7EBE\u53A3";
+                                        list[i][j].RightMark = "\u7EBE\u53A3";
                                         list[i][j].ShrinkSide = -1;
                                     }
                                     list[i][j].Refresh();
