@@ -209,14 +209,14 @@ namespace CADDraw.Control
 			for (int i = 0; i < eLines.Count; i++)
 			{
 				Vector2d vector2d2;
-				double num = eLines[i].xkIul4UmEt;
+				double num = eLines[i].Distance;
 				if (Ban.IsMJ)
 				{
-					num = eLines[i].xkIul4UmEt - (double)int.Parse(EBan.Current.BHC_GaiJ);
+					num = eLines[i].Distance - (double)int.Parse(EBan.Current.BHC_GaiJ);
 				}
-				else if (eLines[i].xkIul4UmEt > 0.0)
+				else if (eLines[i].Distance > 0.0)
 				{
-					num = Tools.CalcByJs(Regex.Replace(EBan.Current.MRZZ_DJ, "#", Tools.ceiling(eLines[i].xkIul4UmEt, 0).ToString()));
+					num = Tools.CalcByJs(Regex.Replace(EBan.Current.MRZZ_DJ, "#", Tools.ceiling(eLines[i].Distance, 0).ToString()));
 				}
 				else if (diJin != null)
 				{
@@ -227,16 +227,16 @@ namespace CADDraw.Control
 					}
 					num *= -1.0;
 				}
-				vector2d2 = ((LinearEntity2d)eLines[i].KomuaZlxJR).Direction;
+				vector2d2 = ((LinearEntity2d)eLines[i].Segment).Direction;
 				Vector2d vector2d = vector2d2.RotateBy(1.5707963267948966);
 				Point2d point2d;
-				Point2d point2d2 = (point2d = eLines[i].KomuaZlxJR.StartPoint).Add(vector2d * num);
-				LineSegment2d lineSegment2d = new LineSegment2d(point2d2, (point2d = eLines[i].KomuaZlxJR.EndPoint).Add(vector2d * num));
+				Point2d point2d2 = (point2d = eLines[i].Segment.StartPoint).Add(vector2d * num);
+				LineSegment2d lineSegment2d = new LineSegment2d(point2d2, (point2d = eLines[i].Segment.EndPoint).Add(vector2d * num));
 				bool pointContainment = Tools.GetPointContainment(boundary, Tools.ToPoint3d(lineSegment2d.MidPoint));
 				if ((num > 0.0 && pointContainment) || (num < 0.0 && !pointContainment))
 				{
-					point2d2 = (point2d = eLines[i].KomuaZlxJR.StartPoint).Add(-vector2d * num);
-					lineSegment2d = new LineSegment2d(point2d2, (point2d = eLines[i].KomuaZlxJR.EndPoint).Add(-vector2d * num));
+					point2d2 = (point2d = eLines[i].Segment.StartPoint).Add(-vector2d * num);
+					lineSegment2d = new LineSegment2d(point2d2, (point2d = eLines[i].Segment.EndPoint).Add(-vector2d * num));
 				}
 				list2.Add(lineSegment2d);
 			}

@@ -90,10 +90,10 @@ namespace CADDraw.Control
 
                     for (int p = 0; p < 4; p++)
                     {
-                        wangge2ds[(oneScaleNumELines[p].DirIndex - 1) % 2].Add(oneScaleNumELines[p].Segment);//将所有线分方向存储，
+                        wangge2ds[(oneScaleNumELines[p].Direction - 1) % 2].Add(oneScaleNumELines[p].Segment);//将所有线分方向存储，
                         if (oneScaleNumELines[p].TextSegment != null)          //若线上有文字则也一起存储
                         {
-                            wangge2ds[(oneScaleNumELines[p].DirIndex - 1) % 2].Add(oneScaleNumELines[p].TextSegment);
+                            wangge2ds[(oneScaleNumELines[p].Direction - 1) % 2].Add(oneScaleNumELines[p].TextSegment);
                         }
                     }
 

@@ -40,7 +40,7 @@ namespace CADDraw.Control
                     baseIndex = c;
                 }
             }
-            LineSegment2d baseLine = eLines[baseIndex].KomuaZlxJR;
+            LineSegment2d baseLine = eLines[baseIndex].Segment;
             Vector2d direction = baseLine.Direction;
             points[0] = baseLine.MidPoint;
             double range = baseLine.Length * 4;
@@ -103,7 +103,7 @@ namespace CADDraw.Control
                 bool perpendicular = false;
                 if (kind == "板_一压切不干胶")
                 {
-                    perpendicular = eLines[0].KomuaZlxJR.IsPerpendicularTo(eLines[1].KomuaZlxJR, new Tolerance(0.05, 0)) || eLines[0].KomuaZlxJR.IsPerpendicularTo(eLines[3].KomuaZlxJR, new Tolerance(0.05, 0));
+                    perpendicular = eLines[0].Segment.IsPerpendicularTo(eLines[1].Segment, new Tolerance(0.05, 0)) || eLines[0].Segment.IsPerpendicularTo(eLines[3].Segment, new Tolerance(0.05, 0));
                     bottomRebar.aBsxT6Wn51.jj1--;
                 }
 
@@ -114,24 +114,24 @@ namespace CADDraw.Control
                     {
                         if (horizontal)
                         {
-                            if (eLines[c].KomuaZlxJR.StartPoint.X < points[1].X)
+                            if (eLines[c].Segment.StartPoint.X < points[1].X)
                             {
-                                points[1] = eLines[c].KomuaZlxJR.StartPoint;
+                                points[1] = eLines[c].Segment.StartPoint;
                             }
-                            else if (eLines[c].KomuaZlxJR.EndPoint.X < points[1].X)
+                            else if (eLines[c].Segment.EndPoint.X < points[1].X)
                             {
-                                points[1] = eLines[c].KomuaZlxJR.EndPoint;
+                                points[1] = eLines[c].Segment.EndPoint;
                             }
                         }
                         else
                         {
-                            if (eLines[c].KomuaZlxJR.StartPoint.Y < points[1].Y)
+                            if (eLines[c].Segment.StartPoint.Y < points[1].Y)
                             {
-                                points[1] = eLines[c].KomuaZlxJR.StartPoint;
+                                points[1] = eLines[c].Segment.StartPoint;
                             }
-                            else if (eLines[c].KomuaZlxJR.EndPoint.Y < points[1].Y)
+                            else if (eLines[c].Segment.EndPoint.Y < points[1].Y)
                             {
-                                points[1] = eLines[c].KomuaZlxJR.EndPoint;
+                                points[1] = eLines[c].Segment.EndPoint;
                             }
                         }
                     }
@@ -161,9 +161,9 @@ namespace CADDraw.Control
 
                 if (kind == "板_一压切不干胶")
                 {
-                    Tuple<Point2d, double> foot = Tools.GetPerpendicularFoot(eLines[2].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.EndPoint, 10);
+                    Tuple<Point2d, double> foot = Tools.GetPerpendicularFoot(eLines[2].Segment.StartPoint, eLines[0].Segment.StartPoint, eLines[0].Segment.EndPoint, 10);
                     angle = Math.Atan(EBan.Current.YG_JYB / foot.Item2) / Math.PI * 180;
-                    rotation = eLines[0].xkIul4UmEt;
+                    rotation = eLines[0].Distance;
                 }
 
                 Point3d gridOffset = new Point3d(angle, rotation, insert);
