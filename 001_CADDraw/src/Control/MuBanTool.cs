@@ -3,13 +3,8 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using CADDraw.Attributes;
-using CADDraw.Data;
-using CADDraw.Data.OPMessage;
-using CADDraw.Model;
-using CADDraw.Model.Fjz;
 using CADDraw.MoBan;
 using CADDraw.Tool;
-using CADDraw.UI;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -386,7 +381,7 @@ namespace CADDraw.Control
                 try
                 {
                     Solid3d solid3d = (Solid3d)solid.Clone();
-                    Tools.AddEntity(ts, solid3d, MuBan.CADlayers[5]);
+                    Tools.AddEntity(ts, solid3d, MuBan.MBMLS[5]);
                     muBans[j].Solid.BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
                     muBans[j].Mark = 9;
                     muBans[j].SaveXData();
@@ -471,7 +466,7 @@ namespace CADDraw.Control
                     Solid3d solid3d = (Solid3d)solids_zhu[j].Clone();
 
                     solid3d.OffsetBody(0.2); //膨胀0.2
-                    Tools.AddEntity(ts, solid3d, MuBan.CADlayers[5]);
+                    Tools.AddEntity(ts, solid3d, MuBan.MBMLS[5]);
                     solid.BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
                     solid3d.Erase();
                 }
@@ -490,7 +485,7 @@ namespace CADDraw.Control
                 try
                 {
                     Solid3d solid3d = (Solid3d)solid.Clone();
-                    Tools.AddEntity(ts, solid3d, MuBan.CADlayers[5]);
+                    Tools.AddEntity(ts, solid3d, MuBan.MBMLS[5]);
                     solids_zhu[j].BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
                     solid3d.Erase();
                 }

@@ -403,7 +403,7 @@ namespace CADDraw.MoBan
                 while (true)
                 {
                     bool Closed = false;
-                    Polyline item = MuBan.CreatePolyline(mbLines, out Closed);
+                    Polyline item = MuBan.CreatePolyline(mbLines, ref Closed);
                     if (item.NumberOfVertices > 2)
                     {
                         item.Closed = Closed;

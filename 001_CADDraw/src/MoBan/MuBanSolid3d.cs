@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.GraphicsInterface;
-using Autodesk.AutoCAD.Internal.PropertyInspector;
 using CADDraw.Tool;
 using CADDraw.Shape;
 using System.ComponentModel;
@@ -75,7 +74,7 @@ namespace CADDraw.MoBan
         {
             Tools.LineS2dRectify(ref L0);
             L = L0;
-            IsX = L.IsX();
+            IsX = Tools.IsX(L);
         }
 
         /// <summary>
@@ -85,9 +84,9 @@ namespace CADDraw.MoBan
         /// <param name="line"></param>
         public MBLine(Line line)
         {
-            L = new LineSegment2d(line.StartPoint.Point2d(), line.EndPoint.Point2d());
+            L = new LineSegment2d(line.StartPoint.ToPoint2d(), line.EndPoint.ToPoint2d());
             Tools.LineS2dRectify(ref L);
-            IsX = L.IsX();
+            IsX = Tools.IsX(L);
         }
 
         /// <summary>
@@ -96,7 +95,7 @@ namespace CADDraw.MoBan
         /// <param name="line"></param>
         public MBLine(Line line, bool isx)
         {
-            L = new LineSegment2d(line.StartPoint.Point2d(), line.EndPoint.Point2d());
+            L = new LineSegment2d(line.StartPoint.ToPoint2d(), line.EndPoint.ToPoint2d());
             LineS2dRectify(ref L, isx);
             IsX = isx;
         }
@@ -220,7 +219,7 @@ namespace CADDraw.MoBan
             }
             if (PPs.Count > 1)
             {
-                if (line.L.IsX())
+                if (Tools.IsX(line.L))
                     PPs.Sort((a, b) => a.X.CompareTo(b.X));//X向墙
                 else
                     PPs.Sort((a, b) => a.Y.CompareTo(b.Y));//Y向墙
@@ -478,7 +477,7 @@ namespace CADDraw.MoBan
             if (ms == null)
                 text.DrawText(wd, TextStyles[2], 10);
             else            
-                text.Draw(ms, TextStyles[2], 10);
+                text.AddToCollection(ms, TextStyles[2], 10);
             return true;
         }
         #endregion

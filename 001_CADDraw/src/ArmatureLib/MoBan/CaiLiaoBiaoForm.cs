@@ -62,7 +62,7 @@ namespace CADDraw.MoBan
 					}
 					streamWriter.Close();
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					MessageBox.Show(ex.Message);
 					return false;
@@ -193,7 +193,7 @@ namespace CADDraw.MoBan
 							}
 						}
 					}
-					catch (Exception ex)
+					catch (System.Exception ex)
 					{
 						MessageBox.Show(ex.Message);
 					}
@@ -303,7 +303,7 @@ namespace CADDraw.MoBan
 					return Convert.ToBase64String(memoryStream.ToArray());
 				}
 			}
-			catch (Exception)
+			catch (System.Exception)
 			{
 			}
 			return "";

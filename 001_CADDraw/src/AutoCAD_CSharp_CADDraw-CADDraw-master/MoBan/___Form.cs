@@ -269,7 +269,7 @@ namespace CADDraw.MoBan
                     ToExcel_();
                 }
             }
-            catch (Exception err)
+            catch (System.Exception err)
             {
                 MessageBox.Show(err.Message, "右键", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
@@ -365,7 +365,7 @@ namespace CADDraw.MoBan
                 }
                 bol = true;
             }
-            catch (Exception err)
+            catch (System.Exception err)
             {
                 MessageBox.Show(err.Message);
             }

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
-using CADDraw.HelperClass;
 using db = Autodesk.AutoCAD.DatabaseServices;
 using CADDraw.Attributes;
 using CADDraw.Tool;
-using CADDraw.FormControl;
 using CADDraw.MoBan;
 
 namespace CADDraw.Control
@@ -27,7 +25,7 @@ namespace CADDraw.Control
             int nNum = polyline.NumberOfVertices;
             for (int i = 0; i < nNum; i++)
             {
-                double dis = pt2.Jiaodian(polyline.GetPoint2dAt(i), polyline.GetPoint2dAt(i + 1 >= nNum ? 0 : i + 1), 10).Item2;
+                double dis = pt2.GetPerpendicularFoot(polyline.GetPoint2dAt(i), polyline.GetPoint2dAt(i + 1 >= nNum ? 0 : i + 1), 10).Item2;
                 if (dis < fDis)
                 {
                     fDis = dis;
@@ -57,13 +55,13 @@ namespace CADDraw.Control
             //执行划分
             Point3d ptMax = polyline0[1].Bounds.Value.MaxPoint;
             Point3d ptMin = polyline0[1].Bounds.Value.MinPoint;
-            Vector2d v2 = vUnit.zhixian();
-            if (JudgeVUnit(v2, ptStart, (ptMax.MidPoint(ptMin)).ToPoint2d()))
+            Vector2d v2 = vUnit.RotateLeft90();
+            if (JudgeVUnit(v2, ptStart, (Tools.MidPoint(ptMax, ptMin)).ToPoint2d()))
             {
                 v2 = -v2;
             }
             MuBanPolyline mptab = new MuBanPolyline(colorindex, cc);
-            mptab.TextV = (vUnit.X < 0.001 ? -vUnit : vUnit).ToTextVector();
+            mptab.TextV = (vUnit.X < 0.001 ? -vUnit : vUnit).ToVector3d();
             if (bh.Length == 0)
             {
                 if (MuBan.Current.BH.Length > 0)
@@ -104,7 +102,7 @@ namespace CADDraw.Control
                                     if (pts_jj != null)
                                     {
                                         LineSegment2d line = new LineSegment2d(ptStart - vUnit * 5000, ptStart);
-                                        double dis1 = pts_jj[0].ChuiZuJiao(line).GetVectorTo(line.StartPoint).Length - 5000;
+                                        double dis1 = pts_jj[0].GetProjectedPoint(line).GetVectorTo(line.StartPoint).Length - 5000;
                                         if (dis1 < jiaodian[2])
                                             jiaodian[2] = dis1;
                                     }
@@ -247,7 +245,7 @@ namespace CADDraw.Control
                         return false;
                 }
                 bool res = false;
-                polyline = MuBan.CreatePolyline(mblines, out res);
+                polyline = MuBan.CreatePolyline(mblines, ref res);
                 if (!res) return false;
             }
             if (polyline != null && polyline.NumberOfVertices > 2)
@@ -335,11 +333,11 @@ namespace CADDraw.Control
                 if(i+1<=nNum-1) nTemp=i+1;
                 else nTemp=0;
                 Point2d pt1 = polyline.GetPoint3dAt(i).ToPoint2d();
-                if (pt1.Jiaodian(mPts1[mPts1.Count - 1], polyline.GetPoint3dAt(nTemp).ToPoint2d(), 10).Item2 > 2)
+                if (pt1.GetPerpendicularFoot(mPts1[mPts1.Count - 1], polyline.GetPoint3dAt(nTemp).ToPoint2d(), 10).Item2 > 2)
                     mPts1.Add(pt1);
             }
             //上一步2点可能会导致交叉，删除第一个点
-            if (mPts1.Count > 2 && mPts1[0].Jiaodian(mPts1[mPts1.Count - 1], mPts1[1], 10).Item2 < 3)
+            if (mPts1.Count > 2 && mPts1[0].GetPerpendicularFoot(mPts1[mPts1.Count - 1], mPts1[1], 10).Item2 < 3)
                 mPts1.RemoveAt(0);
             //两次生成图形，保留第一次的边框
             if (n == 0)

@@ -489,6 +489,8 @@ namespace CADDraw.MoBan
         public static string ProgramName = "天正辅助工具";
         public static string testing = "";
         public static string[] MBMLS = null;
+        public static string MText = "0M-BH";//编号文字图层
+        public static string MPoly = "0M-CXQ";//闭合轮廓图层(开口的在0M-HBQ)
         public static int Tag = 0;
         public static string IPV4 = "";
         /// <summary>

@@ -28,7 +28,7 @@ namespace CADDraw.MoBan
         private Polyline polyline;
         public Polyline Pline { get { return polyline; } set { polyline = value; } }
         internal Point2d OldCentre;//排序用的中心点(米)
-        internal double Y { get { return Centre(polyline.Bounds.Value).Y; } }
+        internal double Y { get { return Tools.Centre(polyline.Bounds.Value).Y; } }
         private TextStyle[] styles;
         public string ZG;
 
@@ -142,7 +142,7 @@ namespace CADDraw.MoBan
         internal void GetVertexAt(GripDataCollection grips)
         {
             Extents3d p = this.polyline.Bounds.Value;
-            Point3d point3d = Centre(p);
+            Point3d point3d = Tools.Centre(p);
 
             grips.Add(new EGrip("移动", "", point3d + this.TextPt));
         }
@@ -154,7 +154,7 @@ namespace CADDraw.MoBan
                 if (item is EGrip && (item as EGrip).Tag == "移动")
                 {
                     Extents3d p = this.polyline.Bounds.Value;
-                    Point3d point3d = Centre(p);
+                    Point3d point3d = Tools.Centre(p);
 
                     Point3d pt = point3d + this.TextPt + TextV;
                     this.TextPt = pt - point3d;
@@ -208,7 +208,7 @@ namespace CADDraw.MoBan
                         }
                         else if (entitySet != null)
                         {
-                            ltext.WorldDraw1(entitySet, this.styles[2], 10);
+                            ltext.AddToCollection(entitySet, this.styles[2], 10);
                         }
                     }
                     else
@@ -222,7 +222,7 @@ namespace CADDraw.MoBan
                         }
                         else if (entitySet != null)
                         {
-                            ltext.WorldDraw1(entitySet, this.styles[2], 10);
+                            ltext.AddToCollection(entitySet, this.styles[2], 10);
                         }
                     }
                 }
@@ -275,10 +275,10 @@ namespace CADDraw.MoBan
                 }
                 else if (entitySet != null)
                 {
-                    ltext.WorldDraw1(entitySet, this.styles[0], 10);
+                    ltext.AddToCollection(entitySet, this.styles[0], 10);
                     if (ltext2 != null)
                     {
-                        ltext2.WorldDraw1(entitySet, this.styles[1], 10);
+                        ltext2.AddToCollection(entitySet, this.styles[1], 10);
                     }
                 }
             }
@@ -363,7 +363,7 @@ namespace CADDraw.MoBan
                     {
                         for (int i = 0; i < ltextList.Count; i++)
                         {
-                            ltextList[i].WorldDraw1(entitySet, this.styles[0], 10);
+                            ltextList[i].AddToCollection(entitySet, this.styles[0], 10);
                         }
                     }
                 }

@@ -1,8 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using CADDraw.Model;
-using CADDraw.UtilTools;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;

@@ -67,7 +67,7 @@ namespace CADDraw.Control
                 for (int index = 0; index < s.Count; ++index)
                 {
                     Point3d insertPoint = new Point3d(workingPoint.X, workingPoint.Y - (double)num, 0.0);
-                    AddDBText(transaction, insertPoint, new Vector2d(1.0, 0.0), s[index], 300.0, EMenu.Current.DBFont, -1);
+                    AddDBText(transaction, insertPoint, new Vector2d(1.0, 0.0), s[index], 300, "轴网编号_图纸", -1);
                     num += 350;
                 }
                 transaction.Commit();
@@ -140,11 +140,11 @@ namespace CADDraw.Control
                     if (numArray[index] > 0.0)
                     {
                         Point3d insertPoint = new Point3d(workingPoint.X, workingPoint.Y - (double)num1, 0.0);
-                        AddDBText(transaction, insertPoint, new Vector2d(1.0, 0.0), strArray[index] + (Math.Round(numArray[index] / 1000000000.0, 3)).ToString(), 300.0, EMenu.Current.DBFont, -1);
+                        AddDBText(transaction, insertPoint, new Vector2d(1.0, 0.0), strArray[index] + (Math.Round(numArray[index] / 1000000000.0, 3)).ToString(), 300, "轴网编号_图纸", -1);
                         num1 += 350;
                     }
                 }
-                AddDBText(transaction, new Point3d(workingPoint.X, workingPoint.Y - (double)num1 - 50.0, 0.0), new Vector2d(1.0, 0.0), "总计:" + (Math.Round(numArray.Sum() / 1000000000.0, 3)).ToString() + "吨", 300.0, EMenu.Current.DBFont, -1);
+                AddDBText(transaction, new Point3d(workingPoint.X, workingPoint.Y - (double)num1 - 50.0, 0.0), new Vector2d(1.0, 0.0), "总计:" + (Math.Round(numArray.Sum() / 1000000000.0, 3)).ToString() + "吨", 300, "轴网编号_图纸", -1);
                 transaction.Commit();
             }
         }
@@ -280,7 +280,7 @@ namespace CADDraw.Control
                             }
                         }
                         y -= 1000.0;
-                        AddDBText(transaction, new Point3d(workingPoint.X, y + 400.0, 0.0), new Vector2d(1.0, 0.0), strArray[index3] + "\\P重量（千克）" + (Math.Round(num / 1000000.0, 2)).ToString(), 300.0, EMenu.Current.DBFont, -1);
+                        AddDBText(transaction, new Point3d(workingPoint.X, y + 400.0, 0.0), new Vector2d(1.0, 0.0), strArray[index3] + "\\P重量（千克）" + (Math.Round(num / 1000000.0, 2)).ToString(), 300, "轴网编号_图纸", -1);
                     }
                 }
                 transaction.Commit();
