@@ -137,11 +137,11 @@ namespace CADDraw.Control
                     Tools.AddEntity(transaction, border, AutoDraw.LayerName_DiJin);
                 }
             }
-            double offset = jiKen.luuV4i2Sd9[0];
+            double offset = jiKen.wallHeight_BiLi[0];
             bool fromSlope = FaBanChengTai.Option_JK == -1;
             if (fromSlope)
             {
-                offset = Tools.ceiling(jiKen.hFlVrKZl0l[0] / Math.Tan(jiKen.g7iVSDwVAV[0] * 3.141592653589793 / 180.0), 5);
+                offset = Tools.ceiling(jiKen.hFlVrKZl0l[0] / Math.Tan(jiKen.PaMo_JiaoDu[0] * 3.141592653589793 / 180.0), 5);
             }
             Polyline polyline = Tools.GetPolyline(border, offset);
             int numberOfVertices = polyline.NumberOfVertices;
@@ -151,7 +151,7 @@ namespace CADDraw.Control
                 Point3d[] outerPoints = new Point3d[numberOfVertices];
                 Point3d[] innerPoints = new Point3d[numberOfVertices];
                 double baseDepth = (EFaBan.Current.XDBG_FB != 0.0) ? (EFaBan.Current.XDBG_FB * -1000.0) : 0.0;
-                double bottomDepth = baseDepth + (double)jiKen.hFlVrKZl0l[0] + (double)((FaBanChengTai.Option_JK > -1) ? jiKen.zENVgUdc4L[0] : 0);
+                double bottomDepth = baseDepth + (double)jiKen.hFlVrKZl0l[0] + (double)((FaBanChengTai.Option_JK > -1) ? jiKen.WallLength[0] : 0);
                 double topDepth = baseDepth + (double)((FaBanChengTai.Option_JK > -1) ? jiKen.hFlVrKZl0l[0] : 0);
                 for (int i = 0; i < numberOfVertices; i++)
                 {
@@ -227,7 +227,7 @@ namespace CADDraw.Control
         {
             LineSegment2d lineSegment2d = new LineSegment2d(edge.StartPoint, edge.EndPoint);
             bool isX = Tools.IsX(lineSegment2d, 0);
-            jiKen.W4kVd8XQT3((jiKen.ychVRokFwV == null) ? (isX ? jiKen.DaKV9IPMis : jiKen.GD7VN6UhY7) : jiKen.ychVRokFwV);
+            jiKen.InitBasedOnBJ((jiKen.ZJ_MGJ_CD == null) ? (isX ? jiKen.MS_MGJ_CD : jiKen.DM_MGJ_CD) : jiKen.ZJ_MGJ_CD);
             LineSegment2d baseLine = lineSegment2d;
             Vector2d direction = baseLine.Direction;
             Point2d[] array = new Point2d[2];
@@ -235,7 +235,7 @@ namespace CADDraw.Control
             array[1] = baseLine.EndPoint.Add(-direction * (double)checked((short)jiKen.somV2UrdFN));
             for (int i = 0; i < 2; i++)
             {
-                if (jiKen.luuV4i2Sd9[i] > 10.0 || (jiKen.NkiVTgMAwj[0].Length < 4 && jiKen.NkiVTgMAwj[1].Length < 4))
+                if (jiKen.wallHeight_BiLi[i] > 10.0 || (jiKen.斜坡钢筋结果[0].Length < 4 && jiKen.斜坡钢筋结果[1].Length < 4))
                 {
                     if (FaBanChengTai.isJiSuangDuanBu)
                     {
@@ -245,7 +245,7 @@ namespace CADDraw.Control
                     {
                         jiKen.ShnVo81QLl[i] = ((i == 0) ? EFaBan.Current.ZWG_FB : EFaBan.Current.YWG_FB);
                     }
-                    bool isSloped = jiKen.luuV4i2Sd9[i] > 10.0;
+                    bool isSloped = jiKen.wallHeight_BiLi[i] > 10.0;
                     if (isSloped)
                     {
                         Point2d endPoint;
@@ -265,30 +265,30 @@ namespace CADDraw.Control
                     Point2d endPoint;
                     if (i != 0)
                     {
-                        endPoint = lineSegment2d.EndPoint.Add(-direction * ((double)((short)jiKen.luuV4i2Sd9[i]) + (double)((short)jiKen.lDvVCIGm5A)));
+                        endPoint = lineSegment2d.EndPoint.Add(-direction * ((double)((short)jiKen.wallHeight_BiLi[i]) + (double)((short)jiKen.lDvVCIGm5A)));
                     }
                     else
                     {
-                        endPoint = lineSegment2d.StartPoint.Add(direction * ((double)((short)jiKen.luuV4i2Sd9[i]) + (double)((short)jiKen.lDvVCIGm5A)));
+                        endPoint = lineSegment2d.StartPoint.Add(direction * ((double)((short)jiKen.wallHeight_BiLi[i]) + (double)((short)jiKen.lDvVCIGm5A)));
                     }
                     array[i] = endPoint;
                 }
             }
             lineSegment2d = new LineSegment2d(array[0], array[1]);
             lineSegment2d.TransformBy(Matrix2d.Displacement(spreadEdge.MidPoint - Tools.GetProjectedPoint(spreadEdge.MidPoint, lineSegment2d)));
-            this.AddSteelLine(transaction, jiKen, lineSegment2d, (int)(((spreadEdge.Length - (double)((short)jiKen.CYCVkdahjI[0]) * 2.0 - 50.0) / jiKen.fQKVsRUHVA.jj1) + 1.65), false, banSign, isX);
+            this.AddSteelLine(transaction, jiKen, lineSegment2d, (int)(((spreadEdge.Length - (double)((short)jiKen.CYCVkdahjI[0]) * 2.0 - 50.0) / jiKen.XieJiao_MGJ_CD.jj1) + 1.65), false, banSign, isX);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DrawSlopeSteel(Transaction transaction, JC_JiKen jiKen, LineSegment2d edge, LineSegment2d slopeLine, long banSign)
         {
             double num = (slopeLine.Length > 10.0) ? slopeLine.Length : 0.0;
-            jiKen.TVsVmZQMbZ = Math.Sqrt((double)jiKen.zENVgUdc4L[0] * (double)jiKen.zENVgUdc4L[0] + num * num) / (double)jiKen.zENVgUdc4L[0];
+            jiKen.XP_BiLi = Math.Sqrt((double)jiKen.WallLength[0] * (double)jiKen.WallLength[0] + num * num) / (double)jiKen.WallLength[0];
             LineSegment2d lineSegment2d = new LineSegment2d(edge.StartPoint, edge.EndPoint);
             bool isX = Tools.IsX(lineSegment2d, 0);
-            jiKen.W4kVd8XQT3((jiKen.ychVRokFwV == null) ? (isX ? jiKen.DaKV9IPMis : jiKen.GD7VN6UhY7) : jiKen.ychVRokFwV);
-            int count = (int)(((Math.Min(jiKen.zENVgUdc4L[0], jiKen.zENVgUdc4L[1]) - jiKen.pm5VHCRtVc[1]) * jiKen.TVsVmZQMbZ - jiKen.X9PVGZ5xNe - 50.0) / jiKen.fQKVsRUHVA.jj1 + 1.65);
-            double middle = ((count - 1.0) / 2.0 * jiKen.fQKVsRUHVA.jj1 + jiKen.X9PVGZ5xNe) / jiKen.TVsVmZQMbZ + jiKen.pm5VHCRtVc[1];
+            jiKen.InitBasedOnBJ((jiKen.ZJ_MGJ_CD == null) ? (isX ? jiKen.MS_MGJ_CD : jiKen.DM_MGJ_CD) : jiKen.ZJ_MGJ_CD);
+            int count = (int)(((Math.Min(jiKen.WallLength[0], jiKen.WallLength[1]) - jiKen.pm5VHCRtVc[1]) * jiKen.XP_BiLi - jiKen.X9PVGZ5xNe - 50.0) / jiKen.XieJiao_MGJ_CD.jj1 + 1.65);
+            double middle = ((count - 1.0) / 2.0 * jiKen.XieJiao_MGJ_CD.jj1 + jiKen.X9PVGZ5xNe) / jiKen.XP_BiLi + jiKen.pm5VHCRtVc[1];
             Vector2d direction = lineSegment2d.Direction;
             Point2d[] array = new Point2d[2];
             array[0] = lineSegment2d.StartPoint.Add(direction * (double)jiKen.somV2UrdFN);
@@ -296,8 +296,8 @@ namespace CADDraw.Control
             bool isSloped = num > 100.0;
             if (isSloped)
             {
-                double firstDepth = jiKen.zENVgUdc4L[0] - (double)jiKen.pm5VHCRtVc[1] - jiKen.X9PVGZ5xNe / jiKen.TVsVmZQMbZ;
-                double lastDepth = (count <= 1) ? 0.0 : (firstDepth - jiKen.fQKVsRUHVA.jj1 * (count - 1) / jiKen.TVsVmZQMbZ);
+                double firstDepth = jiKen.WallLength[0] - (double)jiKen.pm5VHCRtVc[1] - jiKen.X9PVGZ5xNe / jiKen.XP_BiLi;
+                double lastDepth = (count <= 1) ? 0.0 : (firstDepth - jiKen.XieJiao_MGJ_CD.jj1 * (count - 1) / jiKen.XP_BiLi);
                 double[] depths = new double[]
                 {
                 firstDepth,
@@ -305,12 +305,12 @@ namespace CADDraw.Control
                 };
                 for (int i = 0; i < 2; i++)
                 {
-                    bool setEnds = jiKen.luuV4i2Sd9[i] > 10.0 || (jiKen.NkiVTgMAwj[0].Length < 4 && jiKen.NkiVTgMAwj[1].Length < 4);
+                    bool setEnds = jiKen.wallHeight_BiLi[i] > 10.0 || (jiKen.斜坡钢筋结果[0].Length < 4 && jiKen.斜坡钢筋结果[1].Length < 4);
                     if (setEnds)
                     {
                         if (FaBanChengTai.isJiSuangDuanBu)
                         {
-                            bool calculate = jiKen.luuV4i2Sd9[i] > -10.0;
+                            bool calculate = jiKen.wallHeight_BiLi[i] > -10.0;
                             if (calculate)
                             {
                                 jiKen.XiePoGangJinChangDu(i, depths);
@@ -321,14 +321,14 @@ namespace CADDraw.Control
                             jiKen.ShnVo81QLl[i] = ((i == 0) ? EFaBan.Current.ZWG_FB : EFaBan.Current.YWG_FB);
                         }
                     }
-                    bool sideSloped = jiKen.luuV4i2Sd9[i] > 10.0 || jiKen.luuV4i2Sd9[i] < -10.0;
+                    bool sideSloped = jiKen.wallHeight_BiLi[i] > 10.0 || jiKen.wallHeight_BiLi[i] < -10.0;
                     if (sideSloped)
                     {
-                        double ratio = jiKen.luuV4i2Sd9[i] / jiKen.zENVgUdc4L[i];
+                        double ratio = jiKen.wallHeight_BiLi[i] / jiKen.WallLength[i];
                         double shift = middle * ratio;
-                        double cover = (jiKen.luuV4i2Sd9[i] < -10.0) ? 0.0 : (jiKen.somV2UrdFN * jiKen.EllVBbokd2[i]);
+                        double cover = (jiKen.wallHeight_BiLi[i] < -10.0) ? 0.0 : (jiKen.somV2UrdFN * jiKen.SpPart_BiLi[i]);
                         double move = shift - cover;
-                        bool isInward = jiKen.luuV4i2Sd9[i] < -10.0;
+                        bool isInward = jiKen.wallHeight_BiLi[i] < -10.0;
                         if (isInward)
                         {
                             move -= jiKen.lDvVCIGm5A;
@@ -346,7 +346,7 @@ namespace CADDraw.Control
                     }
                     else
                     {
-                        bool hasAnchor = jiKen.NkiVTgMAwj[0].Length > 3 || jiKen.NkiVTgMAwj[1].Length > 3;
+                        bool hasAnchor = jiKen.斜坡钢筋结果[0].Length > 3 || jiKen.斜坡钢筋结果[1].Length > 3;
                         if (hasAnchor)
                         {
                             Point2d endPoint;
@@ -367,22 +367,22 @@ namespace CADDraw.Control
             bool moveAlongSlope = num > 100.0;
             if (moveAlongSlope)
             {
-                lineSegment2d.TransformBy(Matrix2d.Displacement(slopeLine.StartPoint.Add(slopeLine.Direction * Math.Sqrt(middle * jiKen.TVsVmZQMbZ * (middle * jiKen.TVsVmZQMbZ) - middle * middle)) - slopeLine.StartPoint));
+                lineSegment2d.TransformBy(Matrix2d.Displacement(slopeLine.StartPoint.Add(slopeLine.Direction * Math.Sqrt(middle * jiKen.XP_BiLi * (middle * jiKen.XP_BiLi) - middle * middle)) - slopeLine.StartPoint));
             }
             else
             {
                 float diameter;
                 if (!isX)
                 {
-                    diameter = jiKen.GD7VN6UhY7.zj1;
+                    diameter = jiKen.DM_MGJ_CD.zj1;
                 }
                 else
                 {
-                    diameter = jiKen.DaKV9IPMis.zj1;
+                    diameter = jiKen.MS_MGJ_CD.zj1;
                 }
                 int endOffset = Tools.ceiling(diameter + 1f, 5);
-                Point2d startPoint = (jiKen.luuV4i2Sd9[0] < 10.0) ? array[0].Add(direction * (double)endOffset) : array[0];
-                Point2d endPoint = (jiKen.luuV4i2Sd9[1] < 10.0) ? array[1].Add(-direction * (double)endOffset) : array[1];
+                Point2d startPoint = (jiKen.wallHeight_BiLi[0] < 10.0) ? array[0].Add(direction * (double)endOffset) : array[0];
+                Point2d endPoint = (jiKen.wallHeight_BiLi[1] < 10.0) ? array[1].Add(-direction * (double)endOffset) : array[1];
                 lineSegment2d = new LineSegment2d(startPoint, endPoint);
                 lineSegment2d.TransformBy(Matrix2d.Displacement(slopeLine.StartPoint.Add(slopeLine.Direction * 600.0) - slopeLine.StartPoint));
             }
@@ -393,16 +393,16 @@ namespace CADDraw.Control
         private void AddSteelLine(Transaction transaction, JC_JiKen jiKen, LineSegment2d line, int count, bool isSlope, long banSign, bool isX)
         {
             SteelShape steelShape = new SteelShape(line);
-            jiKen.fQKVsRUHVA.CopyTo(steelShape.JbZj);
+            jiKen.XieJiao_MGJ_CD.CopyTo(steelShape.JbZj);
             steelShape.SL = count;
-            bool varyLength = count > 1 & isSlope && Math.Abs(jiKen.luuV4i2Sd9[0] + jiKen.luuV4i2Sd9[1]) > 10.0;
+            bool varyLength = count > 1 & isSlope && Math.Abs(jiKen.wallHeight_BiLi[0] + jiKen.wallHeight_BiLi[1]) > 10.0;
             if (varyLength)
             {
-                double ratio = (jiKen.luuV4i2Sd9[0] + jiKen.luuV4i2Sd9[1]) / (double)jiKen.zENVgUdc4L[0] / jiKen.TVsVmZQMbZ;
-                double spread = (count - 1.0) * jiKen.fQKVsRUHVA.jj1 * ratio;
+                double ratio = (jiKen.wallHeight_BiLi[0] + jiKen.wallHeight_BiLi[1]) / (double)jiKen.WallLength[0] / jiKen.XP_BiLi;
+                double spread = (count - 1.0) * jiKen.XieJiao_MGJ_CD.jj1 * ratio;
                 steelShape.CD = Tools.ceiling(line.Length - spread / 2.0, 10).ToString() + "/1" + Tools.ceiling(line.Length + spread / 2.0, 10).ToString();
             }
-            bool flatEnds = isSlope && Math.Abs(jiKen.luuV4i2Sd9[0]) < 10.0 && Math.Abs(jiKen.luuV4i2Sd9[1]) < 10.0;
+            bool flatEnds = isSlope && Math.Abs(jiKen.wallHeight_BiLi[0]) < 10.0 && Math.Abs(jiKen.wallHeight_BiLi[1]) < 10.0;
             if (flatEnds)
             {
                 string endText = "DJA20170530";
@@ -445,7 +445,7 @@ namespace CADDraw.Control
         private void c632BZvpOC(object sender, EventArgs e)
         {
             JC_JiKen jiKen = new JC_JiKen(EFaBan.Current.KS_JK, EFaBan.Current.PD_JK, EFaBan.Current.PK_JK, EFaBan.Current.JBZJ_FB_X);
-            if (jiKen.NkiVTgMAwj[0].Length > 2)
+            if (jiKen.斜坡钢筋结果[0].Length > 2)
             {
                 EFaBan.Current.ZWG_FB = "_";
             }
@@ -453,7 +453,7 @@ namespace CADDraw.Control
             {
                 EFaBan.Current.ZWG_FB = jiKen.XiePoGangJinChangDu(0, null);
             }
-            if (jiKen.NkiVTgMAwj[1].Length > 2)
+            if (jiKen.斜坡钢筋结果[1].Length > 2)
             {
                 EFaBan.Current.YWG_FB = "_";
             }
@@ -518,12 +518,12 @@ namespace CADDraw.Control
                 }
             }
             JC_JiKen jiKen = new JC_JiKen(sL, text, EFaBan.Current.PK_JK, EFaBan.Current.JBZJ_FB_X);
-            bool copyFirst = jiKen.NkiVTgMAwj[1].Length > 3;
+            bool copyFirst = jiKen.斜坡钢筋结果[1].Length > 3;
             if (copyFirst)
             {
-                jiKen.NkiVTgMAwj[1] = jiKen.NkiVTgMAwj[0];
+                jiKen.斜坡钢筋结果[1] = jiKen.斜坡钢筋结果[0];
             }
-            jiKen.TVsVmZQMbZ = (double)jiKen.EllVBbokd2[0];
+            jiKen.XP_BiLi = (double)jiKen.SpPart_BiLi[0];
             jiKen.mFPVKIKYPW = outset;
             return jiKen;
         }

@@ -26,13 +26,13 @@ namespace CADDraw.Control
 			{
 				JC_JiKen jC_JiKen = new JC_JiKen(EFaBan.Current.KS_JK, "", EFaBan.Current.PK_JK, EFaBan.Current.JBZJ_FB_X);
 				string text;
-				int num = Tools.ceiling(90.0 - Math.Atan(jC_JiKen.luuV4i2Sd9[0] / jC_JiKen.zENVgUdc4L[0]) / 3.1415926535897931 * 180.0, 0);
+				int num = Tools.ceiling(90.0 - Math.Atan(jC_JiKen.wallHeight_BiLi[0] / jC_JiKen.WallLength[0]) / 3.1415926535897931 * 180.0, 0);
 				text = num.ToString();
-				if (jC_JiKen.luuV4i2Sd9[1] != jC_JiKen.luuV4i2Sd9[0] || jC_JiKen.zENVgUdc4L[1] != jC_JiKen.zENVgUdc4L[0])
+				if (jC_JiKen.wallHeight_BiLi[1] != jC_JiKen.wallHeight_BiLi[0] || jC_JiKen.WallLength[1] != jC_JiKen.WallLength[0])
 				{
 					string text2 = text;
 					string text3 = ",";
-					num = Tools.ceiling(90.0 - Math.Atan(jC_JiKen.luuV4i2Sd9[1] / jC_JiKen.zENVgUdc4L[1]) / 3.1415926535897931 * 180.0, 0);
+					num = Tools.ceiling(90.0 - Math.Atan(jC_JiKen.wallHeight_BiLi[1] / jC_JiKen.WallLength[1]) / 3.1415926535897931 * 180.0, 0);
 					text = text2 + text3 + num.ToString();
 				}
 				EFaBan.Current.PD_JK = text;
@@ -47,13 +47,13 @@ namespace CADDraw.Control
 			{
 				JC_JiKen jC_JiKen = new JC_JiKen(EFaBan.Current.KS_JK, EFaBan.Current.PD_JK, "", EFaBan.Current.JBZJ_FB_X);
 				string text;
-				int num = Tools.ceiling(jC_JiKen.zENVgUdc4L[0] / Math.Tan(jC_JiKen.g7iVSDwVAV[0] * 3.1415926535897931 / 180.0), 5);
+				int num = Tools.ceiling(jC_JiKen.WallLength[0] / Math.Tan(jC_JiKen.PaMo_JiaoDu[0] * 3.1415926535897931 / 180.0), 5);
 				text = num.ToString();
-				if (jC_JiKen.g7iVSDwVAV[1] != jC_JiKen.g7iVSDwVAV[0] || jC_JiKen.zENVgUdc4L[1] != jC_JiKen.zENVgUdc4L[0])
+				if (jC_JiKen.PaMo_JiaoDu[1] != jC_JiKen.PaMo_JiaoDu[0] || jC_JiKen.WallLength[1] != jC_JiKen.WallLength[0])
 				{
 					string text2 = text;
 					string text3 = ",";
-					num = Tools.ceiling(jC_JiKen.zENVgUdc4L[1] / Math.Tan(jC_JiKen.g7iVSDwVAV[1] * 3.1415926535897931 / 180.0), 5);
+					num = Tools.ceiling(jC_JiKen.WallLength[1] / Math.Tan(jC_JiKen.PaMo_JiaoDu[1] * 3.1415926535897931 / 180.0), 5);
 					text = text2 + text3 + num.ToString();
 				}
 				EFaBan.Current.PK_JK = text;
@@ -67,18 +67,18 @@ namespace CADDraw.Control
 			{
 				JC_JiKen jC_JiKen = new JC_JiKen("", EFaBan.Current.PD_JK, EFaBan.Current.PK_JK, EFaBan.Current.JBZJ_FB_X);
 				string[] array = EFaBan.Current.PK_JK.Split(new char[1] { ',' });
-				jC_JiKen.luuV4i2Sd9[0] = (jC_JiKen.luuV4i2Sd9[1] = int.Parse(array[0]));
+				jC_JiKen.wallHeight_BiLi[0] = (jC_JiKen.wallHeight_BiLi[1] = int.Parse(array[0]));
 				if (array.Length > 1)
 				{
-					jC_JiKen.luuV4i2Sd9[1] = int.Parse(array[1]);
+					jC_JiKen.wallHeight_BiLi[1] = int.Parse(array[1]);
 				}
-				int num = Tools.ceiling(jC_JiKen.luuV4i2Sd9[0] / Math.Tan(checked(90 - jC_JiKen.g7iVSDwVAV[0]) * 3.1415926535897931 / 180.0), 5);
+				int num = Tools.ceiling(jC_JiKen.wallHeight_BiLi[0] / Math.Tan(checked(90 - jC_JiKen.PaMo_JiaoDu[0]) * 3.1415926535897931 / 180.0), 5);
 				string text = num.ToString();
-				if (jC_JiKen.g7iVSDwVAV[1] != jC_JiKen.g7iVSDwVAV[0] || jC_JiKen.luuV4i2Sd9[1] != jC_JiKen.luuV4i2Sd9[0])
+				if (jC_JiKen.PaMo_JiaoDu[1] != jC_JiKen.PaMo_JiaoDu[0] || jC_JiKen.wallHeight_BiLi[1] != jC_JiKen.wallHeight_BiLi[0])
 				{
 					string text2 = text;
 					string text3 = ",";
-					num = Tools.ceiling(jC_JiKen.luuV4i2Sd9[1] / Math.Tan(checked(90 - jC_JiKen.g7iVSDwVAV[1]) * 3.1415926535897931 / 180.0), 5);
+					num = Tools.ceiling(jC_JiKen.wallHeight_BiLi[1] / Math.Tan(checked(90 - jC_JiKen.PaMo_JiaoDu[1]) * 3.1415926535897931 / 180.0), 5);
 					text = text2 + text3 + num.ToString();
 				}
 				EFaBan.Current.KS_JK = text;
