@@ -220,10 +220,10 @@ namespace CADDraw.Control
 				}
 				else if (diJin != null)
 				{
-					num = (double)((!Ban.IsMJ) ? diJin.ToGxmgilPu : int.Parse(EBan.Current.BHC_GaiJ));
+					num = (double)((!Ban.IsMJ) ? diJin.QiBuV : int.Parse(EBan.Current.BHC_GaiJ));
 					if (Regex.IsMatch(EBan.Current.BHC_DJ, "#*MJ"))
 					{
-						num = (double)Tools.ceiling((double)int.Parse(Regex.Match(EBan.Current.BHC_DJ, "^\\d*").Value) * diJin.aBsxT6Wn51.zj1, 0);
+						num = (double)Tools.ceiling((double)int.Parse(Regex.Match(EBan.Current.BHC_DJ, "^\\d*").Value) * diJin.gangJinS.zj1, 0);
 					}
 					num *= -1.0;
 				}

@@ -118,8 +118,8 @@ namespace CADDraw.Control
                         }
                     }
 
-                    djObj.JuDingJLQY = new LineSegment2d(jinfangwei[0] + -unitvector * 1000, jinfangwei[0] + unitvector * 100);
-                    djObj.JudgeDirection(textSHLContens, 0);    //判断方向
+                    djObj.toLine = new LineSegment2d(jinfangwei[0] + -unitvector * 1000, jinfangwei[0] + unitvector * 100);
+                    djObj.InitDimMiddleText(textSHLContens, 0);    //判断方向
 
                     //板间加筋线
                     List<LineSegment2d> bjj = new List<LineSegment2d>();
@@ -129,7 +129,7 @@ namespace CADDraw.Control
                     }
 
                     //确认布局防止间距过小
-                    if (djObj.scaleInfo != null && djObj.scaleInfo.jj1 > 20)
+                    if (djObj.gangJinS != null && djObj.gangJinS.jj1 > 20)
                     {
                         if (ban_jianBans.Count > 0)
                         {
@@ -149,10 +149,10 @@ namespace CADDraw.Control
                     //另一层钢筋逻辑
                     DiJin djObj2 = new DiJin(unique);
                     Vector2d fw2 = unitvector.RotateBy(Math.PI / 2);
-                    djObj2.JuDingJLQY = new LineSegment2d(jinfangwei[1] + -fw2 * 1000, (jinfangwei[1] + fw2 * 100));// 交换法向判断区域
-                    djObj2.JudgeDirection(textSHLContens, 1);   //判断方向
+                    djObj2.toLine = new LineSegment2d(jinfangwei[1] + -fw2 * 1000, (jinfangwei[1] + fw2 * 100));// 交换法向判断区域
+                    djObj2.InitDimMiddleText(textSHLContens, 1);   //判断方向
 
-                    if (djObj2.scaleInfo != null && djObj2.scaleInfo.jj1 > 20)
+                    if (djObj2.gangJinS != null && djObj2.gangJinS.jj1 > 20)
                     {
                         if (ban_jianBans.Count > 0)
                         {
@@ -347,7 +347,7 @@ namespace CADDraw.Control
         int SetGaiJinInfo(Transaction t, GaiJin gj, List<LineSegment2d> mainBars, List<EText> bEtxets, List<LineSegment2d> BJJLines, bool isBBK)
         {
             Point2d jdyd = new Point2d();
-            if (gj.JuDingJLQY == null)     //未指定判断区域时
+            if (gj.toLine == null)     //未指定判断区域时
             {
                 for (int i = 1; i < mainBars.Count; i++)
                 {
@@ -373,8 +373,8 @@ namespace CADDraw.Control
             if (isBBK)
             {
                 Point2d mid = gj.juDingHuaQu.MidPoint;
-                gj.JuDingJLQY.TransformBy(Matrix2d.Displacement(mid - Tools.GetPerpendicularFoot(mid, gj.JuDingJLQY.StartPoint, gj.JuDingJLQY.EndPoint, 200).Item1));
-                bEtxets[0].Midpoint = Tools.ToPoint3d(Tools.GetProjectedPoint(Tools.ToPoint2d(bEtxets[0].Midpoint), gj.JuDingJLQY));
+                gj.toLine.TransformBy(Matrix2d.Displacement(mid - Tools.GetPerpendicularFoot(mid, gj.toLine.StartPoint, gj.toLine.EndPoint, 200).Item1));
+                bEtxets[0].Midpoint = Tools.ToPoint3d(Tools.GetProjectedPoint(Tools.ToPoint2d(bEtxets[0].Midpoint), gj.toLine));
             }
             if (!gj.SetType(BJJLines, jdyd))       //确定类型
             {
@@ -385,7 +385,7 @@ namespace CADDraw.Control
             {
                 if (!Regex.IsMatch(bEtxets[i].Text, "\\/"))   //防止板的编号被转换
                 {
-                    bEtxets[i].Midpoint = Tools.ToPoint3d(gj.JuDingJLQY.StartPoint);
+                    bEtxets[i].Midpoint = Tools.ToPoint3d(gj.toLine.StartPoint);
                 }
                 bEtxets[i].Rotation = gj.textRotation;
             }
@@ -416,14 +416,14 @@ namespace CADDraw.Control
             areas[areas.Count - 1][1] = gaiJin.jmCB.Length;
 
             List<double[]> SLlayers = new List<double[]>();            //理论的加筋层
-            int jgb = (int)Tools.CalcByJs(Regex.Replace(gaiJin.jiaJinText, @"\(区\)|加筋|\(距主筋50\)", gaiJin.scaleInfo.zj));
+            int jgb = (int)Tools.CalcByJs(Regex.Replace(gaiJin.jiaJinText, @"\(区\)|加筋|\(距主筋50\)", gaiJin.gangJinS.zj));
 
-            int jgbb = EMenu.Current.JtLength(gaiJin.scaleInfo.zj);
-            double addialRebarRange = Math.Max(36 * gaiJin.scaleInfo.zj1, jgbb * 1.4);         //加筋范围
+            int jgbb = EMenu.Current.JtLength(gaiJin.gangJinS.zj);
+            double addialRebarRange = Math.Max(36 * gaiJin.gangJinS.zj1, jgbb * 1.4);         //加筋范围
 
             Vector2d vector2d2 = gaiJin.juDingHuaQu.EndPoint - gaiJin.juDingHuaQu.StartPoint;
 
-            int quantity = Tools.GetQuantity(vector2d2.Length, gaiJin.scaleInfo.jj1, gaiJin.quantityMode);
+            int quantity = Tools.GetQuantity(vector2d2.Length, gaiJin.gangJinS.jj1, gaiJin.quantityMode);
 
             for (int j = 0; j < 2; j++)
             {
@@ -524,7 +524,7 @@ namespace CADDraw.Control
             {
                 for (int i = 0; i < BJFWs.Count; i++)
                 {
-                    steelShape.SL += Tools.GetQuantity((BJFWs[i].EndPoint - BJFWs[i].StartPoint).Length, gaiJin.scaleInfo.jj1, gaiJin.quantityMode);
+                    steelShape.SL += Tools.GetQuantity((BJFWs[i].EndPoint - BJFWs[i].StartPoint).Length, gaiJin.gangJinS.jj1, gaiJin.quantityMode);
                 }
                 BJFWs = new List<LineSegment2d>();
             }

@@ -49,24 +49,24 @@ namespace CADDraw.Control
             //文本
             DiJin topRebar = new DiJin(id)
             {
-                Gj9xkxLlZk = new LineSegment2d(points[0].Add(-direction * 1000), points[0].Add(direction * 100))
+                toLine = new LineSegment2d(points[0].Add(-direction * 1000), points[0].Add(direction * 100))
             };
-            topRebar.RrcxdF71Eb(ETexts, 0);
+            topRebar.InitDimMiddleText(ETexts, 0);
 
             //格子
-            if (topRebar.aBsxT6Wn51 != null && topRebar.aBsxT6Wn51.jj1 > 20)
+            if (topRebar.gangJinS != null && topRebar.gangJinS.jj1 > 20)
             {
                 if (kind != "板_不干胶" || (kind == "板_上不干胶" && (int)EBan.Current.DJLa_JYB == 0))
                 {
                     if (kind == "板_下不干胶")
                     {
-                        topRebar.fJTx4EHBUX -= 10;
+                        topRebar.QiBuH -= 10;
                     }
 
                     double insert = 0;
                     if (Regex.IsMatch(EBan.Current.La_JYB, "[边切底面中]"))
                     {
-                        insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * topRebar.aBsxT6Wn51.zj1), 0);
+                        insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * topRebar.gangJinS.zj1), 0);
                     }
                     else if (Regex.IsMatch(EBan.Current.La_JYB, "\\d+"))
                     {
@@ -85,26 +85,26 @@ namespace CADDraw.Control
             Vector2d normal = direction.RotateBy(Math.PI / 2);
             DiJin bottomRebar = new DiJin(id)
             {
-                Gj9xkxLlZk = new LineSegment2d(points[1].Add(-normal * 1000), points[1].Add(normal * 100))
+                toLine = new LineSegment2d(points[1].Add(-normal * 1000), points[1].Add(normal * 100))
             };
             if (kind == "板_一压切不干胶" && EBan.Current.JBZJ_JYB.Length > 4)
             {
-                bottomRebar.aBsxT6Wn51 = new GangJinS(EBan.Current.JBZJ_JYB);
-                bottomRebar.fJTx4EHBUX = Tools.QiBuJu(EBan.Current.QBJ_PB, bottomRebar.aBsxT6Wn51.jj1);
+                bottomRebar.gangJinS = new GangJinS(EBan.Current.JBZJ_JYB);
+                bottomRebar.QiBuH = Tools.QiBuJu(EBan.Current.QBJ_PB, bottomRebar.gangJinS.jj1);
             }
             else
             {
-                bottomRebar.RrcxdF71Eb(ETexts, 1);
+                bottomRebar.InitDimMiddleText(ETexts, 1);
             }
 
             points[1] = points[0];
-            if (bottomRebar.aBsxT6Wn51 != null && bottomRebar.aBsxT6Wn51.jj1 > 20)
+            if (bottomRebar.gangJinS != null && bottomRebar.gangJinS.jj1 > 20)
             {
                 bool perpendicular = false;
                 if (kind == "板_一压切不干胶")
                 {
                     perpendicular = eLines[0].Segment.IsPerpendicularTo(eLines[1].Segment, new Tolerance(0.05, 0)) || eLines[0].Segment.IsPerpendicularTo(eLines[3].Segment, new Tolerance(0.05, 0));
-                    bottomRebar.aBsxT6Wn51.jj1--;
+                    bottomRebar.gangJinS.jj1--;
                 }
 
                 // 定位
@@ -138,11 +138,11 @@ namespace CADDraw.Control
                 }
                 else
                 {
-                    int count = (int)((baseLine.Length - bottomRebar.fJTx4EHBUX * 2) / bottomRebar.aBsxT6Wn51.jj1) + 1;
-                    double shift = (bottomRebar.aBsxT6Wn51.jj1 * (count / 2)) + bottomRebar.fJTx4EHBUX;
+                    int count = (int)((baseLine.Length - bottomRebar.QiBuH * 2) / bottomRebar.gangJinS.jj1) + 1;
+                    double shift = (bottomRebar.gangJinS.jj1 * (count / 2)) + bottomRebar.QiBuH;
                     if (count % 2 == 0)
                     {
-                        shift -= (bottomRebar.aBsxT6Wn51.jj1 / 2);
+                        shift -= (bottomRebar.gangJinS.jj1 / 2);
                     }
                     points[1] = points[1].Add(direction * shift);
                 }
@@ -152,7 +152,7 @@ namespace CADDraw.Control
                 double insert = 0;
                 if (Regex.IsMatch(EBan.Current.La_JYB, "[边切底面中]"))
                 {
-                    insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * bottomRebar.aBsxT6Wn51.zj1), 0);
+                    insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * bottomRebar.gangJinS.zj1), 0);
                 }
                 else if (Regex.IsMatch(EBan.Current.La_JYB, "\\d+"))
                 {
