@@ -9,11 +9,8 @@ using Autodesk.AutoCAD.EditorInput;//用于请求用户输入的类，如 Prompt
 using Autodesk.AutoCAD.Geometry;//用于定义图形的类，如 Point3d、Point2d 和 Vector3d
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Windows;
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Application;//将 Application 类定义为别名。有必要这样做，因为 AutoCAD .NET API 同时命名空间和类都使用“Application”
-using JSG;
-using GY;
 using CADDraw;
 using CADDraw.Tool;
 using CADDraw.Attributes;
@@ -101,7 +98,7 @@ namespace CADDraw.Shape
                 Vector2d v2 = normal.Convert2d(Tools.Eplane());
                 Vector2d v3 = v2.RotateBy((Math.PI/2));
                 Point2d pt = new Point2d(point.X, point.Y);
-                Autodesk.AutoCAD.GraphicsInterface.TextStyle[] ts = Tools.ZiGao(CADDraw.Attributes.EMenu.Current.Jsgg);
+                Autodesk.AutoCAD.GraphicsInterface.TextStyle[] ts = Tools.ZiGao(CADDraw.Attributes.EMenu.Current.ZG.ZG);
                 Vector3d vector1 = Tools.ToVector3d(v2);
                 Vector3d vector2 = Tools.ToVector3d(v3);
                 if (vector.GetAngleTo(Vector3d.XAxis) > Math.PI / 2 + (vector.Y > 0 ? 0.1 : -0.1))
@@ -469,7 +466,7 @@ namespace CADDraw.Shape
                 SteelLength = SteelLength - sjcd / 2;
                 steel.EndLength = sjcd;
             }
-            int JTDijian = EMenu.Current.JtLength((int)steel.JbZj.zj);
+            int JTDijian = EMenu.Current.JtLength(steel.JbZj.zj);
             if(isYJT && steel.JieTous.Count > 0)
             {
                 JTDijian = steel.JieTous[0].Length;
@@ -571,7 +568,7 @@ namespace CADDraw.Shape
             else if(isYJT && EMenu.Current.yccds.Count > 0)
             {
                 JietouType jtType1 = jts.Count > 0 ? jts[0].Type : (JietouType)Enum.Parse(typeof(JietouType), EMenu.Current.Jtlx);
-                int JTDijian1 = jts.Count > 0 ? jts[0].Length : EMenu.Current.JtLength((int)poly.JbZj.zj);
+                int JTDijian1 = jts.Count > 0 ? jts[0].Length : EMenu.Current.JtLength(poly.JbZj.zj);
                 jts.Clear();
                 for(int i = 0; i < EMenu.Current.yccds.Count; i++)
                 {
@@ -585,7 +582,7 @@ namespace CADDraw.Shape
             if (!isYJT)
             {
                 int dj1 = EMenu.Current.Yccd;
-                int JTDijian = EMenu.Current.JtLength((int)poly.JbZj.zj);
+                int JTDijian = EMenu.Current.JtLength(poly.JbZj.zj);
                 JietouType jtType = (JietouType)Enum.Parse(typeof(JietouType), EMenu.Current.Jtlx);
                 if(EMenu.Current.yccds.Count > 1 && EMenu.Current.yccds.Sum() + JTDijian < poly.mPoly.Length + poly.StartLength)
                 {

@@ -1,5 +1,4 @@
 using CADDraw.Attributes;
-using CADDraw.Net;
 using CADDraw.Properties;
 using CADDraw.Tool;
 using System;

@@ -50,12 +50,12 @@ namespace CADDraw.MoBan
             this.CurrentPoint = a;
             if (b)
             {
-                this.Shape.kA7lyvDt6d(this, num, num2);
+                this.Shape.DragGrip(this, num, num2);
             }
             else
             {
-                this.CopyShape = this.Shape.tDNl75VQr1();
-                this.CopyShape.kA7lyvDt6d(this, num, num2);
+                this.CopyShape = this.Shape.Clone();
+                this.CopyShape.DragGrip(this, num, num2);
             }
             return true;
         }

@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
-using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.BoundaryRepresentation;
 using AcGe = Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;

@@ -311,7 +311,7 @@ namespace CADDraw.Shape
             if (ShapeType == 17 && poly.GetBulgeAt(0) != 0.0)
             {
                 center = GetArcCenter(poly.GetPoint2dAt(0).X, poly.GetPoint2dAt(0).Y, poly.GetPoint2dAt(1).X, poly.GetPoint2dAt(1).Y, poly.GetBulgeAt(0));
-                this.vector = GetPerpendicular((poly.GetPoint2dAt(0) - ToPoint2d(center)).GetNormal());
+                this.vector = (poly.GetPoint2dAt(0) - center.ToPoint2d()).GetNormal().RotateLeft90();
             }
             if (!isBegin)
             {
@@ -321,7 +321,7 @@ namespace CADDraw.Shape
                 if (ShapeType == 17 && poly.GetBulgeAt(num - 1) != 0.0)
                 {
                     center = GetArcCenter(poly.GetPoint2dAt(num - 1).X, poly.GetPoint2dAt(num - 1).Y, poly.GetPoint2dAt(num).X, poly.GetPoint2dAt(num).Y, poly.GetBulgeAt(num - 1));
-                    this.vector = -GetPerpendicular((poly.GetPoint2dAt(num) - ToPoint2d(center)).GetNormal());
+                    this.vector = -(poly.GetPoint2dAt(num) - center.ToPoint2d()).GetNormal().RotateLeft90();
                 }
             }
             string[] ds = { "直角_右", "直角_右1", "直角_左", "直角_左1", "平铲_右上", "平铲_右下", "平铲_左下", "平铲_左上", "清节间_右", "清节间_左", "大钱柱大节间清节间端部" };

@@ -271,7 +271,7 @@ namespace CADDraw.Shape
                         SGS[i].Sort((a, b) => { return a.Length.CompareTo(b.Length); });
                         for (int j = SGS[i].Count - 1; j > 0; j--)
                         {
-                            if (SGS[i][j].Equal(SGS[i][j - 1]))
+                            if (SGS[i][j].IsSameAs(SGS[i][j - 1]))
                             {
                                 SGS[i][j - 1].SL += SGS[i][j].SL;
                                 SGS[i].RemoveAt(j);
@@ -294,7 +294,7 @@ namespace CADDraw.Shape
                         for (int j = 0; j < SGS[i].Count; j++)
                         {
                             SGS[i][j].BH = (i == 0 ? "X" : "Y") + (j + 1).ToString() + "#";
-                            Vector3d v = pt_res.Value - SGS[i][j].BasePoint;
+                            Vector3d v = pt_res.Value - SGS[i][j].startPoint;
                             Matrix3d m = Matrix3d.Displacement(v.Add(-Vector3d.YAxis * 550 * k));
                             Line ss = SGS[i][j].GetLine(false, -2);
                             ss.TransformBy(m);
@@ -362,7 +362,7 @@ namespace CADDraw.Shape
                         db = line as DBObject;
                         ResultBuffer dataBuffer = db.GetXDataForApplication(AutoDraw.AppName);
                         SteelShape ss = new SteelShape(line, dataBuffer.AsArray());
-                        ss.SetCover(v2);
+                        ss.SetTextHeight(v2);
                         ss.GetLine(false, -2);
                     }
                     else if (en is DBText)
@@ -398,7 +398,7 @@ namespace CADDraw.Shape
                     db = line as DBObject;
                     ResultBuffer dataBuffer = db.GetXDataForApplication(AutoDraw.AppName);
                     SteelShape ss = new SteelShape(line, dataBuffer.AsArray());
-                    ss.ReplaceGangJin(v, 0, gangJinAdd);
+                    ss.UpdateRebar(v, 0, gangJinAdd);
                 }
             }
             UpdateXData();

@@ -474,7 +474,7 @@ namespace CADDraw.Shape
                     st2.SL = (Int32)(st.SL / 2F + 0.51);
                     st.SL = st.SL / 2;
                     st.JbZj.CopyTo(st2.JbZj);//通用属性
-                    st2.nCwws0uPt1();
+                    Jietou.ComputeJt(st2, true, true);
                     Vector3d vec;
                     vec = (st2.endPoint - st2.startPoint).GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis);
                     st2.startPoint = st2.startPoint.Add(-vec * 800);

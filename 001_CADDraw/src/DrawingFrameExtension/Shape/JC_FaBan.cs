@@ -13,7 +13,6 @@ using AcBrush = Autodesk.AutoCAD.GraphicsInterface;
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using AcDbApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using AcCm = Autodesk.AutoCAD.Colors;
-using CADDraw.UI;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
 
 namespace CADDraw.Shape

@@ -72,7 +72,7 @@ namespace Measuring
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DrawString(string s, System.Drawing.Font font, Color color, float x, float y, int halign, int angle)
         {
-            var scal = nAHhLWhIEC / 72f;
+            var scal = Dx / 72f;
             var F = u40hveOKp8(halign);
             var p = new GraphicsPath();
             p.AddString(s, font.FontFamily, (int)font.Style, font.Size * scal, new Point(0, 0), F);

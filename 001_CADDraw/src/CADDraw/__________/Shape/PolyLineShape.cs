@@ -21,6 +21,7 @@ namespace CADDraw.Shape
         public Vector2d vector2;
         internal Point3d startpt;
         internal int startId;
+        internal bool hasSuochi;
         static int TS = 0;
 
         public PolyLineShape()
@@ -33,12 +34,12 @@ namespace CADDraw.Shape
             mPoly = new Autodesk.AutoCAD.DatabaseServices.Polyline();
             for (int i = 0; i < pts.Count; i++)
             {
-                mPoly.AddVertexAt(i, pts[i].tP2(), b[i], 0, 0);
+                mPoly.AddVertexAt(i, pts[i].ToPoint2d(), b[i], 0, 0);
             }
             if (pts.Count > 1)
             {
-                Pt = pts[0]; ; Pt1 = pts[1];
-                double l = (Pt1 - Pt).Length;
+                startPoint = pts[0]; ; endPoint = pts[1];
+                double l = (endPoint - startPoint).Length;
                 for (int i = 0; i < pts.Count; i++)
                 {
                     this.vectors.Add(new PolyVector(pts[i], b[i]));
@@ -47,12 +48,12 @@ namespace CADDraw.Shape
                         if ((pts[i] - pts[i - 1]).Length > l)
                         {
                             l = (pts[i] - pts[i - 1]).Length;
-                            Pt = pts[i - 1]; ; Pt1 = pts[i];
+                            startPoint = pts[i - 1]; ; endPoint = pts[i];
                         }
                     }
                 }
             }
-            BH = EMenu.Current.Bh.Replace(EMenu.Current.BHS, "").Replace(EMenu.Current.BHE, "");
+            BH = EMenu.Current.Bh.Replace("YBH^", "").Replace("ZBH^", "");
             JbZj = new GangJinS(EMenu.Current.Ggjj);
             if (EMenu.Current.yccds.Count > 0)
             {
@@ -78,10 +79,10 @@ namespace CADDraw.Shape
                     }
                 }
                 startId = k - 1;
-                Pt = p.GetPoint3dAt(startId);
-                Pt1 = p.GetPoint3dAt(k);
-                vector2 = ((Pt.tP2() - Pt1.tP2()).GetNormal());
-                vector3 = vector2.tV3();
+                startPoint = p.GetPoint3dAt(startId);
+                endPoint = p.GetPoint3dAt(k);
+                vector2 = ((startPoint.ToPoint2d() - endPoint.ToPoint2d()).GetNormal());
+                vector3 = vector2.ToVector3d();
                 mPoly = p;
                 startpt = p.StartPoint;
                 ShapeType = (short)xData[1].Value;
@@ -135,8 +136,8 @@ namespace CADDraw.Shape
                     }
                     else if (Version == 1)
                     {
-                        setBan_pt((Point3d)xData[8].Value, (Point3d)xData[10].Value, (string)xData[12].Value, true);
-                        setBan_pt((Point3d)xData[9].Value, (Point3d)xData[11].Value, (string)xData[13].Value, false);
+                        SetLegacyEndText((Point3d)xData[8].Value, (Point3d)xData[10].Value, (string)xData[12].Value, true);
+                        SetLegacyEndText((Point3d)xData[9].Value, (Point3d)xData[11].Value, (string)xData[13].Value, false);
                         SPJType = (string)xData[14].Value;
                         JbZj = new GangJinS((string)xData[15].Value);
                         vectors.Clear();
@@ -165,7 +166,7 @@ namespace CADDraw.Shape
                     }
                 }
 
-                TextStyles = ZG.ZiGao();
+                textStyles = ZG.ZiGao();
             }
             catch (System.Exception ex)
             {
@@ -181,8 +182,8 @@ namespace CADDraw.Shape
             Ywz = (string)b[6].Value;
             LDbJT = (string)b[7].Value;
             RDbJT = (string)b[8].Value;
-            setBan_pt(Zwz, LDbJT, true);
-            setBan_pt(Ywz, RDbJT, false);
+            SetEndData(Zwz, LDbJT, true);
+            SetEndData(Ywz, RDbJT, false);
             JYB = (Point3d)b[9].Value;
             SL = (int)b[10].Value;
             BZ = (string)b[11].Value;
@@ -266,7 +267,7 @@ namespace CADDraw.Shape
         {
             if (EMenu.Current.Bh != "")
             {
-                BH = EMenu.Current.Bh.Replace(EMenu.Current.BHS, "").Replace(EMenu.Current.BHE, "");
+                BH = EMenu.Current.Bh.Replace("YBH^", "").Replace("ZBH^", "");
             }
             JbZj = new GangJinS(EMenu.Current.Ggjj);
             if (JbZj.gs > 0)
@@ -284,11 +285,11 @@ namespace CADDraw.Shape
             {
                 if (EMenu.Current.Zwz.Length > 1)
                 {
-                    setBan_pt(Zwz, LDbJT, true);
+                    SetEndData(Zwz, LDbJT, true);
                 }
                 if (EMenu.Current.Ywz.Length > 1)
                 {
-                    setBan_pt(Ywz, RDbJT, false);
+                    SetEndData(Ywz, RDbJT, false);
                 }
             }
         }
@@ -301,15 +302,15 @@ namespace CADDraw.Shape
         /// <param name="rh">右回</param>
         internal void setShape(int l, int lh = 0, int rh = 0)
         {
-            BH = EBan.Current.BH_PB.Replace(EBan.Current.BHS, "").Replace(EBan.Current.BHE, "");
+            BH = EBan.Current.BH_PB.Replace("YBH^", "").Replace("ZBH^", "");
             SL = Tools.GetQuantity(l, JbZj.jj1, Qbj);
-            BZ = EBan.Current.BZ + JbZj.jj1.ToString();
+            BZ = "方钢管壁厚 " + JbZj.jj1.ToString();
             int n = 50;
             if (lh == 0 || rh == 0)
             {
                 if (Regex.IsMatch(EBan.Current.BHC_DJ, @"^\d+$")) n = int.Parse(EBan.Current.BHC_DJ);
                 else if (Regex.IsMatch(EBan.Current.BHC_DJ, @"^\*"))
-                    n = (int.Parse(Regex.Match(EBan.Current.BHC_DJ, @"\d+").Value) * JbZj.zj1).ceiling(0);
+                    n = ((double)int.Parse(Regex.Match(EBan.Current.BHC_DJ, @"\d+").Value) * JbZj.zj1).ceiling(0);
             }
 
             if (lh == 0)
@@ -356,7 +357,7 @@ namespace CADDraw.Shape
                 p = new Polyline(vectors.Count);
                 for (int i = 0; i < vectors.Count; i++)
                 {
-                    p.AddVertexAt(i, vectors[i].Pt.tP2(), vectors[i].Bulge, 0, 0);
+                    p.AddVertexAt(i, vectors[i].Pt.ToPoint2d(), vectors[i].Bulge, 0, 0);
                 }
             }
             else if (b == -1)
@@ -369,7 +370,7 @@ namespace CADDraw.Shape
             xD = tvs.ToArray();
             ResultBuffer res = new ResultBuffer(xD);
             p.XData = res;
-            if (b > -2 && EMenu.Current.IsChangeColor != IsChangeColor.不改色)
+            if (b > -2 && EMenu.Current.IsChangeColor != IsChangeColor.不改变)
             {
                 if (b > -1 && EMenu.Current.IsChangeColor == IsChangeColor.循环色)
                     p.ColorIndex = b;
@@ -393,19 +394,19 @@ namespace CADDraw.Shape
         {
             try
             {
-                if (TextStyles == null)
+                if (textStyles == null)
                 {
-                    TextStyles = ZG.ZiGao();
+                    textStyles = ZG.ZiGao();
                 }
                 Polyline p = new Polyline();
                 for (int i = 0; i < vectors.Count; i++)
                 {
-                    p.AddVertexAt(i, vectors[i].Pt.tP2(), 0, 0, 0);
+                    p.AddVertexAt(i, vectors[i].Pt.ToPoint2d(), 0, 0, 0);
                     p.SetBulgeAt(i, vectors[i].Bulge);
                 }
                 if (Zwz.Length > 1 || LDbJT.Length > 1)
                 {
-                    Duanbu SteelShapeB = new Duanbu(LeftPt, LeftPt1, LeftJyb, LDbJT, true);
+                    Duanbu SteelShapeB = new Duanbu(leftLengths, leftAngle, leftEndType, LDbJT, true);
                     SteelShapeB.ShapeType = 17;
                     SteelShapeB.vector = vector2;
                     if (objs == null)
@@ -416,7 +417,7 @@ namespace CADDraw.Shape
 
                 if (Ywz.Length > 1 || RDbJT.Length > 1)
                 {
-                    Duanbu SteelShapeB = new Duanbu(RightPt, RightPt1, RightJyb, RDbJT, false);
+                    Duanbu SteelShapeB = new Duanbu(rightLengths, rightAngle, rightEndType, RDbJT, false);
                     SteelShapeB.ShapeType = 17;
                     SteelShapeB.vector = vector2;
                     if (objs == null)
@@ -452,12 +453,12 @@ namespace CADDraw.Shape
                                 if (objs == null)
                                 {
                                     vectors[i].jietous[j].Draw(wd, c0, nomal, LineWidth, null);
-                                    te.DrawText(wd, TextStyles[3], 2);
+                                    te.DrawText(wd, textStyles[3], 2);
                                 }
                                 else
                                 {
                                     vectors[i].jietous[j].Draw(null, c0, nomal, LineWidth, objs);
-                                    te.AddToCollection(objs, TextStyles[3], 2);
+                                    te.AddToCollection(objs, textStyles[3], 2);
                                 }
                             }
                         }
@@ -475,7 +476,7 @@ namespace CADDraw.Shape
                             if (j == 0)
                             {
                                 var tow1 = c0.MidPoint(vectors[i].Pt);
-                                var len = (vectors[i].jietous[j].Distance2 + vectors[i].jietous[j].Length / 2).ceiling(10);
+                                var len = ((double)vectors[i].jietous[j].Distance2 + vectors[i].jietous[j].Length / 2).ceiling(10);
                                 te = new LText(tow1, len.ToString(), normal, TextHorizontalMode.TextMid, TextVerticalMode.TextBottom);
                             }
                             else
@@ -496,17 +497,17 @@ namespace CADDraw.Shape
                             {
                                 vectors[i].jietous[j].Draw(wd, c0, normal, LineWidth, null);
                                 if (te != null)
-                                    te.DrawText(wd, TextStyles[2], 2);
+                                    te.DrawText(wd, textStyles[2], 2);
                                 if (te1 != null)
-                                    te1.DrawText(wd, TextStyles[2], 2);
+                                    te1.DrawText(wd, textStyles[2], 2);
                             }
                             else
                             {
                                 vectors[i].jietous[j].Draw(null, c0, normal, LineWidth, objs);
                                 if (te != null)
-                                    te.AddToCollection(objs, TextStyles[2], 2);
+                                    te.AddToCollection(objs, textStyles[2], 2);
                                 if (te1 != null)
-                                    te1.AddToCollection(objs, TextStyles[2], 2);
+                                    te1.AddToCollection(objs, textStyles[2], 2);
                             }
                         }
                     }
@@ -520,9 +521,9 @@ namespace CADDraw.Shape
                     string si = "";
                     if (vectors[i].Bulge != 0)
                     {
-                        l2 = vectors[i].Pt.MidArcPoint(vectors[i + 1].Pt, vectors[i].Bulge);
+                        l2 = Tools.MidArcPoint(vectors[i].Pt, vectors[i + 1].Pt, vectors[i].Bulge);
                         len = vectors[i].Pt.getArcLength(vectors[i + 1].Pt, vectors[i].Bulge);
-                        var w = Pt - vectors[i].Pt;
+                        var w = startPoint - vectors[i].Pt;
                         if (w.Length < 5)
                         {
                             l1 = l2;
@@ -539,26 +540,26 @@ namespace CADDraw.Shape
                     var te = new LText((l2), si, (vectors[i + 1].Pt - vectors[i].Pt).GetNormal(), TextHorizontalMode.TextMid, TextVerticalMode.TextTop);
                     if (objs == null)
                     {
-                        te.DrawText(wd, TextStyles[2], 2);
+                        te.DrawText(wd, textStyles[2], 2);
                     }
                     else
                     {
-                        te.AddToCollection(objs, TextStyles[2], 2);
+                        te.AddToCollection(objs, textStyles[2], 2);
                     }
                 }
                 if (l1.X == 0 && l1.Y == 0)
-                    l1 = Pt.MidPoint(Pt1);
+                    l1 = startPoint.MidPoint(endPoint);
 
                 if (BH != "")
                 {
-                    DText(0, BH, l1, TextStyles, wd, objs);
+                    DText(0, BH, l1, textStyles, wd, objs);
                 }
                 if (JbZj.zj1 > 0)
                 {
                     string s6 = SL.ToString() + JbZj.ToSymbolString(true);
                     if (BZ.Length > 0 && !Regex.IsMatch(BZ, @"加工精度等级IT"))
                         s6 += Regex.Replace(BZ, @"管FJ|孔YATX|大圆|螺纹VMH5|GJJJ|G|\.", "");
-                    DText(1, s6, l1, TextStyles, wd, objs);
+                    DText(1, s6, l1, textStyles, wd, objs);
                 }
                 if (objs == null)
                 {
@@ -606,9 +607,9 @@ namespace CADDraw.Shape
             if (BH != "")
                 ham.Add("型号", BH);
 
-            ham.Add("尺寸", JbZj.ToSizeString());
+            ham.Add("尺寸", JbZj.GetLevelDiameterText());
 
-            ham.Add("长×数量", SL.ToString() + (GroupCount > 1 ? ("/" + GroupCount.ToString()) : ""));
+            ham.Add("长×数量", SL.ToString() + (groupCount > 1 ? ("/" + groupCount.ToString()) : ""));
             if (JYB.X > 1)
             {
                 Point3d p1 = vectors[0].Pt;
@@ -744,9 +745,9 @@ namespace CADDraw.Shape
                     var pp = new Polyline();
                     for (int j = 0; j < vectors.Count; j++)
                     {
-                        pp.AddVertexAt(j, vectors[j].Pt.tP2(), 0, 0, 0);
+                        pp.AddVertexAt(j, vectors[j].Pt.ToPoint2d(), 0, 0, 0);
                     }
-                    var sh = new Duanbu(LeftPt, LeftPt1, LeftJyb, LDbJT, true);
+                    var sh = new Duanbu(leftLengths, leftAngle, leftEndType, LDbJT, true);
                     sh.AddToPoly(pp, null, null);
                     for (int i = 0; i < pp.NumberOfVertices - vectors.Count + 1; i++)
                     {
@@ -768,9 +769,9 @@ namespace CADDraw.Shape
                     }
                     pp.Dispose();
                 }
-                if (EMenu.Current.IsRectify == IsRectify.不校正)
+                if (EMenu.Current.IsRectify == isDel.否)
                 {
-                    var v1 = Pt1.tP2() - Pt.tP2();
+                    var v1 = endPoint.ToPoint2d() - startPoint.ToPoint2d();
                     var v2 = v1.GetNormal();
                     bool hasJietou = false;
                     for (int i = 0; i < vectors.Count; i++)
@@ -782,12 +783,12 @@ namespace CADDraw.Shape
                         }
 
                     }
-                    if (hasJietou || (Pt1 - Pt).Length > mPoly.Length * 0.7)
+                    if (hasJietou || (endPoint - startPoint).Length > mPoly.Length * 0.7)
                     {
                         if (Math.Abs(v2.X) < 0.9)
                         {
                             double a = v2.GetAngleTo(Vector2d.XAxis);
-                            Matrix3d mx = Matrix3d.Rotation(v2.Y > 0 ? -a : a, Vector3d.ZAxis, Pt);
+                            Matrix3d mx = Matrix3d.Rotation(v2.Y > 0 ? -a : a, Vector3d.ZAxis, startPoint);
                             for (int i = 0; i < vectors.Count; i++)
                             {
                                 vectors[i].Pt = mx * vectors[i].Pt;
@@ -860,14 +861,14 @@ namespace CADDraw.Shape
                                     dat.Add((float)-cc.Y);
                                     if (j == 0)
                                     {
-                                        ls.Add((vectors[i].jietous[j].Distance2 + (vectors[i].jietous[j].Length / 2)).ceiling(10) + "");
+                                        ls.Add(((double)vectors[i].jietous[j].Distance2 + (vectors[i].jietous[j].Length / 2)).ceiling(10) + "");
                                     }
                                     else
                                         ls.Add(vectors[i].jietous[j].Distance.ToString());
                                     sub += vectors[i].jietous[j].Distance2;
                                 }
                             }
-                            ls.Add((dk - sub + vectors[i].jietous[vectors[i].jietous.Count - 1].Length / 2).ceiling(10) + "");
+                            ls.Add(((double)dk - sub + vectors[i].jietous[vectors[i].jietous.Count - 1].Length / 2).ceiling(10) + "");
                             if (i < vectors.Count - 2)
                                 lx.Add("");
                         }
@@ -879,7 +880,7 @@ namespace CADDraw.Shape
                             }
                             else
                             {
-                                ls.Add(vectors[i].Pt.getArcLength(vectors[i + 1].Pt, vectors[i].Bulge).ceiling(10) + "");
+                                ls.Add(((double)vectors[i].Pt.getArcLength(vectors[i + 1].Pt, vectors[i].Bulge)).ceiling(10) + "");
                             }
                             lx.Add("");
                         }
@@ -887,7 +888,7 @@ namespace CADDraw.Shape
 
                     if (vectors[i].SuoChi != 0)
                     {
-                        ls[ls.Count - 1] = (int.Parse(ls[ls.Count - 1]) - vectors[i].SuoChi).ceiling(5) + " ~ " + (int.Parse(ls[ls.Count - 1]) + vectors[i].SuoChi).ceiling(5);
+                        ls[ls.Count - 1] = ((double)int.Parse(ls[ls.Count - 1]) - vectors[i].SuoChi).ceiling(5) + " ~ " + ((double)int.Parse(ls[ls.Count - 1]) + vectors[i].SuoChi).ceiling(5);
                     }
                 }
                
@@ -919,9 +920,9 @@ namespace CADDraw.Shape
                     var pp = new Polyline();
                     for (int j = 0; j < vectors.Count; j++)
                     {
-                        pp.AddVertexAt(j, vectors[j].Pt.tP2(), 0, 0, 0);
+                        pp.AddVertexAt(j, vectors[j].Pt.ToPoint2d(), 0, 0, 0);
                     }
-                    var sh = new Duanbu(RightPt, RightPt1, RightJyb, RDbJT, false);
+                    var sh = new Duanbu(rightLengths, rightAngle, rightEndType, RDbJT, false);
                     sh.AddToPoly(pp, null, null);
                     for (int i = vectors.Count; i < pp.NumberOfVertices; i++)
                     {
@@ -958,7 +959,7 @@ namespace CADDraw.Shape
 
         internal bool IsSameShape(PolyLineShape a)
         {
-            if (IsSameSteel(a))
+            if (IsSameAs(a))
             {
                 if (mPoly.NumberOfVertices == a.mPoly.NumberOfVertices)
                 {
@@ -967,8 +968,8 @@ namespace CADDraw.Shape
                         for (int i = 0; i < mPoly.NumberOfVertices - 1; i++)
                         {
 
-                            LineSegment2d ls = new LineSegment2d(mPoly.GetPoint3dAt(i).tP2(), mPoly.GetPoint3dAt(i + 1).tP2());
-                            LineSegment2d ls1 = new LineSegment2d(a.mPoly.GetPoint3dAt(i).tP2(), a.mPoly.GetPoint3dAt(i + 1).tP2());
+                            LineSegment2d ls = new LineSegment2d(mPoly.GetPoint3dAt(i).ToPoint2d(), mPoly.GetPoint3dAt(i + 1).ToPoint2d());
+                            LineSegment2d ls1 = new LineSegment2d(a.mPoly.GetPoint3dAt(i).ToPoint2d(), a.mPoly.GetPoint3dAt(i + 1).ToPoint2d());
                             if (Math.Abs(ls.Length - ls1.Length) > 9 || (JYB.X == 0 && ls.Direction != ls1.Direction) || vectors[i].jietous.Count != a.vectors[i].jietous.Count)
                             {
                                 return false;
@@ -1052,7 +1053,7 @@ namespace CADDraw.Shape
 
             if (mPoly == null || mPoly.NumberOfVertices < 2) return;
             var k = EQiangMenu.Current.SPJ_YSCD.GetLae(JbZj.zj1, 0);
-            Point2d a1 = a.tP2();
+            Point2d a1 = a.ToPoint2d();
             double minlen = 150;
             bool run = false;
             int num = 0;
@@ -1085,17 +1086,17 @@ namespace CADDraw.Shape
                         mPoly.SetPointAt(i, mPoly.GetPoint2dAt(i) + v0);
                     }
                 }
-                var vv = a1 - Pt.tP2();
+                var vv = a1 - startPoint.ToPoint2d();
                 if (vv.Length < minlen)
                 {
-                    Pt = mPoly.GetPoint3dAt(num);
+                    startPoint = mPoly.GetPoint3dAt(num);
                 }
                 else
                 {
-                    vv = a1 - Pt1.tP2();
+                    vv = a1 - endPoint.ToPoint2d();
                     if (vv.Length < minlen)
                     {
-                        Pt1 = mPoly.GetPoint3dAt(num);
+                        endPoint = mPoly.GetPoint3dAt(num);
                     }
                 }
                 for (int j = 0; j < mPoly.NumberOfVertices; j++)
@@ -1132,7 +1133,7 @@ namespace CADDraw.Shape
                 JbZj.jj1 = d.jj1;
                 if (Regex.IsMatch(BZ, @"加工精度等级IT"))
                 {
-                    BZ = Regex.Replace(BZ, @"\d+|$", EMenu.Current.BZS + d.jj1.ToString());
+                    BZ = Regex.Replace(BZ, @"\d+|$", "方钢管壁厚 " + d.jj1.ToString());
                 }
             }
             UpdatePolyline(false, -1);
@@ -1150,8 +1151,8 @@ namespace CADDraw.Shape
 
         internal void MoveGripPoints(GripDataCollection a, Vector3d b)
         {
-            MoveGrip(a, b);
-            if (GripMoved)
+            MoveGrips(a, b);
+            if (isModified)
             {
                 Jietou.ComputeJt_pl(this, true, false);
                 UpdatePolyline(false, -1);
@@ -1166,11 +1167,11 @@ namespace CADDraw.Shape
             {
                 k = int.Parse(s[2]);
             }
-            Vector3d v = this.Pt1 - this.Pt;
+            Vector3d v = this.endPoint - this.startPoint;
             Vector3d nomal = v.GetNormal();
-            Point3d point3d = Tools.MidPoint(this.Pt, this.Pt1);
-            a.Add(new EGrip("1", this.SPJType, this.Pt1.Add(nomal * 350.0)));
-            a.Add(new EGrip("2", this.SPJType, this.Pt.Add(nomal * -350.0)));
+            Point3d point3d = Tools.MidPoint(this.startPoint, this.endPoint);
+            a.Add(new EGrip("1", this.SPJType, this.endPoint.Add(nomal * 350.0)));
+            a.Add(new EGrip("2", this.SPJType, this.startPoint.Add(nomal * -350.0)));
             a.Add(new EGrip("3", this.SPJType, point3d.Add(nomal * (double)this.Position).Add(nomal.RotateBy(Math.PI / 2, Vector3d.ZAxis) * 220.0)));
             for (int i = 0; i < this.vectors.Count - 1; i++)
             {
@@ -1179,12 +1180,12 @@ namespace CADDraw.Shape
                     v = this.vectors[i + 1].Pt - this.vectors[i].Pt;
                     Vector3d nromal = v.GetNormal();
                     Point3d pt = this.vectors[i].Pt + nromal * (double)(this.vectors[i].jietous[0].Distance2 - 500);
-                    a.Add(new EGrip("5", this.SPJType, this.vectors[i].jietous[0].Distance.ceiling(10).ToString(), pt, nromal, k, -1));
+                    a.Add(new EGrip("5", this.SPJType, ((double)this.vectors[i].jietous[0].Distance).ceiling(10).ToString(), pt, nromal, k, -1));
                 }
             }
             if (this.SPJType == "")
             {
-                Point3d pt2 = this.Pt.Add(this.Length / 3.0 * 2.0 * nomal);
+                Point3d pt2 = this.startPoint.Add(this.Length / 3.0 * 2.0 * nomal);
                 a.Add(new EGrip("6", this.SPJType, this.Bjfw_s, pt2 - this.Bjfw_s, this));
                 a.Add(new EGrip("10", this.SPJType, this.Bjfw_e, pt2 - this.Bjfw_e, this));
             }
@@ -1277,8 +1278,8 @@ namespace CADDraw.Shape
                 shape.vectors.Add(new PolyVector(mPoly.GetPoint3dAt(i), mPoly.GetBulgeAt(i), vectors[i].jietous, vectors[i].SuoChi));
             }
             shape.ShapeType = ShapeType;
-            shape.Pt = Pt;
-            shape.Pt1 = Pt1;
+            shape.startPoint = startPoint;
+            shape.endPoint = endPoint;
             shape.BH = BH;
             JbZj.CopyTo(shape.JbZj);
             shape.Zwz = Zwz;

@@ -10,12 +10,9 @@ using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using CADDraw.Attributes;
 using CADDraw.Tool;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
-using CADDraw.ChuJiXG;
-using CADDraw.ChuJiXG.GLXG;
 using CADDraw.DrawRule;
 using static CADDraw.Tool.Tools;
 using CADDraw.Control;
-using CADDraw.Control.ChengTai;
 
 namespace CADDraw.Shape
 {

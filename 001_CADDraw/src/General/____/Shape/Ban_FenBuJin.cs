@@ -14,7 +14,6 @@ using CADDraw.Tool;
 using System.Text.RegularExpressions;
 using CADDraw.Attributes;
 using System.Collections;
-using CADDraw.Winform;
 using System.IO;
 using System.Runtime.CompilerServices;
 
