@@ -54,7 +54,7 @@ namespace CADDraw.MoBan
                 mBanJianShape.Texts[k].dPoint.X = float.Parse(array4[k * 2]);
                 mBanJianShape.Texts[k].dPoint.Y = float.Parse(array4[k * 2 + 1]);
             }
-            this.cadView.RbKjYCr6A1.Add(mBanJianShape);
+            this.cadView.Shapes.Add(mBanJianShape);
             this.InitializeComponent();
             float num = 1f / CommonTool.E1;
             CommonTool.m_Matrix = new Matrix(num, 0f, 0f, num, 0f, 0f);
@@ -62,7 +62,7 @@ namespace CADDraw.MoBan
 
         public void SetData(string str)
         {
-            this.cadView.RbKjYCr6A1.Clear();
+            this.cadView.Shapes.Clear();
             string[] array = str.Split('|');
             string[] array2 = array[0].Split(',');
             string[] array3 = array[1].Split(',');
@@ -114,19 +114,19 @@ namespace CADDraw.MoBan
             PointF t3 = new PointF(this.cadView.Width * CommonTool.E1 / 2, this.cadView.Height * CommonTool.E1 / 2);
             float num8 = 1f / CommonTool.E1;
             CommonTool.m_Matrix = new Matrix(num8, 0f, 0f, num8, (t3.X - t2.X) * num8, (t3.Y - t2.Y) * num8);
-            this.cadView.RbKjYCr6A1.Add(mBanJianShape);
-            this.cadView.yOBjxAqo4Q = null;
+            this.cadView.Shapes.Add(mBanJianShape);
+            this.cadView.CurrentShape = null;
             this.cadView.Invalidate();
         }
 
         private void btn_add_Click(object a, EventArgs b)
         {
-            this.cadView.haHlMJVBLG();
+            this.cadView.AddSmallPanel();
         }
 
         private void btn_edit_Click(object a, EventArgs b)
         {
-            this.cadView.P9IlfhHM0Y();
+            this.cadView.AddLargePanel();
         }
 
         private void MoBanJianTuForm_Resize(object a, EventArgs b)
@@ -147,19 +147,19 @@ namespace CADDraw.MoBan
 
         private void btn_del_Click(object a, EventArgs b)
         {
-            this.cadView.RbKjYCr6A1.Clear();
-            this.cadView.yOBjxAqo4Q = null;
-            this.cadView.DOMj7QCra7 = null;
-            this.cadView.LWVjuZ26e2 = null;
-            this.cadView.jwnjVtbhoy.Clear();
+            this.cadView.Shapes.Clear();
+            this.cadView.CurrentShape = null;
+            this.cadView.LastShape = null;
+            this.cadView.PreviewShape = null;
+            this.cadView.Grips.Clear();
             this.cadView.Invalidate();
         }
 
         private void btn_count_Click(object a, EventArgs b)
         {
-            if (this.cadView.yOBjxAqo4Q != null)
+            if (this.cadView.CurrentShape != null)
             {
-                double num = CommonTool.pAqhOfpZ84(this.cadView.yOBjxAqo4Q.Pts);
+                double num = CommonTool.Area(this.cadView.CurrentShape.Pts);
                 MessageBox.Show(num.ToString());
             }
             else
@@ -180,22 +180,22 @@ namespace CADDraw.MoBan
 
         private void ApplyAngleLength()
         {
-            if (this.cadView.Mw3jXqo6mv != null)
+            if (this.cadView.SelectedGrip != null)
             {
-                object sign = this.cadView.Mw3jXqo6mv.Sign;
+                object sign = this.cadView.SelectedGrip.Sign;
                 if (sign is int)
                 {
                     int num = (int)sign;
                     float num2 = float.Parse(this.txtAngle.Text) / 180f * (float)Math.PI;
                     float num3 = float.Parse(this.txtLength.Text);
-                    List<PolyPoint> pts = this.cadView.Mw3jXqo6mv.Shape.Pts;
+                    List<PolyPoint> pts = this.cadView.SelectedGrip.Shape.Pts;
                     PolyPoint polyPoint = pts[(num - 1 != -1) ? (num - 1) : (pts.Count - 1)];
                     float num4 = (float)Math.Cos(num2);
                     float num5 = (float)Math.Sin(num2);
-                    CommonTool.UYUhNeMZjP(ref num4, ref num5);
+                    CommonTool.Normalize(ref num4, ref num5);
                     PointF pointF = new PointF(polyPoint.X + num4 * num3, polyPoint.Y - num5 * num3);
                     pts[num] = new PolyPoint((int)pointF.X, (int)pointF.Y, 0f);
-                    this.cadView.K3TlJophH8(false);
+                    this.cadView.UpdateView(false);
                     this.cadView.Invalidate();
                 }
             }
@@ -220,9 +220,9 @@ namespace CADDraw.MoBan
         public string GetData()
         {
             string text = "";
-            for (int i = 0; i < this.cadView.RbKjYCr6A1.Count; i++)
+            for (int i = 0; i < this.cadView.Shapes.Count; i++)
             {
-                text = text + this.cadView.RbKjYCr6A1[i].yKSlej1Vsw();
+                text = text + this.cadView.Shapes[i].ToContent();
             }
             return text;
         }

@@ -447,7 +447,7 @@ namespace CADDraw.MoBan
 
                                 EMuBanShape ddse = new EMuBanShape(jdz.ToArray(), dhz.ToArray(), fdz.ToArray());
 
-                                MBBaseDraw draw = new MBBaseDraw(e.Graphics,CaiLiaoBiaoForm.mbjtsf);
+                                DrawContext draw = new DrawContext(e.Graphics,CaiLiaoBiaoForm.mbjtsf);
                                 ddse.Draw(draw,null);
                                 e.Graphics.Transform = new System.Drawing.Drawing2D.Matrix(1, 0, 0, 1, 0, 0);
                             }

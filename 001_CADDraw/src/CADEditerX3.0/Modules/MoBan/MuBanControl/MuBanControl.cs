@@ -12,7 +12,7 @@ namespace CADDraw.MoBan
 {
 	public class MuBanControl : UserControl
 	{
-		internal MuBanEvent _event;
+		internal MuBanEditTool _event;
 		internal Point _lastMousePoint;
 		internal List<EMuBanShape> Shapes;
 		internal EMuBanShape CurrentShape;
@@ -39,7 +39,7 @@ namespace CADDraw.MoBan
 			_txtEdit.PreviewKeyDown += new PreviewKeyDownEventHandler(_txtEdit_PreviewKeyDown);
 			_txtEdit.Validated += new EventHandler(_txtEdit_Validated);
 
-			SetCustomerEvent(new MuBanEvent());
+			SetCustomerEvent(new MuBanEditTool());
 			InitializeComponent();
 		}
 
@@ -112,18 +112,18 @@ namespace CADDraw.MoBan
 						if (sid is int)
 						{
 							var ii = (int)sid;
-							ns.AngleTextBox.Enabled = true;
-							ns.LengthTextBox.Enabled = true;
+							ns.txtAngle.Enabled = true;
+							ns.txtLength.Enabled = true;
 
 							var dx = SelectedGrip.Shape.Pts[ii].X - SelectedGrip.Shape.Pts[ii - 1 != -1 ? ii - 1 : SelectedGrip.Shape.Pts.Count - 1].X;
 							var dy = SelectedGrip.Shape.Pts[ii].Y - SelectedGrip.Shape.Pts[ii - 1 != -1 ? ii - 1 : SelectedGrip.Shape.Pts.Count - 1].Y;
 
 
 							PointF BB9 = new PointF(dx, dy);
-							if (SelectedGrip.MovedShape != null)
+							if (SelectedGrip.CopyShape != null)
 							{
-								var dd = SelectedGrip.MovedShape.Pts[ii].X - SelectedGrip.MovedShape.Pts[ii - 1 != -1 ? ii - 1 : SelectedGrip.MovedShape.Pts.Count - 1].X;
-								var dd1 = SelectedGrip.MovedShape.Pts[ii].Y - SelectedGrip.MovedShape.Pts[ii - 1 != -1 ? ii - 1 : SelectedGrip.MovedShape.Pts.Count - 1].Y;
+								var dd = SelectedGrip.CopyShape.Pts[ii].X - SelectedGrip.CopyShape.Pts[ii - 1 != -1 ? ii - 1 : SelectedGrip.CopyShape.Pts.Count - 1].X;
+								var dd1 = SelectedGrip.CopyShape.Pts[ii].Y - SelectedGrip.CopyShape.Pts[ii - 1 != -1 ? ii - 1 : SelectedGrip.CopyShape.Pts.Count - 1].Y;
 								BB9 = new PointF(dd, dd1);
 							}
 							var rr = (float)Math.Round(Math.Sqrt(BB9.X * BB9.X + BB9.Y * BB9.Y));
@@ -133,13 +133,13 @@ namespace CADDraw.MoBan
 
 							var an = (float)Math.Atan2(-bry, brx);
 							an = (float)Math.Round(an * 180 / Math.PI);
-							ns.AngleTextBox.Text = an.ToString();
-							ns.LengthTextBox.Text = rr.ToString();
+							ns.txtAngle.Text = an.ToString();
+							ns.txtLength.Text = rr.ToString();
 						}
 					}
-					if (SelectedGrip.MovedShape != null)
+					if (SelectedGrip.CopyShape != null)
 					{
-						SelectedGrip.MovedShape.Draw(b, null);
+						SelectedGrip.CopyShape.Draw(b, null);
 					}
 					else
 					{
@@ -151,10 +151,10 @@ namespace CADDraw.MoBan
 					var ns = this.Parent as MoBanJianTuForm;
 					if (ns != null)
 					{
-						ns.AngleTextBox.Text = "";
-						ns.LengthTextBox.Text = "";
-						ns.AngleTextBox.Enabled = false;
-						ns.LengthTextBox.Enabled = false;
+						ns.txtAngle.Text = "";
+						ns.txtLength.Text = "";
+						ns.txtAngle.Enabled = false;
+						ns.txtLength.Enabled = false;
 					}
 				}
 
@@ -167,7 +167,7 @@ namespace CADDraw.MoBan
 				{
 					var gs = bufferedGraphics.Graphics.Save();
 					bufferedGraphics.Graphics.Transform = CommonTool.m_Matrix;
-					bufferedGraphics.Graphics.TranslateTransform(g.Position.X, g.Position.Y, MatrixOrder.Prepend);
+					bufferedGraphics.Graphics.TranslateTransform(g.CurrentPoint.X, g.CurrentPoint.Y, MatrixOrder.Prepend);
 					g.Draw(bufferedGraphics.Graphics, 0);
 					bufferedGraphics.Graphics.Restore(gs);
 				}
@@ -176,7 +176,7 @@ namespace CADDraw.MoBan
 				{
 					GraphicsState gs = bufferedGraphics.Graphics.Save();
 					bufferedGraphics.Graphics.Transform = CommonTool.m_Matrix;
-					bufferedGraphics.Graphics.TranslateTransform(SelectedGrip.Position.X, SelectedGrip.Position.Y, MatrixOrder.Prepend);
+					bufferedGraphics.Graphics.TranslateTransform(SelectedGrip.CurrentPoint.X, SelectedGrip.CurrentPoint.Y, MatrixOrder.Prepend);
 					SelectedGrip.Draw(bufferedGraphics.Graphics, 1);
 					bufferedGraphics.Graphics.Restore(gs);
 				}
@@ -185,7 +185,7 @@ namespace CADDraw.MoBan
 				{
 					GraphicsState gs = bufferedGraphics.Graphics.Save();
 					bufferedGraphics.Graphics.Transform = CommonTool.m_Matrix;
-					bufferedGraphics.Graphics.TranslateTransform(HoverGrip.Position.X, HoverGrip.Position.Y, MatrixOrder.Prepend);
+					bufferedGraphics.Graphics.TranslateTransform(HoverGrip.CurrentPoint.X, HoverGrip.CurrentPoint.Y, MatrixOrder.Prepend);
 					HoverGrip.Draw(bufferedGraphics.Graphics, 2);
 					bufferedGraphics.Graphics.Restore(gs);
 				}
@@ -226,11 +226,11 @@ namespace CADDraw.MoBan
 			this.ContextMenuStrip = null;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void SetCustomerEvent(MuBanEvent a)
+		internal void SetCustomerEvent(MuBanEditTool a)
 		{
 			if (a == null)
 			{
-				a = new MuBanEvent();
+				a = new MuBanEditTool();
 			}
 
 			Grips.Clear();
@@ -243,7 +243,7 @@ namespace CADDraw.MoBan
 			EndTextEdit();
 			this.Invalidate();
 
-			a.MuBanControl = this;
+			a.Owner = this;
             _event = a;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -257,7 +257,7 @@ namespace CADDraw.MoBan
 			}
 			if (_event != null)
 			{
-                _event.MouseDown(e);
+                _event.OnMouseDown(e);
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -266,7 +266,7 @@ namespace CADDraw.MoBan
 			base.OnMouseUp(e);
 			if (_event != null)
 			{
-				_event.MouseUp(e);
+				_event.OnMouseUp(e);
 			}
 
 		}
@@ -288,7 +288,7 @@ namespace CADDraw.MoBan
 			{
 				if (_event != null)
 				{
-					_event.MouseMove(e);
+					_event.OnMouseMove(e);
 				}
 			}
 			base.OnMouseMove(e);
@@ -300,7 +300,7 @@ namespace CADDraw.MoBan
 			base.OnMouseDoubleClick(e);
 			if (_event != null)
 			{
-				_event.MouseDoubleClick(e);
+				_event.OnMouseDoubleClick(e);
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
