@@ -78,7 +78,7 @@ namespace CADDraw.Shape
                         {
                             slot3d.CreateSweptSolid(circle, polyline3d, new SweepOptions());
                             bool dingPV3d = IsX(Tools.ToPoint2d(pts[0]), Tools.ToPoint2d(pts[pts.Count - 1]), 0);
-                            AddEntity(tr, slot3d, dingPV3d ? layerName : layerName2);
+                            Tools.AddEntity(tr, slot3d, dingPV3d ? layerName : layerName2);
                         }
                         catch (System.Exception ex)
                         {
@@ -105,7 +105,7 @@ namespace CADDraw.Shape
                     var strP = "指定范围框的第一个对角点" + (FaBanChengTai.FB_CT_ZD == 1 ? "(上层筋承台方按)：" : "(桩身方量按)：");
                     if (EMenu.Current.CADversion < 25)
                     {
-                        BoBao_(strP);
+                        Tools.BoBao_(strP);
                     }
                     PromptPointOptions ppo = new PromptPointOptions(strP)
                     {
@@ -134,7 +134,7 @@ namespace CADDraw.Shape
                 var promptStrAsk = "请选择钻孔3d实体";
                 if (EMenu.Current.CADversion < 25)
                 {
-                    BoBao_(promptStrAsk);
+                    Tools.BoBao_(promptStrAsk);
                 }
                 PromptEntityOptions peo = new PromptEntityOptions(promptStrAsk);
                 peo.SetRejectMessage(promptStrAsk);
@@ -180,14 +180,14 @@ namespace CADDraw.Shape
                     JC_JiKen jk = new JC_JiKen(EFaBan.Current.KS_JK, EFaBan.Current.PD_JK, EFaBan.Current.PK_JK, kjValT);
                     if (FaBanChengTai.FB_CT_ZD == 1 && spj_fb.Length > 4)
                     {
-                        jk.ychVRokFwV = new GangJinS(spj_fb);
+                        jk.ZJ_MGJ_CD = new GangJinS(spj_fb);
                     }
                     if (FaBanChengTai.FB_CT_ZD == 2 && spj_jk.Length > 4)
                     {
-                        jk.ychVRokFwV = new GangJinS(spj_jk);
+                        jk.ZJ_MGJ_CD = new GangJinS(spj_jk);
                     }
-                    if (kjValT != EFaBan.Current.JBZJ_FB_X) { jk.DaKV9IPMis = new GangJinS(kjValT); }
-                    if (pdValT != EFaBan.Current.JBZJ_FB_Y) { jk.GD7VN6UhY7 = new GangJinS(pdValT); }
+                    if (kjValT != EFaBan.Current.JBZJ_FB_X) { jk.MS_MGJ_CD = new GangJinS(kjValT); }
+                    if (pdValT != EFaBan.Current.JBZJ_FB_Y) { jk.DM_MGJ_CD = new GangJinS(pdValT); }
                     GangJinS[] zj = new GangJinS[] { new GangJinS(kjValT), new GangJinS(pdValT) };
 
                     List<RegionFace> regions = new List<RegionFace>();
@@ -195,13 +195,13 @@ namespace CADDraw.Shape
                     Solid3d kdS2 = (Solid3d)kdS.GetTransformedCopy(Matrix3d.Identity);
                     try
                     {
-                        kdS2.OffsetBody(-jk.pm5VHCRtVc[1]);
+                        kdS2.OffsetBody(-jk.biancheng厚[1]);
                     }
                     catch (System.Exception)
                     {
                         if (EMenu.Current.CADversion < 25)
                         {
-                            BoBao_("计算钻孔3d实体较差的请在”图实转换“的配筋表(XG)中将桩身配筋改为0！否则配筋很可能会穿透钻孔。");
+                            Tools.BoBao_("计算钻孔3d实体较差的请在”图实转换“的配筋表(XG)中将桩身配筋改为0！否则配筋很可能会穿透钻孔。");
                         }
                         System.Windows.Forms.DialogResult dr = System.Windows.Forms.MessageBox.Show("粗估可能有误，继续吗？", "问题", System.Windows.Forms.MessageBoxButtons.OKCancel);
                         if (dr == System.Windows.Forms.DialogResult.Cancel)
@@ -209,7 +209,7 @@ namespace CADDraw.Shape
                             return;
                         }
                     }
-                    RegionFace.Cover = jk.pm5VHCRtVc[1];
+                    RegionFace.Cover = jk.biancheng厚[1];
                     DBObjectCollection regs = new DBObjectCollection();
                     kdS2.Explode(regs);
 
@@ -340,12 +340,12 @@ namespace CADDraw.Shape
                     kdS2.Dispose();
                     if (regions.Count > 0)
                     {
-                        GangJinS gJ = Math.Max(jk.DaKV9IPMis.zj1, jk.DaKV9IPMis.zj2) > Math.Max(jk.GD7VN6UhY7.zj1, jk.GD7VN6UhY7.zj2) ? jk.DaKV9IPMis : jk.GD7VN6UhY7;
+                        GangJinS gJ = Math.Max(jk.MS_MGJ_CD.zj1, jk.MS_MGJ_CD.zj2) > Math.Max(jk.DM_MGJ_CD.zj1, jk.DM_MGJ_CD.zj2) ? jk.MS_MGJ_CD : jk.DM_MGJ_CD;
                         float lae = 0, lazj = 0;
                         float[] spae = new float[2];
-                        if (jk.ychVRokFwV == null)
+                        if (jk.ZJ_MGJ_CD == null)
                         {
-                            jk.ychVRokFwV = gJ;
+                            jk.ZJ_MGJ_CD = gJ;
                         }
                         if (gJ.zj2 > 0)
                         {
@@ -355,10 +355,10 @@ namespace CADDraw.Shape
 
                         if (FaBanChengTai.FB_CT_ZD > 0)
                         {
-                            lae = GetLae(EFaBan.Current.FSJXWZ_ZD, gJ.zj1, 1);//直筋
-                            lazj = GetLae(EFaBan.Current.La_JK, gJ.zj1, 1);//直筋
-                            spae[0] = GetLae(EFaBan.Current.SPJWZ_ZD, jk.ychVRokFwV.zj1, 0);//箍筋
-                            spae[1] = jk.ychVRokFwV.zj2 <= 0 ? spae[0] : GetLae(EFaBan.Current.SPJWZ_ZD, jk.ychVRokFwV.zj2, 0);//箍筋
+                            lae = Tools.GetLae(EFaBan.Current.FSJXWZ_ZD, gJ.zj1, 1);//直筋
+                            lazj = Tools.GetLae(EFaBan.Current.La_JK, gJ.zj1, 1);//直筋
+                            spae[0] = Tools.GetLae(EFaBan.Current.SPJWZ_ZD, jk.ZJ_MGJ_CD.zj1, 0);//箍筋
+                            spae[1] = jk.ZJ_MGJ_CD.zj2 <= 0 ? spae[0] : Tools.GetLae(EFaBan.Current.SPJWZ_ZD, jk.ZJ_MGJ_CD.zj2, 0);//箍筋
                             LayerTools.CreateLayer("XG_齿槽", 6);
                         }
 
@@ -368,9 +368,9 @@ namespace CADDraw.Shape
 
                         int modex = FaBanChengTai.FB_CT_ZD == 2 ? 1 : 0;
 
-                        if (jk.mRtVUDiZK9) modex += 2;
+                        if (jk.斜坡Fill) modex += 2;
 
-                        int kj = jk.X9PVGZ5xNe;
+                        int kj = jk.最小截面;
                         if (zj[0].jj1 != zj[1].jj1)
                         {
                             kj = QiBuJu(EFaBan.Current.QBJ_FB, zj[1].jj1);
@@ -379,31 +379,31 @@ namespace CADDraw.Shape
                         var bold = spj_fb.Length > 4 && FaBanChengTai.FB_CT_ZD == 1;
                         if (bold)
                         {
-                            jk.ychVRokFwV = new GangJinS(spj_fb);
+                            jk.ZJ_MGJ_CD = new GangJinS(spj_fb);
                         }
                         if (bold || FaBanChengTai.FB_CT_ZD == 2)
                         {
-                            kj = jk.X9PVGZ5xNe = QiBuJu(EFaBan.Current.QBJ_FB, jk.ychVRokFwV.jj1);
+                            kj = jk.最小截面 = QiBuJu(EFaBan.Current.QBJ_FB, jk.ZJ_MGJ_CD.jj1);
                         }
 
-                        RegionFace.SetRebars(regions, zj[0].jj1, zj[1].jj1, jk.X9PVGZ5xNe, kj, k颜色1, k颜色2, v2d, modex, (bold || modex % 2 > 0) ? jk.ychVRokFwV.jj1 : 0, gJ.jj1);
+                        RegionFace.SetRebars(regions, zj[0].jj1, zj[1].jj1, jk.最小截面, kj, k颜色1, k颜色2, v2d, modex, (bold || modex % 2 > 0) ? jk.ZJ_MGJ_CD.jj1 : 0, gJ.jj1);
 
                         for (int lh = 0; lh < 2; lh++)
                         {
                             float[] aes = new float[] { zj[lh].zj1, zj[lh].zj2 <= 0 ? zj[lh].zj1 : (float)zj[lh].zj2 };
                             string laJk = EFaBan.Current.La_JK;
                             float[] exDw = new float[]
-                            { GetLae(laJk, aes[0], 0), GetLae(laJk, aes[1], 0),
-                              GetLae(laJk, jk.ychVRokFwV.zj1, 0), 0 };
-                            exDw[3] = jk.ychVRokFwV.zj2 <= 0 ? exDw[2] : GetLae(laJk, jk.ychVRokFwV.zj2, 0);
+                            { Tools.GetLae(laJk, aes[0], 0), Tools.GetLae(laJk, aes[1], 0),
+                              Tools.GetLae(laJk, jk.ZJ_MGJ_CD.zj1, 0), 0 };
+                            exDw[3] = jk.ZJ_MGJ_CD.zj2 <= 0 ? exDw[2] : Tools.GetLae(laJk, jk.ZJ_MGJ_CD.zj2, 0);
                             float[] backAe = new float[]
-                            { aes[0], aes[1], jk.ychVRokFwV.zj1, jk.ychVRokFwV.zj1 };
-                            backAe[3] = jk.ychVRokFwV.zj2 <= 0 ? backAe[2] : (float)jk.ychVRokFwV.zj2;
+                            { aes[0], aes[1], jk.ZJ_MGJ_CD.zj1, jk.ZJ_MGJ_CD.zj1 };
+                            backAe[3] = jk.ZJ_MGJ_CD.zj2 <= 0 ? backAe[2] : (float)jk.ZJ_MGJ_CD.zj2;
 
                             if (FaBanChengTai.FB_CT_ZD == 0)
                             {
-                                spae[0] = GetLae(EFaBan.Current.SPJWZ_ZD, aes[0], 0);
-                                spae[1] = GetLae(EFaBan.Current.SPJWZ_ZD, aes[1], 0);
+                                spae[0] = Tools.GetLae(EFaBan.Current.SPJWZ_ZD, aes[0], 0);
+                                spae[1] = Tools.GetLae(EFaBan.Current.SPJWZ_ZD, aes[1], 0);
                             }
                             int[] wgds = null;
                             int wgAngle = 0;
@@ -480,36 +480,36 @@ namespace CADDraw.Shape
                                         }
                                         //起始处筋
                                         var vt1_AHH = (r2s[j][1] - r2s[j][0]).GetNormal();
-                                        r2s[j][0] = r2s[j][1] - vt1_AHH * ceiling(lae, 10);
+                                        r2s[j][0] = r2s[j][1] - vt1_AHH * Tools.ceiling(lae, 10);
                                         //终止处筋
                                         var vt2_AHH = (r2s[j][2] - r2s[j][1]).GetNormal();
                                         //外延终点
-                                        var pt2 = r2s[j][2] + vt2_AHH * ceiling(lazj, 10);
+                                        var pt2 = r2s[j][2] + vt2_AHH * Tools.ceiling(lazj, 10);
                                         //底部接触点
-                                        var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][2], pt2, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 2, false);
+                                        var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][2], pt2, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 2, false);
                                         if (jcp2_AHH == null)
                                         {
                                             r2s[j][2] = pt2;
                                             //创建弯钩
-                                            if (jk.LGXVnQS6oU != "是" && jk.LGXVnQS6oU != "1")
+                                            if (jk.斜坡钢筋 != "是" && jk.斜坡钢筋 != "1")
                                             {
-                                                r2s[j].Add(r2s[j][2] + vt1_AHH * GetLae(jk.LGXVnQS6oU, gJ.zj1, 0));
+                                                r2s[j].Add(r2s[j][2] + vt1_AHH * Tools.GetLae(jk.斜坡钢筋, gJ.zj1, 0));
                                             }
                                         }
                                         else
                                         {
                                             double rebardle = 0;
-                                            if (jk.LGXVnQS6oU == "延伸")
+                                            if (jk.斜坡钢筋 == "延伸")
                                             {
                                                 rebardle = Math.Max(lazj - (r2s[j][2] - jcp2_AHH.Value).Length, 100);
                                             }
                                             else
                                             {
-                                                rebardle = GetLae(jk.LGXVnQS6oU, gJ.zj1, 0);
+                                                rebardle = Tools.GetLae(jk.斜坡钢筋, gJ.zj1, 0);
                                             }
-                                            var rebardle2 = ceiling(rebardle, 10);
+                                            var rebardle2 = Tools.ceiling(rebardle, 10);
                                             r2s[j][2] = jcp2_AHH.Value;
-                                            if (jk.LGXVnQS6oU != "当直筋")
+                                            if (jk.斜坡钢筋 != "当直筋")
                                             {
                                                 r2s[j].Add(r2s[j][2] + vt1_AHH * rebardle2);
                                             }
@@ -531,10 +531,10 @@ namespace CADDraw.Shape
                                             }
                                         }
 
-                                        var fszj = Math.Max(jk.DaKV9IPMis.zj1, jk.GD7VN6UhY7.zj1);
+                                        var fszj = Math.Max(jk.MS_MGJ_CD.zj1, jk.DM_MGJ_CD.zj1);
                                         if (EFaBan.Current.Spj_ZD == Spj_ZD.在外)
                                         {
-                                            fszj = -jk.ychVRokFwV.zj1;
+                                            fszj = -jk.ZJ_MGJ_CD.zj1;
                                         }
 
                                         var backde = (r2s[j].Kind > 999 & bold) ? exDw[2 + startPosi] : exDw[startPosi];
@@ -554,18 +554,18 @@ namespace CADDraw.Shape
                                             var vt1_AHH = (r2s[j][1] - r2s[j][0]).GetNormal();
                                             var pt2 = r2s[j][0];
                                             var pt3 = pt2 - vt1_AHH * (cock ? exDw[2] : backde);
-                                            var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][0], pt3, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], (xie2 && r2s[j][0].Z < r2s[j][1].Z) ? 1 : 2, Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d~]+"));
+                                            var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][0], pt3, 0, jk.biancheng厚[0] - jk.biancheng厚[1], (xie2 && r2s[j][0].Z < r2s[j][1].Z) ? 1 : 2, Regex.IsMatch(jk.斜坡钢筋, @"^[\d~]+"));
                                             if (jcp2_AHH == null)
                                             {
-                                                var jcp = RegionFace.FindContact(regions, r2s[j][0], pt3, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 4, false);
+                                                var jcp = RegionFace.FindContact(regions, r2s[j][0], pt3, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 4, false);
                                                 if (jcp != null)
                                                 {
                                                     var rebardle = backde - (r2s[j][0] - jcp.Value).Length;
-                                                    var rebardle2 = Math.Max(ceiling(rebardle, 10), 100);
+                                                    var rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);
                                                     r2s[j][0] = jcp.Value;
 
                                                     var pt4 = r2s[j][0] + RotateVector(xie, Math.PI / 2, rebardle2);
-                                                    var jcp4 = RegionFace.FindContact(regions, r2s[j][0], pt4, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 2, false);
+                                                    var jcp4 = RegionFace.FindContact(regions, r2s[j][0], pt4, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 2, false);
 
                                                     if (jcp4 == null)
                                                     {
@@ -576,7 +576,7 @@ namespace CADDraw.Shape
                                                     {
                                                         //派接点
                                                         rebardle = rebardle2 - (r2s[j][0] - jcp4.Value).Length;
-                                                        rebardle2 = Math.Max(ceiling(rebardle, 10), 100);//派接长度
+                                                        rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);//派接长度
                                                         r2s[j].Insert(0, jcp4.Value);
                                                         r2s[j].MainIndex += 1;
                                                         r2s[j].Insert(0, r2s[j][0] + xie * rebardle2);
@@ -588,9 +588,9 @@ namespace CADDraw.Shape
 
                                                     r2s[j][0] = pt3;
 
-                                                    if (Regex.IsMatch(jk.LGXVnQS6oU, @"^\d+$") && (xie2 || (!xie2 && r2s[j].MainIndex > 0)))
+                                                    if (Regex.IsMatch(jk.斜坡钢筋, @"^\d+$") && (xie2 || (!xie2 && r2s[j].MainIndex > 0)))
                                                     {
-                                                        r2s[j].Insert(0, r2s[j][0] + -xie * GetLae(jk.LGXVnQS6oU, aeBar, 0));
+                                                        r2s[j].Insert(0, r2s[j][0] + -xie * Tools.GetLae(jk.斜坡钢筋, aeBar, 0));
                                                         r2s[j].MainIndex += 1;
                                                     }
                                                 }
@@ -598,16 +598,16 @@ namespace CADDraw.Shape
                                             else
                                             {
                                                 var rebardle = backde - (r2s[j][0] - jcp2_AHH.Value).Length;
-                                                var rebardle2 = Math.Max(ceiling(rebardle, 10), 100);
+                                                var rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);
 
-                                                if (Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d]+$"))
+                                                if (Regex.IsMatch(jk.斜坡钢筋, @"^[\d]+$"))
                                                 {
-                                                    rebardle2 = ceiling(GetLae(jk.LGXVnQS6oU, aeBar, 0), 10);
+                                                    rebardle2 = Tools.ceiling(Tools.GetLae(jk.斜坡钢筋, aeBar, 0), 10);
                                                 }
 
                                                 r2s[j][0] = jcp2_AHH.Value;
 
-                                                if (jk.LGXVnQS6oU != "当直筋")
+                                                if (jk.斜坡钢筋 != "当直筋")
                                                 {
                                                     r2s[j].Insert(0, r2s[j][0] + -xie * rebardle2);
                                                     r2s[j].MainIndex += 1;
@@ -618,7 +618,7 @@ namespace CADDraw.Shape
                                         else if (r2s[j].StartType == 2)
                                         {
 
-                                            if (!anchored && r2s[j].MainIndex <= 1 && r2s[j].Kind <= 999 && (r2s[j].MainIndex <= 0 || (r2s[j][1] - r2s[j][0]).Length <= (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[1])))
+                                            if (!anchored && r2s[j].MainIndex <= 1 && r2s[j].Kind <= 999 && (r2s[j].MainIndex <= 0 || (r2s[j][1] - r2s[j][0]).Length <= (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[1])))
                                             {
                                                 for (int b = 0; b < r2s[j].MainIndex; b++)
                                                 {
@@ -642,19 +642,19 @@ namespace CADDraw.Shape
                                             else
                                             {
                                                 var vt2_AHH = (r2s[j][0] - r2s[j][1]).GetNormal();
-                                                if (jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1] != 0)
+                                                if (jk.biancheng厚[0] - jk.biancheng厚[1] != 0)
                                                 {
-                                                    r2s[j][0] = r2s[j][0] - vt2_AHH * (jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1]);
+                                                    r2s[j][0] = r2s[j][0] - vt2_AHH * (jk.biancheng厚[0] - jk.biancheng厚[1]);
                                                 }
-                                                if (anchored && Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d~]+"))
+                                                if (anchored && Regex.IsMatch(jk.斜坡钢筋, @"^[\d~]+"))
                                                 {
-                                                    var ext1 = ceiling(GetLae(jk.LGXVnQS6oU, aeBar, 0), 10);
+                                                    var ext1 = Tools.ceiling(Tools.GetLae(jk.斜坡钢筋, aeBar, 0), 10);
                                                     r2s[j].Insert(0, r2s[j][0] + xie * ext1);
                                                     r2s[j].MainIndex += 1;
                                                 }
-                                                else if (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[0] < backde)
+                                                else if (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[0] < backde)
                                                 {
-                                                    var ext1 = Math.Max(ceiling(backde - (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[0]), 10), 100);
+                                                    var ext1 = Math.Max(Tools.ceiling(backde - (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[0]), 10), 100);
                                                     r2s[j].Insert(0, r2s[j][0] + xie * ext1);
                                                     r2s[j].MainIndex += 1;
                                                 }
@@ -676,17 +676,17 @@ namespace CADDraw.Shape
                                             var pt3 = r2s[j][p1Aid];
                                             var v1_AHH = (r2s[j][p1Aid] - r2s[j][p1Aid - 1]).GetNormal();
                                             var pt2 = pt3.Add(v1_AHH * (cock ? exDw[2] : backde));
-                                            var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][p1Aid], pt2, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], (xie2 && r2s[j][p1Aid].Z < r2s[j][p1Aid - 1].Z) ? 1 : 2, Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d~]+"));
+                                            var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][p1Aid], pt2, 0, jk.biancheng厚[0] - jk.biancheng厚[1], (xie2 && r2s[j][p1Aid].Z < r2s[j][p1Aid - 1].Z) ? 1 : 2, Regex.IsMatch(jk.斜坡钢筋, @"^[\d~]+"));
                                             if (jcp2_AHH == null)
                                             {
-                                                var jcp = RegionFace.FindContact(regions, r2s[j][p1Aid], pt2, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 4, false);
+                                                var jcp = RegionFace.FindContact(regions, r2s[j][p1Aid], pt2, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 4, false);
                                                 if (jcp != null)
                                                 {
                                                     var rebardle = backde - (r2s[j][p1Aid] - jcp.Value).Length;
-                                                    var rebardle2 = Math.Max(ceiling(rebardle, 10), 100);
+                                                    var rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);
                                                     r2s[j][p1Aid] = jcp.Value;
                                                     var pt5 = r2s[j][p1Aid] + RotateVector(xie, Math.PI / 2, rebardle2);
-                                                    var jcp4 = RegionFace.FindContact(regions, r2s[j][p1Aid], pt5, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 2, false);
+                                                    var jcp4 = RegionFace.FindContact(regions, r2s[j][p1Aid], pt5, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 2, false);
 
 
                                                     if (jcp4 == null)
@@ -698,7 +698,7 @@ namespace CADDraw.Shape
                                                     {
                                                         r2s[j].Add(jcp4.Value);
                                                         rebardle = rebardle2 - (r2s[j][p1Aid] - jcp4.Value).Length;
-                                                        rebardle2 = Math.Max(ceiling(rebardle, 10), 100);//派接长度
+                                                        rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);//派接长度
                                                         r2s[j].Add(r2s[j][p1Aid + 1] + xie * -rebardle2);
 
                                                     }
@@ -706,23 +706,23 @@ namespace CADDraw.Shape
                                                 else
                                                 {
                                                     r2s[j][p1Aid] = pt2;
-                                                    if (Regex.IsMatch(jk.LGXVnQS6oU, @"^\d+$") && (xie2 || (!xie2 && p1Aid > r2s[j].MainIndex + 1)))
+                                                    if (Regex.IsMatch(jk.斜坡钢筋, @"^\d+$") && (xie2 || (!xie2 && p1Aid > r2s[j].MainIndex + 1)))
                                                     {
-                                                        r2s[j].Add(r2s[j][p1Aid] + xie * GetLae(jk.LGXVnQS6oU, aeBar, 0));
+                                                        r2s[j].Add(r2s[j][p1Aid] + xie * Tools.GetLae(jk.斜坡钢筋, aeBar, 0));
                                                     }
                                                 }
                                             }
                                             else
                                             {
                                                 var rebardle = backde - (r2s[j][p1Aid] - jcp2_AHH.Value).Length;
-                                                var rebardle2 = Math.Max(ceiling(rebardle, 10), 100);
-                                                if (Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d]+$"))
+                                                var rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);
+                                                if (Regex.IsMatch(jk.斜坡钢筋, @"^[\d]+$"))
                                                 {
-                                                    rebardle2 = ceiling(GetLae(jk.LGXVnQS6oU, aeBar, 0), 10);
+                                                    rebardle2 = Tools.ceiling(Tools.GetLae(jk.斜坡钢筋, aeBar, 0), 10);
                                                 }
                                                 r2s[j][p1Aid] = jcp2_AHH.Value;
 
-                                                if (jk.LGXVnQS6oU != ("当直筋"))
+                                                if (jk.斜坡钢筋 != ("当直筋"))
                                                 {
                                                     r2s[j].Add(r2s[j][p1Aid] + xie * rebardle2);
                                                 }
@@ -732,7 +732,7 @@ namespace CADDraw.Shape
                                         else if (r2s[j].EndType == 2)
                                         {
                                             var p1Aid = r2s[j].Count - 1;//最后一个点
-                                            if (!anchored && p1Aid <= r2s[j].MainIndex + 2 && r2s[j].Kind <= 999 && (p1Aid <= r2s[j].MainIndex + 1 || (r2s[j][p1Aid] - r2s[j][p1Aid - 1]).Length <= (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[1])))
+                                            if (!anchored && p1Aid <= r2s[j].MainIndex + 2 && r2s[j].Kind <= 999 && (p1Aid <= r2s[j].MainIndex + 1 || (r2s[j][p1Aid] - r2s[j][p1Aid - 1]).Length <= (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[1])))
                                             {
                                                 while (r2s[j].Count - 1 > r2s[j].MainIndex + 1)
                                                 {
@@ -754,19 +754,19 @@ namespace CADDraw.Shape
 
                                                 var vt2_AHH = (r2s[j][p1Aid] - r2s[j][p1Aid - 1]).GetNormal();
 
-                                                if (jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1] != 0)
+                                                if (jk.biancheng厚[0] - jk.biancheng厚[1] != 0)
                                                 {
-                                                    r2s[j][p1Aid] = r2s[j][p1Aid] - vt2_AHH * (jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1]);
+                                                    r2s[j][p1Aid] = r2s[j][p1Aid] - vt2_AHH * (jk.biancheng厚[0] - jk.biancheng厚[1]);
                                                 }
 
-                                                if (anchored && Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d~]+"))
+                                                if (anchored && Regex.IsMatch(jk.斜坡钢筋, @"^[\d~]+"))
                                                 {
-                                                    var ext1 = ceiling(GetLae(jk.LGXVnQS6oU, aeBar, 0), 10);
+                                                    var ext1 = Tools.ceiling(Tools.GetLae(jk.斜坡钢筋, aeBar, 0), 10);
                                                     r2s[j].Add(r2s[j][p1Aid] - xie * ext1);
                                                 }
-                                                else if (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[0] < backde)
+                                                else if (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[0] < backde)
                                                 {
-                                                    var ext1 = Math.Max(ceiling(backde - (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[0]), 10), 100);
+                                                    var ext1 = Math.Max(Tools.ceiling(backde - (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[0]), 10), 100);
                                                     r2s[j].Add(r2s[j][p1Aid] - xie * ext1);
                                                 }
                                             }
@@ -797,9 +797,9 @@ namespace CADDraw.Shape
                                     }
                                     else if (cock)
                                     {
-                                        float no = jk.ychVRokFwV.zj1;
-                                        if (startPosi > 0 && jk.ychVRokFwV.zj2 > 0) { no = (float)jk.ychVRokFwV.zj2; }
-                                        r2s[j].SetXdata(p3d, lh, stepNo, jk.ychVRokFwV.jb + no + "@" + jk.ychVRokFwV.jj1);
+                                        float no = jk.ZJ_MGJ_CD.zj1;
+                                        if (startPosi > 0 && jk.ZJ_MGJ_CD.zj2 > 0) { no = (float)jk.ZJ_MGJ_CD.zj2; }
+                                        r2s[j].SetXdata(p3d, lh, stepNo, jk.ZJ_MGJ_CD.jb + no + "@" + jk.ZJ_MGJ_CD.jj1);
                                     }
                                     else
                                     {
@@ -809,7 +809,7 @@ namespace CADDraw.Shape
                                         }
                                         if (r2s[j].Kind > 999 & bold)
                                         {
-                                            r2s[j].SetXdata(p3d, lh, stepNo, jk.ychVRokFwV.jb + backAe[2 + startPosi] + "@" + jk.ychVRokFwV.jj1);
+                                            r2s[j].SetXdata(p3d, lh, stepNo, jk.ZJ_MGJ_CD.jb + backAe[2 + startPosi] + "@" + jk.ZJ_MGJ_CD.jj1);
                                         }
                                         else
                                         {
@@ -1043,12 +1043,12 @@ namespace CADDraw.Shape
             rp.SetXdata(p3, gJLine.axleNumber, gJLine.LengthMatch, gJLine.GangJin.ToString());
             if (ent != null)
             {
-                AddEntity(tr, p3, ent.Layer);
+                Tools.AddEntity(tr, p3, ent.Layer);
                 ent.Erase();
             }
             else
             {
-                AddEntity(tr, p3, layerName);
+                Tools.AddEntity(tr, p3, layerName);
             }
         }
 
@@ -1061,7 +1061,7 @@ namespace CADDraw.Shape
             var strP = "请选择多段线";
             if (EMenu.Current.CADversion < 25)
             {
-                BoBao_(strP);
+                Tools.BoBao_(strP);
             }
             PromptEntityOptions peo = new PromptEntityOptions(strP);
             peo.SetRejectMessage(strP);
@@ -1328,7 +1328,7 @@ namespace CADDraw.Shape
             if (b.MainIndex > 0)
             {
                 var vt3_AHH = (b[b.MainIndex] - b[b.MainIndex - 1]);
-                var line = ceiling(vt3_AHH.Length, 5);
+                var line = Tools.ceiling(vt3_AHH.Length, 5);
                 var angle = GetBendAngle(b[b.MainIndex - 1], b[b.MainIndex], b[b.MainIndex], b[b.MainIndex + 1]);
                 b.StartHook = angle + "," + line;
 
@@ -1336,7 +1336,7 @@ namespace CADDraw.Shape
                 if (b.MainIndex > 1)
                 {
                     vt3_AHH = b[b.MainIndex - 2] - b[b.MainIndex - 1];
-                    var line1 = ceiling(vt3_AHH.Length, 5);
+                    var line1 = Tools.ceiling(vt3_AHH.Length, 5);
                     if (b.MainIndex == 2)
                     {
                         var vt2_AHH = Tools.ToPoint2d(b[b.MainIndex - 1]) - Tools.ToPoint2d(b[b.MainIndex - 2]);
@@ -1356,7 +1356,7 @@ namespace CADDraw.Shape
                     else if (b.MainIndex == 3)
                     {
                         vt3_AHH = b[b.MainIndex - 3] - b[b.MainIndex - 2];
-                        var line2 = ceiling(vt3_AHH.Length, 5);
+                        var line2 = Tools.ceiling(vt3_AHH.Length, 5);
                         if (bt && b[b.MainIndex - 3].X > b[b.MainIndex - 2].X || (!bt && b[b.MainIndex - 3].Y > b[b.MainIndex - 2].Y))
                         {
                             line2 = -line2;
@@ -1371,7 +1371,7 @@ namespace CADDraw.Shape
             if (b.Count > et + 1)
             {
                 var vt4_AHH = b[et] - b[et + 1];
-                var line1 = ceiling(vt4_AHH.Length, 5);
+                var line1 = Tools.ceiling(vt4_AHH.Length, 5);
                 var angle1 = GetBendAngle(b[b.MainIndex], b[et], b[et], b[et + 1]);
                 b.EndHook = angle1 + "," + line1;
 
@@ -1379,7 +1379,7 @@ namespace CADDraw.Shape
                 if (b.Count - et > 2)
                 {
                     vt4_AHH = b[et + 1] - b[et + 2];
-                    var line2 = ceiling(vt4_AHH.Length, 5);
+                    var line2 = Tools.ceiling(vt4_AHH.Length, 5);
                     if (b.Count - et == 3)
                     {
                         var vt2_AHH = Tools.ToPoint2d(b[et + 1]) - Tools.ToPoint2d(b[et + 2]);
@@ -1400,7 +1400,7 @@ namespace CADDraw.Shape
                     else if (b.Count - et == 4)
                     {
                         vt4_AHH = b[et + 2] - b[et + 3];
-                        var line3 = ceiling(vt4_AHH.Length, 5);
+                        var line3 = Tools.ceiling(vt4_AHH.Length, 5);
                         if (bt && (b[et + 2].X > b[et + 3].X) || (!bt && (b[et + 2].Y > b[et + 3].Y)))
                         {
                             line3 = -line3;
@@ -1415,7 +1415,7 @@ namespace CADDraw.Shape
         {
             var vt = (pt2 - pt1).GetNormal();
             var vt_2 = (pt4 - pt3).GetNormal();
-            int angle = ceiling(vt.GetAngleTo(vt_2) * 180 / Math.PI, 0);
+            int angle = Tools.ceiling(vt.GetAngleTo(vt_2) * 180 / Math.PI, 0);
             if (vt_2.Z - vt.Z > 0.01)
             {
                 return -angle;
