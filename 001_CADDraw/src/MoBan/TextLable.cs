@@ -70,7 +70,7 @@ namespace CADDraw.MoBan
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public TextLable(string text, PointF pt, int angle, int alignment, Tuple<int, int> sign, PointF dPt, bool Huansuan, bool rotate = false, Tuple<int, int> m = null)
+        public TextLable(string text, PointF pt, int angle, int alignment, Tuple<int, int> sign, PointF dPt = default(PointF), bool Huansuan = false, bool rotate = false, Tuple<int, int> m = null)
         {
             this.Text = text;
             this.Point = pt;
