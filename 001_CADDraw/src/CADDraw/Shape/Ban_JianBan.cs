@@ -13,7 +13,7 @@ namespace CADDraw.Shape
     /// </summary>
     public class Ban_JianBan : ShapeBase
     {
-        Polyline _opolyline;
+        internal Polyline _opolyline;
         DBText dmtext;
         public int BanHou;
         public int GaoCa;

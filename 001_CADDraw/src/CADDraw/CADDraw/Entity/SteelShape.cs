@@ -554,7 +554,7 @@ namespace CADDraw.Shape
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Line GetLine(bool newLine, int colorID)
+        public Line GetLine(bool newLine, int colorID = -2)
         {
             Line l = this.sourceLine;
             if (l == null || newLine)

@@ -330,20 +330,20 @@ namespace CADDraw.Shape
             DiJin[] array4 = new DiJin[4];
             for (int l = 0; l < 4; l++)
             {
-                if (l == jig.cG6aXycGNW)
+                if (l == jig.Index)
                 {
                     continue;
                 }
                 array3[l] = new DiJin(memoryAdress);
                 array4[l] = new DiJin(memoryAdress);
-                array3[l].mindLine2d = ExtendSide(jig.cG6aXycGNW, l, false, Tools.ToPoint2d(list[l].GetPoint3dAt(0)), Tools.ToPoint2d(list[l].GetPoint3dAt(1)), new double[2]
+                array3[l].mindLine2d = ExtendSide(jig.Index, l, false, Tools.ToPoint2d(list[l].GetPoint3dAt(0)), Tools.ToPoint2d(list[l].GetPoint3dAt(1)), new double[2]
                 {
             list2[l][2],
             list2[l][3]
                 });
                 array3[l].lCaptain = list2[l][0];
                 array3[l].rCaptain = list2[l][1];
-                array4[l].mindLine2d = ExtendSide(jig.cG6aXycGNW, l, true, Tools.ToPoint2d(list[l].GetPoint3dAt(1)), Tools.ToPoint2d(list[l].GetPoint3dAt(2)), new double[2]
+                array4[l].mindLine2d = ExtendSide(jig.Index, l, true, Tools.ToPoint2d(list[l].GetPoint3dAt(1)), Tools.ToPoint2d(list[l].GetPoint3dAt(2)), new double[2]
                 {
             list2[l][0],
             list2[l][1]
@@ -387,7 +387,7 @@ namespace CADDraw.Shape
             }
             int[] array5 = null;
             int[] array6 = null;
-            if (jig.cG6aXycGNW == 0)
+            if (jig.Index == 0)
             {
                 array5 = new int[6]
                 {
@@ -408,7 +408,7 @@ namespace CADDraw.Shape
                     0
                 };
             }
-            else if (jig.cG6aXycGNW == 1)
+            else if (jig.Index == 1)
             {
                 array5 = new int[6]
                 {
@@ -429,7 +429,7 @@ namespace CADDraw.Shape
                     3
                 };
             }
-            else if (jig.cG6aXycGNW == 2)
+            else if (jig.Index == 2)
             {
                 array5 = new int[6]
                 {
@@ -450,7 +450,7 @@ namespace CADDraw.Shape
                     3
                 };
             }
-            else if (jig.cG6aXycGNW == 3)
+            else if (jig.Index == 3)
             {
                 array5 = new int[6]
                 {
@@ -672,9 +672,9 @@ namespace CADDraw.Shape
                     if (!(tuple.Item2 >= 12000.0))
                     {
                         ELine eLine = new ELine(line, tuple.Item1, tuple.Item2, new Point3d(clickX, clickY, 0.0));
-                        if (eLine.DyOuinsvfi > 0)
+                        if (eLine.Direction > 0)
                         {
-                            list[eLine.DyOuinsvfi - 1].Add(eLine);
+                            list[eLine.Direction - 1].Add(eLine);
                         }
                     }
                 }
@@ -695,19 +695,19 @@ namespace CADDraw.Shape
             {
                 list[k].Sort(new Comparison<ELine>(delegate (ELine a, ELine b)
                {
-                   double eefuhndSAZ = a.EefuhndSAZ;
+                   double eefuhndSAZ = a.Distance;
                    ELine eLine = b;
-                   return eefuhndSAZ.CompareTo(eLine.EefuhndSAZ);
+                   return eefuhndSAZ.CompareTo(eLine.Distance);
                }));
-                list2[k % 2].Add(list[k][0].KomuaZlxJR);
+                list2[k % 2].Add(list[k][0].Segment);
                 if (list[k].Count > 1)
                 {
                     for (int l = 1; l < list[k].Count; l++)
                     {
-                        double num = list[k][l].EefuhndSAZ - list[k][0].EefuhndSAZ;
+                        double num = list[k][l].Distance - list[k][0].Distance;
                         if (num > 50.0 && num < 1200.0)
                         {
-                            list2[k % 2].Add(list[k][l].KomuaZlxJR);
+                            list2[k % 2].Add(list[k][l].Segment);
                             break;
                         }
                     }
@@ -889,7 +889,7 @@ namespace CADDraw.Shape
                 ELine eLine = new ELine(new Line(point3dAt, pt2), tuple.Item1, tuple.Item2, pt);
                 if (!flag && PJou7pFupZ.GetLineSegment2dAt(i).IsOn(Tools.ToPoint2d(closestPointTo)))
                 {
-                    eLine.XR0u0LRhXB = 1;
+                    eLine.Index = 1;
                     flag = true;
                 }
                 eLines.Add(eLine);
@@ -937,35 +937,35 @@ namespace CADDraw.Shape
                 {
                     for (int m = 0; m < list.Count; m++)
                     {
-                        list[m].DyOuinsvfi = 0;
-                        if (eLines[l].KomuaZlxJR.IsParallelTo(list[m].KomuaZlxJR, new Tolerance(1.0, 1.0)))
+                        list[m].Direction = 0;
+                        if (eLines[l].Segment.IsParallelTo(list[m].Segment, new Tolerance(1.0, 1.0)))
                         {
-                            double item3 = Tools.GetPerpendicularFoot(eLines[l].KomuaZlxJR.MidPoint, list[m].KomuaZlxJR.StartPoint, list[m].KomuaZlxJR.EndPoint, 400.0).Item2;
+                            double item3 = Tools.GetPerpendicularFoot(eLines[l].Segment.MidPoint, list[m].Segment.StartPoint, list[m].Segment.EndPoint, 400.0).Item2;
                             if (item3 > 50.0 && item3 < 1200.0)
                             {
-                                list[m].EefuhndSAZ = item3;
-                                list[m].DyOuinsvfi = -1;
+                                list[m].Distance = item3;
+                                list[m].Direction = -1;
                             }
                         }
                     }
-                    List<ELine>  list2 = list.FindAll((ELine t) => t.DyOuinsvfi == -1);
+                    List<ELine>  list2 = list.FindAll((ELine t) => t.Direction == -1);
                     if (list2.Count != 0)
                     {
-                        List<ELine> list3 = list2.OrderBy((ELine x) => x.EefuhndSAZ).ToList();
-                        eLines[l].xkIul4UmEt = list3[0].EefuhndSAZ;
-                        eLines[l].Mlnuya9HwE = new LineSegment2d(list3[0].KomuaZlxJR.StartPoint, list3[0].KomuaZlxJR.EndPoint);
+                        List<ELine> list3 = list2.OrderBy((ELine x) => x.Distance).ToList();
+                        eLines[l].Value1 = list3[0].Distance;
+                        eLines[l].OffsetSegment = new LineSegment2d(list3[0].Segment.StartPoint, list3[0].Segment.EndPoint);
                     }
                 }
                 if (eLines.Count > 5)
                 {
-                    double xkIul4UmEt = eLines.OrderBy((ELine x) => x.xkIul4UmEt).ToList()[eLines.Count / 2].xkIul4UmEt;
+                    double xkIul4UmEt = eLines.OrderBy((ELine x) => x.Value1).ToList()[eLines.Count / 2].Value1;
                     if (xkIul4UmEt > 50.0)
                     {
                         for (int n = 0; n < eLines.Count; n++)
                         {
-                            if (eLines[n].KomuaZlxJR.Length < 1000.0 && (eLines[n].xkIul4UmEt < xkIul4UmEt / 2.0 || eLines[n].xkIul4UmEt > xkIul4UmEt + xkIul4UmEt))
+                            if (eLines[n].Segment.Length < 1000.0 && (eLines[n].Value1 < xkIul4UmEt / 2.0 || eLines[n].Value1 > xkIul4UmEt + xkIul4UmEt))
                             {
-                                eLines[n].xkIul4UmEt = xkIul4UmEt;
+                                eLines[n].Value1 = xkIul4UmEt;
                             }
                         }
                     }
@@ -993,12 +993,12 @@ namespace CADDraw.Shape
                 List<Point3d> list2 = new List<Point3d>();
                 for (int i = 0; i < eLines.Count; i++)
                 {
-                    Point2d[] array = ((LinearEntity2d)curve).IntersectWith((LinearEntity2d)eLines[i].KomuaZlxJR);
+                    Point2d[] array = ((LinearEntity2d)curve).IntersectWith((LinearEntity2d)eLines[i].Segment);
                     if (array != null)
                     {
                         if (!isCL)
                         {
-                            double z = (option.Contains("分布纵筋") || (option.Contains("钢筋") && CADDraw.Attributes.EBan.Current.DJLa_JYB == default(CADDraw.Attributes.DJMG_JYB))) ? ZD2.Z : GetEndLength(eLines[i].xkIul4UmEt, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].KomuaZlxJR).Direction.Angle) % Math.PI, GJ1.gangJinS.zj1, GJ1.QiBuV);
+                            double z = (option.Contains("分布纵筋") || (option.Contains("钢筋") && CADDraw.Attributes.EBan.Current.DJLa_JYB == default(CADDraw.Attributes.DJMG_JYB))) ? ZD2.Z : GetEndLength(eLines[i].Value1, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].Segment).Direction.Angle) % Math.PI, GJ1.gangJinS.zj1, GJ1.QiBuV);
                             list2.Add(new Point3d(array[0].X, array[0].Y, z));
                             continue;
                         }
@@ -1161,12 +1161,12 @@ namespace CADDraw.Shape
                 List<Point3d> list3 = new List<Point3d>();
                 for (int i = 0; i < eLines.Count; i++)
                 {
-                    Point2d[] array = ((LinearEntity2d)curve).IntersectWith((LinearEntity2d)eLines[i].KomuaZlxJR);
+                    Point2d[] array = ((LinearEntity2d)curve).IntersectWith((LinearEntity2d)eLines[i].Segment);
                     if (array != null)
                     {
                         if (!isCL)
                         {
-                            double z = GetEndLength(eLines[i].xkIul4UmEt, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].KomuaZlxJR).Direction.Angle) % Math.PI, GJ1.gangJinS.zj1, GJ1.QiBuV);
+                            double z = GetEndLength(eLines[i].Value1, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].Segment).Direction.Angle) % Math.PI, GJ1.gangJinS.zj1, GJ1.QiBuV);
                             list3.Add(new Point3d(array[0].X, array[0].Y, z));
                             continue;
                         }
@@ -1231,9 +1231,9 @@ namespace CADDraw.Shape
                                 List<GangJinPoint> list4 = new List<GangJinPoint>();
                                 for (int m = 0; m < jianBans.Count; m++)
                                 {
-                                    for (int n = 0; n < jianBans[m].y7BxqByhrR.NumberOfVertices; n++)
+                                    for (int n = 0; n < jianBans[m]._opolyline.NumberOfVertices; n++)
                                     {
-                                        Point2d[] array3 = curve2.IntersectWith(new LineSegment2d(jianBans[m].y7BxqByhrR.GetPoint2dAt(n), jianBans[m].y7BxqByhrR.GetPoint2dAt(((n <= jianBans[m].y7BxqByhrR.NumberOfVertices - 2) ? (n + 1) : 0))));
+                                        Point2d[] array3 = curve2.IntersectWith(new LineSegment2d(jianBans[m]._opolyline.GetPoint2dAt(n), jianBans[m]._opolyline.GetPoint2dAt(((n <= jianBans[m]._opolyline.NumberOfVertices - 2) ? (n + 1) : 0))));
                                         if (array3 != null)
                                         {
                                             list4.Add(new GangJinPoint(array3[0], jianBans[m].Widths[n]));
@@ -1283,7 +1283,7 @@ namespace CADDraw.Shape
                 {
                     list.Add(list2[num2]);
                 }
-                List<SteelShape> list5 = list[0].CreateSteelShapes(list, "平", GJ1, GJ1.gangJinS.jj1 * 2.5);
+                List<SteelShape> list5 = list[0].CreateSteelShapes(list, "平", GJ1, GJ1.gangJinS.jj1 * 2.5, false);
                 for (int num3 = 0; num3 < list5.Count; num3++)
                 {
                     if (CADDraw.Control.Ban.IsMJ)
