@@ -12,6 +12,7 @@ namespace CADDraw.MoBan
         public static float Dx = 96f;
 
         private readonly DrawShape.DrawContext target;
+        private readonly float zoom;
 
         public DrawContext()
         {
@@ -22,7 +23,13 @@ namespace CADDraw.MoBan
             target = new GraphicsDrawContext(graphics);
         }
 
-        public override float Zoom() { return target != null ? target.Zoom() : base.Zoom(); }
+        // Draws on the Graphics at the given scale (a sketch painted into a table cell, a bitmap or a printout).
+        public DrawContext(Graphics graphics, float zoom) : this(graphics)
+        {
+            this.zoom = zoom;
+        }
+
+        public override float Zoom() { return zoom != 0 ? zoom : target != null ? target.Zoom() : base.Zoom(); }
         public override void Smoothing(bool smoothing) { target?.Smoothing(smoothing); }
         public override void SetMark(object mark) { target?.SetMark(mark); }
         public override void DrawPath(Pen pen, GraphicsPath path) { target?.DrawPath(pen, path); }

@@ -186,6 +186,31 @@ namespace CADDraw.Tool
 			return text;
 		}
 
+		// A rebar text as AutoCAD keeps it, in the plug-in's notation: the structural fonts' grade codes
+		// %%130..%%133 become the grade letters A..D.
+		public static string CadToText(string text)
+		{
+			return Regex.Replace(text, "%%13([0-3])", m => ((char)('A' + m.Groups[1].Value[0] - '0')).ToString());
+		}
+
+		// A rebar spec with what the drawing's text put around it taken out (% codes, spaces).
+		public static string Corrigendum(string text)
+		{
+			return Regex.Replace(text, "[%\\s]", "");
+		}
+
+		// A member number as a drawing text gives it, without underline/overline codes and spaces.
+		public static string ChuLIne(string text)
+		{
+			return Regex.Replace(text, "%%[uUoO]|\\s", "");
+		}
+
+		// A truss (桁) spec: the slab table's entry for it where the table has one.
+		public static string FindByZhiliang(string text)
+		{
+			return EBan.Current.BanTableData.TryGetValue(text, out string spec) ? spec : text;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static float GetKoujian(float angle)
 		{

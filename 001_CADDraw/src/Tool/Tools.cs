@@ -175,6 +175,22 @@ namespace CADDraw.Tool
             }
         }
 
+        // At start: reads the settings back (LoadSettings) and names the plug-in on the command line.
+        internal static void MakeBrandInfo()
+        {
+            LoadSettings();
+            WorkingDocument?.Editor.WriteMessage("\n" + MuBan.ProgramName + " v" + typeof(Tools).Assembly.GetName().Version + " 已加载。\n");
+        }
+
+        // At the end: the voice prompts (BoBao_) stop and their synthesizer is released.
+        internal static void UnloadHelpSystem()
+        {
+            if (speechSynthesizer == null) return;
+            speechSynthesizer.SpeakAsyncCancelAll();
+            speechSynthesizer.Dispose();
+            speechSynthesizer = null;
+        }
+
         internal static void SaveSettings()
         {
             {

@@ -241,14 +241,14 @@ namespace CADDraw.Tool
             var re1 = WorkingEditor.GetPoint(Getpt1);
             if (re1.Status != PromptStatus.OK)
                 return false;
-            pt1 = re1.Value.pp2d();
+            pt1 = re1.Value.ToPoint2d();
             if (option == "矩形")
             {
                 var jig = new Rect_FB_Jig(re1.Value);
                 var dr = WorkingEditor.Drag(jig);
                 if (dr.Status != PromptStatus.OK)
                     return false;
-                pt2 = jig.Value.pp2d();
+                pt2 = jig.Value.ToPoint2d();
             }
             else
             {
@@ -259,7 +259,7 @@ namespace CADDraw.Tool
                 var re2 = WorkingEditor.GetPoint(pto2);
                 if (re2.Status != PromptStatus.OK)
                     return false;
-                pt2 = re2.Value.pp2d();
+                pt2 = re2.Value.ToPoint2d();
             }
             return true;
         }

@@ -82,6 +82,23 @@ namespace CADDraw.Tool
         }
 
         /// <summary>
+        /// 求点在圆弧(起点、终点、凸度)上最近的点及距离
+        /// </summary>
+        /// <returns>超出圆弧范围时返回原点与10000</returns>
+        internal static Tuple<Point3d, double> NearestOnArc(Point3d point, Point3d start, Point3d end, double bulge)
+        {
+            Point3d centre = GetArcCenter(start.X, start.Y, end.X, end.Y, bulge);
+            Vector2d toPoint = new Vector2d(point.X - centre.X, point.Y - centre.Y);
+            Vector2d toStart = new Vector2d(start.X - centre.X, start.Y - centre.Y);
+            double sweep = 4 * Math.Atan(bulge);
+            double angle = (toPoint.Angle - toStart.Angle) * Math.Sign(sweep);
+            angle = (angle % (2 * Math.PI) + 2 * Math.PI) % (2 * Math.PI);
+            if (toPoint.Length == 0 || angle > Math.Abs(sweep)) return new Tuple<Point3d, double>(new Point3d(0, 0, 0), 10000);
+            Vector2d foot = toPoint.GetNormal() * toStart.Length;
+            return new Tuple<Point3d, double>(new Point3d(centre.X + foot.X, centre.Y + foot.Y, point.Z), (toPoint - foot).Length);
+        }
+
+        /// <summary>
         /// 获取线型映射坐标
         /// </summary>
         /// <param name="Point">映射前的坐标</param>

@@ -17,7 +17,7 @@ namespace CADDraw.Tool
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         static Tools()
         {
-            afIx3hD8LY = new SpeechSynthesizer();
+            speechSynthesizer = new SpeechSynthesizer();
         }
 
         /// <summary>
