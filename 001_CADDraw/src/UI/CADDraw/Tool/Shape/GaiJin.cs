@@ -30,15 +30,15 @@ namespace CADDraw.Shape
 
         public GaiJin(LineSegment2d LineS2dGJ)
         {
-            steelTypeId = 14;
-            norCD = int.Parse(EBan.Current.BHC_GaiJ);
+            fueinyhcrx = 14;
+            QiBuV = int.Parse(EBan.Current.BHC_GaiJ);
             if(EBan.Current.QZ_GaiJ > 0)
             {
-                jjNumber = EBan.Current.QZ_GaiJ;
+                QiBuBouShu = EBan.Current.QZ_GaiJ;
             }
             if (LineS2dGJ != null)
             {
-                borderCurves2d = LineS2dGJ;
+                toLine = LineS2dGJ;
                 vector_D = LineS2dGJ.Direction;
                 angle_Degree = Tools.RotationRectify(LineS2dGJ.Direction.Angle);
             }
@@ -52,7 +52,7 @@ namespace CADDraw.Shape
         /// <returns></returns>
         public bool SetType(List<LineSegment2d> ZZLine, Point2d mpt)
         {
-            if (borderCurves2d == null)
+            if (toLine == null)
             {
                 for (int i = 0; i < ZZLine.Count; i++)
                 {
@@ -67,7 +67,7 @@ namespace CADDraw.Shape
             {
                 for (int i = 0; i < ZZLine.Count; i++)
                 {
-                    var intpts = borderCurves2d.IntersectWith(ZZLine[i], new Tolerance(0.01, 351));
+                    var intpts = toLine.IntersectWith(ZZLine[i], new Tolerance(0.01, 351));
                     if (intpts != null)
                     {
                         bool mark = false;
@@ -110,39 +110,39 @@ namespace CADDraw.Shape
             int rightmark = 0;
             var midjot = junctions.Count - 1;
             //圈支座的，未设置盖筋方向的，不判断盖筋方向
-            if (borderCurves2d != null)
+            if (toLine != null)
             {
                 var jt = (junctions[0] - junctions[midjot]).Length + 50;
-                var jt2 = (junctions[0] - borderCurves2d.StartPoint).Length;
-                jt2 += (borderCurves2d.StartPoint - junctions[midjot]).Length;
+                var jt2 = (junctions[0] - toLine.StartPoint).Length;
+                jt2 += (toLine.StartPoint - junctions[midjot]).Length;
                 if (jt2 > jt)
                 {
                     leftmark = 1;
                 }
-                jt2 = (borderCurves2d.EndPoint - junctions[midjot]).Length;
-                jt2 += (junctions[0] - borderCurves2d.EndPoint).Length;
+                jt2 = (toLine.EndPoint - junctions[midjot]).Length;
+                jt2 += (junctions[0] - toLine.EndPoint).Length;
                 if (jt2 > jt)
                 {
                     rightmark = 1;
                 }
-                HaveDim = leftmark + rightmark;
-                if (HaveDim == 1 && rightmark == 1)
+                RCapValue = leftmark + rightmark;
+                if (RCapValue == 1 && rightmark == 1)
                 {
-                    HaveDim = 3;
+                    RCapValue = 3;
                 }
             }
             else
             {
-                borderCurves2d = new LineSegment2d(junctions[0], junctions[midjot]);
-                vector_D = borderCurves2d.Direction;
+                toLine = new LineSegment2d(junctions[0], junctions[midjot]);
+                vector_D = toLine.Direction;
             }
             string caozuoType = EBan.Current.BZWG_GaiJ;
             if (Regex.IsMatch(caozuoType, @"^[\d.]+\s*[+\-*/]\s*[\d.]+$"))
             {
                 caozuoType = Tools.CalcByJs(Regex.Replace(caozuoType, @"^[\d.]+", EBan.Current.BH_DJ.ToString())).ToString();
             }
-            zzType1 = leftmark == 1 ? caozuoType : EBan.Current.ZZWG_GaiJ;
-            zzType2 = rightmark == 1 ? caozuoType : EBan.Current.ZZWG_GaiJ;
+            _LeftLable = leftmark == 1 ? caozuoType : EBan.Current.ZZWG_GaiJ;
+            _RightLable = rightmark == 1 ? caozuoType : EBan.Current.ZZWG_GaiJ;
             return true;
         }
 
@@ -153,67 +153,67 @@ namespace CADDraw.Shape
         public bool TwoGJ(Transaction tr, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2, List<EText> ETexts)
         {
             GaiJin gaiJin1 = new GaiJin(null);
-            if (!SetPairType(gaiJin1, ZZLine1, ZZLine2[0]) || !gaiJin1.SetPairType(this, ZZLine2, ZZLine1[0]))
+            if (!Init(gaiJin1, ZZLine1, ZZLine2[0]) || !gaiJin1.Init(this, ZZLine2, ZZLine1[0]))
             {
                 return false;
             }
-            SetPeiJinByTexts(ETexts, 0);
-            gaiJin1.SetPeiJinByTexts(ETexts, 1);
+            InitDimMiddleText(ETexts, 0);
+            gaiJin1.InitDimMiddleText(ETexts, 1);
             Point2d point_T;
-            if (mainSegment.Length <= 1400)
+            if (mindLine2d.Length <= 1400)
             {
-                point_T = mainSegment.MidPoint;
+                point_T = mindLine2d.MidPoint;
             }
             else
             {
-                var point = mainSegment.StartPoint;
-                point_T = point.Add(mainSegment.Direction * (mainSegment.Length / 2 + 700));
+                var point = mindLine2d.StartPoint;
+                point_T = point.Add(mindLine2d.Direction * (mindLine2d.Length / 2 + 700));
             }
-            var tuple = Tools.GetPerpendicularFoot(point_T, borderCurves2d.StartPoint, borderCurves2d.EndPoint, 200);
-            borderCurves2d.TransformBy(Matrix2d.Displacement(point_T - tuple.Item1));
-            if (gaiJin1.mainSegment.Length <= 1400)
+            var tuple = Tools.GetPerpendicularFoot(point_T, toLine.StartPoint, toLine.EndPoint, 200);
+            toLine.TransformBy(Matrix2d.Displacement(point_T - tuple.Item1));
+            if (gaiJin1.mindLine2d.Length <= 1400)
             {
-                point_T = gaiJin1.mainSegment.MidPoint;
+                point_T = gaiJin1.mindLine2d.MidPoint;
             }
             else
             {
-                var point = gaiJin1.mainSegment.StartPoint;
-                point_T = point.Add(gaiJin1.mainSegment.Direction * (gaiJin1.mainSegment.Length / 2 + 700));
+                var point = gaiJin1.mindLine2d.StartPoint;
+                point_T = point.Add(gaiJin1.mindLine2d.Direction * (gaiJin1.mindLine2d.Length / 2 + 700));
             }
-            var tuple1 = Tools.GetPerpendicularFoot(point_T, gaiJin1.borderCurves2d.StartPoint, gaiJin1.borderCurves2d.EndPoint, 200);
-            gaiJin1.borderCurves2d.TransformBy(Matrix2d.Displacement(point_T - tuple1.Item1));
+            var tuple1 = Tools.GetPerpendicularFoot(point_T, gaiJin1.toLine.StartPoint, gaiJin1.toLine.EndPoint, 200);
+            gaiJin1.toLine.TransformBy(Matrix2d.Displacement(point_T - tuple1.Item1));
             var xoffset = int.Parse(EBan.Current.BHC_GaiJ);
-            this.entityGaiJ = new Line(
-               Tools.ToPoint3d(borderCurves2d.StartPoint.Add(borderCurves2d.Direction * xoffset)),
-               Tools.ToPoint3d(borderCurves2d.EndPoint.Add(-borderCurves2d.Direction * xoffset)));
-            gaiJin1.entityGaiJ = new Line(
-                Tools.ToPoint3d(gaiJin1.borderCurves2d.StartPoint.Add(gaiJin1.borderCurves2d.Direction * xoffset)),
-                Tools.ToPoint3d(gaiJin1.borderCurves2d.EndPoint.Add(-gaiJin1.borderCurves2d.Direction * xoffset)));
-            this.zzType1 = this.zzType2 = gaiJin1.zzType1 = gaiJin1.zzType2 = EBan.Current.ZZWG_GaiJ;
-            if (breakPoints.Count > 4 && breakPoints.Count % 2 == 0)
+            this._MidLine = new Line(
+               Tools.ToPoint3d(toLine.StartPoint.Add(toLine.Direction * xoffset)),
+               Tools.ToPoint3d(toLine.EndPoint.Add(-toLine.Direction * xoffset)));
+            gaiJin1._MidLine = new Line(
+                Tools.ToPoint3d(gaiJin1.toLine.StartPoint.Add(gaiJin1.toLine.Direction * xoffset)),
+                Tools.ToPoint3d(gaiJin1.toLine.EndPoint.Add(-gaiJin1.toLine.Direction * xoffset)));
+            this._LeftLable = this._RightLable = gaiJin1._LeftLable = gaiJin1._RightLable = EBan.Current.ZZWG_GaiJ;
+            if (ExTendLine.Count > 4 && ExTendLine.Count % 2 == 0)
             {
                 int qi = 0;
-                for (int i = 1; i < breakPoints.Count - 1; i += 2)
+                for (int i = 1; i < ExTendLine.Count - 1; i += 2)
                 {
-                    qi += Tools.GetQuantity((breakPoints[i] - breakPoints[i + 1]).Length, gangJin.jj1, pg);
+                    qi += Tools.GetQuantity((ExTendLine[i] - ExTendLine[i + 1]).Length, gangJinS.jj1, QiBuH);
                 }
-                gaiJin1.extraCount = qi - Tools.GetQuantity(gaiJin1.mainSegment.Length, gangJin.jj1, pg);
+                gaiJin1.LCapValue = qi - Tools.GetQuantity(gaiJin1.mindLine2d.Length, gangJinS.jj1, QiBuH);
             }
-            if (gaiJin1.breakPoints.Count > 4 && gaiJin1.breakPoints.Count % 2 == 0)
+            if (gaiJin1.ExTendLine.Count > 4 && gaiJin1.ExTendLine.Count % 2 == 0)
             {
                 int qi = 0;
-                for (int i = 1; i < gaiJin1.breakPoints.Count - 1; i += 2)
+                for (int i = 1; i < gaiJin1.ExTendLine.Count - 1; i += 2)
                 {
-                    qi += Tools.GetQuantity((gaiJin1.breakPoints[i] - gaiJin1.breakPoints[i + 1]).Length, gaiJin1.gangJin.jj1, gaiJin1.pg);
+                    qi += Tools.GetQuantity((gaiJin1.ExTendLine[i] - gaiJin1.ExTendLine[i + 1]).Length, gaiJin1.gangJinS.jj1, gaiJin1.QiBuH);
                 }
-                this.extraCount = qi - Tools.GetQuantity(mainSegment.Length, gaiJin1.gangJin.jj1, gaiJin1.pg);
+                this.LCapValue = qi - Tools.GetQuantity(mindLine2d.Length, gaiJin1.gangJinS.jj1, gaiJin1.QiBuH);
 
             }
-            SteelShape steelShape = new SteelShape(this.entityGaiJ.StartPoint, this.entityGaiJ.EndPoint, false);
-            steelShape.SetSteelData(this, false);
+            SteelShape steelShape = new SteelShape(this._MidLine.StartPoint, this._MidLine.EndPoint, false);
+            steelShape.SetBanJinXData(this, false);
             Tools.AddEntity(tr, steelShape.GetLine(false, -2), AutoDraw.LayerName_GaiJin);
-            SteelShape steelShape1 = new SteelShape(gaiJin1.entityGaiJ.StartPoint, gaiJin1.entityGaiJ.EndPoint, false);
-            steelShape1.SetSteelData(gaiJin1, false);
+            SteelShape steelShape1 = new SteelShape(gaiJin1._MidLine.StartPoint, gaiJin1._MidLine.EndPoint, false);
+            steelShape1.SetBanJinXData(gaiJin1, false);
             Tools.AddEntity(tr, steelShape1.GetLine(false, -2), AutoDraw.LayerName_GaiJin);
             tr.Commit();
             return true;
@@ -228,16 +228,16 @@ namespace CADDraw.Shape
         /// <returns></returns>
         internal bool DrawTongPuGaiJin(Transaction tr, List<LineSegment2d> ZZLine, List<EText> ETexts)
         {
-            Vector2d vd = mainSegment.Direction;
+            Vector2d vd = mindLine2d.Direction;
             Vector2d vd2 = vd.RotateBy(-Math.PI / 2);
-            var LinC = new LineSegment2d(mainSegment.MidPoint - vd2 * 20000, mainSegment.MidPoint + vd2 * 20000);
-            var PT1 = mainSegment.StartPoint + vd * pg;
+            var LinC = new LineSegment2d(mindLine2d.MidPoint - vd2 * 20000, mindLine2d.MidPoint + vd2 * 20000);
+            var PT1 = mindLine2d.StartPoint + vd * QiBuH;
             var lineStart = new LineSegment2d(PT1 - vd2 * 20000, PT1 + vd2 * 20000);
-            var PT2 = mainSegment.EndPoint - vd * pg;
+            var PT2 = mindLine2d.EndPoint - vd * QiBuH;
             var lineEnd = new LineSegment2d(PT2 - vd2 * 20000, PT2 + vd2 * 20000);
-            var a1 = GetJunction(ZZLine, LinC, 0, true);
-            var a2 = GetJunction(ZZLine, lineStart, 0, true);
-            var a3 = GetJunction(ZZLine, lineEnd, 0, true);
+            var a1 = BoundsBanJinS(ZZLine, LinC, 0, true);
+            var a2 = BoundsBanJinS(ZZLine, lineStart, 0, true);
+            var a3 = BoundsBanJinS(ZZLine, lineEnd, 0, true);
             if (a1.Count < 2)
             {
                 return false;
@@ -254,14 +254,14 @@ namespace CADDraw.Shape
                 a2.Sort((a, b) => a.X.CompareTo(b.X));
                 a3.Sort((a, b) => a.X.CompareTo(b.X));
             }
-            borderCurves2d = new LineSegment2d(a1[0], a1[a1.Count - 1]);
-            SetPeiJinByTexts(ETexts, 0);
+            toLine = new LineSegment2d(a1[0], a1[a1.Count - 1]);
+            InitDimMiddleText(ETexts, 0);
             var xoffset = int.Parse(EBan.Current.BHC_GaiJ);
-            this.entityGaiJ = new Line(
-               Tools.ToPoint3d(borderCurves2d.StartPoint.Add(borderCurves2d.Direction * xoffset)),
-               Tools.ToPoint3d(borderCurves2d.EndPoint.Add(-borderCurves2d.Direction * xoffset)));
-            this.zzType1 = this.zzType2 = EBan.Current.ZZWG_GaiJ;
-            SteelShape steelShape = new SteelShape(this.entityGaiJ.StartPoint, this.entityGaiJ.EndPoint, false);
+            this._MidLine = new Line(
+               Tools.ToPoint3d(toLine.StartPoint.Add(toLine.Direction * xoffset)),
+               Tools.ToPoint3d(toLine.EndPoint.Add(-toLine.Direction * xoffset)));
+            this._LeftLable = this._RightLable = EBan.Current.ZZWG_GaiJ;
+            SteelShape steelShape = new SteelShape(this._MidLine.StartPoint, this._MidLine.EndPoint, false);
             var dfr = a2[0] - a2[a2.Count - 1];
             int L1 = (int)(dfr.Length - xoffset * 2);
             dfr = a3[0] - a3[a3.Count - 1];
@@ -270,7 +270,7 @@ namespace CADDraw.Shape
             {
                 steelShape.CD = $"{Math.Min(L1, L2)}~{Math.Max(L1, L2)}";
             }
-            steelShape.SetSteelData(this, false);
+            steelShape.SetBanJinXData(this, false);
             Tools.AddEntity(tr, steelShape.GetLine(false, -2), AutoDraw.LayerName_GaiJin);
             tr.Commit();
             Tools.WorkingEditor.DrawVector(Tools.ToPoint3d(a2[0]), Tools.ToPoint3d(a2[a2.Count - 1]), 6, true);
@@ -294,7 +294,7 @@ namespace CADDraw.Shape
                 {
                     for (int k = 0; k < 2; k++)
                     {
-                        Point2d ptEnd = k == 0 ? borderCurves2d.StartPoint : borderCurves2d.EndPoint;
+                        Point2d ptEnd = k == 0 ? toLine.StartPoint : toLine.EndPoint;
                         var minC3d = BBKpls[i].Bounds.Value.MinPoint;
                         var maxC3d = BBKpls[i].Bounds.Value.MaxPoint;
                         if (ptEnd.X > minC3d.X && ptEnd.X < maxC3d.X && ptEnd.Y > minC3d.Y && ptEnd.Y < maxC3d.Y)
@@ -303,9 +303,9 @@ namespace CADDraw.Shape
                             for (int j = 0; j < vi8; j++)
                             {
                                 var lineS2d1 = new LineSegment2d(Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j)), Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j >= vi8 - 1 ? 0 : j + 1)));
-                                if (!borderCurves2d.IsParallelTo(lineS2d1, new Tolerance(0.1, 0)))
+                                if (!toLine.IsParallelTo(lineS2d1, new Tolerance(0.1, 0)))
                                 {
-                                    var pt12 = borderCurves2d.IntersectWith(lineS2d1);
+                                    var pt12 = toLine.IntersectWith(lineS2d1);
                                     if (pt12 != null)
                                     {
                                         if (Math.Abs(lineS2d1.StartPoint.X - lineS2d1.EndPoint.X) > 100
@@ -319,11 +319,11 @@ namespace CADDraw.Shape
                                         zhizuokuangLineS2ds.Add(lineS2d1);
                                         if (k == 0)
                                         {
-                                            zzType1 = BanHous[i];
+                                            _LeftLable = BanHous[i];
                                         }
                                         else
                                         {
-                                            zzType2 = BanHous[i];
+                                            _RightLable = BanHous[i];
                                         }
                                         break;
                                     }
@@ -331,28 +331,28 @@ namespace CADDraw.Shape
                             }
                         }
                     }
-                    if (zzType1.Length > 0 && zzType2.Length > 0)
+                    if (_LeftLable.Length > 0 && _RightLable.Length > 0)
                     {
                         break;
                     }
                 }
             }
-            if (zzType1.Length > 0 && zzType2.Length > 0)
+            if (_LeftLable.Length > 0 && _RightLable.Length > 0)
             {
-                HaveDim = 2;
+                RCapValue = 2;
             }
-            else if (zzType1.Length > 0 || zzType2.Length > 0)
+            else if (_LeftLable.Length > 0 || _RightLable.Length > 0)
             {
-                mainSegment = zhizuokuangLineS2ds[0];
-                HaveDim = zzType2.Length == 0 ? 1 : 3;
+                mindLine2d = zhizuokuangLineS2ds[0];
+                RCapValue = _RightLable.Length == 0 ? 1 : 3;
             }
-            if (zzType1.Length == 0)
+            if (_LeftLable.Length == 0)
             {
-                zzType1 = EBan.Current.ZZWG_GaiJ;
+                _LeftLable = EBan.Current.ZZWG_GaiJ;
             }
-            if (zzType2.Length == 0)
+            if (_RightLable.Length == 0)
             {
-                zzType2 = EBan.Current.ZZWG_GaiJ;
+                _RightLable = EBan.Current.ZZWG_GaiJ;
             }
         }
 
@@ -365,7 +365,7 @@ namespace CADDraw.Shape
         /// <returns></returns>
         public bool SetPointZZ_BJFW(List<Polyline> BBKpls, List<LineSegment2d> GJLineS2ds, int id)
         {
-            if (HaveDim == 2)
+            if (RCapValue == 2)
             {
                 if ((junctions[0] - junctions[1]).Length > 1001)
                 {
@@ -373,22 +373,22 @@ namespace CADDraw.Shape
                 }
                 AutoAdcorrectionMainCount();
             }
-            else if (HaveDim == 1 || HaveDim == 3)
+            else if (RCapValue == 1 || RCapValue == 3)
             {
                 bool isKY = SetKYData(GJLineS2ds, id);
-                Vector2d vd = HaveDim != 1 ? junctions[0] - borderCurves2d.StartPoint : junctions[0] - borderCurves2d.EndPoint;
+                Vector2d vd = RCapValue != 1 ? junctions[0] - toLine.StartPoint : junctions[0] - toLine.EndPoint;
                 if (vd.Length > 801)
                 {
                     SetMainSegmentAndZzTypes(BBKpls, 6);
                 }
                 LineSegment2d lineS2d1;
-                if (HaveDim != 1)
+                if (RCapValue != 1)
                 {
-                    lineS2d1 = new LineSegment2d(borderCurves2d.StartPoint.Add(-vector_D * 126), borderCurves2d.StartPoint.Add(vector_D * 11));
+                    lineS2d1 = new LineSegment2d(toLine.StartPoint.Add(-vector_D * 126), toLine.StartPoint.Add(vector_D * 11));
                 }
                 else
                 {
-                    lineS2d1 = new LineSegment2d(borderCurves2d.EndPoint.Add(-vector_D * 11), borderCurves2d.EndPoint.Add(vector_D * 126));
+                    lineS2d1 = new LineSegment2d(toLine.EndPoint.Add(-vector_D * 11), toLine.EndPoint.Add(vector_D * 126));
                 }
                 if (GetZzJunctionsAndZzTypes(lineS2d1, BBKpls) == 0)
                 {
@@ -399,15 +399,15 @@ namespace CADDraw.Shape
                     AutoAdcorrectionMainCount();
                 }
             }
-            else if (HaveDim == 0)
+            else if (RCapValue == 0)
             {
                 SetMainSegmentAndZzTypes(BBKpls, 6);
-                if (mainSegment == null)
+                if (mindLine2d == null)
                 {
                     return false;
                 }
-                var lineStart = new LineSegment2d(borderCurves2d.StartPoint.Add(-vector_D * 126), borderCurves2d.StartPoint.Add(vector_D * 11));
-                var lineEnd = new LineSegment2d(borderCurves2d.EndPoint.Add(-vector_D * 11), borderCurves2d.EndPoint.Add(vector_D * 126));
+                var lineStart = new LineSegment2d(toLine.StartPoint.Add(-vector_D * 126), toLine.StartPoint.Add(vector_D * 11));
+                var lineEnd = new LineSegment2d(toLine.EndPoint.Add(-vector_D * 11), toLine.EndPoint.Add(vector_D * 126));
                 if (GetZzJunctionsAndZzTypes(lineStart, BBKpls) + GetZzJunctionsAndZzTypes(lineEnd, BBKpls) < 2)
                 {
                     SetOutline(lineStart);
@@ -418,7 +418,7 @@ namespace CADDraw.Shape
                     AutoAdcorrectionMainCount();
                 }
             }
-            if (junctions.Count < 2 || mainSegment == null)
+            if (junctions.Count < 2 || mindLine2d == null)
             {
                 return false;
             }
@@ -433,10 +433,10 @@ namespace CADDraw.Shape
             string jbjText = "";
             List<int[]> bans = new List<int[]>();
             int q = 0;
-            double dmaxX = Math.Max(borderCurves2d.StartPoint.X, borderCurves2d.EndPoint.X);
-            double dminX = Math.Min(borderCurves2d.StartPoint.X, borderCurves2d.EndPoint.X);
-            double dmaxY = Math.Max(borderCurves2d.StartPoint.Y, borderCurves2d.EndPoint.Y);
-            double dminY = Math.Min(borderCurves2d.StartPoint.Y, borderCurves2d.EndPoint.Y);
+            double dmaxX = Math.Max(toLine.StartPoint.X, toLine.EndPoint.X);
+            double dminX = Math.Min(toLine.StartPoint.X, toLine.EndPoint.X);
+            double dmaxY = Math.Max(toLine.StartPoint.Y, toLine.EndPoint.Y);
+            double dminY = Math.Min(toLine.StartPoint.Y, toLine.EndPoint.Y);
 
             for (int i = 0; i < ETexts.Count; i++)
             {
@@ -447,11 +447,11 @@ namespace CADDraw.Shape
                      && ETexts[i].Midpoint.Y < dmaxY + llaa7
                     && !ETexts[i].Mark && ETexts[i].Text.Length > 0
                     && Math.Abs(angle_Degree - ETexts[i].Rotation) < 0.1
-                    && Tools.GetPerpendicularFoot(Tools.ToPoint2d(ETexts[i].Midpoint), borderCurves2d.StartPoint, borderCurves2d.EndPoint, llaa7).Item2 < llaa7)
+                    && Tools.GetPerpendicularFoot(Tools.ToPoint2d(ETexts[i].Midpoint), toLine.StartPoint, toLine.EndPoint, llaa7).Item2 < llaa7)
                 {
                     if (Regex.IsMatch(ETexts[i].Text, @"^[0-9]+$"))
                     {
-                        bans.Add(new int[2] { int.Parse(ETexts[i].Text), (int)(borderCurves2d.StartPoint - Tools.ToPoint2d(ETexts[i].Midpoint)).Length });
+                        bans.Add(new int[2] { int.Parse(ETexts[i].Text), (int)(toLine.StartPoint - Tools.ToPoint2d(ETexts[i].Midpoint)).Length });
                     }
                     else
                     {
@@ -498,7 +498,7 @@ namespace CADDraw.Shape
                         dataRow = dataRow.Replace(" ", "");
                         var sphs = dataRow.Split(',');
                         jbjText = sphs[0];
-                        if (HaveDim > 0 && sphs.Length > 1)
+                        if (RCapValue > 0 && sphs.Length > 1)
                         {
                             if (bancd1 == 0)
                             {
@@ -516,14 +516,14 @@ namespace CADDraw.Shape
                     jbjText = EBan.Current.JBZJ_PB;
                 }
             }
-            gangJin = new GangJinS(jbjText);
-            if (HaveDim > 0)
+            gangJinS = new GangJinS(jbjText);
+            if (RCapValue > 0)
             {
-                if (HaveDim == 2 && bancd1 > 0 && bancd2 == 0)
+                if (RCapValue == 2 && bancd1 > 0 && bancd2 == 0)
                 {
-                    if (borderCurves2d.Length > 2500)
+                    if (toLine.Length > 2500)
                     {
-                        double ld = borderCurves2d.Length / 3;
+                        double ld = toLine.Length / 3;
                         if (bans.Count > 0 && bans[0][1] > ld && bans[0][1] < ld + ld)
                         {
                             bancd1 = bancd1 / 2;
@@ -531,7 +531,7 @@ namespace CADDraw.Shape
                     }
                     else
                     {
-                        if (bancd1 > borderCurves2d.Length * 0.67 && bancd1 > 990)
+                        if (bancd1 > toLine.Length * 0.67 && bancd1 > 990)
                         {
                             bancd1 = bancd1 / 2;
                         }
@@ -546,7 +546,7 @@ namespace CADDraw.Shape
                     bancd2 = bancd1;
                 }
             }
-            pg = Tools.QiBuJu(EBan.Current.QBJ_PB, gangJin.jj1);
+            QiBuH = Tools.QiBuJu(EBan.Current.QBJ_PB, gangJinS.jj1);
             return;
         }
 
@@ -556,7 +556,7 @@ namespace CADDraw.Shape
         public void SetSteelLength()
         {
             var lzi = junctions.Count;
-            if (!Tools.IsX(borderCurves2d))
+            if (!Tools.IsX(toLine))
             {
                 junctions.Sort((a, b) => a.Y.CompareTo(b.Y));
             }
@@ -564,10 +564,10 @@ namespace CADDraw.Shape
             {
                 junctions.Sort((a, b) => a.X.CompareTo(b.X));
             }
-            entityGaiJ = new Line(Tools.ToPoint3d(junctions[0]), Tools.ToPoint3d(junctions[lzi - 1]));
+            _MidLine = new Line(Tools.ToPoint3d(junctions[0]), Tools.ToPoint3d(junctions[lzi - 1]));
             int xoffset = int.Parse(EBan.Current.BHC_GaiJ);
-            double first = entityGaiJ.Length;
-            double second = entityGaiJ.Length;
+            double first = _MidLine.Length;
+            double second = _MidLine.Length;
             if (junctions.Count > 2)
             {
                 first = (junctions[0] - junctions[1]).Length;
@@ -575,14 +575,14 @@ namespace CADDraw.Shape
             }
             double dfva = 0;
             var dfva2 = dfva;
-            if (((HaveDim == 2 || junctions.Count > 2) && (int)EBan.Current.ZBGZ_GaiJ == 0) || (HaveDim != 2 && EBan.Current.BBGZ_GaiJ == CADDraw.Attributes.BBGZ_GJ.标注到支座中))
+            if (((RCapValue == 2 || junctions.Count > 2) && (int)EBan.Current.ZBGZ_GaiJ == 0) || (RCapValue != 2 && EBan.Current.BBGZ_GaiJ == CADDraw.Attributes.BBGZ_GJ.标注到支座中))
             {
                 dfva = first / 2d;
                 dfva2 = second / 2d;
             }
             if (junctions.Count == 2)
             {
-                if (HaveDim == 1 || HaveDim == 3)
+                if (RCapValue == 1 || RCapValue == 3)
                 {
                     if ((int)EBan.Current.BBGZ_GaiJ == 0)
                     {
@@ -592,21 +592,21 @@ namespace CADDraw.Shape
                 }
             }
 
-            if (HaveDim == 1 || HaveDim == 2)
+            if (RCapValue == 1 || RCapValue == 2)
             {
-                entityGaiJ.StartPoint -= Tools.ToVector3d(vector_D) * (bancd1 - dfva);
+                _MidLine.StartPoint -= Tools.ToVector3d(vector_D) * (bancd1 - dfva);
             }
-            if (HaveDim == 3 || HaveDim == 2)
+            if (RCapValue == 3 || RCapValue == 2)
             {
-                entityGaiJ.EndPoint += Tools.ToVector3d(vector_D) * (bancd2 - dfva2);
+                _MidLine.EndPoint += Tools.ToVector3d(vector_D) * (bancd2 - dfva2);
             }
-            if (HaveDim < 2)
+            if (RCapValue < 2)
             {
-                entityGaiJ.EndPoint -= Tools.ToVector3d(vector_D) * xoffset;
+                _MidLine.EndPoint -= Tools.ToVector3d(vector_D) * xoffset;
             }
-            if (HaveDim == 0 || HaveDim == 3)
+            if (RCapValue == 0 || RCapValue == 3)
             {
-                entityGaiJ.StartPoint += Tools.ToVector3d(vector_D) * xoffset;
+                _MidLine.StartPoint += Tools.ToVector3d(vector_D) * xoffset;
             }
         }
 
@@ -619,8 +619,8 @@ namespace CADDraw.Shape
         private int GetZzJunctionsAndZzTypes(LineSegment2d lineS2d, List<Polyline> BBKpls)
         {
             int num2 = 0;
-            int startIndex = HaveDim != 0 ? 1 : 2;
-            Point2d[] point2ds = new Point2d[] { HaveDim == 0 || HaveDim == 3 ? borderCurves2d.StartPoint : borderCurves2d.EndPoint, borderCurves2d.EndPoint };
+            int startIndex = RCapValue != 0 ? 1 : 2;
+            Point2d[] point2ds = new Point2d[] { RCapValue == 0 || RCapValue == 3 ? toLine.StartPoint : toLine.EndPoint, toLine.EndPoint };
             for (int jj = 0; jj < startIndex; jj++)
             {
                 for (int i = 0; i < BBKpls.Count; i++)
@@ -662,7 +662,7 @@ namespace CADDraw.Shape
         private void SetMainSegmentAndZzTypes(List<Polyline> BBKpls, int num)
         {
             int mark = 0;
-            Point2d ptmid = borderCurves2d.MidPoint;
+            Point2d ptmid = toLine.MidPoint;
 
             for (int i = 0; i < BBKpls.Count; i++)
             {
@@ -676,17 +676,17 @@ namespace CADDraw.Shape
                         for (int j = 0; j < vi8; j++)
                         {
                             var lineS2d1 = new LineSegment2d(Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j)), Tools.ToPoint2d(BBKpls[i].GetPoint3dAt(j >= vi8 - 1 ? 0 : j + 1)));
-                            if (!borderCurves2d.IsParallelTo(lineS2d1, new Tolerance(0.1, 10)))
+                            if (!toLine.IsParallelTo(lineS2d1, new Tolerance(0.1, 10)))
                             {
-                                var pt12 = borderCurves2d.IntersectWith(lineS2d1);
+                                var pt12 = toLine.IntersectWith(lineS2d1);
                                 if (pt12 != null)
                                 {
                                     junctions.Add(pt12[0]);
                                     zhizuokuangLineS2ds.Add(lineS2d1);
                                     indexBBKPolylines.Add(i);
-                                    if (mainSegment == null)
+                                    if (mindLine2d == null)
                                     {
-                                        mainSegment = new LineSegment2d(lineS2d1.StartPoint, lineS2d1.EndPoint);
+                                        mindLine2d = new LineSegment2d(lineS2d1.StartPoint, lineS2d1.EndPoint);
                                     }
                                     mark++;
                                 }
@@ -776,7 +776,7 @@ namespace CADDraw.Shape
                 if (i != ijmy && GJLineS2ds[ijmy].IsParallelTo(GJLineS2ds[i], new Tolerance(0.1, 10)))
                 {
                     if (Math.Abs(GJLineS2ds[ijmy].StartPoint.X - GJLineS2ds[i].StartPoint.X) < 8000 &&
-                        mainSegment.IntersectWith(GJLineS2ds[i]) != null)
+                        mindLine2d.IntersectWith(GJLineS2ds[i]) != null)
                     {
                         return true;
                     }
@@ -791,18 +791,18 @@ namespace CADDraw.Shape
         private void AutoAdcorrectionMainCount()
         {
             LineSegment2d lineS2d1 = zhizuokuangLineS2ds[1];
-            if (HaveDim == 2 || HaveDim == 0 || zhizuokuangLineS2ds.Count > 3)
+            if (RCapValue == 2 || RCapValue == 0 || zhizuokuangLineS2ds.Count > 3)
             {
                 zhizuokuangLineS2ds.Sort((a, b) => a.Length.CompareTo(b.Length));
-                if (HaveDim == 2 || HaveDim == 0)
+                if (RCapValue == 2 || RCapValue == 0)
                 {
-                    mainSegment = new LineSegment2d(zhizuokuangLineS2ds[0].StartPoint, zhizuokuangLineS2ds[0].EndPoint);
+                    mindLine2d = new LineSegment2d(zhizuokuangLineS2ds[0].StartPoint, zhizuokuangLineS2ds[0].EndPoint);
                     lineS2d1 = zhizuokuangLineS2ds[zhizuokuangLineS2ds.Count - 1];
 
                 }
                 else
                 {
-                    if (mainSegment.IsColinearTo(zhizuokuangLineS2ds[0]))
+                    if (mindLine2d.IsColinearTo(zhizuokuangLineS2ds[0]))
                     {
                         lineS2d1 = zhizuokuangLineS2ds[1];
                     }
@@ -814,23 +814,23 @@ namespace CADDraw.Shape
             }
             int i = 0;
             int j = 0;
-            if (Math.Abs(mainSegment.Direction.Angle - lineS2d1.Direction.Angle) > 0.3)
+            if (Math.Abs(mindLine2d.Direction.Angle - lineS2d1.Direction.Angle) > 0.3)
             {
                 lineS2d1 = new LineSegment2d(lineS2d1.EndPoint, lineS2d1.StartPoint);
             }
-            var tuple = Tools.GetPerpendicularFoot(lineS2d1.StartPoint, mainSegment.StartPoint, mainSegment.EndPoint, 200);
+            var tuple = Tools.GetPerpendicularFoot(lineS2d1.StartPoint, mindLine2d.StartPoint, mindLine2d.EndPoint, 200);
             if (tuple.Item2 < 10000)
             {
-                var ccf = tuple.Item1 - mainSegment.StartPoint;
+                var ccf = tuple.Item1 - mindLine2d.StartPoint;
                 if (ccf.Length > 400 + 1)
                 {
                     i = 1;
                 }
             }
-            var tuple1 = Tools.GetPerpendicularFoot(lineS2d1.EndPoint, mainSegment.StartPoint, mainSegment.EndPoint, 200);
+            var tuple1 = Tools.GetPerpendicularFoot(lineS2d1.EndPoint, mindLine2d.StartPoint, mindLine2d.EndPoint, 200);
             if (tuple1.Item2 < 10000)
             {
-                var endOffset = tuple1.Item1 - mainSegment.EndPoint;
+                var endOffset = tuple1.Item1 - mindLine2d.EndPoint;
                 if (endOffset.Length > 400 + 1)
                 {
                     j = 1;
@@ -839,7 +839,7 @@ namespace CADDraw.Shape
 
             if (i + j > 0)
             {
-                mainSegment = new LineSegment2d(i == 1 ? tuple.Item1 : mainSegment.StartPoint, j == 1 ? tuple1.Item1 : mainSegment.EndPoint);
+                mindLine2d = new LineSegment2d(i == 1 ? tuple.Item1 : mindLine2d.StartPoint, j == 1 ? tuple1.Item1 : mindLine2d.EndPoint);
             }
         }
     }
