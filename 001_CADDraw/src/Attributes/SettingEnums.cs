@@ -5,6 +5,9 @@ namespace CADDraw.Attributes
 {
     public enum isDel { 是, 否 }
 
+    // 显示模板深化 (EMenu.ShowMBSH): the formwork tools' ribbon tab shown or not (AutoDraw.EJAddRibbon).
+    public enum BS_MBSHToolShowEnum { 固定显示, 不显示 }
+
     public enum IsChangeColor { 不改变, 循环色, 当前色 }
 
     public enum isShowDB { 不显示, 分解显示 }
