@@ -40,9 +40,9 @@ namespace CADDraw.Control
 				return;
 			}
 			Vector2d normal = (new Point2d(list[start + 1].X, list[start + 1].Y) - new Point2d(list[start].X, list[start].Y)).GetNormal();
-			muBanSolid3d.Update3dSolid(solid3d, outline.ShapeType1, outline.BH1, outline.BH2, 0, number, new Vector3d(normal.X, normal.Y, 1.0), "82842", 6);
+			muBanSolid3d.Update3dSolid(solid3d, outline.ShapeType1, outline.BH1, outline.BH2, 0, number, new Vector3d(normal.X, normal.Y, 1.0), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82842), 6);
 			muBanSolid3d.Solid.ColorIndex = 134;
-			Tools.AddEntity(transaction, muBanSolid3d.Solid, "82852");
+			Tools.AddEntity(transaction, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82852));
 			for (int i = start; i < 4 + start; i++)
 			{
 				this.Hx1HcBPv7v(transaction, list, i, outline.ShapeType1, outline.Ltype, outline.BH1, outline.BH2, (start != 1) ? (i + 1) : i, number, outline.XDBG, outline.GJGao);
@@ -86,9 +86,9 @@ namespace CADDraw.Control
 			else
 			{
 				muBanSolid3d.V2 = (point2d2 - point2d).GetNormal();
-				muBanSolid3d.Update3dSolid(solid3d, shapeType, bianHao1, bianHao2, side, number, Tools.ToVector3d(vector2d), "82874", 6);
+				muBanSolid3d.Update3dSolid(solid3d, shapeType, bianHao1, bianHao2, side, number, Tools.ToVector3d(vector2d), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82874), 6);
 			}
-			Tools.AddEntity(transaction, muBanSolid3d.Solid, "82884");
+			Tools.AddEntity(transaction, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82884));
 			if (side % 2 == 0)
 			{
 				this.CutBeamHole(this.WAfHwnjCFL(transaction, polyline, null, 4, default(Vector2d)), muBanSolid3d.Solid);
@@ -196,7 +196,7 @@ namespace CADDraw.Control
 			muBanPolyline.SaveXData();
 			LayerTools.CreateLayer("0-EJMB-MBMB-LXX", 71);
 			muBanPolyline.Pline.ConstantWidth = 10.0;
-			Tools.AddEntity(transaction, muBanPolyline.Pline, "82982");
+			Tools.AddEntity(transaction, muBanPolyline.Pline, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82982));
 			MuBan.Current.BH = array[0] + num.ToString() + array[2] + array[3];
 			this.Grid.SelectedObject = MuBan.Current;
 			Vector2d normal = new Vector2d(1.0, 0.0);
@@ -245,7 +245,7 @@ namespace CADDraw.Control
 				return;
 			}
 			muBanSolid3d.Update3dSolid(solid3d, 5, outline.BH1, outline.BH2, 0, num, default(Vector3d), ((int)outline.Pline.Area).ToString(), 1);
-			Tools.AddEntity(transaction, muBanSolid3d.Solid, "82928");
+			Tools.AddEntity(transaction, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82928));
 			Polyline polyline = Tools.GetPolyline(outline.Pline, 1.0);
 			Solid3d solid3d2 = muBanSolid3d.GetSolid3d(polyline, outline.XDBG, outline.GJGao + MuBan.Current.MBHD, 5, true);
 			this.SubtractSolid(transaction, this.WAfHwnjCFL(transaction, outline.Pline, null, 5, default(Vector2d)), solid3d2);
