@@ -28,7 +28,7 @@ namespace CADDraw
             Button btnClose = new Button { Text = "关闭", Location = new Point(557, 327), Size = new Size(75, 25), Anchor = AnchorStyles.Bottom | AnchorStyles.Right, DialogResult = DialogResult.Cancel };
             btnSave.Click += btnSave_Click;
             CancelButton = btnClose;
-            Controls.AddRange(new Control[] { dgv, btnSave, btnClose });
+            Controls.AddRange(new System.Windows.Forms.Control[] { dgv, btnSave, btnClose });
             Load += (s, e) => ReadData();
         }
 

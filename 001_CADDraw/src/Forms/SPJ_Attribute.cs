@@ -32,7 +32,7 @@ namespace CADDraw.Forms
             btnOK.Click += btnOK_Click;
             AcceptButton = btnOK;
             CancelButton = btnCancel;
-            Controls.AddRange(new Control[] { lbNumber, lbZG, tbNumber, tbZG, btnOK, btnCancel });
+            Controls.AddRange(new System.Windows.Forms.Control[] { lbNumber, lbZG, tbNumber, tbZG, btnOK, btnCancel });
             Load += (s, e) => { tbNumber.Text = mSpj.Number; tbZG.Text = mSpj.ZG; };
         }
 

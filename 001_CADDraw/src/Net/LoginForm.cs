@@ -29,7 +29,7 @@ namespace CADDraw
             btnOK.Click += btnOK_Click;
             AcceptButton = btnOK;
             CancelButton = btnCancel;
-            Controls.AddRange(new Control[] { lbName, lbCode, tbName, tbCode, btnOK, btnCancel });
+            Controls.AddRange(new System.Windows.Forms.Control[] { lbName, lbCode, tbName, tbCode, btnOK, btnCancel });
         }
 
         private void btnOK_Click(object sender, EventArgs e)

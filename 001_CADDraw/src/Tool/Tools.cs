@@ -187,7 +187,7 @@ namespace CADDraw.Tool
         {
             if (speechSynthesizer == null) return;
             speechSynthesizer.SpeakAsyncCancelAll();
-            speechSynthesizer.Dispose();
+            ((object)speechSynthesizer as IDisposable)?.Dispose();
             speechSynthesizer = null;
         }
 

@@ -142,7 +142,7 @@ namespace CADDraw.Tool
                     ELine el2 = new ELine(sp, ep);
                     if (!marked && polyline.GetLineSegment2dAt(ndx).IsOn(ToPoint2d(point)))
                     {
-                        el2.Flag = 1;
+                        el2.IsClickedEdge = 1;
                         marked = true;
                     }
                     eLines.Add(el2);
@@ -151,7 +151,7 @@ namespace CADDraw.Tool
             }
             for (int i = 0; i < eLines.Count; i++)
             {
-                if (eLines[i].Flag > 0)
+                if (eLines[i].IsClickedEdge > 0)
                 {
                     select = i;
                 }
@@ -183,7 +183,7 @@ namespace CADDraw.Tool
                         ptc.Add(polyline.GetPoint3dAt(j));
                     }
                     Point2d pt1 = ToPoint2d(polyline.GetPoint3dAt(j));
-                    Tuple<Point2d, double> tup = GetPoint_XSIN(pt1, l0.StartPoint, l0.EndPoint, len);
+                    Tuple<Point2d, double> tup = GetPerpendicularFoot(pt1, l0.StartPoint, l0.EndPoint, len);
                     if ((isxw && pt1.Y < tup.Item1.Y) || (!isxw && pt1.X < tup.Item1.X))
                     {
                         if (tup.Item2 > tempLen)
@@ -346,7 +346,7 @@ namespace CADDraw.Tool
                     }
                     int i2 = j;
                     Point2d pt = ToPoint2d(polyline.GetPoint3dAt(i));
-                    if (GetPoint_XSIN(pt, pts[pts.Count - 1], ToPoint2d(polyline.GetPoint3dAt(i2)), 10).Item2 > 2)
+                    if (GetPerpendicularFoot(pt, pts[pts.Count - 1], ToPoint2d(polyline.GetPoint3dAt(i2)), 10).Item2 > 2)
                     {
                         pts.Add(pt);
                     }
@@ -583,7 +583,7 @@ namespace CADDraw.Tool
             if (bulge != 0)
             {
                 Point3d p2 = pt;
-                Point3d p = GetBulgePoint(pt.X, pt.Y, pt2.X, pt2.Y, bulge);
+                Point3d p = GetArcCenter(pt.X, pt.Y, pt2.X, pt2.Y, bulge);
                 v2 = (p2 - p).GetNormal();
                 angle = (float)Math.Abs(Math.Acos(normal.X * v2.X + normal.Y * v2.Y) * 180.0 / Math.PI);
                 if (angle > 90)
@@ -638,7 +638,7 @@ namespace CADDraw.Tool
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsPointOnLine(Point3d point, Point3d startPoint, Point3d endPoint, int tolerance = 3)
         {
-            if (GetPoint_XSIN(point, startPoint, endPoint, tolerance).Item2 <= tolerance) { return true; }
+            if (GetPerpendicularFoot(point, startPoint, endPoint, tolerance).Item2 <= tolerance) { return true; }
             else
                 return false;
         }

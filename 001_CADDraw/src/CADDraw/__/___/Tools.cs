@@ -251,7 +251,7 @@ namespace CADDraw.Tool
             vec0 = ptM - ptE;
             vec0.GetNormal();//墙下面一条线向量
 
-            var midLine = GetPointByLine2(ptE.X, ptE.Y, ptM.X, ptM.Y, dThick);
+            var midLine = GetArcCenter(ptE.X, ptE.Y, ptM.X, ptM.Y, dThick);
             vec0 = ptM - ptE;
             var dis = Math.Abs(vec0.Length / 2 / Math.Sin(tanThick * 2));
 

@@ -257,7 +257,7 @@ namespace CADDraw.Tool
             {
                 s1 += steel.JieTous[i].Distance - steel.JieTous[i].Length;
             }
-            if (s + steel.Tw5 - s1 > EMenu.Current.Yccd)
+            if (s + steel.leftExtraLength + steel.rightExtraLength - s1 > EMenu.Current.Yccd)
             {
                 return true;
             }
@@ -313,7 +313,7 @@ namespace CADDraw.Tool
                 case 1:
                     double x1 = L2S.X;
                     double y1 = (L1S.X - x1) * (-K1) + L1S.Y;
-                    bool b1 = (new Point3d(x1, y1, 0)).LineOnPoint(L2S, L2E);
+                    bool b1 = IsPointOnLine(new Point3d(x1, y1, 0), L2S, L2E);
                     if (b1)
                     {
                         return new Point3d(x1, y1, 0);
@@ -325,7 +325,7 @@ namespace CADDraw.Tool
                 case 2:
                     double x2 = L1S.X;
                     double y2 = (L2S.X - x2) * (-K2) + L2S.Y;
-                    bool b2 = (new Point3d(x2, y2, 0)).LineOnPoint(L2S, L2E);
+                    bool b2 = IsPointOnLine(new Point3d(x2, y2, 0), L2S, L2E);
                     if (b2)
                     {
                         return new Point3d(x2, y2, 0);
@@ -341,8 +341,8 @@ namespace CADDraw.Tool
                     }
                     double x = ((K1 * L1S.X) - (K2 * L2S.X) - L1S.Y + L2S.Y) / (K1 - K2);
                     double y = K1 * x - K1 * L1S.X + L1S.Y;
-                    bool b3 = (new Point3d(x, y, 0)).LineOnPoint(L1S, L1E);
-                    bool b4 = (new Point3d(x, y, 0)).LineOnPoint(L2S, L2E);
+                    bool b3 = IsPointOnLine(new Point3d(x, y, 0), L1S, L1E);
+                    bool b4 = IsPointOnLine(new Point3d(x, y, 0), L2S, L2E);
                     if (b3 && b4)
                     {
                         return new Point3d(x, y, 0);
