@@ -1,7 +1,7 @@
 // The obfuscator's string decoder, written once: the plug-in's texts stand in Resources/strings.txt
 // (one "id<TAB>text" line each, see that file's head), embedded in CADDraw.dll. Every decoder name the
-// code calls (StringDecryptor, StringDecoder, StringTable, EncryptedStrings, Cass, ASCEncoding,
-// "…".ibnnlmtQUS, MuBan.xU) reads the same table: they share one id space.
+// code calls (StringDecryptor, StringDecoder, StringTable.Get/GetString/DdNo3[], EncryptedStrings, Cass,
+// ASCEncoding, "…".ibnnlmtQUS, MuBan.xU) reads the same table: they share one id space.
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -77,7 +77,16 @@ namespace CADDraw
     internal static class StringTable
     {
         public static string Get(int id) { return q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(id); }
+        public static string GetString(int id) { return q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(id); }
         public static string ibnnlmtQUS(int id) { return q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(id); }
+
+        // DdNo3[id] (with `using static CADDraw.StringTable;`).
+        public static readonly StringIndexer DdNo3 = new StringIndexer();
+    }
+
+    internal sealed class StringIndexer
+    {
+        public string this[int id] { get { return q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(id); } }
     }
 
     internal static class EncryptedStrings
