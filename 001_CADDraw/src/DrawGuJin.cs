@@ -145,7 +145,7 @@ namespace CADDraw.Forms
                 if (cbHzj.Checked)
                 {
                     vTmp = p2_ - p1_; // 方向
-                    Vector3d v1 = Tools.Rotate(vTmp.GetNormal()); // 构件的双向的垂线
+                    Vector3d v1 = Tools.RotateLeft90(vTmp.GetNormal()); // 构件的双向的垂线
                     var zjzj = EMenu.Current.ZG.ZG.Split(',');
                     string zhuJinStr;
                     var jcz = 200;
@@ -254,20 +254,20 @@ namespace CADDraw.Forms
                     koujian = a[3];
             }
 
-            b.p1 += b.Normal * sjJwr[0];
-            b.p2 -= b.Normal * sjJwr[1];
+            b.startPoint += b.Normal * sjJwr[0];
+            b.endPoint -= b.Normal * sjJwr[1];
             b.BZ = koujian;
 
             if (zj.Length > 1)
             {
                 b.Zwz = zj;
-                b.AddSideSteel(zj, "", true);
+                b.SetEndData(zj, "", true);
             }
 
             if (zj2.Length > 1)
             {
                 b.Ywz = zj2;
-                b.AddSideSteel(zj2, "", false);
+                b.SetEndData(zj2, "", false);
             }
 
             // 绘制箍筋节头

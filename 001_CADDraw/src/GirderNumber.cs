@@ -66,7 +66,7 @@ namespace CADDraw
             string str = "\n请选择梁板所在的边线";
             if (EMenu.Current.CADversion < 0x19)
             {
-                BoBao_(str);
+                Tools.BoBao_(str);
             }
             PromptStringOptions options2 = new PromptStringOptions("\n请选择排布方向 数量 起始号码 间距 " + str + ":");
             options2.AllowSpaces = true;
@@ -251,7 +251,7 @@ namespace CADDraw
             string str = "\n请选择梁板所在的边线";
             if (EMenu.Current.CADversion < 0x19)
             {
-                BoBao_(str);
+                Tools.BoBao_(str);
             }
             options.MessageForAdding = str;
             SelectionFilter filter = new SelectionFilter(new TypedValue[] { new TypedValue(0, "TEXT") });

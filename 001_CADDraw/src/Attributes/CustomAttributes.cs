@@ -1,6 +1,6 @@
 using CADDraw.Shape;
 using CADDraw.Tool;
-using CADDraw.Tool.Tools;
+using static CADDraw.Tool.Tools;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -30,35 +30,35 @@ namespace CADDraw.DrawRule
                     case 6:
                     case 13:
                     case 14:
-                        new SteelShape((Line)entity, xData.AsArray()).AddGripPoints(grips);
+                        new SteelShape((Line)entity, xData.AsArray()).GetGrips(grips);
                         break;
                 }
             }
             if (entity is Line && num == 4)
             {
-                new Q_LiJin((Line)entity, xData.AsArray()).AddGripPoints(grips);
+                new Q_LiJin((Line)entity, xData.AsArray()).AddGrips(grips);
             }
             if (entity is BlockReference && num == 3)
             {
                 base.GetGripPoints(entity, grips, curViewUnitSize, gripSize, curViewDir, bitFlags);
-                new Q_SPJ((BlockReference)entity, xData.AsArray()).updateGrip(grips);
+                new Q_SPJ((BlockReference)entity, xData.AsArray()).AddGrips(grips);
                 return;
             }
             if (entity is Polyline && num == 17)
             {
-                new PolyLineShape((Polyline)entity, xData.AsArray()).AddGripPoints(grips);
+                new PolyLineShape((Polyline)entity, xData.AsArray()).GetGripPoints(grips);
             }
             if (entity is Polyline && num == 19)
             {
-                new LaGou((Polyline)entity, xData.AsArray()).AddGripPoints(grips);
+                new LaGou((Polyline)entity, xData.AsArray()).Grips(grips);
             }
             if (entity is Polyline && (num == 40 || num == 42))
             {
-                new MuBanPolyline((Polyline)entity, xData.AsArray()).AddGripPoints(grips);
+                new MuBanPolyline((Polyline)entity, xData.AsArray()).GetVertexAt(grips);
             }
             if (entity is Solid3d && num == 51)
             {
-                new MuBanSolid3d((Solid3d)entity, xData.AsArray()).AddGripPoints(grips);
+                new MuBanSolid3d((Solid3d)entity, xData.AsArray()).AddGrip(grips);
             }
             base.GetGripPoints(entity, grips, curViewUnitSize, gripSize, curViewDir, bitFlags);
         }
@@ -93,14 +93,14 @@ namespace CADDraw.DrawRule
                                 SteelShape Src_Shape = new SteelShape(entity as Line, entity.GetXDataForApplication(AutoDraw.AppName).AsArray());
                                 Src_startPoint = Src_Shape.startPoint;
                                 Src_endPoint = Src_Shape.endPoint;
-                                Src_Shape.grips_trigger(grips, offset);
+                                Src_Shape.MoveGrips(grips, offset);
                                 break;
                         }
                     }
                     if (entity is Line && Src_TagValue == 4)
                     {
                         Q_LiJin shape = new Q_LiJin(entity as Line, xDatRb.AsArray());
-                        shape.grips_trigger(grips, offset);
+                        shape.MoveGrips(grips, offset);
                     }
 
                     //---图形拉伸时，再次计算编辑点，并改变对应的属性值
@@ -132,14 +132,14 @@ namespace CADDraw.DrawRule
                                     if (_entity is Line)
                                     {
                                         Line l = _entity as Line;
-                                        if (Tools.DisToSegment(UnitVector, l.StartPoint, l.EndPoint, 701).Item2 >= 500) continue;
+                                        if (Tools.GetPerpendicularFoot(UnitVector, l.StartPoint, l.EndPoint, 701).Item2 >= 500) continue;
 
                                         string lineGUID = l.GetXDataForApplication(AutoDraw.AppName).AsArray()[18].Value.ToString();
                                         if (PickGrip.Tag2 == lineGUID)
                                         {
                                             ResultBuffer xDatRb1 = l.GetXDataForApplication(AutoDraw.AppName);
                                             SteelShape Src_steel = new SteelShape(l, xDatRb1.AsArray());
-                                            Src_steel.grips_trigger(grips, offset); //--将被拉伸的那段线段的属性更新了
+                                            Src_steel.MoveGrips(grips, offset); //--将被拉伸的那段线段的属性更新了
                                         }
 
                                     }
@@ -169,7 +169,7 @@ namespace CADDraw.DrawRule
                                         if (_entity is Line)
                                         {
                                             Line l = _entity as Line;
-                                            if (!Tools.Point_On_Segment(UnitVector, l.StartPoint, l.EndPoint, 10)) continue;
+                                            if (!Tools.IsPointOnLine(UnitVector, l.StartPoint, l.EndPoint, 10)) continue;
 
                                             Vector3d OldBianHuaVector = l.EndPoint - l.StartPoint;
                                             Vector3d VectorUnit = OldBianHuaVector.GetNormal();
@@ -197,7 +197,7 @@ namespace CADDraw.DrawRule
                                         if (_entity is Line)
                                         {
                                             Line l = _entity as Line;
-                                            if (!Tools.Point_On_Segment(UnitVector, l.StartPoint, l.EndPoint, 10)) continue;
+                                            if (!Tools.IsPointOnLine(UnitVector, l.StartPoint, l.EndPoint, 10)) continue;
 
                                             Vector3d OldBianHuaVector = l.EndPoint - l.StartPoint;
                                             Vector3d VectorUnit = OldBianHuaVector.GetNormal();
@@ -225,7 +225,7 @@ namespace CADDraw.DrawRule
                                         if (_entity is Line)
                                         {
                                             Line l = _entity as Line;
-                                            if (!Tools.Point_On_Segment(UnitVector, l.StartPoint, l.EndPoint, 10)) continue;
+                                            if (!Tools.IsPointOnLine(UnitVector, l.StartPoint, l.EndPoint, 10)) continue;
 
                                             Vector3d OldBianHuaVector = l.EndPoint - l.StartPoint;
                                             OldBianHuaVector = OldBianHuaVector.GetNormal();
@@ -247,7 +247,7 @@ namespace CADDraw.DrawRule
                                     }
                                 }
 
-                                q_SPJ.updateEntity(transaction);
+                                q_SPJ.UpdateXData(transaction);
 
                                 transaction.Commit();
                             }
@@ -261,19 +261,19 @@ namespace CADDraw.DrawRule
 
                     if (entity is Polyline && Src_TagValue == 19)
                     {
-                        new LaGou((Polyline)entity, entity.GetXDataForApplication(AutoDraw.AppName).AsArray()).grips_trigger(grips, offset);
+                        new LaGou((Polyline)entity, entity.GetXDataForApplication(AutoDraw.AppName).AsArray()).MoveGripPoints(grips, offset);
                     }
                     if (entity is Polyline && Src_TagValue == 17)
                     {
-                        new PolyLineShape((Polyline)entity, entity.GetXDataForApplication(AutoDraw.AppName).AsArray()).grips_trigger(grips, offset);
+                        new PolyLineShape((Polyline)entity, entity.GetXDataForApplication(AutoDraw.AppName).AsArray()).MoveGripPoints(grips, offset);
                     }
                     if (entity is Polyline && (Src_TagValue == 40 || Src_TagValue == 42))
                     {
-                        new MuBanPolyline((Polyline)entity, entity.GetXDataForApplication(AutoDraw.AppName).AsArray()).grips_trigger(grips, offset);
+                        new MuBanPolyline((Polyline)entity, entity.GetXDataForApplication(AutoDraw.AppName).AsArray()).MoveGripPointsAt(grips, offset);
                     }
                     if (entity is Solid3d && Src_TagValue == 51)
                     {
-                        new MuBanSolid3d((Solid3d)entity, entity.GetXDataForApplication(AutoDraw.AppName).AsArray()).grips_trigger(grips, offset);
+                        new MuBanSolid3d((Solid3d)entity, entity.GetXDataForApplication(AutoDraw.AppName).AsArray()).MoveGrip(grips, offset);
                     }
                     else if (entity is Line && Src_TagValue == 5)
                     {
@@ -311,7 +311,7 @@ namespace CADDraw.DrawRule
                                     Des_Shape.BreakHeight = 10;
                                     if (Src_startPoint.DistanceTo(Des_Shape.startPoint) > 10 && Src_endPoint.DistanceTo(Des_Shape.endPoint) > 10)
                                     {
-                                        Des_Shape.Changea(grips, offset);
+                                        Des_Shape.MoveDiagonal(grips, offset);
                                     }
                                     else if (Src_startPoint.DistanceTo(Des_Shape.startPoint) > 10 || Src_endPoint.DistanceTo(Des_Shape.endPoint) > 10)
                                     {

@@ -228,7 +228,8 @@ namespace CADDraw.Forms
 			try
 			{
 				string layer = "";
-				ObjectId objectId = document.QuickSelect("_LINE");
+				Helper.EditorHelper helper = new Helper.EditorHelper();
+				ObjectId objectId = helper.SelectType("_LINE", typeof(Line));
 				using (Transaction transaction = database.TransactionManager.StartTransaction())
 				{
 					Entity entity = transaction.GetObject(objectId, OpenMode.ForRead) as Entity;
@@ -239,7 +240,7 @@ namespace CADDraw.Forms
 				array.SetValue(new TypedValue(8, layer), 1);
 				array.SetValue(new TypedValue(90, 4), 2);
 				array.SetValue(new TypedValue(70, 1), 3);
-				SelectionSet selectionSet = document.SelectAll(array);
+				SelectionSet selectionSet = helper.SelectEntities("a", null, array);
 				if (selectionSet != null)
 				{
 					string fileName = document.Name;
@@ -252,7 +253,7 @@ namespace CADDraw.Forms
 						}
 						using Transaction transaction2 = database.TransactionManager.StartTransaction();
 						Extents3d geometricExtents = ((transaction2.GetObject(item.ObjectId, OpenMode.ForRead) as Entity).GeometricExtents as Extents3d?).Value;
-						Extents2d value = new Extents2d(geometricExtents.MinPoint.Tpoint2d(), geometricExtents.MaxPoint.Tpoint2d());
+						Extents2d value = new Extents2d(geometricExtents.MinPoint.ToPoint2d(), geometricExtents.MaxPoint.ToPoint2d());
 						bool flag = checkBox1.Checked;
 						bool infoonly = false;
 						string printName = fileName;
@@ -260,8 +261,8 @@ namespace CADDraw.Forms
 						{
 							printName = fileName.Replace(".dwg", "P" + num.ToString() + ".dwg");
 						}
-						PlotInfo info = document.Getinfo(ComplistCombobox.Text, PapersComboBox.Text, StlyeComboBox.Text, value, flag, infoonly);
-						document.PrintOne(info, printName);
+						PlotInfo info = helper.Getinfo(ComplistCombobox.Text, PapersComboBox.Text, StlyeComboBox.Text, value, flag, infoonly);
+						helper.SetPlot(info, printName);
 						num++;
 					}
 				}

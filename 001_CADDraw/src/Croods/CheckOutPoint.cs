@@ -7,7 +7,7 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Colors;
-using CtTool1_Univ;
+using CADDraw.Tool;
 namespace CADDraw.Crood
 {
     /// <summary>
@@ -64,7 +64,7 @@ namespace CADDraw.Crood
                     Point2d pt = pts[0];
                     if (lstPt3d.Count < 1)
                     {
-                        lstPt3d.Add(pt.Convert3d());
+                        lstPt3d.Add(pt.ToPoint3d());
                     }
                     else
                     {
@@ -72,7 +72,7 @@ namespace CADDraw.Crood
                         bool tBool = false;
                         foreach (Point3d pt0 in lstPt3d)
                         {
-                            db = pt.GetDistanceTo(pt0.Convert2d());
+                            db = pt.GetDistanceTo(pt0.ToPoint2d());
                             if (db < 1.0)
                             {
                                 tBool = true;
@@ -81,7 +81,7 @@ namespace CADDraw.Crood
                         }
                         if (!tBool)
                         {
-                            lstPt3d.Add(pt.Convert3d());
+                            lstPt3d.Add(pt.ToPoint3d());
                         }
                     }
                 }

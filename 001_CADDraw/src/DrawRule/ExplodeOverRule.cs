@@ -35,15 +35,15 @@ namespace CADDraw.DrawRule
                         {
                             if (type == 17)
                             {
-                                new PolyLineShape(entity as Polyline, tvs).Explode(entitySet);
+                                new PolyLineShape(entity as Polyline, tvs).WorldDraw(entitySet);
                             }
                             else if (type == 42)
                             {
-                                new MoBan.MuBanPolyline(entity as Polyline, tvs).Explode(entitySet);
+                                new MoBan.MuBanPolyline(entity as Polyline, tvs).WorldDraw1(entitySet);
                             }
                             else
                             {
-                                new LaGou(entity as Polyline, tvs).Explode(entitySet);
+                                new LaGou(entity as Polyline, tvs).SetToDBC(entitySet);
                             }
 
                             using (Transaction trans = Tool.Tools.WorkingTransaction())
@@ -63,7 +63,7 @@ namespace CADDraw.DrawRule
                         }
                         else if (entity is Line && type == 4)
                         {
-                            new Q_LiJin(entity as Line, tvs).Explode(entitySet);
+                            new Q_LiJin(entity as Line, tvs).CollectEntities(entitySet);
                             res = true;
                         }
                         else
@@ -136,7 +136,7 @@ namespace CADDraw.DrawRule
                             case 6:
                             case 13:
                             case 14:
-                                new SteelShape(entity as Line, tvs).ExpandEntity(transform);
+                                new SteelShape(entity as Line, tvs).TransformDiagonal(transform);
                                 break;
                             default:
                                 break;
@@ -146,12 +146,12 @@ namespace CADDraw.DrawRule
                     {
                         if (type == 21 || type == 22)
                         {
-                            new Ban_JianBan((DBText)entity, tvs).Change(transform);
+                            new Ban_JianBan((DBText)entity, tvs).catch_zbzh(transform);
                         }
                     }
                     else if (entity is Polyline entity1 && type == 17)
                     {
-                        new PolyLineShape(entity1, tvs).ModifyPoints(transform);
+                        new PolyLineShape(entity1, tvs).TransformRange(transform);
                     }
                 }
             }

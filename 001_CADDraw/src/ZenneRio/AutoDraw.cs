@@ -126,6 +126,10 @@ namespace CADDraw
         public static string LayerName_3d = "三维引用";
         public static bool BoBaoYY = false;
         /// <summary>
+        /// 拉钩默认参数文件
+        /// </summary>
+        public static string GongNengLei = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(AutoDraw).Assembly.Location), "LaGou.txt");
+        /// <summary>
         /// CAD 完成启动需要执行的函数
         /// </summary>
         public void Initialize()

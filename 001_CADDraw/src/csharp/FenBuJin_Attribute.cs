@@ -61,11 +61,11 @@ namespace CADDraw.Forms
 				return;
 			}
 			PromptSelectionOptions val = new PromptSelectionOptions();
-			if (fbj.Kind == 15)
+			if (fbj.FigureType == 15)
 			{
 				val.MessageForAdding = "";
 			}
-			else if (fbj.Kind == 16)
+			else if (fbj.FigureType == 16)
 			{
 				val.MessageForAdding = "";
 			}
@@ -86,15 +86,15 @@ namespace CADDraw.Forms
 						continue;
 					}
 					ResultBuffer xDataForApplication = dBText.GetXDataForApplication(AutoDraw.AppName);
-					if (xDataForApplication != null && (short)xDataForApplication.AsArray()[1].Value == fbj.Kind)
+					if (xDataForApplication != null && (short)xDataForApplication.AsArray()[1].Value == fbj.FigureType)
 					{
-						if (fbj.Kind == 15)
+						if (fbj.FigureType == 15)
 						{
-							dBText.TextString = fbj.Mark + "" + fbj.Quantity.ToString() + "" + fbj.Spacing.ToString() + "" + fbj.Steel.ToString();
+							dBText.TextString = fbj.BianHao + "" + fbj.GenShu.ToString() + "" + fbj.ChangDu.ToString() + "" + fbj.GangJinZhiJu.ToString();
 						}
-						else if (fbj.Kind == 16)
+						else if (fbj.FigureType == 16)
 						{
-							dBText.TextString = fbj.Mark + "" + fbj.Quantity.ToString() + "" + fbj.Spacing.ToString() + "" + fbj.Steel.ToString() + "" + fbj.Remark;
+							dBText.TextString = fbj.BianHao + "" + fbj.GenShu.ToString() + "" + fbj.ChangDu.ToString() + "" + fbj.GangJinZhiJu.ToString() + "" + fbj.WanGou;
 						}
 					}
 				}
@@ -112,40 +112,40 @@ namespace CADDraw.Forms
 
 		private void ApplyValues()
 		{
-			if (fbj.Mark != textBox1.Text)
+			if (fbj.BianHao != textBox1.Text)
 			{
-				fbj.Mark = textBox1.Text;
+				fbj.BianHao = textBox1.Text;
 			}
-			if (fbj.Steel.ToString() != textBox2.Text)
+			if (fbj.GangJinZhiJu.ToString() != textBox2.Text)
 			{
-				fbj.Steel = new GangJinS(textBox2.Text);
+				fbj.GangJinZhiJu = new GangJinS(textBox2.Text);
 			}
-			if (fbj.Spacing.ToString() != textBox3.Text)
+			if (fbj.ChangDu.ToString() != textBox3.Text)
 			{
-				fbj.Spacing = int.Parse(textBox3.Text);
+				fbj.ChangDu = int.Parse(textBox3.Text);
 			}
-			if (fbj.Quantity.ToString() != textBox4.Text)
+			if (fbj.GenShu.ToString() != textBox4.Text)
 			{
-				fbj.Quantity = int.Parse(textBox4.Text);
+				fbj.GenShu = int.Parse(textBox4.Text);
 			}
-			if (fbj.Remark != textBox5.Text)
+			if (fbj.WanGou != textBox5.Text)
 			{
-				fbj.Remark = textBox5.Text;
+				fbj.WanGou = textBox5.Text;
 			}
-			if (fbj.Kind == 15)
+			if (fbj.FigureType == 15)
 			{
-				fbj.LabelText.TextString = fbj.Mark + "" + fbj.Quantity.ToString() + "" + fbj.Spacing.ToString() + "" + fbj.Steel.ToString();
+				fbj.PeiLiaoText.TextString = fbj.BianHao + "" + fbj.GenShu.ToString() + "" + fbj.ChangDu.ToString() + "" + fbj.GangJinZhiJu.ToString();
 			}
-			else if (fbj.Kind == 16)
+			else if (fbj.FigureType == 16)
 			{
-				fbj.LabelText.TextString = fbj.Mark + "" + fbj.Quantity.ToString() + "" + fbj.Spacing.ToString() + "" + fbj.Steel.ToString() + "" + fbj.Remark;
+				fbj.PeiLiaoText.TextString = fbj.BianHao + "" + fbj.GenShu.ToString() + "" + fbj.ChangDu.ToString() + "" + fbj.GangJinZhiJu.ToString() + "" + fbj.WanGou;
 			}
 		}
 
 		private void button2_Click(object a, EventArgs b)
 		{
 			ApplyValues();
-			fbj.Redraw(fbj.Kind != 15 ? "" : "", -1);
+			fbj.BuildText(fbj.FigureType != 15 ? "温" : "分", -1);
 			DialogResult = DialogResult.OK;
 		}
 
@@ -156,14 +156,14 @@ namespace CADDraw.Forms
 
 		private void FenBuJin_Attribute_Load(object a, EventArgs b)
 		{
-			textBox1.Text = fbj.Mark;
-			textBox4.Text = fbj.Quantity.ToString();
-			textBox2.Text = fbj.Steel.ToString();
-			textBox3.Text = fbj.Spacing.ToString();
-			textBox5.Text = fbj.Remark;
+			textBox1.Text = fbj.BianHao;
+			textBox4.Text = fbj.GenShu.ToString();
+			textBox2.Text = fbj.GangJinZhiJu.ToString();
+			textBox3.Text = fbj.ChangDu.ToString();
+			textBox5.Text = fbj.WanGou;
 			textBox5.Visible = false;
 			label5.Visible = false;
-			if (fbj.Kind == 16)
+			if (fbj.FigureType == 16)
 			{
 				Text = "";
 				textBox5.Visible = true;

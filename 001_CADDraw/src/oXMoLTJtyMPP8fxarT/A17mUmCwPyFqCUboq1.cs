@@ -73,6 +73,32 @@ namespace CADDraw.Helper
         {
             editor.WriteMessage( message );
         }
+        /// <summary>
+        /// 当前布局按打印机、图纸、打印样式、窗口范围和横竖版生成打印信息
+        /// </summary>
+        public PlotInfo Getinfo(string device, string paper, string style, Extents2d window, bool landscape, bool infoonly)
+        {
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                Layout layout = tr.GetObject(LayoutManager.Current.GetLayoutId(LayoutManager.Current.CurrentLayout), OpenMode.ForRead) as Layout;
+                PlotSettings ps = new PlotSettings(layout.ModelType);
+                ps.CopyFrom(layout);
+                PlotSettingsValidator psv = PlotSettingsValidator.Current;
+                psv.SetPlotConfigurationName(ps, device, null);
+                psv.RefreshLists(ps);
+                foreach (string media in psv.GetCanonicalMediaNameList(ps))
+                    if (psv.GetLocaleMediaName(ps, media) == paper) psv.SetCanonicalMediaName(ps, media);
+                psv.SetPlotWindowArea(ps, window);
+                psv.SetPlotType(ps, PlotType.Window);
+                psv.SetCurrentStyleSheet(ps, style);
+                psv.SetPlotRotation(ps, landscape ? PlotRotation.Degrees090 : PlotRotation.Degrees000);
+                PlotInfo info = new PlotInfo { Layout = layout.ObjectId, OverrideSettings = ps };
+                if (!infoonly)
+                    new PlotInfoValidator { MediaMatchingPolicy = MatchingPolicy.MatchEnabled }.Validate(info);
+                tr.Commit();
+                return info;
+            }
+        }
         public bool SetPlot(PlotInfo PInfo, string lsmc)
         {
             Application.SetSystemVariable("BACKGROUNDPLOT", 0);

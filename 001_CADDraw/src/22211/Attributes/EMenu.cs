@@ -23,7 +23,7 @@ namespace CADDraw.Attributes
         [Category("1公共设置")]
         [Description("设置后重新打开CAD生效")]
         [DisplayName("显示模板深化")]
-        public isDel ShowMBSH { get; set; }
+        public BS_MBSHToolShowEnum ShowMBSH { get; set; }
         /// <summary>
         /// 根数去舍的小数值.
         /// </summary>
@@ -294,5 +294,10 @@ namespace CADDraw.Attributes
         public string PrinterPaper { get; set; } = "";
 
         public bool IsLandscape { get; set; }
+
+        /// <summary>
+        /// 编号前后的标记(取编号时去掉),备注中间距前的文字,模板统计文字的图层
+        /// </summary>
+        public string BHS = "YBH^", BHE = "ZBH^", BZS = "方钢管壁厚 ", DBFont = "轴网编号_图纸";
     }
 }

@@ -118,7 +118,7 @@ namespace CADDraw.Forms
         {
             if (instance == null || instance.IsDisposed) return;
             if (searchKeyword == "") return;
-            SelectionFilter selectionFilter = new(new TypedValue[] { new((int)DxfCode.Start, Constants.FilterType.vg58s26Oy6) });
+            SelectionFilter selectionFilter = new(new TypedValue[] { new((int)DxfCode.Start, Constants.FilterType.Text) });
             PromptSelectionResult pick = WorkingEditor.GetSelection(selectionFilter);
             if (pick.Status != PromptStatus.OK) return;
             results = new List<TextItem>();

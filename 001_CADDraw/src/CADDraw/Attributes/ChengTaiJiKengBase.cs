@@ -13,7 +13,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.GraphicsInterface;
 
 using 点字符串 = System.String;
-using CADDraw.Geometry;
 
 namespace CADDraw.Attributes
 {

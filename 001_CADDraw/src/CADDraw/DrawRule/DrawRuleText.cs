@@ -50,7 +50,7 @@ namespace CADDraw.DrawRule
 
             TextStyle bjcl = Tools.ZiGao(text.Height.ToString())[0];
 
-            Point3d pt = text.Bounds.Value.MinPoint.MidPoint(text.Bounds.Value.MaxPoint);            
+            Point3d pt = Tools.MidPoint(text.Bounds.Value.MinPoint, text.Bounds.Value.MaxPoint);            
             Extents2d extents = bjcl.ExtentsBox(str, false, false, wd);
             double w = (extents.MaxPoint.X - extents.MinPoint.X + 200) / 2;
             double h = (extents.MaxPoint.Y - extents.MinPoint.Y + 40) / 2;
@@ -79,10 +79,10 @@ namespace CADDraw.DrawRule
                 entitySet.Add(dBTextClone);
             }
             Polyline pl = new Polyline(4);
-            pl.AddVertexAt(0, pt.Add(-xiang * w).Add(-zuo * h).ChangeZ(), 0, 0, 0);
-            pl.AddVertexAt(1, pt.Add(xiang * w).Add(-zuo * h).ChangeZ(), 0, 0, 0);
-            pl.AddVertexAt(2, pt.Add(xiang * w).Add(zuo * h).ChangeZ(), 0, 0, 0);
-            pl.AddVertexAt(3, pt.Add(-xiang * w).Add(zuo * h).ChangeZ(), 0, 0, 0);
+            pl.AddVertexAt(0, pt.Add(-xiang * w).Add(-zuo * h).ToPoint2d(), 0, 0, 0);
+            pl.AddVertexAt(1, pt.Add(xiang * w).Add(-zuo * h).ToPoint2d(), 0, 0, 0);
+            pl.AddVertexAt(2, pt.Add(xiang * w).Add(zuo * h).ToPoint2d(), 0, 0, 0);
+            pl.AddVertexAt(3, pt.Add(-xiang * w).Add(zuo * h).ToPoint2d(), 0, 0, 0);
             pl.Closed = true;
             if (entitySet == null)
             {

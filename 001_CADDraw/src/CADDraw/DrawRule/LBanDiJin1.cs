@@ -44,7 +44,7 @@ namespace CADDraw.DrawRule
             for (int i = 0; i < frames.Count; i++)
             {
                 draw.Geometry.Polyline(frames[i], 0, frames[i].NumberOfVertices);
-                if (this.pickPoint.HasValue && frames[i].GetPointContainment(this.pickPoint.Value))
+                if (this.pickPoint.HasValue && Tools.GetPointContainment(frames[i], this.pickPoint.Value))
                 {
                     Index = i;
                     DrawCross(this.frames[i], draw);

@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.ApplicationServices;
 using CADDraw.Attributes;
-using HandleDraw;
 
 namespace CADDraw.DrawRule
 {
@@ -79,7 +78,7 @@ namespace CADDraw.DrawRule
         protected override bool WorldDraw(WorldDraw draw)
         {
             PolyLineShape polyLine = new PolyLineShape(this.Pts, this.Bugles);
-            polyLine.ChangeDarw(true);
+            polyLine.setInfo(true);
             return polyLine.WorldDraw(draw);
         }
     }

@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.ApplicationServices;
 using CADDraw.Tool;
-using HandleDraw;
 using Autodesk.AutoCAD.EditorInput;
 
 namespace CADDraw.DrawRule
@@ -23,7 +22,7 @@ namespace CADDraw.DrawRule
 
         public SteelShape_Jig(Point3d spt)
         {
-            Point3d pt = spt.ChangeZ().AdjustPoint();
+            Point3d pt = spt.ToPoint2d().ToPoint3d().AdjustPoint();
             Point3d startPoint = pt;
             this.pointStart = pt;
             this.basePoint = startPoint;
@@ -69,19 +68,19 @@ namespace CADDraw.DrawRule
                 if (dragResult.Status == PromptStatus.OK)
                 {
                     //这里要变向,因为两点确定钢板U向已经定了，所以只能按照钢板U向方向位移来判断
-                    Vector3d normalUV = this.steel.PointV - this.steel.PointU;
+                    Vector3d normalUV = this.steel.endPoint - this.steel.startPoint;
                     normalUV = normalUV.GetNormal();
                     Vector3d normalVU = normalUV.RotateBy(Math.PI / 2, Vector3d.ZAxis);
-                    Vector3d vector3d = dragResult.Value - this.steel.PointU.MidPoint(steel.PointV);
+                    Vector3d vector3d = dragResult.Value - Tools.MidPoint(this.steel.startPoint, steel.endPoint);
                     Vector3d vectorV = normalVU * (vector3d.X * normalVU.X + vector3d.Y * normalVU.Y);
-                    this.steel.PointU = this.steel.PointU.Add(vectorV);
-                    this.steel.PointV = this.steel.PointV.Add(vectorV);
+                    this.steel.startPoint = this.steel.startPoint.Add(vectorV);
+                    this.steel.endPoint = this.steel.endPoint.Add(vectorV);
                     flag = true;
                 }
             }
             if (flag)
             {
-                this.pointStart = dragResult.Value.ChangeZ().AdjustPoint();
+                this.pointStart = dragResult.Value.ToPoint2d().ToPoint3d().AdjustPoint();
                 return SamplerStatus.OK;
             }
             return SamplerStatus.Cancel;
@@ -91,8 +90,8 @@ namespace CADDraw.DrawRule
         {
             if (this.polyLine != null)
             {
-                Vector3d vector = this.pointStart - this.polyLine.PointU.MidPoint(this.polyLine.PointV);
-                PolyLineShape polyLineShape = this.polyLine.Copy();
+                Vector3d vector = this.pointStart - Tools.MidPoint(this.polyLine.startPoint, this.polyLine.endPoint);
+                PolyLineShape polyLineShape = this.polyLine.CopyShape();
                 for (int i = 0; i < polyLineShape.mPoly.NumberOfVertices; i++)
                 {
                     polyLineShape.vectors[i] = new PolyVector(this.polyLine.mPoly.GetPoint3dAt(i) + vector, this.polyLine.mPoly.GetBulgeAt(i));

@@ -13,7 +13,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using CADDraw.Palettes;
+using static CADDraw.Palettes;
 
 namespace CADDraw.Forms
 {
@@ -336,7 +336,7 @@ namespace CADDraw.Forms
             if (emstr == "")
             {
                 Getfbcts();
-                Tools.W5bxwc0vNB();
+                Tools.SaveSettings();
                 FaBanChengTai.ChengTaiTempDgv = null;
                 InitaddDataInDGV();
                 return true;

@@ -263,7 +263,7 @@ namespace CADDraw.MoBan
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void PrintSetup()
         {
-            PrintSetup(-1, -1, -1, -1, PaperSize.A4_Transverse_Paper, false, "", "", "");
+            PrintSetup(-1, -1, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, false, "", "", "");
         }
         //打印设置
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

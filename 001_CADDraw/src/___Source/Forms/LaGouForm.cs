@@ -16,7 +16,7 @@ namespace CADDraw.Forms
 		{
 			InitializeComponent();
 			laGou = new CADDraw.Shape.LaGou();
-			laGou.LoadDefault();
+			laGou.ReadTXT();
 		}
 		public LaGouForm(Polyline polyline, TypedValue[] xData)
 		{
@@ -31,12 +31,12 @@ namespace CADDraw.Forms
 			{
 				GetCanshu();
 			}
-			if (laGou.DataArray.Length > 3)
+			if (laGou.strData.Length > 3)
 			{
-				if (laGou.DataArray[0] == "1" || laGou.DataArray[0] == "2")
+				if (laGou.strData[0] == "1" || laGou.strData[0] == "2")
 				{
-					txtA.Text = laGou.DataArray[3];
-					if (laGou.DataArray[0] == "1")
+					txtA.Text = laGou.strData[3];
+					if (laGou.strData[0] == "1")
 					{
 						rbTypeA.Checked = true;
 					}
@@ -45,21 +45,21 @@ namespace CADDraw.Forms
 						rbTypeB.Checked = true;
 					}
 				}
-				else if (laGou.DataArray[0] == "3")
+				else if (laGou.strData[0] == "3")
 				{
-					txtC1.Text = laGou.DataArray[3];
-					txtC2.Text = laGou.DataArray[4];
-					txtC3.Text = laGou.DataArray[5];
-					txtC4.Text = laGou.DataArray[6];
+					txtC1.Text = laGou.strData[3];
+					txtC2.Text = laGou.strData[4];
+					txtC3.Text = laGou.strData[5];
+					txtC4.Text = laGou.strData[6];
 					rbTypeC.Checked = true;
 				}
-				else if (laGou.DataArray[0] == "4")
+				else if (laGou.strData[0] == "4")
 				{
-					txtD1.Text = laGou.DataArray[3];
-					txtD2.Text = laGou.DataArray[4];
-					txtD3.Text = laGou.DataArray[5];
-					txtD4.Text = laGou.DataArray[6];
-					txtD5.Text = laGou.DataArray[7];
+					txtD1.Text = laGou.strData[3];
+					txtD2.Text = laGou.strData[4];
+					txtD3.Text = laGou.strData[5];
+					txtD4.Text = laGou.strData[6];
+					txtD5.Text = laGou.strData[7];
 					rbTypeD.Checked = true;
 				}
 			}
@@ -92,12 +92,12 @@ namespace CADDraw.Forms
 			{
 				laGou.Data = string.Format("{0},{1},{2},{3},{4},{5}", new object[] { "4,0,0", txtD1.Text, txtD2.Text, txtD3.Text, txtD4.Text, txtD5.Text });
 			}
-			laGou.DataArray = laGou.Data.Split(new char[] { ',' });
+			laGou.strData = laGou.Data.Split(new char[] { ',' });
 		}
 		private void LaGouForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			GetCanshu();
-			laGou.SaveDefault();
+			laGou.ToTXT();
 		}
 		private void btnShuChu_Click(object sender, EventArgs e)
 		{
@@ -183,16 +183,16 @@ namespace CADDraw.Forms
 					Vector2d direction = segment.Direction;
 					if (!Tools.IsX(segment, 0))
 					{
-						direction = Tools.Perpendicular(direction);
+						direction = Tools.RotateLeft90(direction);
 					}
 					laGou.Vector2 = direction.X < 0 ? -direction : direction;
 					laGou.IsJX = false;
 				}
-				laGou.Pline = polyline;
+				laGou.polyline = polyline;
 				using (Transaction trans = Tools.WorkingTransaction())
 				{
 					laGou.SaveXData(-2);
-					Tools.AddEntity(trans, laGou.Pline, AutoDraw.LayerName_GuJin);
+					Tools.AddEntity(trans, laGou.polyline, AutoDraw.LayerName_GuJin);
 					trans.Commit();
 				}
 				Tools.WorkingDocument.SendStringToExecute("JiSuangLaGou ", false, false, false);
@@ -221,7 +221,7 @@ namespace CADDraw.Forms
 						Polyline polyline = obj as Polyline;
 						if (polyline != null)
 						{
-							laGou.Pline = polyline;
+							laGou.polyline = polyline;
 							laGou.SaveXData(-1);
 						}
 					}

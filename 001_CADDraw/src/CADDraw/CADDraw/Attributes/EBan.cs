@@ -2,14 +2,17 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using CADDraw.UI;
-using CADDraw.Util;
 
 namespace CADDraw.Attributes
 {
 	public class EBan
 	{
 		public static EBan Current;
+
+		/// <summary>
+		/// 编号前后的标记(取编号时去掉),备注中间距前的文字
+		/// </summary>
+		public string BHS = "YBH^", BHE = "ZBH^", BZ = "方钢管壁厚 ";
 
 		private string bhPb;
 

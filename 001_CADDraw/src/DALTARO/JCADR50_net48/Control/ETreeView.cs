@@ -175,7 +175,7 @@ namespace CADDraw.Control
                 LineSegment2d BJFW = Tools.GetBJFW_point("\n选择绑筋范围", "\n点取绑筋范围[梁顶边线--梁底边线]的第1个点");
                 if (BJFW.Length == 0)
                     return;
-                Steels.BJFW(Tools.ToPoint3d(BJFW.StartPoint), Tools.ToPoint3d(BJFW.EndPoint));
+                Steels.SetDiagonal(Tools.ToPoint3d(BJFW.StartPoint), Tools.ToPoint3d(BJFW.EndPoint));
                 Steels.SL = Tools.GetQuantity((Steels.Bjfw_s - Steels.Bjfw_e).Length, Sjj.jj1, EMenu.Current.QBJ);
             }
             Steels.SetXData();
@@ -234,14 +234,14 @@ namespace CADDraw.Control
                     LineSegment2d BJFW = Tools.GetBJFW_point("\n批量选择绑筋范围", "\n点取绑筋范围[梁顶边线--梁底边线]的第2个点");
                     if (BJFW.Length == 0)
                         return;
-                    POly.BJFW(Tools.ToPoint3d(BJFW.StartPoint), Tools.ToPoint3d(BJFW.EndPoint));
+                    POly.SetDiagonal(Tools.ToPoint3d(BJFW.StartPoint), Tools.ToPoint3d(BJFW.EndPoint));
                     POly.SL = Tools.GetQuantity((POly.Bjfw_s - POly.Bjfw_e).Length, POly.JbZj.jj1, EMenu.Current.QBJ);
                 }
-                POly.SetFSPS(false);
+                POly.setInfo(false);
                 Transaction Trans = Tools.WorkingTransaction();
                 try
                 {
-                    Tools.AddEntity(Trans, POly.GetPolyline(false, -2), AutoDraw.LayerName);
+                    Tools.AddEntity(Trans, POly.UpdatePolyline(false, -2), AutoDraw.LayerName);
                     Trans.Commit();
                 }
                 finally
@@ -297,8 +297,8 @@ namespace CADDraw.Control
                         //转化block中线
                         line = new Line(line.StartPoint, line.EndPoint);
                         var newLn = new GJLine(line);
-                        if (lines.Count == 0 || newLn.lineDir == lines[0].lineDir
-                         || Math.Abs(newLn.baseLn.Length - lines[0].baseLn.Length) < 1)
+                        if (lines.Count == 0 || newLn.moveVector1 == lines[0].moveVector1
+                         || Math.Abs(newLn.line.Length - lines[0].line.Length) < 1)
                         {
                             lines.Add(newLn);
                             used = true;
@@ -320,7 +320,7 @@ namespace CADDraw.Control
                                 if (ply.NumberOfVertices == 2 && ply.GetBulgeAt(0) == 0)
                                 {//平行线范围线是2顶点
                                     var newLn = new GJLine(new Line(ply.GetPoint3dAt(0), ply.GetPoint3dAt(1)));
-                                    if (lines.Count == 0 || newLn.lineDir == lines[0].lineDir)
+                                    if (lines.Count == 0 || newLn.moveVector1 == lines[0].moveVector1)
                                     {
                                         lines.Add(newLn);
                                         used = true;
@@ -336,8 +336,8 @@ namespace CADDraw.Control
                                         bulgs.Add(ply.GetBulgeAt(j));
                                     }
                                     var plyAnl = new PolyLineShape(nodes, bulgs);
-                                    plyAnl.SetFSPS(false);
-                                    Tools.AddEntity(Trans, plyAnl.GetPolyline(false, -2), AutoDraw.LayerName);
+                                    plyAnl.setInfo(false);
+                                    Tools.AddEntity(Trans, plyAnl.UpdatePolyline(false, -2), AutoDraw.LayerName);
                                 }
                                 used = true;
                             }
@@ -372,34 +372,34 @@ namespace CADDraw.Control
                     bulgs.Add(Math.Tan(arc.TotalAngle / 4));
                     bulgs.Add(0);
                     var plyAnl = new PolyLineShape(nodes, bulgs);
-                    plyAnl.SetFSPS(false);
+                    plyAnl.setInfo(false);
                     if (arcs.Count > 1)
                     {
-                        plyAnl.SetLen2JieTous(new List<int> { (Tools.ceiling(arcsOrdedbyLength[total - 1].Length, 5) - Tools.ceiling(arcsOrdedbyLength[0].Length, 5)) / 2 });
+                        plyAnl.SetSuoChi(new List<int> { (Tools.ceiling(arcsOrdedbyLength[total - 1].Length, 5) - Tools.ceiling(arcsOrdedbyLength[0].Length, 5)) / 2 });
                     }
                     plyAnl.SL = total;//修改成线的数量
-                    Tools.AddEntity(Trans, plyAnl.GetPolyline(false, -2), AutoDraw.LayerName);
+                    Tools.AddEntity(Trans, plyAnl.UpdatePolyline(false, -2), AutoDraw.LayerName);
                 }
                 else if (lines.Count > 0)
                 {
                     bool samel = false;
                     for (int i = 0; i < lines.Count - 1; i++)
                     {
-                        if (Math.Abs(lines[i].baseLn.Length - lines[i + 1].baseLn.Length) < 1
-                            && lines[i].baseLn.Direction != lines[i + 1].baseLn.Direction) { samel = true; }
+                        if (Math.Abs(lines[i].line.Length - lines[i + 1].line.Length) < 1
+                            && lines[i].line.Direction != lines[i + 1].line.Direction) { samel = true; }
                         else { samel = false; break; }
                     }
                     var ef = new GangJinS(EMenu.Current.Ggjj);
                     if (samel)
                     {
-                        SteelShape steel = new SteelShape(lines[0].baseLn);
+                        SteelShape steel = new SteelShape(lines[0].line);
                         steel.SL = lines.Count;
                         steel.SetXData();
                         Tools.AddEntity(Trans, steel.GetLine(false, -2), AutoDraw.LayerName);
                     }
                     else
                     {
-                        var linesteels = lines[0].LinesToAnLiangShape(lines, "", null, ef.jj1 * 2.5, false);
+                        var linesteels = lines[0].CreateSteelShapes(lines, "", null, ef.jj1 * 2.5, false);
                         for (int i = 0; i < linesteels.Count; i++)
                         {
                             Tools.AddEntity(Trans, linesteels[i].GetLine(false, -2), AutoDraw.LayerName);
@@ -551,7 +551,7 @@ namespace CADDraw.Control
                             {
                                 double bulge = pline.GetBulgeAt(k - 1);
                                 if (bulge == 0)
-                                    ptBulgDists.Add(Tools.NearestOnLine(pt, pline.GetPoint3dAt(k - 1), pline.GetPoint3dAt(k), 10));
+                                    ptBulgDists.Add(Tools.GetPerpendicularFoot(pt, pline.GetPoint3dAt(k - 1), pline.GetPoint3dAt(k), 10));
                                 else
                                     ptBulgDists.Add(Tools.NearestOnArc(pt, pline.GetPoint3dAt(k - 1), pline.GetPoint3dAt(k), bulge));
                             }
@@ -620,7 +620,7 @@ namespace CADDraw.Control
                                     var angle = Math.Atan(bulgObj);
                                     Vector3d chord = nextpoint - prepoint;
                                     var RADI = Math.Abs(chord.Length / 2 / Math.Sin(angle * 2));
-                                    Point3d centpt1 = Tools.ArcCenter(prepoint.X, prepoint.Y, nextpoint.X, nextpoint.Y, bulgObj);//圆心
+                                    Point3d centpt1 = Tools.GetArcCenter(prepoint.X, prepoint.Y, nextpoint.X, nextpoint.Y, bulgObj);//圆心
                                     PromptPointOptions pPtOptJig = new PromptPointOptions("");
                                     pPtOptJig.Message = "\n Pick a point to show offset value: ";
                                     pPtOptJig.BasePoint = ptBulgDist.Item1;
@@ -816,9 +816,9 @@ namespace CADDraw.Control
                     {
                         Match match = Regex.Match(pl.BH, "(\\d+)Φ");
                         var flrno = 0; if (match.Groups[1].Value.Length > 0) flrno = Convert.ToInt32(match.Groups[1].Value);
-                        pl.BhNo = flrno;
+                        pl.auxValue3 = flrno;
                     }
-                    Polsteels = Polsteels.OrderByDescending(x => x.JbZj.jj1).OrderByDescending(x => x.mPoly.Length).OrderByDescending(x => x.JbZj.zj1).OrderBy(x => x.BhNo).ToList();
+                    Polsteels = Polsteels.OrderByDescending(x => x.JbZj.jj1).OrderByDescending(x => x.mPoly.Length).OrderByDescending(x => x.JbZj.zj1).OrderBy(x => x.auxValue3).ToList();
                 }
                 //骨架优先导出
                 if (GuJins.Count > 0)
@@ -834,9 +834,9 @@ namespace CADDraw.Control
                     bool nobanz = false;
                     if (steelcols.Count > 1)
                     {
-                        if (Tools.IsX(Tools.ToPoint2d(steelcols[0].StartPoint), Tools.ToPoint2d(steelcols[0].EndPoint), 0))
-                            steelcols = steelcols.OrderByDescending(s => s.StartPoint.Y).ToList();
-                        else steelcols = steelcols.OrderBy(s => s.StartPoint.X).ToList();
+                        if (Tools.IsX(Tools.ToPoint2d(steelcols[0].startPoint), Tools.ToPoint2d(steelcols[0].endPoint), 0))
+                            steelcols = steelcols.OrderByDescending(s => s.startPoint.Y).ToList();
+                        else steelcols = steelcols.OrderBy(s => s.startPoint.X).ToList();
                     }
                     for (int i = 0; i < GuJinsSort.Count; i++)
                     {
@@ -853,7 +853,7 @@ namespace CADDraw.Control
                             staged[i] = true;
                             for (int j = i + 1; j < GuJinsSort.Count; j++)
                             {
-                                var condition = GuJinsSort[i].equalGJ(GuJinsSort[j]);
+                                var condition = GuJinsSort[i].IsSame(GuJinsSort[j]);
                                 if (condition && Polsteels.Count > 0 | nobanz)
                                     condition = GuJinsSort[i].BH == GuJinsSort[j].BH;
                                 if (condition)
@@ -866,7 +866,7 @@ namespace CADDraw.Control
                             }
                             if (curBH.Length > 0 && GuJinsSort[i].BH == curBH)
                             { GuJinsSort[i].BH = ""; }
-                            GuJinsSort[i].ToArrL(arrL);
+                            GuJinsSort[i].FillJieMian(arrL);
                         }
                     }
                 }
@@ -891,7 +891,7 @@ namespace CADDraw.Control
                             var count = 1;
                             for (int j = i + 1; j < jCCts.Count; j++)
                             {
-                                if (!jCCts[i].SameAs(jCCts[j]))
+                                if (!jCCts[i].IsSameSteels(jCCts[j]))
                                     break;
                                 if (!jCCts[i].BH.Contains(jCCts[j].BH))
                                     jCCts[i].BH += ";" + jCCts[j].BH;
@@ -903,8 +903,8 @@ namespace CADDraw.Control
                                 var steel = jCCts[i].steels[j];
                                 steel.BZ = "内部节点-" + steel.BH.Replace("ͣ", "") + "-" + steel.JbZj.jj1.ToString();
                                 steel.BH = j == 0 ? jCCts[i].BH : "";
-                                steel.Multiple = count;
-                                steel.ToArrL(arrL);
+                                steel.groupCount = count;
+                                steel.AddToTable(arrL);
                             }
                         }
                     }
@@ -928,8 +928,8 @@ namespace CADDraw.Control
                         if (lgou.BhNo == 0 && lgou.BH.Length > 0)
                             Array.ForEach(Encoding.Unicode.GetBytes(lgou.BH), b => lgou.BhNo += b);
                     }
-                    var LaGousSort = LaGous.OrderByDescending(x => x.GangJin.zj1)
-                        .OrderBy(x => x.Shape).OrderBy(x => x.Spec).OrderBy(x => x.BhNo).ToList();
+                    var LaGousSort = LaGous.OrderByDescending(x => x.gangjin.zj1)
+                        .OrderBy(x => x.Data).OrderBy(x => x.PJ).OrderBy(x => x.BhNo).ToList();
                     var staged = new bool[LaGousSort.Count];
                     for (int i = 0; i < LaGousSort.Count; i++)
                     {
@@ -938,7 +938,7 @@ namespace CADDraw.Control
                             staged[i] = true;
                             for (int j = i + 1; j < LaGousSort.Count; j++)
                             {
-                                if (LaGousSort[i].SameAs(LaGousSort[j]))
+                                if (LaGousSort[i].Compare(LaGousSort[j]))
                                 {
                                     if (!LaGousSort[i].BH.Contains(LaGousSort[j].BH))
                                         LaGousSort[i].BH += ";" + LaGousSort[j].BH;
@@ -946,7 +946,7 @@ namespace CADDraw.Control
                                     staged[j] = true;
                                 }
                             }
-                            LaGousSort[i].ToArrL(arrL);
+                            LaGousSort[i].AddDG(arrL);
                         }
                     }
                 }
@@ -971,73 +971,73 @@ namespace CADDraw.Control
             if (steels.Count < 2)
             {
                 if (steels.Count > 0)
-                    steels[0].Num_Steel(a, x);
+                    steels[0].AddSteelShape(a, x);
                 return;
             }
             List<Ban_FenBuJin> steelsSorted = null;
             foreach (var st in steels)
             {
-                Match Result = Regex.Match(st.Zax, "(\\d+)φ");
+                Match Result = Regex.Match(st.BianHao, "(\\d+)φ");
                 var FLrno = 0; if (Result.Groups[1].Value.Length > 0) FLrno = Convert.ToInt32(Result.Groups[1].Value);
                 st.BhNo = FLrno;
             }
             var sameHorV = false;
             if (steels[0].BhNo == 0 && steels[steels.Count - 1].BhNo == 0)
             {
-                steelsSorted = steels.OrderByDescending(s => s.Fx).OrderByDescending(s => s.JbZj.zj1).ToList();
+                steelsSorted = steels.OrderByDescending(s => s.ChangDu).OrderByDescending(s => s.GangJinZhiJu.zj1).ToList();
                 sameHorV = true;
             }
             else
             {
-                steelsSorted = steels.OrderByDescending(s => s.Fx).OrderByDescending(s => s.JbZj.zj1).OrderBy(s => s.BhNo).ToList();
+                steelsSorted = steels.OrderByDescending(s => s.ChangDu).OrderByDescending(s => s.GangJinZhiJu.zj1).OrderBy(s => s.BhNo).ToList();
             }
             bool needCovSame = !sameHorV;
             if (needCovSame)
             {
                 var oldbjfwly = steelsSorted[0].BhNo;
                 var bjfwlygp = new List<int>();
-                bjfwlygp.Add(steelsSorted[0].Fx);
+                bjfwlygp.Add(steelsSorted[0].ChangDu);
                 for (int i = 1; i < steelsSorted.Count; i++)
                 {
                     if (oldbjfwly != steelsSorted[i].BhNo)
                     {
                         oldbjfwly = steelsSorted[i].BhNo;
                         bjfwlygp.Clear();
-                        bjfwlygp.Add(steelsSorted[i].Fx);
+                        bjfwlygp.Add(steelsSorted[i].ChangDu);
                     }
                     else
                     {
-                        if (bjfwlygp.Contains(steelsSorted[i].Fx)) bjfwlygp.Add(steelsSorted[i].Fx);
+                        if (bjfwlygp.Contains(steelsSorted[i].ChangDu)) bjfwlygp.Add(steelsSorted[i].ChangDu);
                         if (bjfwlygp.Count > 2) { needCovSame = false; break; }
                     }
                 }
             }
             Ban_FenBuJin steel0 = steelsSorted[0];
-            string oldBH = steel0.Zax; bool lastbh = false; bool alreadylast = false;
+            string oldBH = steel0.BianHao; bool lastbh = false; bool alreadylast = false;
             for (int i = 1; i < steelsSorted.Count; i++)
             {
                 var done = true;
-                if (steelsSorted[i].Zax == oldBH
-                    && steel0.Fx == steelsSorted[i].Fx
-                    && steel0.JbZj.Equal(steelsSorted[i].JbZj))
+                if (steelsSorted[i].BianHao == oldBH
+                    && steel0.ChangDu == steelsSorted[i].ChangDu
+                    && steel0.GangJinZhiJu.Equal(steelsSorted[i].GangJinZhiJu))
                 {
                     if (needCovSame)
                     {
-                        if (steel0.NumPer == steelsSorted[i].NumPer)
-                            steel0.Multiple++;
+                        if (steel0.GenShu == steelsSorted[i].GenShu)
+                            steel0.Multiplier++;
                         else
                         {
-                            if (steel0.Multiple > 1)
+                            if (steel0.Multiplier > 1)
                             {
-                                steel0.NumPer *= steel0.Multiple;
-                                steel0.Multiple = 1;
+                                steel0.GenShu *= steel0.Multiplier;
+                                steel0.Multiplier = 1;
                             }
-                            steel0.NumPer += steelsSorted[i].NumPer;
+                            steel0.GenShu += steelsSorted[i].GenShu;
                         }
                     }
                     else
                     {
-                        steel0.NumPer += steelsSorted[i].NumPer;
+                        steel0.GenShu += steelsSorted[i].GenShu;
                     }
                     done = false;
                 }
@@ -1045,16 +1045,16 @@ namespace CADDraw.Control
                 {
                     while (true)
                     {
-                        if (steel0.Zax.Length > 0 && oldBH == steel0.Zax)
+                        if (steel0.BianHao.Length > 0 && oldBH == steel0.BianHao)
                         {
-                            if (lastbh) steel0.Zax = "";
+                            if (lastbh) steel0.BianHao = "";
                             else lastbh = true;
                         }
-                        steel0.Num_Steel(a, x);
+                        steel0.AddSteelShape(a, x);
                         steel0 = steelsSorted[i];
-                        if (oldBH != steel0.Zax)
+                        if (oldBH != steel0.BianHao)
                         {
-                            oldBH = steel0.Zax;
+                            oldBH = steel0.BianHao;
                             lastbh = false;
                         }
                         if (alreadylast | !done || i != steelsSorted.Count - 1) break;
@@ -1069,7 +1069,7 @@ namespace CADDraw.Control
             ArrayList arrL, string option, List<PolyLineShape> Polsteels)
         {
             if (steels.Count < 2 && steels.Count > 0)
-                steels[0].ToArrL(arrL);
+                steels[0].AddToTable(arrL);
             if (steels.Count < 2 && Polsteels.Count < 1) return;
             if (steels.Count > 1)
             {
@@ -1077,20 +1077,20 @@ namespace CADDraw.Control
                 {
                     Match Result = Regex.Match(steel.BH, "(\\d+)Φ");
                     if (ExportSort == "汇总" && Result.Groups[2].Value.Length > 0)
-                    { steel.BhSuffix = Result.Groups[2].Value; }
+                    { steel.auxText2 = Result.Groups[2].Value; }
                     var sortno = 0; if (Result.Groups[1].Value.Length > 0) sortno = Convert.ToInt32(Result.Groups[1].Value);
-                    steel.BhNo = sortno;
-                    if (steel.BhNo == 0 && steel.BH.Length > 0)
-                        Array.ForEach(Encoding.Unicode.GetBytes(steel.BH), b => steel.BhNo += b);//自定义标识筋号
-                    steel.RoundLength = Tools.ceiling(steel.Length, steel.QZ);
-                    steel.TotalLength = (int)(steel.RoundLength + steel.LeftExtra + steel.RightExtra);
+                    steel.auxValue3 = sortno;
+                    if (steel.auxValue3 == 0 && steel.BH.Length > 0)
+                        Array.ForEach(Encoding.Unicode.GetBytes(steel.BH), b => steel.auxValue3 += b);//自定义标识筋号
+                    steel.auxValue2 = Tools.ceiling(steel.Length, steel.QZ);
+                    steel.auxValue1 = (int)(steel.auxValue2 + steel.leftExtraLength + steel.rightExtraLength);
                     if (steel.JieTous.Count > 0)
                         steel.JointDistance = steel.JieTous[0].Distance;
                 }
                 if (option == "分层")
                 {
                     steels = steels.OrderBy(s => s.JbZj.jj1).OrderByDescending(s => s.Length).OrderByDescending(s => s.JbZj.zj1)
-                        .OrderBy(s => s.CountByOne).OrderBy(s => s.Zwz).OrderBy(s => s.BhNo).OrderBy(s => s.BhSuffix).ToList();
+                        .OrderBy(s => s.isSpecialMark).OrderBy(s => s.Zwz).OrderBy(s => s.auxValue3).OrderBy(s => s.auxText2).ToList();
                 }
                 else
                 {
@@ -1108,16 +1108,16 @@ namespace CADDraw.Control
                     var done = true;
                     if (PolyLine_Contains_SteelSpacing(Polsteels, arrL, oldBH)) lastbh = true;
                     if (steels[i].BH == oldBH
-                        && steel0.SameAngle(steels[i]))
+                        && steel0.IsSameAs(steels[i]))
                     {
                         if (steel0.SL == steels[i].SL)
-                            steel0.Multiple++;
+                            steel0.groupCount++;
                         else
                         {
-                            if (steel0.Multiple > 1)
+                            if (steel0.groupCount > 1)
                             {
-                                steel0.SL = steel0.SL * steel0.Multiple;
-                                steel0.Multiple = 1;
+                                steel0.SL = steel0.SL * steel0.groupCount;
+                                steel0.groupCount = 1;
                             }
                             steel0.SL = steel0.SL + steels[i].SL;
                         }
@@ -1132,7 +1132,7 @@ namespace CADDraw.Control
                                 if (lastbh) steel0.BH = "";
                                 else lastbh = true;
                             }
-                            steel0.ToArrL(arrL);
+                            steel0.AddToTable(arrL);
                             steel0 = steels[i];
                             if (oldBH != steel0.BH)
                             {
@@ -1160,10 +1160,10 @@ namespace CADDraw.Control
                     {
                         steel0 = steels[i];
                     }
-                    else if (steel0.SameAngle(steels[i]))
+                    else if (steel0.IsSameAs(steels[i]))
                     {
-                        if (steel0.CountByOne)
-                            steel0.Multiple++;
+                        if (steel0.isSpecialMark)
+                            steel0.groupCount++;
                         else
                         {
                             steel0.SL = steel0.SL + steels[i].SL;
@@ -1171,7 +1171,7 @@ namespace CADDraw.Control
                     }
                     else
                     {
-                        steel0.ToArrL(a);
+                        steel0.AddToTable(a);
                         steels[i].BH = "";
                         steel0 = steels[i];
                     }
@@ -1181,7 +1181,7 @@ namespace CADDraw.Control
                 }
             }
             if (steel0 != null)
-                steel0.ToArrL(a);
+                steel0.AddToTable(a);
             return (steel0 != null);
         }
 
@@ -1197,10 +1197,10 @@ namespace CADDraw.Control
                     {
                         Polsteel0 = Polsteels[i];
                     }
-                    else if (Polsteel0.Same_Angle(Polsteels[i]))
+                    else if (Polsteel0.IsSameShape(Polsteels[i]))
                     {
-                        if (Polsteel0.CountByOne)
-                            Polsteel0.Multiple++;
+                        if (Polsteel0.isSpecialMark)
+                            Polsteel0.groupCount++;
                         else
                         {
                             Polsteel0.SL = Polsteel0.SL + Polsteels[i].SL;
@@ -1208,7 +1208,7 @@ namespace CADDraw.Control
                     }
                     else
                     {
-                        Polsteel0.ToArrL_Exp(a, "");
+                        Polsteel0.AddTableRow(a, "");
                         Polsteels[i].BH = "";
                         Polsteel0 = Polsteels[i];
                     }
@@ -1216,7 +1216,7 @@ namespace CADDraw.Control
                 }
             }
             if (Polsteel0 != null)
-                Polsteel0.ToArrL_Exp(a, "");
+                Polsteel0.AddTableRow(a, "");
             return (Polsteel0 != null);
         }
 
@@ -1230,7 +1230,7 @@ namespace CADDraw.Control
                 {
                     if (i == steels.Count - 1)
                     {
-                        steels[i].ToArrL_Exp(a, "");
+                        steels[i].AddTableRow(a, "");
                         return;
                     }
                     St0 = steels[i];
@@ -1245,10 +1245,10 @@ namespace CADDraw.Control
                 var done = true;
                 if (!steels[i].Exported)
                 {
-                    if (steels[i].BH == old_BH && St0.Same_Angle(steels[i]))
+                    if (steels[i].BH == old_BH && St0.IsSameShape(steels[i]))
                     {
-                        if (St0.CountByOne)
-                            St0.Multiple++;
+                        if (St0.isSpecialMark)
+                            St0.groupCount++;
                         else
                         {
                             St0.SL = St0.SL + steels[i].SL;
@@ -1264,7 +1264,7 @@ namespace CADDraw.Control
                                 if (xxb) St0.BH = "";
                                 else xxb = true;
                             }
-                            St0.ToArrL_Exp(a, "");
+                            St0.AddTableRow(a, "");
                             St0 = steels[i];
                             if (old_BH != St0.BH)
                             {
@@ -1278,7 +1278,7 @@ namespace CADDraw.Control
                 }
                 else if (done && i == steels.Count - 1)
                 {
-                    St0.ToArrL_Exp(a, "");
+                    St0.AddTableRow(a, "");
                 }
             }
         }
@@ -1504,7 +1504,7 @@ namespace CADDraw.Control
                                     if (poly.JbZj.jj1 == jjs[k])
                                     {
                                         poly.SL = totals[k];
-                                        poly.GetPolyline(false, -1);
+                                        poly.UpdatePolyline(false, -1);
                                     }
                                 }
                             }
@@ -1646,10 +1646,10 @@ namespace CADDraw.Control
                         if (kind == 1 || kind == 6 || kind == 13 || kind == 14)
                         {//起点终点都判断
                             var steel = new SteelShape(lin, result.AsArray());
-                            if (Tools.GetPointContainment(Poly, steel.StartPoint))
-                                steel.ModifyDbJT(DBwz, JTWG, changeOption, true, true);
-                            if (Tools.GetPointContainment(Poly, steel.EndPoint))
-                                steel.ModifyDbJT(DBwz, JTWG, changeOption, false, true);
+                            if (Tools.GetPointContainment(Poly, steel.startPoint))
+                                steel.ModifyValue(DBwz, JTWG, changeOption, true, true);
+                            if (Tools.GetPointContainment(Poly, steel.endPoint))
+                                steel.ModifyValue(DBwz, JTWG, changeOption, false, true);
                             continue;
                         }
                     }
@@ -1686,20 +1686,20 @@ namespace CADDraw.Control
                                         bool done = false;
                                         for (short js = 1; js < 3; js++)
                                         {
-                                            var tm = (js == 1) ? steel.StartPoint.Add(verOffset)
-                                                : steel.EndPoint.Add(verOffset);
+                                            var tm = (js == 1) ? steel.startPoint.Add(verOffset)
+                                                : steel.endPoint.Add(verOffset);
                                             if (Tools.GetPointContainment(Poly, tm))
                                             {
-                                                steel.ModifyDbJT(DBwz, JTWG, changeOption, js == 1, true);
+                                                steel.ModifyValue(DBwz, JTWG, changeOption, js == 1, true);
                                                 done = true;
                                             }
                                         }
                                         if (done)
                                         {
                                             if (kind == 3)
-                                                pj.UpdateTable(Trans);//生成新辅助线表格
+                                                pj.UpdateXData(Trans);//生成新辅助线表格
                                             else
-                                                CTTemp.UpdateTable();
+                                                CTTemp.UpdateXData();
                                         }
                                     }
                                 }
@@ -1714,12 +1714,12 @@ namespace CADDraw.Control
                         if (Tools.GetPointContainment(Poly, ply.StartPoint))
                         {
                             plyAnl.LDbJT = JTWG;
-                            plyAnl.GetPolyline(false, -1);
+                            plyAnl.UpdatePolyline(false, -1);
                         }
                         if (Tools.GetPointContainment(Poly, ply.EndPoint))
                         {
                             plyAnl.RDbJT = JTWG;
-                            plyAnl.GetPolyline(false, -1);
+                            plyAnl.UpdatePolyline(false, -1);
                         }
                     }
                 }
@@ -1766,21 +1766,21 @@ namespace CADDraw.Control
                     var lin = pEnt as Line;
                     if (lin != null && (kind == 1 || kind == 6 || kind == 13 || kind == 14))
                     {
-                        if (Tools.NearestOnLine(promptEntityResult.PickedPoint, lin.StartPoint, lin.EndPoint, 25).Item2 < 200)
+                        if (Tools.GetPerpendicularFoot(promptEntityResult.PickedPoint, lin.StartPoint, lin.EndPoint, 25).Item2 < 200)
                         {
                             int ifubian = 0;
                             var steel = new SteelShape(lin, result.AsArray());
-                            if (promptEntityResult.PickedPoint.DistanceTo(steel.StartPoint) < steel.Length / 3)
+                            if (promptEntityResult.PickedPoint.DistanceTo(steel.startPoint) < steel.Length / 3)
                             {
                                 ifubian = 1;
                             }
-                            else if (promptEntityResult.PickedPoint.DistanceTo(steel.EndPoint) < steel.Length / 3)
+                            else if (promptEntityResult.PickedPoint.DistanceTo(steel.endPoint) < steel.Length / 3)
                             {
                                 ifubian = 2;
                             }
                             if (ifubian > 0)
                             {
-                                steel.ModifyDbJT(DBwz, JTWG, changeOption, ifubian == 1, true);
+                                steel.ModifyValue(DBwz, JTWG, changeOption, ifubian == 1, true);
                                 Trans.Commit();
                             }
                         }
@@ -1815,25 +1815,25 @@ namespace CADDraw.Control
                                         continue;
                                     var result2 = line.GetXDataForApplication(AutoDraw.AppName);
                                     var steel = new SteelShape(line, result2.AsArray());
-                                    if (Tools.NearestOnLine(promptEntityResult.PickedPoint,
+                                    if (Tools.GetPerpendicularFoot(promptEntityResult.PickedPoint,
                                         line.StartPoint.Add(verOffset), line.EndPoint.Add(verOffset), 25).Item2 < 200)
                                     {
                                         int ifubian = 0;
-                                        if (promptEntityResult.PickedPoint.DistanceTo(steel.StartPoint.Add(verOffset)) < steel.Length / 3)
+                                        if (promptEntityResult.PickedPoint.DistanceTo(steel.startPoint.Add(verOffset)) < steel.Length / 3)
                                         {
                                             ifubian = 1;
                                         }
-                                        else if (promptEntityResult.PickedPoint.DistanceTo(steel.EndPoint.Add(verOffset)) < steel.Length / 3)
+                                        else if (promptEntityResult.PickedPoint.DistanceTo(steel.endPoint.Add(verOffset)) < steel.Length / 3)
                                         {
                                             ifubian = 2;
                                         }
                                         if (ifubian > 0)
                                         {
-                                            steel.ModifyDbJT(DBwz, JTWG, changeOption, ifubian == 1, true);
+                                            steel.ModifyValue(DBwz, JTWG, changeOption, ifubian == 1, true);
                                             if (kind == 3)
-                                                pj.UpdateTable(Trans);//生成新辅助线表格
+                                                pj.UpdateXData(Trans);//生成新辅助线表格
                                             else
-                                                CTTemp.UpdateTable();
+                                                CTTemp.UpdateXData();
                                             Trans.Commit();
                                             break;
                                         }
@@ -1877,14 +1877,14 @@ namespace CADDraw.Control
                 var lin = pEnt as Line;
                 if (lin != null && (kind == 1 || kind == 6 || kind == 13 || kind == 14))
                 {
-                    new SteelShape(lin, result.AsArray()).ModifyJtType(EMenu.Current.Jtlx, promptEntityResult.PickedPoint);
+                    new SteelShape(lin, result.AsArray()).ChangeJietouType(EMenu.Current.Jtlx, promptEntityResult.PickedPoint);
                 }
                 else
                 {
                     var ply = pEnt as Polyline;
                     if (ply != null && kind == 17)
                     {
-                        new PolyLineShape(ply, result.AsArray()).ModifyJtType(EMenu.Current.Jtlx, promptEntityResult.PickedPoint);
+                        new PolyLineShape(ply, result.AsArray()).SetJietouType(EMenu.Current.Jtlx, promptEntityResult.PickedPoint);
                     }
                     else
                     {
@@ -1904,10 +1904,10 @@ namespace CADDraw.Control
                                     if (line != null)
                                     {
                                         var steel = new SteelShape(line, line.GetXDataForApplication(AutoDraw.AppName).AsArray());
-                                        if (Tools.IsNearLine(localPt, steel.StartPoint, steel.EndPoint, 200))
+                                        if (Tools.IsPointOnLine(localPt, steel.startPoint, steel.endPoint, 200))
                                         {
-                                            if (steel.ModifyJtType(EMenu.Current.Jtlx, localPt))
-                                                pj.UpdateTable(Trans);//生成新辅助线表格
+                                            if (steel.ChangeJietouType(EMenu.Current.Jtlx, localPt))
+                                                pj.UpdateXData(Trans);//生成新辅助线表格
                                             break;
                                         }
                                     }
@@ -1966,19 +1966,19 @@ namespace CADDraw.Control
                             {
                                 if (kind == 1 || kind == 6 || kind == 13 || kind == 14)
                                 {
-                                    (new SteelShape(lin, result.AsArray())).ModifyZG(ZG);
+                                    (new SteelShape(lin, result.AsArray())).SetTextHeight(ZG);
                                     continue;
                                 }
                                 if (kind == 4)
                                 {
-                                    (new Q_LiJin(lin, result.AsArray())).ModifyZG(ZG);
+                                    (new Q_LiJin(lin, result.AsArray())).ChangeZiGao(ZG);
                                     continue;
                                 }
                             }
                             var ply = pEnt as Polyline;
                             if (ply != null && kind == 17)
                             {
-                                (new PolyLineShape(ply, result.AsArray())).ModifyZG(ZG);
+                                (new PolyLineShape(ply, result.AsArray())).SetZG(ZG);
                             }
                             else
                             {
@@ -1988,12 +1988,12 @@ namespace CADDraw.Control
                                     if (kind == 3)
                                     {
                                         var pj = new Q_SPJ(blk, result.AsArray());
-                                        pj.ModifyZG(ZG);
-                                        pj.UpdateTable(Trans);
+                                        pj.ApplyZG(ZG);
+                                        pj.UpdateXData(Trans);
                                     }
                                     else if (kind == 6)
                                     {
-                                        (new JC_ChengTai(blk, result.AsArray())).ModifyZG(ZG);
+                                        (new JC_ChengTai(blk, result.AsArray())).ReplaceCover(ZG);
                                     }
                                 }
                                 else

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Internal.PropertyInspector;
 using CADDraw.Attributes;
 using CADDraw.Shape;
 using CADDraw.Tool;
@@ -123,7 +122,7 @@ namespace CADDraw.Forms
 
                         if (steelShape.JieTous.Count > 0)
                         {
-                            jttotal = steelShape.Length + steelShape.ExtendLength - lengthADD;
+                            jttotal = steelShape.Length + steelShape.leftExtraLength + steelShape.rightExtraLength - lengthADD;
                         }
                         //如果在第一个位置是开洞，平口长度/2 ~ 平口长度/2
                         if (steelShape.EndLength != 0)
@@ -268,7 +267,7 @@ namespace CADDraw.Forms
                     }
                     Jietou.ComputeJt_pl(polyLine, true, false);
                 }
-                polyLine.GetLine_pl(false, -1);
+                polyLine.UpdatePolyline(false, -1);
             }
             else
             {
@@ -335,7 +334,7 @@ namespace CADDraw.Forms
                     int 差值 = Convert.ToInt32(JFQuantity.Text) - shape.SL;
                     shape.SL = Convert.ToInt32(JFQuantity.Text);
                     int 总变化值 = 差值 * shape.JbZj.jj1;
-                    shape.SwapRLAndEW(总变化值);//调换点的值
+                    shape.AdjustDiagonal(总变化值);//调换点的值
                 }
                 //钢筋定位匹配
                 if (Regex.IsMatch(BZ, "^[a-z]*$") && !BZ.Contains("S" + shape.JbZj.jj1.ToString()))

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;
 using CADDraw;
-using static CADDraw.Protection.StringTable;
+using static CADDraw.StringTable;
 
 namespace CADDraw.Attributes
 {
