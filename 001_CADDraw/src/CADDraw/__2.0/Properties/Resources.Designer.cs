@@ -269,5 +269,82 @@ namespace CADDraw.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        internal static System.Drawing.Bitmap Export {
+            get {
+                object obj = ResourceManager.GetObject("Export", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap ExportDetail {
+            get {
+                object obj = ResourceManager.GetObject("ExportDetail", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap SelectOverlapIcon {
+            get {
+                object obj = ResourceManager.GetObject("SelectOverlapIcon", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap _266323_plus_mark_add_icon1 {
+            get {
+                object obj = ResourceManager.GetObject("_266323_plus_mark_add_icon1", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap _266323_plus_mark_add_icon2 {
+            get {
+                object obj = ResourceManager.GetObject("_266323_plus_mark_add_icon2", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap _266323_plus_mark_add_icon3 {
+            get {
+                object obj = ResourceManager.GetObject("_266323_plus_mark_add_icon3", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap _266323_plus_mark_add_icon4 {
+            get {
+                object obj = ResourceManager.GetObject("_266323_plus_mark_add_icon4", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap ggghg {
+            get {
+                object obj = ResourceManager.GetObject("ggghg", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap 补充文字 {
+            get {
+                object obj = ResourceManager.GetObject("补充文字", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap 条码 {
+            get {
+                object obj = ResourceManager.GetObject("条码", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap 重命名 {
+            get {
+                object obj = ResourceManager.GetObject("重命名", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }
