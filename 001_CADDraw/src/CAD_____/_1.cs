@@ -575,7 +575,7 @@ namespace CADDraw.Shape
                     jts.Add(new Jietou(jtType1, JTDijian1, EMenu.Current.yccds[i]));
                 }
             }
-            if (poly.mPoly.Length + poly.StartLength < EMenu.Current.Yccd)
+            if (poly.mPoly.Length + poly.leftExtraLength < EMenu.Current.Yccd)
             {
                 return;
             }
@@ -584,11 +584,11 @@ namespace CADDraw.Shape
                 int dj1 = EMenu.Current.Yccd;
                 int JTDijian = EMenu.Current.JtLength(poly.JbZj.zj);
                 JietouType jtType = (JietouType)Enum.Parse(typeof(JietouType), EMenu.Current.Jtlx);
-                if(EMenu.Current.yccds.Count > 1 && EMenu.Current.yccds.Sum() + JTDijian < poly.mPoly.Length + poly.StartLength)
+                if(EMenu.Current.yccds.Count > 1 && EMenu.Current.yccds.Sum() + JTDijian < poly.mPoly.Length + poly.leftExtraLength)
                 {
                     dj1 = EMenu.Current.yccds[EMenu.Current.yccds.Count - 1];
                 }
-                while(EMenu.Current.yccds.Sum() - (EMenu.Current.yccds.Count - 1) * JTDijian - dj1 < poly.mPoly.Length + poly.StartLength)
+                while(EMenu.Current.yccds.Sum() - (EMenu.Current.yccds.Count - 1) * JTDijian - dj1 < poly.mPoly.Length + poly.leftExtraLength)
                 {
                     EMenu.Current.yccds.Add(dj1);
                 }
@@ -613,7 +613,7 @@ namespace CADDraw.Shape
                 }
                 Vector3d v1 = poly.vectors[i + 1].Pt - poly.vectors[i].Pt;
                 double vLen = v1.Length;
-                int DLen = Tools.ceiling(vLen + (i == 0 ? poly.StartLength : 0), 10);
+                int DLen = Tools.ceiling(vLen + (i == 0 ? poly.leftExtraLength : 0), 10);
                 if(poly.vectors[i].Bulge != 0)
                 {
                     DLen = Tools.getArcLength(poly.vectors[i].Pt, poly.vectors[i + 1].Pt, poly.vectors[i].Bulge);

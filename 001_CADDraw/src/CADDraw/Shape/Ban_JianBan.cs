@@ -18,6 +18,7 @@ namespace CADDraw.Shape
         public int BanHou;
         public int GaoCa;
         public List<int> Widths;//筋宽度列表
+        public int JishuId;
 
         public Ban_JianBan(int bh, int gc, Polyline pline, List<int> bks)
             : base()

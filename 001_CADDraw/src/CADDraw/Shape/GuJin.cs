@@ -75,6 +75,10 @@ namespace CADDraw.Shape
         /// 重复骨架数量，方便统计
         /// </summary>
         public int count;
+        // Sort keys of the renumbering (ToolCenter).
+        public int FirstLayer;
+        public int SecondLayer;
+        public int Sc;
         //构造函数
         [MethodImpl(MethodImplOptions.NoInlining)]
         public GuJin(Point3d spt, Point3d ept, string bh, string pj, string jiem, string jmq, string data)

@@ -45,6 +45,8 @@ namespace CADDraw.Shape
         public double cd_sum;
         public int zj;
         public int jianju;
+        // Sort key of the renumbering (ToolCenter).
+        public double JC_WIDTH;
 
         public JC_ChengTai()
         {

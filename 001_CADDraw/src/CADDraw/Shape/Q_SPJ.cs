@@ -314,6 +314,10 @@ namespace CADDraw.Shape
         internal int ExtraCount;
         internal double Ratio;
         internal int Multiple;
+        // Sort keys of the wall-opening table export (CADPlugin1 QiangJiSuan).
+        internal int Level;
+        internal int Block_BASECOLOR;
+        internal double FloorArea;
         private static int WarnCount = 0;
         public static int UXGWGCD = 0;
     }

@@ -73,6 +73,9 @@ namespace CADDraw.Shape
         public string ZG;
         public Vector2d Vector2;
         public Vector3d TextV;
+        // Sort keys of the renumbering (ToolCenter) and the table export (ETreeView).
+        public int BhNo;
+        public int FirstLayer;
         #region 构造函数
         public LaGou()
         {

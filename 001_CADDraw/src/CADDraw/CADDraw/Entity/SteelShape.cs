@@ -68,6 +68,20 @@ namespace CADDraw.Shape
         internal Point3d referencePoint;
         internal TextStyle[] textStyles;
         private static int versionWarningCount;
+        // Sort keys and state of the renumbering (ToolCenter) and material-table export (ETreeView).
+        public int BhNo;
+        public string BhSuffix = "";
+        public int RoundLength;
+        public int TotalLength;
+        public int JointDistance;
+        public bool CountByOne;
+        public bool Exported;
+        public int TDH;
+        public int FirstLayer;
+        public int SecondLayer;
+        public double Angle;
+        public int SC;
+        public int BreakHeight;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SteelShape()

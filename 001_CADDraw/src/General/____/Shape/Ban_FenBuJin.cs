@@ -664,6 +664,9 @@ namespace CADDraw.Shape
         internal string ExtraInfo;
         internal int Multiplier;
         internal int Reserved2;
+        // Sort keys of the renumbering (ToolCenter).
+        internal int BE_Ycolumn;
+        internal int GE_Xcolumn;
         /// <summary>
         /// 绘制钢筋配料图
         /// </summary>

@@ -808,7 +808,7 @@ namespace CADDraw.Shape
                     if (polyline != null)
                     {
                         ResultBuffer xDataForApplication2 = polyline.GetXDataForApplication(AutoDraw.AppName);
-                        new PolyLineShape(polyline, xDataForApplication2.AsArray()).NcEXzSAF87(b, d, e);
+                        new PolyLineShape(polyline, xDataForApplication2.AsArray()).UpdateQuantity(b, d, e);
                     }
                 }
             }

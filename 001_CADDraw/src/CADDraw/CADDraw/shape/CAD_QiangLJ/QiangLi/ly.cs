@@ -120,6 +120,15 @@ namespace CADDraw.Shape
         /// </summary>
         internal int fs = 1;
         internal int hx1;
+        // Sort keys and values of the wall tables (QiangJiSuan variants).
+        internal int TuKuang;
+        internal int Material;
+        internal int NS;
+        internal int HouDu;
+        internal int ZhiJing;
+        internal string JiaoJinType = "";
+        internal int QiMoDistance;
+        internal int JtrDistance;
         /// <summary>
         /// 标注文字样式
         /// </summary>
