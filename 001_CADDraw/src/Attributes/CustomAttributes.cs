@@ -354,6 +354,10 @@ namespace CADDraw.Attributes
     // 界面用户输入尺寸转换器
     public class CRCDStrConverter : StringConverter
     {
+        /// <summary>
+        /// 各默认值所对应属性的显示名(首版代码中未给出)
+        /// </summary>
+        static readonly string[] DimjName = new string[10];
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             string str = value.ToString().ToLower().Trim();
