@@ -69,12 +69,7 @@ namespace CADDraw.Shape
         internal TextStyle[] textStyles;
         private static int versionWarningCount;
         // Sort keys and state of the renumbering (ToolCenter) and material-table export (ETreeView).
-        public int BhNo;
-        public string BhSuffix = "";
-        public int RoundLength;
-        public int TotalLength;
         public int JointDistance;
-        public bool CountByOne;
         public bool Exported;
         public int TDH;
         public int FirstLayer;

@@ -16,6 +16,7 @@ using CADDraw.Attributes;
 using System.Collections;
 using System.IO;
 using System.Runtime.CompilerServices;
+using static CADDraw.StringTable;
 
 
 namespace CADDraw.Shape
