@@ -648,6 +648,26 @@ namespace CADDraw.MoBan
 
             return dt;
         }
+        //在单元格范围内插入图片(偏移dx1,dy1,dx2,dy2;列行col1,row1到col2,row2)
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public bool AddPieChart(System.Drawing.Bitmap bitmap, int dx1, int dy1, int dx2, int dy2, int col1, int row1, int col2, int row2)
+        {
+            try
+            {
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                    int index = myBook.AddPicture(ms.ToArray(), PictureType.PNG);
+                    IDrawing patriarch = mySheet.DrawingPatriarch ?? mySheet.CreateDrawingPatriarch();
+                    patriarch.CreatePicture(new HSSFClientAnchor(dx1, dy1, dx2, dy2, col1, row1, col2, row2), index);
+                }
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
         //提取表格中的图片保存到指定目录
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool ExcelToImage(string filepath, string savepath, ref List<string> listPath)

@@ -1094,8 +1094,8 @@ namespace CADDraw.Control
                 }
                 else
                 {
-                    steels = steels.OrderByDescending(s => s.JointDistance).OrderByDescending(s => s.JbZj.jj1).OrderByDescending(s => s.RoundLength)
-                        .OrderByDescending(s => s.TotalLength).OrderByDescending(s => s.JbZj.zj1).OrderBy(s => s.BhNo).OrderBy(s => s.BhSuffix).ToList();
+                    steels = steels.OrderByDescending(s => s.JointDistance).OrderByDescending(s => s.JbZj.jj1).OrderByDescending(s => s.auxValue2)
+                        .OrderByDescending(s => s.auxValue1).OrderByDescending(s => s.JbZj.zj1).OrderBy(s => s.auxValue3).OrderBy(s => s.auxText2).ToList();
                 }
             }
             if (steels.Count > 1)
