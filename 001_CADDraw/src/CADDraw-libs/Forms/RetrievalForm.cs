@@ -126,7 +126,7 @@ namespace CADDraw.Forms
             using Transaction transaction = WorkingTransaction();
             foreach (SelectedObject so in pick.Value)
             {
-                string text = xDjxjpswji(((DBText)transaction.GetObject(so.ObjectId, OpenMode.ForRead)).TextString);
+                string text = CadToText(((DBText)transaction.GetObject(so.ObjectId, OpenMode.ForRead)).TextString);
                 if (text.Contains(searchKeyword))
                 {
                     results.Add(new(so.ObjectId, text));

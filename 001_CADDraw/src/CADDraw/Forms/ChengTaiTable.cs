@@ -276,7 +276,7 @@ namespace CADDraw.Forms
                             {
                                 continue;
                             }
-                            cts[mm] = Regex.IsMatch(text, text_patter) ? Tools.xDjxjpswji(Regex.Match(text, text_patter).Value) : text;
+                            cts[mm] = Regex.IsMatch(text, text_patter) ? Tools.CadToText(Regex.Match(text, text_patter).Value) : text;
                             mm++;
                         }
 

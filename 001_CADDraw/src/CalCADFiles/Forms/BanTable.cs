@@ -239,7 +239,7 @@ namespace CADDraw.Forms
 		{
 			if (UpDataTable())
 			{
-				Tools.ZoomToEnd();
+				Tools.SaveSettings();
 			}
 		}
 

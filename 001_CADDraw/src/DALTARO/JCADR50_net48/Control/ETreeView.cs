@@ -979,29 +979,29 @@ namespace CADDraw.Control
             {
                 Match Result = Regex.Match(st.BianHao, "(\\d+)φ");
                 var FLrno = 0; if (Result.Groups[1].Value.Length > 0) FLrno = Convert.ToInt32(Result.Groups[1].Value);
-                st.BhNo = FLrno;
+                st.Reserved1 = FLrno;
             }
             var sameHorV = false;
-            if (steels[0].BhNo == 0 && steels[steels.Count - 1].BhNo == 0)
+            if (steels[0].Reserved1 == 0 && steels[steels.Count - 1].Reserved1 == 0)
             {
                 steelsSorted = steels.OrderByDescending(s => s.ChangDu).OrderByDescending(s => s.GangJinZhiJu.zj1).ToList();
                 sameHorV = true;
             }
             else
             {
-                steelsSorted = steels.OrderByDescending(s => s.ChangDu).OrderByDescending(s => s.GangJinZhiJu.zj1).OrderBy(s => s.BhNo).ToList();
+                steelsSorted = steels.OrderByDescending(s => s.ChangDu).OrderByDescending(s => s.GangJinZhiJu.zj1).OrderBy(s => s.Reserved1).ToList();
             }
             bool needCovSame = !sameHorV;
             if (needCovSame)
             {
-                var oldbjfwly = steelsSorted[0].BhNo;
+                var oldbjfwly = steelsSorted[0].Reserved1;
                 var bjfwlygp = new List<int>();
                 bjfwlygp.Add(steelsSorted[0].ChangDu);
                 for (int i = 1; i < steelsSorted.Count; i++)
                 {
-                    if (oldbjfwly != steelsSorted[i].BhNo)
+                    if (oldbjfwly != steelsSorted[i].Reserved1)
                     {
-                        oldbjfwly = steelsSorted[i].BhNo;
+                        oldbjfwly = steelsSorted[i].Reserved1;
                         bjfwlygp.Clear();
                         bjfwlygp.Add(steelsSorted[i].ChangDu);
                     }
