@@ -294,10 +294,5 @@ namespace CADDraw.Attributes
         public string PrinterPaper { get; set; } = "";
 
         public bool IsLandscape { get; set; }
-
-        /// <summary>
-        /// 编号前后的标记(取编号时去掉),备注中间距前的文字,模板统计文字的图层
-        /// </summary>
-        public string BHS = "YBH^", BHE = "ZBH^", BZS = "方钢管壁厚 ", DBFont = "轴网编号_图纸";
     }
 }

@@ -9,11 +9,6 @@ namespace CADDraw.Attributes
 	{
 		public static EBan Current;
 
-		/// <summary>
-		/// 编号前后的标记(取编号时去掉),备注中间距前的文字
-		/// </summary>
-		public string BHS = "YBH^", BHE = "ZBH^", BZ = "方钢管壁厚 ";
-
 		private string bhPb;
 
 		private string jbzjPb;
