@@ -2,6 +2,7 @@
 // DrawShape's Graphics back end, and HitTestContext/BoundsContext derive from it as DrawShape's own do.
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using DrawingTools;
 using GraphicsBackends;
 
 namespace CADDraw.MoBan
@@ -27,6 +28,12 @@ namespace CADDraw.MoBan
         public DrawContext(Graphics graphics, float zoom) : this(graphics)
         {
             this.zoom = zoom;
+        }
+
+        // A DrawString alignment code as a StringFormat (DrawShape's own conversion).
+        protected static StringFormat ToStringFormat(int alignment)
+        {
+            return ShapeGeometry.ToStringFormat(alignment);
         }
 
         public override float Zoom() { return zoom != 0 ? zoom : target != null ? target.Zoom() : base.Zoom(); }

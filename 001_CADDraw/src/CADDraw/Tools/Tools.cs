@@ -142,7 +142,7 @@ namespace CADDraw.Tool
                     ELine el2 = new ELine(sp, ep);
                     if (!marked && polyline.GetLineSegment2dAt(ndx).IsOn(ToPoint2d(point)))
                     {
-                        el2.IsClickedEdge = 1;
+                        el2.Index = 1;
                         marked = true;
                     }
                     eLines.Add(el2);
@@ -151,7 +151,7 @@ namespace CADDraw.Tool
             }
             for (int i = 0; i < eLines.Count; i++)
             {
-                if (eLines[i].IsClickedEdge > 0)
+                if (eLines[i].Index > 0)
                 {
                     select = i;
                 }
@@ -369,7 +369,7 @@ namespace CADDraw.Tool
         #endregion
         #region ??X???
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool IsX(LineSegment2d L1, int xy = 0)
+        public static bool IsX(this LineSegment2d L1, int xy = 0)
         {
             return IsX(L1.StartPoint, L1.EndPoint, xy);
         }
@@ -556,7 +556,7 @@ namespace CADDraw.Tool
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static double RotationRectify(double Rotation)
+        public static double RotationRectify(this double Rotation)
         {
             if (Rotation < -0.01)
             {
@@ -594,8 +594,14 @@ namespace CADDraw.Tool
             return angle;
         }
 
+        // A picked point at whole drawing units (the bar jig's start and end).
+        internal static Point3d AdjustPoint(this Point3d p)
+        {
+            return new Point3d(Math.Round(p.X), Math.Round(p.Y), Math.Round(p.Z));
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Point3d MidPoint(Point3d p1, Point3d p2)
+        public static Point3d MidPoint(this Point3d p1, Point3d p2)
         {
             return p1.Add((p2 - p1) / 2.0);
         }
