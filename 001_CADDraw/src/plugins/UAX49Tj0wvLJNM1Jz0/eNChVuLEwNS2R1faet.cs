@@ -102,7 +102,7 @@ namespace HitTesting
         {
             if (hit) return;
 
-            System.Drawing.StringFormat F = u40hveOKp8(halign);
+            System.Drawing.StringFormat F = ToStringFormat(halign);
             using (var b = new SolidBrush(Color.White))
             {
                 if (angle == 0)

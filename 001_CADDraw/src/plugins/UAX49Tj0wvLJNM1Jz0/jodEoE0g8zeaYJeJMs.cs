@@ -73,7 +73,7 @@ namespace Measuring
         public override void DrawString(string s, System.Drawing.Font font, Color color, float x, float y, int halign, int angle)
         {
             var scal = Dx / 72f;
-            var F = u40hveOKp8(halign);
+            var F = ToStringFormat(halign);
             var p = new GraphicsPath();
             p.AddString(s, font.FontFamily, (int)font.Style, font.Size * scal, new Point(0, 0), F);
             var m = new Matrix();

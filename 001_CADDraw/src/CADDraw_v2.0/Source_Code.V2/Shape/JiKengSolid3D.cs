@@ -323,7 +323,7 @@ namespace CADDraw.Shape
                             {
                                 var l2d = Tools.Point2dToLineS2d(Tools.ToPoint2d(item.Item1), Tools.ToPoint2d(item.Item2));
                                 v2d = l2d.Direction;
-                                if (!IsX(l2d, 0))
+                                if (!Tools.IsX(l2d, 0))
                                 {
                                     v2d = -Tools.RotateLeft90(v2d);
                                 }
@@ -875,7 +875,7 @@ namespace CADDraw.Shape
                     }
                 }
 
-                var isX = IsX(L0, 0);
+                var isX = Tools.IsX(L0, 0);
                 List<Point3d[]> pl = new List<Point3d[]>();
 
                 for (int i = 0; i < regions.Count; i++)

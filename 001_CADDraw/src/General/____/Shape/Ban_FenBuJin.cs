@@ -503,7 +503,7 @@ namespace CADDraw.Shape
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DrawWenDuJinLine(Ban_FenBuJin FJJBan, Transaction tr, Vector2d dir, LineSegment2d ln2d, Point3d p1, Point3d p2)
         {
-            Point2d mPt = p1.MidPoint(p2).pruxxpP8ut();
+            Point2d mPt = p1.MidPoint(p2).ToPoint2d();
             Point2d testPt = mPt.GetProjectedPoint(ln2d);
             ln2d.TransformBy(Matrix2d.Displacement(mPt - testPt));//线段平移至两点中点
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * FJJBan.YanShenChangDu, ln2d.EndPoint + dir * FJJBan.YanShenChangDu);
@@ -517,7 +517,7 @@ namespace CADDraw.Shape
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DrawFenBuJinLine(Transaction tr, Vector2d dir, LineSegment2d ln2d, Point3d p1, Point3d p2)
         {
-            Point2d mPt = p1.MidPoint(p2).pruxxpP8ut();
+            Point2d mPt = p1.MidPoint(p2).ToPoint2d();
             Point2d testPt = mPt.GetProjectedPoint(ln2d);
             ln2d.TransformBy(Matrix2d.Displacement(mPt - testPt));//线段平移至两点中点
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * YanShenChangDu, ln2d.EndPoint + dir * YanShenChangDu);
