@@ -80,7 +80,7 @@ namespace CADDraw
     {
         public static class FilterType
         {
-            public const string Text = "TEXT,MTEXT";
+            public const string Text = "TEXT";
         }
     }
 
