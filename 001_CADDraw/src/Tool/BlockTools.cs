@@ -107,7 +107,8 @@ namespace CADDraw.Tool
                 if (tr.GetObject(attributeId, OpenMode.ForRead) is AttributeReference attribute && !attribute.Invisible)
                 {
                     DBText text = new DBText();
-                    text.SetPropertiesFrom(attribute);
+                    text.Layer = attribute.Layer;
+                    text.Color = attribute.Color;
                     text.TextString = attribute.TextString;
                     text.Height = attribute.Height;
                     text.Rotation = attribute.Rotation;
