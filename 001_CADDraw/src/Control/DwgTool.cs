@@ -14,7 +14,6 @@ using Autodesk.AutoCAD.Colors;
 using Cass = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4;
 
 using LWPolyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
-using CADForm = Autodesk.AutoCAD.Windows.Form;
 using CADDraw.Attributes;
 using CADDraw.Shape;
 using CADDraw.Tool;

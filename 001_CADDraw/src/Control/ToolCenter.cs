@@ -1,12 +1,8 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using CADDraw.Attributes;
-using CADDraw.Dao;
 using CADDraw.Tool;
-using CADDraw.Tool.Excel;
-using CADDraw.Form;
 using CADDraw.Shape;
-using CADDraw.XClass;
 using NPOI.HSSF.UserModel;
 using NPOI.XSSF.UserModel;
 using System;
@@ -17,7 +13,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Web.Script.Serialization;
 using Autodesk.AutoCAD.Geometry;
-using CADDraw.Helpers;
 
 namespace CADDraw.Control
 {
@@ -131,7 +126,7 @@ namespace CADDraw.Control
                             if (type != 4)
                             {
                                 //输出CAD时检查颜色
-                                if (EMenu.Current.ExportColor)
+                                if (EMenu.Current.ExportColor != IsChangeColor.不改变)
                                 {
                                     ChangeColor(trans, blockTable, ent, type, ref XZColor, false);
                                 }
@@ -141,14 +136,14 @@ namespace CADDraw.Control
                     }
                     for (int i = 0; i < SPJ.Count; i++)
                     {
-                        SPJ[i].ZHUANGT = Convert.ToInt32(new Regex(@"(\.?\d+)").Match(SPJ[i].SpjIns).Value);
-                        SPJ[i].AXIALLOAD = (SPJ[i].Spt - SPJ[i].InsertionPoint).Length;
+                        SPJ[i].Index = Convert.ToInt32(new Regex(@"(\.?\d+)").Match(SPJ[i].SpjIns).Value);
+                        SPJ[i].Ratio = (SPJ[i].Spt - SPJ[i].TextPoint).Length;
                         for (int j = 0; j < LL.Count; j++)
                         {
-                            if (!SPJ[i].IsAngleIntersect(LL[j]))
+                            if (!SPJ[i].IsInOpening(LL[j]))
                                 continue;
-                            SPJ[i].XIULIAO.Add(LL[j]);
-                            SPJ[i].AXIALLOAD += LL[j].YIZhiLine.Length + LL[j].YJLength;
+                            SPJ[i].LiJinList.Add(LL[j]);
+                            SPJ[i].Ratio += LL[j].line.Length + LL[j].XCCD;
                         }
                     }
                     if (ExBH.Contains("/A"))
@@ -172,12 +167,12 @@ namespace CADDraw.Control
                         {
                             for (int i = 0; i < GL.Count; i++)
                             {
-                                GL[i].XL_Length = Tools.ceiling(GL[i].Length, GL[i].QZ);
-                                GL[i].boxLength = (int)(GL[i].XL_Length + GL[i].HToE + GL[i].FToE);
+                                GL[i].auxValue2 = Tools.ceiling(GL[i].Length, GL[i].QZ);
+                                GL[i].auxValue1 = (int)(GL[i].auxValue2 + GL[i].leftExtraLength + GL[i].rightExtraLength);
                                 if (GL[i].JieTous.Count > 0)
-                                    GL[i].XL_AxisDis = GL[i].JieTous[0].Distance;
+                                    GL[i].JointDistance = GL[i].JieTous[0].Distance;
                             }
-                            List<SteelShape> list = GL.OrderByDescending(g => g.TDH).OrderByDescending(g => g.SecondLayer).OrderByDescending(g => g.FirstLayer).OrderByDescending(g => g.boxLength).OrderByDescending(g => g.Angle).ToList();
+                            List<SteelShape> list = GL.OrderByDescending(g => g.TDH).OrderByDescending(g => g.SecondLayer).OrderByDescending(g => g.FirstLayer).OrderByDescending(g => g.auxValue1).OrderByDescending(g => g.Angle).ToList();
                             //EDH
                             string[] BH = Tools.SplitBianHao(ExBH);
                             int _BianHao = Convert.ToInt32(BH[1]);
@@ -194,23 +189,23 @@ namespace CADDraw.Control
                         //SPJ
                         if (SPJ.Count > 0)
                         {
-                            List<Q_SPJ> SPJ_L = SPJ.OrderByDescending(g => g.AXIALLOAD).OrderByDescending(g => g.ZHUANGT).ToList();
+                            List<Q_SPJ> SPJ_L = SPJ.OrderByDescending(g => g.Ratio).OrderByDescending(g => g.Index).ToList();
                             string[] BH = Tools.SplitBianHao(ExBH);
                             int _BianHao = Convert.ToInt32(BH[1]);
                             for (int i = 0; i < SPJ_L.Count; i++)
                             {
-                                if (i > 0 && SPJ_L[i].CheckEqual(SPJ_L[i - 1]) == false)
+                                if (i > 0 && SPJ_L[i].IsSameAs(SPJ_L[i - 1]) == false)
                                     _BianHao++;
                                 SPJ_L[i].Number = AddBianHaoPrefix(SPJ_L[i].Number, BH[0] + _BianHao + BH[3]);
-                                SPJ_L[i].JiSuanSPJ(trans, SPJ_L[i].Number, XZColor);
-                                SPJ_L[i].JiSuanCX(trans);
+                                SPJ_L[i].UpdateTextAndColor(trans, SPJ_L[i].Number, XZColor);
+                                SPJ_L[i].UpdateXData(trans);
                             }
                             ExBH = BH[0] + ++_BianHao + BH[2] + BH[3];
                         }
                         //JC
                         if (CT.Count > 0)
                         {
-                            List<JC_ChengTai> CTList = CT.OrderBy(ct => ct.JC_WIDTH).OrderBy(ct => ct.JC_POS_X).OrderBy(ct => ct.JC_POS_Y).ToList();
+                            List<JC_ChengTai> CTList = CT.OrderBy(ct => ct.JC_WIDTH).OrderBy(ct => ct.Position.X).OrderBy(ct => ct.Position.Y).ToList();
                             string[] BH = Tools.SplitBianHao(ExBH);
                             int _BianHao = Convert.ToInt32(BH[1]);
                             bool[] used = new bool[CTList.Count];
@@ -219,17 +214,17 @@ namespace CADDraw.Control
                                 if (used[i])
                                     continue;
                                 CTList[i].BH = BH[0] + _BianHao + BH[3];
-                                CTList[i].GetLine(trans, XZColor);
+                                CTList[i].ReplaceTextAndBlock(trans, XZColor);
                                 used[i] = true;
                                 int _able = i + 1;
                                 for (; _able < CTList.Count; _able++)
                                 {
-                                    if (CTList[i].CheckIfShapeCanMerge(CTList[_able]) == false)
+                                    if (CTList[i].IsSameSteels(CTList[_able]) == false)
                                     {
                                         break;
                                     }
                                     CTList[_able].BH = BH[0] + _BianHao + BH[3];
-                                    CTList[_able].GetLine(trans, XZColor);
+                                    CTList[_able].ReplaceTextAndBlock(trans, XZColor);
                                     used[_able] = true;
                                 }
                                 _BianHao++;
@@ -249,7 +244,7 @@ namespace CADDraw.Control
                                 if (i > 0 && plist[i].IsSameShape(plist[i - 1]) == false)
                                     _BianHao++;
                                 plist[i].BH = BH[0] + _BianHao + BH[3];
-                                plist[i].CXGS_ZhuTu(false, XZColor);
+                                plist[i].UpdatePolyline(false, XZColor);
                             }
                             ExBH = BH[0] + ++_BianHao + BH[2] + BH[3];
                         }
@@ -261,7 +256,7 @@ namespace CADDraw.Control
                             int _BianHao = Convert.ToInt32(BH[1]);
                             for (int i = 0; i < GJ_L.Count; i++)
                             {
-                                if (i > 0 && GJ_L[i].IsEqual(GJ_L[i - 1]) == false)
+                                if (i > 0 && GJ_L[i].IsSame(GJ_L[i - 1]) == false)
                                     _BianHao++;
                                 GJ_L[i].BH = BH[0] + _BianHao + BH[3];
                                 GJ_L[i].AddXData(XZColor);
@@ -276,7 +271,7 @@ namespace CADDraw.Control
                             int _BianHao = Convert.ToInt32(BH[1]);
                             for (int i = 0; i < GJ_L.Count; i++)
                             {
-                                if (i > 0 && GJ_L[i].IsEqual(GJ_L[i - 1]) == false)
+                                if (i > 0 && GJ_L[i].Compare(GJ_L[i - 1]) == false)
                                     _BianHao++;
                                 GJ_L[i].BH =  BH[0] + _BianHao + BH[3];
                                 GJ_L[i].SaveXData(XZColor);
@@ -298,14 +293,14 @@ namespace CADDraw.Control
                         //编辑器编号
                         for (int i = 0; i < BEditor.Count; i++)
                         {
-                            BEditor[i].VBKindsbianhao = BH;
-                            BEditor[i].UpData_Text(SteelType.WDBANZBF, XZColor);
+                            BEditor[i].BianHao = BH;
+                            BEditor[i].BuildText("分", XZColor);
                         }
                         //巷道编辑器编号
                         for (int i = 0; i < LEditor.Count; i++)
                         {
-                            LEditor[i].VBKindsbianhao = BH;
-                            LEditor[i].UpData_Text(SteelType.WDBANZBB, XZColor);
+                            LEditor[i].BianHao = BH;
+                            LEditor[i].BuildText("温", XZColor);
                         }
                         //钢梁
                         for (int i = 0; i < GL.Count; i++)
@@ -323,19 +318,19 @@ namespace CADDraw.Control
                         for (int i = 0; i < SPJ.Count; i++)
                         {
                             SPJ[i].Number = BH;
-                            SPJ[i].JiSuanCX(trans);
-                            SPJ[i].JiSuanSPJ(trans, BH, XZColor);
+                            SPJ[i].UpdateXData(trans);
+                            SPJ[i].UpdateTextAndColor(trans, BH, XZColor);
                         }
                         //CT
                         for (int i = 0; i < CT.Count; i++)
                         {
                             CT[i].BH = BH;
-                            CT[i].GetLine(trans, XZColor);
+                            CT[i].ReplaceTextAndBlock(trans, XZColor);
                         }
                         for (int i = 0; i < ZPLi.Count; i++)
                         {
                             ZPLi[i].BH = BH;
-                            ZPLi[i].CXGS_ZhuTu(false, XZColor);
+                            ZPLi[i].UpdatePolyline(false, XZColor);
                         }
                         //GJ
                         for (int i = 0; i < GJ.Count;++i)
@@ -361,7 +356,7 @@ namespace CADDraw.Control
                             if (Ac == false)
                                 GLSHList = GL;
                             else
-                                GLSHList = GL.OrderBy(a=>a.G_RealStartPoint.X).OrderBy(a=>a.SC).ToList();
+                                GLSHList = GL.OrderBy(a=>a.startPoint.X).OrderBy(a=>a.SC).ToList();
                             for (int i = 0; i < GLSHList.Count; i++)
                             {
                                 GLSHList[i].BH = BH[0] + _BianHao + BH[3];
@@ -375,7 +370,7 @@ namespace CADDraw.Control
                             if (Ac == false)
                                 BLSHList = BL;
                             else
-                                BLSHList = BL.OrderBy(a => a.B_RealStartPoint.X).OrderBy(a => a.SC).ToList();
+                                BLSHList = BL.OrderBy(a => a.startPoint.X).OrderBy(a => a.SC).ToList();
                             //确保板类型的班号为单数，这里使用班哨子的方式确定
                             List<long> BanSignList = new List<long>();
                             for (int i = 0; i < BLSHList.Count; i++)
@@ -407,14 +402,14 @@ namespace CADDraw.Control
                                 if (Ac == false)
                                     TBLSHList = BEditor;
                                 else
-                                    TBLSHList = BEditor.OrderBy(a => a.BFP_StartPoint.X).OrderBy(a => a.BE_Ycolumn).ToList();
+                                    TBLSHList = BEditor.OrderBy(a => a.PeiLiaoText.Position.X).OrderBy(a => a.BE_Ycolumn).ToList();
                             }
                             if (i == 1 && LEditor.Count > 0)
                             {
                                 if (Ac == false)
                                     TBLSHList = LEditor;
                                 else
-                                    TBLSHList = LEditor.OrderBy(a => a.BFP_StartPoint.X).OrderBy(a => a.GE_Xcolumn).ToList();
+                                    TBLSHList = LEditor.OrderBy(a => a.PeiLiaoText.Position.X).OrderBy(a => a.GE_Xcolumn).ToList();
                             }
                             List<long> BanSignList = new List<long>();
                             //确保板类型的班号为单数，这里使用班哨子的方式确定
@@ -424,20 +419,20 @@ namespace CADDraw.Control
                                 {
                                     BanSignList.Add(TBLSHList[j].Sign);
                                     string str = BH[0] + _BianHao + BH[3];
-                                    TBLSHList[j].VBKindsbianhao = str;
+                                    TBLSHList[j].BianHao = str;
                                     if(i == 0)
-                                        TBLSHList[j].UpData_Text(SteelType.WDBANZBF, XZColor);
+                                        TBLSHList[j].BuildText("分", XZColor);
                                     else
-                                        TBLSHList[j].UpData_Text(SteelType.WDBANZBB, XZColor);
+                                        TBLSHList[j].BuildText("温", XZColor);
                                     for (int k = j + 1; k < TBLSHList.Count; k++)
                                     {
                                         if (TBLSHList[k].Sign == TBLSHList[j].Sign)
                                         {
-                                            TBLSHList[k].VBKindsbianhao = str;
+                                            TBLSHList[k].BianHao = str;
                                             if (i == 0)
-                                                TBLSHList[k].UpData_Text(SteelType.WDBANZBF, XZColor);
+                                                TBLSHList[k].BuildText("分", XZColor);
                                             else
-                                                TBLSHList[k].UpData_Text(SteelType.WDBANZBB, XZColor);
+                                                TBLSHList[k].BuildText("温", XZColor);
                                             break;
                                         }
                                     }
@@ -453,13 +448,13 @@ namespace CADDraw.Control
                             if (Ac == false)
                                 QSPJList = SPJ;
                             else
-                                QSPJList = SPJ.OrderBy(a => a.Spb.X).OrderBy(a => a.InsertionPoint.X).ToList();
+                                QSPJList = SPJ.OrderBy(a => a.Spt.X).OrderBy(a => a.TextPoint.X).ToList();
                             for (int i = 0; i < QSPJList.Count; i++)
                             {
                                 string BHHHH = AddBianHaoPrefix(QSPJList[i].Number, BH[0] + _BianHao + BH[3]);
                                 QSPJList[i].Number = BHHHH;
-                                QSPJList[i].JiSuanSPJ(trans, BHHHH, XZColor);
-                                QSPJList[i].JiSuanCX(trans);
+                                QSPJList[i].UpdateTextAndColor(trans, BHHHH, XZColor);
+                                QSPJList[i].UpdateXData(trans);
                                 _BianHao++;
                             }
                         }
@@ -470,11 +465,11 @@ namespace CADDraw.Control
                             if (Ac == false)
                                 JCCT = CT;
                             else
-                                JCCT = CT.OrderBy(a => a.JC_POS_X).OrderBy(a => a.JC_POS_Y).ToList();
+                                JCCT = CT.OrderBy(a => a.Position.X).OrderBy(a => a.Position.Y).ToList();
                             for (int i = 0; i < JCCT.Count; i++)
                             {
                                 JCCT[i].BH = BH[0] + _BianHao + BH[3];
-                                JCCT[i].GetLine(trans, XZColor);
+                                JCCT[i].ReplaceTextAndBlock(trans, XZColor);
                                 _BianHao++;
                             }
                         }
@@ -485,11 +480,11 @@ namespace CADDraw.Control
                             if (Ac == false)
                                 CXGS = ZPLi;
                             else
-                                CXGS = ZPLi.OrderBy(a => a.RealStartpt.X).OrderBy(a => a.Sc).ToList();
+                                CXGS = ZPLi.OrderBy(a => a.startpt.X).OrderBy(a => a.SC).ToList();
                             for (int i = 0; i < CXGS.Count; i++)
                             {
                                 CXGS[i].BH = BH[0] + _BianHao + BH[3];
-                                CXGS[i].CXGS_ZhuTu(false, XZColor);
+                                CXGS[i].UpdatePolyline(false, XZColor);
                                 _BianHao++;
                             }
                         }
@@ -500,7 +495,7 @@ namespace CADDraw.Control
                             if (Ac == false)
                                 GuJin = GJ;
                             else
-                                GuJin = GJ.OrderBy(g => g.G_RealStartPoint.X).OrderBy(g => g.Sc).ToList();
+                                GuJin = GJ.OrderBy(g => g.startPoint.X).OrderBy(g => g.Sc).ToList();
                             for (int i = 0; i < GuJin.Count; i++)
                             {
                                 GuJin[i].BH = BH[0] + _BianHao + BH[3];
@@ -515,7 +510,7 @@ namespace CADDraw.Control
                             if (Ac == false)
                                 lgList = LG;
                             else
-                                lgList = LG.OrderBy(g => g.L_RealStartPoint.X).OrderBy(g => g.St.X).ToList();
+                                lgList = LG.OrderBy(g => g.pt0.X).OrderBy(g => g.polyline.StartPoint.X).ToList();
                             for (int i = 0; i < lgList.Count; i++)
                             {
                                 lgList[i].BH = BH[0] + _BianHao + BH[3];

@@ -67,7 +67,7 @@ namespace CADDraw.Control
                             if (!shape.JbZj.Equal(shapes[0].JbZj) || shape.LDbJT != shapes[0].LDbJT
                                 || shape.RDbJT != shapes[0].RDbJT ||
                                 (ZJ != 6 && (shape.Zwz != shapes[0].Zwz || shape.Ywz != shapes[0].Ywz))
-                                || (ZJ == 6 && (shape.ProfileAttr1 != shapes[0].ProfileAttr1 || shape.ProfileAttr2 != shapes[0].ProfileAttr2 || shape.ProfileAttr3 != shapes[0].ProfileAttr3 || shape.ProfileAttr4 != shapes[0].ProfileAttr4))
+                                || (ZJ == 6 && (shape.leftEndType != shapes[0].leftEndType || shape.leftAngle != shapes[0].leftAngle || shape.rightEndType != shapes[0].rightEndType || shape.rightAngle != shapes[0].rightAngle))
                                 || ((shapes[0].JieTous.Count > 0 || shape.JieTous.Count > 0) && (shapes[0].JieTous.Count == 0 || shape.JieTous.Count == 0 || shapes[0].JieTous[0].Distance != shape.JieTous[0].Distance))
                                 )
                             {
@@ -115,7 +115,7 @@ namespace CADDraw.Control
                             Point3d point2 = Tools.ToPoint3d(Tools.ToPoint2d(w.sourceLine.EndPoint));
                             Point3d point3 = w.startPoint;
                             Point3d point4 = w.endPoint;
-                            return ((isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)) - (isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y))) * ((isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y)) - (isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)));
+                            return ((isx ? Math.Min(point2.X, point.X) : Math.Min(point2.Y, point.Y)) - (isx ? Math.Min(point3.X, point4.X) : Math.Min(point3.Y, point4.Y))) * ((isx ? Math.Min(point3.X, point4.X) : Math.Min(point3.Y, point4.Y)) - (isx ? Math.Min(point2.X, point.X) : Math.Min(point2.Y, point.Y)));
                         }).ToList();
 
                         bool isReverse = false;

@@ -44,7 +44,7 @@ namespace CADDraw.Control
                             using (SPJ_Attribute sp = new SPJ_Attribute())
                             {
                                 sp.mSpj = new Q_SPJ(bkR, rb.AsArray());
-                                sp.mSpj.BlockTableID = bkR.ObjectId;
+                                sp.mSpj.BlockRefId = bkR.ObjectId;
                                 sp.ShowInTaskbar = false;
                                 AcAp.ShowModalDialog(sp);
                             }

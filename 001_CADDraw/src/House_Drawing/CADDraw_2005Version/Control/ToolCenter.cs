@@ -88,7 +88,7 @@ namespace CADDraw.Control
                         double dDis = (w.Spt - w.Ept).Length;
                         if (dPickedDis < dDis)
                         {
-                            w.Offset = per.PickedPoint - m;
+                            w.to = per.PickedPoint - m;
                             w.SaveXData();//保存修改
                         }
                         //提交事务
@@ -250,10 +250,10 @@ namespace CADDraw.Control
                                 if (sType == 4)
                                 {
                                     Q_LiJin w = new Q_LiJin(obj as AcDb.Line, Datas);
-                                    Point3d m = Tools.MidPoint(w.Spt, w.Ept) + w.Offset;
+                                    Point3d m = Tools.MidPoint(w.Spt, w.Ept) + w.to;
                                     Vector3d v = (w.Ept - w.Spt);
                                     Point3d Eptr = m + v.GetNormal() * SS;
-                                    w.Offset = w.Offset + (Eptr - m);
+                                    w.to = w.to + (Eptr - m);
                                     w.SaveXData();
 
                                     continue;
@@ -404,7 +404,7 @@ namespace CADDraw.Control
                                         foreach (AcDb.Entity ent in dbObjCollection)
                                         {
                                             //判断要不要修改颜色
-                                            if (EMenu.Current.IsChangeColor == false)
+                                            if (EMenu.Current.IsChangeColor == IsChangeColor.不改变)
                                             {
                                                 //原先颜色保持不变
                                                 ent.ColorIndex = (obj as AcDb.Entity).ColorIndex;

@@ -471,12 +471,12 @@ namespace CADDraw.Control
 
                     newsteel.JieTou = new Jietou((JietouType)Enum.Parse(typeof(JietouType), EMenu.Current.Jtlx), length1, EMenu.Current.Yccd, true);
                     Jietou.ComputeJt(newsteel, false, false);
-                    newsteel.InitLablePoints();
+                    // newsteel.InitLablePoints(): SteelShape draws its label at Position from the bar's middle, nothing to set up here
                 }
             }
             else
             {
-                newsteel.InitLablePoints();
+                // newsteel.InitLablePoints(): as above
             }
             steel.GetLine(false,-2);
             var ent1 = newsteel.GetLine(true, -1);
