@@ -24,9 +24,9 @@ namespace CADDraw.Control
             if (ysb.Count == 0) return;
             var dys = PickLayers("选择需要转换为地的色标标注");
             var ddst = PickLayers("选择需要判断是否在地的色标标注上的地           ");
-            MergeDic(ysb);
-            MergeDic(dys);
-            MergeDic(ddst);
+            ShowLayers(ysb);
+            ShowLayers(dys);
+            ShowLayers(ddst);
             int hr = 100;
             var cout = "设置最大厚度(默认100)";
             if (Attributes.EMenu.Current.CADversion < 25) Tools.BoBao_(cout);
@@ -110,7 +110,7 @@ namespace CADDraw.Control
                                 }
                                 else if (dys.Contains(pl.Layer))
                                 {
-                                    if (pl.NumberOfVertices > 4) pl.PolylineOptimize();
+                                    if (pl.NumberOfVertices > 4) Tools.PolylineOptimize(pl);
                                     pls.Add(pl);
                                 }
 

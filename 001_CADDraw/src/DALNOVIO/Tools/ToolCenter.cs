@@ -376,7 +376,7 @@ namespace CADDraw.Control
                     }
                     trans.Commit();
                 }
-                y09SUd2h9g(this, new EventArgs());
+                timer2_Tick(this, new EventArgs());
             }
         }
         /// <summary>
