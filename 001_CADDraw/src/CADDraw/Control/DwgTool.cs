@@ -213,7 +213,7 @@ namespace CADDraw.Control
         }
         private void TSMI_VerticalSection_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("UUshangshuipingmian ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJTCFJ ", false, false, false);
         }
         [CommandMethod("EJTCFJ")]
         public void EJTCFJ()
@@ -297,7 +297,7 @@ namespace CADDraw.Control
 
         private void TSMI_HorizontalSection_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("UUheipengmian ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJLTCZL ", false, false, false);
         }
 
         [CommandMethod("EJLTCZL")]

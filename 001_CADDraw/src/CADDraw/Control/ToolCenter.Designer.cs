@@ -195,7 +195,7 @@ namespace CADDraw.Control
         {
             if (e.Button == System.Windows.Forms.MouseButtons.Right)
                 ToolCenter.optionName = "3";
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw LBGJ ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ReNumBer ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -213,7 +213,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void qlb_Click(object sender, System.EventArgs e)
         {
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("CADDrawTzhebing ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("HeBing_FB ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -227,7 +227,7 @@ namespace CADDraw.Control
             {
                 ToolCenter.isMultiSelect = false;
             }
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw QUEDING ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("GaiBJFW ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -235,7 +235,7 @@ namespace CADDraw.Control
         {
             ETreeView.recOption = 1;
             SetOption();
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw SMSTK ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ComJT ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -243,7 +243,7 @@ namespace CADDraw.Control
         {
             ETreeView.recOption = 2;
             SetOption();
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw JGGJ ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ComJT ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -291,13 +291,13 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void jiansuo_Click(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            CADDraw.Forms.RetrievalForm.ShowForm();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void bt_mtext_Click(object sender, System.EventArgs e)
         {
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw GJBZ ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("MTEXT_TEXT ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -323,13 +323,13 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void b_jxgjsldj_Click(object sender, System.EventArgs e)
         {
-            CADDraw.Tool.Tools.JxgjSldj();
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ModifySLZJ ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void PiLiangBianhaoBZ_GJ_Click(object sender, System.EventArgs e)
         {
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw GJBH ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ReNumBer ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
         }
 
         [CommandMethod("ShuLiangTongJi")]
@@ -501,7 +501,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void TiJiTongJi_Click(object sender, System.EventArgs e)
         {
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw TJTJ ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("Solid3dVolume ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -168,7 +168,7 @@ namespace CADDraw.Control
 
         private void SplitDrawingButton_Click(object sender, EventArgs e)
         {
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("图纸分割 ", false, false, false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("TuZhiFenGe ", false, false, false);
         }
 
         [CommandMethod("PolylineSimplify")]

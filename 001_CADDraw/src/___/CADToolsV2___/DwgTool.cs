@@ -136,9 +136,9 @@ Tools.WorkingDocument.SendStringToExecute("\u53E0\u52A0\u56FE\u5C42", false, fal
 private void CommandButton_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
 {
 if (e.Button == MouseButtons.Right)
-Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+Tools.WorkingDocument.SendStringToExecute("EJDXSF ", false, false, false);
 else
-Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+Tools.WorkingDocument.SendStringToExecute("EJZXSF ", false, false, false);
 }
 
 /// <summary>

@@ -259,7 +259,7 @@ namespace CADDraw.Control
                 {
                     if (Option == "SelZhuLayer")
                     {
-                        Tools.WorkingDocument.SendStringToExecute("SelQingLayers\n", false, false, false);
+                        Tools.WorkingDocument.SendStringToExecute("AutoID_DrawQiang\n", false, false, false);
                     }
                     else if (Option == "SelQingLayer") //选择修正墙图
                     {
@@ -420,7 +420,7 @@ namespace CADDraw.Control
 
         private void 剖轴网图ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("SelQingLayers\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("SelQiangZhuLayers\n", false, false, false);
 
         }
 

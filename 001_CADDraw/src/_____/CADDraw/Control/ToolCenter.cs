@@ -98,7 +98,7 @@ namespace CADDraw.Control
                 }
                 tr.Commit();
             }
-            Tools.WorkingDocument.SendStringToExecute("GBFW ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("GaiBJFW ", false, false, false);
         }
         private void 查看说明(object sender, EventArgs e) => new Forms.InfoForm("CAD地图向导.jpg").Show();
         private void Button3_MouseDown(object sender, MouseEventArgs e)
@@ -302,7 +302,7 @@ namespace CADDraw.Control
         {
             if (e.Button == MouseButtons.Right) option_bjys = 2;
             else option_bjys = 1;
-            Tools.WorkingDocument.SendStringToExecute("CPJXZ ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJZJFYS ", false, false, false);
         }
 
         public static void ChangeColor(Transaction tr, BlockTable bt, Entity obj, int bm, ref int colorID, bool isChangeColor = true)
