@@ -183,7 +183,7 @@ namespace CADDraw.Control
 					bool isDrawn = false;
 					if (lines_h.Count == 6 && lines_v.Count == 6)
 					{
-						isDrawn = dijin.IsOKMJbyMJK(trans, lines_h, lines_v, eTexts);
+						isDrawn = dijin.nPvuDyraeV(trans, lines_h, lines_v, eTexts);
 					}
 					else
 					if (lines_h.Count > 8 || lines_v.Count > 8)
@@ -209,14 +209,14 @@ namespace CADDraw.Control
 							{
 								SelDiJinLayers();
 							}
-							isDrawn = dijin.IsOKMJbyMJM(trans, lines_h, lines_v);
+							isDrawn = dijin.V2UuYE2rKA(trans, lines_h, lines_v);
 						}
 					}
 					if (!isDrawn)
 					{
 						if (lines_h.Count > 1 && lines_v.Count > 1)
 						{
-							dijin.DrawMJ(trans, lines_h, lines_v, eTexts, 0);
+							dijin.VcouVWobdE(trans, lines_h, lines_v, eTexts, 0);
 						}
 						else
 						{
@@ -231,9 +231,9 @@ namespace CADDraw.Control
 				else
 				{
 					DiJin dijin = new DiJin(id);
-					dijin.fxlx = Tools.QiBuJu(EBan.Current.QBJ_PB, EBan.Current.JBZJ_PB);
-					dijin.BJFW_v2d = Tools.GetBJFW_point(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(57798), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(57814));
-					if (dijin.BJFW_v2d.Length < 100)
+					dijin.QiBuH = Tools.QiBuJu(EBan.Current.QBJ_PB, EBan.Current.JBZJ_PB);
+					dijin.mindLine2d = Tools.GetBJFW_point(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(57798), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(57814));
+					if (dijin.mindLine2d.Length < 100)
 					{
 						return;
 					}
@@ -241,14 +241,14 @@ namespace CADDraw.Control
 					for (int i = 1; i < lines.Count; i++)
 					{
 						if (!lines[0].IsParallelTo(lines[i], new Tolerance(0.02, 0)) ||
-							!dijin.BJFW_v2d.IsParallelTo(lines[i], new Tolerance(0.02, 0)))
+							!dijin.mindLine2d.IsParallelTo(lines[i], new Tolerance(0.02, 0)))
 						{
 							IsJX_alignment = false;
-							if (dijin.SelectDot(lines, eTexts))
+							if (dijin.aexxzWCdfT(lines, eTexts))
 							{
-								CADDraw.Shape.SteelShape steel = new Shape.SteelShape(dijin.SteelLine.StartPoint, dijin.SteelLine.EndPoint, false);
-								steel.CD = dijin.SteelLength;
-								steel.MakeDoorCornerSteel(dijin, false);
+								CADDraw.Shape.SteelShape steel = new Shape.SteelShape(dijin._MidLine.StartPoint, dijin._MidLine.EndPoint, false);
+								steel.CD = dijin.ybanJin;
+								steel.SetBanJinXData(dijin, false);
 								Tools.AddEntity(trans, steel.GetLine(false, -2), AutoDraw.LayerName_DiJin);
 								break;
 							}
@@ -260,10 +260,10 @@ namespace CADDraw.Control
 					}
 					if (IsJX_alignment)
 					{
-						if (dijin.SelectDotByLabel(lines, eTexts))
+						if (dijin.ruexpyhFF0(lines, eTexts))
 						{
-							CADDraw.Shape.SteelShape steel = new Shape.SteelShape(dijin.SteelLine.StartPoint, dijin.SteelLine.EndPoint, false);
-							steel.MakeDoorCornerSteel(dijin, false);
+							CADDraw.Shape.SteelShape steel = new Shape.SteelShape(dijin._MidLine.StartPoint, dijin._MidLine.EndPoint, false);
+							steel.SetBanJinXData(dijin, false);
 							Tools.AddEntity(trans, steel.GetLine(false, -2), AutoDraw.LayerName_DiJin);
 						}
 						else
@@ -460,18 +460,18 @@ namespace CADDraw.Control
 				PolyLineShape polyLineShape = new PolyLineShape(pc_inters, bulges);
 
 				new GangJinS(EBan.Current.JBZJ_PB.Split(' ')[0]).CopyTo(polyLineShape.JbZj);
-				polyLineShape.SetArcParams((int)Aradius, (int)line_first.Distance, (int)line_List.Distance);
+				polyLineShape.setShape((int)Aradius, (int)line_first.Distance, (int)line_List.Distance);
 
 				var MidAngle = Tools.getArcLength(line_first.Pt_Max, line_List.Pt_Max, bulges[0]);
 				var MaxAngle = Tools.getArcLength(line_first.Pt_Min, line_List.Pt_Min, bulges[0]);
-				polyLineShape.SetOffsets(new List<int>() { (Tools.ceiling(MidAngle, 5) - Tools.ceiling(MaxAngle, 5)) / 2 });
+				polyLineShape.SetSuoChi(new List<int>() { (Tools.ceiling(MidAngle, 5) - Tools.ceiling(MaxAngle, 5)) / 2 });
 
 				Arc arc = new Arc(arc_min.arc.Center, arc_min.arc.Radius, sA, eA);
 				Point3d _start = Tools.MidArcPoint(line_first.Pt_Max, line_List.Pt_Max, Math.Tan(bulgeAngle / 4));
 				temp = arc_min.arc.Center - _start;
 				Point3d _end = _start.Add(temp.GetNormal() * (arc_min.arc.Radius - arc_max.arc.Radius));
 				SteelShape steel = new SteelShape(_start, _end, false);
-				steel.SetArcSteel(arc.Length, (int)arc_min.Distance, (int)arc_max.Distance);
+				steel.SetSquareBarXData(arc.Length, (int)arc_min.Distance, (int)arc_max.Distance);
 				using (Transaction trans = Tools.WorkingTransaction())
 				{
 					Tools.AddEntity(trans, polyLineShape.UpdatePolyline(true, -2), D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(57914));
@@ -515,7 +515,7 @@ namespace CADDraw.Control
 			using (Transaction trans = Tools.WorkingTransaction())
 			{
 				DiJin dijin = new DiJin(0);
-				if (dijin.UserDefine(trans, PPR.Value.X, PPR.Value.Y, 0))
+				if (dijin.WTwuuL7v0S(trans, PPR.Value.X, PPR.Value.Y, 0))
 				{
 					ShowCurrentBan();
 				}

@@ -139,7 +139,7 @@ namespace CADDraw.Control
                     sh.SetWG_Type(BJPLs, BJWGLsits);
                     if (sh.SetPointZZ_BJFW(BJPLs, GJLineS2ds, i))
                     {
-                        if (yL2flag && sh.LineAngle < 1.573 && sh.LineAngle > 1.568)
+                        if (yL2flag && sh.angle_Degree < 1.573 && sh.angle_Degree > 1.568)
                         {
                             sh.SetPeiJinChangDu(yinL2);
                         }
@@ -148,8 +148,8 @@ namespace CADDraw.Control
                             sh.SetPeiJinChangDu(yinL1);
                         }
                         sh.SetSteelLength();
-                        SteelShape StShape = new SteelShape(sh.SteelLine.StartPoint, sh.SteelLine.EndPoint, false);
-                        StShape.ApplyGaiJin(sh, false);
+                        SteelShape StShape = new SteelShape(sh._MidLine.StartPoint, sh._MidLine.EndPoint, false);
+                        StShape.SetBanJinXData(sh, false);
                         Tools.AddEntity(trans, StShape.GetLine(false, -2), AutoDraw.LayerName_GaiJin);
                     }
                 }
@@ -357,9 +357,9 @@ namespace CADDraw.Control
 
 
                     if (EBan.Current.XSFS_FBJ == XSFS_FBJ.文字框)
-                        bfbj.DrawTextBox(trans, lspts_1_1, lspts_2_2);
+                        bfbj.DrawTextFrame(trans, lspts_1_1, lspts_2_2);
                     else
-                        bfbj.DrawLeader(trans, lspts_1_1, lspts_2_2);
+                        bfbj.DrawLines(trans, lspts_1_1, lspts_2_2);
                     trans.Commit();
                 }
                 finally { if (trans != null) { trans.Dispose(); } }
@@ -477,18 +477,18 @@ namespace CADDraw.Control
                             {
                                 EBan.Current.BanTableData.TryGetValue("（" + rbs[2].Value, out string sb);
                                 if (sb != null)
-                                    bfbj.GangJin = new GangJinS(sb);
+                                    bfbj.GangJinZhiJu = new GangJinS(sb);
 
                             }
                         }
 
                         if (EBan.Current.XSFS_FBJ == XSFS_FBJ.文字框)
                         {
-                            bfbj.ConvertTextBox(trans, polylines[i], ZhiyinLS2ds);
+                            bfbj.DrawByRectangle(trans, polylines[i], ZhiyinLS2ds);
                         }
                         else
                         {
-                            bfbj.ConvertLeader(trans, polylines[i], ZhiyinLS2ds);
+                            bfbj.DrawByPolyline(trans, polylines[i], ZhiyinLS2ds);
                         }
                         //创建好后，钢筋图层添加起始变号
                         bzxid++;

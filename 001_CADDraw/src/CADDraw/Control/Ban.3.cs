@@ -127,7 +127,7 @@ namespace CADDraw.Control
                 for (int i = 0; i < promptSelectionResult.Value.Count; i++)
                 {
                     DBText dbtext = promptSelectionResult.Value[i].ObjectId.GetObject(OpenMode.ForRead) as DBText;
-                    array[i] = Tools.xDjxjpswji(dbtext.TextString);
+                    array[i] = Tools.CadToText(dbtext.TextString);
                 }
                 string pattern = "\\d+\\.?\\d*";
                 if (Ban.gridItem != null && array[0].Length > 4)

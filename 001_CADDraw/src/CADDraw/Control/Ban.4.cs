@@ -152,7 +152,7 @@ namespace CADDraw.Control
                 var eLine = new ELine(new Line(pt1, pt2), nn.Item1, nn.Item2, centerPoint);
                 if (!f && polyline.GetLineSegment2dAt(i).IsOn(Tools.ToPoint2d(cenPoint)))
                 {
-                    eLine.IsClickedEdge = 1;
+                    eLine.Index = 1;
                     f = true;
                 }
                 eLines.Add(eLine);
@@ -196,18 +196,18 @@ namespace CADDraw.Control
                         {
                             for (int j = 0; j < dbLines.Count; j++)
                             {
-                                dbLines[j].IsIntersects = 0;
+                                dbLines[j].Direction = 0;
                                 if (eLines[i].Segment.IsParallelTo(dbLines[j].Segment, new Tolerance(0.5, 1)))
                                 {
                                     var res = Tools.GetPerpendicularFoot(eLines[i].Segment.MidPoint, dbLines[j].Segment.StartPoint, dbLines[j].Segment.EndPoint);
                                     if (res.Item2 > 199 && res.Item2 < 3000)
                                     {
                                         dbLines[j].Distance = res.Item2;
-                                        dbLines[j].IsIntersects = -1;
+                                        dbLines[j].Direction = -1;
                                     }
                                 }
                             }
-                            var nn = dbLines.FindAll(e => e.IsIntersects < 0).OrderBy(e => e.Distance).ToList();
+                            var nn = dbLines.FindAll(e => e.Direction < 0).OrderBy(e => e.Distance).ToList();
                             if (nn.Count < 1)
                             {
                                 return false;
@@ -227,17 +227,17 @@ namespace CADDraw.Control
                                         }
                                         if (nn.Count > 1)
                                         {
-                                            eLines[i].KouKuan = nn[1].Distance - nn[0].Distance;
-                                            eLines[i].OffsetDistance = nn[0].Distance;
-                                            eLines[i].BeamSegment = new LineSegment2d(nn[0].Segment.StartPoint, nn[0].Segment.EndPoint);
+                                            eLines[i].Value1 = nn[1].Distance - nn[0].Distance;
+                                            eLines[i].Value2 = nn[0].Distance;
+                                            eLines[i].OffsetSegment = new LineSegment2d(nn[0].Segment.StartPoint, nn[0].Segment.EndPoint);
                                             continue;
                                         }
                                     }
                                 }
                                 if (nn.Count == 1 || nn[0].Distance <= 299)
                                 {
-                                    eLines[i].KouKuan = nn[0].Distance;
-                                    eLines[i].BeamSegment = new LineSegment2d(eLines[i].Segment.StartPoint, eLines[i].Segment.EndPoint);
+                                    eLines[i].Value1 = nn[0].Distance;
+                                    eLines[i].OffsetSegment = new LineSegment2d(eLines[i].Segment.StartPoint, eLines[i].Segment.EndPoint);
                                 }
                             }
                         }
@@ -258,7 +258,7 @@ namespace CADDraw.Control
             for (int i = 0; i < 4; i++)
             {
                 ptc.Add(a.GetPoint3dAt(i));
-                var points = eLines[i].BeamSegment.IntersectWith(eLines[i == 0 ? 3 : i - 1].BeamSegment, new Tolerance(0.1, 8000));
+                var points = eLines[i].OffsetSegment.IntersectWith(eLines[i == 0 ? 3 : i - 1].OffsetSegment, new Tolerance(0.1, 8000));
                 if (points != null)
                 {
                     polyline.AddVertexAt(i, points[0], 0, 0, 0);
@@ -292,7 +292,7 @@ namespace CADDraw.Control
                     {
                         int n = i + 1 > 3 ? 0 : i + 1;
                         var el = new ELine(polyline.GetPoint2dAt(i), polyline.GetPoint2dAt(n));
-                        el.KouKuan = eLines[i].KouKuan;
+                        el.Value1 = eLines[i].Value1;
                         lista.Add(el);
                     }
                     bool isRectangle = eLines.Count == 4 && eLines[0].Segment.IsPerpendicularTo(eLines[1].Segment, new Tolerance(0.05, 0)) &&
@@ -312,7 +312,7 @@ namespace CADDraw.Control
 
                 for (int i = 0; i < 4; i++)
                 {
-                    if (eLines[i].OffsetDistance > 299)
+                    if (eLines[i].Value2 > 299)
                     {
                         var eLs = new List<ELine>();
                         int n = i + 1 > 3 ? 0 : i + 1;
@@ -320,8 +320,8 @@ namespace CADDraw.Control
                         eLs.Add(new ELine(polyline.GetPoint2dAt(n), a.GetPoint2dAt(n)));
                         eLs.Add(new ELine(a.GetPoint2dAt(n), a.GetPoint2dAt(i)));
                         eLs.Add(new ELine(a.GetPoint2dAt(i), polyline.GetPoint2dAt(i)));
-                        eLs[0].KouKuan = eLines[i].KouKuan;
-                        eLs[0].IsClickedEdge = 1;
+                        eLs[0].Value1 = eLines[i].Value1;
+                        eLs[0].Index = 1;
                         sFgZsgB1d4(t, eLs, eTexts, uid, "板边口宽封板筋", sw);
                     }
                 }

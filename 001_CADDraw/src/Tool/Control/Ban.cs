@@ -24,11 +24,11 @@ namespace CADDraw.Control
                 long unique = (long)(DateTime.Now.ToOADate() * 1000000);//全局唯一值
 
                 DiJin djObj = new DiJin(unique);
-                djObj.PLine = b;  //传入标记的异形板范围线
+                djObj.PJou7pFupZ = b;  //传入标记的异形板范围线
 
                 List<ELine> oneScaleNumELines = new List<ELine>();  //用于记录标记点同一方向的1级钢筋线
 
-                djObj.GetFirstLevelLines(a, oneScaleNumELines);
+                djObj.NcyuXRRxuj(a, oneScaleNumELines);
 
                 //查找异型板的减筋板
                 List<Ban_JianBan> ban_jianBans = new List<Ban_JianBan>();
@@ -91,13 +91,13 @@ namespace CADDraw.Control
                     for (int p = 0; p < 4; p++)
                     {
                         wangge2ds[(oneScaleNumELines[p].Direction - 1) % 2].Add(oneScaleNumELines[p].Segment);//将所有线分方向存储，
-                        if (oneScaleNumELines[p].TextSegment != null)          //若线上有文字则也一起存储
+                        if (oneScaleNumELines[p].OffsetSegment != null)          //若线上有文字则也一起存储
                         {
-                            wangge2ds[(oneScaleNumELines[p].Direction - 1) % 2].Add(oneScaleNumELines[p].TextSegment);
+                            wangge2ds[(oneScaleNumELines[p].Direction - 1) % 2].Add(oneScaleNumELines[p].OffsetSegment);
                         }
                     }
 
-                    djObj.DrawRectangleGrid(t, wangge2ds[0], wangge2ds[1], null, 1);
+                    djObj.VcouVWobdE(t, wangge2ds[0], wangge2ds[1], null, 1);
                 }
                 else
                 {
@@ -109,7 +109,7 @@ namespace CADDraw.Control
                     bool isX = Tools.SetBGJWGinfo(ref b, ref oneScaleNumELines, ref unitvector, ref jinfangwei, ref layerpos, ref pt3ds, b.GetPoint3dAt(0), 50);
                     List<EText> textSHLContens = new List<EText>();
 
-                    PromptSelectionResult eTextContens = Tools.WorkingEditor.SelectCrossingPolygon(pt3ds, Tools.SelFilter("-" + SteelShape.LayerContenName));
+                    PromptSelectionResult eTextContens = Tools.WorkingEditor.SelectCrossingPolygon(pt3ds, Tools.SelFilter("TEXT"));
                     if (eTextContens.Status == PromptStatus.OK && eTextContens != null)
                     {
                         foreach (SelectedObject ss in eTextContens.Value)     //存储区域内的钢筋内容文字
@@ -170,7 +170,7 @@ namespace CADDraw.Control
                         }
                     }
 
-                    Tools.DrawBBKpolyline(djObj.PLine, 40, null, "");
+                    Tools.DrawBBKpolyline(djObj.PJou7pFupZ, 40, null, "");
                 }
                 t.Commit();      //数据库结束提交
                 Palettes.main_Ban.ShowCurrentBan();
@@ -225,9 +225,9 @@ namespace CADDraw.Control
 
                     if (BJFWs == null)
                     {
-                        gaiJin.juDingHuaQu = Tools.GetBJFW_point("请绘制加筋范围，指定起始点", "指定终点，按右键退出：");    //主编号所在区域的加筋线方向
+                        gaiJin.mindLine2d = Tools.GetBJFW_point("请绘制加筋范围，指定起始点", "指定终点，按右键退出：");    //主编号所在区域的加筋线方向
 
-                        if (gaiJin.juDingHuaQu.Length < 100)
+                        if (gaiJin.mindLine2d.Length < 100)
                         {
                             return;
                         }
@@ -240,7 +240,7 @@ namespace CADDraw.Control
                         }
                         else if (isGo2 != 2)
                         {
-                            if (gaiJin.quyu.Count > 4 && gaiJin.quyu.Count % 2 == 0 && gaiJin.jmCB.Length > EMenu.Current.Yccd)     //分布为两层钢筋时
+                            if (gaiJin.ExTendLine.Count > 4 && gaiJin.ExTendLine.Count % 2 == 0 && gaiJin._MidLine.Length > EMenu.Current.Yccd)     //分布为两层钢筋时
                             {
                                 LayoutTwoLayerBars(t, gaiJin);
                             }
@@ -281,7 +281,7 @@ namespace CADDraw.Control
                             return;
                         }
 
-                        gaiJin.juDingHuaQu = BJFWs[0];           //指示加筋方向
+                        gaiJin.mindLine2d = BJFWs[0];           //指示加筋方向
 
                         using (Transaction t2 = Tools.WorkingTransaction())
                         {
@@ -351,28 +351,28 @@ namespace CADDraw.Control
             {
                 for (int i = 1; i < mainBars.Count; i++)
                 {
-                    if (!mainBars[0].IsParallelTo(mainBars[i], new Tolerance(0.02, 0)) || !gj.juDingHuaQu.IsParallelTo(mainBars[i], new Tolerance(0.02, 0)))
+                    if (!mainBars[0].IsParallelTo(mainBars[i], new Tolerance(0.02, 0)) || !gj.mindLine2d.IsParallelTo(mainBars[i], new Tolerance(0.02, 0)))
                     {
-                        if (!gj.SetCrossArea(t, mainBars, bEtxets))
+                        if (!gj.DrawTongPuGaiJin(t, mainBars, bEtxets))
                         {
                             return 0;
                         }
                         return 2;
                     }
                 }
-                if (gj.juDingHuaQu.Length > 1400)      //如果加筋区域大于1400
+                if (gj.mindLine2d.Length > 1400)      //如果加筋区域大于1400
                 {
-                    jdyd = gj.juDingHuaQu.StartPoint + gj.juDingHuaQu.Direction * (gj.juDingHuaQu.Length / 2 + 700);
+                    jdyd = gj.mindLine2d.StartPoint + gj.mindLine2d.Direction * (gj.mindLine2d.Length / 2 + 700);
                 }
                 else
                 {
-                    jdyd = gj.juDingHuaQu.MidPoint;
+                    jdyd = gj.mindLine2d.MidPoint;
                 }
             }
             //板边框时将判断区域移到加筋范围中点
             if (isBBK)
             {
-                Point2d mid = gj.juDingHuaQu.MidPoint;
+                Point2d mid = gj.mindLine2d.MidPoint;
                 gj.toLine.TransformBy(Matrix2d.Displacement(mid - Tools.GetPerpendicularFoot(mid, gj.toLine.StartPoint, gj.toLine.EndPoint, 200).Item1));
                 bEtxets[0].Midpoint = Tools.ToPoint3d(Tools.GetProjectedPoint(Tools.ToPoint2d(bEtxets[0].Midpoint), gj.toLine));
             }
@@ -387,7 +387,7 @@ namespace CADDraw.Control
                 {
                     bEtxets[i].Midpoint = Tools.ToPoint3d(gj.toLine.StartPoint);
                 }
-                bEtxets[i].Rotation = gj.textRotation;
+                bEtxets[i].Rotation = gj.angle_Degree;
             }
 
             gj.SetPeiJinChangDu(bEtxets);       //判断分配加筋范围
@@ -402,28 +402,28 @@ namespace CADDraw.Control
         {
             List<double[]> areas = new List<double[]>() { new double[2] };
 
-            for (int i = 2; i < gaiJin.quyu.Count; i += 2)
+            for (int i = 2; i < gaiJin.ExTendLine.Count; i += 2)
             {
-                Point2d point2D = gaiJin.quyu[i];//取用两次钢筋的中心点区域
-                Point2d point2d2 = gaiJin.quyu[i - 1];
+                Point2d point2D = gaiJin.ExTendLine[i];//取用两次钢筋的中心点区域
+                Point2d point2d2 = gaiJin.ExTendLine[i - 1];
                 Point2d ptA = point2d2.Add((point2D - point2d2) / 2);
-                Vector2d vector2d = gaiJin.quyu[i] - gaiJin.quyu[i - 1];
+                Vector2d vector2d = gaiJin.ExTendLine[i] - gaiJin.ExTendLine[i - 1];
                 double v = vector2d.Length / 6;       //将两次钢筋区分开来的中间区域
-                areas[areas.Count - 1][1] = ptA.GetDistanceTo(gaiJin.quyu[0]) - v;
-                areas.Add(new double[] { ptA.GetDistanceTo(gaiJin.quyu[0]) + v, 0 });
+                areas[areas.Count - 1][1] = ptA.GetDistanceTo(gaiJin.ExTendLine[0]) - v;
+                areas.Add(new double[] { ptA.GetDistanceTo(gaiJin.ExTendLine[0]) + v, 0 });
             }
 
-            areas[areas.Count - 1][1] = gaiJin.jmCB.Length;
+            areas[areas.Count - 1][1] = gaiJin._MidLine.Length;
 
             List<double[]> SLlayers = new List<double[]>();            //理论的加筋层
-            int jgb = (int)Tools.CalcByJs(Regex.Replace(gaiJin.jiaJinText, @"\(区\)|加筋|\(距主筋50\)", gaiJin.gangJinS.zj));
+            int jgb = (int)Tools.CalcByJs(Regex.Replace(gaiJin.ybanJin, @"\(区\)|加筋|\(距主筋50\)", gaiJin.gangJinS.zj));
 
             int jgbb = EMenu.Current.JtLength(gaiJin.gangJinS.zj);
             double addialRebarRange = Math.Max(36 * gaiJin.gangJinS.zj1, jgbb * 1.4);         //加筋范围
 
-            Vector2d vector2d2 = gaiJin.juDingHuaQu.EndPoint - gaiJin.juDingHuaQu.StartPoint;
+            Vector2d vector2d2 = gaiJin.mindLine2d.EndPoint - gaiJin.mindLine2d.StartPoint;
 
-            int quantity = Tools.GetQuantity(vector2d2.Length, gaiJin.gangJinS.jj1, gaiJin.quantityMode);
+            int quantity = Tools.GetQuantity(vector2d2.Length, gaiJin.gangJinS.jj1, gaiJin.QiBuH);
 
             for (int j = 0; j < 2; j++)
             {
@@ -464,12 +464,12 @@ namespace CADDraw.Control
                     {
                         continue;
                     }
-                } while (EMenu.Current.yccds.Sum() - jgbb * (EMenu.Current.yccds.Count + 1) + EMenu.Current.Yccd < gaiJin.jmCB.Length);     //位置位于跨度之内
+                } while (EMenu.Current.yccds.Sum() - jgbb * (EMenu.Current.yccds.Count + 1) + EMenu.Current.Yccd < gaiJin._MidLine.Length);     //位置位于跨度之内
 
-                gaiJin.startIndex = -quantity / 2 - (quantity % 2 <= 0 ? 0 : j);
+                gaiJin.LCapValue = -quantity / 2 - (quantity % 2 <= 0 ? 0 : j);
 
-                SteelShape steelShape = new SteelShape(gaiJin.jmCB.StartPoint, gaiJin.jmCB.EndPoint, false);
-                steelShape.SetByGaiJin(gaiJin, true);
+                SteelShape steelShape = new SteelShape(gaiJin._MidLine.StartPoint, gaiJin._MidLine.EndPoint, false);
+                steelShape.SetBanJinXData(gaiJin, true);
 
                 Tools.AddEntity(t, steelShape.GetLine(false, -2), AutoDraw.LayerName_GaiJin);
 
@@ -502,8 +502,8 @@ namespace CADDraw.Control
                         }
                     }
 
-                    gaiJin.jmCB.StartPoint = gaiJin.jmCB.StartPoint + -Tools.ToVector3d(gaiJin.juDingHuaQu.Direction * 650);
-                    gaiJin.jmCB.EndPoint = gaiJin.jmCB.EndPoint + -Tools.ToVector3d(gaiJin.juDingHuaQu.Direction * 650);
+                    gaiJin._MidLine.StartPoint = gaiJin._MidLine.StartPoint + -Tools.ToVector3d(gaiJin.mindLine2d.Direction * 650);
+                    gaiJin._MidLine.EndPoint = gaiJin._MidLine.EndPoint + -Tools.ToVector3d(gaiJin.mindLine2d.Direction * 650);
                 }
             }
 
@@ -514,17 +514,17 @@ namespace CADDraw.Control
 
             if (BJFWs != null)    //画异型钢筋就把方向置为空，异型钢筋时，起始点与方向区域为同一点
             {
-                gaiJin.juDingHuaQu = null;
+                gaiJin.mindLine2d = null;
             }
 
-            SteelShape steelShape = new SteelShape(gaiJin.jmCB.StartPoint, gaiJin.jmCB.EndPoint, false);
-            steelShape.SetByGaiJin(gaiJin, false);
+            SteelShape steelShape = new SteelShape(gaiJin._MidLine.StartPoint, gaiJin._MidLine.EndPoint, false);
+            steelShape.SetBanJinXData(gaiJin, false);
 
             if (BJFWs != null)
             {
                 for (int i = 0; i < BJFWs.Count; i++)
                 {
-                    steelShape.SL += Tools.GetQuantity((BJFWs[i].EndPoint - BJFWs[i].StartPoint).Length, gaiJin.gangJinS.jj1, gaiJin.quantityMode);
+                    steelShape.SL += Tools.GetQuantity((BJFWs[i].EndPoint - BJFWs[i].StartPoint).Length, gaiJin.gangJinS.jj1, gaiJin.QiBuH);
                 }
                 BJFWs = new List<LineSegment2d>();
             }

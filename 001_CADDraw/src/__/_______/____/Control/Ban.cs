@@ -35,7 +35,7 @@ namespace CADDraw.Control
             int baseIndex = 0;
             for (int c = 0; c < eLines.Count; c++)
             {
-                if (eLines[c].XR0u0LRhXB > 0)
+                if (eLines[c].Index > 0)
                 {
                     baseIndex = c;
                 }
@@ -232,7 +232,7 @@ namespace CADDraw.Control
                                 var normal = Lines[i].Normal;
                                 if (normal.GetAngleTo(Lines[other].Normal) < 0.1 || normal.GetAngleTo(-Lines[other].Normal) < 0.1)
                                 {
-                                    if ((Lines[i].JbZj.Equal(Lines[other].JbZj) && (Math.Abs(Lines[i].SL - Lines[other].SL) < 2) && Lines[i].rPmeI1lPZT == Lines[other].rPmeI1lPZT))
+                                    if ((Lines[i].JbZj.Equal(Lines[other].JbZj) && (Math.Abs(Lines[i].SL - Lines[other].SL) < 2) && Lines[i].isSpecialMark == Lines[other].isSpecialMark))
                                     {
                                         LineSegment2d firstSeg = new LineSegment2d(Lines[i].startPoint.ToPoint2d(), Lines[i].endPoint.ToPoint2d());
                                         LineSegment2d otherSeg = new LineSegment2d(Lines[other].startPoint.ToPoint2d(), Lines[other].endPoint.ToPoint2d());
@@ -347,7 +347,7 @@ namespace CADDraw.Control
             shape.ZG = first.ZG;
             shape.JYB = new Point3d(first.JYB.X + (second == null || (int)EBan.Current.HBJYJ_JYB != 0 ? 0 : second.JYB.X), 0, 0);
 
-            if (first.rPmeI1lPZT)
+            if (first.isSpecialMark)
             {
                 string[] firstRange = first.CD.Split('~');
                 int firstMin = int.Parse(firstRange[0]);
