@@ -34,10 +34,10 @@ namespace CADDraw.Control
 					    if (list[i].Count > 0)
 					    {
 						    list[i].Sort((GJLine x, GJLine y) => x.EndPoint3d.Y.CompareTo(y.EndPoint3d.Y));
-						    bool isX = list[i][0].Direction == 0;
+						    bool isX = list[i][0].axleNumber == 0;
 						    for (int j = 0; j < list[i].Count; j++)
 						    {
-							    if (!IsGYDY || list[i][j].Index % 2 != 1)
+							    if (!IsGYDY || list[i][j].LeftSign % 2 != 1)
 							    {
 								    Point3dCollection point3DCollection2 = new Point3dCollection();
 								    if (list[i][j].CadPolyline != null)
@@ -50,21 +50,21 @@ namespace CADDraw.Control
 								    {
 									    list2.Add(Tools.ToPoint2d(point3DCollection2[num]));
 								    }
-								    int num2 = CalcExtension(list[i][j].Rebar.Diameter, "");
+								    int num2 = CalcExtension(list[i][j].GangJin.zj1, "");
 								    if (list[i][j].CadPolyline != null)
 								    {
 									    if (list2.Count > 0 && list2.Count < 3)
 									    {
 										    list2.Sort((Point2d x, Point2d y) => x.X.CompareTo(y.X));
-										    string endAnchor = list[i][j].EndAnchor;
+										    string endAnchor = list[i][j].RightMark;
 										    Point3dCollection point3DCollection3 = new Point3dCollection();
-										    int bendIndex = list[i][j].BendIndex;
+										    int bendIndex = list[i][j].StartIndex;
 										    for (int num = 0; num < bendIndex + 1; num++)
 										    {
 											    point3DCollection3.Add(list[i][j].TopPoints[num]);
 										    }
 										    point3DCollection3.Add(new Point3d(list2[0].X, list2[0].Y, list[i][j].ZValue) + (double)num2 * list[i][j].Direction3d);
-										    list[i][j].EndAnchor = "outline";
+										    list[i][j].RightMark = "outline";
 										    JiKengSolid3D.ModifyDB(transaction, list[i][j].CadPolyline, list[i][j], point3DCollection3);
 										    Point3dCollection point3DCollection4 = new Point3dCollection();
 										    point3DCollection4.Add(new Point3d(list2[list2.Count - 1].X, list2[list2.Count - 1].Y, list[i][j].ZValue) - (double)num2 * list[i][j].Direction3d);
@@ -72,9 +72,9 @@ namespace CADDraw.Control
 										    {
 											    point3DCollection4.Add(list[i][j].TopPoints[num3]);
 										    }
-										    list[i][j].BendIndex = 0;
-										    list[i][j].StartAnchor = "line";
-										    list[i][j].EndAnchor = endAnchor;
+										    list[i][j].StartIndex = 0;
+										    list[i][j].LeftMark = "line";
+										    list[i][j].RightMark = endAnchor;
 										    JiKengSolid3D.ModifyDB(transaction, null, list[i][j], point3DCollection4, list[i][j].CadPolyline.Layer);
 									    }
 								    }
@@ -88,11 +88,11 @@ namespace CADDraw.Control
 									    {
 										    if (Tools.GetPointContainment(outline, list[i][j].EndPoint3d))
 										    {
-											    AddBarSegment(transaction, list[i][j], Tools.ToPoint2d(list[i][j].StartPoint3d), list2[0].Add(list[i][j].Direction2d * (double)num2), -1);
+											    AddBarSegment(transaction, list[i][j], Tools.ToPoint2d(list[i][j].StartPoint3d), list2[0].Add(list[i][j].moveVector1 * (double)num2), -1);
 										    }
 										    else if (Tools.GetPointContainment(outline, list[i][j].StartPoint3d))
 										    {
-											    AddBarSegment(transaction, list[i][j], list2[0].Add(-list[i][j].Direction2d * (double)num2), Tools.ToPoint2d(list[i][j].EndPoint3d), -2);
+											    AddBarSegment(transaction, list[i][j], list2[0].Add(-list[i][j].moveVector1 * (double)num2), Tools.ToPoint2d(list[i][j].EndPoint3d), -2);
 										    }
 									    }
 									    catch (Exception)
@@ -178,12 +178,12 @@ namespace CADDraw.Control
 						    {
 							    if (list2[k].Count > 0)
 							    {
-								    bool isX = list2[k][0].Direction == 0;
+								    bool isX = list2[k][0].axleNumber == 0;
 								    for (int l = 0; l < list2[k].Count; l++)
 								    {
-									    if (!IsGYDY || list2[k][l].Index % 2 != 1)
+									    if (!IsGYDY || list2[k][l].LeftSign % 2 != 1)
 									    {
-										    int num = CalcExtension(list2[k][l].Rebar.Diameter, "");
+										    int num = CalcExtension(list2[k][l].GangJin.zj1, "");
 										    List<Point2d> list3 = new List<Point2d>();
 										    for (int m = 0; m < list.Count; m++)
 										    {
@@ -341,8 +341,8 @@ namespace CADDraw.Control
 			    }
 		    }
 		    List<List<GJLine>> list2 = new List<List<GJLine>>();
-		    list2.Add(list.FindAll((GJLine x) => x.Direction == 0));
-		    list2.Add(list.FindAll((GJLine x) => x.Direction == 1));
+		    list2.Add(list.FindAll((GJLine x) => x.axleNumber == 0));
+		    list2.Add(list.FindAll((GJLine x) => x.axleNumber == 1));
 		    list2[0].Sort((GJLine x, GJLine y) => x.EndPoint3d.Y.CompareTo(y.StartPoint3d.Y));
 		    list2[1].Sort((GJLine x, GJLine y) => x.EndPoint3d.X.CompareTo(y.StartPoint3d.X));
 		    return list2;
@@ -353,7 +353,7 @@ namespace CADDraw.Control
 	    {
 		    Point2d point = Tools.ToPoint2d(((Curve)bar.CadLine).StartPoint);
 		    Point2d point2d = Tools.ToPoint2d(((Curve)bar.CadLine).EndPoint);
-		    Vector2d direction = bar.Direction2d;
+		    Vector2d direction = bar.moveVector1;
 		    Vector2d val = point - points[0];
 		    if (val.Length > 100.0)
 		    {
@@ -395,13 +395,13 @@ namespace CADDraw.Control
 		    bar.CopyTo(gJLine);
 		    if ((segmentType > 0 && segmentType < 4) || segmentType == -2)
 		    {
-			    gJLine.StartAnchor = EFaBan.Current.WG_QG;
+			    gJLine.LeftMark = EFaBan.Current.WG_QG;
 		    }
 		    if (segmentType == -1 || (segmentType > 0 && segmentType < 4))
 		    {
-			    gJLine.EndAnchor = EFaBan.Current.WG_QG;
+			    gJLine.RightMark = EFaBan.Current.WG_QG;
 		    }
-		    gJLine.SegmentType = segmentType;
+		    gJLine.MiddleSign = segmentType;
 		    gJLine.WriteXData();
 		    Tools.AddEntity(transaction, gJLine.CadLine, ((Entity)bar.CadLine).Layer);
 		    ((DBObject)bar.CadLine).Erase();

@@ -52,7 +52,7 @@ namespace CADDraw.Control
                                 GJLine GJ = new GJLine((Polyline3d)ent, xData.AsArray());
                                 Point3dCollection vertices = new Point3dCollection();
                                 ent.GetStretchPoints(vertices);
-                                if (line.IsPerpendicularTo(new LineSegment2d(Tools.ToPoint2d(vertices[GJ.pIndex]), Tools.ToPoint2d(vertices[GJ.pIndex + 1])), new Tolerance(0.1, 1)))
+                                if (line.IsPerpendicularTo(new LineSegment2d(Tools.ToPoint2d(vertices[GJ.StartIndex]), Tools.ToPoint2d(vertices[GJ.StartIndex + 1])), new Tolerance(0.1, 1)))
                                 {
                                     speLinesList.Add(GJ);
                                 }
@@ -77,11 +77,11 @@ namespace CADDraw.Control
                         List<GJLine> speLines;
                         if (!isMax)
                         {
-                            speLines = speLinesList.OrderByDescending(x => x.pIndex).ToList();
+                            speLines = speLinesList.OrderByDescending(x => x.StartIndex).ToList();
                         }
                         else
                         {
-                            speLines = speLinesList.OrderBy(x => x.pIndex).ToList();
+                            speLines = speLinesList.OrderBy(x => x.StartIndex).ToList();
                         }
                         for (int i = 0; i < speLines.Count; i++)
                         {
@@ -92,16 +92,16 @@ namespace CADDraw.Control
                                 int dir = CalcExtension(speLines[i].GangJin.zj1, inputValues[spaceIndex]);
                                 if ((intPs[0] - speLines[i].line.StartPoint).Length < (intPs[0] - speLines[i].line.EndPoint).Length)
                                 {
-                                    for (int j = 0; j <= speLines[i].pIndex; j++)
+                                    for (int j = 0; j <= speLines[i].StartIndex; j++)
                                     {
-                                        speLines[i].TopPoints[j] -= speLines[i].Offset * dir;
+                                        speLines[i].TopPoints[j] -= speLines[i].Direction3d * dir;
                                     }
                                 }
                                 else
                                 {
-                                    for (int j = speLines[i].pIndex + 1; j < speLines[i].TopPoints.Count; j++)
+                                    for (int j = speLines[i].StartIndex + 1; j < speLines[i].TopPoints.Count; j++)
                                     {
-                                        speLines[i].TopPoints[j] += speLines[i].Offset * dir;
+                                        speLines[i].TopPoints[j] += speLines[i].Direction3d * dir;
                                     }
                                 }
                                 JiKengSolid3D.ModifyDB(tran, speLines[i].CadPolyline, speLines[i], speLines[i].TopPoints, "");
@@ -113,11 +113,11 @@ namespace CADDraw.Control
                         List<GJLine> horLines;
                         if (!isMax)
                         {
-                            horLines = horLinesList.OrderByDescending(x => x.pIndex).ToList();
+                            horLines = horLinesList.OrderByDescending(x => x.StartIndex).ToList();
                         }
                         else
                         {
-                            horLines = horLinesList.OrderBy(x => x.pIndex).ToList();
+                            horLines = horLinesList.OrderBy(x => x.StartIndex).ToList();
                         }
                        
 
@@ -128,7 +128,7 @@ namespace CADDraw.Control
                             {
                                 int spaceIndex = i % inputValues.Length;
                                 int dir = CalcExtension(horLines[i].GangJin.zj1, inputValues[spaceIndex]);
-                                Vector3d vec = Tools.ToVector3d(horLines[i].Vec);
+                                Vector3d vec = Tools.ToVector3d(horLines[i].moveVector1);
                                 if ((intPs[0] - horLines[i].line.StartPoint).Length < (intPs[0] - horLines[i].line.EndPoint).Length)
                                 {
                                     horLines[i].CadLine.StartPoint += -vec * dir;
@@ -209,14 +209,14 @@ namespace CADDraw.Control
                     {
                         ObjectId id = result.Value[i].ObjectId;
                         GJLine line = new GJLine(id.GetObject(OpenMode.ForWrite) as Line);
-                        if (lines.Count == 0 || lines[0].Group == line.Group)
+                        if (lines.Count == 0 || lines[0].axleNumber == line.axleNumber)
                         {
                             lines.Add(line);
                         }
 
                     }
-                    lines.Sort((x, y) => { return x.Position.CompareTo(y.Position); });
-                    Vector2d vecCorss = lines[0].Vec;//得到交点垂直方向向量
+                    lines.Sort((x, y) => { return x.LeftSign.CompareTo(y.LeftSign); });
+                    Vector2d vecCorss = lines[0].moveVector1;//得到交点垂直方向向量
                     for (int i = 0; i < lines.Count; i++)
                     {
                         Point2d pIn = Tools.GetProjectedPoint(TKS[i % TKS.Count].Item1, lines[i].line);
@@ -280,10 +280,10 @@ namespace CADDraw.Control
                     {
                         if (Lines[k].Count > 0)
                         {
-                            Lines[k].Sort((x, y) => { return x.Position.CompareTo(y.Position); });
+                            Lines[k].Sort((x, y) => { return x.LeftSign.CompareTo(y.LeftSign); });
                             for (int i = 0; i < Lines[k].Count; i++)
                             {
-                                if (IsGYDY && (Lines[k][i].Number % 2 == 1))
+                                if (IsGYDY && (Lines[k][i].LeftSign % 2 == 1))
                                 {
                                     continue;
                                 }
@@ -296,12 +296,12 @@ namespace CADDraw.Control
                                     Vector2d v=p2ds-intPs[0];
                                     if (v.Length>200)//200是图块长度
                                     {
-                                        AddBarSegment(tran, Lines[k][i], p2ds, intPs[0] + Lines[k][i].Vec * dir, -1);
+                                        AddBarSegment(tran, Lines[k][i], p2ds, intPs[0] + Lines[k][i].moveVector1 * dir, -1);
                                     }
                                     v = intPs[0]-p2de;
                                     if (v.Length > 200)
                                     {
-                                        AddBarSegment(tran, Lines[k][i], intPs[0] - Lines[k][i].Vec * dir, p2de, -2);
+                                        AddBarSegment(tran, Lines[k][i], intPs[0] - Lines[k][i].moveVector1 * dir, p2de, -2);
                                     }
                                 }
                             }

@@ -113,7 +113,7 @@ namespace CADDraw.Control
                         Circle circle = entity as Circle;
                         if (circle != null)
                         {
-                            jc_FaBan.BuGangJinWangGeCircle(transaction, circle);
+                            jc_FaBan.BuZhiYuanXingGangJin(transaction, circle);
                             if (EFaBan.Current.IsDelWGX_SC == IsDelWGX.不删除 && jc_FaBan.Bhc_S > 0)
                             {
                                 Circle circle2 = new Circle(circle.Center, Vector3d.ZAxis, circle.Radius - jc_FaBan.Bhc_S);
@@ -239,7 +239,7 @@ namespace CADDraw.Control
                     bool isCancelled = false;
                     if (FaBanChengTai.FB_CT_ZD == 1)
                     {
-                        if (!new JC_ChengTai().DrawChengTai(list2))
+                        if (!new JC_ChengTai().DrawSteelList(list2))
                         {
                             isCancelled = true;
                         }
@@ -254,7 +254,7 @@ namespace CADDraw.Control
                         while (k < list2.Count)
                         {
                             string layerName;
-                            if (list2[k].KC != -1000.0)
+                            if (list2[k].flangeSign != -1000.0)
                             {
                                 if (!list2[k].BH.Contains("\u2F9A"))
                                 {
@@ -270,7 +270,7 @@ namespace CADDraw.Control
                                 layerName = AutoDraw.LayerName_JK_X;
                             }
                             Line line = list2[k].GetLine(false, -2);
-                            if (line.Length < 50.0 || (list2[k].SL == 1 && ((list2[k].LengthA > 100 && list2[k].OffsetsA[0] < 50) || (list2[k].LengthB > 100 && list2[k].OffsetsB[0] < 50))))
+                            if (line.Length < 50.0 || (list2[k].SL == 1 && ((list2[k].leftExtraLength > 100 && list2[k].leftLengths[0] < 50) || (list2[k].rightExtraLength > 100 && list2[k].rightLengths[0] < 50))))
                             {
                                 Tools.WorkingEditor.WriteMessage("\u25EF\u00a0\u7C02\u53E5\u5E10\u4E00\u0073\u0065\u0074\u0050\u0061\u0072\u0061\u006D\u0073");
                             }
@@ -294,10 +294,10 @@ namespace CADDraw.Control
                                         gjline.CadLine.Erase();
                                         gjline.CadLine.Dispose();
                                     }
-                                    else if (gjline.MarkEntity != null)
+                                    else if (gjline.CadPolyline != null)
                                     {
-                                        gjline.MarkEntity.Erase();
-                                        gjline.MarkEntity.Dispose();
+                                        gjline.CadPolyline.Erase();
+                                        gjline.CadPolyline.Dispose();
                                     }
                                 }
                             }
@@ -343,23 +343,23 @@ namespace CADDraw.Control
                     int num = (list[0].Count <= 2) ? 0 : 1;
                     int num2 = (list[1].Count > 2) ? 1 : 0;
                     int num3 = num + num2;
-                    if (num3 == 1 || (num3 == 2 && (list[0][0].Vector.Length + list[0][0].Margin * 2.0 >= 2500.0 || list[1][0].Vector.Length + list[1][0].Margin * 2.0 >= 2500.0)))
+                    if (num3 == 1 || (num3 == 2 && (list[0][0].line.Length + list[0][0].OffsetY * 2.0 >= 2500.0 || list[1][0].line.Length + list[1][0].OffsetY * 2.0 >= 2500.0)))
                     {
                         for (int i = 0; i < 2; i++)
                         {
-                            if (list[i].Count >= 3 && list[i][0].Vector.Length + list[i][0].Margin * 2.0 >= 2500.0)
+                            if (list[i].Count >= 3 && list[i][0].line.Length + list[i][0].OffsetY * 2.0 >= 2500.0)
                             {
-                                Vector2d direction = list[i][0].Direction2d;
+                                Vector2d direction = list[i][0].moveVector1;
                                 for (int j = 1; j < list[i].Count - 1; j++)
                                 {
-                                    double num4 = (list[i][j].Vector.Length + list[i][j].Margin * 2.0) * 0.1 - list[i][j].Margin * 2.0;
+                                    double num4 = (list[i][j].line.Length + list[i][j].OffsetY * 2.0) * 0.1 - list[i][j].OffsetY * 2.0;
                                     if (j % 2 == 1)
                                     {
                                         Line lineEntity = list[i][j].CadLine;
                                         Point3d point3d = list[i][j].CadLine.StartPoint;
                                         lineEntity.StartPoint = point3d.Add(Tools.ToVector3d(direction) * num4);
                                         list[i][j].LeftMark = "\u2E80\u2E83\u2E86\u2E89\u000D\u000A";
-                                        list[i][j].ShrinkSide = -2;
+                                        list[i][j].MiddleSign = -2;
                                     }
                                     else
                                     {
@@ -367,9 +367,9 @@ namespace CADDraw.Control
                                         Point3d point3d = list[i][j].CadLine.EndPoint;
                                         lineEntity2.EndPoint = point3d.Add(-Tools.ToVector3d(direction) * num4);
                                         list[i][j].RightMark = "\u7EBE\u53A3";
-                                        list[i][j].ShrinkSide = -1;
+                                        list[i][j].MiddleSign = -1;
                                     }
-                                    list[i][j].Refresh();
+                                    list[i][j].WriteXData();
                                 }
                             }
                         }

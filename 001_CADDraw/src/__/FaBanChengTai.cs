@@ -215,7 +215,7 @@ namespace CADDraw.Control
                 var ent = (DBText)pr2.ObjectId.GetObject(OpenMode.ForRead);
                 if (gridItem != null)
                 {
-                    string s = Tools.xDjxjpswji(ent.TextString);
+                    string s = Tools.CadToText(ent.TextString);
                     string n = "[0-9]+";
                     if (gridItem.Label.Contains("倾向"))
                     {
@@ -410,7 +410,7 @@ namespace CADDraw.Control
                             polyLineList[i].Closed = true;
                         }
 
-                        int dmax = jiken.DanCengMax[0];
+                        int dmax = jiken.DangQian墙宽_上_下[0];
                         if (lsti.Count > 0)
                         {
                             for (int j = 0; j < lsti.Count; j++)

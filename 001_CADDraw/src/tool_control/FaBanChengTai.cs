@@ -127,10 +127,10 @@ namespace CADDraw.Control
                 border.Closed = true;
             }
             border.Layer = AutoDraw.LayerName_JiaYeJin;
-            bool hasOutset = jiKen.mFPVKIKYPW != 0;
+            bool hasOutset = jiKen.KouBu != 0;
             if (hasOutset)
             {
-                border = Tools.GetPolyline(border, (double)jiKen.mFPVKIKYPW);
+                border = Tools.GetPolyline(border, (double)jiKen.KouBu);
                 bool isValid = border.NumberOfVertices > 2;
                 if (isValid)
                 {
@@ -141,7 +141,7 @@ namespace CADDraw.Control
             bool fromSlope = FaBanChengTai.Option_JK == -1;
             if (fromSlope)
             {
-                offset = Tools.ceiling(jiKen.hFlVrKZl0l[0] / Math.Tan(jiKen.PaMo_JiaoDu[0] * 3.141592653589793 / 180.0), 5);
+                offset = Tools.ceiling(jiKen.DangQian墙宽_上_下[0] / Math.Tan(jiKen.PaMo_JiaoDu[0] * 3.141592653589793 / 180.0), 5);
             }
             Polyline polyline = Tools.GetPolyline(border, offset);
             int numberOfVertices = polyline.NumberOfVertices;
@@ -151,8 +151,8 @@ namespace CADDraw.Control
                 Point3d[] outerPoints = new Point3d[numberOfVertices];
                 Point3d[] innerPoints = new Point3d[numberOfVertices];
                 double baseDepth = (EFaBan.Current.XDBG_FB != 0.0) ? (EFaBan.Current.XDBG_FB * -1000.0) : 0.0;
-                double bottomDepth = baseDepth + (double)jiKen.hFlVrKZl0l[0] + (double)((FaBanChengTai.Option_JK > -1) ? jiKen.WallLength[0] : 0);
-                double topDepth = baseDepth + (double)((FaBanChengTai.Option_JK > -1) ? jiKen.hFlVrKZl0l[0] : 0);
+                double bottomDepth = baseDepth + (double)jiKen.DangQian墙宽_上_下[0] + (double)((FaBanChengTai.Option_JK > -1) ? jiKen.WallLength[0] : 0);
+                double topDepth = baseDepth + (double)((FaBanChengTai.Option_JK > -1) ? jiKen.DangQian墙宽_上_下[0] : 0);
                 for (int i = 0; i < numberOfVertices; i++)
                 {
                     Point3d point3d = polyline.GetPoint3dAt(i);
@@ -231,8 +231,8 @@ namespace CADDraw.Control
             LineSegment2d baseLine = lineSegment2d;
             Vector2d direction = baseLine.Direction;
             Point2d[] array = new Point2d[2];
-            array[0] = baseLine.StartPoint.Add(direction * (double)checked((short)jiKen.somV2UrdFN));
-            array[1] = baseLine.EndPoint.Add(-direction * (double)checked((short)jiKen.somV2UrdFN));
+            array[0] = baseLine.StartPoint.Add(direction * (double)checked((short)jiKen.wall_height模板高));
+            array[1] = baseLine.EndPoint.Add(-direction * (double)checked((short)jiKen.wall_height模板高));
             for (int i = 0; i < 2; i++)
             {
                 if (jiKen.wallHeight_BiLi[i] > 10.0 || (jiKen.斜坡钢筋结果[0].Length < 4 && jiKen.斜坡钢筋结果[1].Length < 4))
@@ -243,7 +243,7 @@ namespace CADDraw.Control
                     }
                     else
                     {
-                        jiKen.ShnVo81QLl[i] = ((i == 0) ? EFaBan.Current.ZWG_FB : EFaBan.Current.YWG_FB);
+                        jiKen.斜坡钢筋结果[i] = ((i == 0) ? EFaBan.Current.ZWG_FB : EFaBan.Current.YWG_FB);
                     }
                     bool isSloped = jiKen.wallHeight_BiLi[i] > 10.0;
                     if (isSloped)
@@ -251,11 +251,11 @@ namespace CADDraw.Control
                         Point2d endPoint;
                         if (i != 0)
                         {
-                            endPoint = lineSegment2d.EndPoint.Add(-direction * (double)((short)jiKen.CYCVkdahjI[i]));
+                            endPoint = lineSegment2d.EndPoint.Add(-direction * (double)((short)jiKen.biancheng宽_N[i]));
                         }
                         else
                         {
-                            endPoint = lineSegment2d.StartPoint.Add(direction * (double)((short)jiKen.CYCVkdahjI[i]));
+                            endPoint = lineSegment2d.StartPoint.Add(direction * (double)((short)jiKen.biancheng宽_N[i]));
                         }
                         array[i] = endPoint;
                     }
@@ -265,18 +265,18 @@ namespace CADDraw.Control
                     Point2d endPoint;
                     if (i != 0)
                     {
-                        endPoint = lineSegment2d.EndPoint.Add(-direction * ((double)((short)jiKen.wallHeight_BiLi[i]) + (double)((short)jiKen.lDvVCIGm5A)));
+                        endPoint = lineSegment2d.EndPoint.Add(-direction * ((double)((short)jiKen.wallHeight_BiLi[i]) + (double)((short)jiKen.扣筋长度)));
                     }
                     else
                     {
-                        endPoint = lineSegment2d.StartPoint.Add(direction * ((double)((short)jiKen.wallHeight_BiLi[i]) + (double)((short)jiKen.lDvVCIGm5A)));
+                        endPoint = lineSegment2d.StartPoint.Add(direction * ((double)((short)jiKen.wallHeight_BiLi[i]) + (double)((short)jiKen.扣筋长度)));
                     }
                     array[i] = endPoint;
                 }
             }
             lineSegment2d = new LineSegment2d(array[0], array[1]);
             lineSegment2d.TransformBy(Matrix2d.Displacement(spreadEdge.MidPoint - Tools.GetProjectedPoint(spreadEdge.MidPoint, lineSegment2d)));
-            this.AddSteelLine(transaction, jiKen, lineSegment2d, (int)(((spreadEdge.Length - (double)((short)jiKen.CYCVkdahjI[0]) * 2.0 - 50.0) / jiKen.XieJiao_MGJ_CD.jj1) + 1.65), false, banSign, isX);
+            this.AddSteelLine(transaction, jiKen, lineSegment2d, (int)(((spreadEdge.Length - (double)((short)jiKen.biancheng宽_N[0]) * 2.0 - 50.0) / jiKen.XieJiao_MGJ_CD.jj1) + 1.65), false, banSign, isX);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -287,16 +287,16 @@ namespace CADDraw.Control
             LineSegment2d lineSegment2d = new LineSegment2d(edge.StartPoint, edge.EndPoint);
             bool isX = Tools.IsX(lineSegment2d, 0);
             jiKen.InitBasedOnBJ((jiKen.ZJ_MGJ_CD == null) ? (isX ? jiKen.MS_MGJ_CD : jiKen.DM_MGJ_CD) : jiKen.ZJ_MGJ_CD);
-            int count = (int)(((Math.Min(jiKen.WallLength[0], jiKen.WallLength[1]) - jiKen.pm5VHCRtVc[1]) * jiKen.XP_BiLi - jiKen.X9PVGZ5xNe - 50.0) / jiKen.XieJiao_MGJ_CD.jj1 + 1.65);
-            double middle = ((count - 1.0) / 2.0 * jiKen.XieJiao_MGJ_CD.jj1 + jiKen.X9PVGZ5xNe) / jiKen.XP_BiLi + jiKen.pm5VHCRtVc[1];
+            int count = (int)(((Math.Min(jiKen.WallLength[0], jiKen.WallLength[1]) - jiKen.biancheng厚[1]) * jiKen.XP_BiLi - jiKen.最小截面 - 50.0) / jiKen.XieJiao_MGJ_CD.jj1 + 1.65);
+            double middle = ((count - 1.0) / 2.0 * jiKen.XieJiao_MGJ_CD.jj1 + jiKen.最小截面) / jiKen.XP_BiLi + jiKen.biancheng厚[1];
             Vector2d direction = lineSegment2d.Direction;
             Point2d[] array = new Point2d[2];
-            array[0] = lineSegment2d.StartPoint.Add(direction * (double)jiKen.somV2UrdFN);
-            array[1] = lineSegment2d.EndPoint.Add(-direction * (double)jiKen.somV2UrdFN);
+            array[0] = lineSegment2d.StartPoint.Add(direction * (double)jiKen.wall_height模板高);
+            array[1] = lineSegment2d.EndPoint.Add(-direction * (double)jiKen.wall_height模板高);
             bool isSloped = num > 100.0;
             if (isSloped)
             {
-                double firstDepth = jiKen.WallLength[0] - (double)jiKen.pm5VHCRtVc[1] - jiKen.X9PVGZ5xNe / jiKen.XP_BiLi;
+                double firstDepth = jiKen.WallLength[0] - (double)jiKen.biancheng厚[1] - jiKen.最小截面 / jiKen.XP_BiLi;
                 double lastDepth = (count <= 1) ? 0.0 : (firstDepth - jiKen.XieJiao_MGJ_CD.jj1 * (count - 1) / jiKen.XP_BiLi);
                 double[] depths = new double[]
                 {
@@ -318,7 +318,7 @@ namespace CADDraw.Control
                         }
                         else
                         {
-                            jiKen.ShnVo81QLl[i] = ((i == 0) ? EFaBan.Current.ZWG_FB : EFaBan.Current.YWG_FB);
+                            jiKen.斜坡钢筋结果[i] = ((i == 0) ? EFaBan.Current.ZWG_FB : EFaBan.Current.YWG_FB);
                         }
                     }
                     bool sideSloped = jiKen.wallHeight_BiLi[i] > 10.0 || jiKen.wallHeight_BiLi[i] < -10.0;
@@ -326,12 +326,12 @@ namespace CADDraw.Control
                     {
                         double ratio = jiKen.wallHeight_BiLi[i] / jiKen.WallLength[i];
                         double shift = middle * ratio;
-                        double cover = (jiKen.wallHeight_BiLi[i] < -10.0) ? 0.0 : (jiKen.somV2UrdFN * jiKen.SpPart_BiLi[i]);
+                        double cover = (jiKen.wallHeight_BiLi[i] < -10.0) ? 0.0 : (jiKen.wall_height模板高 * jiKen.SpPart_BiLi[i]);
                         double move = shift - cover;
                         bool isInward = jiKen.wallHeight_BiLi[i] < -10.0;
                         if (isInward)
                         {
-                            move -= jiKen.lDvVCIGm5A;
+                            move -= jiKen.扣筋长度;
                         }
                         Point2d endPoint;
                         if (i != 0)
@@ -352,11 +352,11 @@ namespace CADDraw.Control
                             Point2d endPoint;
                             if (i != 0)
                             {
-                                endPoint = lineSegment2d.EndPoint.Add(-direction * jiKen.lDvVCIGm5A);
+                                endPoint = lineSegment2d.EndPoint.Add(-direction * jiKen.扣筋长度);
                             }
                             else
                             {
-                                endPoint = lineSegment2d.StartPoint.Add(direction * jiKen.lDvVCIGm5A);
+                                endPoint = lineSegment2d.StartPoint.Add(direction * jiKen.扣筋长度);
                             }
                             array[i] = endPoint;
                         }
@@ -413,17 +413,17 @@ namespace CADDraw.Control
             {
                 for (int i = 0; i < 2; i++)
                 {
-                    bool hasEnd = jiKen.ShnVo81QLl[i].Length > 0;
+                    bool hasEnd = jiKen.斜坡钢筋结果[i].Length > 0;
                     if (hasEnd)
                     {
                         bool isLeft = i == 0;
                         if (isLeft)
                         {
-                            steelShape.Zwz = jiKen.ShnVo81QLl[i];
+                            steelShape.Zwz = jiKen.斜坡钢筋结果[i];
                         }
                         else
                         {
-                            steelShape.Ywz = jiKen.ShnVo81QLl[i];
+                            steelShape.Ywz = jiKen.斜坡钢筋结果[i];
                         }
                     }
                 }
@@ -524,7 +524,7 @@ namespace CADDraw.Control
                 jiKen.斜坡钢筋结果[1] = jiKen.斜坡钢筋结果[0];
             }
             jiKen.XP_BiLi = (double)jiKen.SpPart_BiLi[0];
-            jiKen.mFPVKIKYPW = outset;
+            jiKen.KouBu = outset;
             return jiKen;
         }
     }
