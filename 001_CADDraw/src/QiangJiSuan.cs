@@ -77,7 +77,7 @@ namespace CADDraw
                     {
                         if (q_sj.IsInOpening(liJins[i]))
                         {
-                            liJins[i].wyZXoTkZrq = 1;
+                            liJins[i].hx1 = 1;
                         }
                         yongHuLiJins.Add(liJins[i]);
                     }
@@ -90,7 +90,7 @@ namespace CADDraw
                     {
                         for (int j = i + 1; j < yongHuLiJins.Count; j++)
                         {
-                            if (yongHuLiJins[j].wyZXoTkZrq > 0)
+                            if (yongHuLiJins[j].hx1 > 0)
                             {
                                 Vector3d distence = yongHuLiJins[i].Spt - yongHuLiJins[j].Spt;//两根筋间距，判断是同一根筋接起来
                                 if (distence.Length < q_sj.Qianghou * 2)
@@ -109,19 +109,19 @@ namespace CADDraw
                                     }
                                     isxms[index].Add(yongHuLiJins[i]);//上层筋
                                     isxms[index == 0 ? 1 : 0].Add(yongHuLiJins[j]);//下层筋
-                                    yongHuLiJins[i].wyZXoTkZrq = 0;
-                                    yongHuLiJins[j].wyZXoTkZrq = 0;
+                                    yongHuLiJins[i].hx1 = 0;
+                                    yongHuLiJins[j].hx1 = 0;
                                 }
                             }
                         }
-                        if (yongHuLiJins[i].wyZXoTkZrq > 0)
+                        if (yongHuLiJins[i].hx1 > 0)
                         {
                             isxms[0].Add(yongHuLiJins[i]);
-                            if (yongHuLiJins[i].JtrXBo3HA1 > 1)
+                            if (yongHuLiJins[i].JS > 1)
                             {
                                 isxms[1].Add(yongHuLiJins[i]);
                             }
-                            yongHuLiJins[i].wyZXoTkZrq = 0;
+                            yongHuLiJins[i].hx1 = 0;
                         }
                     }
 
@@ -312,7 +312,7 @@ namespace CADDraw
                                 else
                                 {
                                     Vector3d distence = liJin.Spt - q_sj.Spt;
-                                    double nextSpace = distence.Length + liJin.aGrXCXNadX;//当前筋距离底边平行方向长度
+                                    double nextSpace = distence.Length + liJin.stman;//当前筋距离底边平行方向长度
                                     GangJinS[] liJinHeng = null;
                                     bool isLJHWQF = false;
                                     if (liJin.Jbz.zj2 > 0)
@@ -335,7 +335,7 @@ namespace CADDraw
                                     {
                                         if (liJin.XiaCha.Length < 3) continue;
                                         Point2d cspoint = ljpt.Add(-vector2Y * chaJins[0].XCCD);//插筋第二个盖筋端点
-                                        for (int jj = 0; jj < liJin.T7SX4tlwB0; jj++)//墙肋筋
+                                        for (int jj = 0; jj < liJin.DS; jj++)//墙肋筋
                                         {
                                             int mmmjj = jj % 2;
                                             if (isLJHWQF)
@@ -367,7 +367,7 @@ namespace CADDraw
                                         Point2d[] jjspoints = new Point2d[2];//接筋拉筋第一根起点
                                         jjspoints[0] = ljpt.Add(vector2Y * (mdxas[0] - Tools.CalcByJs(chaJins[0].Jtcd.Replace("L", jjjg[0].JbZj.zj))));//吧jt1的值代入jtcd计算
                                         jjspoints[1] = ljpt.Add(vector2Y * (mdxas[1] - Tools.CalcByJs(chaJins[1].Jtcd.Replace("L", jjjg[1].JbZj.zj))));
-                                        for (int jj = 0; jj < liJin.T7SX4tlwB0; jj++)
+                                        for (int jj = 0; jj < liJin.DS; jj++)
                                         {
                                             int mmmjj = jj % 2;
                                             if (isLJHWQF)

@@ -50,14 +50,14 @@ namespace CADDraw
                         {
                             QiangInfo next = group[h];
                             if (Math.Abs(current.QiangH - next.QiangH) < 20
-                                && (next.QiangType.Length == 0 || next.QiangType == current.QiangType)
-                                && (next.QiangBH.Length == 0 || next.QiangBH == current.QiangBH)
+                                && (next.QiangLevel.Length == 0 || next.QiangLevel == current.QiangLevel)
+                                && (next.Level.Length == 0 || next.Level == current.Level)
                                 && Tools.GetPerpendicularFoot(next.S1.StartPoint, current.S1.StartPoint, current.S1.EndPoint, 10).Item2 < 10)
                             {
                                 current.S1 = new LineSegment2d(current.S1.StartPoint, next.S1.EndPoint);
-                                current.EndWanGou = next.EndWanGou;
-                                if (next.LiJinLines.Count > 0)
-                                    current.LiJinLines.Add(next.LiJinLines[0]);
+                                current.RQH = next.RQH;
+                                if (next.UD.Count > 0)
+                                    current.UD.Add(next.UD[0]);
                                 next.QiangH = 0;
                             }
                         }
@@ -81,15 +81,15 @@ namespace CADDraw
                             if (pts == null)
                                 continue;
 
-                            if ((pts[0] - first.S1.StartPoint).Length < 300 && first.StartWanGou < 5)
-                                first.StartWanGou *= 10;
-                            else if ((pts[0] - first.S1.EndPoint).Length < 300 && first.EndWanGou < 5)
-                                first.EndWanGou *= 10;
+                            if ((pts[0] - first.S1.StartPoint).Length < 300 && first.LQH < 5)
+                                first.LQH *= 10;
+                            else if ((pts[0] - first.S1.EndPoint).Length < 300 && first.RQH < 5)
+                                first.RQH *= 10;
 
-                            if ((pts[0] - second.S1.StartPoint).Length < 300 && second.StartWanGou < 5)
-                                second.StartWanGou *= 10;
-                            else if ((pts[0] - second.S1.EndPoint).Length < 300 && second.EndWanGou < 5)
-                                second.EndWanGou *= 10;
+                            if ((pts[0] - second.S1.StartPoint).Length < 300 && second.LQH < 5)
+                                second.LQH *= 10;
+                            else if ((pts[0] - second.S1.EndPoint).Length < 300 && second.RQH < 5)
+                                second.RQH *= 10;
                         }
                     }
                 }
@@ -100,11 +100,11 @@ namespace CADDraw
                     {
                         if (info.QiangH <= 0)
                             continue;
-                        string qiangBH = dic_Qiang_Key.Length <= 0 ? "" : info.QiangBH;
+                        string qiangBH = dic_Qiang_Key.Length <= 0 ? "" : info.Level;
                         new Q_SPJ(info, qiangBH, true).InsertBlock();//绘制石膏板
-                        for (int w = 0; w < info.LiJinLines.Count; w++)
+                        for (int w = 0; w < info.UD.Count; w++)
                         {
-                            new Q_LiJin(Tools.ToPoint3d(info.LiJinLines[w].StartPoint), Tools.ToPoint3d(info.LiJinLines[w].EndPoint), qiangBH);
+                            new Q_LiJin(Tools.ToPoint3d(info.UD[w].StartPoint), Tools.ToPoint3d(info.UD[w].EndPoint), qiangBH);
                         }
                         if (EQiangMenu.Current.SPJ_Number.Contains("<墙编号"))
                         {
@@ -120,8 +120,8 @@ namespace CADDraw
 
         private static bool IsJoinWanGou(QiangInfo info)
         {
-            return info.StartWanGou == 1 || info.StartWanGou == 3 || info.StartWanGou == 4
-                || info.EndWanGou == 1 || info.EndWanGou == 3 || info.EndWanGou == 4;
+            return info.LQH == 1 || info.LQH == 3 || info.LQH == 4
+                || info.RQH == 1 || info.RQH == 3 || info.RQH == 4;
         }
 
         /// <summary>
@@ -316,8 +316,8 @@ namespace CADDraw
                 if (EQiangMenu.Current.SPJ_WanGouFS == "按避边进行计算" && point2s.Count > 3 && ls2d_Qs.Count > 3)
                 {
                     //判断是否有与墙体平行的线
-                    qiangInfo.StartWanGou = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[1] + qiangInfo.D1 * -duanBHC, qiangInfo.S1.StartPoint);
-                    qiangInfo.EndWanGou = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[point2s.Count - 2] + qiangInfo.D1 * duanBHC, qiangInfo.S1.EndPoint);
+                    qiangInfo.LQH = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[1] + qiangInfo.D1 * -duanBHC, qiangInfo.S1.StartPoint);
+                    qiangInfo.RQH = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[point2s.Count - 2] + qiangInfo.D1 * duanBHC, qiangInfo.S1.EndPoint);
                 }
                 new Q_SPJ(qiangInfo, QiangBH,false).InsertBlock();//绘制石膏板 2021.03.01
 

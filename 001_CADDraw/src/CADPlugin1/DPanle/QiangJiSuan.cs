@@ -59,14 +59,14 @@ namespace CADDraw
                         System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(pts_SPJ[pi].Number, @"([A-Z]+)-?\d");
                         if (CADDraw.Control.ETreeView.ExportSort== "墙体编号" && m.Groups[2].Value.Length > 0)
                         {
-                            pts_SPJ[pi].YinYang = m.Groups[3].Value;
+                            pts_SPJ[pi].Remark = m.Groups[3].Value;
                         }
                         if (m.Groups["forder"].Value.Length > 0)
                         {
                             pts_SPJ[pi].Level = System.Convert.ToInt32(m.Groups["forder"].Value);
                         }
-                        pts_SPJ[pi].spj_order = System.Convert.ToInt32(new System.Text.RegularExpressions.Regex("[0-9]+").Match(pts_SPJ[pi].SpjIns).Value);
-                        pts_SPJ[pi].qiang_length = (pts_SPJ[pi].Ept - pts_SPJ[pi].Spt).Length;
+                        pts_SPJ[pi].Index = System.Convert.ToInt32(new System.Text.RegularExpressions.Regex("[0-9]+").Match(pts_SPJ[pi].SpjIns).Value);
+                        pts_SPJ[pi].Ratio = (pts_SPJ[pi].Ept - pts_SPJ[pi].Spt).Length;
                         Autodesk.AutoCAD.Geometry.Vector3d v = (pts_SPJ[pi].Ept - pts_SPJ[pi].Spt).GetNormal();
                         for (int i = 0; i < line_LJ.Count; i = i + 1)
                         {
@@ -83,7 +83,7 @@ namespace CADDraw
                         }
                     }
                     int wall_thick = (form.Text1 != "" && System.Text.RegularExpressions.Regex.IsMatch(form.Text1, @"^[1-9]\d*$")) ? int.Parse(form.Text1) : 0;
-                    var paixu_pts_SPJ = pts_SPJ.OrderByDescending(p => p.qiang_length).
+                    var paixu_pts_SPJ = pts_SPJ.OrderByDescending(p => p.Ratio).
                         OrderByDescending(p => p.Block_BASECOLOR).
                         OrderBy(p => p.FloorArea).
                         OrderBy(p => p.Number).ToList();
@@ -93,9 +93,9 @@ namespace CADDraw
                     for (int ipoint = 0; ipoint < paixu_pts_SPJ.Count; ipoint = ipoint + 1)
                     {
                         bool next = true;
-                        if (old_pt != null && paixu_pts_SPJ[ipoint].Number == old_num && old_pt.IsBowei(paixu_pts_SPJ[ipoint]))
+                        if (old_pt != null && paixu_pts_SPJ[ipoint].Number == old_num && old_pt.IsSameAs(paixu_pts_SPJ[ipoint]))
                         {
-                            old_pt.region_count = old_pt.region_count + 1;
+                            old_pt.Multiple = old_pt.Multiple + 1;
                             next = false;
                         }
                         if (next || ipoint == (paixu_pts_SPJ.Count - 1))
@@ -109,7 +109,7 @@ namespace CADDraw
                                     {
                                         if (old_pt.LiJinList.Count == 1)
                                         {
-                                            old_pt.LiJinList[0].count = old_pt.region_count;
+                                            old_pt.LiJinList[0].fs = old_pt.Multiple;
                                             old_pt.LiJinList[0].ExportJieJin(alldata, form);
                                         }
                                         else
@@ -129,12 +129,12 @@ namespace CADDraw
                                                 {
                                                     if (IsSameLiJin(list[i], list[j], CJ))
                                                     {
-                                                        list[i].amount = list[i].amount + list[j].amount;
+                                                        list[i].DS = list[i].DS + list[j].DS;
                                                         list.RemoveAt(j);
                                                         j = j - 1;
                                                     }
                                                 }
-                                                list[i].count = old_pt.region_count;
+                                                list[i].fs = old_pt.Multiple;
                                                 list[i].ExportJieJin(alldata, form);
                                             }
                                         }
@@ -193,7 +193,7 @@ namespace CADDraw
 
         private bool IsSameLiJin(CADDraw.Shape.Q_LiJin a, CADDraw.Shape.Q_LiJin b, bool d)
         {
-            if (a.BH != b.BH || !a.Jbz.Equal(b.Jbz) || a.JianJu != b.JianJu)
+            if (a.BH != b.BH || !a.Jbz.Equal(b.Jbz) || a.Jbz.jj1 != b.Jbz.jj1)
             {
                 return false;
             }

@@ -249,26 +249,26 @@ namespace CADDraw
             {
                 if (qiangs[idx].QiangH != 0)
                 {
-                    FindAxisPoints(qiangs[idx].StartPoints, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].S1.StartPoint.Add(qiangs[idx].D1 * (-600.0)), qiangs[idx].MidP), qiangs[idx].D1, true);
-                    FindAxisPoints(qiangs[idx].EndPoints, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].MidP, qiangs[idx].S1.EndPoint.Add(qiangs[idx].D1 * (600.0))), qiangs[idx].D1, false);
+                    FindAxisPoints(qiangs[idx].DownQ, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].S1.StartPoint.Add(qiangs[idx].D1 * (-600.0)), qiangs[idx].MidP), qiangs[idx].D1, true);
+                    FindAxisPoints(qiangs[idx].UpQ, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].MidP, qiangs[idx].S1.EndPoint.Add(qiangs[idx].D1 * (600.0))), qiangs[idx].D1, false);
 
-                    if (qiangs[idx].StartPoints.Count > 1 && qiangs[idx].EndPoints.Count > 1)
+                    if (qiangs[idx].DownQ.Count > 1 && qiangs[idx].UpQ.Count > 1)
                     {
                         if (!Tools.IsX(qiangs[idx].S1, 0))
                         {
-                            qiangs[idx].StartPoints = qiangs[idx].StartPoints.OrderByDescending(it => it.X).ToList();
-                            qiangs[idx].EndPoints = qiangs[idx].EndPoints.OrderBy(it => it.X).ToList();
+                            qiangs[idx].DownQ = qiangs[idx].DownQ.OrderByDescending(it => it.X).ToList();
+                            qiangs[idx].UpQ = qiangs[idx].UpQ.OrderBy(it => it.X).ToList();
                         }
                         else
                         {
-                            qiangs[idx].StartPoints = qiangs[idx].StartPoints.OrderByDescending(it => it.Y).ToList();
-                            qiangs[idx].EndPoints = qiangs[idx].EndPoints.OrderBy(it => it.Y).ToList();
+                            qiangs[idx].DownQ = qiangs[idx].DownQ.OrderByDescending(it => it.Y).ToList();
+                            qiangs[idx].UpQ = qiangs[idx].UpQ.OrderBy(it => it.Y).ToList();
                         }
 
-                        var readLIne = new LineSegment2d(qiangs[idx].StartPoints[0], qiangs[idx].EndPoints[0]);
+                        var readLIne = new LineSegment2d(qiangs[idx].DownQ[0], qiangs[idx].UpQ[0]);
                         qiangs[idx].UD.Add(readLIne);
 
-                        var heightLine = new LineSegment2d(qiangs[idx].StartPoints[1], qiangs[idx].EndPoints[1]);
+                        var heightLine = new LineSegment2d(qiangs[idx].DownQ[1], qiangs[idx].UpQ[1]);
 
                         var offset = EQiangMenu.Current.SPJ_DuanBHC;
                         qiangs[idx].S1 = new LineSegment2d(heightLine.StartPoint.Add(qiangs[idx].D1 * offset), heightLine.EndPoint.Add(qiangs[idx].D1 * (-offset)));
@@ -282,15 +282,15 @@ namespace CADDraw
                                 {
                                     var dis = Tools.GetPerpendicularFoot(texts[i].Midpoint, Tools.ToPoint3d(heightLine.StartPoint), Tools.ToPoint3d(heightLine.EndPoint), 10.0).Item2;
                                     var isBianHao = Regex.IsMatch(texts[i].Text, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3672));
-                                    if (isBianHao && qiangs[idx].BianHao.Length < 5)
+                                    if (isBianHao && qiangs[idx].Level.Length < 5)
                                     {
                                         if (Math.Abs(qiangs[idx].jdRad - texts[i].Rotation) < 0.1 && dis < 900)
                                         {
-                                            qiangs[idx].BianHao = Tools.ChuLIne(texts[i].Text);
+                                            qiangs[idx].Level = Tools.ChuLIne(texts[i].Text);
                                             texts[i].Mark = true;
                                         }
                                     }
-                                    else if (!isBianHao && texts[i].Text.Contains(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3702)) && qiangs[idx].Remark.Length < 2)
+                                    else if (!isBianHao && texts[i].Text.Contains(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3702)) && qiangs[idx].QiangLevel.Length < 2)
                                     {
                                         var value = 600.0;
 
@@ -298,7 +298,7 @@ namespace CADDraw
                                         {
                                             if (dis < value )
                                             {
-                                                qiangs[idx].Remark = texts[i].Text;
+                                                qiangs[idx].QiangLevel = texts[i].Text;
 
                                                 texts[i].Mark = true;
                                                 break;
@@ -321,8 +321,8 @@ namespace CADDraw
                         // 添加整体布局的构件
                         if (EQiangMenu.Current.SPJ_WanGouFS == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3708))
                         {
-                            qiangs[idx].StartState = GetEndState(linxxQ_ZhuL, qiangs[idx].V1, qiangs[idx].QiangH, readLIne.StartPoint.Add(qiangs[idx].D1 * (-offset)), qiangs[idx].S1.StartPoint);
-                            qiangs[idx].EndState = GetEndState(linxxQ_ZhuL, qiangs[idx].V1, qiangs[idx].QiangH, readLIne.EndPoint.Add(qiangs[idx].D1 * (offset)), qiangs[idx].S1.EndPoint);
+                            qiangs[idx].LQH = GetEndState(linxxQ_ZhuL, qiangs[idx].V1, qiangs[idx].QiangH, readLIne.StartPoint.Add(qiangs[idx].D1 * (-offset)), qiangs[idx].S1.StartPoint);
+                            qiangs[idx].RQH = GetEndState(linxxQ_ZhuL, qiangs[idx].V1, qiangs[idx].QiangH, readLIne.EndPoint.Add(qiangs[idx].D1 * (offset)), qiangs[idx].S1.EndPoint);
                         }
                     }
                     else
