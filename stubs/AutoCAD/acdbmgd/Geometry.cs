@@ -126,6 +126,7 @@ namespace Autodesk.AutoCAD.Geometry
     {
         public Vector3d(double x, double y, double z) { X = x; Y = y; Z = z; }
         public Vector3d(double[] xyz) : this(xyz[0], xyz[1], xyz[2]) { }
+        public Vector3d(Plane plane, Vector2d v) : this() { this = plane.Evaluate(new Point2d(v.X, v.Y)) - plane.PointOnPlane; }
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
