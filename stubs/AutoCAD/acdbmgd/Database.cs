@@ -1,6 +1,6 @@
 // Stand-in for the AutoCAD managed API (Autodesk.AutoCAD.DatabaseServices), written from the plug-in's calls:
 // the in-memory drawing: Database, ObjectId, Handle, nested transactions with rollback, DBObject with XData,
-// TypedValue/ResultBuffer, symbol tables (blocks, layers, text styles, registered applications).
+// TypedValue/ResultBuffer, symbol tables (blocks, layers, text styles, registered applications), dictionaries.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -355,7 +355,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         internal Database db;
         internal long handle;
-        internal ObjectId ownerId;
+        internal ObjectId ownerId, extensionDictionary;
         internal bool erased, isNew, isWriteEnabled = true;
         // XData: one list per application, each beginning with (1001, app), in the order the applications were first set
         List<TypedValue[]> xdata = new List<TypedValue[]>();
@@ -366,6 +366,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId OwnerId => ownerId;
         public Database Database => db;
         public bool IsErased => erased;
+        /// <summary>The object's extension dictionary; Null when it has none.</summary>
+        public ObjectId ExtensionDictionary => extensionDictionary;
 
         public void Erase() => Erase(true);
         public void Erase(bool erasing)
@@ -575,6 +577,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         public BlockTableRecordEnumerator GetEnumerator() => new BlockTableRecordEnumerator(entities.Where(e => !e.IsErased).Select(e => e.ObjectId).ToList());
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>Named entries of a drawing (an extension dictionary holds those of one object), names compared without case.</summary>
+    public class DBDictionary : DBObject
+    {
+        internal Dictionary<string, ObjectId> entries = new Dictionary<string, ObjectId>();
+        public bool Contains(string entryName) => entries.Any(e => string.Equals(e.Key, entryName, StringComparison.OrdinalIgnoreCase) && !e.Value.IsErased);
     }
 
     public class BlockTableRecordEnumerator : IEnumerator, IDisposable
