@@ -6,6 +6,9 @@ using System.Linq;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
+    public enum PlotType { Window }
+    public enum PlotRotation { Degrees000, Degrees090 }
+
     public class PlotSettings : DBObject
     {
         public PlotSettings(bool modelType) { ModelType = modelType; }
@@ -13,10 +16,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string PlotConfigurationName { get; internal set; } = "None";
         public string CanonicalMediaName { get; internal set; } = "";
         public string CurrentStyleSheet { get; internal set; } = "";
+        // what is plotted and how it lies on the sheet (null: the stand-in's layouts plot their whole space unrotated)
+        internal PlotType? Type;
+        internal Extents2d WindowArea;
+        internal PlotRotation Rotation;
         public void CopyFrom(PlotSettings other)
         {
             PlotConfigurationName = other.PlotConfigurationName; CanonicalMediaName = other.CanonicalMediaName; CurrentStyleSheet = other.CurrentStyleSheet;
+            Type = other.Type; WindowArea = other.WindowArea; Rotation = other.Rotation;
         }
+        /// <summary>How the plot engine records a sheet of these settings: device, paper, style sheet, window and rotation.</summary>
+        public override string ToString() => string.Join(", ", new[] { PlotConfigurationName, CanonicalMediaName, CurrentStyleSheet,
+            Type == PlotType.Window ? "window " + WindowArea.MinPoint + "-" + WindowArea.MaxPoint : "", Rotation == PlotRotation.Degrees090 ? "rotated 90" : "" }.Where(t => t != ""));
     }
 
     public class Layout : PlotSettings
@@ -59,6 +70,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         public void SetCanonicalMediaName(PlotSettings plotSet, string mediaName) => plotSet.CanonicalMediaName = mediaName;
         public void SetCurrentStyleSheet(PlotSettings plotSet, string styleSheetName) => plotSet.CurrentStyleSheet = styleSheetName;
+        public void SetPlotWindowArea(PlotSettings plotSet, Extents2d window) => plotSet.WindowArea = window;
+        public void SetPlotType(PlotSettings plotSet, PlotType plotType) => plotSet.Type = plotType;
+        public void SetPlotRotation(PlotSettings plotSet, PlotRotation plotRotation) => plotSet.Rotation = plotRotation;
         public void RefreshLists(PlotSettings plotSet) { }
         public StringCollection GetCanonicalMediaNameList(PlotSettings plotSet) => plotSet.PlotConfigurationName == "None" ? Of() : Of(media);
         public string GetLocaleMediaName(PlotSettings plotSet, string canonicalName) => canonicalName.Replace("_(", " (").Replace('_', ' ');
