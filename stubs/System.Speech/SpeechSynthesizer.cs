@@ -4,12 +4,14 @@ using System;
 
 namespace System.Speech.Synthesis
 {
-    public sealed class SpeechSynthesizer
+    public sealed class SpeechSynthesizer : IDisposable
     {
         public int Volume { get; set; } = 100;
 
         public void SpeakAsync(string textToSpeak) => Console.WriteLine("[voice] " + textToSpeak);
 
         public void SpeakAsyncCancelAll() { }
+
+        public void Dispose() { }
     }
 }
