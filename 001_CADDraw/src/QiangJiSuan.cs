@@ -75,22 +75,22 @@ namespace CADDraw
                     List<Q_LiJin> yongHuLiJins = new List<Q_LiJin>();
                     for (int i = 0; i < liJins.Count; i++)
                     {
-                        if (q_sj.yDZIgR2FIa(liJins[i]))
+                        if (q_sj.IsInOpening(liJins[i]))
                         {
-                            liJins[i].wyZXoTkZrq = 1;
+                            liJins[i].hx1 = 1;
                         }
                         yongHuLiJins.Add(liJins[i]);
                     }
 
                     if (yongHuLiJins.Count == 0) return;
 
-                    bool isx = Tools.IsX(new LineSegment2d(yongHuLiJins[0].Spt.pruxxpP8ut(), yongHuLiJins[0].Ept.pruxxpP8ut()));
+                    bool isx = Tools.IsX(new LineSegment2d(yongHuLiJins[0].Spt.ToPoint2d(), yongHuLiJins[0].Ept.ToPoint2d()));
                     List<Q_LiJin>[] isxms = new List<Q_LiJin>[] { new List<Q_LiJin>(), new List<Q_LiJin>() };
                     for (int i = 0; i < yongHuLiJins.Count; i++)
                     {
                         for (int j = i + 1; j < yongHuLiJins.Count; j++)
                         {
-                            if (yongHuLiJins[j].wyZXoTkZrq > 0)
+                            if (yongHuLiJins[j].hx1 > 0)
                             {
                                 Vector3d distence = yongHuLiJins[i].Spt - yongHuLiJins[j].Spt;//两根筋间距，判断是同一根筋接起来
                                 if (distence.Length < q_sj.Qianghou * 2)
@@ -109,25 +109,25 @@ namespace CADDraw
                                     }
                                     isxms[index].Add(yongHuLiJins[i]);//上层筋
                                     isxms[index == 0 ? 1 : 0].Add(yongHuLiJins[j]);//下层筋
-                                    yongHuLiJins[i].wyZXoTkZrq = 0;
-                                    yongHuLiJins[j].wyZXoTkZrq = 0;
+                                    yongHuLiJins[i].hx1 = 0;
+                                    yongHuLiJins[j].hx1 = 0;
                                 }
                             }
                         }
-                        if (yongHuLiJins[i].wyZXoTkZrq > 0)
+                        if (yongHuLiJins[i].hx1 > 0)
                         {
                             isxms[0].Add(yongHuLiJins[i]);
-                            if (yongHuLiJins[i].JtrXBo3HA1 > 1)
+                            if (yongHuLiJins[i].JS > 1)
                             {
                                 isxms[1].Add(yongHuLiJins[i]);
                             }
-                            yongHuLiJins[i].wyZXoTkZrq = 0;
+                            yongHuLiJins[i].hx1 = 0;
                         }
                     }
 
                     //生成墙身，筋
                     BlockTable bt = BlockTools.WorkingBlockTable(acTrans);//图块表
-                    BlockTableRecord bti = acTrans.GetObject(bt[q_sj.DXBInOk5jE.Name], OpenMode.ForRead) as BlockTableRecord;
+                    BlockTableRecord bti = acTrans.GetObject(bt[q_sj.BlockRef.Name], OpenMode.ForRead) as BlockTableRecord;
                     SteelShape[] shangXiaCengUp = new SteelShape[2];
                     foreach (ObjectId id in bti)
                     {
@@ -151,10 +151,10 @@ namespace CADDraw
 
 
                     //标注拉筋
-                    Polyline3d hengxiangDiJlpoly3d = XeDPoHHjSa(new LineSegment2d(q_sj.Spt.pruxxpP8ut(), q_sj.vSHIRGgri1.pruxxpP8ut()));//创建一个底层的图形
+                    Polyline3d hengxiangDiJlpoly3d = GetCutLineXy(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.Ept.ToPoint2d()));//创建一个底层的图形
                     if (hengxiangDiJlpoly3d == null)
                     {
-                        hengxiangDiJlpoly3d = JiKengSolid3D.GetDiXingPolyline3d(new LineSegment2d(q_sj.Spt.pruxxpP8ut(), q_sj.vSHIRGgri1.pruxxpP8ut()));
+                        hengxiangDiJlpoly3d = JiKengSolid3D.GetDiXingPolyline3d(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.Ept.ToPoint2d()));
                     }
 
                     Vector2d vector2X = new Vector2d(1, 0);
@@ -165,7 +165,7 @@ namespace CADDraw
                     if (pPtRes.Status == PromptStatus.OK)
                     {
                         int duanBuhouchang = EQiangMenu.Current.SPJ_DuanBHC;
-                        Point2d qiadianpt = pPtRes.Value.pruxxpP8ut() + vector2X * duanBuhouchang;
+                        Point2d qiadianpt = pPtRes.Value.ToPoint2d() + vector2X * duanBuhouchang;
                         int zhuanwandianbiaoshi = 10;
                         if (EQiangMenu.Current.HZPBT == PBTXX.单侧上接)
                         {
@@ -187,14 +187,14 @@ namespace CADDraw
                         {
                             zhuanwandianbiaoshi = 22;
                         }
-                        double hdHcD = q_sj.hWxINW4ANi.Length + duanBuhouchang * 2;
+                        double hdHcD = q_sj.LineVector.Length + duanBuhouchang * 2;
                         for (int mm = 0; mm < (zhuanwandianbiaoshi > 19 ? 2 : 1); mm++)
                         {
                             if (mm == 1)//标第二个转弯点时，右平行方向偏移
                             {
                                 qiadianpt = qiadianpt.Add(vector2X * (hdHcD + 400));
                             }
-                            Point3d InsertPtZJ = qiadianpt.Add(-vector2X * duanBuhouchang).ttsxuLOHrs();
+                            Point3d InsertPtZJ = qiadianpt.Add(-vector2X * duanBuhouchang).ToPoint3d();
                             for (int i = 0; i < 2; i++)
                             {
                                 for (int j = 0; j < 2; j++)
@@ -202,23 +202,23 @@ namespace CADDraw
                                     Line line = null;
                                     if (i == 0)//水平两条线
                                     {
-                                        line = new Line(InsertPtZJ, InsertPtZJ.Add(vector2X.MQOxYxdx9H() * hdHcD));
+                                        line = new Line(InsertPtZJ, InsertPtZJ.Add(vector2X.ToVector3d() * hdHcD));
                                         if (j == 1)
                                         {
                                             if (zhuanwandianbiaoshi % 10 < 1)
                                             {
                                                 continue;
                                             }
-                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2Y.MQOxYxdx9H() * q_sj.CengGao) - InsertPtZJ));
+                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2Y.ToVector3d() * q_sj.CengGao) - InsertPtZJ));
                                         }
                                     }
                                     else//垂直两条线
                                     {
-                                        Point3d spt = InsertPtZJ.Add(-vector2Y.MQOxYxdx9H() * isxms[0][0].XCCD);
+                                        Point3d spt = InsertPtZJ.Add(-vector2Y.ToVector3d() * isxms[0][0].XCCD);
                                         Point3d ept;
                                         if (zhuanwandianbiaoshi % 10 >= 1)
                                         {
-                                            ept = InsertPtZJ.Add(vector2Y.MQOxYxdx9H() * q_sj.CengGao);
+                                            ept = InsertPtZJ.Add(vector2Y.ToVector3d() * q_sj.CengGao);
                                         }
                                         else
                                         {
@@ -227,7 +227,7 @@ namespace CADDraw
                                         line = new Line(spt, ept);
                                         if (j == 1)
                                         {
-                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2X.MQOxYxdx9H() * hdHcD) - InsertPtZJ));
+                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2X.ToVector3d() * hdHcD) - InsertPtZJ));
                                         }
                                     }
                                     line.Color=Autodesk.AutoCAD.Colors.Color.FromRgb(248, 153, 30);
@@ -239,7 +239,7 @@ namespace CADDraw
                             if (hengxiangDiJlpoly3d != null)
                             {
                                 Point3d ept = pPtRes.Value;
-                                Point3d ipfr = ept.Add(vector2X.MQOxYxdx9H() * duanBuhouchang);
+                                Point3d ipfr = ept.Add(vector2X.ToVector3d() * duanBuhouchang);
                                 if (mm == 0)
                                 {
                                     hengxiangDiJlpoly3d.TransformBy(Matrix3d.Displacement(ipfr - q_sj.Spt));//水平中线移动到标注的拉筋点的位置
@@ -248,7 +248,7 @@ namespace CADDraw
                                 else
                                 {
                                     Polyline3d hengxinag1 = (Polyline3d)hengxiangDiJlpoly3d.Clone();
-                                    hengxinag1.TransformBy(Matrix3d.Displacement(qiadianpt.ttsxuLOHrs() - ipfr));//水平中线移动到标注的拉筋点的位置
+                                    hengxinag1.TransformBy(Matrix3d.Displacement(qiadianpt.ToPoint3d() - ipfr));//水平中线移动到标注的拉筋点的位置
                                     Tools.AddEntity(acTrans, hengxinag1, "墙身钢筋");
                                 }
                             }
@@ -270,29 +270,29 @@ namespace CADDraw
                                         isHEngWQf = true;
                                     }
 
-                                    SteelShape qdSS = shangXiaCengUp[mm].uWkwUkoym5();
+                                    SteelShape qdSS = shangXiaCengUp[mm].CloneSteel();
 
-                                    Point2d zxpt = new Point2d().qWoxlS6pDh(new LineSegment2d(qdSS.WQiwLtUbaZ.pruxxpP8ut(), qdSS.n6rw6V2KnU.pruxxpP8ut()));
-                                    Point3d qdSpt = qiadianpt.Add(vector2X * (zxpt - qdSS.WQiwLtUbaZ.pruxxpP8ut()).Length).ttsxuLOHrs();
+                                    Point2d zxpt = new Point2d().GetProjectedPoint(new LineSegment2d(qdSS.startPoint.ToPoint2d(), qdSS.endPoint.ToPoint2d()));
+                                    Point3d qdSpt = qiadianpt.Add(vector2X * (zxpt - qdSS.startPoint.ToPoint2d()).Length).ToPoint3d();
 
-                                    Point3d lxpt = qdSpt.Add(vector2X.MQOxYxdx9H() * qdSS.Length);
+                                    Point3d lxpt = qdSpt.Add(vector2X.ToVector3d() * qdSS.Length);
                                     for (int k = 0; k < gangJinShu; k++)
                                     {
-                                        Vector3d wyi = vector2Y.MQOxYxdx9H() * (50 + qdSS.JbZj.jj1 * k);
+                                        Vector3d wyi = vector2Y.ToVector3d() * (50 + qdSS.JbZj.jj1 * k);
                                         if (i2 == 0)
                                         {
                                             wyi = -wyi;
                                         }
-                                        qdSS.WQiwLtUbaZ = qdSpt.Add(wyi);//起点
-                                        qdSS.n6rw6V2KnU = lxpt.Add(wyi);//终点
-                                        qdSS.jRvwv0HgeJ=new Line(qdSS.WQiwLtUbaZ,qdSS.n6rw6V2KnU);
+                                        qdSS.startPoint = qdSpt.Add(wyi);//起点
+                                        qdSS.endPoint = lxpt.Add(wyi);//终点
+                                        qdSS.sourceLine=new Line(qdSS.startPoint,qdSS.endPoint);
                                         qdSS.SL = 1;
                                         qdSS.ZG = "墙身钢筋";
                                         if (isHEngWQf)
                                         {
                                             henggjs[k % 2].CopyTo(qdSS.JbZj);
                                         }
-                                        Tools.AddEntity(acTrans, qdSS.GetLine(), EQiangMenu.Current.HZPBT==PBTXX.无?AutoDraw.LayerName_QiangSPJ: AutoDraw.LayerName_DiJin);
+                                        Tools.AddEntity(acTrans, qdSS.GetLine(false, -2), EQiangMenu.Current.HZPBT==PBTXX.无?AutoDraw.LayerName_QiangSPJ: AutoDraw.LayerName_DiJin);
                                     }
                                 }
                             }
@@ -312,71 +312,71 @@ namespace CADDraw
                                 else
                                 {
                                     Vector3d distence = liJin.Spt - q_sj.Spt;
-                                    double nextSpace = distence.Length + liJin.aGrXCXNadX;//当前筋距离底边平行方向长度
+                                    double nextSpace = distence.Length + liJin.stman;//当前筋距离底边平行方向长度
                                     GangJinS[] liJinHeng = null;
                                     bool isLJHWQF = false;
-                                    if (liJin.f0WXm9bY6v.zj2 > 0)
+                                    if (liJin.Jbz.zj2 > 0)
                                     {
-                                        liJinHeng = ChaiFenGangJin(liJin.f0WXm9bY6v);
+                                        liJinHeng = ChaiFenGangJin(liJin.Jbz);
                                         isLJHWQF = true;
                                     }
 
                                     Point2d ljpt = qiadianpt.Add(vector2X * nextSpace);//标墙身筋插筋或锚固长度
 
                                     //插筋结束钢筋处理
-                                    List<Q_LiJin> chaJins = liJin.T1GXr2VOQD(liJin.XiaCha, false);//获取所有的盖筋
+                                    List<Q_LiJin> chaJins = liJin.ParseJieJin(liJin.XiaCha, false);//获取所有的盖筋
                                     if (chaJins.Count == 1)
                                     {
                                         chaJins.Add(chaJins[0]);
                                     }
 
-                                    SteelShape[] cjjg = new SteelShape[] { chaJins[0].qiFXdWBK7b(), chaJins.Count > 1 ? chaJins[1].qiFXdWBK7b() : chaJins[0].qiFXdWBK7b() };
+                                    SteelShape[] cjjg = new SteelShape[] { chaJins[0].ToSteelShape(), chaJins.Count > 1 ? chaJins[1].ToSteelShape() : chaJins[0].ToSteelShape() };
                                     if (zhuanwandianbiaoshi % 10 != 1)//插筋筋
                                     {
                                         if (liJin.XiaCha.Length < 3) continue;
                                         Point2d cspoint = ljpt.Add(-vector2Y * chaJins[0].XCCD);//插筋第二个盖筋端点
-                                        for (int jj = 0; jj < liJin.T7SX4tlwB0; jj++)//墙肋筋
+                                        for (int jj = 0; jj < liJin.DS; jj++)//墙肋筋
                                         {
                                             int mmmjj = jj % 2;
                                             if (isLJHWQF)
                                             {
                                                 liJinHeng[jj % 2].CopyTo(cjjg[mmmjj].JbZj);
                                             }
-                                            cjjg[mmmjj].WQiwLtUbaZ = (cspoint.Add(vector2X * cjjg[mmmjj].JbZj.jj1 * jj)).ttsxuLOHrs();//起点
-                                            cjjg[mmmjj].n6rw6V2KnU = cjjg[mmmjj].WQiwLtUbaZ.Add(vector2Y.MQOxYxdx9H() * chaJins[mmmjj].kVeXnTwg3g);
-                                            Tools.AddEntity(acTrans, cjjg[mmmjj].GetLine(), AutoDraw.LayerName_QiangLJ);
+                                            cjjg[mmmjj].startPoint = (cspoint.Add(vector2X * cjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
+                                            cjjg[mmmjj].endPoint = cjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * chaJins[mmmjj].Jscd);
+                                            Tools.AddEntity(acTrans, cjjg[mmmjj].GetLine(false, -2), AutoDraw.LayerName_QiangLJ);
                                         }
                                     }
 
                                     //接筋结束钢筋处理
                                     if (zhuanwandianbiaoshi % 10 > 0 && liJin.ShangJie.Length >= 3)
                                     {
-                                        List<Q_LiJin> jiejins = liJin.T1GXr2VOQD(liJin.ShangJie, true);//获取所有的盖筋
+                                        List<Q_LiJin> jiejins = liJin.ParseJieJin(liJin.ShangJie, true);//获取所有的盖筋
                                         if (jiejins.Count == 1)
                                         {
                                             jiejins.Add(jiejins[0]);
                                         }
-                                        SteelShape[] jjjg = new SteelShape[] { jiejins[0].qiFXdWBK7b(), jiejins.Count > 1 ? jiejins[1].qiFXdWBK7b() : jiejins[0].qiFXdWBK7b() };
+                                        SteelShape[] jjjg = new SteelShape[] { jiejins[0].ToSteelShape(), jiejins.Count > 1 ? jiejins[1].ToSteelShape() : jiejins[0].ToSteelShape() };
 
                                         //获取插筋间距（标筋）
-                                        int[] mdxas = new int[2] { chaJins[0].kVeXnTwg3g - chaJins[0].XCCD, chaJins[0].kVeXnTwg3g - chaJins[0].XCCD };
+                                        int[] mdxas = new int[2] { chaJins[0].Jscd - chaJins[0].XCCD, chaJins[0].Jscd - chaJins[0].XCCD };
                                         if (chaJins.Count > 1)
                                         {
-                                            mdxas[1] = chaJins[1].kVeXnTwg3g - chaJins[1].XCCD;
+                                            mdxas[1] = chaJins[1].Jscd - chaJins[1].XCCD;
                                         }
                                         Point2d[] jjspoints = new Point2d[2];//接筋拉筋第一根起点
                                         jjspoints[0] = ljpt.Add(vector2Y * (mdxas[0] - Tools.CalcByJs(chaJins[0].Jtcd.Replace("L", jjjg[0].JbZj.zj))));//吧jt1的值代入jtcd计算
                                         jjspoints[1] = ljpt.Add(vector2Y * (mdxas[1] - Tools.CalcByJs(chaJins[1].Jtcd.Replace("L", jjjg[1].JbZj.zj))));
-                                        for (int jj = 0; jj < liJin.T7SX4tlwB0; jj++)
+                                        for (int jj = 0; jj < liJin.DS; jj++)
                                         {
                                             int mmmjj = jj % 2;
                                             if (isLJHWQF)
                                             {
                                                 liJinHeng[mmmjj].CopyTo(jjjg[mmmjj].JbZj);
                                             }
-                                            jjjg[mmmjj].WQiwLtUbaZ = (jjspoints[jj % 2].Add(vector2X * jjjg[mmmjj].JbZj.jj1 * jj)).ttsxuLOHrs();//起点
-                                            jjjg[mmmjj].n6rw6V2KnU = jjjg[mmmjj].WQiwLtUbaZ.Add(vector2Y.MQOxYxdx9H() * jiejins[mmmjj].kVeXnTwg3g);
-                                            Tools.AddEntity(acTrans, jjjg[mmmjj].GetLine(), AutoDraw.LayerName_GaiJin);
+                                            jjjg[mmmjj].startPoint = (jjspoints[jj % 2].Add(vector2X * jjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
+                                            jjjg[mmmjj].endPoint = jjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * jiejins[mmmjj].Jscd);
+                                            Tools.AddEntity(acTrans, jjjg[mmmjj].GetLine(false, -2), AutoDraw.LayerName_GaiJin);
                                         }
                                     }
                                 }

@@ -11,8 +11,6 @@ using CADDraw.Tool;
 using CADDraw.Shape;
 using CADDraw.Control;
 using CADDraw.Attributes;
-using CADDraw.Inspector;
-using CADDraw.Furnish;
 
 
 
@@ -28,7 +26,7 @@ namespace CADDraw
         {
             QiangBH = "";
 
-            if (rFGPzk0yAT.Checked)
+            if (checkBox_开启截面_测量.Checked)
             {
                 GetQiangBH("墙历");
             }
@@ -73,16 +71,16 @@ namespace CADDraw
             var direction = ((LinearEntity2d)line).Direction;
             var normal = direction.RotateBy(Math.PI / 2);
             Point3dCollection corners = new Point3dCollection();
-            corners.Add(line.StartPoint.ttsxuLOHrs());//corners[0]
-            corners.Add(line.EndPoint.ttsxuLOHrs());//corners[1]
-            corners.Add((line.EndPoint + normal * width).ttsxuLOHrs());//corners[2]
-            corners.Add((line.StartPoint + normal * width).ttsxuLOHrs());//corners[3]
+            corners.Add(line.StartPoint.ToPoint3d());//corners[0]
+            corners.Add(line.EndPoint.ToPoint3d());//corners[1]
+            corners.Add((line.EndPoint + normal * width).ToPoint3d());//corners[2]
+            corners.Add((line.StartPoint + normal * width).ToPoint3d());//corners[3]
 
             var firstSide = Tools.WorkingEditor.SelectWindowPolygon(corners, new SelectionFilter(new TypedValue[] { new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start, "LwPolyline") }));
             if (firstSide.Value != null && firstSide.Value.Count > 0)
             {
-                corners[2] = (line.EndPoint - normal * width).ttsxuLOHrs();
-                corners[3] = (line.StartPoint - normal * width).ttsxuLOHrs();
+                corners[2] = (line.EndPoint - normal * width).ToPoint3d();
+                corners[3] = (line.StartPoint - normal * width).ToPoint3d();
                 var secondSide = Tools.WorkingEditor.SelectWindowPolygon(corners, new SelectionFilter(new TypedValue[] { new TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start, "*POLYLINE") }));
                 if (secondSide.Value != null && secondSide.Value.Count > 0)
                 {
@@ -96,7 +94,7 @@ namespace CADDraw
                             var Pline = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
                             if (Pline != null && Pline.Length > 150)
                             {
-                                LineSegment2d temp = new LineSegment2d(Pline.StartPoint.pruxxpP8ut(), Pline.EndPoint.pruxxpP8ut());
+                                LineSegment2d temp = new LineSegment2d(Pline.StartPoint.ToPoint2d(), Pline.EndPoint.ToPoint2d());
                                 if (((LinearEntity2d)line).IsParallelTo(temp, new Tolerance(0.1, 10d)))
                                 {
                                     nearst.Add(temp);
@@ -111,16 +109,16 @@ namespace CADDraw
                                 Line pLine = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
                                 if (pLine != null && pLine.Length > 150)
                                 {
-                                    LineSegment2d temp = new LineSegment2d(pLine.StartPoint.pruxxpP8ut(), pLine.EndPoint.pruxxpP8ut());
+                                    LineSegment2d temp = new LineSegment2d(pLine.StartPoint.ToPoint2d(), pLine.EndPoint.ToPoint2d());
                                     if (((LinearEntity2d)line).IsParallelTo(temp, new Tolerance(0.1, 10d)))
                                     {
-                                        Tuple<Point2d, double> t = nearst[0].StartPoint.dqIxhpX1Sn(temp.StartPoint, temp.EndPoint); //计算点到线的距离，最近点，
+                                        Tuple<Point2d, double> t = nearst[0].StartPoint.GetPerpendicularFoot(temp.StartPoint, temp.EndPoint); //计算点到线的距离，最近点，
                                         if (t.Item2 > width / 2 && t.Item2 < width * 1.5)//小于最少墙厚的一半小于最大厚度1.5
                                         {
-                                            position = Tools.MidPoint(nearst[0].StartPoint, t.Item1).pruxxpP8ut();
+                                            position = Tools.MidPoint(nearst[0].StartPoint, t.Item1).ToPoint2d();
                                             var dir = ((LinearEntity2d)nearst[0]).Direction;
                                             LineSegment2d newTemp = new LineSegment2d(position + (-dir * line.Length), position + dir * line.Length);
-                                            line = new LineSegment2d(line.StartPoint.qWoxlS6pDh( newTemp), line.EndPoint.qWoxlS6pDh(newTemp));
+                                            line = new LineSegment2d(line.StartPoint.GetProjectedPoint( newTemp), line.EndPoint.GetProjectedPoint(newTemp));
                                             break;
                                         }
                                     }
@@ -147,7 +145,7 @@ namespace CADDraw
 
         private void GjoPpSSWZ1_PopupMenu(object sender, CancelEventArgs e)
         {
-            string label = GjoPpSSWZ1.SelectedGridItem.Label;
+            string label = propertyGrid1.SelectedGridItem.Label;
             if (label.Contains("墙高"))
             {
                 Changev(e, new int[] { 0 });
@@ -211,15 +209,15 @@ namespace CADDraw
             {
                 if (cminus.Contains(i))
                 {
-                    JTVDPI9BOS.Items[i].Visible = true;
+                    contextMenuStrip1.Items[i].Visible = true;
                 }
                 else
                 {
-                    JTVDPI9BOS.Items[i].Visible = false;
+                    contextMenuStrip1.Items[i].Visible = false;
                 }  
             }
-            gridItem = GjoPpSSWZ1.SelectedGridItem;
-            QiangJiSuan.ItemValue = GjoPpSSWZ1.SelectedGridItem.Value.ToString();
+            gridItem = propertyGrid1.SelectedGridItem;
+            QiangJiSuan.ItemValue = propertyGrid1.SelectedGridItem.Value.ToString();
             e.Cancel = false;
         }
         private void toolStripButton1_MouseDown(object send, MouseEventArgs e)
@@ -230,7 +228,7 @@ namespace CADDraw
             }
             Tools.WorkingDocument.LockDocument();
             EQiangMenu.Current.SPJ_Number = ToolCenter.CoverBianHao(EQiangMenu.Current.SPJ_Number);
-            Palettes.main_QiangJiSuan.GetP_NewBH();
+            Palettes.main_QiangJiSuan.RefreshProperty();
         }
 
         private void LjtjBh_MouseDown(object send, MouseEventArgs e)
@@ -241,7 +239,7 @@ namespace CADDraw
             }
             Tools.WorkingDocument.LockDocument();
             EQiangMenu.Current.SPJ_Number = EJQLJBH(EQiangMenu.Current.SPJ_Number);
-            Palettes.main_QiangJiSuan.GetP_NewBH();
+            Palettes.main_QiangJiSuan.RefreshProperty();
         }
 
         /// <summary>
@@ -283,7 +281,7 @@ namespace CADDraw
 
                 if (_list.Count > 0)
                 {
-                    if (Tools.IsX(_list[0].Spt.pruxxpP8ut(), _list[0].Ept.pruxxpP8ut(), 0))
+                    if (Tools.IsX(_list[0].Spt.ToPoint2d(), _list[0].Ept.ToPoint2d(), 0))
                     {
                         _list = _list.OrderBy(u => u.Spt.X).ToList();
                     }
@@ -375,7 +373,7 @@ namespace CADDraw
                 EQiangMenu.Current.SpjList = new List<string>() { "2FNz2#墙厚#1#下三角坡", "A+&Bl_zM6ml #1#性别墙厚 #1#性别圆弧墙", "A+&ml #1#性别更性别墙墙厚 #1#性别墙厚" };
                 EQiangMenu.Current.SPJ_PJ = EQiangMenu.Current.SpjList[0];
             }
-            GjoPpSSWZ1.SelectedObject = EQiangMenu.Current;
+            propertyGrid1.SelectedObject = EQiangMenu.Current;
         }
         //删除Item
         private void toolStripMenuItem12_Click(object sender, EventArgs e)
@@ -412,7 +410,7 @@ namespace CADDraw
                     EQiangMenu.Current.SPJ_PJ = EQiangMenu.Current.SpjList[0];
                 }
             }
-            GjoPpSSWZ1.SelectedObject = EQiangMenu.Current;
+            propertyGrid1.SelectedObject = EQiangMenu.Current;
         }
 
         private void toolStripMenuItem13_Click(object sender, EventArgs e)

@@ -27,8 +27,8 @@ namespace CADDraw.Control
             Point2d newEndpoint = line.EndPoint + line.Direction * 10;
             line = new LineSegment2d(newStartpoint, newEndpoint);
             Point3dCollection fence = new Point3dCollection();
-            fence.Add(Tools.p3d(line.StartPoint));
-            fence.Add(Tools.p3d(line.EndPoint));
+            fence.Add(Tools.ToPoint3d(line.StartPoint));
+            fence.Add(Tools.ToPoint3d(line.EndPoint));
             PromptSelectionResult result = Tools.WorkingEditor.SelectFence(fence, Tools.SelFilter("*7"));
             if (result.Status == PromptStatus.OK)
             {
@@ -52,12 +52,12 @@ namespace CADDraw.Control
                                 GJLine GJ = new GJLine((Polyline3d)ent, xData.AsArray());
                                 Point3dCollection vertices = new Point3dCollection();
                                 ent.GetStretchPoints(vertices);
-                                if (line.IsPerpendicularTo(new LineSegment2d(Tools.p2d(vertices[GJ.pIndex]), Tools.p2d(vertices[GJ.pIndex + 1])), new Tolerance(0.1, 1)))
+                                if (line.IsPerpendicularTo(new LineSegment2d(Tools.ToPoint2d(vertices[GJ.StartIndex]), Tools.ToPoint2d(vertices[GJ.StartIndex + 1])), new Tolerance(0.1, 1)))
                                 {
                                     speLinesList.Add(GJ);
                                 }
                             }
-                            else if (ent is Line && line.IsPerpendicularTo(new LineSegment2d(Tools.p2d(((Line)ent).StartPoint), Tools.p2d(((Line)ent).EndPoint)), new Tolerance(0.1, 1)))
+                            else if (ent is Line && line.IsPerpendicularTo(new LineSegment2d(Tools.ToPoint2d(((Line)ent).StartPoint), Tools.ToPoint2d(((Line)ent).EndPoint)), new Tolerance(0.1, 1)))
                             {
                                 horLinesList.Add(new GJLine((Line)ent));
                             }
@@ -77,34 +77,34 @@ namespace CADDraw.Control
                         List<GJLine> speLines;
                         if (!isMax)
                         {
-                            speLines = speLinesList.OrderByDescending(x => x.pIndex).ToList();
+                            speLines = speLinesList.OrderByDescending(x => x.StartIndex).ToList();
                         }
                         else
                         {
-                            speLines = speLinesList.OrderBy(x => x.pIndex).ToList();
+                            speLines = speLinesList.OrderBy(x => x.StartIndex).ToList();
                         }
                         for (int i = 0; i < speLines.Count; i++)
                         {
-                            Point2d[] intPs = line.IntersectWith(speLines[i].Line2d);
+                            Point2d[] intPs = line.IntersectWith(speLines[i].line);
                             if (intPs != null)
                             {
-                                int spaceIndex = i % fCP2bnBlcA.Length;
-                                int dir = GetIndex(speLines[i].Data.zj1, fCP2bnBlcA[spaceIndex]);
-                                if ((intPs[0] - speLines[i].Line2d.StartPoint).Length < (intPs[0] - speLines[i].Line2d.EndPoint).Length)
+                                int spaceIndex = i % inputValues.Length;
+                                int dir = CalcExtension(speLines[i].GangJin.zj1, inputValues[spaceIndex]);
+                                if ((intPs[0] - speLines[i].line.StartPoint).Length < (intPs[0] - speLines[i].line.EndPoint).Length)
                                 {
-                                    for (int j = 0; j <= speLines[i].pIndex; j++)
+                                    for (int j = 0; j <= speLines[i].StartIndex; j++)
                                     {
-                                        speLines[i].Points[j] -= speLines[i].Offset * dir;
+                                        speLines[i].TopPoints[j] -= speLines[i].Direction3d * dir;
                                     }
                                 }
                                 else
                                 {
-                                    for (int j = speLines[i].pIndex + 1; j < speLines[i].Points.Count; j++)
+                                    for (int j = speLines[i].StartIndex + 1; j < speLines[i].TopPoints.Count; j++)
                                     {
-                                        speLines[i].Points[j] += speLines[i].Offset * dir;
+                                        speLines[i].TopPoints[j] += speLines[i].Direction3d * dir;
                                     }
                                 }
-                                JiKengSolid3D.ModifyDB(tran, speLines[i].Id, speLines[i], speLines[i].Points, "");
+                                JiKengSolid3D.ModifyDB(tran, speLines[i].CadPolyline, speLines[i], speLines[i].TopPoints, "");
                             }
                         }
                     }
@@ -113,29 +113,29 @@ namespace CADDraw.Control
                         List<GJLine> horLines;
                         if (!isMax)
                         {
-                            horLines = horLinesList.OrderByDescending(x => x.pIndex).ToList();
+                            horLines = horLinesList.OrderByDescending(x => x.StartIndex).ToList();
                         }
                         else
                         {
-                            horLines = horLinesList.OrderBy(x => x.pIndex).ToList();
+                            horLines = horLinesList.OrderBy(x => x.StartIndex).ToList();
                         }
                        
 
                         for (int i = 0; i < horLines.Count; i++)
                         {
-                            Point2d[] intPs = line.IntersectWith(horLines[i].Line2d);
+                            Point2d[] intPs = line.IntersectWith(horLines[i].line);
                             if (intPs != null)
                             {
-                                int spaceIndex = i % fCP2bnBlcA.Length;
-                                int dir = GetIndex(horLines[i].Data.zj1, fCP2bnBlcA[spaceIndex]);
-                                Vector3d vec = Tools.p3d(horLines[i].Vec);
-                                if ((intPs[0] - horLines[i].Line2d.StartPoint).Length < (intPs[0] - horLines[i].Line2d.EndPoint).Length)
+                                int spaceIndex = i % inputValues.Length;
+                                int dir = CalcExtension(horLines[i].GangJin.zj1, inputValues[spaceIndex]);
+                                Vector3d vec = Tools.ToVector3d(horLines[i].moveVector1);
+                                if ((intPs[0] - horLines[i].line.StartPoint).Length < (intPs[0] - horLines[i].line.EndPoint).Length)
                                 {
-                                    horLines[i].Line.StartPoint += -vec * dir;
+                                    horLines[i].CadLine.StartPoint += -vec * dir;
                                 }
                                 else
                                 {
-                                    horLines[i].Line.EndPoint += vec * dir;
+                                    horLines[i].CadLine.EndPoint += vec * dir;
                                 }
                             }
                         }
@@ -188,12 +188,12 @@ namespace CADDraw.Control
                     {
                         Polyline line = ent as Polyline;
                         Point3d mid = Tools.MidPoint(line.GetPoint3dAt(0), line.GetPoint3dAt(1));
-                        TKS.Add(new Tuple<Point2d, double>(Tools.p2d(mid), line.Length));
+                        TKS.Add(new Tuple<Point2d, double>(Tools.ToPoint2d(mid), line.Length));
                     }
                     else if (ent is Circle)
                     {
                         Circle cic = ent as Circle;
-                        TKS.Add(new Tuple<Point2d, double>(Tools.p2d(cic.Center), 0));
+                        TKS.Add(new Tuple<Point2d, double>(Tools.ToPoint2d(cic.Center), 0));
                     }
                 }
                 if (EMenu.Current.CADversion < 25)
@@ -209,27 +209,27 @@ namespace CADDraw.Control
                     {
                         ObjectId id = result.Value[i].ObjectId;
                         GJLine line = new GJLine(id.GetObject(OpenMode.ForWrite) as Line);
-                        if (lines.Count == 0 || lines[0].Group == line.Group)
+                        if (lines.Count == 0 || lines[0].axleNumber == line.axleNumber)
                         {
                             lines.Add(line);
                         }
 
                     }
-                    lines.Sort((x, y) => { return x.Position.CompareTo(y.Position); });
-                    Vector2d vecCorss = lines[0].Vec;//得到交点垂直方向向量
+                    lines.Sort((x, y) => { return x.LeftSign.CompareTo(y.LeftSign); });
+                    Vector2d vecCorss = lines[0].moveVector1;//得到交点垂直方向向量
                     for (int i = 0; i < lines.Count; i++)
                     {
-                        Point2d pIn = Tools.ClosestPoint(TKS[i % TKS.Count].Item1, lines[i].Line2d);
+                        Point2d pIn = Tools.GetProjectedPoint(TKS[i % TKS.Count].Item1, lines[i].line);
                         double dis = TKS[i % TKS.Count].Item2 / 2;
                         if (dis > 10)
                         {
-                            ModifyLine(tran, lines[i], lines[i].Line2d.StartPoint, pIn + vecCorss * dis, -1);
-                            ModifyLine(tran, lines[i], pIn - vecCorss * dis, lines[i].Line2d.EndPoint, -2);
+                            AddBarSegment(tran, lines[i], lines[i].line.StartPoint, pIn + vecCorss * dis, -1);
+                            AddBarSegment(tran, lines[i], pIn - vecCorss * dis, lines[i].line.EndPoint, -2);
                         }
                         else
                         {
-                            ModifyLine(tran, lines[i], lines[i].Line2d.StartPoint, pIn, -1);
-                            ModifyLine(tran, lines[i], pIn, lines[i].Line2d.EndPoint, -2);
+                            AddBarSegment(tran, lines[i], lines[i].line.StartPoint, pIn, -1);
+                            AddBarSegment(tran, lines[i], pIn, lines[i].line.EndPoint, -2);
                         }
                     }
                     tran.Commit();
@@ -242,7 +242,7 @@ namespace CADDraw.Control
         }
         private void cbLineCutGYDY_CheckedChanged(object sender, EventArgs e)
         {
-            if (RNVkDUPKhG.Checked)
+            if (mergeNumberCheckBox.Checked)
             {
                 IsGYDY = true;
             }
@@ -267,41 +267,41 @@ namespace CADDraw.Control
             Point2d newEndpoint = line.EndPoint + line.Direction * 10;
             line = new LineSegment2d(newStartpoint, newEndpoint);
             Point3dCollection fence = new Point3dCollection();
-            fence.Add(Tools.p3d(line.StartPoint));
-            fence.Add(Tools.p3d(line.EndPoint));
+            fence.Add(Tools.ToPoint3d(line.StartPoint));
+            fence.Add(Tools.ToPoint3d(line.EndPoint));
             PromptSelectionResult result = Tools.WorkingEditor.SelectFence(fence, Tools.SelFilter("<OR<and:*5,geID>geID>"));
             if (result.Status == PromptStatus.OK)
             {
                 Transaction tran = Tools.WorkingTransaction();
                 try
                 {
-                    List<List<GJLine>> Lines = GetLinesList(result.Value);
+                    List<List<GJLine>> Lines = GroupBarLines(result.Value);
                     for (int k = 0; k < 2; k++)
                     {
                         if (Lines[k].Count > 0)
                         {
-                            Lines[k].Sort((x, y) => { return x.Position.CompareTo(y.Position); });
+                            Lines[k].Sort((x, y) => { return x.LeftSign.CompareTo(y.LeftSign); });
                             for (int i = 0; i < Lines[k].Count; i++)
                             {
-                                if (IsGYDY && (Lines[k][i].Number % 2 == 1))
+                                if (IsGYDY && (Lines[k][i].LeftSign % 2 == 1))
                                 {
                                     continue;
                                 }
-                                Point2d[] intPs = line.IntersectWith(Lines[k][i].Line2d);
+                                Point2d[] intPs = line.IntersectWith(Lines[k][i].line);
                                 if (intPs != null)
                                 {
-                                    Point2d p2ds = Tools.p2d(Lines[k][i].Line.StartPoint);
-                                    Point2d p2de = Tools.p2d(Lines[k][i].Line.EndPoint);
-                                    int dir = GetIndex(Lines[k][i].Data.zj1, "");
+                                    Point2d p2ds = Tools.ToPoint2d(Lines[k][i].CadLine.StartPoint);
+                                    Point2d p2de = Tools.ToPoint2d(Lines[k][i].CadLine.EndPoint);
+                                    int dir = CalcExtension(Lines[k][i].GangJin.zj1, "");
                                     Vector2d v=p2ds-intPs[0];
                                     if (v.Length>200)//200是图块长度
                                     {
-                                        ModifyLine(tran, Lines[k][i], p2ds, intPs[0] + Lines[k][i].Vec * dir, -1);
+                                        AddBarSegment(tran, Lines[k][i], p2ds, intPs[0] + Lines[k][i].moveVector1 * dir, -1);
                                     }
                                     v = intPs[0]-p2de;
                                     if (v.Length > 200)
                                     {
-                                        ModifyLine(tran, Lines[k][i], intPs[0] - Lines[k][i].Vec * dir, p2de, -2);
+                                        AddBarSegment(tran, Lines[k][i], intPs[0] - Lines[k][i].moveVector1 * dir, p2de, -2);
                                     }
                                 }
                             }
@@ -318,7 +318,7 @@ namespace CADDraw.Control
         }
         private void ckGYDY_CheckedChanged(object sender, EventArgs e)
         {
-            if (RNVkDUPKhG.Checked)
+            if (mergeNumberCheckBox.Checked)
             {
                 IsGYDY = true;
             }
@@ -336,14 +336,14 @@ namespace CADDraw.Control
             Polyline recLine = Tools.GetRecPolyline();
             if (recLine != null)
             {
-                ByPolyline(recLine);
+                TrimBarsByOutline(recLine);
                 Tools.WorkingDocument.SendStringToExecute("RegenAll RecCut ", false, false, false);
             }
         }
 
         private void cbIsGYDY_CheckedChanged(object sender, EventArgs e)
         {
-            if (RNVkDUPKhG.Checked)
+            if (mergeNumberCheckBox.Checked)
             {
                 IsGYDY = true;
             }
@@ -359,7 +359,7 @@ namespace CADDraw.Control
             Polyline bbLine = Tools.DrawBanBianKuan();
             if (bbLine != null)
             {
-                ByPolyline(bbLine);
+                TrimBarsByOutline(bbLine);
                 Tools.WorkingDocument.SendStringToExecute("RegenAll CoverCut ", false, false, false);
             }
         }

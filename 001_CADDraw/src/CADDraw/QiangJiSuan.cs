@@ -21,8 +21,8 @@ namespace CADDraw
         Polyline3d GetCutLineXy(LineSegment2d seg)
         {
             Point3dCollection pl = new Point3dCollection();
-            pl.Add(CADDraw.Tool.Tools.ttsxuLOHrs(seg.StartPoint));
-            pl.Add(CADDraw.Tool.Tools.ttsxuLOHrs(seg.EndPoint));
+            pl.Add(CADDraw.Tool.Tools.ToPoint3d(seg.StartPoint));
+            pl.Add(CADDraw.Tool.Tools.ToPoint3d(seg.EndPoint));
 
             var values = new List<TypedValue>();
             values.Add(new TypedValue((int)DxfCode.Operator, "<AND"));
@@ -38,13 +38,13 @@ namespace CADDraw
             {
                 var id = res.Value[i].ObjectId;
                 var line = id.GetObject(OpenMode.ForRead) as Line;
-                var point2ds = seg.IntersectWith(new LineSegment2d(Tool.Tools.pruxxpP8ut(line.StartPoint), Tool.Tools.pruxxpP8ut(line.EndPoint)));
+                var point2ds = seg.IntersectWith(new LineSegment2d(Tool.Tools.ToPoint2d(line.StartPoint), Tool.Tools.ToPoint2d(line.EndPoint)));
                 if (point2ds == null) continue;
                 var bool0 = false;
                 var extrude0 = GetExtrude(line, point2ds[0]);
                 for (int j = 0; j < rst.Count; j++)
                 {
-                    var xyDev = point2ds[0] - Tool.Tools.pruxxpP8ut(rst[j]);
+                    var xyDev = point2ds[0] - Tool.Tools.ToPoint2d(rst[j]);
                     if (xyDev.Length < 5 && Math.Abs(extrude0 - rst[j].Z) < 5)
                     {
                         bool0 = true;
@@ -71,9 +71,9 @@ namespace CADDraw
                 pts.Add(new Point3d(seg.EndPoint.X, seg.EndPoint.Y, rst[rst.Count - 1].Z));
                 Polyline3d line33 = new Polyline3d(Poly3dType.SimplePoly, pts, false);
                 var uvec = seg.Direction;
-                var matrix = Matrix3d.Rotation(-uvec.Angle, Vector3d.ZAxis, Tool.Tools.ttsxuLOHrs(seg.StartPoint));
+                var matrix = Matrix3d.Rotation(-uvec.Angle, Vector3d.ZAxis, Tool.Tools.ToPoint3d(seg.StartPoint));
                 line33.TransformBy(matrix);
-                line33.TransformBy(Matrix3d.Rotation(Math.PI / 2, new Vector3d(-1, 0, 0), Tool.Tools.ttsxuLOHrs(seg.StartPoint)));
+                line33.TransformBy(Matrix3d.Rotation(Math.PI / 2, new Vector3d(-1, 0, 0), Tool.Tools.ToPoint3d(seg.StartPoint)));
                 line33.TransformBy(Matrix3d.Displacement(new Vector3d(0, 1, 0) * 50));
                 return line33;
             }
@@ -86,9 +86,9 @@ namespace CADDraw
             var deltaExtrude = line.EndPoint.Z - line.StartPoint.Z;
             if (Math.Abs(deltaExtrude) > 5)
             {
-                var a = Tool.Tools.pruxxpP8ut(line.StartPoint) - p;
+                var a = Tool.Tools.ToPoint2d(line.StartPoint) - p;
                 var a1 = a.Length;
-                var b = Tool.Tools.pruxxpP8ut(line.StartPoint) - Tool.Tools.pruxxpP8ut(line.EndPoint);
+                var b = Tool.Tools.ToPoint2d(line.StartPoint) - Tool.Tools.ToPoint2d(line.EndPoint);
                 var b1 = b.Length;
                 var c = line.StartPoint - line.EndPoint;
                 var c1 = c.Length;
@@ -127,7 +127,7 @@ namespace CADDraw
                         continue;
                     if ((short)td[1].Value == (short)WallInType.DuanBHCG)
                     {
-                        lis[Tool.Tools.IsX(Tool.Tools.pruxxpP8ut(line.StartPoint), Tool.Tools.pruxxpP8ut(line.EndPoint), 0) ? 0 : 1].Add(new SteelShape(line, td));
+                        lis[Tool.Tools.IsX(Tool.Tools.ToPoint2d(line.StartPoint), Tool.Tools.ToPoint2d(line.EndPoint), 0) ? 0 : 1].Add(new SteelShape(line, td));
                     }
                 }
                 var out0 = Attributes.EQiangMenu.Current.SPJ_DuanBHC;
@@ -135,18 +135,18 @@ namespace CADDraw
                 {
                     if (lis[i].Count > 0)
                     {
-                        var nor = (lis[i][0].n6rw6V2KnU - lis[i][0].WQiwLtUbaZ).GetNormal();
+                        var nor = (lis[i][0].endPoint - lis[i][0].startPoint).GetNormal();
                         foreach (var item in lis[i])
                         {
                             Point3dCollection rstpoint = new Point3dCollection();
-                            item.jRvwv0HgeJ.IntersectWith(pl, Intersect.OnBothOperands, rstpoint, (IntPtr)0, (IntPtr)0);
+                            item.sourceLine.IntersectWith(pl, Intersect.OnBothOperands, rstpoint, (IntPtr)0, (IntPtr)0);
                             if (rstpoint.Count == 1)
                             {
-                                if (Tool.Tools.GetPointContainment(pl, item.n6rw6V2KnU)) //夹子在内部
+                                if (Tool.Tools.GetPointContainment(pl, item.endPoint)) //夹子在内部
                                 {
                                     TrimToPoint(item, nor, rstpoint[0], 2);
                                 }
-                                else if (Tool.Tools.GetPointContainment(pl, item.WQiwLtUbaZ))
+                                else if (Tool.Tools.GetPointContainment(pl, item.startPoint))
                                 {
                                     TrimToPoint(item, nor, rstpoint[0], 1);
                                 }
@@ -158,21 +158,21 @@ namespace CADDraw
                                     cutPts.Sort((a, b) => a.X.CompareTo(b.X));
                                 else
                                     cutPts.Sort((a, b) => a.Y.CompareTo(b.Y));
-                                var vec1 = cutPts[1] - item.n6rw6V2KnU;
+                                var vec1 = cutPts[1] - item.endPoint;
                                 if (vec1.Length > 300)
                                 {
-                                    var clone = item.uWkwUkoym5();
+                                    var clone = item.CloneSteel();
                                     TrimToPoint(clone, nor, cutPts[1], 1);
-                                    Tool.Tools.AddEntity(t, clone.jRvwv0HgeJ, item.jRvwv0HgeJ.Layer);
+                                    Tool.Tools.AddEntity(t, clone.sourceLine, item.sourceLine.Layer);
                                 }
-                                var vec0 = cutPts[0] - item.WQiwLtUbaZ;
+                                var vec0 = cutPts[0] - item.startPoint;
                                 if (vec0.Length > 300)
                                 {
                                     TrimToPoint(item, nor, cutPts[0], 2);
                                 }
                                 else
                                 {
-                                    item.jRvwv0HgeJ.Erase();
+                                    item.sourceLine.Erase();
                                 }
                             }
                         }
@@ -193,9 +193,9 @@ namespace CADDraw
             var num = Attributes.EQiangMenu.Current.SPJ_DuanBHC;
             if (sp == 2)
             {
-                entity.n6rw6V2KnU = p.Add(vec * (-num));
-                if (entity.jRvwv0HgeJ != null)
-                    ((Curve)entity.jRvwv0HgeJ).EndPoint = entity.n6rw6V2KnU;
+                entity.endPoint = p.Add(vec * (-num));
+                if (entity.sourceLine != null)
+                    ((Curve)entity.sourceLine).EndPoint = entity.endPoint;
                 if (entity.SPJType == "直行传感器" || entity.SPJType == "U型传感器" || entity.SPJType == "外角传感器")
                     entity.Ywz = "直角";
                 else entity.Ywz = "钝角";
@@ -203,9 +203,9 @@ namespace CADDraw
             }
             else if (sp == 1)
             {
-                entity.WQiwLtUbaZ = p.Add(vec * (num));
-                if (entity.jRvwv0HgeJ != null)
-                    ((Curve)entity.jRvwv0HgeJ).StartPoint = entity.WQiwLtUbaZ;
+                entity.startPoint = p.Add(vec * (num));
+                if (entity.sourceLine != null)
+                    ((Curve)entity.sourceLine).StartPoint = entity.startPoint;
                 if (entity.SPJType == "竖直传感器" || entity.SPJType == "双排传感器")
                     entity.Zwz = "直角";
                 else entity.Zwz = "钝角";
@@ -216,7 +216,7 @@ namespace CADDraw
                 entity.JieTous.Clear();
                 CADDraw.Shape.Jietou.ComputeJt(entity, false, false);
             }
-            entity.jRvwv0HgeJ = entity.GetLine(false, -2);
+            entity.sourceLine = entity.GetLine(false, -2);
         }
 
         void UpdateCallBack(object sender, EventArgs e)
@@ -238,9 +238,9 @@ namespace CADDraw
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (K0QP6uPR3b != null))
+            if (disposing && (components != null))
             {
-                K0QP6uPR3b.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -9,11 +9,8 @@ using Autodesk.AutoCAD.EditorInput;//用于请求用户输入的类，如 Prompt
 using Autodesk.AutoCAD.Geometry;//用于定义图形的类，如 Point3d、Point2d 和 Vector3d
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Windows;
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Application;//将 Application 类定义为别名。有必要这样做，因为 AutoCAD .NET API 同时命名空间和类都使用“Application”
-using JSG;
-using GY;
 using CADDraw;
 using CADDraw.Tool;
 using CADDraw.Attributes;
@@ -101,7 +98,7 @@ namespace CADDraw.Shape
                 Vector2d v2 = normal.Convert2d(Tools.Eplane());
                 Vector2d v3 = v2.RotateBy((Math.PI/2));
                 Point2d pt = new Point2d(point.X, point.Y);
-                Autodesk.AutoCAD.GraphicsInterface.TextStyle[] ts = Tools.ZiGao(CADDraw.Attributes.EMenu.Current.Jsgg);
+                Autodesk.AutoCAD.GraphicsInterface.TextStyle[] ts = Tools.ZiGao(CADDraw.Attributes.EMenu.Current.ZG.ZG);
                 Vector3d vector1 = Tools.ToVector3d(v2);
                 Vector3d vector2 = Tools.ToVector3d(v3);
                 if (vector.GetAngleTo(Vector3d.XAxis) > Math.PI / 2 + (vector.Y > 0 ? 0.1 : -0.1))
@@ -282,7 +279,7 @@ namespace CADDraw.Shape
                                 }
                                 else
                                 {
-                                    t.AddText(entitySet, ts[1], 2);
+                                    t.AddToCollection(entitySet, ts[1], 2);
                                 }
                             }
                         }
@@ -314,7 +311,7 @@ namespace CADDraw.Shape
                             }
                             else
                             {
-                                t.AddText(entitySet, ts[1],2);
+                                t.AddToCollection(entitySet, ts[1],2);
                             }                            
                         }
                     }
@@ -469,7 +466,7 @@ namespace CADDraw.Shape
                 SteelLength = SteelLength - sjcd / 2;
                 steel.EndLength = sjcd;
             }
-            int JTDijian = EMenu.Current.JtLength((int)steel.JbZj.zj);
+            int JTDijian = EMenu.Current.JtLength(steel.JbZj.zj);
             if(isYJT && steel.JieTous.Count > 0)
             {
                 JTDijian = steel.JieTous[0].Length;
@@ -487,7 +484,7 @@ namespace CADDraw.Shape
             {
                 EMenu.Current.yccds.Add(EMenu.Current.Yccd);
             }
-            if(EMenu.Current.yccds[0] < steel.StartLength + JTDijian)
+            if(EMenu.Current.yccds[0] < steel.leftExtraLength + JTDijian)
             {
                 return;
             }
@@ -495,17 +492,17 @@ namespace CADDraw.Shape
             {
                 steel.JieTous = new List<Jietou>();
             }
-            if (EMenu.Current.yccds[0] > SteelLength + steel.StartLength)
+            if (EMenu.Current.yccds[0] > SteelLength + steel.leftExtraLength)
             {
                 steel.JieTous.Clear();
                 return;
             }
             int dj1 = EMenu.Current.Yccd;
-            if(EMenu.Current.yccds.Count > 1 && EMenu.Current.yccds.Sum() + dj1 < SteelLength + steel.StartLength)
+            if(EMenu.Current.yccds.Count > 1 && EMenu.Current.yccds.Sum() + dj1 < SteelLength + steel.leftExtraLength)
             {
                 dj1 = EMenu.Current.yccds[EMenu.Current.yccds.Count - 1];
             }
-            while (EMenu.Current.yccds.Sum() - (EMenu.Current.yccds.Count - 1) * JTDijian < SteelLength + steel.StartLength)
+            while (EMenu.Current.yccds.Sum() - (EMenu.Current.yccds.Count - 1) * JTDijian < SteelLength + steel.leftExtraLength)
             {
                 EMenu.Current.yccds.Add(dj1);
             }
@@ -513,7 +510,7 @@ namespace CADDraw.Shape
             for(int i = 0; i < EMenu.Current.yccds.Count; i++)
             {
                 sum += EMenu.Current.yccds[i];
-                if (sum >= SteelLength + steel.StartLength - 50)
+                if (sum >= SteelLength + steel.leftExtraLength - 50)
                 {
                     break;
                 }
@@ -571,27 +568,27 @@ namespace CADDraw.Shape
             else if(isYJT && EMenu.Current.yccds.Count > 0)
             {
                 JietouType jtType1 = jts.Count > 0 ? jts[0].Type : (JietouType)Enum.Parse(typeof(JietouType), EMenu.Current.Jtlx);
-                int JTDijian1 = jts.Count > 0 ? jts[0].Length : EMenu.Current.JtLength((int)poly.JbZj.zj);
+                int JTDijian1 = jts.Count > 0 ? jts[0].Length : EMenu.Current.JtLength(poly.JbZj.zj);
                 jts.Clear();
                 for(int i = 0; i < EMenu.Current.yccds.Count; i++)
                 {
                     jts.Add(new Jietou(jtType1, JTDijian1, EMenu.Current.yccds[i]));
                 }
             }
-            if (poly.mPoly.Length + poly.StartLength < EMenu.Current.Yccd)
+            if (poly.mPoly.Length + poly.leftExtraLength < EMenu.Current.Yccd)
             {
                 return;
             }
             if (!isYJT)
             {
                 int dj1 = EMenu.Current.Yccd;
-                int JTDijian = EMenu.Current.JtLength((int)poly.JbZj.zj);
+                int JTDijian = EMenu.Current.JtLength(poly.JbZj.zj);
                 JietouType jtType = (JietouType)Enum.Parse(typeof(JietouType), EMenu.Current.Jtlx);
-                if(EMenu.Current.yccds.Count > 1 && EMenu.Current.yccds.Sum() + JTDijian < poly.mPoly.Length + poly.StartLength)
+                if(EMenu.Current.yccds.Count > 1 && EMenu.Current.yccds.Sum() + JTDijian < poly.mPoly.Length + poly.leftExtraLength)
                 {
                     dj1 = EMenu.Current.yccds[EMenu.Current.yccds.Count - 1];
                 }
-                while(EMenu.Current.yccds.Sum() - (EMenu.Current.yccds.Count - 1) * JTDijian - dj1 < poly.mPoly.Length + poly.StartLength)
+                while(EMenu.Current.yccds.Sum() - (EMenu.Current.yccds.Count - 1) * JTDijian - dj1 < poly.mPoly.Length + poly.leftExtraLength)
                 {
                     EMenu.Current.yccds.Add(dj1);
                 }
@@ -616,7 +613,7 @@ namespace CADDraw.Shape
                 }
                 Vector3d v1 = poly.vectors[i + 1].Pt - poly.vectors[i].Pt;
                 double vLen = v1.Length;
-                int DLen = Tools.ceiling(vLen + (i == 0 ? poly.StartLength : 0), 10);
+                int DLen = Tools.ceiling(vLen + (i == 0 ? poly.leftExtraLength : 0), 10);
                 if(poly.vectors[i].Bulge != 0)
                 {
                     DLen = Tools.getArcLength(poly.vectors[i].Pt, poly.vectors[i + 1].Pt, poly.vectors[i].Bulge);

@@ -3,9 +3,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using CADDraw.Attributes;
 using CADDraw.MoBan;
-using CADDraw.RJTable;
 using CADDraw.Tool;
-using CADDraw.Tool.JDTool;
 using NPOI.XSSF.UserModel;
 using System;
 using System.Collections.Generic;
@@ -18,6 +16,7 @@ namespace CADDraw.Control
 {
     public partial class MuBanTool : UserControl
     {
+#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
 		public static int ZJCC;
 
 		public static int bubanOption;
@@ -27,10 +26,13 @@ namespace CADDraw.Control
 		public static string collectOption;
 
 		public static bool GuDaoTiShi = false;
+#endif
 
 		public static GridItem gridItem;
 
+#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
 		public static string ItemValue;
+#endif
 
 		private IContainer components = null;
 
@@ -88,11 +90,13 @@ namespace CADDraw.Control
 
 		private Button jfdyb;
 
+#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
 		public static int option_LS;
 
 		public static string changeOption;
 
 		public static CaiLiaoBiaoForm form;
+#endif
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public MuBanTool()
@@ -180,7 +184,7 @@ namespace CADDraw.Control
 					if (((PromptResult)(object)point).Status == PromptStatus.OK)
 					{
 						point3d = ((PromptPointResult)(object)point).Value;
-						list = this.FindBoundaries(point3d, true);
+						list = this.HuaFen(point3d, true);
 						if (list == null)
 						{
 							return;
@@ -217,8 +221,8 @@ namespace CADDraw.Control
 					MuBanPolyline muBanPolyline = new MuBanPolyline(list[0], resultBuffer.AsArray());
 					Autodesk.AutoCAD.Geometry.Vector2d vector2d = new Autodesk.AutoCAD.Geometry.Vector2d(1.0, 0.0);
 					Point2d point2d = default(Point2d);
-					this.GetInsertFrame(list[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
-					this.DrawBoards(transaction, 42, muBanPolyline.ShapeType1, list, point2d, vector2d, muBanPolyline.BH1, 1, -1);
+					this.HuaFen(list[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
+					this.HuaFenALL(transaction, 42, muBanPolyline.ShapeType1, list, point2d, vector2d, muBanPolyline.BH1, 1, -1);
 					transaction.Commit();
 					Tools.WorkingDocument.SendStringToExecute(EncryptedStrings.Get(81016), true, false, false);
 				}
@@ -264,13 +268,13 @@ namespace CADDraw.Control
 					List<int> list2 = new List<int>();
 					for (int j = 0; j < list.Count; j++)
 					{
-						if (list[j].State <= 0)
+						if (list[j].cloneSL <= 0)
 						{
 							continue;
 						}
 						for (int k = 0; k < list.Count; k++)
 						{
-							if (k != j && list[k].State > 0 && ((Curve)(object)list[j].Pline).Area + ((Curve)(object)list[k].Pline).Area <= (double)MuBanPolyline.Area0)
+							if (k != j && list[k].cloneSL > 0 && ((Curve)(object)list[j].Pline).Area + ((Curve)(object)list[k].Pline).Area <= (double)MuBanPolyline.Area0)
 							{
 								Autodesk.AutoCAD.Geometry.Vector3d vector3d = Tools.Centre(list[j].Pline.Bounds.Value) - Tools.Centre(list[k].Pline.Bounds.Value);
 								if (vector3d.Length < MuBanPolyline.CC2 + 10)
@@ -285,8 +289,8 @@ namespace CADDraw.Control
 										muBanPolyline.Ltype = 1;
 										muBanPolyline.SaveXData();
 										Tools.AddEntity(transaction, muBanPolyline.Pline, AutoDraw.LayerName_FenBuJin);
-										list[j].State = 0;
-										list[k].State = 0;
+										list[j].cloneSL = 0;
+										list[k].cloneSL = 0;
 										list2.Add(j);
 										list2.Add(k);
 										break;
@@ -375,17 +379,17 @@ namespace CADDraw.Control
 				return null;
 			}
 			List<Point2d> list4 = new List<Point2d>();
-			Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = this.SimplifyPolyline(polyline, list4, 0);
+			Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = this.HPline(polyline, list4, 0);
 			Autodesk.AutoCAD.DatabaseServices.Polyline polyline3 = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)((Autodesk.AutoCAD.Runtime.RXObject)(object)polyline2).Clone();
 			int num7 = 0;
 			double length = polyline3.GetLineSegment2dAt(0).Length;
-			double item2 = Tools.DistanceToSegment(pickPoint, polyline3.GetPoint2dAt(0), polyline3.GetPoint2dAt(1), 10.0).Item2;
+			double item2 = Tools.GetPerpendicularFoot(pickPoint, polyline3.GetPoint2dAt(0), polyline3.GetPoint2dAt(1), 10.0).Item2;
 			for (int j = 1; j < polyline3.NumberOfVertices; j++)
 			{
 				if (pickPoint.X != 0.0)
 				{
 					int next = (j + 1 < polyline3.NumberOfVertices) ? (j + 1) : 0;
-					double item3 = Tools.DistanceToSegment(pickPoint, polyline3.GetPoint2dAt(j), polyline3.GetPoint2dAt(next), 10.0).Item2;
+					double item3 = Tools.GetPerpendicularFoot(pickPoint, polyline3.GetPoint2dAt(j), polyline3.GetPoint2dAt(next), 10.0).Item2;
 					if (item3 < item2)
 					{
 						item2 = item3;
@@ -483,8 +487,8 @@ namespace CADDraw.Control
 								List<Autodesk.AutoCAD.DatabaseServices.Polyline> list3 = list2;
 								Autodesk.AutoCAD.Geometry.Vector2d vector2d = new Autodesk.AutoCAD.Geometry.Vector2d(1.0, 0.0);
 								Point2d point2d = default(Point2d);
-								this.GetInsertFrame(list3[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
-								this.DrawBoards(transaction, 42, 5, list3, point2d, vector2d, list[0].BH1, list[0].BH2, list[1].BH2);
+								this.HuaFen(list3[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
+								this.HuaFenALL(transaction, 42, 5, list3, point2d, vector2d, list[0].BH1, list[0].BH2, list[1].BH2);
 								((DBObject)(object)polyline).Erase();
 								((DBObject)(object)polyline2).Erase();
 								transaction.Commit();

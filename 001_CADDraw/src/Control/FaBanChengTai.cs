@@ -32,7 +32,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void FaBanChengTai_Load(object a, EventArgs b)
         {
-            this.propertyGrid1.SelectedObject = EFaBan.Current;
+            this.propertyGrid.SelectedObject = EFaBan.Current;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -52,8 +52,8 @@ namespace CADDraw.Control
                 jc_FaBan.BuGangJinWangGe(ref polyline, polyline.GetPoint3dAt(0));
                 if (FaBanChengTai.IsZDQG && jc_FaBan.Bhc_S > 10)
                 {
-                    this.AutoCutBorder(polyline);
-                    this.DrawCutBorder(polyline);
+                    this.TrimBarsAlongEdges(polyline);
+                    this.BreakBarsAtOpenings(polyline);
                 }
                 if (EFaBan.Current.IsDelWGX_SC == IsDelWGX.不删除)
                 {
@@ -99,8 +99,8 @@ namespace CADDraw.Control
                             transaction.Commit();
                             if (FaBanChengTai.IsZDQG && jc_FaBan.Bhc_S > 0)
                             {
-                                this.AutoCutBorder(polyline);
-                                this.DrawCutBorder(polyline);
+                                this.TrimBarsAlongEdges(polyline);
+                                this.BreakBarsAtOpenings(polyline);
                             }
                             if (EFaBan.Current.IsDelWGX_SC == IsDelWGX.不删除 && jc_FaBan.Bhc_S > 0)
                             {
@@ -113,7 +113,7 @@ namespace CADDraw.Control
                         Circle circle = entity as Circle;
                         if (circle != null)
                         {
-                            jc_FaBan.BuGangJinWangGeCircle(transaction, circle);
+                            jc_FaBan.BuZhiYuanXingGangJin(transaction, circle);
                             if (EFaBan.Current.IsDelWGX_SC == IsDelWGX.不删除 && jc_FaBan.Bhc_S > 0)
                             {
                                 Circle circle2 = new Circle(circle.Center, Vector3d.ZAxis, circle.Radius - jc_FaBan.Bhc_S);
@@ -212,7 +212,7 @@ namespace CADDraw.Control
                 Transaction transaction = Tools.WorkingTransaction();
                 try
                 {
-                    List<List<GJLine>> list = this.GetGJLines(selection.Value);
+                    List<List<GJLine>> list = this.GroupBarLines(selection.Value);
                     List<SteelShape> list2 = new List<SteelShape>();
                     int i = 0;
                     while (i < list.Count)
@@ -221,11 +221,11 @@ namespace CADDraw.Control
                         {
                             if (list2.Count == 0)
                             {
-                                list2 = list[i][0].ToSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2750\u2752\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
+                                list2 = list[i][0].CreateSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2750\u2752\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
                             }
                             else
                             {
-                                List<SteelShape> list3 = list[i][0].ToSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2754\u2795\u2763\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
+                                List<SteelShape> list3 = list[i][0].CreateSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2754\u2795\u2763\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
                                 int j = 0;
                                 while (j < list3.Count)
                                 {
@@ -239,7 +239,7 @@ namespace CADDraw.Control
                     bool isCancelled = false;
                     if (FaBanChengTai.FB_CT_ZD == 1)
                     {
-                        if (!new JC_ChengTai().DrawChengTai(list2))
+                        if (!new JC_ChengTai().DrawSteelList(list2))
                         {
                             isCancelled = true;
                         }
@@ -254,7 +254,7 @@ namespace CADDraw.Control
                         while (k < list2.Count)
                         {
                             string layerName;
-                            if (list2[k].KC != -1000.0)
+                            if (list2[k].flangeSign != -1000.0)
                             {
                                 if (!list2[k].BH.Contains("\u2F9A"))
                                 {
@@ -270,7 +270,7 @@ namespace CADDraw.Control
                                 layerName = AutoDraw.LayerName_JK_X;
                             }
                             Line line = list2[k].GetLine(false, -2);
-                            if (line.Length < 50.0 || (list2[k].SL == 1 && ((list2[k].LengthA > 100 && list2[k].OffsetsA[0] < 50) || (list2[k].LengthB > 100 && list2[k].OffsetsB[0] < 50))))
+                            if (line.Length < 50.0 || (list2[k].SL == 1 && ((list2[k].leftExtraLength > 100 && list2[k].leftLengths[0] < 50) || (list2[k].rightExtraLength > 100 && list2[k].rightLengths[0] < 50))))
                             {
                                 Tools.WorkingEditor.WriteMessage("\u25EF\u00a0\u7C02\u53E5\u5E10\u4E00\u0073\u0065\u0074\u0050\u0061\u0072\u0061\u006D\u0073");
                             }
@@ -289,15 +289,15 @@ namespace CADDraw.Control
                             {
                                 foreach (GJLine gjline in list[n])
                                 {
-                                    if (gjline.LineEntity != null)
+                                    if (gjline.CadLine != null)
                                     {
-                                        gjline.LineEntity.Erase();
-                                        gjline.LineEntity.Dispose();
+                                        gjline.CadLine.Erase();
+                                        gjline.CadLine.Dispose();
                                     }
-                                    else if (gjline.MarkEntity != null)
+                                    else if (gjline.CadPolyline != null)
                                     {
-                                        gjline.MarkEntity.Erase();
-                                        gjline.MarkEntity.Dispose();
+                                        gjline.CadPolyline.Erase();
+                                        gjline.CadPolyline.Dispose();
                                     }
                                 }
                             }
@@ -339,37 +339,37 @@ namespace CADDraw.Control
                 Transaction transaction = Tools.WorkingTransaction();
                 try
                 {
-                    List<List<GJLine>> list = this.GetGJLines(selection.Value);
+                    List<List<GJLine>> list = this.GroupBarLines(selection.Value);
                     int num = (list[0].Count <= 2) ? 0 : 1;
                     int num2 = (list[1].Count > 2) ? 1 : 0;
                     int num3 = num + num2;
-                    if (num3 == 1 || (num3 == 2 && (list[0][0].Vector.Length + list[0][0].Margin * 2.0 >= 2500.0 || list[1][0].Vector.Length + list[1][0].Margin * 2.0 >= 2500.0)))
+                    if (num3 == 1 || (num3 == 2 && (list[0][0].line.Length + list[0][0].OffsetY * 2.0 >= 2500.0 || list[1][0].line.Length + list[1][0].OffsetY * 2.0 >= 2500.0)))
                     {
                         for (int i = 0; i < 2; i++)
                         {
-                            if (list[i].Count >= 3 && list[i][0].Vector.Length + list[i][0].Margin * 2.0 >= 2500.0)
+                            if (list[i].Count >= 3 && list[i][0].line.Length + list[i][0].OffsetY * 2.0 >= 2500.0)
                             {
-                                Vector2d direction = list[i][0].Direction2d;
+                                Vector2d direction = list[i][0].moveVector1;
                                 for (int j = 1; j < list[i].Count - 1; j++)
                                 {
-                                    double num4 = (list[i][j].Vector.Length + list[i][j].Margin * 2.0) * 0.1 - list[i][j].Margin * 2.0;
+                                    double num4 = (list[i][j].line.Length + list[i][j].OffsetY * 2.0) * 0.1 - list[i][j].OffsetY * 2.0;
                                     if (j % 2 == 1)
                                     {
-                                        Line lineEntity = list[i][j].LineEntity;
-                                        Point3d point3d = list[i][j].LineEntity.StartPoint;
+                                        Line lineEntity = list[i][j].CadLine;
+                                        Point3d point3d = list[i][j].CadLine.StartPoint;
                                         lineEntity.StartPoint = point3d.Add(Tools.ToVector3d(direction) * num4);
-                                        list[i][j].StartText = "\u2E80\u2E83\u2E86\u2E89\u000D\u000A";
-                                        list[i][j].ShrinkSide = -2;
+                                        list[i][j].LeftMark = "\u2E80\u2E83\u2E86\u2E89\u000D\u000A";
+                                        list[i][j].MiddleSign = -2;
                                     }
                                     else
                                     {
-                                        Line lineEntity2 = list[i][j].LineEntity;
-                                        Point3d point3d = list[i][j].LineEntity.EndPoint;
+                                        Line lineEntity2 = list[i][j].CadLine;
+                                        Point3d point3d = list[i][j].CadLine.EndPoint;
                                         lineEntity2.EndPoint = point3d.Add(-Tools.ToVector3d(direction) * num4);
-                                        list[i][j].EndText = "\u7EBE\u53A3";
-                                        list[i][j].ShrinkSide = -1;
+                                        list[i][j].RightMark = "\u7EBE\u53A3";
+                                        list[i][j].MiddleSign = -1;
                                     }
-                                    list[i][j].Refresh();
+                                    list[i][j].WriteXData();
                                 }
                             }
                         }
@@ -436,90 +436,90 @@ namespace CADDraw.Control
 
         private IContainer components;
 
-        private Button button1;
+        private Button selectRowButton;
 
-        private Button button2;
+        private Button selectTableButton;
 
-        private Button button3;
+        private Button centerTextButton;
 
-        private Button button4;
+        private Button centerLineButton;
 
-        private Button button5;
+        private Button numsButton;
 
-        private Button button6;
+        private Button createTableButton;
 
-        private ToolTip toolTip1;
+        private ToolTip toolTip;
 
-        private Button button7;
+        private Button compareNumberButton;
 
-        private Button button8;
+        private Button splitNumberButton;
 
-        private ContextMenuStrip contextMenuStrip1;
+        private ContextMenuStrip contextMenuStrip;
 
-        private ToolStripMenuItem toolStripMenuItem1;
+        private ToolStripMenuItem partialMoveMenuItem;
 
-        private Button button9;
+        private Button imageToTableButton;
 
-        private ToolStripMenuItem toolStripMenuItem2;
+        private ToolStripMenuItem taperMenuItem;
 
-        private Button button10;
+        private Button selectOverlapIconButton;
 
-        private CheckBox checkBox1;
+        private CheckBox mergeNumberCheckBox;
 
-        private Button button11;
+        private Button overlapSelectButton;
 
-        internal PropertyGrid propertyGrid1;
+        internal PropertyGrid propertyGrid;
 
-        private CheckBox checkBox2;
+        private CheckBox mergeDimensionCheckBox;
 
-        private ToolStripMenuItem toolStripMenuItem3;
+        private ToolStripMenuItem spliceMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem4;
+        private ToolStripMenuItem batchEditDimensionMenuItem;
 
-        private Button button12;
+        private Button spanElevationButton;
 
-        private ToolStripMenuItem toolStripMenuItem5;
+        private ToolStripMenuItem singleLayerRaftRebarMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem6;
+        private ToolStripMenuItem axisDrawMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem7;
+        private ToolStripMenuItem singleFoundationModelMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem8;
+        private ToolStripMenuItem multiFoundationModelMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem9;
+        private ToolStripMenuItem stairSlabThicknessMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem10;
+        private ToolStripMenuItem brickMouldMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem11;
+        private ToolStripMenuItem brickMould2MenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem12;
+        private ToolStripMenuItem planDrawingMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem13;
+        private ToolStripMenuItem cornerBarTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem14;
+        private ToolStripMenuItem bottomCornerBarTypeMenuItem;
 
-        private Button button13;
+        private Button reselectButton;
 
-        private ToolStripMenuItem toolStripMenuItem15;
+        private ToolStripMenuItem atlasTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem16;
+        private ToolStripMenuItem capGeometryTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem17;
+        private ToolStripMenuItem edgeColumnMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem18;
+        private ToolStripMenuItem capDetailGeometryMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem19;
+        private ToolStripMenuItem capDetailRebarMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem20;
+        private ToolStripMenuItem rebarLengthTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem21;
+        private ToolStripMenuItem addFFRebarTypeMenuItem;
 
-        private Button button14;
+        private Button beamLongitudinalBarButton;
 
-        private ToolStripMenuItem toolStripMenuItem22;
+        private ToolStripMenuItem batchCapThicknessMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem23;
+        private ToolStripMenuItem batchCapTypeMenuItem;
 
-        private ToolStripMenuItem toolStripMenuItem24;
+        private ToolStripMenuItem batchCapBottomRebarMenuItem;
     }
 }

@@ -3,13 +3,8 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using CADDraw.Attributes;
-using CADDraw.Data;
-using CADDraw.Data.OPMessage;
-using CADDraw.Model;
-using CADDraw.Model.Fjz;
 using CADDraw.MoBan;
 using CADDraw.Tool;
-using CADDraw.UI;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -49,7 +44,7 @@ namespace CADDraw.Control
                     }
                     var height_pj = height_dt / points_sl;
                     //计算起点到终点
-                    var point_mid = Tools.QeZxadRo43(startpoint.X, startpoint.Y, endpoint.X, endpoint.Y, bulge);
+                    var point_mid = Tools.GetArcCenter(startpoint.X, startpoint.Y, endpoint.X, endpoint.Y, bulge);
                     var pian_angle = Math.Atan(bulge) * 4 ; //偏转角度
                     pian_angle = pian_angle / points_sl;
                     var height_yswz = heights[i - 1];
@@ -207,7 +202,7 @@ namespace CADDraw.Control
                             }
                             else
                             {
-                                UfGkORYNJb(tr, muBanPolylines[j][index]);
+                                CreateWallSolids(tr, muBanPolylines[j][index]);
                             }
                         }
                         else if (j == 2 || j == 3)
@@ -293,13 +288,13 @@ namespace CADDraw.Control
                     {
                         muban[j].ID = muban[j].Mark - 100;
                         muban[j].Mark = -1;
-                        muban[j].hsy00e50tr.ColorIndex = muban[j].ShapeType1 >= 3 ? 4 : 9;
+                        muban[j].Solid.ColorIndex = muban[j].ShapeType1 >= 3 ? 4 : 9;
                     }
                     else
                     {
                         muban[j].Mark = muban[j].ID + 100;
                         muban[j].ID = -1;
-                        muban[j].hsy00e50tr.ColorIndex = 2;
+                        muban[j].Solid.ColorIndex = 2;
                     }
                     muban[j].SaveXData();
                 }
@@ -386,8 +381,8 @@ namespace CADDraw.Control
                 try
                 {
                     Solid3d solid3d = (Solid3d)solid.Clone();
-                    Tools.AddEntity(ts, solid3d, MuBan.CADlayers[5]);
-                    muBans[j].hsy00e50tr.BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
+                    Tools.AddEntity(ts, solid3d, MuBan.MBMLS[5]);
+                    muBans[j].Solid.BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
                     muBans[j].Mark = 9;
                     muBans[j].SaveXData();
                     solid3d.Erase();
@@ -404,7 +399,7 @@ namespace CADDraw.Control
         private  void CutBeamHole(List<Solid3d> solids_zhu, Solid3d hole)
         {
             var bounds = hole.Bounds;
-            var center = Tools.pruxxpP8ut(Tools.Centre(bounds.Value));
+            var center = Tools.ToPoint2d(Tools.Centre(bounds.Value));
             for (int j = 0; j < solids_zhu.Count; j++)
             {
                 DBObjectCollection dbs = new DBObjectCollection();
@@ -427,8 +422,8 @@ namespace CADDraw.Control
                         foreach (var line in lines)
                         {
                             Line line1 = (Line)line;
-                            data.Add(new MBLine(new LineSegment2d(Tools.pruxxpP8ut(line1.StartPoint),
-                                Tools.pruxxpP8ut(line1.EndPoint))));
+                            data.Add(new MBLine(new LineSegment2d(Tools.ToPoint2d(line1.StartPoint),
+                                Tools.ToPoint2d(line1.EndPoint))));
                         }
                         zhu_polyline = MuBan.CreatePolyline(data, ref isdo);
 
@@ -471,7 +466,7 @@ namespace CADDraw.Control
                     Solid3d solid3d = (Solid3d)solids_zhu[j].Clone();
 
                     solid3d.OffsetBody(0.2); //膨胀0.2
-                    Tools.AddEntity(ts, solid3d, MuBan.CADlayers[5]);
+                    Tools.AddEntity(ts, solid3d, MuBan.MBMLS[5]);
                     solid.BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
                     solid3d.Erase();
                 }
@@ -490,7 +485,7 @@ namespace CADDraw.Control
                 try
                 {
                     Solid3d solid3d = (Solid3d)solid.Clone();
-                    Tools.AddEntity(ts, solid3d, MuBan.CADlayers[5]);
+                    Tools.AddEntity(ts, solid3d, MuBan.MBMLS[5]);
                     solids_zhu[j].BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
                     solid3d.Erase();
                 }

@@ -31,12 +31,12 @@ namespace CADDraw
             using (Transaction trans = Tools.WorkingTransaction())
             {
                 List<List<QiangInfo>> groups = new List<List<QiangInfo>>();
-                List<QiangInfo> xInfos = infos.FindAll(x => Tools.IsX(x.Line, 0));
-                List<QiangInfo> yInfos = infos.FindAll(x => !Tools.IsX(x.Line, 0));
+                List<QiangInfo> xInfos = infos.FindAll(x => Tools.IsX(x.S1, 0));
+                List<QiangInfo> yInfos = infos.FindAll(x => !Tools.IsX(x.S1, 0));
                 if (xInfos.Count > 0)
-                    groups.Add(xInfos.OrderBy(x => x.Line.StartPoint.X).ToList());
+                    groups.Add(xInfos.OrderBy(x => x.S1.StartPoint.X).ToList());
                 if (yInfos.Count > 0)
-                    groups.Add(yInfos.OrderBy(x => x.Line.StartPoint.Y).ToList());
+                    groups.Add(yInfos.OrderBy(x => x.S1.StartPoint.Y).ToList());
 
                 //合并共线的墙体
                 foreach (List<QiangInfo> group in groups)
@@ -44,21 +44,21 @@ namespace CADDraw
                     for (int g = 0; g < group.Count; g++)
                     {
                         QiangInfo current = group[g];
-                        if (current.QiangHou <= 0)
+                        if (current.QiangH <= 0)
                             continue;
                         for (int h = g + 1; h < group.Count; h++)
                         {
                             QiangInfo next = group[h];
-                            if (Math.Abs(current.QiangHou - next.QiangHou) < 20
-                                && (next.QiangType.Length == 0 || next.QiangType == current.QiangType)
-                                && (next.QiangBH.Length == 0 || next.QiangBH == current.QiangBH)
-                                && Tools.GetPointToLineDistance(next.Line.StartPoint, current.Line.StartPoint, current.Line.EndPoint, 10).Item2 < 10)
+                            if (Math.Abs(current.QiangH - next.QiangH) < 20
+                                && (next.QiangLevel.Length == 0 || next.QiangLevel == current.QiangLevel)
+                                && (next.Level.Length == 0 || next.Level == current.Level)
+                                && Tools.GetPerpendicularFoot(next.S1.StartPoint, current.S1.StartPoint, current.S1.EndPoint, 10).Item2 < 10)
                             {
-                                current.Line = new LineSegment2d(current.Line.StartPoint, next.Line.EndPoint);
-                                current.EndWanGou = next.EndWanGou;
-                                if (next.LiJinLines.Count > 0)
-                                    current.LiJinLines.Add(next.LiJinLines[0]);
-                                next.QiangHou = 0;
+                                current.S1 = new LineSegment2d(current.S1.StartPoint, next.S1.EndPoint);
+                                current.RQH = next.RQH;
+                                if (next.UD.Count > 0)
+                                    current.UD.Add(next.UD[0]);
+                                next.QiangH = 0;
                             }
                         }
                     }
@@ -70,26 +70,26 @@ namespace CADDraw
                     for (int i = 0; i < groups[0].Count; i++)
                     {
                         QiangInfo first = groups[0][i];
-                        if (first.QiangHou <= 0 || !IsJoinWanGou(first))
+                        if (first.QiangH <= 0 || !IsJoinWanGou(first))
                             continue;
                         for (int m = 0; m < groups[1].Count; m++)
                         {
                             QiangInfo second = groups[1][m];
-                            if (second.QiangHou <= 0 || !IsJoinWanGou(second))
+                            if (second.QiangH <= 0 || !IsJoinWanGou(second))
                                 continue;
-                            Point2d[] pts = first.Line.IntersectWith(second.Line);
+                            Point2d[] pts = first.S1.IntersectWith(second.S1);
                             if (pts == null)
                                 continue;
 
-                            if ((pts[0] - first.Line.StartPoint).Length < 300 && first.StartWanGou < 5)
-                                first.StartWanGou *= 10;
-                            else if ((pts[0] - first.Line.EndPoint).Length < 300 && first.EndWanGou < 5)
-                                first.EndWanGou *= 10;
+                            if ((pts[0] - first.S1.StartPoint).Length < 300 && first.LQH < 5)
+                                first.LQH *= 10;
+                            else if ((pts[0] - first.S1.EndPoint).Length < 300 && first.RQH < 5)
+                                first.RQH *= 10;
 
-                            if ((pts[0] - second.Line.StartPoint).Length < 300 && second.StartWanGou < 5)
-                                second.StartWanGou *= 10;
-                            else if ((pts[0] - second.Line.EndPoint).Length < 300 && second.EndWanGou < 5)
-                                second.EndWanGou *= 10;
+                            if ((pts[0] - second.S1.StartPoint).Length < 300 && second.LQH < 5)
+                                second.LQH *= 10;
+                            else if ((pts[0] - second.S1.EndPoint).Length < 300 && second.RQH < 5)
+                                second.RQH *= 10;
                         }
                     }
                 }
@@ -98,13 +98,13 @@ namespace CADDraw
                 {
                     foreach (QiangInfo info in group)
                     {
-                        if (info.QiangHou <= 0)
+                        if (info.QiangH <= 0)
                             continue;
-                        string qiangBH = dic_Qiang_Key.Length <= 0 ? "" : info.QiangBH;
-                        new Q_SPJ(info, qiangBH, true).DrawSpj();//绘制石膏板
-                        for (int w = 0; w < info.LiJinLines.Count; w++)
+                        string qiangBH = dic_Qiang_Key.Length <= 0 ? "" : info.Level;
+                        new Q_SPJ(info, qiangBH, true).InsertBlock();//绘制石膏板
+                        for (int w = 0; w < info.UD.Count; w++)
                         {
-                            new Q_LiJin(Tools.Point2dTo3d(info.LiJinLines[w].StartPoint), Tools.Point2dTo3d(info.LiJinLines[w].EndPoint), qiangBH);
+                            new Q_LiJin(Tools.ToPoint3d(info.UD[w].StartPoint), Tools.ToPoint3d(info.UD[w].EndPoint), qiangBH);
                         }
                         if (EQiangMenu.Current.SPJ_Number.Contains("<墙编号"))
                         {
@@ -114,14 +114,14 @@ namespace CADDraw
                     }
                 }
                 trans.Commit();
-                GjoPpSSWZ1.SelectedObject = EQiangMenu.Current;
+                propertyGrid1.SelectedObject = EQiangMenu.Current;
             }
         }
 
         private static bool IsJoinWanGou(QiangInfo info)
         {
-            return info.StartWanGou == 1 || info.StartWanGou == 3 || info.StartWanGou == 4
-                || info.EndWanGou == 1 || info.EndWanGou == 3 || info.EndWanGou == 4;
+            return info.LQH == 1 || info.LQH == 3 || info.LQH == 4
+                || info.RQH == 1 || info.RQH == 3 || info.RQH == 4;
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace CADDraw
             if (isLayerSet)
             {
                 QiangBH = "";
-                if (rFGPzk0yAT.Checked)
+                if (checkBox_开启截面_测量.Checked)
                 {
                     GetQiangBH("");
                     return;
@@ -211,20 +211,20 @@ namespace CADDraw
             promptPointOptions1.AllowNone = true;
             PromptPointResult promptPointResult1 = Tools.WorkingEditor.GetPoint(promptPointOptions1);
             if (promptPointResult1.Status != PromptStatus.OK) return;
-            point2s.Add(Tools.Point3dTo2d(promptPointResult1.Value));
+            point2s.Add(Tools.ToPoint2d(promptPointResult1.Value));
 
             for (int i = 0; i < 41; i++)
             {
                 PromptPointOptions pointOption2 = new PromptPointOptions("请指定墙的下一个点或[撤消(U)]:");
                 pointOption2.AllowNone = true;
-                pointOption2.BasePoint = Tools.Point2dTo3d(point2s.Last());
+                pointOption2.BasePoint = Tools.ToPoint3d(point2s.Last());
                 pointOption2.UseBasePoint = true;
                 PromptPointResult promptPointResult = Tools.WorkingEditor.GetPoint(pointOption2);
                 if (promptPointResult.Status != PromptStatus.OK && i >= 0)
                 {
                     break;
                 }
-                point2s.Add(Tools.Point3dTo2d(promptPointResult.Value));
+                point2s.Add(Tools.ToPoint2d(promptPointResult.Value));
             } 
             if (point2s.Count < 2) return;
 
@@ -233,12 +233,12 @@ namespace CADDraw
             if (dic_Qiang_Key != "" && dic_Qiang_Key != "普通墙")
                 SPJ_QiangHou = int.Parse(EQiangMenu.Current.QiangBiaoData[dic_Qiang_Key][1]);
 
-            LineSegment2d jzLineSG = GetJingZhunLine(new LineSegment2d(point2s.First(), point2s.Last()), SPJ_QiangHou + 60);//构造一条通过墙体的直线
+            LineSegment2d jzLineSG = ExpandLine(new LineSegment2d(point2s.First(), point2s.Last()), SPJ_QiangHou + 60);//构造一条通过墙体的直线
             if (point2s.Count > 2 && point2s.Count % 2 == 0)//对线段进行处理 
             {
                 for (int i = 0; i < point2s.Count; i++)
                 {
-                    point2s[i] = Tools.GetLinesegment2dPoint(point2s[i], jzLineSG);
+                    point2s[i] = Tools.GetProjectedPoint(point2s[i], jzLineSG);
                 }
             }
 
@@ -252,8 +252,8 @@ namespace CADDraw
                     new TypedValue(-4,"OR>")
                 };
                 Point3dCollection pts = new Point3dCollection();
-                pts.Add(Tools.Point2dTo3d(jzLineSG.StartPoint));
-                pts.Add(Tools.Point2dTo3d(jzLineSG.EndPoint));
+                pts.Add(Tools.ToPoint3d(jzLineSG.StartPoint));
+                pts.Add(Tools.ToPoint3d(jzLineSG.EndPoint));
                 PromptSelectionResult promptSelectionResult = Tools.WorkingEditor.SelectFence(pts, new SelectionFilter(acTypValAr));
                 if (promptSelectionResult.Status == PromptStatus.OK && promptSelectionResult.Value.Count > 1)
                 {
@@ -316,21 +316,21 @@ namespace CADDraw
                 if (EQiangMenu.Current.SPJ_WanGouFS == "按避边进行计算" && point2s.Count > 3 && ls2d_Qs.Count > 3)
                 {
                     //判断是否有与墙体平行的线
-                    qiangInfo.StartWanGou = GetWanGouType(ls2d_Qs, qiangInfo.Normal, SPJ_QiangHou, point2s[1] + qiangInfo.Direction * -duanBHC, qiangInfo.Line.StartPoint);
-                    qiangInfo.EndWanGou = GetWanGouType(ls2d_Qs, qiangInfo.Normal, SPJ_QiangHou, point2s[point2s.Count - 2] + qiangInfo.Direction * duanBHC, qiangInfo.Line.EndPoint);
+                    qiangInfo.LQH = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[1] + qiangInfo.D1 * -duanBHC, qiangInfo.S1.StartPoint);
+                    qiangInfo.RQH = GetEndState(ls2d_Qs, qiangInfo.V1, SPJ_QiangHou, point2s[point2s.Count - 2] + qiangInfo.D1 * duanBHC, qiangInfo.S1.EndPoint);
                 }
-                new Q_SPJ(qiangInfo, QiangBH,false).DrawSpj();//绘制石膏板 2021.03.01
+                new Q_SPJ(qiangInfo, QiangBH,false).InsertBlock();//绘制石膏板 2021.03.01
 
                 for (int i = 1; i < point2s.Count - 1; i += 2)
                 {
-                    new Q_LiJin(Tools.Point2dTo3d(point2s[i]), Tools.Point2dTo3d(point2s[i + 1]), QiangBH);//绘制墙体
+                    new Q_LiJin(Tools.ToPoint3d(point2s[i]), Tools.ToPoint3d(point2s[i + 1]), QiangBH);//绘制墙体
                 }
 
                 if (EQiangMenu.Current.SPJ_Number.Contains("<墙编号"))
                 {
                     string[] fd = Tools.SplitBianHao(EQiangMenu.Current.SPJ_Number);
                     EQiangMenu.Current.SPJ_Number = fd[0] + (Convert.ToInt32(fd[1]) + 1).ToString() + fd[2] + fd[3];
-                    Palettes.main_QiangJiSuan.InitData();//2021.03.01
+                    Palettes.main_QiangJiSuan.RefreshProperty();//2021.03.01
                 }
             }
             else
@@ -351,7 +351,7 @@ namespace CADDraw
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Calc_point2s(LineSegment2d a , Point3d b, Point3d d, List<LineS2d_Q> Ls2D_Qs, List<Point2d> point2s)
         {
-            LineSegment2d lineSegment = new LineSegment2d(Tools.Point3dTo2d(b), Tools.Point3dTo2d(d));
+            LineSegment2d lineSegment = new LineSegment2d(Tools.ToPoint2d(b), Tools.ToPoint2d(d));
             if (a.IsParallelTo(lineSegment, new Tolerance(0.1, 10)))
             {
                 Ls2D_Qs.Add(new LineS2d_Q(new Line(b, d)));

@@ -89,7 +89,7 @@ namespace CADDraw.Tool
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static int ceiling(double num, int intr = 0)
+		public static int ceiling(this double num, int intr = 0)
 		{
 			if (intr > 0)
 			{
@@ -118,7 +118,7 @@ namespace CADDraw.Tool
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static TextStyle[] ZiGao(string ZG)
+		public static TextStyle[] ZiGao(this string ZG)
 		{
 			if (ZG.Length == 0)
 			{
@@ -184,6 +184,31 @@ namespace CADDraw.Tool
 				break;
 			}
 			return text;
+		}
+
+		// A rebar text as AutoCAD keeps it, in the plug-in's notation: the structural fonts' grade codes
+		// %%130..%%133 become the grade letters A..D.
+		public static string CadToText(string text)
+		{
+			return Regex.Replace(text, "%%13([0-3])", m => ((char)('A' + m.Groups[1].Value[0] - '0')).ToString());
+		}
+
+		// A rebar spec with what the drawing's text put around it taken out (% codes, spaces).
+		public static string Corrigendum(string text)
+		{
+			return Regex.Replace(text, "[%\\s]", "");
+		}
+
+		// A member number as a drawing text gives it, without underline/overline codes and spaces.
+		public static string ChuLIne(string text)
+		{
+			return Regex.Replace(text, "%%[uUoO]|\\s", "");
+		}
+
+		// A truss (桁) spec: the slab table's entry for it where the table has one.
+		public static string FindByZhiliang(string text)
+		{
+			return EBan.Current.BanTableData.TryGetValue(text, out string spec) ? spec : text;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -273,7 +298,7 @@ namespace CADDraw.Tool
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static int GetLae(string La, float zj, int Option = 0)
+		public static int GetLae(this string La, float zj, int Option = 0)
 		{
 			int result = 0;
 			if (Regex.IsMatch(La, "^\\d+$"))

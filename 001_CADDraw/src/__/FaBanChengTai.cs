@@ -10,8 +10,6 @@ using CADDraw.Control;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.ApplicationServices;
 using CADDraw.Attributes;
-using CADDraw.Tool.General;
-using CADDraw.Tool.Ore;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
@@ -20,7 +18,6 @@ using System.Text.RegularExpressions;
 using CADDraw.Tool;
 using Autodesk.AutoCAD.Colors;
 using System.Linq;
-using CADDraw.Tool.Jsgs;
 
 namespace CADDraw.Control
 {
@@ -28,7 +25,7 @@ namespace CADDraw.Control
     {
         private void propertyGrid1_Selecting(object sender, CancelEventArgs e)
         {
-            var grid = VCWkY6DO7v.SelectedGridItem.Label;
+            var grid = propertyGrid.SelectedGridItem.Label;
             if (grid.Contains("隔水层"))
             {
                 if (grid.Contains("厚度"))
@@ -88,16 +85,16 @@ namespace CADDraw.Control
             {
                 if (indexes.Contains(i))
                 {
-                    arC2FUh7yC.Items[i].Visible = true;
+                    contextMenuStrip.Items[i].Visible = true;
                 }
                 else
                 {
-                    arC2FUh7yC.Items[i].Visible = false;
+                    contextMenuStrip.Items[i].Visible = false;
                 }
             }
 
-            gridItem = this.VCWkY6DO7v.SelectedGridItem;
-            ItemValue = this.VCWkY6DO7v.SelectedGridItem.Value.ToString();
+            gridItem = this.propertyGrid.SelectedGridItem;
+            ItemValue = this.propertyGrid.SelectedGridItem.Value.ToString();
             e.Cancel = false;
             return;
         }
@@ -218,7 +215,7 @@ namespace CADDraw.Control
                 var ent = (DBText)pr2.ObjectId.GetObject(OpenMode.ForRead);
                 if (gridItem != null)
                 {
-                    string s = Tools.xDjxjpswji(ent.TextString);
+                    string s = Tools.CadToText(ent.TextString);
                     string n = "[0-9]+";
                     if (gridItem.Label.Contains("倾向"))
                     {
@@ -333,12 +330,12 @@ namespace CADDraw.Control
                     if (Option_JK == -1)
                     {
                         JC_JiKen jiken = new JC_JiKen(EFaBan.Current.KS_JK, EFaBan.Current.PD_JK, EFaBan.Current.PK_JK, EFaBan.Current.JBZJ_FB_X);
-                        HuiZhi_JiKeng(tr, jiken, ref polyLine, li, li2);
+                        DrawJiKenBody(tr, jiken, ref polyLine, li, li2);
                     }
                     else
                     {
-                        JC_JiKen jiken = Huizhijiken(polyLine, prompt);
-                        HuiZhi_JiKeng(tr, jiken, ref polyLine, li, li2);
+                        JC_JiKen jiken = GetJiKenParameters(polyLine, prompt);
+                        DrawJiKenBody(tr, jiken, ref polyLine, li, li2);
                     }
 
                     tr.Commit();   
@@ -413,12 +410,12 @@ namespace CADDraw.Control
                             polyLineList[i].Closed = true;
                         }
 
-                        int dmax = jiken.DanCengMax[0];
+                        int dmax = jiken.DangQian墙宽_上_下[0];
                         if (lsti.Count > 0)
                         {
                             for (int j = 0; j < lsti.Count; j++)
                             {
-                                var p0 = Tools.pruxxpP8ut(lsti[j].Position);
+                                var p0 = Tools.ToPoint2d(lsti[j].Position);
                                 if (Tools.PointInPolygon(p0, polyLineList[i]) > 0)
                                 {
                                     string matvalue = Regex.Match(lsti[j].TextString, @"(?<=底板).*").Value;

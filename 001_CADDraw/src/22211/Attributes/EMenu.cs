@@ -23,7 +23,7 @@ namespace CADDraw.Attributes
         [Category("1公共设置")]
         [Description("设置后重新打开CAD生效")]
         [DisplayName("显示模板深化")]
-        public isDel ShowMBSH { get; set; }
+        public BS_MBSHToolShowEnum ShowMBSH { get; set; }
         /// <summary>
         /// 根数去舍的小数值.
         /// </summary>

@@ -118,7 +118,7 @@ namespace CADDraw.Forms
         {
             if (instance == null || instance.IsDisposed) return;
             if (searchKeyword == "") return;
-            SelectionFilter selectionFilter = new(new TypedValue[] { new((int)DxfCode.Start, Constants.FilterType.vg58s26Oy6) });
+            SelectionFilter selectionFilter = new(new TypedValue[] { new((int)DxfCode.Start, Constants.FilterType.Text) });
             PromptSelectionResult pick = WorkingEditor.GetSelection(selectionFilter);
             if (pick.Status != PromptStatus.OK) return;
             results = new List<TextItem>();
@@ -126,7 +126,7 @@ namespace CADDraw.Forms
             using Transaction transaction = WorkingTransaction();
             foreach (SelectedObject so in pick.Value)
             {
-                string text = xDjxjpswji(((DBText)transaction.GetObject(so.ObjectId, OpenMode.ForRead)).TextString);
+                string text = CadToText(((DBText)transaction.GetObject(so.ObjectId, OpenMode.ForRead)).TextString);
                 if (text.Contains(searchKeyword))
                 {
                     results.Add(new(so.ObjectId, text));

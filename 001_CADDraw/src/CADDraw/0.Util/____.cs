@@ -222,6 +222,9 @@ namespace CADDraw.Tool
                     new TypedValue((int) DxfCode.Start, "TEXT"),
                     new TypedValue((int) DxfCode.Operator, AutoDraw.AppName + ".管线标注")
                 };
+            // Most callers pass the DXF names of the entity types they select ("LINE,ARC", "*POLYLINE").
+            if (acTypValAr == null && System.Text.RegularExpressions.Regex.IsMatch(option, @"^(\s*\*?(LINE|ARC|CIRCLE|TEXT|MTEXT|INSERT|HATCH|LWPOLYLINE|POLYLINE|REGION|SOLID|3DSOLID|ELLIPSE|SPLINE|POINT|DIMENSION)\w*\s*(,|$))+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                acTypValAr = new[] { new TypedValue((int)DxfCode.Start, option) };
             SelectionFilter GetFilter = new SelectionFilter(acTypValAr);
             return GetFilter;
         }
@@ -241,14 +244,14 @@ namespace CADDraw.Tool
             var re1 = WorkingEditor.GetPoint(Getpt1);
             if (re1.Status != PromptStatus.OK)
                 return false;
-            pt1 = re1.Value.pp2d();
+            pt1 = re1.Value.ToPoint2d();
             if (option == "矩形")
             {
                 var jig = new Rect_FB_Jig(re1.Value);
                 var dr = WorkingEditor.Drag(jig);
                 if (dr.Status != PromptStatus.OK)
                     return false;
-                pt2 = jig.Value.pp2d();
+                pt2 = jig.Value.ToPoint2d();
             }
             else
             {
@@ -259,7 +262,7 @@ namespace CADDraw.Tool
                 var re2 = WorkingEditor.GetPoint(pto2);
                 if (re2.Status != PromptStatus.OK)
                     return false;
-                pt2 = re2.Value.pp2d();
+                pt2 = re2.Value.ToPoint2d();
             }
             return true;
         }

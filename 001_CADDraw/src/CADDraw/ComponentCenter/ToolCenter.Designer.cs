@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using CADDraw.Protection;
 
 namespace CADDraw.Control
 {
@@ -30,7 +29,7 @@ namespace CADDraw.Control
 			this.button14 = new Button();
 			this.button15 = new Button();
 			this.button16 = new Button();
-			this.textBox1 = new TextBox();
+			this.tb_GSLZJ = new TextBox();
 			this.button17 = new Button();
 			this.button18 = new Button();
 			this.button19 = new Button();
@@ -53,7 +52,7 @@ namespace CADDraw.Control
 			this.button1.TabIndex = 34;
 			this.button1.Text = StringDecryptor.Decrypt(96492);
 			this.button1.UseVisualStyleBackColor = true;
-			this.button1.Click += new EventHandler(this.button1_Click);
+			this.button1.Click += new EventHandler(this.bt_mtext_Click);
 			this.button2.BackColor = Color.FromArgb(192, 255, 255);
 			this.button2.Location = new Point(59, 450);
 			this.button2.Name = StringDecryptor.Decrypt(96504);
@@ -61,21 +60,21 @@ namespace CADDraw.Control
 			this.button2.TabIndex = 33;
 			this.button2.Text = StringDecryptor.Decrypt(96534);
 			this.button2.UseVisualStyleBackColor = false;
-			this.button2.MouseDown += new MouseEventHandler(this.button2_MouseDown);
+			this.button2.MouseDown += new MouseEventHandler(this.pictureBoxJSBZ_MouseDown);
 			this.button3.Location = new Point(112, 450);
 			this.button3.Name = StringDecryptor.Decrypt(96542);
 			this.button3.Size = new Size(48, 25);
 			this.button3.TabIndex = 26;
 			this.button3.Text = StringDecryptor.Decrypt(96568);
 			this.button3.UseVisualStyleBackColor = true;
-			this.button3.Click += new EventHandler(this.button3_Click);
+			this.button3.Click += new EventHandler(this.lb_Click);
 			this.button4.Location = new Point(86, 163);
 			this.button4.Name = StringDecryptor.Decrypt(96576);
 			this.button4.Size = new Size(78, 25);
 			this.button4.TabIndex = 30;
 			this.button4.Text = StringDecryptor.Decrypt(96606);
 			this.button4.UseVisualStyleBackColor = true;
-			this.button4.Click += new EventHandler(this.button4_Click);
+			this.button4.Click += new EventHandler(this.btnUnLayerOff_Click);
 			this.button5.BackColor = Color.FromArgb(192, 255, 255);
 			this.button5.Location = new Point(5, 450);
 			this.button5.Name = StringDecryptor.Decrypt(96614);
@@ -83,7 +82,7 @@ namespace CADDraw.Control
 			this.button5.TabIndex = 25;
 			this.button5.Text = StringDecryptor.Decrypt(96648);
 			this.button5.UseVisualStyleBackColor = false;
-			this.button5.Click += new EventHandler(this.button5_Click);
+			this.button5.Click += new EventHandler(this.pictureBoxEJFJ_Click);
 			this.button6.Location = new Point(86, 37);
 			this.button6.Name = StringDecryptor.Decrypt(96656);
 			this.button6.Size = new Size(78, 25);
@@ -91,35 +90,35 @@ namespace CADDraw.Control
 			this.button6.Text = StringDecryptor.Decrypt(96682);
 			this.toolTip.SetToolTip(this.button6, StringDecryptor.Decrypt(96692));
 			this.button6.UseVisualStyleBackColor = true;
-			this.button6.MouseDown += new MouseEventHandler(this.button6_MouseDown);
+			this.button6.MouseDown += new MouseEventHandler(this.pictureBoxT_MouseMove);
 			this.button7.Location = new Point(3, 163);
 			this.button7.Name = StringDecryptor.Decrypt(96762);
 			this.button7.Size = new Size(78, 25);
 			this.button7.TabIndex = 24;
 			this.button7.Text = StringDecryptor.Decrypt(96788);
 			this.button7.UseVisualStyleBackColor = true;
-			this.button7.Click += new EventHandler(this.button7_Click);
+			this.button7.Click += new EventHandler(this.qlb_Click);
 			this.button8.Location = new Point(3, 6);
 			this.button8.Name = StringDecryptor.Decrypt(96796);
 			this.button8.Size = new Size(78, 25);
 			this.button8.TabIndex = 32;
 			this.button8.Text = StringDecryptor.Decrypt(96826);
 			this.button8.UseVisualStyleBackColor = true;
-			this.button8.Click += new EventHandler(this.button8_Click);
+			this.button8.Click += new EventHandler(this.ShowPrintForm_Click);
 			this.button9.Location = new Point(3, 68);
 			this.button9.Name = StringDecryptor.Decrypt(96834);
 			this.button9.Size = new Size(78, 25);
 			this.button9.TabIndex = 27;
 			this.button9.Text = StringDecryptor.Decrypt(96862);
 			this.button9.UseVisualStyleBackColor = true;
-			this.button9.MouseDown += new MouseEventHandler(this.button9_MouseDown);
+			this.button9.MouseDown += new MouseEventHandler(this.btn_ClearAll_MouseDown);
 			this.button10.Location = new Point(3, 37);
 			this.button10.Name = StringDecryptor.Decrypt(96870);
 			this.button10.Size = new Size(78, 25);
 			this.button10.TabIndex = 29;
 			this.button10.Text = StringDecryptor.Decrypt(96894);
 			this.button10.UseVisualStyleBackColor = true;
-			this.button10.Click += new EventHandler(this.button10_Click);
+			this.button10.Click += new EventHandler(this.b_JGGJSCTK_Click);
 			this.button11.BackColor = Color.FromArgb(255, 224, 192);
 			this.button11.Location = new Point(86, 100);
 			this.button11.Name = StringDecryptor.Decrypt(96902);
@@ -128,14 +127,14 @@ namespace CADDraw.Control
 			this.button11.Text = StringDecryptor.Decrypt(96924);
 			this.toolTip.SetToolTip(this.button11, StringDecryptor.Decrypt(96938));
 			this.button11.UseVisualStyleBackColor = false;
-			this.button11.MouseDown += new MouseEventHandler(this.button11_MouseDown);
+			this.button11.MouseDown += new MouseEventHandler(this.sf_MouseDown);
 			this.button12.Location = new Point(3, 256);
 			this.button12.Name = StringDecryptor.Decrypt(96970);
 			this.button12.Size = new Size(78, 25);
 			this.button12.TabIndex = 35;
 			this.button12.Text = StringDecryptor.Decrypt(96990);
 			this.button12.UseVisualStyleBackColor = true;
-			this.button12.Click += new EventHandler(this.button12_Click);
+			this.button12.Click += new EventHandler(this.button75_Click);
 			this.button13.Location = new Point(86, 194);
 			this.button13.Name = StringDecryptor.Decrypt(97002);
 			this.button13.Size = new Size(78, 25);
@@ -143,7 +142,7 @@ namespace CADDraw.Control
 			this.button13.Text = StringDecryptor.Decrypt(97022);
 			this.toolTip.SetToolTip(this.button13, StringDecryptor.Decrypt(97036));
 			this.button13.UseVisualStyleBackColor = true;
-			this.button13.MouseDown += new MouseEventHandler(this.button13_MouseDown);
+			this.button13.MouseDown += new MouseEventHandler(this.button22_MouseDoubleClick);
 			this.button14.BackColor = Color.FromArgb(255, 192, 255);
 			this.button14.Location = new Point(86, 318);
 			this.button14.Name = StringDecryptor.Decrypt(97066);
@@ -152,7 +151,7 @@ namespace CADDraw.Control
 			this.button14.Text = StringDecryptor.Decrypt(97080);
 			this.toolTip.SetToolTip(this.button14, StringDecryptor.Decrypt(97094));
 			this.button14.UseVisualStyleBackColor = false;
-			this.button14.Click += new EventHandler(this.button14_Click);
+			this.button14.Click += new EventHandler(this.PiLiangBianhaoBZ_GJ_Click);
 			this.button15.Location = new Point(86, 69);
 			this.button15.Name = StringDecryptor.Decrypt(97174);
 			this.button15.Size = new Size(78, 25);
@@ -160,7 +159,7 @@ namespace CADDraw.Control
 			this.button15.Text = StringDecryptor.Decrypt(97204);
 			this.toolTip.SetToolTip(this.button15, StringDecryptor.Decrypt(97212));
 			this.button15.UseVisualStyleBackColor = true;
-			this.button15.Click += new EventHandler(this.button15_Click);
+			this.button15.Click += new EventHandler(this.b_jxgjsldj_Click);
 			this.button16.Location = new Point(3, 225);
 			this.button16.Name = StringDecryptor.Decrypt(97252);
 			this.button16.Size = new Size(78, 25);
@@ -168,15 +167,15 @@ namespace CADDraw.Control
 			this.button16.Text = StringDecryptor.Decrypt(97266);
 			this.toolTip.SetToolTip(this.button16, StringDecryptor.Decrypt(97280));
 			this.button16.UseVisualStyleBackColor = true;
-			this.button16.Click += new EventHandler(this.button16_Click);
-			this.textBox1.CharacterCasing = CharacterCasing.Upper;
-			this.textBox1.Location = new Point(3, 195);
-			this.textBox1.Name = StringDecryptor.Decrypt(97372);
-			this.textBox1.Size = new Size(78, 21);
-			this.textBox1.TabIndex = 52;
-			this.textBox1.TextAlign = HorizontalAlignment.Center;
-			this.toolTip.SetToolTip(this.textBox1, StringDecryptor.Decrypt(97390));
-			this.textBox1.TextChanged += new EventHandler(this.textBox1_TextChanged);
+			this.button16.Click += new EventHandler(this.ks_Click);
+			this.tb_GSLZJ.CharacterCasing = CharacterCasing.Upper;
+			this.tb_GSLZJ.Location = new Point(3, 195);
+			this.tb_GSLZJ.Name = StringDecryptor.Decrypt(97372);
+			this.tb_GSLZJ.Size = new Size(78, 21);
+			this.tb_GSLZJ.TabIndex = 52;
+			this.tb_GSLZJ.TextAlign = HorizontalAlignment.Center;
+			this.toolTip.SetToolTip(this.tb_GSLZJ, StringDecryptor.Decrypt(97390));
+			this.tb_GSLZJ.TextChanged += new EventHandler(this.tb_GSLZJ_TextChanged);
 			this.button17.Location = new Point(3, 318);
 			this.button17.Name = StringDecryptor.Decrypt(97612);
 			this.button17.Size = new Size(78, 25);
@@ -184,7 +183,7 @@ namespace CADDraw.Control
 			this.button17.Text = StringDecryptor.Decrypt(97632);
 			this.toolTip.SetToolTip(this.button17, StringDecryptor.Decrypt(97646));
 			this.button17.UseVisualStyleBackColor = true;
-			this.button17.MouseDown += new MouseEventHandler(this.button17_MouseDown);
+			this.button17.MouseDown += new MouseEventHandler(this.EJZWZFD_MouseClick);
 			this.button18.Location = new Point(3, 380);
 			this.button18.Name = StringDecryptor.Decrypt(97672);
 			this.button18.Size = new Size(78, 25);
@@ -192,7 +191,7 @@ namespace CADDraw.Control
 			this.button18.Text = StringDecryptor.Decrypt(97684);
 			this.toolTip.SetToolTip(this.button18, StringDecryptor.Decrypt(97698));
 			this.button18.UseVisualStyleBackColor = true;
-			this.button18.MouseDown += new MouseEventHandler(this.button18_MouseDown);
+			this.button18.MouseDown += new MouseEventHandler(this.qk_MouseDown);
 			this.button19.Location = new Point(3, 349);
 			this.button19.Name = StringDecryptor.Decrypt(97724);
 			this.button19.Size = new Size(78, 25);
@@ -200,7 +199,7 @@ namespace CADDraw.Control
 			this.button19.Text = StringDecryptor.Decrypt(97738);
 			this.toolTip.SetToolTip(this.button19, StringDecryptor.Decrypt(97752));
 			this.button19.UseVisualStyleBackColor = true;
-			this.button19.MouseDown += new MouseEventHandler(this.button19_MouseDown);
+			this.button19.MouseDown += new MouseEventHandler(this.dd_Click);
 			this.button20.Location = new Point(87, 349);
 			this.button20.Name = StringDecryptor.Decrypt(97788);
 			this.button20.Size = new Size(78, 25);
@@ -208,7 +207,7 @@ namespace CADDraw.Control
 			this.button20.Text = StringDecryptor.Decrypt(97802);
 			this.toolTip.SetToolTip(this.button20, StringDecryptor.Decrypt(97816));
 			this.button20.UseVisualStyleBackColor = true;
-			this.button20.MouseDown += new MouseEventHandler(this.button20_MouseDown);
+			this.button20.MouseDown += new MouseEventHandler(this.jiansuo_Click);
 			this.button21.Location = new Point(86, 287);
 			this.button21.Name = StringDecryptor.Decrypt(97848);
 			this.button21.Size = new Size(78, 25);
@@ -216,7 +215,7 @@ namespace CADDraw.Control
 			this.button21.Text = StringDecryptor.Decrypt(97870);
 			this.toolTip.SetToolTip(this.button21, StringDecryptor.Decrypt(97884));
 			this.button21.UseVisualStyleBackColor = true;
-			this.button21.MouseDown += new MouseEventHandler(this.button21_MouseDown);
+			this.button21.MouseDown += new MouseEventHandler(this.Button2_MouseDown);
 			this.button22.Location = new Point(5, 287);
 			this.button22.Name = StringDecryptor.Decrypt(97928);
 			this.button22.Size = new Size(78, 25);
@@ -224,21 +223,21 @@ namespace CADDraw.Control
 			this.button22.Text = StringDecryptor.Decrypt(97950);
 			this.toolTip.SetToolTip(this.button22, StringDecryptor.Decrypt(97964));
 			this.button22.UseVisualStyleBackColor = true;
-			this.button22.MouseDown += new MouseEventHandler(this.button22_MouseDown);
+			this.button22.MouseDown += new MouseEventHandler(this.Button3_MouseDown);
 			this.button23.Location = new Point(86, 225);
 			this.button23.Name = StringDecryptor.Decrypt(98032);
 			this.button23.Size = new Size(78, 25);
 			this.button23.TabIndex = 59;
 			this.button23.Text = StringDecryptor.Decrypt(98062);
 			this.button23.UseVisualStyleBackColor = true;
-			this.button23.MouseDown += new MouseEventHandler(this.button23_MouseDown);
+			this.button23.MouseDown += new MouseEventHandler(this.平面钢筋修改直径);
 			this.button24.Location = new Point(86, 256);
 			this.button24.Name = StringDecryptor.Decrypt(98072);
 			this.button24.Size = new Size(78, 25);
 			this.button24.TabIndex = 39;
 			this.button24.Text = StringDecryptor.Decrypt(98090);
 			this.button24.UseVisualStyleBackColor = true;
-			this.button24.Click += new EventHandler(this.button24_Click);
+			this.button24.Click += new EventHandler(this.b_SMSTK_Click);
 			this.cb_JTLX.FormattingEnabled = true;
 			this.cb_JTLX.Location = new Point(62, 134);
 			this.cb_JTLX.Name = StringDecryptor.Decrypt(98102);
@@ -250,7 +249,7 @@ namespace CADDraw.Control
 			this.tb_JTCD.Size = new Size(46, 21);
 			this.tb_JTCD.TabIndex = 55;
 			this.tb_JTCD.TextAlign = HorizontalAlignment.Center;
-			this.tb_JTCD.TextChanged += new EventHandler(this.tb_JTCD_TextChanged);
+			this.tb_JTCD.TextChanged += new EventHandler(this.tb_CD_TextChanged);
 			this.cb_YCCD.FormattingEnabled = true;
 			this.cb_YCCD.Items.AddRange(new object[2]
 			{
@@ -269,21 +268,21 @@ namespace CADDraw.Control
 			this.button25.TabIndex = 57;
 			this.button25.Text = StringDecryptor.Decrypt(98218);
 			this.button25.UseVisualStyleBackColor = true;
-			this.button25.Click += new EventHandler(this.button25_Click);
+			this.button25.Click += new EventHandler(this.TiJiTongJi_Click);
 			this.label1.AutoSize = true;
 			this.label1.Location = new Point(162, 105);
 			this.label1.Name = StringDecryptor.Decrypt(98226);
 			this.label1.Size = new Size(17, 12);
 			this.label1.TabIndex = 60;
 			this.label1.Text = StringDecryptor.Decrypt(98250);
-			this.label1.Click += new EventHandler(this.label1_Click);
+			this.label1.Click += new EventHandler(this.查看说明);
 			this.button26.Location = new Point(158, 349);
 			this.button26.Name = StringDecryptor.Decrypt(98258);
 			this.button26.Size = new Size(75, 25);
 			this.button26.TabIndex = 67;
 			this.button26.Text = StringDecryptor.Decrypt(98272);
 			this.button26.Visible = false;
-			this.button26.Click += new EventHandler(this.button26_Click);
+			this.button26.Click += new EventHandler(this.button22_Click);
 			this.button27.Location = new Point(87, 380);
 			this.button27.Name = StringDecryptor.Decrypt(98286);
 			this.button27.Size = new Size(78, 25);
@@ -291,7 +290,7 @@ namespace CADDraw.Control
 			this.button27.Text = StringDecryptor.Decrypt(98300);
 			this.button27.UseVisualStyleBackColor = true;
 			this.button27.Visible = false;
-			this.button27.Click += new EventHandler(this.button27_Click);
+			this.button27.Click += new EventHandler(this.b_jituan3_Click);
 			this.AutoScaleDimensions = new SizeF(96f, 96f);
 			this.AutoScaleMode = AutoScaleMode.Dpi;
 			this.AutoSize = true;
@@ -312,7 +311,7 @@ namespace CADDraw.Control
 			this.Controls.Add(this.cb_YCCD);
 			this.Controls.Add(this.tb_JTCD);
 			this.Controls.Add(this.cb_JTLX);
-			this.Controls.Add(this.textBox1);
+			this.Controls.Add(this.tb_GSLZJ);
 			this.Controls.Add(this.button13);
 			this.Controls.Add(this.button24);
 			this.Controls.Add(this.button12);
@@ -329,7 +328,7 @@ namespace CADDraw.Control
 			this.Controls.Add(this.button11);
 			this.Name = StringDecryptor.Decrypt(98314);
 			this.Size = new Size(236, 500);
-			this.Load += new EventHandler(this.ToolCenter_Load);
+			this.Load += new EventHandler(this.timer2_Tick);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}
@@ -339,11 +338,11 @@ namespace CADDraw.Control
 		{
 			RuntimeGuard.Initialize();
 			PrefixStr = StringDecryptor.Decrypt(98338);
-			SecondaryStr = StringDecryptor.Decrypt(98348);
+			optionName = StringDecryptor.Decrypt(98348);
 			CSCD = "";
 			option_bjys = 0;
-			DefaultSize = 150;
-			DefaultRatio = 0.6;
+			option_changjian = 150;
+			option_wucha = 0.6;
 		}
 	}
 }

@@ -10,7 +10,7 @@ using Autodesk.AutoCAD.Geometry;
 using CADDraw.Tool;
 using CADDraw.Shape;
 using CADDraw.Attributes;
-using CADDraw.Palettes;
+using static CADDraw.Palettes;
 using System.Text.RegularExpressions;
 
 namespace CADDraw.Control
@@ -139,7 +139,7 @@ namespace CADDraw.Control
                     sh.SetWG_Type(BJPLs, BJWGLsits);
                     if (sh.SetPointZZ_BJFW(BJPLs, GJLineS2ds, i))
                     {
-                        if (yL2flag && sh.LineAngle < 1.573 && sh.LineAngle > 1.568)
+                        if (yL2flag && sh.angle_Degree < 1.573 && sh.angle_Degree > 1.568)
                         {
                             sh.SetPeiJinChangDu(yinL2);
                         }
@@ -148,13 +148,13 @@ namespace CADDraw.Control
                             sh.SetPeiJinChangDu(yinL1);
                         }
                         sh.SetSteelLength();
-                        SteelShape StShape = new SteelShape(sh.SteelLine.StartPoint, sh.SteelLine.EndPoint, false);
-                        StShape.ApplyGaiJin(sh, false);
-                        Tools.AddEntity(trans, StShape.GetLine(false), AutoDraw.LayerName_GaiJin);
+                        SteelShape StShape = new SteelShape(sh._MidLine.StartPoint, sh._MidLine.EndPoint, false);
+                        StShape.SetBanJinXData(sh, false);
+                        Tools.AddEntity(trans, StShape.GetLine(false, -2), AutoDraw.LayerName_GaiJin);
                     }
                 }
                 trans.Commit();
-                UpdatePaletteSets();
+                ShowCurrentBan();
                 OnePointGJ();
             }
             finally { if (trans != null) { trans.Dispose(); } }
@@ -208,7 +208,7 @@ namespace CADDraw.Control
                     {
                         return;
                     }
-                    GJLineS2ds.Add(Tools.Point2dToLineS2d(Tools.Point3dTopoint2d(ep), Tools.Point3dTopoint2d(ep2)));
+                    GJLineS2ds.Add(Tools.Point2dToLineS2d(Tools.ToPoint2d(ep), Tools.ToPoint2d(ep2)));
                 }
 
             }
@@ -299,7 +299,7 @@ namespace CADDraw.Control
                     PromptPointOptions PPO = new PromptPointOptions($"选择第{count}根边线钢筋端点{i}");
                     if (list_pts.Count > 0)
                     {
-                        PPO.BasePoint = Tools.Point2dTopoint3d(list_pts.Last());
+                        PPO.BasePoint = Tools.ToPoint3d(list_pts.Last());
                         PPO.UseBasePoint = true;
                     }
                     PPO.AllowNone = true;
@@ -312,7 +312,7 @@ namespace CADDraw.Control
                         }
                         break;
                     }
-                    list_pts.Add(Tools.Point3dTopoint2d(PPR.Value));
+                    list_pts.Add(Tools.ToPoint2d(PPR.Value));
                 }
 
                 if (list_pts.Count == 2 || list_pts.Count == 4)
@@ -344,7 +344,7 @@ namespace CADDraw.Control
                         lspts_1_1.Add(Tuple.Create(lspts_1[i], (i == 0 || i == lspts_1.Count - 1) ? 1 : 0));
                     }
 
-                    var vd2 = Tools.PerpVector(vd1);
+                    var vd2 = Tools.RotateLeft90(vd1);
                     var lspts_2 = bfbj.ProjectPoints(lists_pts[1],
                         new LineSegment2d(ls2d_1.StartPoint.Add(-vd2 * 15000), ls2d_1.StartPoint.Add(vd2 * 15000)));
                     //生成指引线
@@ -357,15 +357,15 @@ namespace CADDraw.Control
 
 
                     if (EBan.Current.XSFS_FBJ == XSFS_FBJ.文字框)
-                        bfbj.DrawTextBox(trans, lspts_1_1, lspts_2_2);
+                        bfbj.DrawTextFrame(trans, lspts_1_1, lspts_2_2);
                     else
-                        bfbj.DrawLeader(trans, lspts_1_1, lspts_2_2);
+                        bfbj.DrawLines(trans, lspts_1_1, lspts_2_2);
                     trans.Commit();
                 }
                 finally { if (trans != null) { trans.Dispose(); } }
             }
             #endregion
-            UpdatePaletteSets();
+            ShowCurrentBan();
             Tools.WorkingDocument.SendStringToExecute(BaoZhu.CMD.TBFBJ, false, false, false);
         }
 
@@ -442,7 +442,7 @@ namespace CADDraw.Control
                     var line = ent as Line;
                     if (line != null)//是指引线
                     {
-                        ZhiyinLS2ds.Add(new LineSegment2d(Tools.Point3dTopoint2d(line.StartPoint), Tools.Point3dTopoint2d(line.EndPoint)));
+                        ZhiyinLS2ds.Add(new LineSegment2d(Tools.ToPoint2d(line.StartPoint), Tools.ToPoint2d(line.EndPoint)));
                         continue;
                     }
                     var text = ent as DBText;
@@ -477,18 +477,18 @@ namespace CADDraw.Control
                             {
                                 EBan.Current.BanTableData.TryGetValue("（" + rbs[2].Value, out string sb);
                                 if (sb != null)
-                                    bfbj.GangJin = new GangJinS(sb);
+                                    bfbj.GangJinZhiJu = new GangJinS(sb);
 
                             }
                         }
 
                         if (EBan.Current.XSFS_FBJ == XSFS_FBJ.文字框)
                         {
-                            bfbj.ConvertTextBox(trans, polylines[i], ZhiyinLS2ds);
+                            bfbj.DrawByRectangle(trans, polylines[i], ZhiyinLS2ds);
                         }
                         else
                         {
-                            bfbj.ConvertLeader(trans, polylines[i], ZhiyinLS2ds);
+                            bfbj.DrawByPolyline(trans, polylines[i], ZhiyinLS2ds);
                         }
                         //创建好后，钢筋图层添加起始变号
                         bzxid++;
@@ -503,7 +503,7 @@ namespace CADDraw.Control
                 if (BH[1].Length > 0)
                 {
                     EBan.Current.BH_PB = BH[0] + bh_shu.ToString() + BH[2] + BH[3];
-                    main_Ban.BZUpdateData();
+                    main_Ban.ShowCurrentBan();
                 }
 
                 Tools.WorkingDocument.SendStringToExecute(BaoZhu.CMD.TBFBJ, false, false, false);

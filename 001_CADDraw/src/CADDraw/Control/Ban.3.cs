@@ -18,7 +18,7 @@ namespace CADDraw.Control
     {
         private void MenuOpening(object a, System.ComponentModel.CancelEventArgs b)
         {
-            string text = this.ECrZ58qusR.SelectedGridItem.Label;
+            string text = this.gd_Data.SelectedGridItem.Label;
             if (text.Contains("成品参数"))
             {
                 ShowMenuItems(b, new int[1]);
@@ -83,15 +83,15 @@ namespace CADDraw.Control
             {
                 if (((IEnumerable<int>)b).Contains(i))
                 {
-                    this.xN1dcuIUHC.Items[i].Visible = true;
+                    this.contextMenuStrip1.Items[i].Visible = true;
                 }
                 else
                 {
-                    this.xN1dcuIUHC.Items[i].Visible = false;
+                    this.contextMenuStrip1.Items[i].Visible = false;
                 }
             }
-            Ban.gridItem = this.ECrZ58qusR.SelectedGridItem;
-            Ban.ItemValue = this.ECrZ58qusR.SelectedGridItem.Value.ToString();
+            Ban.gridItem = this.gd_Data.SelectedGridItem;
+            Ban.ItemValue = this.gd_Data.SelectedGridItem.Value.ToString();
             a.Cancel = false;
         }
 
@@ -127,7 +127,7 @@ namespace CADDraw.Control
                 for (int i = 0; i < promptSelectionResult.Value.Count; i++)
                 {
                     DBText dbtext = promptSelectionResult.Value[i].ObjectId.GetObject(OpenMode.ForRead) as DBText;
-                    array[i] = Tools.xDjxjpswji(dbtext.TextString);
+                    array[i] = Tools.CadToText(dbtext.TextString);
                 }
                 string pattern = "\\d+\\.?\\d*";
                 if (Ban.gridItem != null && array[0].Length > 4)
@@ -177,7 +177,7 @@ namespace CADDraw.Control
                             EBan.Current.JBZJ_JYB = value;
                         }
                     }
-                    Palettes.main_Ban.e6NZwcJj6a();
+                    Palettes.main_Ban.ShowCurrentBan();
                 }
                 if (QiangJiSuan.gridItem != null && array[0].Length > 4)
                 {
@@ -189,7 +189,7 @@ namespace CADDraw.Control
                     {
                         EQiangMenu.Current.SPJ_PJ = string.Join("+", array);
                     }
-                    Palettes.main_QiangJiSuan.gahPYF9Zfg();
+                    Palettes.main_QiangJiSuan.RefreshProperty();
                 }
             }
         }
@@ -270,7 +270,7 @@ namespace CADDraw.Control
         }
         private void MJCheckBox_CheckedChanged(object a, System.EventArgs b)
         {
-            IsMJ = this.aMRdIH3rpn.Checked;
+            IsMJ = this.chk_IsMJ.Checked;
         }
 
         
@@ -406,15 +406,15 @@ namespace CADDraw.Control
                     Point2d _point2d1 = point2dCollection[i + 1 >= point2dCollection.Count ? 0 : i + 1];
                     // 这个dir其实是垂直方向
 
-                    Vector2d dir = Tools.tLhxVhyVE9((_point2d1 - point2dCollection[i]).GetNormal());
+                    Vector2d dir = Tools.RotateLeft90((_point2d1 - point2dCollection[i]).GetNormal());
                     Point2d midPoint = point2dCollection[i] + ((_point2d1 - point2dCollection[i]) / 2);
                     var ray = new LineSegment2d(midPoint - dir * 50, midPoint + dir * 10000);
 
                     List<double> dList = new List<double>();
                     for (int j = 0; j < _lines.Count; j++)
                     {
-                        var r = ray.IntersectWith(new LineSegment2d(Tools.pruxxpP8ut(_lines[j].StartPoint),
-                            Tools.pruxxpP8ut(_lines[j].EndPoint)));
+                        var r = ray.IntersectWith(new LineSegment2d(Tools.ToPoint2d(_lines[j].StartPoint),
+                            Tools.ToPoint2d(_lines[j].EndPoint)));
                         if (r != null)
                         {
                             dList.Add((r[0] - midPoint).Length);
@@ -445,8 +445,8 @@ namespace CADDraw.Control
 
                     for (int j = 0; j < _lines.Count; j++)
                     {
-                        Point2d _start = Tools.pruxxpP8ut(_lines[j].StartPoint);
-                        Point2d _stop = Tools.pruxxpP8ut(_lines[j].EndPoint);
+                        Point2d _start = Tools.ToPoint2d(_lines[j].StartPoint);
+                        Point2d _stop = Tools.ToPoint2d(_lines[j].EndPoint);
                         bool _sameEdge = ((point2dCollection[i] - _start).Length < 10 && (_point2d1 - _stop).Length < 10)
                             || ((point2dCollection[i] - _stop).Length < 10 && (_point2d1 - _start).Length < 10);
                         if (!_sameEdge)

@@ -101,7 +101,7 @@ namespace CADDraw.Control
 				Tools.WorkingDocument.SendStringToExecute("_BoundingRecTo ", false, false, false);
 				return;
 			}
-			Ban.OnRZj1EwQi(pt, polyline);
+			Ban.LayoutSlabRebar(pt, polyline);
 			if (Ban.isRectDJ)
 			{
 				Tools.WorkingDocument.SendStringToExecute("_AddDJ ", false, false, false);
@@ -122,17 +122,17 @@ namespace CADDraw.Control
 					{
 						int numberOfVertices = polyline.NumberOfVertices;
 						List<Point2d> list = new List<Point2d>();
-						list.Add(Tools.pruxxpP8ut(polyline.GetPoint3dAt(0)));
+						list.Add(Tools.ToPoint2d(polyline.GetPoint3dAt(0)));
 						for (int i = 1; i < numberOfVertices; i++)
 						{
 							int num2 = (i + 1 <= numberOfVertices - 1) ? (i + 1) : 0;
-							Point2d point2d = Tools.pruxxpP8ut(polyline.GetPoint3dAt(i));
-							if (Tools.dqIxhpX1Sn(point2d, list[list.Count - 1], Tools.pruxxpP8ut(polyline.GetPoint3dAt(num2)), 10.0).Item2 > 2.0)
+							Point2d point2d = Tools.ToPoint2d(polyline.GetPoint3dAt(i));
+							if (Tools.GetPerpendicularFoot(point2d, list[list.Count - 1], Tools.ToPoint2d(polyline.GetPoint3dAt(num2)), 10.0).Item2 > 2.0)
 							{
 								list.Add(point2d);
 							}
 						}
-						if (list.Count > 2 && Tools.dqIxhpX1Sn(list[0], list[list.Count - 1], list[1], 10.0).Item2 < 3.0)
+						if (list.Count > 2 && Tools.GetPerpendicularFoot(list[0], list[list.Count - 1], list[1], 10.0).Item2 < 3.0)
 						{
 							list.RemoveAt(0);
 						}
@@ -209,34 +209,34 @@ namespace CADDraw.Control
 			for (int i = 0; i < eLines.Count; i++)
 			{
 				Vector2d vector2d2;
-				double num = eLines[i].xkIul4UmEt;
+				double num = eLines[i].Distance;
 				if (Ban.IsMJ)
 				{
-					num = eLines[i].xkIul4UmEt - (double)int.Parse(EBan.Current.BHC_GaiJ);
+					num = eLines[i].Distance - (double)int.Parse(EBan.Current.BHC_GaiJ);
 				}
-				else if (eLines[i].xkIul4UmEt > 0.0)
+				else if (eLines[i].Distance > 0.0)
 				{
-					num = Tools.CalcByJs(Regex.Replace(EBan.Current.MRZZ_DJ, "#", Tools.ceiling(eLines[i].xkIul4UmEt, 0).ToString()));
+					num = Tools.CalcByJs(Regex.Replace(EBan.Current.MRZZ_DJ, "#", Tools.ceiling(eLines[i].Distance, 0).ToString()));
 				}
 				else if (diJin != null)
 				{
-					num = (double)((!Ban.IsMJ) ? diJin.ToGxmgilPu : int.Parse(EBan.Current.BHC_GaiJ));
+					num = (double)((!Ban.IsMJ) ? diJin.QiBuV : int.Parse(EBan.Current.BHC_GaiJ));
 					if (Regex.IsMatch(EBan.Current.BHC_DJ, "#*MJ"))
 					{
-						num = (double)Tools.ceiling((double)int.Parse(Regex.Match(EBan.Current.BHC_DJ, "^\\d*").Value) * diJin.aBsxT6Wn51.zj1, 0);
+						num = (double)Tools.ceiling((double)int.Parse(Regex.Match(EBan.Current.BHC_DJ, "^\\d*").Value) * diJin.gangJinS.zj1, 0);
 					}
 					num *= -1.0;
 				}
-				vector2d2 = ((LinearEntity2d)eLines[i].KomuaZlxJR).Direction;
+				vector2d2 = ((LinearEntity2d)eLines[i].Segment).Direction;
 				Vector2d vector2d = vector2d2.RotateBy(1.5707963267948966);
 				Point2d point2d;
-				Point2d point2d2 = (point2d = eLines[i].KomuaZlxJR.StartPoint).Add(vector2d * num);
-				LineSegment2d lineSegment2d = new LineSegment2d(point2d2, (point2d = eLines[i].KomuaZlxJR.EndPoint).Add(vector2d * num));
-				bool pointContainment = Tools.GetPointContainment(boundary, Tools.ttsxuLOHrs(lineSegment2d.MidPoint));
+				Point2d point2d2 = (point2d = eLines[i].Segment.StartPoint).Add(vector2d * num);
+				LineSegment2d lineSegment2d = new LineSegment2d(point2d2, (point2d = eLines[i].Segment.EndPoint).Add(vector2d * num));
+				bool pointContainment = Tools.GetPointContainment(boundary, Tools.ToPoint3d(lineSegment2d.MidPoint));
 				if ((num > 0.0 && pointContainment) || (num < 0.0 && !pointContainment))
 				{
-					point2d2 = (point2d = eLines[i].KomuaZlxJR.StartPoint).Add(-vector2d * num);
-					lineSegment2d = new LineSegment2d(point2d2, (point2d = eLines[i].KomuaZlxJR.EndPoint).Add(-vector2d * num));
+					point2d2 = (point2d = eLines[i].Segment.StartPoint).Add(-vector2d * num);
+					lineSegment2d = new LineSegment2d(point2d2, (point2d = eLines[i].Segment.EndPoint).Add(-vector2d * num));
 				}
 				list2.Add(lineSegment2d);
 			}
@@ -295,7 +295,7 @@ namespace CADDraw.Control
 				{
 					Point3d point3d = polyline.GetPoint3dAt(0) + (polyline.GetPoint3dAt(1) - polyline.GetPoint3dAt(0)).GetNormal() * (polyline.GetPoint3dAt(1) - polyline.GetPoint3dAt(0)).Length / 4.0;
 					Point3d point3d2 = point3d + (polyline.GetPoint3dAt(2) - point3d).GetNormal() * (polyline.GetPoint3dAt(2) - point3d).Length / 10.0;
-					Ban.OnRZj1EwQi(point3d2, polyline);
+					Ban.LayoutSlabRebar(point3d2, polyline);
 				}
 				Tools.WorkingDocument.SendStringToExecute("_SelDiJinLayers ", true, false, false);
 			}

@@ -213,7 +213,7 @@ namespace CADDraw.Control
         }
         private void TSMI_VerticalSection_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("UUshangshuipingmian ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJTCFJ ", false, false, false);
         }
         [CommandMethod("EJTCFJ")]
         public void EJTCFJ()
@@ -297,7 +297,7 @@ namespace CADDraw.Control
 
         private void TSMI_HorizontalSection_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("UUheipengmian ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJLTCZL ", false, false, false);
         }
 
         [CommandMethod("EJLTCZL")]
@@ -384,7 +384,7 @@ namespace CADDraw.Control
                                     bool flag = false;
                                     if (entity is Line line)
                                     {
-                                        flag = Tools.IsX(Tools.To2d(line.StartPoint), Tools.To2d(line.EndPoint));
+                                        flag = Tools.IsX(Tools.ToPoint2d(line.StartPoint), Tools.ToPoint2d(line.EndPoint));
                                     }
                                     else if (entity is Polyline polyline)
                                     {
@@ -482,7 +482,7 @@ namespace CADDraw.Control
             int num = x1 - x2;
             int num2 = y1 - y2;
             int num3 = z1 - z2;
-            return Math.Sqrt(num * num + num2 * num2 + num3 * num3) < IIlr0Mj8NW;
+            return Math.Sqrt(num * num + num2 * num2 + num3 * num3) < width;
         }
 
         [CommandMethod("GetAllColors")]
@@ -528,9 +528,9 @@ namespace CADDraw.Control
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && aLGr8T0L0d != null)
+            if (disposing && components != null)
             {
-                aLGr8T0L0d.Dispose();
+                components.Dispose();
             }
 
             base.Dispose(disposing);

@@ -67,14 +67,14 @@ namespace CADDraw.Control
                             if (!shape.JbZj.Equal(shapes[0].JbZj) || shape.LDbJT != shapes[0].LDbJT
                                 || shape.RDbJT != shapes[0].RDbJT ||
                                 (ZJ != 6 && (shape.Zwz != shapes[0].Zwz || shape.Ywz != shapes[0].Ywz))
-                                || (ZJ == 6 && (shape.ProfileAttr1 != shapes[0].ProfileAttr1 || shape.ProfileAttr2 != shapes[0].ProfileAttr2 || shape.ProfileAttr3 != shapes[0].ProfileAttr3 || shape.ProfileAttr4 != shapes[0].ProfileAttr4))
+                                || (ZJ == 6 && (shape.leftEndType != shapes[0].leftEndType || shape.leftAngle != shapes[0].leftAngle || shape.rightEndType != shapes[0].rightEndType || shape.rightAngle != shapes[0].rightAngle))
                                 || ((shapes[0].JieTous.Count > 0 || shape.JieTous.Count > 0) && (shapes[0].JieTous.Count == 0 || shape.JieTous.Count == 0 || shapes[0].JieTous[0].Distance != shape.JieTous[0].Distance))
                                 )
                             {
                                 continue;
                             }
 
-                            shape.MidPoint = Tools.MidPoint(shape.StartPoint, shape.EndPoint);
+                            shape.referencePoint = Tools.MidPoint(shape.startPoint, shape.endPoint);
 
                             shapes.Add(shape);
                         }
@@ -85,7 +85,7 @@ namespace CADDraw.Control
                     }
                     else
                     {
-                        shape.MidPoint = Tools.MidPoint(shape.StartPoint, shape.EndPoint);
+                        shape.referencePoint = Tools.MidPoint(shape.startPoint, shape.endPoint);
 
                         shapes.Add(shape);
                     }
@@ -105,17 +105,17 @@ namespace CADDraw.Control
                     bool isCul = false;
 
                     if (Math.Abs(L[0] - L[L.Count - 1]) > 100 ||
-                        (currenttZJ == 6 && (shapes[0].StartEndType != shapes[endIndex].StartEndType || shapes[0].EndEndType != shapes[endIndex].EndEndType)))
+                        (currenttZJ == 6 && (shapes[0].leftEndType != shapes[endIndex].leftEndType || shapes[0].rightEndType != shapes[endIndex].rightEndType)))
                     {
-                        bool isx = Tools.IsX(Tools.ToPlane(shapes[0].StartPoint), Tools.ToPlane(shapes[0].EndPoint), 0);
+                        bool isx = Tools.IsX(Tools.ToPoint2d(shapes[0].startPoint), Tools.ToPoint2d(shapes[0].endPoint), 0);
 
                         List<SteelShape> shapes2 = shapes.OrderBy((SteelShape w) =>
                         {
-                            Point3d point = Tools.ToPlane(w.OriginalStartPoint);
-                            Point3d point2 = Tools.ToPlane(w.OriginalEndPoint);
-                            Point3d point3 = w.StartPoint;
-                            Point3d point4 = w.EndPoint;
-                            return ((isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)) - (isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y))) * ((isx ? Tools.Min(point3.X, point4.X) : Tools.Min(point3.Y, point4.Y)) - (isx ? Tools.Min(point2.X, point.X) : Tools.Min(point2.Y, point.Y)));
+                            Point3d point = Tools.ToPoint3d(Tools.ToPoint2d(w.sourceLine.StartPoint));
+                            Point3d point2 = Tools.ToPoint3d(Tools.ToPoint2d(w.sourceLine.EndPoint));
+                            Point3d point3 = w.startPoint;
+                            Point3d point4 = w.endPoint;
+                            return ((isx ? Math.Min(point2.X, point.X) : Math.Min(point2.Y, point.Y)) - (isx ? Math.Min(point3.X, point4.X) : Math.Min(point3.Y, point4.Y))) * ((isx ? Math.Min(point3.X, point4.X) : Math.Min(point3.Y, point4.Y)) - (isx ? Math.Min(point2.X, point.X) : Math.Min(point2.Y, point.Y)));
                         }).ToList();
 
                         bool isReverse = false;
@@ -146,17 +146,17 @@ namespace CADDraw.Control
 
                         if (v2.GetAngleTo(v1) > Math.PI / 2)
                         {
-                            shapes[0].StartPoint = Tools.MidPoint(shapes2[0].StartPoint, shapes2[endIndex].EndPoint);
-                            shapes[0].EndPoint = Tools.MidPoint(shapes2[0].EndPoint, shapes2[endIndex].StartPoint);
+                            shapes[0].startPoint = Tools.MidPoint(shapes2[0].startPoint, shapes2[endIndex].endPoint);
+                            shapes[0].endPoint = Tools.MidPoint(shapes2[0].endPoint, shapes2[endIndex].startPoint);
                         }
                         else
                         {
-                            shapes[0].StartPoint = Tools.MidPoint(shapes2[0].StartPoint, shapes2[endIndex].StartPoint);
-                            shapes[0].EndPoint = Tools.MidPoint(shapes2[0].EndPoint, shapes2[endIndex].EndPoint);
+                            shapes[0].startPoint = Tools.MidPoint(shapes2[0].startPoint, shapes2[endIndex].startPoint);
+                            shapes[0].endPoint = Tools.MidPoint(shapes2[0].endPoint, shapes2[endIndex].endPoint);
                         }
                        Jietou.ComputeJt(shapes[0], true, shapes[0].JieTous.Count > 0 ? true : false);
 
-                        Tools.AddEntity(trans, shapes[0].GetLine(true, -1), shapes[0].SourceLine.Layer);
+                        Tools.AddEntity(trans, shapes[0].GetLine(true, -1), shapes[0].sourceLine.Layer);
 
                         isCul = true;
                     }
@@ -167,7 +167,7 @@ namespace CADDraw.Control
 
                     for (int i = isCul ? 0 : 1; i < shapes.Count; i++)
                     {
-                        shapes[i].SourceLine.Erase();
+                        shapes[i].sourceLine.Erase();
                     }
                     trans.Commit();
                 }
@@ -219,7 +219,7 @@ namespace CADDraw.Control
                                 continue;
                         }
                         TypedValue[] tv = ourEntity.GetXDataForApplication(AutoDraw.AppName).AsArray();
-                        if (!Tools.IsNearSegment(pointA, line.StartPoint, line.EndPoint, 50)) continue;
+                        if (!Tools.IsPointOnLine(pointA, line.StartPoint, line.EndPoint, 50)) continue;
                         SteelShape shape = new SteelShape(line, tv);
                         Point3d point = pointA;
                         SteelShape[] s = SplitShape(shape, point, line.Delta.GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis));
@@ -240,13 +240,13 @@ namespace CADDraw.Control
                     {
                         if (ZJ != 3) continue;
                         Q_SPJ sPJ = new Q_SPJ(br, br.XData.AsArray());
-                        if (sPJ.InnerBlock == null) continue;
+                        if (sPJ.BlockRef == null) continue;
                         bool Bool = false;
                         List<Entity> List = new List<Entity>();
 
                         BlockTable BlockTable = BlockTools.WorkingBlockTable(ttrans);
-                        BlockTableRecord B = ttrans.GetObject(BlockTable[sPJ.InnerBlock.Name], OpenMode.ForRead) as BlockTableRecord;
-                        Point3d POint = pointA.Add(-sPJ.InnerBlock.Position.GetAsVector());
+                        BlockTableRecord B = ttrans.GetObject(BlockTable[sPJ.BlockRef.Name], OpenMode.ForRead) as BlockTableRecord;
+                        Point3d POint = pointA.Add(-sPJ.BlockRef.Position.GetAsVector());
                         foreach (ObjectId id in B)
                         {
                             Entity entity = ttrans.GetObject(id, OpenMode.ForRead) as Entity;
@@ -257,9 +257,9 @@ namespace CADDraw.Control
                                 ResultBuffer XDAta = lien.GetXDataForApplication(AutoDraw.AppName);
                                 SteelShape shape = new SteelShape(lien, XDAta.AsArray());
 
-                                if (Tools.IsNearSegment(POint, shape.StartPoint, shape.EndPoint, 50))
+                                if (Tools.IsPointOnLine(POint, shape.startPoint, shape.endPoint, 50))
                                 {
-                                    SteelShape[] s = SplitShape(shape, Tools.GetClosestPoint(POint, shape.StartPoint, shape.EndPoint, 10).Item1, lien.Delta.GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis));
+                                    SteelShape[] s = SplitShape(shape, Tools.GetPerpendicularFoot(POint, shape.startPoint, shape.endPoint, 10).Item1, lien.Delta.GetNormal().RotateBy(Math.PI / 2, Vector3d.ZAxis));
                                     List.Add(s[0].GetLine(false, -2));
                                     List.Add(s[1].GetLine(false, -2));
                                     lien.Erase(true);
@@ -297,11 +297,11 @@ namespace CADDraw.Control
                         {
                             B.Erase(true);
                             B.Dispose();
-                            sPJ.InnerBlock.Erase(true);
-                            sPJ.InnerBlock.Dispose();
-                            sPJ.InnerBlock = null;
-                            sPJ.BlockRecordId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, ttrans, List);
-                            sPJ.Refresh();
+                            sPJ.BlockRef.Erase(true);
+                            sPJ.BlockRef.Dispose();
+                            sPJ.BlockRef = null;
+                            sPJ.BlockDefId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, ttrans, List);
+                            sPJ.InsertBlock();
                         }
                         else
                             for (int i = 0; i < List.Count; i++)
@@ -328,23 +328,23 @@ namespace CADDraw.Control
 
             if (source.JieTous.Count > 0)
             {
-                var split = source.FindCutPoints(cutPoint);
+                var split = source.HitJietou(cutPoint);
                 cutPoints = split.Item1;
                 jointIndex = split.Item2;
             }
 
 
-            SteelShape shape1 = source.copy();
-            SteelShape shape2 = source.copy();
+            SteelShape shape1 = source.CloneSteel();
+            SteelShape shape2 = source.CloneSteel();
 
-            shape1.EndPoint = cutPoints[0];
-            shape2.StartPoint = cutPoints[1];
+            shape1.endPoint = cutPoints[0];
+            shape2.startPoint = cutPoints[1];
 
             shape1.Ywz = MCGJ.CG1_1LD;
             shape2.Zwz = MCGJ.CG2_1BD;
 
-            shape2.StartPoint = shape2.StartPoint.Add(offset * 200);
-            shape2.EndPoint = shape2.EndPoint.Add(offset * 200);
+            shape2.startPoint = shape2.startPoint.Add(offset * 200);
+            shape2.endPoint = shape2.endPoint.Add(offset * 200);
 
             shape1.JieTous = new List<Jietou>();
             shape2.JieTous = new List<Jietou>();

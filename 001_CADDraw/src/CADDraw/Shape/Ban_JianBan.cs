@@ -13,11 +13,12 @@ namespace CADDraw.Shape
     /// </summary>
     public class Ban_JianBan : ShapeBase
     {
-        Polyline _opolyline;
+        internal Polyline _opolyline;
         DBText dmtext;
         public int BanHou;
         public int GaoCa;
         public List<int> Widths;//筋宽度列表
+        public int JishuId;
 
         public Ban_JianBan(int bh, int gc, Polyline pline, List<int> bks)
             : base()
@@ -104,7 +105,7 @@ namespace CADDraw.Shape
 
             for (int i = 0; i < _opolyline.NumberOfVertices; i++)
             {
-                _opolyline.SetPointAt(i, Tools.poitcopy(_opolyline.GetPoint3dAt(i).TransformBy(mt)));
+                _opolyline.SetPointAt(i, Tools.ToPoint2d(_opolyline.GetPoint3dAt(i).TransformBy(mt)));
             }
             SaveXData(dmtext, ShapeType);
         }

@@ -48,7 +48,7 @@ namespace CADDraw.Tool
         /// <param name="dist">容许距离</param>
         /// <returns>返回映射的点与点到映射点的距离；超出范围时返回原点与10000</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Tuple<Point3d, double> GetPerpendicularFoot(Point3d point, Point3d start, Point3d end, double dist = 10)
+        internal static Tuple<Point3d, double> GetPerpendicularFoot(this Point3d point, Point3d start, Point3d end, double dist = 10)
         {
             var vLine = end - start;                     //直线矢量
             var n = vLine.GetNormal();                   //单位矢量
@@ -69,7 +69,7 @@ namespace CADDraw.Tool
         /// <param name="dist">容许距离</param>
         /// <returns>返回映射的点与点到映射点的距离；超出范围时返回原点与100000</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Tuple<Point2d, double> GetPerpendicularFoot(Point2d point, Point2d start, Point2d end, double dist = 10)
+        internal static Tuple<Point2d, double> GetPerpendicularFoot(this Point2d point, Point2d start, Point2d end, double dist = 10)
         {
             var vLine = end - start;                     //直线矢量
             var n = vLine.GetNormal();                   //单位矢量
@@ -82,13 +82,30 @@ namespace CADDraw.Tool
         }
 
         /// <summary>
+        /// 求点在圆弧(起点、终点、凸度)上最近的点及距离
+        /// </summary>
+        /// <returns>超出圆弧范围时返回原点与10000</returns>
+        internal static Tuple<Point3d, double> NearestOnArc(Point3d point, Point3d start, Point3d end, double bulge)
+        {
+            Point3d centre = GetArcCenter(start.X, start.Y, end.X, end.Y, bulge);
+            Vector2d toPoint = new Vector2d(point.X - centre.X, point.Y - centre.Y);
+            Vector2d toStart = new Vector2d(start.X - centre.X, start.Y - centre.Y);
+            double sweep = 4 * Math.Atan(bulge);
+            double angle = (toPoint.Angle - toStart.Angle) * Math.Sign(sweep);
+            angle = (angle % (2 * Math.PI) + 2 * Math.PI) % (2 * Math.PI);
+            if (toPoint.Length == 0 || angle > Math.Abs(sweep)) return new Tuple<Point3d, double>(new Point3d(0, 0, 0), 10000);
+            Vector2d foot = toPoint.GetNormal() * toStart.Length;
+            return new Tuple<Point3d, double>(new Point3d(centre.X + foot.X, centre.Y + foot.Y, point.Z), (toPoint - foot).Length);
+        }
+
+        /// <summary>
         /// 获取线型映射坐标
         /// </summary>
         /// <param name="Point">映射前的坐标</param>
         /// <param name="L">直线</param>
         /// <returns>返回映射的点</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Point2d GetProjectedPoint(Point2d Point, LineSegment2d L)
+        internal static Point2d GetProjectedPoint(this Point2d Point, LineSegment2d L)
         {
             var A = L.Direction;
             var B = Point - L.StartPoint;

@@ -45,7 +45,7 @@ namespace CADDraw
                             {
                                 qitas.Add(new CADDraw.Shape.SteelShape(line, buffer.AsArray()));
                             }
-                            if (CADDraw.Attributes.EMenu.Current.ExportColor != Attributes.Mode.Disable)
+                            if (CADDraw.Attributes.EMenu.Current.ExportColor != Attributes.IsChangeColor.不改变)
                             {
                                 if (type != 3 && type != 1 && type != 14 && type != 4)
                                     continue;
@@ -59,23 +59,23 @@ namespace CADDraw
                         System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(pts_SPJ[pi].Number, @"([A-Z]+)-?\d");
                         if (CADDraw.Control.ETreeView.ExportSort== "墙体编号" && m.Groups[2].Value.Length > 0)
                         {
-                            pts_SPJ[pi].YinYang = m.Groups[3].Value;
+                            pts_SPJ[pi].Remark = m.Groups[3].Value;
                         }
                         if (m.Groups["forder"].Value.Length > 0)
                         {
                             pts_SPJ[pi].Level = System.Convert.ToInt32(m.Groups["forder"].Value);
                         }
-                        pts_SPJ[pi].spj_order = System.Convert.ToInt32(new System.Text.RegularExpressions.Regex("[0-9]+").Match(pts_SPJ[pi].SpjIns).Value);
-                        pts_SPJ[pi].qiang_length = (pts_SPJ[pi].Ept - pts_SPJ[pi].Spt).Length;
+                        pts_SPJ[pi].Index = System.Convert.ToInt32(new System.Text.RegularExpressions.Regex("[0-9]+").Match(pts_SPJ[pi].SpjIns).Value);
+                        pts_SPJ[pi].Ratio = (pts_SPJ[pi].Ept - pts_SPJ[pi].Spt).Length;
                         Autodesk.AutoCAD.Geometry.Vector3d v = (pts_SPJ[pi].Ept - pts_SPJ[pi].Spt).GetNormal();
                         for (int i = 0; i < line_LJ.Count; i = i + 1)
                         {
                             Autodesk.AutoCAD.Geometry.Vector3d v1 = (line_LJ[i].Ept - line_LJ[i].Spt).GetNormal();
                             if (v.GetAngleTo(v1) < 0.1 || v.GetAngleTo(-v1) < 0.1)
                             {
-                                if (pts_SPJ[pi].MaximizedLineAndPolyline(line_LJ[i]))
+                                if (pts_SPJ[pi].IsInOpening(line_LJ[i]))
                                 {
-                                    pts_SPJ[pi].lijin_list.Add(line_LJ[i]);
+                                    pts_SPJ[pi].LiJinList.Add(line_LJ[i]);
                                     line_LJ.RemoveAt(i);
                                     i = i - 1;
                                 }
@@ -83,7 +83,7 @@ namespace CADDraw
                         }
                     }
                     int wall_thick = (form.Text1 != "" && System.Text.RegularExpressions.Regex.IsMatch(form.Text1, @"^[1-9]\d*$")) ? int.Parse(form.Text1) : 0;
-                    var paixu_pts_SPJ = pts_SPJ.OrderByDescending(p => p.qiang_length).
+                    var paixu_pts_SPJ = pts_SPJ.OrderByDescending(p => p.Ratio).
                         OrderByDescending(p => p.Block_BASECOLOR).
                         OrderBy(p => p.FloorArea).
                         OrderBy(p => p.Number).ToList();
@@ -93,9 +93,9 @@ namespace CADDraw
                     for (int ipoint = 0; ipoint < paixu_pts_SPJ.Count; ipoint = ipoint + 1)
                     {
                         bool next = true;
-                        if (old_pt != null && paixu_pts_SPJ[ipoint].Number == old_num && old_pt.IsBowei(paixu_pts_SPJ[ipoint]))
+                        if (old_pt != null && paixu_pts_SPJ[ipoint].Number == old_num && old_pt.IsSameAs(paixu_pts_SPJ[ipoint]))
                         {
-                            old_pt.region_count = old_pt.region_count + 1;
+                            old_pt.Multiple = old_pt.Multiple + 1;
                             next = false;
                         }
                         if (next || ipoint == (paixu_pts_SPJ.Count - 1))
@@ -104,21 +104,21 @@ namespace CADDraw
                             {
                                 if (old_pt != null)
                                 {
-                                    old_pt.AddToTable(transaction, alldata, form, wall_thick);
-                                    if (old_pt.lijin_list.Count > 0)
+                                    old_pt.CollectLines(transaction, alldata, form, wall_thick);
+                                    if (old_pt.LiJinList.Count > 0)
                                     {
-                                        if (old_pt.lijin_list.Count == 1)
+                                        if (old_pt.LiJinList.Count == 1)
                                         {
-                                            old_pt.lijin_list[0].count = old_pt.region_count;
-                                            old_pt.lijin_list[0].AddToTable(alldata, form);
+                                            old_pt.LiJinList[0].fs = old_pt.Multiple;
+                                            old_pt.LiJinList[0].ExportJieJin(alldata, form);
                                         }
                                         else
                                         {
-                                            for (int i = 0; i < old_pt.lijin_list.Count; i++)
+                                            for (int i = 0; i < old_pt.LiJinList.Count; i++)
                                             {
-                                                old_pt.lijin_list[i].ZhiJing = (int)old_pt.lijin_list[i].GangJin.zj1;
+                                                old_pt.LiJinList[i].ZhiJing = (int)old_pt.LiJinList[i].Jbz.zj1;
                                             }
-                                            var paixu_line_LJ = old_pt.lijin_list.OrderByDescending(p => p.TuKuang).
+                                            var paixu_line_LJ = old_pt.LiJinList.OrderByDescending(p => p.TuKuang).
                                                     OrderByDescending(p => p.Material).
                                                     OrderByDescending(p => p.NS).
                                                     OrderBy(p => p.HouDu).ToList();
@@ -129,16 +129,16 @@ namespace CADDraw
                                                 {
                                                     if (IsSameLiJin(list[i], list[j], CJ))
                                                     {
-                                                        list[i].amount = list[i].amount + list[j].amount;
+                                                        list[i].DS = list[i].DS + list[j].DS;
                                                         list.RemoveAt(j);
                                                         j = j - 1;
                                                     }
                                                 }
-                                                list[i].count = old_pt.region_count;
-                                                list[i].AddToTable(alldata, form);
+                                                list[i].fs = old_pt.Multiple;
+                                                list[i].ExportJieJin(alldata, form);
                                             }
                                         }
-                                        old_pt.addLaGou(alldata, form, old_pt.lijin_list);
+                                        old_pt.addLaGou(alldata, form, old_pt.LiJinList);
                                     }
                                 }
                                 old_pt = paixu_pts_SPJ[ipoint];
@@ -160,7 +160,7 @@ namespace CADDraw
                         bool first = alldata.Count == 0;
                         for (int i = 0; i < paixu_line_LJ.Count; i = i + 1)
                         {
-                            paixu_line_LJ[i].AddToTable(alldata, form);
+                            paixu_line_LJ[i].ExportJieJin(alldata, form);
                         }
                         if (first && alldata.Count > 1)
                         {
@@ -193,7 +193,7 @@ namespace CADDraw
 
         private bool IsSameLiJin(CADDraw.Shape.Q_LiJin a, CADDraw.Shape.Q_LiJin b, bool d)
         {
-            if (a.BH != b.BH || !a.GangJin.Equal(b.GangJin) || a.JianJu != b.JianJu)
+            if (a.BH != b.BH || !a.Jbz.Equal(b.Jbz) || a.Jbz.jj1 != b.Jbz.jj1)
             {
                 return false;
             }
@@ -258,7 +258,7 @@ namespace CADDraw
 
         private void Qiang_Key_info_CheckedChanged(object a, System.EventArgs b)
         {
-            if (!rFGPzk0yAT.Checked)
+            if (!checkBox_开启截面_测量.Checked)
             {
                 dic_Qiang_Key = "";
                 return;

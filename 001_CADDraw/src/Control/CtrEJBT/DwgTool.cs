@@ -20,16 +20,16 @@ namespace CADDraw.Control
         [CommandMethod("EJBTZL")]
         public void EJBTZL()
         {
-            var ysb = GetSYS("选择需要转换为墙的色标标注", Tools.SelFilter("色标"));
+            var ysb = PickLayers("选择需要转换为墙的色标标注");
             if (ysb.Count == 0) return;
-            var dys = GetSYS("选择需要转换为地的色标标注", Tools.SelFilter("色标"));
-            var ddst = GetSYS("选择需要判断是否在地的色标标注上的地           ", Tools.SelFilter("色标"));
-            MergeDic(ysb);
-            MergeDic(dys);
-            MergeDic(ddst);
+            var dys = PickLayers("选择需要转换为地的色标标注");
+            var ddst = PickLayers("选择需要判断是否在地的色标标注上的地           ");
+            ShowLayers(ysb);
+            ShowLayers(dys);
+            ShowLayers(ddst);
             int hr = 100;
             var cout = "设置最大厚度(默认100)";
-            if (Attributes.EMenu.Current.CADversion < 25) cout.BoBao_();
+            if (Attributes.EMenu.Current.CADversion < 25) Tools.BoBao_(cout);
             var pthHdOption = new PromptIntegerOptions(cout);
             pthHdOption.DefaultValue = hr;
             var hdRes = Tools.WorkingEditor.GetInteger(pthHdOption);
@@ -38,7 +38,7 @@ namespace CADDraw.Control
             cout = "选择标注线";
             while (true)
             {
-                if (Attributes.EMenu.Current.CADversion < 25) cout.BoBao_();
+                if (Attributes.EMenu.Current.CADversion < 25) Tools.BoBao_(cout);
                 pso.MessageForAdding = cout;
                 var selRes = Tools.WorkingEditor.GetSelection(pso, Tools.SelFilter("标注线"));
                 if (selRes.Status != PromptStatus.OK) return;
@@ -110,7 +110,7 @@ namespace CADDraw.Control
                                 }
                                 else if (dys.Contains(pl.Layer))
                                 {
-                                    if (pl.NumberOfVertices > 4) pl.PolylineOptimize();
+                                    if (pl.NumberOfVertices > 4) Tools.PolylineOptimize(pl);
                                     pls.Add(pl);
                                 }
 
@@ -180,7 +180,7 @@ namespace CADDraw.Control
                                 if (plDirection == -1)
                                 {
                                     cout = "选择颜色箭头的方向  \n0:从左至右 1:从右至左 2:从上至下 3:从下至上 \n默认0";
-                                    if (Attributes.EMenu.Current.CADversion < 25) cout.BoBao_();
+                                    if (Attributes.EMenu.Current.CADversion < 25) Tools.BoBao_(cout);
                                     var pthOption = new PromptIntegerOptions(cout);
                                     pthOption.DefaultValue = 1;
                                     var pthRes = Tools.WorkingEditor.GetInteger(pthOption);
@@ -324,7 +324,7 @@ namespace CADDraw.Control
             double diff = Math.Abs(lj2 - a.Rotation);
             if (diff + 0.0001 >= Math.PI) diff -= Math.PI;
             if (diff > 0.08) return false; //旋转角度差的太离谱直接返回false
-            var pa = Tools.Intersection(a.Midpoint, ps.ToPoint3d(), pe.ToPoint3d(), pd);
+            var pa = Tools.GetPerpendicularFoot(a.Midpoint, ps.ToPoint3d(), pe.ToPoint3d(), pd);
             if (pa.Item2 >= 10000 || pa.Item2 > a.Height * 1.5) return false;
             return true;
         }
@@ -382,7 +382,7 @@ namespace CADDraw.Control
         private HashSet<string> PickLayers(string ha)
         {
             var ayr = new HashSet<string>();
-            if (Attributes.EMenu.Current.CADversion < 25) ha.BoBao_();
+            if (Attributes.EMenu.Current.CADversion < 25) Tools.BoBao_(ha);
             var ssFilter = new SelectionFilter(new[]
                 { new TypedValue(-4, "<NOT"), new TypedValue(0, "DIMENSION"), new TypedValue(0, "ATTDEF"), new TypedValue(0, "VIEWPORT"), new TypedValue(-4, "NOT>") });
             while (true)

@@ -16,16 +16,13 @@ using CADDraw.Shape;
 using CADDraw.Tool;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using KudzuPacking;
 using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
-using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System.Data.Odbc;
 using System.Web;
 using Microsoft.VisualBasic.FileIO;
 using NPOI.HSSF.UserModel;
-using CADDraw.Network;
 #if ZRX
 using ZRXGraphicsDotNET;
 #endif
@@ -38,7 +35,7 @@ namespace CADDraw.Control
         //计算节头并暂时插入
         internal bool InsertTempJoint(Point3d pp, Vector3d vv, Line d)
         {
-            if (Tools.qI1x7A5bAu(pp - vv, d.StartPoint, d.EndPoint)) //计算最近点 近的当半节头 StartPoint  EndPoint
+            if (Tools.IsPointOnLine(pp - vv, d.StartPoint, d.EndPoint)) //计算最近点 近的当半节头 StartPoint  EndPoint
             {
                 int oldest = 0;
                 double disTemp = (pp - vv).DistanceTo(d.StartPoint);
@@ -121,7 +118,7 @@ namespace CADDraw.Control
                 {
                     int ljjl = Convert.ToInt32(aayccd[i]);
                     //临界距离不合法
-                    if (ljjl < Math.Max(EMenu.Current.JtLength()+100, 1000) || ljjl > Math.Max(EMenu.Current.Yccd, 80000))
+                    if (ljjl < Math.Max(EMenu.Current.JtLength("")+100, 1000) || ljjl > Math.Max(EMenu.Current.Yccd, 80000))
                     {
                         Tools.WorkingEditor.WriteMessage(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(93086));
                         break;
@@ -206,7 +203,7 @@ namespace CADDraw.Control
                                     //计算节约长度
                                     else if (ETreeView.recOption == 2)
                                     {
-                                        steel.nCwws0uPt1();
+                                        Jietou.ComputeJt(steel, true, true);
                                     }
                                     #region 颜色变化
                                     if (HSDColor == -1)
@@ -240,7 +237,7 @@ namespace CADDraw.Control
                                     }
                                     #endregion
                                     //重新加载图形
-                                    polyLineShape.B3pX6Iftsc();
+                                    polyLineShape.UpdatePolyline(false, -1);
                                     break;
                             }
                         }
@@ -255,7 +252,7 @@ namespace CADDraw.Control
                                 if (code == 3)
                                 {
                                     qspj = new Q_SPJ(bi, xDatas.AsArray());
-                                    qiTaiBlock = qspj.BlockSpj;
+                                    qiTaiBlock = qspj.BlockRef;
                                 }
                                 else
                                 {
@@ -279,7 +276,7 @@ namespace CADDraw.Control
                                             if (ETreeView.recOption >= 10) {
                                                 var pp = point3DPick.Value;
                                                 Point3d rr = d.StartPoint;
-                                                double disanceDuan = Tools.oivxyMfufe(pp, rr + movePoint, d.EndPoint + movePoint).Item2;
+                                                double disanceDuan = Tools.GetPerpendicularFoot(pp, rr + movePoint, d.EndPoint + movePoint).Item2;
                                                 if (disanceDuan >= 200) {
                                                     continue;
                                                 }
@@ -291,7 +288,7 @@ namespace CADDraw.Control
                                             //计算节约长度
                                             else if (ETreeView.recOption == 2 || ETreeView.recOption == 12)
                                             {
-                                                steel.nCwws0uPt1();
+                                                Jietou.ComputeJt(steel, true, true);
                                             }
                                             #region 颜色变化
                                             if (HSDColor == -1)
@@ -306,11 +303,11 @@ namespace CADDraw.Control
                                            
                                             if (code == 3)
                                             {
-                                                qspj.wLMIeqXiLX(trans);
+                                                qspj.UpdateXData(trans);
                                             }
                                             else if (code == 6)
                                             {
-                                                jc.Rfux5CUqPj();
+                                                jc.UpdateXData();
                                             }
                                             if (ETreeView.recOption > 10) {
                                                 break;
@@ -379,7 +376,7 @@ namespace CADDraw.Control
                     }
                     trans.Commit();
                 }
-                y09SUd2h9g(this, new EventArgs());
+                timer2_Tick(this, new EventArgs());
             }
         }
         /// <summary>

@@ -21,7 +21,7 @@ using System.Net.Sockets;
 using System.Diagnostics;
 namespace CADDraw.MoBan
 {
-    public class MuBan
+    public partial class MuBan
     {
         public static MuBan Current = new MuBan();
 
@@ -276,6 +276,8 @@ namespace CADDraw.MoBan
         public string chazhao = "";
         [Browsable(false)]
         public string tihuan = "";
+        [Browsable(false)]
+        public string Project_name = "材料表";
         string _Addr = "";
         [Browsable(false)]
         public string Addr
@@ -487,6 +489,8 @@ namespace CADDraw.MoBan
         public static string ProgramName = "天正辅助工具";
         public static string testing = "";
         public static string[] MBMLS = null;
+        public static string MText = "0M-BH";//编号文字图层
+        public static string MPoly = "0M-CXQ";//闭合轮廓图层(开口的在0M-HBQ)
         public static int Tag = 0;
         public static string IPV4 = "";
         /// <summary>
@@ -629,7 +633,7 @@ namespace CADDraw.MoBan
                 {
                     response.Code = 303;
                     Current.Addr = response.Message.Split(' ')[0];
-                    Tools.W5bxwc0vNB();
+                    Tools.SaveSettings();
                 }
             }
 
@@ -657,7 +661,7 @@ namespace CADDraw.MoBan
                                 if (strs[4].Length > 10)
                                 {
                                     Current.Addr = strs[4];
-                                    Tools.W5bxwc0vNB();
+                                    Tools.SaveSettings();
                                 }
                             Process currentProcess = Process.GetCurrentProcess();
                             string processname = Convert.ToBase64String(Encoding.UTF8.GetBytes(currentProcess.ProcessName));

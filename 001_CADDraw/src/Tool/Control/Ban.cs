@@ -24,11 +24,11 @@ namespace CADDraw.Control
                 long unique = (long)(DateTime.Now.ToOADate() * 1000000);//全局唯一值
 
                 DiJin djObj = new DiJin(unique);
-                djObj.PLine = b;  //传入标记的异形板范围线
+                djObj.PJou7pFupZ = b;  //传入标记的异形板范围线
 
                 List<ELine> oneScaleNumELines = new List<ELine>();  //用于记录标记点同一方向的1级钢筋线
 
-                djObj.GetFirstLevelLines(a, oneScaleNumELines);
+                djObj.NcyuXRRxuj(a, oneScaleNumELines);
 
                 //查找异型板的减筋板
                 List<Ban_JianBan> ban_jianBans = new List<Ban_JianBan>();
@@ -90,14 +90,14 @@ namespace CADDraw.Control
 
                     for (int p = 0; p < 4; p++)
                     {
-                        wangge2ds[(oneScaleNumELines[p].DirIndex - 1) % 2].Add(oneScaleNumELines[p].Segment);//将所有线分方向存储，
-                        if (oneScaleNumELines[p].TextSegment != null)          //若线上有文字则也一起存储
+                        wangge2ds[(oneScaleNumELines[p].Direction - 1) % 2].Add(oneScaleNumELines[p].Segment);//将所有线分方向存储，
+                        if (oneScaleNumELines[p].OffsetSegment != null)          //若线上有文字则也一起存储
                         {
-                            wangge2ds[(oneScaleNumELines[p].DirIndex - 1) % 2].Add(oneScaleNumELines[p].TextSegment);
+                            wangge2ds[(oneScaleNumELines[p].Direction - 1) % 2].Add(oneScaleNumELines[p].OffsetSegment);
                         }
                     }
 
-                    djObj.DrawRectangleGrid(t, wangge2ds[0], wangge2ds[1], null, 1);
+                    djObj.VcouVWobdE(t, wangge2ds[0], wangge2ds[1], null, 1);
                 }
                 else
                 {
@@ -109,7 +109,7 @@ namespace CADDraw.Control
                     bool isX = Tools.SetBGJWGinfo(ref b, ref oneScaleNumELines, ref unitvector, ref jinfangwei, ref layerpos, ref pt3ds, b.GetPoint3dAt(0), 50);
                     List<EText> textSHLContens = new List<EText>();
 
-                    PromptSelectionResult eTextContens = Tools.WorkingEditor.SelectCrossingPolygon(pt3ds, Tools.SelFilter("-" + SteelShape.LayerContenName));
+                    PromptSelectionResult eTextContens = Tools.WorkingEditor.SelectCrossingPolygon(pt3ds, Tools.SelFilter("TEXT"));
                     if (eTextContens.Status == PromptStatus.OK && eTextContens != null)
                     {
                         foreach (SelectedObject ss in eTextContens.Value)     //存储区域内的钢筋内容文字
@@ -118,18 +118,18 @@ namespace CADDraw.Control
                         }
                     }
 
-                    djObj.JuDingJLQY = new LineSegment2d(jinfangwei[0] + -unitvector * 1000, jinfangwei[0] + unitvector * 100);
-                    djObj.JudgeDirection(textSHLContens, 0);    //判断方向
+                    djObj.toLine = new LineSegment2d(jinfangwei[0] + -unitvector * 1000, jinfangwei[0] + unitvector * 100);
+                    djObj.InitDimMiddleText(textSHLContens, 0);    //判断方向
 
                     //板间加筋线
                     List<LineSegment2d> bjj = new List<LineSegment2d>();
                     if (isSameDir && (IsMJ || EBan.Current.MRZZ_DJ.Contains("搭接")) && oneScaleNumELines.Count < 7)
                     {
-                        bjj = GetBanJianLines(oneScaleNumELines, b, djObj);
+                        bjj = OffsetEdgeLines(oneScaleNumELines, b, djObj);
                     }
 
                     //确认布局防止间距过小
-                    if (djObj.scaleInfo != null && djObj.scaleInfo.jj1 > 20)
+                    if (djObj.gangJinS != null && djObj.gangJinS.jj1 > 20)
                     {
                         if (ban_jianBans.Count > 0)
                         {
@@ -149,10 +149,10 @@ namespace CADDraw.Control
                     //另一层钢筋逻辑
                     DiJin djObj2 = new DiJin(unique);
                     Vector2d fw2 = unitvector.RotateBy(Math.PI / 2);
-                    djObj2.JuDingJLQY = new LineSegment2d(jinfangwei[1] + -fw2 * 1000, (jinfangwei[1] + fw2 * 100));// 交换法向判断区域
-                    djObj2.JudgeDirection(textSHLContens, 1);   //判断方向
+                    djObj2.toLine = new LineSegment2d(jinfangwei[1] + -fw2 * 1000, (jinfangwei[1] + fw2 * 100));// 交换法向判断区域
+                    djObj2.InitDimMiddleText(textSHLContens, 1);   //判断方向
 
-                    if (djObj2.scaleInfo != null && djObj2.scaleInfo.jj1 > 20)
+                    if (djObj2.gangJinS != null && djObj2.gangJinS.jj1 > 20)
                     {
                         if (ban_jianBans.Count > 0)
                         {
@@ -170,10 +170,10 @@ namespace CADDraw.Control
                         }
                     }
 
-                    Tools.DrawBBKpolyline(djObj.PLine, 40, null, "");
+                    Tools.DrawBBKpolyline(djObj.PJou7pFupZ, 40, null, "");
                 }
                 t.Commit();      //数据库结束提交
-                RefreshPanel();
+                Palettes.main_Ban.ShowCurrentBan();
             }
         }
 
@@ -225,9 +225,9 @@ namespace CADDraw.Control
 
                     if (BJFWs == null)
                     {
-                        gaiJin.juDingHuaQu = Tools.GetBJFW_point("请绘制加筋范围，指定起始点", "指定终点，按右键退出：");    //主编号所在区域的加筋线方向
+                        gaiJin.mindLine2d = Tools.GetBJFW_point("请绘制加筋范围，指定起始点", "指定终点，按右键退出：");    //主编号所在区域的加筋线方向
 
-                        if (gaiJin.juDingHuaQu.Length < 100)
+                        if (gaiJin.mindLine2d.Length < 100)
                         {
                             return;
                         }
@@ -240,7 +240,7 @@ namespace CADDraw.Control
                         }
                         else if (isGo2 != 2)
                         {
-                            if (gaiJin.quyu.Count > 4 && gaiJin.quyu.Count % 2 == 0 && gaiJin.jmCB.Length > EMenu.Current.Yccd)     //分布为两层钢筋时
+                            if (gaiJin.ExTendLine.Count > 4 && gaiJin.ExTendLine.Count % 2 == 0 && gaiJin._MidLine.Length > EMenu.Current.Yccd)     //分布为两层钢筋时
                             {
                                 LayoutTwoLayerBars(t, gaiJin);
                             }
@@ -281,7 +281,7 @@ namespace CADDraw.Control
                             return;
                         }
 
-                        gaiJin.juDingHuaQu = BJFWs[0];           //指示加筋方向
+                        gaiJin.mindLine2d = BJFWs[0];           //指示加筋方向
 
                         using (Transaction t2 = Tools.WorkingTransaction())
                         {
@@ -295,44 +295,86 @@ namespace CADDraw.Control
                         }
                     }
                 }
-                RefreshPanel();
+                ShowCurrentBan();
 
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Tools.WorkingDocument;
                 doc.SendStringToExecute("PickGaiJin ", false, false, false);   //可以继续选择
             }
         }
 
+        /// <summary>
+        /// 选择盖筋的区域线、钢筋线和钢筋内容：0 没有选中，1 有主筋，2 只画了加筋
+        /// </summary>
+        int SelectGaiJinObjects(Transaction t, List<Polyline> loopLines, List<LineSegment2d> mainRebarSegs, List<LineSegment2d> addiBarLine, List<EText> etests, List<LineSegment2d> BJJline, ref bool isBBK)
+        {
+            PromptSelectionOptions pso = new PromptSelectionOptions();
+            pso.MessageForAdding = "选择区域线、钢筋线和钢筋内容";
+            PromptSelectionResult res = Tools.WorkingEditor.GetSelection(pso, new SelectionFilter(new TypedValue[] {
+                new TypedValue((int)DxfCode.Operator, "<OR"), new TypedValue((int)DxfCode.Start, "TEXT"), new TypedValue((int)DxfCode.Start, "LINE"),
+                new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), new TypedValue((int)DxfCode.Operator, "OR>") }));
+            if (res.Status != PromptStatus.OK)
+            {
+                return 0;
+            }
+            foreach (SelectedObject so in res.Value)
+            {
+                Entity ent = (Entity)t.GetObject(so.ObjectId, OpenMode.ForRead);
+                if (ent is DBText text)
+                {
+                    etests.Add(new EText(text));
+                }
+                else if (ent is Polyline pl)
+                {
+                    loopLines.Add(pl);
+                    isBBK |= pl.Layer == AutoDraw.LayerName_BanBorder;
+                }
+                else if (ent is Line line)
+                {
+                    LineSegment2d seg = new LineSegment2d(line.StartPoint.ToPoint2d(), line.EndPoint.ToPoint2d());
+                    if (line.Layer == AutoDraw.LayerName_GaiJin)
+                        addiBarLine.Add(seg);
+                    else if (line.GetXDataForApplication(AutoDraw.AppName) != null)
+                        BJJline.Add(seg);
+                    else
+                        mainRebarSegs.Add(seg);
+                }
+            }
+            if (mainRebarSegs.Count > 0)
+                return 1;
+            return addiBarLine.Count > 0 ? 2 : 0;
+        }
+
         int SetGaiJinInfo(Transaction t, GaiJin gj, List<LineSegment2d> mainBars, List<EText> bEtxets, List<LineSegment2d> BJJLines, bool isBBK)
         {
             Point2d jdyd = new Point2d();
-            if (gj.JuDingJLQY == null)     //未指定判断区域时
+            if (gj.toLine == null)     //未指定判断区域时
             {
                 for (int i = 1; i < mainBars.Count; i++)
                 {
-                    if (!mainBars[0].IsParallelTo(mainBars[i], new Tolerance(0.02, 0)) || !gj.juDingHuaQu.IsParallelTo(mainBars[i], new Tolerance(0.02, 0)))
+                    if (!mainBars[0].IsParallelTo(mainBars[i], new Tolerance(0.02, 0)) || !gj.mindLine2d.IsParallelTo(mainBars[i], new Tolerance(0.02, 0)))
                     {
-                        if (!gj.SetCrossArea(t, mainBars, bEtxets))
+                        if (!gj.DrawTongPuGaiJin(t, mainBars, bEtxets))
                         {
                             return 0;
                         }
                         return 2;
                     }
                 }
-                if (gj.juDingHuaQu.Length > 1400)      //如果加筋区域大于1400
+                if (gj.mindLine2d.Length > 1400)      //如果加筋区域大于1400
                 {
-                    jdyd = gj.juDingHuaQu.StartPoint + gj.juDingHuaQu.Direction * (gj.juDingHuaQu.Length / 2 + 700);
+                    jdyd = gj.mindLine2d.StartPoint + gj.mindLine2d.Direction * (gj.mindLine2d.Length / 2 + 700);
                 }
                 else
                 {
-                    jdyd = gj.juDingHuaQu.MidPoint;
+                    jdyd = gj.mindLine2d.MidPoint;
                 }
             }
             //板边框时将判断区域移到加筋范围中点
             if (isBBK)
             {
-                Point2d mid = gj.juDingHuaQu.MidPoint;
-                gj.JuDingJLQY.TransformBy(Matrix2d.Displacement(mid - Tools.GetOffsetPoints(mid, gj.JuDingJLQY.StartPoint, gj.JuDingJLQY.EndPoint, 200).Item1));
-                bEtxets[0].Midpoint = Tools.ToPoint3d(Tools.GetProjectPoint(Tools.ToPoint2d(bEtxets[0].Midpoint), gj.JuDingJLQY));
+                Point2d mid = gj.mindLine2d.MidPoint;
+                gj.toLine.TransformBy(Matrix2d.Displacement(mid - Tools.GetPerpendicularFoot(mid, gj.toLine.StartPoint, gj.toLine.EndPoint, 200).Item1));
+                bEtxets[0].Midpoint = Tools.ToPoint3d(Tools.GetProjectedPoint(Tools.ToPoint2d(bEtxets[0].Midpoint), gj.toLine));
             }
             if (!gj.SetType(BJJLines, jdyd))       //确定类型
             {
@@ -343,9 +385,9 @@ namespace CADDraw.Control
             {
                 if (!Regex.IsMatch(bEtxets[i].Text, "\\/"))   //防止板的编号被转换
                 {
-                    bEtxets[i].Midpoint = Tools.ToPoint3d(gj.JuDingJLQY.StartPoint);
+                    bEtxets[i].Midpoint = Tools.ToPoint3d(gj.toLine.StartPoint);
                 }
-                bEtxets[i].Rotation = gj.textRotation;
+                bEtxets[i].Rotation = gj.angle_Degree;
             }
 
             gj.SetPeiJinChangDu(bEtxets);       //判断分配加筋范围
@@ -360,28 +402,28 @@ namespace CADDraw.Control
         {
             List<double[]> areas = new List<double[]>() { new double[2] };
 
-            for (int i = 2; i < gaiJin.quyu.Count; i += 2)
+            for (int i = 2; i < gaiJin.ExTendLine.Count; i += 2)
             {
-                Point2d point2D = gaiJin.quyu[i];//取用两次钢筋的中心点区域
-                Point2d point2d2 = gaiJin.quyu[i - 1];
+                Point2d point2D = gaiJin.ExTendLine[i];//取用两次钢筋的中心点区域
+                Point2d point2d2 = gaiJin.ExTendLine[i - 1];
                 Point2d ptA = point2d2.Add((point2D - point2d2) / 2);
-                Vector2d vector2d = gaiJin.quyu[i] - gaiJin.quyu[i - 1];
+                Vector2d vector2d = gaiJin.ExTendLine[i] - gaiJin.ExTendLine[i - 1];
                 double v = vector2d.Length / 6;       //将两次钢筋区分开来的中间区域
-                areas[areas.Count - 1][1] = ptA.GetDistanceTo(gaiJin.quyu[0]) - v;
-                areas.Add(new double[] { ptA.GetDistanceTo(gaiJin.quyu[0]) + v, 0 });
+                areas[areas.Count - 1][1] = ptA.GetDistanceTo(gaiJin.ExTendLine[0]) - v;
+                areas.Add(new double[] { ptA.GetDistanceTo(gaiJin.ExTendLine[0]) + v, 0 });
             }
 
-            areas[areas.Count - 1][1] = gaiJin.jmCB.Length;
+            areas[areas.Count - 1][1] = gaiJin._MidLine.Length;
 
             List<double[]> SLlayers = new List<double[]>();            //理论的加筋层
-            int jgb = (int)Tools.CalcByJs(Regex.Replace(gaiJin.jiaJinText, @"\(区\)|加筋|\(距主筋50\)", gaiJin.scaleInfo.zj));
+            int jgb = (int)Tools.CalcByJs(Regex.Replace(gaiJin.ybanJin, @"\(区\)|加筋|\(距主筋50\)", gaiJin.gangJinS.zj));
 
-            int jgbb = EMenu.Current.JtLength(gaiJin.scaleInfo.zj);
-            double addialRebarRange = Math.Max(36 * gaiJin.scaleInfo.zj1, jgbb * 1.4);         //加筋范围
+            int jgbb = EMenu.Current.JtLength(gaiJin.gangJinS.zj);
+            double addialRebarRange = Math.Max(36 * gaiJin.gangJinS.zj1, jgbb * 1.4);         //加筋范围
 
-            Vector2d vector2d2 = gaiJin.juDingHuaQu.EndPoint - gaiJin.juDingHuaQu.StartPoint;
+            Vector2d vector2d2 = gaiJin.mindLine2d.EndPoint - gaiJin.mindLine2d.StartPoint;
 
-            int quantity = Tools.GetQuantity(vector2d2.Length, gaiJin.scaleInfo.jj1, gaiJin.quantityMode);
+            int quantity = Tools.GetQuantity(vector2d2.Length, gaiJin.gangJinS.jj1, gaiJin.QiBuH);
 
             for (int j = 0; j < 2; j++)
             {
@@ -422,12 +464,12 @@ namespace CADDraw.Control
                     {
                         continue;
                     }
-                } while (EMenu.Current.yccds.Sum() - jgbb * (EMenu.Current.yccds.Count + 1) + EMenu.Current.Yccd < gaiJin.jmCB.Length);     //位置位于跨度之内
+                } while (EMenu.Current.yccds.Sum() - jgbb * (EMenu.Current.yccds.Count + 1) + EMenu.Current.Yccd < gaiJin._MidLine.Length);     //位置位于跨度之内
 
-                gaiJin.startIndex = -quantity / 2 - (quantity % 2 <= 0 ? 0 : j);
+                gaiJin.LCapValue = -quantity / 2 - (quantity % 2 <= 0 ? 0 : j);
 
-                SteelShape steelShape = new SteelShape(gaiJin.jmCB.StartPoint, gaiJin.jmCB.EndPoint, false);
-                steelShape.SetByGaiJin(gaiJin, true);
+                SteelShape steelShape = new SteelShape(gaiJin._MidLine.StartPoint, gaiJin._MidLine.EndPoint, false);
+                steelShape.SetBanJinXData(gaiJin, true);
 
                 Tools.AddEntity(t, steelShape.GetLine(false, -2), AutoDraw.LayerName_GaiJin);
 
@@ -460,8 +502,8 @@ namespace CADDraw.Control
                         }
                     }
 
-                    gaiJin.jmCB.StartPoint = gaiJin.jmCB.StartPoint + -Tools.ToVector3d(gaiJin.juDingHuaQu.Direction * 650);
-                    gaiJin.jmCB.EndPoint = gaiJin.jmCB.EndPoint + -Tools.ToVector3d(gaiJin.juDingHuaQu.Direction * 650);
+                    gaiJin._MidLine.StartPoint = gaiJin._MidLine.StartPoint + -Tools.ToVector3d(gaiJin.mindLine2d.Direction * 650);
+                    gaiJin._MidLine.EndPoint = gaiJin._MidLine.EndPoint + -Tools.ToVector3d(gaiJin.mindLine2d.Direction * 650);
                 }
             }
 
@@ -472,17 +514,17 @@ namespace CADDraw.Control
 
             if (BJFWs != null)    //画异型钢筋就把方向置为空，异型钢筋时，起始点与方向区域为同一点
             {
-                gaiJin.juDingHuaQu = null;
+                gaiJin.mindLine2d = null;
             }
 
-            SteelShape steelShape = new SteelShape(gaiJin.jmCB.StartPoint, gaiJin.jmCB.EndPoint, false);
-            steelShape.SetByGaiJin(gaiJin, false);
+            SteelShape steelShape = new SteelShape(gaiJin._MidLine.StartPoint, gaiJin._MidLine.EndPoint, false);
+            steelShape.SetBanJinXData(gaiJin, false);
 
             if (BJFWs != null)
             {
                 for (int i = 0; i < BJFWs.Count; i++)
                 {
-                    steelShape.SL += Tools.GetQuantity((BJFWs[i].EndPoint - BJFWs[i].StartPoint).Length, gaiJin.scaleInfo.jj1, gaiJin.quantityMode);
+                    steelShape.SL += Tools.GetQuantity((BJFWs[i].EndPoint - BJFWs[i].StartPoint).Length, gaiJin.gangJinS.jj1, gaiJin.QiBuH);
                 }
                 BJFWs = new List<LineSegment2d>();
             }

@@ -60,7 +60,7 @@ namespace CADDraw.Control
                             w_process.Dispose();// 释放资源
                         }
                     }
-                    catch (Exception ex)
+                    catch (System.Exception ex)
                     {
                         // 如果出现异常，输出异常信息
                         Tools.WorkingEditor.WriteMessage("图纸分割失败：" + ex.Message);
@@ -71,8 +71,8 @@ namespace CADDraw.Control
 
         public static Dictionary<string, List<string[]>> Replace_GJFH
         {
-            get { return Cj0riJJJQo; }
-            set { Cj0riJJJQo = value; }
+            get { return DivisionSquareArea_dic_Two; }
+            set { DivisionSquareArea_dic_Two = value; }
         }
 
         public static void IsExistsGJFH()
@@ -168,7 +168,7 @@ namespace CADDraw.Control
 
         private void SplitDrawingButton_Click(object sender, EventArgs e)
         {
-            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("图纸分割 ", false, false, false);
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("TuZhiFenGe ", false, false, false);
         }
 
         [CommandMethod("PolylineSimplify")]

@@ -13,7 +13,7 @@ namespace CADDraw.MoBan
 {
     public class MuBanPolyline : ShapeBase
     {
-        private bool isTK;//是否口型图;
+        internal bool isTK;//是否口型图;
         public Vector3d TextV;
         public Vector3d TextPt;
         public int ShapeType1;//1,2上层,3,4下层,5窗过梁;
@@ -26,6 +26,9 @@ namespace CADDraw.MoBan
         public int SL;//数量
         public static int Area0 = 1674450;
         private Polyline polyline;
+        public Polyline Pline { get { return polyline; } set { polyline = value; } }
+        internal Point2d OldCentre;//排序用的中心点(米)
+        internal double Y { get { return Tools.Centre(polyline.Bounds.Value).Y; } }
         private TextStyle[] styles;
         public string ZG;
 
@@ -139,7 +142,7 @@ namespace CADDraw.MoBan
         internal void GetVertexAt(GripDataCollection grips)
         {
             Extents3d p = this.polyline.Bounds.Value;
-            Point3d point3d = Centre(p);
+            Point3d point3d = Tools.Centre(p);
 
             grips.Add(new EGrip("移动", "", point3d + this.TextPt));
         }
@@ -151,7 +154,7 @@ namespace CADDraw.MoBan
                 if (item is EGrip && (item as EGrip).Tag == "移动")
                 {
                     Extents3d p = this.polyline.Bounds.Value;
-                    Point3d point3d = Centre(p);
+                    Point3d point3d = Tools.Centre(p);
 
                     Point3d pt = point3d + this.TextPt + TextV;
                     this.TextPt = pt - point3d;
@@ -205,7 +208,7 @@ namespace CADDraw.MoBan
                         }
                         else if (entitySet != null)
                         {
-                            ltext.WorldDraw1(entitySet, this.styles[2], 10);
+                            ltext.AddToCollection(entitySet, this.styles[2], 10);
                         }
                     }
                     else
@@ -219,7 +222,7 @@ namespace CADDraw.MoBan
                         }
                         else if (entitySet != null)
                         {
-                            ltext.WorldDraw1(entitySet, this.styles[2], 10);
+                            ltext.AddToCollection(entitySet, this.styles[2], 10);
                         }
                     }
                 }
@@ -254,7 +257,7 @@ namespace CADDraw.MoBan
                     }
                     if (text.Length > 0)
                     {
-                        ltext2 = new LText(point3d - Tools.GetPerpendicular(TextV) * styles[1].TextSize * 1.8, text, TextV, TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
+                        ltext2 = new LText(point3d - Tools.RotateLeft90(TextV) * styles[1].TextSize * 1.8, text, TextV, TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid);
                     }
                 }
                 else if (this.ShapeType1 == 3 || this.ShapeType1 == 4)
@@ -272,10 +275,10 @@ namespace CADDraw.MoBan
                 }
                 else if (entitySet != null)
                 {
-                    ltext.WorldDraw1(entitySet, this.styles[0], 10);
+                    ltext.AddToCollection(entitySet, this.styles[0], 10);
                     if (ltext2 != null)
                     {
-                        ltext2.WorldDraw1(entitySet, this.styles[1], 10);
+                        ltext2.AddToCollection(entitySet, this.styles[1], 10);
                     }
                 }
             }
@@ -311,13 +314,13 @@ namespace CADDraw.MoBan
                         {
                             targetHang = 2;
                         }
-                        point3d = point3d + Tools.GetPerpendicular(TextV) * styles[0].TextSize * 1.5 * targetHang / 3.2;
+                        point3d = point3d + Tools.RotateLeft90(TextV) * styles[0].TextSize * 1.5 * targetHang / 3.2;
                         string[] ss = str.Split(',');
                         int line = ss.Length / targetHang + 1;
                         for (int i = 0; i < targetHang; i++)
                         {
                             string st = string.Join(",", ss, i * line, Math.Min(line, ss.Length - i * line));
-                            ltextList.Add(new LText(point3d - Tools.GetPerpendicular(TextV) * styles[0].TextSize * 1.5 * i, st, TextV, TextHorizontalMode.TextLeft, TextVerticalMode.TextVerticalMid));
+                            ltextList.Add(new LText(point3d - Tools.RotateLeft90(TextV) * styles[0].TextSize * 1.5 * i, st, TextV, TextHorizontalMode.TextLeft, TextVerticalMode.TextVerticalMid));
                         }
                     }
                 }
@@ -360,7 +363,7 @@ namespace CADDraw.MoBan
                     {
                         for (int i = 0; i < ltextList.Count; i++)
                         {
-                            ltextList[i].WorldDraw1(entitySet, this.styles[0], 10);
+                            ltextList[i].AddToCollection(entitySet, this.styles[0], 10);
                         }
                     }
                 }

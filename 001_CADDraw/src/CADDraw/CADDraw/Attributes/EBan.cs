@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using CADDraw.UI;
-using CADDraw.Util;
 
 namespace CADDraw.Attributes
 {

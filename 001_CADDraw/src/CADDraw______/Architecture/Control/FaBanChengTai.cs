@@ -26,13 +26,13 @@ namespace CADDraw.Control
 			{
 				JC_JiKen jC_JiKen = new JC_JiKen(EFaBan.Current.KS_JK, "", EFaBan.Current.PK_JK, EFaBan.Current.JBZJ_FB_X);
 				string text;
-				int num = Tools.ceiling(90.0 - Math.Atan(jC_JiKen.luuV4i2Sd9[0] / jC_JiKen.zENVgUdc4L[0]) / 3.1415926535897931 * 180.0, 0);
+				int num = Tools.ceiling(90.0 - Math.Atan(jC_JiKen.wallHeight_BiLi[0] / jC_JiKen.WallLength[0]) / 3.1415926535897931 * 180.0, 0);
 				text = num.ToString();
-				if (jC_JiKen.luuV4i2Sd9[1] != jC_JiKen.luuV4i2Sd9[0] || jC_JiKen.zENVgUdc4L[1] != jC_JiKen.zENVgUdc4L[0])
+				if (jC_JiKen.wallHeight_BiLi[1] != jC_JiKen.wallHeight_BiLi[0] || jC_JiKen.WallLength[1] != jC_JiKen.WallLength[0])
 				{
 					string text2 = text;
 					string text3 = ",";
-					num = Tools.ceiling(90.0 - Math.Atan(jC_JiKen.luuV4i2Sd9[1] / jC_JiKen.zENVgUdc4L[1]) / 3.1415926535897931 * 180.0, 0);
+					num = Tools.ceiling(90.0 - Math.Atan(jC_JiKen.wallHeight_BiLi[1] / jC_JiKen.WallLength[1]) / 3.1415926535897931 * 180.0, 0);
 					text = text2 + text3 + num.ToString();
 				}
 				EFaBan.Current.PD_JK = text;
@@ -47,13 +47,13 @@ namespace CADDraw.Control
 			{
 				JC_JiKen jC_JiKen = new JC_JiKen(EFaBan.Current.KS_JK, EFaBan.Current.PD_JK, "", EFaBan.Current.JBZJ_FB_X);
 				string text;
-				int num = Tools.ceiling(jC_JiKen.zENVgUdc4L[0] / Math.Tan(jC_JiKen.g7iVSDwVAV[0] * 3.1415926535897931 / 180.0), 5);
+				int num = Tools.ceiling(jC_JiKen.WallLength[0] / Math.Tan(jC_JiKen.PaMo_JiaoDu[0] * 3.1415926535897931 / 180.0), 5);
 				text = num.ToString();
-				if (jC_JiKen.g7iVSDwVAV[1] != jC_JiKen.g7iVSDwVAV[0] || jC_JiKen.zENVgUdc4L[1] != jC_JiKen.zENVgUdc4L[0])
+				if (jC_JiKen.PaMo_JiaoDu[1] != jC_JiKen.PaMo_JiaoDu[0] || jC_JiKen.WallLength[1] != jC_JiKen.WallLength[0])
 				{
 					string text2 = text;
 					string text3 = ",";
-					num = Tools.ceiling(jC_JiKen.zENVgUdc4L[1] / Math.Tan(jC_JiKen.g7iVSDwVAV[1] * 3.1415926535897931 / 180.0), 5);
+					num = Tools.ceiling(jC_JiKen.WallLength[1] / Math.Tan(jC_JiKen.PaMo_JiaoDu[1] * 3.1415926535897931 / 180.0), 5);
 					text = text2 + text3 + num.ToString();
 				}
 				EFaBan.Current.PK_JK = text;
@@ -67,18 +67,18 @@ namespace CADDraw.Control
 			{
 				JC_JiKen jC_JiKen = new JC_JiKen("", EFaBan.Current.PD_JK, EFaBan.Current.PK_JK, EFaBan.Current.JBZJ_FB_X);
 				string[] array = EFaBan.Current.PK_JK.Split(new char[1] { ',' });
-				jC_JiKen.luuV4i2Sd9[0] = (jC_JiKen.luuV4i2Sd9[1] = int.Parse(array[0]));
+				jC_JiKen.wallHeight_BiLi[0] = (jC_JiKen.wallHeight_BiLi[1] = int.Parse(array[0]));
 				if (array.Length > 1)
 				{
-					jC_JiKen.luuV4i2Sd9[1] = int.Parse(array[1]);
+					jC_JiKen.wallHeight_BiLi[1] = int.Parse(array[1]);
 				}
-				int num = Tools.ceiling(jC_JiKen.luuV4i2Sd9[0] / Math.Tan(checked(90 - jC_JiKen.g7iVSDwVAV[0]) * 3.1415926535897931 / 180.0), 5);
+				int num = Tools.ceiling(jC_JiKen.wallHeight_BiLi[0] / Math.Tan(checked(90 - jC_JiKen.PaMo_JiaoDu[0]) * 3.1415926535897931 / 180.0), 5);
 				string text = num.ToString();
-				if (jC_JiKen.g7iVSDwVAV[1] != jC_JiKen.g7iVSDwVAV[0] || jC_JiKen.luuV4i2Sd9[1] != jC_JiKen.luuV4i2Sd9[0])
+				if (jC_JiKen.PaMo_JiaoDu[1] != jC_JiKen.PaMo_JiaoDu[0] || jC_JiKen.wallHeight_BiLi[1] != jC_JiKen.wallHeight_BiLi[0])
 				{
 					string text2 = text;
 					string text3 = ",";
-					num = Tools.ceiling(jC_JiKen.luuV4i2Sd9[1] / Math.Tan(checked(90 - jC_JiKen.g7iVSDwVAV[1]) * 3.1415926535897931 / 180.0), 5);
+					num = Tools.ceiling(jC_JiKen.wallHeight_BiLi[1] / Math.Tan(checked(90 - jC_JiKen.PaMo_JiaoDu[1]) * 3.1415926535897931 / 180.0), 5);
 					text = text2 + text3 + num.ToString();
 				}
 				EFaBan.Current.KS_JK = text;
@@ -156,7 +156,7 @@ namespace CADDraw.Control
 				Tools.BoBao_("\n请选择边界线右起始点:");
 			}
 			LineSegment2d bJFW_point2 = Tools.GetBJFW_point("\n请选择边界线右起始点:", "请选择边界线右起始点:");
-			LineSegment2d lineSegment2d = new LineSegment2d(bJFW_point.MidPoint, Tools.qWoxlS6pDh(bJFW_point.MidPoint, bJFW_point2));
+			LineSegment2d lineSegment2d = new LineSegment2d(bJFW_point.MidPoint, Tools.GetProjectedPoint(bJFW_point.MidPoint, bJFW_point2));
 			LineSegment2d lineSegment2d2 = new LineSegment2d();
 			if (lineSegment2d.Length < 100.0)
 			{
@@ -189,11 +189,11 @@ namespace CADDraw.Control
 					JC_JiKen jc_JiKen = new JC_JiKen(text2, "", text, EFaBan.Current.JBZJ_FB_X);
 					if (lineSegment2d2.Length > 100.0)
 					{
-						Sxs2TQ1jX6(transaction, jc_JiKen, bJFW_point, lineSegment2d2, 11111L);
+						DrawBottomSteel(transaction, jc_JiKen, bJFW_point, lineSegment2d2, 11111L);
 					}
 					else
 					{
-						jZG2SbomyN(transaction, jc_JiKen, bJFW_point, lineSegment2d, 11111L);
+						DrawSlopeSteel(transaction, jc_JiKen, bJFW_point, lineSegment2d, 11111L);
 					}
 					transaction.Commit();
 				}
@@ -204,14 +204,14 @@ namespace CADDraw.Control
 						transaction.Dispose();
 					}
 				}
-				iqEg6BNF4M();
+				IncreaseBianHao();
 				Tools.WorkingDocument.SendStringToExecute("(command \"_.point\" (setq GetPoint_a (getpoint)))\n", false, false, false);
 			}
 		}
 
 		private double GetSignedOffset(LineSegment2d boundary, Point2d point, int d)
 		{
-			Point2d point2d = Tools.qWoxlS6pDh(point, boundary);
+			Point2d point2d = Tools.GetProjectedPoint(point, boundary);
 			LineSegment2d lineSegment2d = ((d != 0) ? new LineSegment2d(boundary.EndPoint, point2d) : new LineSegment2d(point2d, boundary.StartPoint));
 			int num = 1;
 			if (lineSegment2d.Direction != boundary.Direction)
@@ -223,12 +223,12 @@ namespace CADDraw.Control
 
 		private void ZDQGCheckBox_CheckedChanged(object sender, EventArgs e)
 		{
-			IsZDQG = aKPkxLFykp.Checked;
+			IsZDQG = mergeDimensionCheckBox.Checked;
 		}
 
 		private void GYDYCheckBox_CheckedChanged(object sender, EventArgs e)
 		{
-			IsGYDY = RNVkDUPKhG.Checked;
+			IsGYDY = mergeNumberCheckBox.Checked;
 		}
 
 		private void PropertyGrid_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e)
@@ -237,8 +237,8 @@ namespace CADDraw.Control
 
 		public void Set_Select()
 		{
-			VCWkY6DO7v.SelectedObject = EFaBan.Current;
-			VCWkY6DO7v.Focus();
+			propertyGrid.SelectedObject = EFaBan.Current;
+			propertyGrid.Focus();
 		}
 
 		private void XieJiaoCheng_Click(object sender, EventArgs e)
@@ -306,12 +306,12 @@ namespace CADDraw.Control
 							list[0].RDbJT = "不等边角钢";
 							list[0].SPJType = "斜钢支撑（自交）" + EFaBan.Current.SPJWZ_ZD;
 						}
-						list[0].GetLine(Draw_steel: false);
+						list[0].GetLine(false, -2);
 						int num2 = 1;
 						int num3 = list.Count - 1;
 						for (int j = num2; j <= num3; j++)
 						{
-							list[j].jRvwv0HgeJ.Erase();
+							list[j].sourceLine.Erase();
 						}
 						transaction.Commit();
 					}
@@ -329,9 +329,9 @@ namespace CADDraw.Control
 
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && mGV21pFTDV != null)
+			if (disposing && components != null)
 			{
-				mGV21pFTDV.Dispose();
+				components.Dispose();
 			}
 			base.Dispose(disposing);
 		}

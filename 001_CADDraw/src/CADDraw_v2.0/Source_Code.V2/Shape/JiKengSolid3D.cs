@@ -10,12 +10,9 @@ using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using CADDraw.Attributes;
 using CADDraw.Tool;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
-using CADDraw.ChuJiXG;
-using CADDraw.ChuJiXG.GLXG;
 using CADDraw.DrawRule;
 using static CADDraw.Tool.Tools;
 using CADDraw.Control;
-using CADDraw.Control.ChengTai;
 
 namespace CADDraw.Shape
 {
@@ -80,8 +77,8 @@ namespace CADDraw.Shape
                         try
                         {
                             slot3d.CreateSweptSolid(circle, polyline3d, new SweepOptions());
-                            bool dingPV3d = IsX(Tools.pruxxpP8ut(pts[0]), Tools.pruxxpP8ut(pts[pts.Count - 1]), 0);
-                            AddEntity(tr, slot3d, dingPV3d ? layerName : layerName2);
+                            bool dingPV3d = IsX(Tools.ToPoint2d(pts[0]), Tools.ToPoint2d(pts[pts.Count - 1]), 0);
+                            Tools.AddEntity(tr, slot3d, dingPV3d ? layerName : layerName2);
                         }
                         catch (System.Exception ex)
                         {
@@ -108,7 +105,7 @@ namespace CADDraw.Shape
                     var strP = "指定范围框的第一个对角点" + (FaBanChengTai.FB_CT_ZD == 1 ? "(上层筋承台方按)：" : "(桩身方量按)：");
                     if (EMenu.Current.CADversion < 25)
                     {
-                        BoBao_(strP);
+                        Tools.BoBao_(strP);
                     }
                     PromptPointOptions ppo = new PromptPointOptions(strP)
                     {
@@ -137,7 +134,7 @@ namespace CADDraw.Shape
                 var promptStrAsk = "请选择钻孔3d实体";
                 if (EMenu.Current.CADversion < 25)
                 {
-                    BoBao_(promptStrAsk);
+                    Tools.BoBao_(promptStrAsk);
                 }
                 PromptEntityOptions peo = new PromptEntityOptions(promptStrAsk);
                 peo.SetRejectMessage(promptStrAsk);
@@ -183,14 +180,14 @@ namespace CADDraw.Shape
                     JC_JiKen jk = new JC_JiKen(EFaBan.Current.KS_JK, EFaBan.Current.PD_JK, EFaBan.Current.PK_JK, kjValT);
                     if (FaBanChengTai.FB_CT_ZD == 1 && spj_fb.Length > 4)
                     {
-                        jk.ychVRokFwV = new GangJinS(spj_fb);
+                        jk.ZJ_MGJ_CD = new GangJinS(spj_fb);
                     }
                     if (FaBanChengTai.FB_CT_ZD == 2 && spj_jk.Length > 4)
                     {
-                        jk.ychVRokFwV = new GangJinS(spj_jk);
+                        jk.ZJ_MGJ_CD = new GangJinS(spj_jk);
                     }
-                    if (kjValT != EFaBan.Current.JBZJ_FB_X) { jk.DaKV9IPMis = new GangJinS(kjValT); }
-                    if (pdValT != EFaBan.Current.JBZJ_FB_Y) { jk.GD7VN6UhY7 = new GangJinS(pdValT); }
+                    if (kjValT != EFaBan.Current.JBZJ_FB_X) { jk.MS_MGJ_CD = new GangJinS(kjValT); }
+                    if (pdValT != EFaBan.Current.JBZJ_FB_Y) { jk.DM_MGJ_CD = new GangJinS(pdValT); }
                     GangJinS[] zj = new GangJinS[] { new GangJinS(kjValT), new GangJinS(pdValT) };
 
                     List<RegionFace> regions = new List<RegionFace>();
@@ -198,13 +195,13 @@ namespace CADDraw.Shape
                     Solid3d kdS2 = (Solid3d)kdS.GetTransformedCopy(Matrix3d.Identity);
                     try
                     {
-                        kdS2.OffsetBody(-jk.pm5VHCRtVc[1]);
+                        kdS2.OffsetBody(-jk.biancheng厚[1]);
                     }
                     catch (System.Exception)
                     {
                         if (EMenu.Current.CADversion < 25)
                         {
-                            BoBao_("计算钻孔3d实体较差的请在”图实转换“的配筋表(XG)中将桩身配筋改为0！否则配筋很可能会穿透钻孔。");
+                            Tools.BoBao_("计算钻孔3d实体较差的请在”图实转换“的配筋表(XG)中将桩身配筋改为0！否则配筋很可能会穿透钻孔。");
                         }
                         System.Windows.Forms.DialogResult dr = System.Windows.Forms.MessageBox.Show("粗估可能有误，继续吗？", "问题", System.Windows.Forms.MessageBoxButtons.OKCancel);
                         if (dr == System.Windows.Forms.DialogResult.Cancel)
@@ -212,7 +209,7 @@ namespace CADDraw.Shape
                             return;
                         }
                     }
-                    RegionFace.Cover = jk.pm5VHCRtVc[1];
+                    RegionFace.Cover = jk.biancheng厚[1];
                     DBObjectCollection regs = new DBObjectCollection();
                     kdS2.Explode(regs);
 
@@ -235,7 +232,7 @@ namespace CADDraw.Shape
                         {
                             foreach (var v2 in v0)
                             {
-                                if (PointInPolygon(Tools.pruxxpP8ut(v2.Item1), fnkPtl, null) == 0 || PointInPolygon(Tools.pruxxpP8ut(v2.Item2), fnkPtl, null) == 0)
+                                if (PointInPolygon(Tools.ToPoint2d(v2.Item1), fnkPtl, null) == 0 || PointInPolygon(Tools.ToPoint2d(v2.Item2), fnkPtl, null) == 0)
                                 {
                                     v0.Enabled = false;
                                     break;
@@ -245,13 +242,13 @@ namespace CADDraw.Shape
                     }
 
                     var bounds = kdS.Bounds.Value;
-                    var minPt = Tools.pruxxpP8ut(bounds.MinPoint);
-                    var maxPt = Tools.pruxxpP8ut(bounds.MaxPoint);
+                    var minPt = Tools.ToPoint2d(bounds.MinPoint);
+                    var maxPt = Tools.ToPoint2d(bounds.MaxPoint);
 
                     Point3dCollection pts2 = new Point3dCollection();
-                    pts2.Add(Tools.ttsxuLOHrs(minPt));
+                    pts2.Add(Tools.ToPoint3d(minPt));
                     pts2.Add(new Point3d(minPt.X, maxPt.Y, 0));
-                    pts2.Add(Tools.ttsxuLOHrs(maxPt));
+                    pts2.Add(Tools.ToPoint3d(maxPt));
                     pts2.Add(new Point3d(maxPt.X, minPt.Y, 0));
 
                     PromptSelectionResult pr = WorkingEditor.SelectCrossingPolygon(pts2, new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "POLYLINE") }));
@@ -271,9 +268,9 @@ namespace CADDraw.Shape
                                     {
                                         GJLine gjLine = new GJLine(polyline3d, res.AsArray());
 
-                                        if (gjLine.JJCetm1x8P != -1000)
+                                        if (gjLine.MiddleSign != -1000)
                                         {
-                                            pl.Add(new Point3d[] { Tools.MidPoint(gjLine.mUlem97FDS, gjLine.iyoeKVfHcg), gjLine.mUlem97FDS, gjLine.iyoeKVfHcg });
+                                            pl.Add(new Point3d[] { Tools.MidPoint(gjLine.StartPoint3d, gjLine.EndPoint3d), gjLine.StartPoint3d, gjLine.EndPoint3d });
                                         }
                                     }
                                 }
@@ -316,19 +313,19 @@ namespace CADDraw.Shape
                     }
 
                     Vector2d v2d = new Vector2d(1, 0);
-                    Point2d perP = Tools.pruxxpP8ut(per.PickedPoint);
+                    Point2d perP = Tools.ToPoint2d(per.PickedPoint);
                     bool found = false;
                     foreach (var v0 in regions)
                     {
                         foreach (var item in v0)
                         {
-                            if (Tools.dqIxhpX1Sn(perP, Tools.pruxxpP8ut(item.Item1), Tools.pruxxpP8ut(item.Item2), 10).Item2 < 500)
+                            if (Tools.GetPerpendicularFoot(perP, Tools.ToPoint2d(item.Item1), Tools.ToPoint2d(item.Item2), 10).Item2 < 500)
                             {
-                                var l2d = Tools.Point2dToLineS2d(Tools.pruxxpP8ut(item.Item1), Tools.pruxxpP8ut(item.Item2));
+                                var l2d = Tools.Point2dToLineS2d(Tools.ToPoint2d(item.Item1), Tools.ToPoint2d(item.Item2));
                                 v2d = l2d.Direction;
-                                if (!IsX(l2d, 0))
+                                if (!Tools.IsX(l2d, 0))
                                 {
-                                    v2d = -Tools.tLhxVhyVE9(v2d);
+                                    v2d = -Tools.RotateLeft90(v2d);
                                 }
                                 found = true;
                                 break;
@@ -343,12 +340,12 @@ namespace CADDraw.Shape
                     kdS2.Dispose();
                     if (regions.Count > 0)
                     {
-                        GangJinS gJ = Math.Max(jk.DaKV9IPMis.zj1, jk.DaKV9IPMis.zj2) > Math.Max(jk.GD7VN6UhY7.zj1, jk.GD7VN6UhY7.zj2) ? jk.DaKV9IPMis : jk.GD7VN6UhY7;
+                        GangJinS gJ = Math.Max(jk.MS_MGJ_CD.zj1, jk.MS_MGJ_CD.zj2) > Math.Max(jk.DM_MGJ_CD.zj1, jk.DM_MGJ_CD.zj2) ? jk.MS_MGJ_CD : jk.DM_MGJ_CD;
                         float lae = 0, lazj = 0;
                         float[] spae = new float[2];
-                        if (jk.ychVRokFwV == null)
+                        if (jk.ZJ_MGJ_CD == null)
                         {
-                            jk.ychVRokFwV = gJ;
+                            jk.ZJ_MGJ_CD = gJ;
                         }
                         if (gJ.zj2 > 0)
                         {
@@ -358,10 +355,10 @@ namespace CADDraw.Shape
 
                         if (FaBanChengTai.FB_CT_ZD > 0)
                         {
-                            lae = GetLae(EFaBan.Current.FSJXWZ_ZD, gJ.zj1, 1);//直筋
-                            lazj = GetLae(EFaBan.Current.La_JK, gJ.zj1, 1);//直筋
-                            spae[0] = GetLae(EFaBan.Current.SPJWZ_ZD, jk.ychVRokFwV.zj1, 0);//箍筋
-                            spae[1] = jk.ychVRokFwV.zj2 <= 0 ? spae[0] : GetLae(EFaBan.Current.SPJWZ_ZD, jk.ychVRokFwV.zj2, 0);//箍筋
+                            lae = Tools.GetLae(EFaBan.Current.FSJXWZ_ZD, gJ.zj1, 1);//直筋
+                            lazj = Tools.GetLae(EFaBan.Current.La_JK, gJ.zj1, 1);//直筋
+                            spae[0] = Tools.GetLae(EFaBan.Current.SPJWZ_ZD, jk.ZJ_MGJ_CD.zj1, 0);//箍筋
+                            spae[1] = jk.ZJ_MGJ_CD.zj2 <= 0 ? spae[0] : Tools.GetLae(EFaBan.Current.SPJWZ_ZD, jk.ZJ_MGJ_CD.zj2, 0);//箍筋
                             LayerTools.CreateLayer("XG_齿槽", 6);
                         }
 
@@ -371,9 +368,9 @@ namespace CADDraw.Shape
 
                         int modex = FaBanChengTai.FB_CT_ZD == 2 ? 1 : 0;
 
-                        if (jk.mRtVUDiZK9) modex += 2;
+                        if (jk.斜坡Fill) modex += 2;
 
-                        int kj = jk.X9PVGZ5xNe;
+                        int kj = jk.最小截面;
                         if (zj[0].jj1 != zj[1].jj1)
                         {
                             kj = QiBuJu(EFaBan.Current.QBJ_FB, zj[1].jj1);
@@ -382,31 +379,31 @@ namespace CADDraw.Shape
                         var bold = spj_fb.Length > 4 && FaBanChengTai.FB_CT_ZD == 1;
                         if (bold)
                         {
-                            jk.ychVRokFwV = new GangJinS(spj_fb);
+                            jk.ZJ_MGJ_CD = new GangJinS(spj_fb);
                         }
                         if (bold || FaBanChengTai.FB_CT_ZD == 2)
                         {
-                            kj = jk.X9PVGZ5xNe = QiBuJu(EFaBan.Current.QBJ_FB, jk.ychVRokFwV.jj1);
+                            kj = jk.最小截面 = QiBuJu(EFaBan.Current.QBJ_FB, jk.ZJ_MGJ_CD.jj1);
                         }
 
-                        RegionFace.SetRebars(regions, zj[0].jj1, zj[1].jj1, jk.X9PVGZ5xNe, kj, k颜色1, k颜色2, v2d, modex, (bold || modex % 2 > 0) ? jk.ychVRokFwV.jj1 : 0, gJ.jj1);
+                        RegionFace.SetRebars(regions, zj[0].jj1, zj[1].jj1, jk.最小截面, kj, k颜色1, k颜色2, v2d, modex, (bold || modex % 2 > 0) ? jk.ZJ_MGJ_CD.jj1 : 0, gJ.jj1);
 
                         for (int lh = 0; lh < 2; lh++)
                         {
                             float[] aes = new float[] { zj[lh].zj1, zj[lh].zj2 <= 0 ? zj[lh].zj1 : (float)zj[lh].zj2 };
                             string laJk = EFaBan.Current.La_JK;
                             float[] exDw = new float[]
-                            { GetLae(laJk, aes[0], 0), GetLae(laJk, aes[1], 0),
-                              GetLae(laJk, jk.ychVRokFwV.zj1, 0), 0 };
-                            exDw[3] = jk.ychVRokFwV.zj2 <= 0 ? exDw[2] : GetLae(laJk, jk.ychVRokFwV.zj2, 0);
+                            { Tools.GetLae(laJk, aes[0], 0), Tools.GetLae(laJk, aes[1], 0),
+                              Tools.GetLae(laJk, jk.ZJ_MGJ_CD.zj1, 0), 0 };
+                            exDw[3] = jk.ZJ_MGJ_CD.zj2 <= 0 ? exDw[2] : Tools.GetLae(laJk, jk.ZJ_MGJ_CD.zj2, 0);
                             float[] backAe = new float[]
-                            { aes[0], aes[1], jk.ychVRokFwV.zj1, jk.ychVRokFwV.zj1 };
-                            backAe[3] = jk.ychVRokFwV.zj2 <= 0 ? backAe[2] : (float)jk.ychVRokFwV.zj2;
+                            { aes[0], aes[1], jk.ZJ_MGJ_CD.zj1, jk.ZJ_MGJ_CD.zj1 };
+                            backAe[3] = jk.ZJ_MGJ_CD.zj2 <= 0 ? backAe[2] : (float)jk.ZJ_MGJ_CD.zj2;
 
                             if (FaBanChengTai.FB_CT_ZD == 0)
                             {
-                                spae[0] = GetLae(EFaBan.Current.SPJWZ_ZD, aes[0], 0);
-                                spae[1] = GetLae(EFaBan.Current.SPJWZ_ZD, aes[1], 0);
+                                spae[0] = Tools.GetLae(EFaBan.Current.SPJWZ_ZD, aes[0], 0);
+                                spae[1] = Tools.GetLae(EFaBan.Current.SPJWZ_ZD, aes[1], 0);
                             }
                             int[] wgds = null;
                             int wgAngle = 0;
@@ -483,36 +480,36 @@ namespace CADDraw.Shape
                                         }
                                         //起始处筋
                                         var vt1_AHH = (r2s[j][1] - r2s[j][0]).GetNormal();
-                                        r2s[j][0] = r2s[j][1] - vt1_AHH * ceiling(lae, 10);
+                                        r2s[j][0] = r2s[j][1] - vt1_AHH * Tools.ceiling(lae, 10);
                                         //终止处筋
                                         var vt2_AHH = (r2s[j][2] - r2s[j][1]).GetNormal();
                                         //外延终点
-                                        var pt2 = r2s[j][2] + vt2_AHH * ceiling(lazj, 10);
+                                        var pt2 = r2s[j][2] + vt2_AHH * Tools.ceiling(lazj, 10);
                                         //底部接触点
-                                        var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][2], pt2, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 2, false);
+                                        var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][2], pt2, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 2, false);
                                         if (jcp2_AHH == null)
                                         {
                                             r2s[j][2] = pt2;
                                             //创建弯钩
-                                            if (jk.LGXVnQS6oU != "是" && jk.LGXVnQS6oU != "1")
+                                            if (jk.斜坡钢筋 != "是" && jk.斜坡钢筋 != "1")
                                             {
-                                                r2s[j].Add(r2s[j][2] + vt1_AHH * GetLae(jk.LGXVnQS6oU, gJ.zj1, 0));
+                                                r2s[j].Add(r2s[j][2] + vt1_AHH * Tools.GetLae(jk.斜坡钢筋, gJ.zj1, 0));
                                             }
                                         }
                                         else
                                         {
                                             double rebardle = 0;
-                                            if (jk.LGXVnQS6oU == "延伸")
+                                            if (jk.斜坡钢筋 == "延伸")
                                             {
                                                 rebardle = Math.Max(lazj - (r2s[j][2] - jcp2_AHH.Value).Length, 100);
                                             }
                                             else
                                             {
-                                                rebardle = GetLae(jk.LGXVnQS6oU, gJ.zj1, 0);
+                                                rebardle = Tools.GetLae(jk.斜坡钢筋, gJ.zj1, 0);
                                             }
-                                            var rebardle2 = ceiling(rebardle, 10);
+                                            var rebardle2 = Tools.ceiling(rebardle, 10);
                                             r2s[j][2] = jcp2_AHH.Value;
-                                            if (jk.LGXVnQS6oU != "当直筋")
+                                            if (jk.斜坡钢筋 != "当直筋")
                                             {
                                                 r2s[j].Add(r2s[j][2] + vt1_AHH * rebardle2);
                                             }
@@ -534,10 +531,10 @@ namespace CADDraw.Shape
                                             }
                                         }
 
-                                        var fszj = Math.Max(jk.DaKV9IPMis.zj1, jk.GD7VN6UhY7.zj1);
+                                        var fszj = Math.Max(jk.MS_MGJ_CD.zj1, jk.DM_MGJ_CD.zj1);
                                         if (EFaBan.Current.Spj_ZD == Spj_ZD.在外)
                                         {
-                                            fszj = -jk.ychVRokFwV.zj1;
+                                            fszj = -jk.ZJ_MGJ_CD.zj1;
                                         }
 
                                         var backde = (r2s[j].Kind > 999 & bold) ? exDw[2 + startPosi] : exDw[startPosi];
@@ -557,18 +554,18 @@ namespace CADDraw.Shape
                                             var vt1_AHH = (r2s[j][1] - r2s[j][0]).GetNormal();
                                             var pt2 = r2s[j][0];
                                             var pt3 = pt2 - vt1_AHH * (cock ? exDw[2] : backde);
-                                            var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][0], pt3, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], (xie2 && r2s[j][0].Z < r2s[j][1].Z) ? 1 : 2, Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d~]+"));
+                                            var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][0], pt3, 0, jk.biancheng厚[0] - jk.biancheng厚[1], (xie2 && r2s[j][0].Z < r2s[j][1].Z) ? 1 : 2, Regex.IsMatch(jk.斜坡钢筋, @"^[\d~]+"));
                                             if (jcp2_AHH == null)
                                             {
-                                                var jcp = RegionFace.FindContact(regions, r2s[j][0], pt3, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 4, false);
+                                                var jcp = RegionFace.FindContact(regions, r2s[j][0], pt3, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 4, false);
                                                 if (jcp != null)
                                                 {
                                                     var rebardle = backde - (r2s[j][0] - jcp.Value).Length;
-                                                    var rebardle2 = Math.Max(ceiling(rebardle, 10), 100);
+                                                    var rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);
                                                     r2s[j][0] = jcp.Value;
 
                                                     var pt4 = r2s[j][0] + RotateVector(xie, Math.PI / 2, rebardle2);
-                                                    var jcp4 = RegionFace.FindContact(regions, r2s[j][0], pt4, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 2, false);
+                                                    var jcp4 = RegionFace.FindContact(regions, r2s[j][0], pt4, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 2, false);
 
                                                     if (jcp4 == null)
                                                     {
@@ -579,7 +576,7 @@ namespace CADDraw.Shape
                                                     {
                                                         //派接点
                                                         rebardle = rebardle2 - (r2s[j][0] - jcp4.Value).Length;
-                                                        rebardle2 = Math.Max(ceiling(rebardle, 10), 100);//派接长度
+                                                        rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);//派接长度
                                                         r2s[j].Insert(0, jcp4.Value);
                                                         r2s[j].MainIndex += 1;
                                                         r2s[j].Insert(0, r2s[j][0] + xie * rebardle2);
@@ -591,9 +588,9 @@ namespace CADDraw.Shape
 
                                                     r2s[j][0] = pt3;
 
-                                                    if (Regex.IsMatch(jk.LGXVnQS6oU, @"^\d+$") && (xie2 || (!xie2 && r2s[j].MainIndex > 0)))
+                                                    if (Regex.IsMatch(jk.斜坡钢筋, @"^\d+$") && (xie2 || (!xie2 && r2s[j].MainIndex > 0)))
                                                     {
-                                                        r2s[j].Insert(0, r2s[j][0] + -xie * GetLae(jk.LGXVnQS6oU, aeBar, 0));
+                                                        r2s[j].Insert(0, r2s[j][0] + -xie * Tools.GetLae(jk.斜坡钢筋, aeBar, 0));
                                                         r2s[j].MainIndex += 1;
                                                     }
                                                 }
@@ -601,16 +598,16 @@ namespace CADDraw.Shape
                                             else
                                             {
                                                 var rebardle = backde - (r2s[j][0] - jcp2_AHH.Value).Length;
-                                                var rebardle2 = Math.Max(ceiling(rebardle, 10), 100);
+                                                var rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);
 
-                                                if (Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d]+$"))
+                                                if (Regex.IsMatch(jk.斜坡钢筋, @"^[\d]+$"))
                                                 {
-                                                    rebardle2 = ceiling(GetLae(jk.LGXVnQS6oU, aeBar, 0), 10);
+                                                    rebardle2 = Tools.ceiling(Tools.GetLae(jk.斜坡钢筋, aeBar, 0), 10);
                                                 }
 
                                                 r2s[j][0] = jcp2_AHH.Value;
 
-                                                if (jk.LGXVnQS6oU != "当直筋")
+                                                if (jk.斜坡钢筋 != "当直筋")
                                                 {
                                                     r2s[j].Insert(0, r2s[j][0] + -xie * rebardle2);
                                                     r2s[j].MainIndex += 1;
@@ -621,7 +618,7 @@ namespace CADDraw.Shape
                                         else if (r2s[j].StartType == 2)
                                         {
 
-                                            if (!anchored && r2s[j].MainIndex <= 1 && r2s[j].Kind <= 999 && (r2s[j].MainIndex <= 0 || (r2s[j][1] - r2s[j][0]).Length <= (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[1])))
+                                            if (!anchored && r2s[j].MainIndex <= 1 && r2s[j].Kind <= 999 && (r2s[j].MainIndex <= 0 || (r2s[j][1] - r2s[j][0]).Length <= (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[1])))
                                             {
                                                 for (int b = 0; b < r2s[j].MainIndex; b++)
                                                 {
@@ -645,19 +642,19 @@ namespace CADDraw.Shape
                                             else
                                             {
                                                 var vt2_AHH = (r2s[j][0] - r2s[j][1]).GetNormal();
-                                                if (jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1] != 0)
+                                                if (jk.biancheng厚[0] - jk.biancheng厚[1] != 0)
                                                 {
-                                                    r2s[j][0] = r2s[j][0] - vt2_AHH * (jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1]);
+                                                    r2s[j][0] = r2s[j][0] - vt2_AHH * (jk.biancheng厚[0] - jk.biancheng厚[1]);
                                                 }
-                                                if (anchored && Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d~]+"))
+                                                if (anchored && Regex.IsMatch(jk.斜坡钢筋, @"^[\d~]+"))
                                                 {
-                                                    var ext1 = ceiling(GetLae(jk.LGXVnQS6oU, aeBar, 0), 10);
+                                                    var ext1 = Tools.ceiling(Tools.GetLae(jk.斜坡钢筋, aeBar, 0), 10);
                                                     r2s[j].Insert(0, r2s[j][0] + xie * ext1);
                                                     r2s[j].MainIndex += 1;
                                                 }
-                                                else if (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[0] < backde)
+                                                else if (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[0] < backde)
                                                 {
-                                                    var ext1 = Math.Max(ceiling(backde - (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[0]), 10), 100);
+                                                    var ext1 = Math.Max(Tools.ceiling(backde - (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[0]), 10), 100);
                                                     r2s[j].Insert(0, r2s[j][0] + xie * ext1);
                                                     r2s[j].MainIndex += 1;
                                                 }
@@ -679,17 +676,17 @@ namespace CADDraw.Shape
                                             var pt3 = r2s[j][p1Aid];
                                             var v1_AHH = (r2s[j][p1Aid] - r2s[j][p1Aid - 1]).GetNormal();
                                             var pt2 = pt3.Add(v1_AHH * (cock ? exDw[2] : backde));
-                                            var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][p1Aid], pt2, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], (xie2 && r2s[j][p1Aid].Z < r2s[j][p1Aid - 1].Z) ? 1 : 2, Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d~]+"));
+                                            var jcp2_AHH = RegionFace.FindContact(regions, r2s[j][p1Aid], pt2, 0, jk.biancheng厚[0] - jk.biancheng厚[1], (xie2 && r2s[j][p1Aid].Z < r2s[j][p1Aid - 1].Z) ? 1 : 2, Regex.IsMatch(jk.斜坡钢筋, @"^[\d~]+"));
                                             if (jcp2_AHH == null)
                                             {
-                                                var jcp = RegionFace.FindContact(regions, r2s[j][p1Aid], pt2, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 4, false);
+                                                var jcp = RegionFace.FindContact(regions, r2s[j][p1Aid], pt2, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 4, false);
                                                 if (jcp != null)
                                                 {
                                                     var rebardle = backde - (r2s[j][p1Aid] - jcp.Value).Length;
-                                                    var rebardle2 = Math.Max(ceiling(rebardle, 10), 100);
+                                                    var rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);
                                                     r2s[j][p1Aid] = jcp.Value;
                                                     var pt5 = r2s[j][p1Aid] + RotateVector(xie, Math.PI / 2, rebardle2);
-                                                    var jcp4 = RegionFace.FindContact(regions, r2s[j][p1Aid], pt5, 0, jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1], 2, false);
+                                                    var jcp4 = RegionFace.FindContact(regions, r2s[j][p1Aid], pt5, 0, jk.biancheng厚[0] - jk.biancheng厚[1], 2, false);
 
 
                                                     if (jcp4 == null)
@@ -701,7 +698,7 @@ namespace CADDraw.Shape
                                                     {
                                                         r2s[j].Add(jcp4.Value);
                                                         rebardle = rebardle2 - (r2s[j][p1Aid] - jcp4.Value).Length;
-                                                        rebardle2 = Math.Max(ceiling(rebardle, 10), 100);//派接长度
+                                                        rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);//派接长度
                                                         r2s[j].Add(r2s[j][p1Aid + 1] + xie * -rebardle2);
 
                                                     }
@@ -709,23 +706,23 @@ namespace CADDraw.Shape
                                                 else
                                                 {
                                                     r2s[j][p1Aid] = pt2;
-                                                    if (Regex.IsMatch(jk.LGXVnQS6oU, @"^\d+$") && (xie2 || (!xie2 && p1Aid > r2s[j].MainIndex + 1)))
+                                                    if (Regex.IsMatch(jk.斜坡钢筋, @"^\d+$") && (xie2 || (!xie2 && p1Aid > r2s[j].MainIndex + 1)))
                                                     {
-                                                        r2s[j].Add(r2s[j][p1Aid] + xie * GetLae(jk.LGXVnQS6oU, aeBar, 0));
+                                                        r2s[j].Add(r2s[j][p1Aid] + xie * Tools.GetLae(jk.斜坡钢筋, aeBar, 0));
                                                     }
                                                 }
                                             }
                                             else
                                             {
                                                 var rebardle = backde - (r2s[j][p1Aid] - jcp2_AHH.Value).Length;
-                                                var rebardle2 = Math.Max(ceiling(rebardle, 10), 100);
-                                                if (Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d]+$"))
+                                                var rebardle2 = Math.Max(Tools.ceiling(rebardle, 10), 100);
+                                                if (Regex.IsMatch(jk.斜坡钢筋, @"^[\d]+$"))
                                                 {
-                                                    rebardle2 = ceiling(GetLae(jk.LGXVnQS6oU, aeBar, 0), 10);
+                                                    rebardle2 = Tools.ceiling(Tools.GetLae(jk.斜坡钢筋, aeBar, 0), 10);
                                                 }
                                                 r2s[j][p1Aid] = jcp2_AHH.Value;
 
-                                                if (jk.LGXVnQS6oU != ("当直筋"))
+                                                if (jk.斜坡钢筋 != ("当直筋"))
                                                 {
                                                     r2s[j].Add(r2s[j][p1Aid] + xie * rebardle2);
                                                 }
@@ -735,7 +732,7 @@ namespace CADDraw.Shape
                                         else if (r2s[j].EndType == 2)
                                         {
                                             var p1Aid = r2s[j].Count - 1;//最后一个点
-                                            if (!anchored && p1Aid <= r2s[j].MainIndex + 2 && r2s[j].Kind <= 999 && (p1Aid <= r2s[j].MainIndex + 1 || (r2s[j][p1Aid] - r2s[j][p1Aid - 1]).Length <= (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[1])))
+                                            if (!anchored && p1Aid <= r2s[j].MainIndex + 2 && r2s[j].Kind <= 999 && (p1Aid <= r2s[j].MainIndex + 1 || (r2s[j][p1Aid] - r2s[j][p1Aid - 1]).Length <= (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[1])))
                                             {
                                                 while (r2s[j].Count - 1 > r2s[j].MainIndex + 1)
                                                 {
@@ -757,19 +754,19 @@ namespace CADDraw.Shape
 
                                                 var vt2_AHH = (r2s[j][p1Aid] - r2s[j][p1Aid - 1]).GetNormal();
 
-                                                if (jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1] != 0)
+                                                if (jk.biancheng厚[0] - jk.biancheng厚[1] != 0)
                                                 {
-                                                    r2s[j][p1Aid] = r2s[j][p1Aid] - vt2_AHH * (jk.pm5VHCRtVc[0] - jk.pm5VHCRtVc[1]);
+                                                    r2s[j][p1Aid] = r2s[j][p1Aid] - vt2_AHH * (jk.biancheng厚[0] - jk.biancheng厚[1]);
                                                 }
 
-                                                if (anchored && Regex.IsMatch(jk.LGXVnQS6oU, @"^[\d~]+"))
+                                                if (anchored && Regex.IsMatch(jk.斜坡钢筋, @"^[\d~]+"))
                                                 {
-                                                    var ext1 = ceiling(GetLae(jk.LGXVnQS6oU, aeBar, 0), 10);
+                                                    var ext1 = Tools.ceiling(Tools.GetLae(jk.斜坡钢筋, aeBar, 0), 10);
                                                     r2s[j].Add(r2s[j][p1Aid] - xie * ext1);
                                                 }
-                                                else if (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[0] < backde)
+                                                else if (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[0] < backde)
                                                 {
-                                                    var ext1 = Math.Max(ceiling(backde - (jk.hFlVrKZl0l[0] - jk.pm5VHCRtVc[0]), 10), 100);
+                                                    var ext1 = Math.Max(Tools.ceiling(backde - (jk.DangQian墙宽_上_下[0] - jk.biancheng厚[0]), 10), 100);
                                                     r2s[j].Add(r2s[j][p1Aid] - xie * ext1);
                                                 }
                                             }
@@ -800,9 +797,9 @@ namespace CADDraw.Shape
                                     }
                                     else if (cock)
                                     {
-                                        float no = jk.ychVRokFwV.zj1;
-                                        if (startPosi > 0 && jk.ychVRokFwV.zj2 > 0) { no = (float)jk.ychVRokFwV.zj2; }
-                                        r2s[j].SetXdata(p3d, lh, stepNo, jk.ychVRokFwV.jb + no + "@" + jk.ychVRokFwV.jj1);
+                                        float no = jk.ZJ_MGJ_CD.zj1;
+                                        if (startPosi > 0 && jk.ZJ_MGJ_CD.zj2 > 0) { no = (float)jk.ZJ_MGJ_CD.zj2; }
+                                        r2s[j].SetXdata(p3d, lh, stepNo, jk.ZJ_MGJ_CD.jb + no + "@" + jk.ZJ_MGJ_CD.jj1);
                                     }
                                     else
                                     {
@@ -812,7 +809,7 @@ namespace CADDraw.Shape
                                         }
                                         if (r2s[j].Kind > 999 & bold)
                                         {
-                                            r2s[j].SetXdata(p3d, lh, stepNo, jk.ychVRokFwV.jb + backAe[2 + startPosi] + "@" + jk.ychVRokFwV.jj1);
+                                            r2s[j].SetXdata(p3d, lh, stepNo, jk.ZJ_MGJ_CD.jb + backAe[2 + startPosi] + "@" + jk.ZJ_MGJ_CD.jj1);
                                         }
                                         else
                                         {
@@ -844,8 +841,8 @@ namespace CADDraw.Shape
         public static Polyline3d GetDiXingPolyline3d(LineSegment2d L0)
         {
             Point3dCollection pts = new Point3dCollection();
-            pts.Add(Tools.ttsxuLOHrs(L0.StartPoint));
-            pts.Add(Tools.ttsxuLOHrs(L0.EndPoint));
+            pts.Add(Tools.ToPoint3d(L0.StartPoint));
+            pts.Add(Tools.ToPoint3d(L0.EndPoint));
             var ps = WorkingEditor.SelectFence(pts, new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "SOLID3D") }));
             if (ps.Status != (PromptStatus.OK) || ps.Value.Count == 0)
             {
@@ -878,7 +875,7 @@ namespace CADDraw.Shape
                     }
                 }
 
-                var isX = IsX(L0, 0);
+                var isX = Tools.IsX(L0, 0);
                 List<Point3d[]> pl = new List<Point3d[]>();
 
                 for (int i = 0; i < regions.Count; i++)
@@ -887,7 +884,7 @@ namespace CADDraw.Shape
                     {
                         continue;
                     }
-                    var vt_a1_DGE = regions[i].Intersect(Tools.ttsxuLOHrs(L0.StartPoint), Tools.MQOxYxdx9H(Tools.tLhxVhyVE9(L0.Direction)), Tools.MQOxYxdx9H(L0.Direction));
+                    var vt_a1_DGE = regions[i].Intersect(Tools.ToPoint3d(L0.StartPoint), Tools.ToVector3d(Tools.RotateLeft90(L0.Direction)), Tools.ToVector3d(L0.Direction));
                     for (int j = 0; j < vt_a1_DGE.Count; j++)
                     {
                         if ((isX && vt_a1_DGE[j].Item1.X >= L0.StartPoint.X && vt_a1_DGE[j].Item1.X <= L0.EndPoint.X) ||
@@ -916,8 +913,8 @@ namespace CADDraw.Shape
                         pl.Sort((a, b) => a[2].Y.CompareTo(b[2].Y));
                     }
 
-                    var pt = Tools.oivxyMfufe(Tools.ttsxuLOHrs(L0.StartPoint), pl[0][0], pl[0][1], 10);
-                    var pt_2 = Tools.oivxyMfufe(Tools.ttsxuLOHrs(L0.EndPoint), pl[pl.Count - 1][0], pl[pl.Count - 1][1], 10);
+                    var pt = Tools.GetPerpendicularFoot(Tools.ToPoint3d(L0.StartPoint), pl[0][0], pl[0][1], 10);
+                    var pt_2 = Tools.GetPerpendicularFoot(Tools.ToPoint3d(L0.EndPoint), pl[pl.Count - 1][0], pl[pl.Count - 1][1], 10);
                     Point3dCollection pts2 = new Point3dCollection();
 
                     for (var il = 0; il < pl.Count; il++)
@@ -930,10 +927,10 @@ namespace CADDraw.Shape
 
                     var pr = new Polyline3d(Poly3dType.SimplePoly, pts2, false);
                     var v2 = L0.Direction;
-                    var matx = Matrix3d.Rotation(-v2.Angle, Vector3d.ZAxis, Tools.ttsxuLOHrs(L0.StartPoint));
+                    var matx = Matrix3d.Rotation(-v2.Angle, Vector3d.ZAxis, Tools.ToPoint3d(L0.StartPoint));
 
                     pr.TransformBy(matx);
-                    pr.TransformBy(Matrix3d.Rotation(Math.PI / 2, new Vector3d(-1, 0, 0), Tools.ttsxuLOHrs(L0.StartPoint)));
+                    pr.TransformBy(Matrix3d.Rotation(Math.PI / 2, new Vector3d(-1, 0, 0), Tools.ToPoint3d(L0.StartPoint)));
                     return pr;
                 }
 
@@ -973,7 +970,7 @@ namespace CADDraw.Shape
                 var pt1 = jig.Pts[i];
                 var pt = pt1.Convert2d(Eplane());
                 rect.AddVertexAt(i, pt, 0, 0, 0);
-                fwPts.Add(Tools.ttsxuLOHrs(pt));
+                fwPts.Add(Tools.ToPoint3d(pt));
             }
             rect.Closed = true;
 
@@ -1004,11 +1001,11 @@ namespace CADDraw.Shape
                         pl3d.GetStretchPoints(pts);
                         int t = 0;
                         //获取有效节点
-                        if (PointInPolygon(Tools.pruxxpP8ut(pts[gjLine.X6ee1qTYg3]), rect, null) > 0)
+                        if (PointInPolygon(Tools.ToPoint2d(pts[gjLine.StartIndex]), rect, null) > 0)
                         {
                             t = 1;
                         }
-                        if (PointInPolygon(Tools.pruxxpP8ut(pts[gjLine.X6ee1qTYg3 + 1]), rect, null) > 0)
+                        if (PointInPolygon(Tools.ToPoint2d(pts[gjLine.StartIndex + 1]), rect, null) > 0)
                         {
                             t = t == 1 ? 3 : 2;
                         }
@@ -1018,7 +1015,7 @@ namespace CADDraw.Shape
                             string s1 = EFaBan.Current.ZWG_FB;
                             if (FaBanChengTai.ChangeValue != 0)
                             {
-                                string nr = t == 1 ? gjLine.ukVeGTMjSq : gjLine.EBkeCWmnjX;
+                                string nr = t == 1 ? gjLine.LeftMark : gjLine.RightMark;
                                 s1 = ModifySXG(nr, FaBanChengTai.ChangeValue);
                             }
 
@@ -1038,20 +1035,20 @@ namespace CADDraw.Shape
         {
             var p3 = new Polyline3d(Poly3dType.SimplePoly, pts, false);
             RebarPolyline rp = new RebarPolyline();
-            rp.MainIndex = gJLine.X6ee1qTYg3;
-            rp.Number = gJLine.c37e8G2sgj;
-            rp.SubIndex = gJLine.JJCetm1x8P;
-            rp.StartHook = gJLine.ukVeGTMjSq;
-            rp.EndHook = gJLine.EBkeCWmnjX;
-            rp.SetXdata(p3, gJLine.dNNe0C042n, gJLine.EcTeO5JatI, gJLine.YbgeN5Pdum.ToString());
+            rp.MainIndex = gJLine.StartIndex;
+            rp.Number = gJLine.LeftSign;
+            rp.SubIndex = gJLine.MiddleSign;
+            rp.StartHook = gJLine.LeftMark;
+            rp.EndHook = gJLine.RightMark;
+            rp.SetXdata(p3, gJLine.axleNumber, gJLine.LengthMatch, gJLine.GangJin.ToString());
             if (ent != null)
             {
-                AddEntity(tr, p3, ent.Layer);
+                Tools.AddEntity(tr, p3, ent.Layer);
                 ent.Erase();
             }
             else
             {
-                AddEntity(tr, p3, layerName);
+                Tools.AddEntity(tr, p3, layerName);
             }
         }
 
@@ -1064,7 +1061,7 @@ namespace CADDraw.Shape
             var strP = "请选择多段线";
             if (EMenu.Current.CADversion < 25)
             {
-                BoBao_(strP);
+                Tools.BoBao_(strP);
             }
             PromptEntityOptions peo = new PromptEntityOptions(strP);
             peo.SetRejectMessage(strP);
@@ -1086,7 +1083,7 @@ namespace CADDraw.Shape
                             Point3dCollection pts = new Point3dCollection();
                             pl3d.GetStretchPoints(pts);//获取polyline有效节点
                             int t = 1;  //=1为起始处弯钩
-                            if (per.PickedPoint.DistanceTo(pts[gjLine.X6ee1qTYg3]) > per.PickedPoint.DistanceTo(pts[gjLine.X6ee1qTYg3 + 1]))
+                            if (per.PickedPoint.DistanceTo(pts[gjLine.StartIndex]) > per.PickedPoint.DistanceTo(pts[gjLine.StartIndex + 1]))
                             {
                                 t = 2;//=2为结束处弯钩
                             }
@@ -1094,7 +1091,7 @@ namespace CADDraw.Shape
                             string s1 = EFaBan.Current.YWG_FB;
                             if (FaBanChengTai.ChangeValue != 0)
                             {
-                                string nr = t == 1 ? gjLine.ukVeGTMjSq : gjLine.EBkeCWmnjX;
+                                string nr = t == 1 ? gjLine.LeftMark : gjLine.RightMark;
                                 s1 = ModifySXG(nr, FaBanChengTai.ChangeValue);
                             }
 
@@ -1156,11 +1153,11 @@ namespace CADDraw.Shape
 
         private static void ApplyHook(GJLine gJLine, string sXG, Point3dCollection pts, int t)
         {
-            int c22 = gJLine.X6ee1qTYg3;
+            int c22 = gJLine.StartIndex;
             int[] wgds = null;
             int wgAngle = 0;
             int wg1st = 0;
-            GetWGxateData(sXG, gJLine.YbgeN5Pdum.zj1.ToString(), ref wgds, ref wgAngle, ref wg1st);//明细表中弯钩数据
+            GetWGxateData(sXG, gJLine.GangJin.zj1.ToString(), ref wgds, ref wgAngle, ref wg1st);//明细表中弯钩数据
             Vector3d peo = pts[c22 + 1] - pts[c22];
             var xie = peo.GetNormal();//筋朝向
             if (t != 2)
@@ -1190,7 +1187,7 @@ namespace CADDraw.Shape
                         }
                     }
                 }
-                gJLine.ukVeGTMjSq = sXG;
+                gJLine.LeftMark = sXG;
             }
 
             if (t > 1)
@@ -1216,9 +1213,9 @@ namespace CADDraw.Shape
                     }
                 }
 
-                gJLine.EBkeCWmnjX = sXG;
+                gJLine.RightMark = sXG;
             }
-            gJLine.X6ee1qTYg3 = c22;
+            gJLine.StartIndex = c22;
         }
 
         private static Vector3d RotateVector(Vector3d v, double a, double l)
@@ -1331,7 +1328,7 @@ namespace CADDraw.Shape
             if (b.MainIndex > 0)
             {
                 var vt3_AHH = (b[b.MainIndex] - b[b.MainIndex - 1]);
-                var line = ceiling(vt3_AHH.Length, 5);
+                var line = Tools.ceiling(vt3_AHH.Length, 5);
                 var angle = GetBendAngle(b[b.MainIndex - 1], b[b.MainIndex], b[b.MainIndex], b[b.MainIndex + 1]);
                 b.StartHook = angle + "," + line;
 
@@ -1339,10 +1336,10 @@ namespace CADDraw.Shape
                 if (b.MainIndex > 1)
                 {
                     vt3_AHH = b[b.MainIndex - 2] - b[b.MainIndex - 1];
-                    var line1 = ceiling(vt3_AHH.Length, 5);
+                    var line1 = Tools.ceiling(vt3_AHH.Length, 5);
                     if (b.MainIndex == 2)
                     {
-                        var vt2_AHH = Tools.pruxxpP8ut(b[b.MainIndex - 1]) - Tools.pruxxpP8ut(b[b.MainIndex - 2]);
+                        var vt2_AHH = Tools.ToPoint2d(b[b.MainIndex - 1]) - Tools.ToPoint2d(b[b.MainIndex - 2]);
                         if (vt2_AHH.Length < 10) //水平投影长度为0时
                         {
                             b.StartHook = b.StartHook + "," + line1 + ",5";
@@ -1359,7 +1356,7 @@ namespace CADDraw.Shape
                     else if (b.MainIndex == 3)
                     {
                         vt3_AHH = b[b.MainIndex - 3] - b[b.MainIndex - 2];
-                        var line2 = ceiling(vt3_AHH.Length, 5);
+                        var line2 = Tools.ceiling(vt3_AHH.Length, 5);
                         if (bt && b[b.MainIndex - 3].X > b[b.MainIndex - 2].X || (!bt && b[b.MainIndex - 3].Y > b[b.MainIndex - 2].Y))
                         {
                             line2 = -line2;
@@ -1374,7 +1371,7 @@ namespace CADDraw.Shape
             if (b.Count > et + 1)
             {
                 var vt4_AHH = b[et] - b[et + 1];
-                var line1 = ceiling(vt4_AHH.Length, 5);
+                var line1 = Tools.ceiling(vt4_AHH.Length, 5);
                 var angle1 = GetBendAngle(b[b.MainIndex], b[et], b[et], b[et + 1]);
                 b.EndHook = angle1 + "," + line1;
 
@@ -1382,10 +1379,10 @@ namespace CADDraw.Shape
                 if (b.Count - et > 2)
                 {
                     vt4_AHH = b[et + 1] - b[et + 2];
-                    var line2 = ceiling(vt4_AHH.Length, 5);
+                    var line2 = Tools.ceiling(vt4_AHH.Length, 5);
                     if (b.Count - et == 3)
                     {
-                        var vt2_AHH = Tools.pruxxpP8ut(b[et + 1]) - Tools.pruxxpP8ut(b[et + 2]);
+                        var vt2_AHH = Tools.ToPoint2d(b[et + 1]) - Tools.ToPoint2d(b[et + 2]);
                         if (vt2_AHH.Length < 10) //水平投影长度为0时
                         {
                             b.EndHook = b.EndHook + "," + line2 + ",5";
@@ -1403,7 +1400,7 @@ namespace CADDraw.Shape
                     else if (b.Count - et == 4)
                     {
                         vt4_AHH = b[et + 2] - b[et + 3];
-                        var line3 = ceiling(vt4_AHH.Length, 5);
+                        var line3 = Tools.ceiling(vt4_AHH.Length, 5);
                         if (bt && (b[et + 2].X > b[et + 3].X) || (!bt && (b[et + 2].Y > b[et + 3].Y)))
                         {
                             line3 = -line3;
@@ -1418,7 +1415,7 @@ namespace CADDraw.Shape
         {
             var vt = (pt2 - pt1).GetNormal();
             var vt_2 = (pt4 - pt3).GetNormal();
-            int angle = ceiling(vt.GetAngleTo(vt_2) * 180 / Math.PI, 0);
+            int angle = Tools.ceiling(vt.GetAngleTo(vt_2) * 180 / Math.PI, 0);
             if (vt_2.Z - vt.Z > 0.01)
             {
                 return -angle;
@@ -1672,7 +1669,7 @@ namespace CADDraw.Shape
             internal static void SetRebars(List<RegionFace> rs, int xa, int xb, int xd, int xe, List<List<RebarPolyline>> xjns, List<List<RebarPolyline>> yjns, Vector2d v2d, int mode, int stepOverride = 0, int grooveStep = 0)
             {
                 //筋的正负方向
-                Vector2d v2 = -Tools.tLhxVhyVE9(v2d);
+                Vector2d v2 = -Tools.RotateLeft90(v2d);
 
                 int AdjustStep(Vector3d n, int step)
                 {
@@ -1704,11 +1701,11 @@ namespace CADDraw.Shape
                     {
                         if (v0.Enabled && v0.Orientation == 0)
                         {
-                            if (Math.Abs(Tools.MQOxYxdx9H(v2d).DotProduct(v0.Normal)) < 1E-06)
+                            if (Math.Abs(Tools.ToVector3d(v2d).DotProduct(v0.Normal)) < 1E-06)
                             {
                                 v0.CreateGrooveRebars(rs, v2d, grooveStep, true, xjns);
                             }
-                            else if (Math.Abs(Tools.MQOxYxdx9H(v2).DotProduct(v0.Normal)) < 1E-06)
+                            else if (Math.Abs(Tools.ToVector3d(v2).DotProduct(v0.Normal)) < 1E-06)
                             {
                                 v0.CreateGrooveRebars(rs, v2, grooveStep, false, yjns);
                             }
@@ -1726,11 +1723,11 @@ namespace CADDraw.Shape
 
                     if (v0.Enabled && (v0.Orientation == 0 || v0.Orientation == 4))
                     {
-                        if (Math.Abs(Tools.MQOxYxdx9H(v2d).DotProduct(v0.Normal)) < 0.001)
+                        if (Math.Abs(Tools.ToVector3d(v2d).DotProduct(v0.Normal)) < 0.001)
                         {
                             v0.CreateVerticalRebars(rs, v2d, AdjustStep(v0.Normal, stepOverride > 0 ? stepOverride : xa), xd, mode, xjns);
                         }
-                        else if (Math.Abs(Tools.MQOxYxdx9H(v2).DotProduct(v0.Normal)) < 0.001)
+                        else if (Math.Abs(Tools.ToVector3d(v2).DotProduct(v0.Normal)) < 0.001)
                         {
                             v0.CreateVerticalRebars(rs, v2, AdjustStep(v0.Normal, stepOverride > 0 ? stepOverride : xb), (mode == 1 || mode == 3) ? xd : xe, mode, yjns);
                         }
@@ -1741,11 +1738,11 @@ namespace CADDraw.Shape
                 {
                     if (v0.ExtraRebars != null)
                     {
-                        if (Math.Abs(Tools.MQOxYxdx9H(v2d).DotProduct(v0.Normal)) < 0.001)
+                        if (Math.Abs(Tools.ToVector3d(v2d).DotProduct(v0.Normal)) < 0.001)
                         {
                             yjns.Add(v0.ExtraRebars);
                         }
-                        else if (Math.Abs(Tools.MQOxYxdx9H(v2).DotProduct(v0.Normal)) < 0.001)
+                        else if (Math.Abs(Tools.ToVector3d(v2).DotProduct(v0.Normal)) < 0.001)
                         {
                             xjns.Add(v0.ExtraRebars);
                         }
@@ -1829,7 +1826,7 @@ namespace CADDraw.Shape
                 //最低点 到最高点
                 this.GetLowHigh(out Point3d q1, out Point3d q2);
 
-                var v1 = Tools.MQOxYxdx9H(v2d);
+                var v1 = Tools.ToVector3d(v2d);
                 var v3 = this.Normal.CrossProduct(v1);
 
                 v3 = v3.GetNormal();
@@ -1866,7 +1863,7 @@ namespace CADDraw.Shape
             /// </summary>
             private void CreateRebarsAt(List<RegionFace> rs, Point3d a, Vector3d v1, Vector2d v2d, int jcp1, int jcp2, int kzj3, List<RebarPolyline> polys)
             {
-                var v2 = Tools.MQOxYxdx9H(v2d);//垂直方向向量
+                var v2 = Tools.ToVector3d(v2d);//垂直方向向量
                 //与各多边形边的交点
                 var pts = this.Intersect(a, v1, v2);
 
@@ -1925,7 +1922,7 @@ namespace CADDraw.Shape
                     bool grooveMode = Orientation == 4 || (step & 1) == 1;//齿槽处/反箍处
                     if (grooveMode)
                     {
-                        pts = v0.Intersect(pStart, Vector3d.ZAxis, -Tools.MQOxYxdx9H(Tools.KU4xciD2cN(Normal).GetNormal()));
+                        pts = v0.Intersect(pStart, Vector3d.ZAxis, -Tools.ToVector3d(Tools.ToVector2d(Normal).GetNormal()));
                     }
                     else
                     {
@@ -2008,7 +2005,7 @@ namespace CADDraw.Shape
                     var vt3 = p1[p1.Count - 2] - p1[p1.Count - 1];
                     var v4 = vt3.GetNormal();
 
-                    vt3 = Tools.MQOxYxdx9H(Tools.KU4xciD2cN(p1[p1.Count - 1] - p1[p1.Count - 2]));
+                    vt3 = Tools.ToVector3d(Tools.ToVector2d(p1[p1.Count - 1] - p1[p1.Count - 2]));
                     var v5 = vt3.GetNormal();
 
                     var v6 = v4 + v5;
@@ -2029,7 +2026,7 @@ namespace CADDraw.Shape
 
                 if (Math.Abs(q1.Z - q2.Z) < 100) return;
 
-                var v2 = Tools.MQOxYxdx9H(v2d);
+                var v2 = Tools.ToVector3d(v2d);
 
                 var pts1 = new List<Tuple<Point3d, double>>();
 
@@ -2064,7 +2061,7 @@ namespace CADDraw.Shape
 
                         Point3d p1 = pt1.Item1;
                         Point3d p2 = pt2.Item1;
-                        Vector3d shp3 = Tools.MQOxYxdx9H(Tools.KU4xciD2cN(p2 - p1).GetNormal()) * 100;
+                        Vector3d shp3 = Tools.ToVector3d(Tools.ToVector2d(p2 - p1).GetNormal()) * 100;
                         int bz = 0; //筋号
                         List<RebarPolyline> pt_new3 = new List<RebarPolyline>();
 

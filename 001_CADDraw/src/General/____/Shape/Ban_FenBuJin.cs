@@ -14,9 +14,9 @@ using CADDraw.Tool;
 using System.Text.RegularExpressions;
 using CADDraw.Attributes;
 using System.Collections;
-using CADDraw.Winform;
 using System.IO;
 using System.Runtime.CompilerServices;
+using static CADDraw.StringTable;
 
 
 namespace CADDraw.Shape
@@ -153,7 +153,7 @@ namespace CADDraw.Shape
                 c = PeiLiaoText.ColorIndex % 7;
                 c = (c <= 5) ? ((c == 4) ? (c + 2) : (c + 1)) : (c - 5);
             }
-            if (c > -2 && EMenu.Current.IsChangeColor != IsChangeColor.不改变色)
+            if (c > -2 && EMenu.Current.IsChangeColor != IsChangeColor.不改变)
             {
                 if (c > -1 && EMenu.Current.IsChangeColor == IsChangeColor.循环色)
                 {
@@ -196,20 +196,20 @@ namespace CADDraw.Shape
         {
             SteelShape sst = new SteelShape();
             GangJinZhiJu.CopyTo(sst.JbZj);
-            sst.WQiwLtUbaZ = Point3d.Origin;
-            sst.n6rw6V2KnU = sst.WQiwLtUbaZ.Add(Vector3d.XAxis * ChangDu);
-            sst.sUmwNtqNPK(GangJinZhiJu.ToString());
+            sst.startPoint = Point3d.Origin;
+            sst.endPoint = sst.startPoint.Add(Vector3d.XAxis * ChangDu);
+            sst.SetRebarText(GangJinZhiJu.ToString());
             sst.SL = GenShu;
-            sst.grseXkH8FK = Multiplier;
+            sst.groupCount = Multiplier;
             sst.BH = BianHao;
             if (fw == '温' && WanGou.Length > 0)
             {
                 sst.Zwz = sst.Ywz = WanGou;
-                sst.NUGw3VDCH0(sst.Zwz, "", true);
-                sst.NUGw3VDCH0(sst.Ywz, "", false);
+                sst.SetEndData(sst.Zwz, "", true);
+                sst.SetEndData(sst.Ywz, "", false);
             }
             sst.BZ = fw + DdNo3[21352] + GangJinZhiJu.jj1;
-            sst.t2WwqQMyGm(lar);
+            sst.AddToTable(lar);
         }
         /// <summary>
         /// 将点投影到线段方向并排序
@@ -252,10 +252,10 @@ namespace CADDraw.Shape
             List<LineSegment2d> fJLines = new List<LineSegment2d>();
             if (vtsCount == 4 || vtsCount == 6)
             {
-                fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(0).pruxxpP8ut(), pline.GetPoint3dAt(1).pruxxpP8ut()));
+                fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(0).ToPoint2d(), pline.GetPoint3dAt(1).ToPoint2d()));
                 for (int i = 1; i < vtsCount; i++)
                 {
-                    fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(i).pruxxpP8ut(), pline.GetPoint3dAt(i + 1 < vtsCount ? i + 1 : 0).pruxxpP8ut()));
+                    fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(i).ToPoint2d(), pline.GetPoint3dAt(i + 1 < vtsCount ? i + 1 : 0).ToPoint2d()));
                     if (!fJLines[i - 1].IsPerpendicularTo(fJLines[i], new Tolerance(0.1, 1)))
                     {
                         flag = false;
@@ -270,11 +270,11 @@ namespace CADDraw.Shape
             Point2d rectCenter = new Point2d((ext1.X + ext2.X) / 2.0, (ext1.Y + ext2.Y) / 2.0);
             if (vtsCount == 6)
             {
-                double minDist = (pline.GetPoint3dAt(0).pruxxpP8ut() - rectCenter).Length;
+                double minDist = (pline.GetPoint3dAt(0).ToPoint2d() - rectCenter).Length;
                 int indexP = 0;
                 for (int v = 1; v < vtsCount; v++)
                 {
-                    double dist = (pline.GetPoint3dAt(v).pruxxpP8ut() - rectCenter).Length;
+                    double dist = (pline.GetPoint3dAt(v).ToPoint2d() - rectCenter).Length;
                     if (dist < minDist)
                     {
                         minDist = dist;
@@ -288,8 +288,8 @@ namespace CADDraw.Shape
                     int indexS = j % vtsCount;
                     int indexE = (j + 1) % vtsCount;
                     if (indexS != indexP && indexE != indexP)
-                        fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(indexS).pruxxpP8ut(),
-                        pline.GetPoint3dAt(indexE).pruxxpP8ut()));
+                        fJLines.Add(new LineSegment2d(pline.GetPoint3dAt(indexS).ToPoint2d(),
+                        pline.GetPoint3dAt(indexE).ToPoint2d()));
                 }
             }
             //对用户选择的线段做处理,得到配筋数据
@@ -388,7 +388,7 @@ namespace CADDraw.Shape
             LineSegment2d zHLine = new LineSegment2d(points[0].Item1, points[1].Item1);
             for (int m = 2; m < points.Count; m++)
             {
-                points[m] = Tuple.Create(points[m].Item1.qWoxlS6pDh(zHLine), points[m].Item2);
+                points[m] = Tuple.Create(points[m].Item1.GetProjectedPoint(zHLine), points[m].Item2);
             }
             if (zHLine.IsX())
             {
@@ -454,7 +454,7 @@ namespace CADDraw.Shape
                 //确定插入位置      
                 if (points2.Count == 2)
                 {
-                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[1].Item1, points1[2].Item1), points2[0].Item1.ttsxuLOHrs(), points2[1].Item1.ttsxuLOHrs());
+                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[1].Item1, points1[2].Item1), points2[0].Item1.ToPoint3d(), points2[1].Item1.ToPoint3d());
                 }
                 else if (points2.Count > 3)
                 {
@@ -480,11 +480,11 @@ namespace CADDraw.Shape
                             n4ac = 20;
                         }
                     }
-                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[n4ac == 10 ? 0 : 1].Item1, points1[n4ac == 10 ? 3 : 2].Item1), points2[0].Item1.ttsxuLOHrs(), points2[1].Item1.ttsxuLOHrs());
-                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[n4ac == 10 ? 0 : 1].Item1, points1[n4ac == 10 ? 3 : 2].Item1), points2[2].Item1.ttsxuLOHrs(), points2[3].Item1.ttsxuLOHrs());
+                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[n4ac == 10 ? 0 : 1].Item1, points1[n4ac == 10 ? 3 : 2].Item1), points2[0].Item1.ToPoint3d(), points2[1].Item1.ToPoint3d());
+                    DrawFenBuJinLine(tr, dir1, new LineSegment2d(points1[n4ac == 10 ? 0 : 1].Item1, points1[n4ac == 10 ? 3 : 2].Item1), points2[2].Item1.ToPoint3d(), points2[3].Item1.ToPoint3d());
 
-                    DrawFenBuJinLine(tr, dir2, new LineSegment2d(points2[n4ac == 20 ? 0 : 1].Item1, points2[n4ac == 20 ? 3 : 2].Item1), points1[0].Item1.ttsxuLOHrs(), points1[1].Item1.ttsxuLOHrs());
-                    DrawFenBuJinLine(tr, dir2, new LineSegment2d(points2[n4ac == 20 ? 0 : 1].Item1, points2[n4ac == 20 ? 3 : 2].Item1), points1[2].Item1.ttsxuLOHrs(), points1[3].Item1.ttsxuLOHrs());
+                    DrawFenBuJinLine(tr, dir2, new LineSegment2d(points2[n4ac == 20 ? 0 : 1].Item1, points2[n4ac == 20 ? 3 : 2].Item1), points1[0].Item1.ToPoint3d(), points1[1].Item1.ToPoint3d());
+                    DrawFenBuJinLine(tr, dir2, new LineSegment2d(points2[n4ac == 20 ? 0 : 1].Item1, points2[n4ac == 20 ? 3 : 2].Item1), points1[2].Item1.ToPoint3d(), points1[3].Item1.ToPoint3d());
                 }
             }
             if (EBan.Current.JBZJ_WDJ.Length > 5 && points1.Count > 3 && points2.Count > 3)
@@ -494,8 +494,8 @@ namespace CADDraw.Shape
                     if (points2[0].Item1 - points2[3].Item1 is Vector2d vec2 && vec2.Length > EBan.Current.CD_WDJ)
                     {
                         Ban_FenBuJin pBan2 = new Ban_FenBuJin(Sign + 1, BianHao, DdNo3[21358]);
-                        DrawWenDuJinLine(pBan2, tr, dir1, new LineSegment2d(points1[1].Item1, points1[2].Item1), points2[1].Item1.ttsxuLOHrs(), points2[2].Item1.ttsxuLOHrs());
-                        DrawWenDuJinLine(pBan2, tr, dir2, new LineSegment2d(points2[1].Item1, points2[2].Item1), points1[1].Item1.ttsxuLOHrs(), points1[2].Item1.ttsxuLOHrs());
+                        DrawWenDuJinLine(pBan2, tr, dir1, new LineSegment2d(points1[1].Item1, points1[2].Item1), points2[1].Item1.ToPoint3d(), points2[2].Item1.ToPoint3d());
+                        DrawWenDuJinLine(pBan2, tr, dir2, new LineSegment2d(points2[1].Item1, points2[2].Item1), points1[1].Item1.ToPoint3d(), points1[2].Item1.ToPoint3d());
                     }
                 }
             }
@@ -503,12 +503,12 @@ namespace CADDraw.Shape
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DrawWenDuJinLine(Ban_FenBuJin FJJBan, Transaction tr, Vector2d dir, LineSegment2d ln2d, Point3d p1, Point3d p2)
         {
-            Point2d mPt = p1.MidPoint(p2).pruxxpP8ut();
-            Point2d testPt = mPt.qWoxlS6pDh(ln2d);
+            Point2d mPt = p1.MidPoint(p2).ToPoint2d();
+            Point2d testPt = mPt.GetProjectedPoint(ln2d);
             ln2d.TransformBy(Matrix2d.Displacement(mPt - testPt));//线段平移至两点中点
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * FJJBan.YanShenChangDu, ln2d.EndPoint + dir * FJJBan.YanShenChangDu);
             SteelShape newSt = new SteelShape(ln2d);
-            newSt.AXDw8EHNAM(p1, p2);
+            newSt.SetDiagonal(p1, p2);
             newSt.SL = (int)Tools.GetQuantity(newSt.Bjfw_s.DistanceTo(newSt.Bjfw_e), FJJBan.GangJinZhiJu.jj1, FJJBan.QiBuJu);
             newSt.Zwz = FJJBan.WanGou; newSt.Ywz = FJJBan.WanGou;
             newSt.SetFenBuJinXData(FJJBan, DdNo3[21364]);
@@ -517,12 +517,12 @@ namespace CADDraw.Shape
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DrawFenBuJinLine(Transaction tr, Vector2d dir, LineSegment2d ln2d, Point3d p1, Point3d p2)
         {
-            Point2d mPt = p1.MidPoint(p2).pruxxpP8ut();
-            Point2d testPt = mPt.qWoxlS6pDh(ln2d);
+            Point2d mPt = p1.MidPoint(p2).ToPoint2d();
+            Point2d testPt = mPt.GetProjectedPoint(ln2d);
             ln2d.TransformBy(Matrix2d.Displacement(mPt - testPt));//线段平移至两点中点
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * YanShenChangDu, ln2d.EndPoint + dir * YanShenChangDu);
             SteelShape newSt = new SteelShape(ln2d);
-            newSt.AXDw8EHNAM(p1, p2);
+            newSt.SetDiagonal(p1, p2);
             newSt.SL = (int)Tools.GetQuantity(newSt.Bjfw_s.DistanceTo(newSt.Bjfw_e), GangJinZhiJu.jj1, QiBuJu);
             newSt.SetFenBuJinXData(this, DdNo3[21370]);
             Tools.AddEntity(tr, newSt.GetLine(false, -2), AutoDraw.LayerName);
@@ -538,7 +538,7 @@ namespace CADDraw.Shape
         {
             Vector2d dir1, dir2;
             dir1 = (points1[1].Item1 - points1[0].Item1).GetNormal();
-            dir2 = dir1.tLhxVhyVE9();
+            dir2 = dir1.RotateLeft90();
             double q2;
             q2 = dir1.Angle;
             double[] dist1 = new double[2], dist2 = new double[2];
@@ -547,7 +547,7 @@ namespace CADDraw.Shape
             GetDistances(points2, ref dist2, ref ptS2);
             Point2d mpt1 = new LineSegment2d(ptS1[0], ptS1[1]).MidPoint;
             Point2d mpt2 = new LineSegment2d(ptS2[0], ptS2[1]).MidPoint;
-            var nearest = mpt2.dqIxhpX1Sn(mpt1.Add(-dir2 * 20000), mpt1.Add(dir2 * 20000), 10);
+            var nearest = mpt2.GetPerpendicularFoot(mpt1.Add(-dir2 * 20000), mpt1.Add(dir2 * 20000), 10);
             Point2d nearestPt = nearest.Item1;
             double d1 = (ptS1[0] - ptS1[1]).Length;
             double d2 = (ptS2[0] - ptS2[1]).Length;
@@ -558,7 +558,7 @@ namespace CADDraw.Shape
             cPoints[3] = cPoints[0].Add(dir1 * d1);
             for (int k2 = 0; k2 < cPoints.Length; k2++)
             {
-                Tools.WorkingEditor.DrawVector(cPoints[k2].ttsxuLOHrs(), cPoints[k2 + 1 < cPoints.Length ? k2 + 1 : 0].ttsxuLOHrs(), 6, true);
+                Tools.WorkingEditor.DrawVector(cPoints[k2].ToPoint3d(), cPoints[k2 + 1 < cPoints.Length ? k2 + 1 : 0].ToPoint3d(), 6, true);
             }
             if (points2.Count == 2 && EBan.Current.JBZJ_FBJ.Length > 5)
             {
@@ -665,6 +665,9 @@ namespace CADDraw.Shape
         internal string ExtraInfo;
         internal int Multiplier;
         internal int Reserved2;
+        // Sort keys of the renumbering (ToolCenter).
+        internal int BE_Ycolumn;
+        internal int GE_Xcolumn;
         /// <summary>
         /// 绘制钢筋配料图
         /// </summary>
@@ -677,17 +680,17 @@ namespace CADDraw.Shape
         public void CreateSteel(int len, int gs, Point2d mpt, double angle, string fw = "分")
         {
             PeiLiaoText = new DBText();
-            TextContent = BianHao + fw + len + DdNo3[21436] + gs + DdNo3[21442] + GangJinZhiJu.Nn7eh8uMs2();
+            TextContent = BianHao + fw + len + DdNo3[21436] + gs + DdNo3[21442] + GangJinZhiJu.GetLevelDiameterText();
             TextContent += fw == DdNo3[21448] ? DdNo3[21454] + WanGou : "";
             GenShu = gs;
             ChangDu = len;
             PeiLiaoText.TextString = TextContent;
             PeiLiaoText.Height = FontHeight;
-            PeiLiaoText.Position = mpt.ttsxuLOHrs();
+            PeiLiaoText.Position = mpt.ToPoint3d();
             PeiLiaoText.Rotation = angle;
             PeiLiaoText.VerticalMode = TextVerticalMode.TextVerticalMid;
             PeiLiaoText.HorizontalMode = TextHorizontalMode.TextCenter;
-            PeiLiaoText.AlignmentPoint = mpt.ttsxuLOHrs();
+            PeiLiaoText.AlignmentPoint = mpt.ToPoint3d();
         }
         /// <summary>
         /// 依据闭合多段线及所选线段生成分布筋
@@ -701,10 +704,10 @@ namespace CADDraw.Shape
 
             int vtsCount = pline.NumberOfVertices;//闭合线端点数
             List<EFBJData> efbjDatas = new List<EFBJData>();
-            efbjDatas.Add(new EFBJData(pline.GetPoint3dAt(0).pruxxpP8ut(), pline.GetPoint3dAt(1).pruxxpP8ut()));
+            efbjDatas.Add(new EFBJData(pline.GetPoint3dAt(0).ToPoint2d(), pline.GetPoint3dAt(1).ToPoint2d()));
             for (int i = 1; i < vtsCount; i++)
             {
-                efbjDatas.Add(new EFBJData(pline.GetPoint3dAt(i).pruxxpP8ut(), pline.GetPoint3dAt(i + 1 < vtsCount ? i + 1 : 0).pruxxpP8ut()));
+                efbjDatas.Add(new EFBJData(pline.GetPoint3dAt(i).ToPoint2d(), pline.GetPoint3dAt(i + 1 < vtsCount ? i + 1 : 0).ToPoint2d()));
             }
             int lineCount = 0;
             for (int i = 0; i < lines.Count; i++)
@@ -712,30 +715,30 @@ namespace CADDraw.Shape
                 int tmpCount = 0; int tmpIndex = 0;
                 for (int k = 0; k < efbjDatas.Count; k++)
                 {
-                    if (!lines[i].IsParallelTo(efbjDatas[k].Momu2dsPl2, new Tolerance(0.1, 0)))
+                    if (!lines[i].IsParallelTo(efbjDatas[k].SelectedLine, new Tolerance(0.1, 0)))
                     {
-                        Point2d[] rts = lines[i].IntersectWith(efbjDatas[k].Momu2dsPl2);
+                        Point2d[] rts = lines[i].IntersectWith(efbjDatas[k].SelectedLine);
                         if (rts != null)
                         {
                             if (efbjDatas.Count == 4 && Tools.PointInPolygon(lines[i].StartPoint, pline) < 1 && Tools.PointInPolygon(lines[i].EndPoint, pline) < 1)
                             {
-                                if (efbjDatas[k].arLudab6nT != -2)
+                                if (efbjDatas[k].FitError != -2)
                                 {
                                     int opIndex = k + 2 <= 3 ? k + 2 : k - 2;
-                                    efbjDatas[k].s96u30UorJ = rts[0];
-                                    efbjDatas[opIndex].s96u30UorJ = rts[0].qWoxlS6pDh(efbjDatas[opIndex].Momu2dsPl2);
-                                    efbjDatas[k].arLudab6nT = efbjDatas[opIndex].arLudab6nT = -2; tmpCount = 2;
+                                    efbjDatas[k].PointA = rts[0];
+                                    efbjDatas[opIndex].PointA = rts[0].GetProjectedPoint(efbjDatas[opIndex].SelectedLine);
+                                    efbjDatas[k].FitError = efbjDatas[opIndex].FitError = -2; tmpCount = 2;
                                 }
                             }
                             else
                             {
-                                if (!efbjDatas[k].poiuHklCwI && efbjDatas[k].arLudab6nT != -2)
+                                if (!efbjDatas[k].ShowRed && efbjDatas[k].FitError != -2)
                                 {
                                     tmpIndex = k;
                                     tmpCount = tmpCount + 1;
-                                    efbjDatas[k].s96u30UorJ = rts[0];
-                                    efbjDatas[k].arLudab6nT = 0;
-                                    efbjDatas[k].poiuHklCwI = true;
+                                    efbjDatas[k].PointA = rts[0];
+                                    efbjDatas[k].FitError = 0;
+                                    efbjDatas[k].ShowRed = true;
                                 }
                             }
                         }
@@ -745,13 +748,13 @@ namespace CADDraw.Shape
                 {
                     if (Tools.PointInPolygon(lines[i].StartPoint, pline) > 0)
                     {
-                        efbjDatas[tmpIndex].Nr1uZbf6FF = lines[i].StartPoint;
+                        efbjDatas[tmpIndex].PointB = lines[i].StartPoint;
                     }
                     else if (Tools.PointInPolygon(lines[i].EndPoint, pline) > 0)
                     {
-                        efbjDatas[tmpIndex].Nr1uZbf6FF = lines[i].EndPoint;
+                        efbjDatas[tmpIndex].PointB = lines[i].EndPoint;
                     }
-                    efbjDatas[tmpIndex].arLudab6nT = (efbjDatas[tmpIndex].Nr1uZbf6FF - efbjDatas[tmpIndex].s96u30UorJ).Length;
+                    efbjDatas[tmpIndex].FitError = (efbjDatas[tmpIndex].PointB - efbjDatas[tmpIndex].PointA).Length;
                     lineCount = lineCount + 1;
                 }
                 else if (tmpCount > 1)
@@ -764,10 +767,10 @@ namespace CADDraw.Shape
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    if (efbjDatas[i].arLudab6nT == -2)
+                    if (efbjDatas[i].FitError == -2)
                     {
                         resetCount = resetCount + 1;
-                        efbjDatas[i].arLudab6nT = 0;
+                        efbjDatas[i].FitError = 0;
                     }
                 }
             }
@@ -777,32 +780,32 @@ namespace CADDraw.Shape
             }
             if (resetCount == 2)
             {
-                int index = efbjDatas[0].arLudab6nT > 200 ? 1 : 0;
+                int index = efbjDatas[0].FitError > 200 ? 1 : 0;
                 var pt = GetOffsetPoints(efbjDatas, index);
-                DrawFenBuJinLine(tr, efbjDatas[index].dVCukVDOM1, new LineSegment2d(pt[0], pt[1]), efbjDatas[index].s96u30UorJ.ttsxuLOHrs(), efbjDatas[index <= 1 ? index + 2 : index - 2].s96u30UorJ.ttsxuLOHrs());
+                DrawFenBuJinLine(tr, efbjDatas[index].MoveVector, new LineSegment2d(pt[0], pt[1]), efbjDatas[index].PointA.ToPoint3d(), efbjDatas[index <= 1 ? index + 2 : index - 2].PointA.ToPoint3d());
                 return;
             }
             for (int i = 0; i < efbjDatas.Count; i++)
             {
-                if (efbjDatas[i].arLudab6nT > 200)
+                if (efbjDatas[i].FitError > 200)
                 {
                     var pt = GetOffsetPoints(efbjDatas, i);
-                    DrawFenBuJinLine(tr, efbjDatas[i].dVCukVDOM1, new LineSegment2d(pt[0], pt[1]), efbjDatas[i].Nr1uZbf6FF.ttsxuLOHrs(), efbjDatas[i].s96u30UorJ.ttsxuLOHrs());
+                    DrawFenBuJinLine(tr, efbjDatas[i].MoveVector, new LineSegment2d(pt[0], pt[1]), efbjDatas[i].PointB.ToPoint3d(), efbjDatas[i].PointA.ToPoint3d());
                 }
             }
             if (EBan.Current.JBZJ_WDJ.Length > 5 && efbjDatas.Count == 4 && lineCount == 4)
             {
                 double[] dens = new double[2];
-                dens[0] = (efbjDatas[1].jnkugNsj3t - efbjDatas[1].MyDurNOjYc).Length;
-                dens[1] = (efbjDatas[0].jnkugNsj3t - efbjDatas[0].MyDurNOjYc).Length;
+                dens[0] = (efbjDatas[1].NearestPoint - efbjDatas[1].FirstPoint).Length;
+                dens[1] = (efbjDatas[0].NearestPoint - efbjDatas[0].FirstPoint).Length;
                 if (dens.Min() > EBan.Current.CD_WDJ)
                 {
                     Ban_FenBuJin pBan2 = new Ban_FenBuJin(Sign + 1, BianHao, DdNo3[21460]);
                     for (int i = 0; i < 2; i++)
                     {
-                        Vector2d dir = (efbjDatas[1 + i].Momu2dsPl2.EndPoint - efbjDatas[1 + i].Momu2dsPl2.StartPoint).GetNormal();
-                        var ePt = efbjDatas[i].Nr1uZbf6FF + dir * (dens[i] - efbjDatas[i].arLudab6nT - efbjDatas[i + 2].arLudab6nT);
-                        DrawWenDuJinLine(pBan2, tr, dir, new LineSegment2d(efbjDatas[i].Nr1uZbf6FF, ePt), efbjDatas[1 - i].Nr1uZbf6FF.ttsxuLOHrs(), efbjDatas[3 - i].Nr1uZbf6FF.ttsxuLOHrs());
+                        Vector2d dir = (efbjDatas[1 + i].SelectedLine.EndPoint - efbjDatas[1 + i].SelectedLine.StartPoint).GetNormal();
+                        var ePt = efbjDatas[i].PointB + dir * (dens[i] - efbjDatas[i].FitError - efbjDatas[i + 2].FitError);
+                        DrawWenDuJinLine(pBan2, tr, dir, new LineSegment2d(efbjDatas[i].PointB, ePt), efbjDatas[1 - i].PointB.ToPoint3d(), efbjDatas[3 - i].PointB.ToPoint3d());
                     }
                 }
             }
@@ -818,29 +821,29 @@ namespace CADDraw.Shape
         {
             int count = fbjData.Count;
             int indexN = index != 0 ? index - 1 : count - 1;
-            Point2d pt1 = fbjData[index].MyDurNOjYc;
-            if (fbjData[indexN].arLudab6nT > 200)
+            Point2d pt1 = fbjData[index].FirstPoint;
+            if (fbjData[indexN].FitError > 200)
             {
-                if (fbjData[indexN].Nr1uZbf6FF.dqIxhpX1Sn(fbjData[index].MyDurNOjYc, fbjData[index].jnkugNsj3t, 10).Item2 < 100000)
+                if (fbjData[indexN].PointB.GetPerpendicularFoot(fbjData[index].FirstPoint, fbjData[index].NearestPoint, 10).Item2 < 100000)
                 {
-                    pt1 = pt1 + fbjData[index].dVCukVDOM1 * fbjData[indexN].arLudab6nT;
+                    pt1 = pt1 + fbjData[index].MoveVector * fbjData[indexN].FitError;
                 }
                 else
                 {
-                    pt1 = pt1 - fbjData[index].dVCukVDOM1 * (fbjData[indexN].arLudab6nT - YanShenChangDu);
+                    pt1 = pt1 - fbjData[index].MoveVector * (fbjData[indexN].FitError - YanShenChangDu);
                 }
             }
             int indexP = index + 1 <= count - 1 ? index + 1 : index + 1 - count;
-            Point2d pt2 = fbjData[index].jnkugNsj3t;
-            if (fbjData[indexP].arLudab6nT > 200)
+            Point2d pt2 = fbjData[index].NearestPoint;
+            if (fbjData[indexP].FitError > 200)
             {
-                if (fbjData[indexP].Nr1uZbf6FF.dqIxhpX1Sn(fbjData[index].MyDurNOjYc, fbjData[index].jnkugNsj3t, 10).Item2 < 100000)
+                if (fbjData[indexP].PointB.GetPerpendicularFoot(fbjData[index].FirstPoint, fbjData[index].NearestPoint, 10).Item2 < 100000)
                 {
-                    pt2 = pt2 - fbjData[index].dVCukVDOM1 * fbjData[indexP].arLudab6nT;
+                    pt2 = pt2 - fbjData[index].MoveVector * fbjData[indexP].FitError;
                 }
                 else
                 {
-                    pt2 = pt2 + fbjData[index].dVCukVDOM1 * (fbjData[indexP].arLudab6nT - YanShenChangDu);
+                    pt2 = pt2 + fbjData[index].MoveVector * (fbjData[indexP].FitError - YanShenChangDu);
                 }
             }
             return new Point2d[2] { pt1, pt2 };

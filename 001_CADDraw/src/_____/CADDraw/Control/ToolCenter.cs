@@ -89,7 +89,7 @@ namespace CADDraw.Control
                                 {
                                     polyLineShape.SL += Tools.GetQuantity(lines[j].Length, polyLineShape.JbZj.jj1, EMenu.Current.QBJ);
                                 }
-                                polyLineShape.DrawPolyLine(false, -1);
+                                polyLineShape.UpdatePolyline(false, -1);
                             }
                             else
                                 System.Windows.Forms.MessageBox.Show("基础板保护层不支持修改钢筋方向！");
@@ -98,7 +98,7 @@ namespace CADDraw.Control
                 }
                 tr.Commit();
             }
-            Tools.WorkingDocument.SendStringToExecute("GBFW ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("GaiBJFW ", false, false, false);
         }
         private void 查看说明(object sender, EventArgs e) => new Forms.InfoForm("CAD地图向导.jpg").Show();
         private void Button3_MouseDown(object sender, MouseEventArgs e)
@@ -281,7 +281,7 @@ namespace CADDraw.Control
                                 else if (sortID == 4)
                                 {
                                     Q_LiJin q_LiJin = new Q_LiJin(line, resultBuffer.AsArray());
-                                    int num = Array.IndexOf(array2, option_bjys != 1 ? q_LiJin.LjZj.jj1 : (int)q_LiJin.LjZj.zj1);
+                                    int num = Array.IndexOf(array2, option_bjys != 1 ? q_LiJin.Jbz.jj1 : (int)q_LiJin.Jbz.zj1);
                                     ((Entity)line).ColorIndex = ((num >= 0) ? array3[num] : 7);
                                 }
                             }
@@ -302,7 +302,7 @@ namespace CADDraw.Control
         {
             if (e.Button == MouseButtons.Right) option_bjys = 2;
             else option_bjys = 1;
-            Tools.WorkingDocument.SendStringToExecute("CPJXZ ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJZJFYS ", false, false, false);
         }
 
         public static void ChangeColor(Transaction tr, BlockTable bt, Entity obj, int bm, ref int colorID, bool isChangeColor = true)

@@ -35,12 +35,12 @@ namespace CADDraw.Control
             int baseIndex = 0;
             for (int c = 0; c < eLines.Count; c++)
             {
-                if (eLines[c].XR0u0LRhXB > 0)
+                if (eLines[c].Index > 0)
                 {
                     baseIndex = c;
                 }
             }
-            LineSegment2d baseLine = eLines[baseIndex].KomuaZlxJR;
+            LineSegment2d baseLine = eLines[baseIndex].Segment;
             Vector2d direction = baseLine.Direction;
             points[0] = baseLine.MidPoint;
             double range = baseLine.Length * 4;
@@ -49,24 +49,24 @@ namespace CADDraw.Control
             //文本
             DiJin topRebar = new DiJin(id)
             {
-                Gj9xkxLlZk = new LineSegment2d(points[0].Add(-direction * 1000), points[0].Add(direction * 100))
+                toLine = new LineSegment2d(points[0].Add(-direction * 1000), points[0].Add(direction * 100))
             };
-            topRebar.RrcxdF71Eb(ETexts, 0);
+            topRebar.InitDimMiddleText(ETexts, 0);
 
             //格子
-            if (topRebar.aBsxT6Wn51 != null && topRebar.aBsxT6Wn51.jj1 > 20)
+            if (topRebar.gangJinS != null && topRebar.gangJinS.jj1 > 20)
             {
                 if (kind != "板_不干胶" || (kind == "板_上不干胶" && (int)EBan.Current.DJLa_JYB == 0))
                 {
                     if (kind == "板_下不干胶")
                     {
-                        topRebar.fJTx4EHBUX -= 10;
+                        topRebar.QiBuH -= 10;
                     }
 
                     double insert = 0;
                     if (Regex.IsMatch(EBan.Current.La_JYB, "[边切底面中]"))
                     {
-                        insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * topRebar.aBsxT6Wn51.zj1), 0);
+                        insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * topRebar.gangJinS.zj1), 0);
                     }
                     else if (Regex.IsMatch(EBan.Current.La_JYB, "\\d+"))
                     {
@@ -85,26 +85,26 @@ namespace CADDraw.Control
             Vector2d normal = direction.RotateBy(Math.PI / 2);
             DiJin bottomRebar = new DiJin(id)
             {
-                Gj9xkxLlZk = new LineSegment2d(points[1].Add(-normal * 1000), points[1].Add(normal * 100))
+                toLine = new LineSegment2d(points[1].Add(-normal * 1000), points[1].Add(normal * 100))
             };
             if (kind == "板_一压切不干胶" && EBan.Current.JBZJ_JYB.Length > 4)
             {
-                bottomRebar.aBsxT6Wn51 = new GangJinS(EBan.Current.JBZJ_JYB);
-                bottomRebar.fJTx4EHBUX = Tools.QiBuJu(EBan.Current.QBJ_PB, bottomRebar.aBsxT6Wn51.jj1);
+                bottomRebar.gangJinS = new GangJinS(EBan.Current.JBZJ_JYB);
+                bottomRebar.QiBuH = Tools.QiBuJu(EBan.Current.QBJ_PB, bottomRebar.gangJinS.jj1);
             }
             else
             {
-                bottomRebar.RrcxdF71Eb(ETexts, 1);
+                bottomRebar.InitDimMiddleText(ETexts, 1);
             }
 
             points[1] = points[0];
-            if (bottomRebar.aBsxT6Wn51 != null && bottomRebar.aBsxT6Wn51.jj1 > 20)
+            if (bottomRebar.gangJinS != null && bottomRebar.gangJinS.jj1 > 20)
             {
                 bool perpendicular = false;
                 if (kind == "板_一压切不干胶")
                 {
-                    perpendicular = eLines[0].KomuaZlxJR.IsPerpendicularTo(eLines[1].KomuaZlxJR, new Tolerance(0.05, 0)) || eLines[0].KomuaZlxJR.IsPerpendicularTo(eLines[3].KomuaZlxJR, new Tolerance(0.05, 0));
-                    bottomRebar.aBsxT6Wn51.jj1--;
+                    perpendicular = eLines[0].Segment.IsPerpendicularTo(eLines[1].Segment, new Tolerance(0.05, 0)) || eLines[0].Segment.IsPerpendicularTo(eLines[3].Segment, new Tolerance(0.05, 0));
+                    bottomRebar.gangJinS.jj1--;
                 }
 
                 // 定位
@@ -114,35 +114,35 @@ namespace CADDraw.Control
                     {
                         if (horizontal)
                         {
-                            if (eLines[c].KomuaZlxJR.StartPoint.X < points[1].X)
+                            if (eLines[c].Segment.StartPoint.X < points[1].X)
                             {
-                                points[1] = eLines[c].KomuaZlxJR.StartPoint;
+                                points[1] = eLines[c].Segment.StartPoint;
                             }
-                            else if (eLines[c].KomuaZlxJR.EndPoint.X < points[1].X)
+                            else if (eLines[c].Segment.EndPoint.X < points[1].X)
                             {
-                                points[1] = eLines[c].KomuaZlxJR.EndPoint;
+                                points[1] = eLines[c].Segment.EndPoint;
                             }
                         }
                         else
                         {
-                            if (eLines[c].KomuaZlxJR.StartPoint.Y < points[1].Y)
+                            if (eLines[c].Segment.StartPoint.Y < points[1].Y)
                             {
-                                points[1] = eLines[c].KomuaZlxJR.StartPoint;
+                                points[1] = eLines[c].Segment.StartPoint;
                             }
-                            else if (eLines[c].KomuaZlxJR.EndPoint.Y < points[1].Y)
+                            else if (eLines[c].Segment.EndPoint.Y < points[1].Y)
                             {
-                                points[1] = eLines[c].KomuaZlxJR.EndPoint;
+                                points[1] = eLines[c].Segment.EndPoint;
                             }
                         }
                     }
                 }
                 else
                 {
-                    int count = (int)((baseLine.Length - bottomRebar.fJTx4EHBUX * 2) / bottomRebar.aBsxT6Wn51.jj1) + 1;
-                    double shift = (bottomRebar.aBsxT6Wn51.jj1 * (count / 2)) + bottomRebar.fJTx4EHBUX;
+                    int count = (int)((baseLine.Length - bottomRebar.QiBuH * 2) / bottomRebar.gangJinS.jj1) + 1;
+                    double shift = (bottomRebar.gangJinS.jj1 * (count / 2)) + bottomRebar.QiBuH;
                     if (count % 2 == 0)
                     {
-                        shift -= (bottomRebar.aBsxT6Wn51.jj1 / 2);
+                        shift -= (bottomRebar.gangJinS.jj1 / 2);
                     }
                     points[1] = points[1].Add(direction * shift);
                 }
@@ -152,7 +152,7 @@ namespace CADDraw.Control
                 double insert = 0;
                 if (Regex.IsMatch(EBan.Current.La_JYB, "[边切底面中]"))
                 {
-                    insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * bottomRebar.aBsxT6Wn51.zj1), 0);
+                    insert = Tools.ceiling((int.Parse(Regex.Match(EBan.Current.La_JYB, "\\d+").Value) * bottomRebar.gangJinS.zj1), 0);
                 }
                 else if (Regex.IsMatch(EBan.Current.La_JYB, "\\d+"))
                 {
@@ -161,9 +161,9 @@ namespace CADDraw.Control
 
                 if (kind == "板_一压切不干胶")
                 {
-                    Tuple<Point2d, double> foot = Tools.dqIxhpX1Sn(eLines[2].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.StartPoint, eLines[0].KomuaZlxJR.EndPoint, 10);
+                    Tuple<Point2d, double> foot = Tools.GetPerpendicularFoot(eLines[2].Segment.StartPoint, eLines[0].Segment.StartPoint, eLines[0].Segment.EndPoint, 10);
                     angle = Math.Atan(EBan.Current.YG_JYB / foot.Item2) / Math.PI * 180;
-                    rotation = eLines[0].xkIul4UmEt;
+                    rotation = eLines[0].Distance;
                 }
 
                 Point3d gridOffset = new Point3d(angle, rotation, insert);
@@ -232,10 +232,10 @@ namespace CADDraw.Control
                                 var normal = Lines[i].Normal;
                                 if (normal.GetAngleTo(Lines[other].Normal) < 0.1 || normal.GetAngleTo(-Lines[other].Normal) < 0.1)
                                 {
-                                    if ((Lines[i].JbZj.Equal(Lines[other].JbZj) && (Math.Abs(Lines[i].SL - Lines[other].SL) < 2) && Lines[i].rPmeI1lPZT == Lines[other].rPmeI1lPZT))
+                                    if ((Lines[i].JbZj.Equal(Lines[other].JbZj) && (Math.Abs(Lines[i].SL - Lines[other].SL) < 2) && Lines[i].isSpecialMark == Lines[other].isSpecialMark))
                                     {
-                                        LineSegment2d firstSeg = new LineSegment2d(Lines[i].WQiwLtUbaZ.pruxxpP8ut(), Lines[i].n6rw6V2KnU.pruxxpP8ut());
-                                        LineSegment2d otherSeg = new LineSegment2d(Lines[other].WQiwLtUbaZ.pruxxpP8ut(), Lines[other].n6rw6V2KnU.pruxxpP8ut());
+                                        LineSegment2d firstSeg = new LineSegment2d(Lines[i].startPoint.ToPoint2d(), Lines[i].endPoint.ToPoint2d());
+                                        LineSegment2d otherSeg = new LineSegment2d(Lines[other].startPoint.ToPoint2d(), Lines[other].endPoint.ToPoint2d());
 
                                         if (Tools.IsAdjoin(firstSeg, otherSeg, 200))
                                         {
@@ -264,7 +264,7 @@ namespace CADDraw.Control
                     {
                         if (!merged.Contains(i))
                         {
-                            var segment = new LineSegment2d(Lines[i].WQiwLtUbaZ.pruxxpP8ut(), Lines[i].n6rw6V2KnU.pruxxpP8ut());
+                            var segment = new LineSegment2d(Lines[i].startPoint.ToPoint2d(), Lines[i].endPoint.ToPoint2d());
                             AddMergedLine(acTrans, Lines[i], null, segment, null, false);
                         }
                     }
@@ -272,7 +272,7 @@ namespace CADDraw.Control
                     //最后删除所有老块
                     for (int i = 0; i < Lines.Count; i++)
                     {
-                        Lines[i].jRvwv0HgeJ.Erase();
+                        Lines[i].sourceLine.Erase();
                     }
                 }
                 acTrans.Commit();
@@ -323,20 +323,20 @@ namespace CADDraw.Control
                 double rise = reach / Math.Tan((90 - first.JYB.X) * Math.PI / 180);
                 Point2d along = start.Add(direction * reach);
                 Point2d corner = along.Add(normal * rise);
-                points.Add(start.ttsxuLOHrs());
-                points.Add(corner.ttsxuLOHrs());
+                points.Add(start.ToPoint3d());
+                points.Add(corner.ToPoint3d());
                 if ((int)EBan.Current.HBJYJ_JYB == (int)HBXS_JYB.U型)
                 {
-                    points.Add(corner.Add(direction * first.JYB.Y).ttsxuLOHrs());
+                    points.Add(corner.Add(direction * first.JYB.Y).ToPoint3d());
                 }
-                points.Add(end.ttsxuLOHrs());
+                points.Add(end.ToPoint3d());
             }
             else
             {
                 firstSeg.RotateBy(first.JYB.X * Math.PI / 180, firstSeg.MidPoint);
 
-                points.Add(firstSeg.StartPoint.ttsxuLOHrs());
-                points.Add(firstSeg.EndPoint.ttsxuLOHrs());
+                points.Add(firstSeg.StartPoint.ToPoint3d());
+                points.Add(firstSeg.EndPoint.ToPoint3d());
             }
 
             List<double> k = new List<double>(new double[4]);
@@ -347,7 +347,7 @@ namespace CADDraw.Control
             shape.ZG = first.ZG;
             shape.JYB = new Point3d(first.JYB.X + (second == null || (int)EBan.Current.HBJYJ_JYB != 0 ? 0 : second.JYB.X), 0, 0);
 
-            if (first.rPmeI1lPZT)
+            if (first.isSpecialMark)
             {
                 string[] firstRange = first.CD.Split('~');
                 int firstMin = int.Parse(firstRange[0]);
@@ -375,7 +375,7 @@ namespace CADDraw.Control
                 }
             }
 
-            Tools.AddEntity(trans, shape.B3pX6Iftsc(), first.jRvwv0HgeJ.Layer);
+            Tools.AddEntity(trans, shape.UpdatePolyline(false, -1), first.sourceLine.Layer);
         }
         #endregion
 
@@ -388,7 +388,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void NrUZQGL6IX(object sender, EventArgs e)
         {
-            if (MZMZFr7i4Y.Checked)
+            if (chk_OnlyDraw.Checked)
             {
                 Isckecked = true;
             }
@@ -428,7 +428,7 @@ namespace CADDraw.Control
             {
                 string[] parts = Tools.SplitBianHao(EBan.Current.BH_PB);
                 EBan.Current.BH_PB = parts[0] + (Convert.ToInt32(parts[1]) + 1).ToString() + parts[2] + parts[3];
-                Palettes.main_Ban.e6NZwcJj6a();
+                Palettes.main_Ban.ShowCurrentBan();
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -440,7 +440,7 @@ namespace CADDraw.Control
             }
             Tools.WorkingDocument.LockDocument();
             EBan.Current.BH_PB = ToolCenter.CoverBianHao(EBan.Current.BH_PB);
-            Palettes.main_Ban.e6NZwcJj6a();
+            Palettes.main_Ban.ShowCurrentBan();
 
         }
         #endregion
@@ -449,9 +449,9 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (YmbZvsdr5U != null))
+            if (disposing && (components != null))
             {
-                YmbZvsdr5U.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }

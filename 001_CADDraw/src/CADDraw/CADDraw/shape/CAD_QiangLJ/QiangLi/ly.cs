@@ -120,6 +120,15 @@ namespace CADDraw.Shape
         /// </summary>
         internal int fs = 1;
         internal int hx1;
+        // Sort keys and values of the wall tables (QiangJiSuan variants).
+        internal int TuKuang;
+        internal int Material;
+        internal int NS;
+        internal int HouDu;
+        internal int ZhiJing;
+        internal string JiaoJinType = "";
+        internal int QiMoDistance;
+        internal int JtrDistance;
         /// <summary>
         /// 标注文字样式
         /// </summary>
@@ -189,7 +198,7 @@ namespace CADDraw.Shape
                 colorID = colorID <= 5 ? (colorID == 4 ? colorID + 2 : colorID + 1) : colorID - 5;
             }
             SaveXData();
-            if (colorID > -2 && EMenu.Current.IsChangeColor != IsChangeColor.ByLuaer)
+            if (colorID > -2 && EMenu.Current.IsChangeColor != IsChangeColor.不改变)
             {
                 if (colorID > -1 && EMenu.Current.IsChangeColor == IsChangeColor.循环色)
                     line.ColorIndex = colorID;
@@ -345,7 +354,7 @@ namespace CADDraw.Shape
         internal void AddGrips(GripDataCollection grips)
         {
             Point3d m1 = Tools.MidPoint(Spt, Ept);
-            Vector3d v1 = Tools.d4NxX81w6X((Ept - Spt).GetNormal());//中点垂线
+            Vector3d v1 = Tools.RotateLeft90((Ept - Spt).GetNormal());//中点垂线
             grips.Add(new EGrip("Double", "", m1 + to + v1 * tzif[1].TextSize * 1.5));
         }
 
@@ -402,7 +411,7 @@ namespace CADDraw.Shape
                 else if (EQiangMenu.Current.LJ_XSXX == LJ_XSXX.上接与下插) wenz += "\\P" + ShangJie + "\\P" + XiaCha;
                 LText ltext = new LText(mpt + to, wenz, v1, TextHorizontalMode.TextMid, TextVerticalMode.TextBase);
                 if (tzif == null) tzif = Tools.ZiGao(ZG);
-                if (DB == null) ltext.DrawText(wd, tzif[1], 10); else ltext.AddToDBC(DB, tzif[1], 10);
+                if (DB == null) ltext.DrawText(wd, tzif[1], 10); else ltext.AddToCollection(DB, tzif[1], 10);
             }
             return true;
         }

@@ -165,13 +165,13 @@ namespace CADDraw.Control
 
                 foreach (var ban in neiZhiJins)
                 {
-                    ban.Label = ApplyFix(ban.Label);
-                    ban.Redraw("PLACEHOLDER_TEXT_1", colorIndex);
+                    ban.BianHao = ApplyFix(ban.BianHao);
+                    ban.BuildText("PLACEHOLDER_TEXT_1", colorIndex);
                 }
                 foreach (var ban in xiaZhiJins)
                 {
-                    ban.Label = ApplyFix(ban.Label);
-                    ban.Redraw("PLACEHOLDER_TEXT_2", colorIndex);
+                    ban.BianHao = ApplyFix(ban.BianHao);
+                    ban.BuildText("PLACEHOLDER_TEXT_2", colorIndex);
                 }
                 foreach (var steel in steels)
                 {
@@ -187,18 +187,18 @@ namespace CADDraw.Control
                 {
                     string number = ApplyFix(spj.Number);
                     spj.Number = number;
-                    spj.ClearLabel(trans);
-                    spj.DrawLabel(trans, number, colorIndex);
+                    spj.UpdateXData(trans);
+                    spj.UpdateTextAndColor(trans, number, colorIndex);
                 }
                 foreach (var jc in chengTais)
                 {
                     jc.BH = ApplyFix(jc.BH);
-                    jc.Redraw(trans, colorIndex);
+                    jc.ReplaceTextAndBlock(trans, colorIndex);
                 }
                 foreach (var shp in plines)
                 {
                     shp.BH = ApplyFix(shp.BH);
-                    shp.GetPolyline(false, colorIndex);
+                    shp.UpdatePolyline(false, colorIndex);
                 }
                 trans.Commit();
             }
@@ -240,7 +240,7 @@ namespace CADDraw.Control
                             {
                                 Polyline pLine = ClonePolyLineShape(shp);
                                 Tools.AddEntity(trans, pLine, ent.Layer);
-                                shp.GetPolyline(false, -1);
+                                shp.UpdatePolyline(false, -1);
                             }
                         }
                         else if (ent is BlockReference br)
@@ -263,7 +263,7 @@ namespace CADDraw.Control
                                             {
                                                 ResultBuffer rb = ln1.GetXDataForApplication(AutoDraw.AppName);
                                                 SteelShape steel = new SteelShape(ln1, rb.AsArray());
-                                                if (Math.Abs((new LineSegment2d(Tools.ToPoint2d(steel.StartPoint  + offV), Tools.ToPoint2d(steel.EndPoint + offV)).GetDistanceTo(Tools.ToPoint2d(result.PickedPoint)))) < 50)
+                                                if (Math.Abs((new LineSegment2d(Tools.ToPoint2d(steel.startPoint  + offV), Tools.ToPoint2d(steel.endPoint + offV)).GetDistanceTo(Tools.ToPoint2d(result.PickedPoint)))) < 50)
                                                 {
                                                     Line newLine = ToolCenter.CloneSteel(trans, ent, steel, offV);
                                                     if (newLine != null)
@@ -287,8 +287,8 @@ namespace CADDraw.Control
                                         dyBlockRecord.Erase(true);
 
                                         jxWall.BlockRef.Erase(true);
-                                        jxWall.BlockRecordId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, trans, vs);
-                                        jxWall.Redraw();
+                                        jxWall.BlockDefId = BlockTools.AddBlockTableRecord(Tools.WorkingDatabase, trans, vs);
+                                        jxWall.InsertBlock();
                                         jxWall.BlockRef.Dispose();
                                     }
                                 }
@@ -313,7 +313,7 @@ namespace CADDraw.Control
                                             {
                                                 ResultBuffer rb = ln1.GetXDataForApplication(AutoDraw.AppName);
                                                 SteelShape steel = new SteelShape(ln1, rb.AsArray());
-                                                if (Math.Abs((new LineSegment2d(Tools.ToPoint2d(steel.StartPoint + offV), Tools.ToPoint2d(steel.EndPoint + offV)).GetDistanceTo(Tools.ToPoint2d(result.PickedPoint)))) < 50)
+                                                if (Math.Abs((new LineSegment2d(Tools.ToPoint2d(steel.startPoint + offV), Tools.ToPoint2d(steel.endPoint + offV)).GetDistanceTo(Tools.ToPoint2d(result.PickedPoint)))) < 50)
                                                 {
                                                     Line newLine = ToolCenter.CloneSteel(trans, ent, steel, offV);
                                                     if (newLine != null)
@@ -345,8 +345,8 @@ namespace CADDraw.Control
                                             item.TransformBy(Matrix3d.Displacement(offV));
                                         }
                                         var newjc = new JC_ChengTai(vs, newBasePoint+ offV, xmBH);
-                                        newjc.InitLablePoints();
-                                        newjc.Draw();
+                                        newjc.CreateBlock();
+                                        newjc.InsertBlock();
                                         tr.Dispose();
                                     }
                                 }
@@ -356,13 +356,13 @@ namespace CADDraw.Control
                     trans.Commit();
                 }
 
-                ToolCenter_Load(this, new EventArgs());
+                timer2_Tick(this, new EventArgs());
             }
         }
 
         public static Polyline ClonePolyLineShape(PolyLineShape steel)
         {
-            PolyLineShape newsteel = steel.CloneShape();
+            PolyLineShape newsteel = steel.CopyShape();
 
             steel.SL =(int)( (steel.SL / 2f)+0.51f);
             newsteel.SL = newsteel.SL / 2;
@@ -380,7 +380,7 @@ namespace CADDraw.Control
             {
                 clrIndex += 1;
             }
-            var ent = newsteel.GetPolyline(false, clrIndex);
+            var ent = newsteel.UpdatePolyline(false, clrIndex);
             SteelShape_Jig jig = new SteelShape_Jig(newsteel);
             var dResult = Tools.WorkingEditor.Drag(jig);//设置钢筋第二个画点的位置
             if (dResult.Status != PromptStatus.OK)
@@ -388,10 +388,10 @@ namespace CADDraw.Control
                 return null;
             }
 
-            var v1 = newsteel.EndPoint - newsteel.StartPoint;
-            Vector3d NewNormal = Tools.GetPerpendicular(v1.GetNormal());
+            var v1 = newsteel.endPoint - newsteel.startPoint;
+            Vector3d NewNormal = Tools.RotateLeft90(v1.GetNormal());
             Vector3d v0 = new Vector3d();
-            Vector3d v2 = jig.Value - Tools.MidPoint(steel.StartPoint + v0, steel.EndPoint + v0);
+            Vector3d v2 = jig.Value - Tools.MidPoint(steel.startPoint + v0, steel.endPoint + v0);
 
             double dd = (v2.X * NewNormal.X + v2.Y * NewNormal.Y);
 
@@ -412,7 +412,7 @@ namespace CADDraw.Control
             if (hasJT)
             {
                 Jietou.ComputeJt_pl(newsteel, true, true);
-                newsteel.GetPolyline(false, -1);
+                newsteel.UpdatePolyline(false, -1);
             }
             return ent;
         }
@@ -420,7 +420,7 @@ namespace CADDraw.Control
         public static Line CloneSteel(Transaction tr, Entity ent, SteelShape steel, Vector3d v1)
         {
             int num = steel.SL;
-            SteelShape newsteel = steel.CloneShape();
+            SteelShape newsteel = steel.CloneSteel();
 
             steel.SL = (int)((steel.SL / 2f) + 0.51f);
             newsteel.SL = newsteel.SL / 2;
@@ -432,8 +432,8 @@ namespace CADDraw.Control
 
                 if (num % 2 == 0)
                 {
-                    steel.EndPoint = steel.EndPoint - steel.Normal * offsetLen/2;
-                    newsteel.EndPoint = newsteel.EndPoint + newsteel.Normal * offsetLen /2;
+                    steel.endPoint = steel.endPoint - steel.Normal * offsetLen/2;
+                    newsteel.endPoint = newsteel.endPoint + newsteel.Normal * offsetLen /2;
 
                     newsteel.EndLength = steel.EndLength = steel.EndLength -(int)(offsetLen+0.501);
                     newsteel.CD = steel.CD = "焊间" + newsteel.EndLength.ToString();
@@ -459,8 +459,8 @@ namespace CADDraw.Control
                 newsteel.JbZj.zj1 = steel.JbZj.zj2;
                 newsteel.JbZj.zj2 = 0;
                 steel.JbZj.zj2 = 0;
-                newsteel.UpdateAnchor(newsteel.Zwz, newsteel.LDbJT,true);
-                newsteel.UpdateAnchor(newsteel.Ywz, newsteel.RDbJT,false);
+                newsteel.SetEndData(newsteel.Zwz, newsteel.LDbJT,true);
+                newsteel.SetEndData(newsteel.Ywz, newsteel.RDbJT,false);
                 
                 if (steel.Length > EMenu.Current.Yccd)
                 {
@@ -471,28 +471,28 @@ namespace CADDraw.Control
 
                     newsteel.JieTou = new Jietou((JietouType)Enum.Parse(typeof(JietouType), EMenu.Current.Jtlx), length1, EMenu.Current.Yccd, true);
                     Jietou.ComputeJt(newsteel, false, false);
-                    newsteel.InitLablePoints();
+                    // newsteel.InitLablePoints(): SteelShape draws its label at Position from the bar's middle, nothing to set up here
                 }
             }
             else
             {
-                newsteel.InitLablePoints();
+                // newsteel.InitLablePoints(): as above
             }
             steel.GetLine(false,-2);
             var ent1 = newsteel.GetLine(true, -1);
-            newsteel.StartPoint = newsteel.StartPoint.Add(v1);
-            newsteel.EndPoint = newsteel.EndPoint.Add(v1);
+            newsteel.startPoint = newsteel.startPoint.Add(v1);
+            newsteel.endPoint = newsteel.endPoint.Add(v1);
             SteelShape_Jig jig = new SteelShape_Jig(newsteel);
             var dResult = Tools.WorkingEditor.Drag(jig);//设置钢筋第二个画点的位置
             if (dResult.Status != PromptStatus.OK)
             {
                 return null;
             }
-            var v2 = newsteel.EndPoint - newsteel.StartPoint;
+            var v2 = newsteel.endPoint - newsteel.startPoint;
             v2 = v2.GetNormal();
             Vector3d NewNormal = v2.RotateBy(Math.PI / 2, Vector3d.ZAxis);
 
-            Vector3d v1V = jig.Value - Tools.MidPoint(steel.StartPoint + v1, steel.EndPoint + v1);
+            Vector3d v1V = jig.Value - Tools.MidPoint(steel.startPoint + v1, steel.endPoint + v1);
             double dd = (v1V.X * NewNormal.X + v1V.Y * NewNormal.Y);
             Matrix3d transform = Matrix3d.Displacement(NewNormal * dd);//新的向量偏移
 
