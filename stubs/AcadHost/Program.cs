@@ -109,6 +109,13 @@ namespace AcadHost
             Type[] types;
             try
             {
+                // Like AutoCAD, the plug-in's own folder serves the assemblies it references, whatever version they ask for.
+                string folder = Path.GetDirectoryName(Path.GetFullPath(path));
+                AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+                {
+                    string file = Path.Combine(folder, new AssemblyName(e.Name).Name + ".dll");
+                    return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+                };
                 assembly = Assembly.LoadFrom(Path.GetFullPath(path));
                 try { types = assembly.GetTypes(); }
                 catch (ReflectionTypeLoadException e)
