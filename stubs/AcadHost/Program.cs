@@ -17,10 +17,10 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace AcadHost
 {
-    static class Program
+    public static class Program
     {
-        static readonly Dictionary<string, Action> commands = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
-        static readonly Dictionary<string, MethodInfo> lispFunctions = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
+        public static readonly Dictionary<string, Action> commands = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
+        public static readonly Dictionary<string, MethodInfo> lispFunctions = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<Tuple<Type, Document>, object> commandObjects = new Dictionary<Tuple<Type, Document>, object>();
         static readonly List<IExtensionApplication> applications = new List<IExtensionApplication>();
 
@@ -31,10 +31,7 @@ namespace AcadHost
             CommandLine.Output = Console.Out;
             CommandLine.Echo = Console.IsInputRedirected;
             StartInput();
-            WinApi.Register();
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Add("acad.dwt");
-            Commands.Register(commands);
-            if (args.Length > 0 && !Load(args[0])) return 1;
+            if (!Open(args)) return 1;
             while (true)
             {
                 CommandLine.Write("\nCommand: ");
@@ -61,6 +58,15 @@ namespace AcadHost
             }
             foreach (var app in applications) Run(app.Terminate);
             return 0;
+        }
+
+        /// <summary>Opens the empty drawing, registers AutoCAD's own commands and loads the plug-in named first, if any.</summary>
+        public static bool Open(string[] args)
+        {
+            WinApi.Register();
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Add("acad.dwt");
+            Commands.Register(commands);
+            return args.Length == 0 || Load(args[0]);
         }
 
         /// <summary>Standard input is read by a thread of its own; the command line waits for it while the WinForms loop runs.</summary>
@@ -90,7 +96,7 @@ namespace AcadHost
             };
         }
 
-        static void Run(Action command)
+        public static void Run(Action command)
         {
             CommandLine.BeginCommand();
             try { command(); }
