@@ -436,7 +436,7 @@ namespace CADDraw.MoBan
         }
         private void 清环边墙_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("TQLKX\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJMBTQLKX\n", false, false, false);
         }
         #region//横向齐号 
         private void 横向齐号_Click(object sender, EventArgs e)
@@ -499,7 +499,7 @@ namespace CADDraw.MoBan
             this.选图组.Name = "选图组";
             this.选图组.Size = new System.Drawing.Size(75, 25);
             this.选图组.TabIndex = 162;
-            this.选图组.Text = "取图框库";
+            this.选图组.Text = "清图框";
             this.选图组.UseVisualStyleBackColor = true;
             this.选图组.Click += new System.EventHandler(this.清图框_Click);
             // 
@@ -509,7 +509,7 @@ namespace CADDraw.MoBan
             this.复制.Name = "复制";
             this.复制.Size = new System.Drawing.Size(75, 25);
             this.复制.TabIndex = 161;
-            this.复制.Text = "复制选择";
+            this.复制.Text = "横向齐号";
             this.复制.UseVisualStyleBackColor = true;
             this.复制.Click += new System.EventHandler(this.横向齐号_Click);
             // 
@@ -519,7 +519,7 @@ namespace CADDraw.MoBan
             this.选块.Name = "选块";
             this.选块.Size = new System.Drawing.Size(75, 25);
             this.选块.TabIndex = 159;
-            this.选块.Text = "选择平面";
+            this.选块.Text = "清图纸";
             this.选块.UseVisualStyleBackColor = true;
             this.选块.Click += new System.EventHandler(this.清图纸_Click);
             // 
@@ -529,7 +529,7 @@ namespace CADDraw.MoBan
             this.点击.Name = "点击";
             this.点击.Size = new System.Drawing.Size(75, 25);
             this.点击.TabIndex = 158;
-            this.点击.Text = "创建动点";
+            this.点击.Text = "清环边墙";
             this.点击.UseVisualStyleBackColor = true;
             this.点击.Click += new System.EventHandler(this.清环边墙_Click);
             // 
@@ -540,7 +540,7 @@ namespace CADDraw.MoBan
             this.加下划线.Name = "加下划线";
             this.加下划线.Size = new System.Drawing.Size(75, 25);
             this.加下划线.TabIndex = 157;
-            this.加下划线.Text = "平面处理";
+            this.加下划线.Text = "图片处理";
             this.加下划线.UseVisualStyleBackColor = false;
             this.加下划线.Click += new System.EventHandler(this.图片处理_Click);
             // 
@@ -550,7 +550,7 @@ namespace CADDraw.MoBan
             this.关闭面板.Name = "关闭面板";
             this.关闭面板.Size = new System.Drawing.Size(75, 25);
             this.关闭面板.TabIndex = 156;
-            this.关闭面板.Text = "重置绘制";
+            this.关闭面板.Text = "纵向齐号";
             this.关闭面板.UseVisualStyleBackColor = true;
             this.关闭面板.Click += new System.EventHandler(this.纵向齐号_Click);
             // 
@@ -560,7 +560,7 @@ namespace CADDraw.MoBan
             this.加工程量.Name = "加工程量";
             this.加工程量.Size = new System.Drawing.Size(75, 25);
             this.加工程量.TabIndex = 154;
-            this.加工程量.Text = "地面工程";
+            this.加工程量.Text = "铜厂库";
             this.加工程量.UseVisualStyleBackColor = true;
             this.加工程量.Click += new System.EventHandler(this.铜厂库_Click);
             // 
@@ -581,7 +581,7 @@ namespace CADDraw.MoBan
             this.图片处理.Name = "图片处理";
             this.图片处理.Size = new System.Drawing.Size(75, 25);
             this.图片处理.TabIndex = 151;
-            this.图片处理.Text = "断墙添号";
+            this.图片处理.Text = "查找文字";
             this.图片处理.UseVisualStyleBackColor = true;
             this.图片处理.Click += new System.EventHandler(this.查找文字_Click);
             // 
@@ -591,7 +591,7 @@ namespace CADDraw.MoBan
             this.新选块.Name = "新选块";
             this.新选块.Size = new System.Drawing.Size(75, 25);
             this.新选块.TabIndex = 163;
-            this.新选块.Text = "标准附号";
+            this.新选块.Text = "元素图库";
             this.新选块.UseVisualStyleBackColor = true;
             this.新选块.Click += new System.EventHandler(this.元素图库_Click);
             // 
@@ -601,8 +601,8 @@ namespace CADDraw.MoBan
             this.标准库.Name = "标准库";
             this.标准库.Size = new System.Drawing.Size(75, 25);
             this.标准库.TabIndex = 164;
-            this.标准库.Text = "强制平面";
-            this.toolTip1.SetToolTip(this.标准库, "快捷键 BBK");
+            this.标准库.Text = "复制";
+            this.toolTip1.SetToolTip(this.标准库, "复制");
             this.标准库.UseVisualStyleBackColor = true;
             this.标准库.Click += new System.EventHandler(this.复制_Click);
             // 
@@ -612,7 +612,7 @@ namespace CADDraw.MoBan
             this.实体比例.Name = "实体比例";
             this.实体比例.Size = new System.Drawing.Size(75, 25);
             this.实体比例.TabIndex = 169;
-            this.实体比例.Text = "实体比例";
+            this.实体比例.Text = "点击";
             this.实体比例.UseVisualStyleBackColor = true;
             this.实体比例.Click += new System.EventHandler(this.点击_Click);
             // 
@@ -622,8 +622,8 @@ namespace CADDraw.MoBan
             this.删除锁闭.Name = "删除锁闭";
             this.删除锁闭.Size = new System.Drawing.Size(75, 25);
             this.删除锁闭.TabIndex = 168;
-            this.删除锁闭.Text = "平面锁闭";
-            this.toolTip1.SetToolTip(this.删除锁闭, "快捷键 DB");
+            this.删除锁闭.Text = "标重复线";
+            this.toolTip1.SetToolTip(this.删除锁闭, "左键：标重复线；右键：标重复线并按面积设定");
             this.删除锁闭.UseVisualStyleBackColor = true;
             this.删除锁闭.MouseDown += new System.Windows.Forms.MouseEventHandler(this.标重复线_Click);
             // 
@@ -633,8 +633,8 @@ namespace CADDraw.MoBan
             this.全纸处理.Name = "全纸处理";
             this.全纸处理.Size = new System.Drawing.Size(75, 25);
             this.全纸处理.TabIndex = 167;
-            this.全纸处理.Text = "取平面库";
-            this.toolTip1.SetToolTip(this.全纸处理, "图纸的空间原始平面");
+            this.全纸处理.Text = "实体比例";
+            this.toolTip1.SetToolTip(this.全纸处理, "实体比例");
             this.全纸处理.UseVisualStyleBackColor = true;
             this.全纸处理.Click += new System.EventHandler(this.实体比例_Click);
             // 
@@ -644,7 +644,7 @@ namespace CADDraw.MoBan
             this.清图纸.Name = "清图纸";
             this.清图纸.Size = new System.Drawing.Size(75, 25);
             this.清图纸.TabIndex = 166;
-            this.清图纸.Text = "统计图纸";
+            this.清图纸.Text = "清文字";
             this.清图纸.UseVisualStyleBackColor = true;
             this.清图纸.Click += new System.EventHandler(this.清文字_Click);
             // 
@@ -655,7 +655,7 @@ namespace CADDraw.MoBan
             this.插图框.Name = "插图框";
             this.插图框.Size = new System.Drawing.Size(48, 25);
             this.插图框.TabIndex = 172;
-            this.插图框.Text = "面积";
+            this.插图框.Text = "删锁闭";
             this.插图框.UseVisualStyleBackColor = false;
             this.插图框.Click += new System.EventHandler(this.删除锁闭_Click);
             // 
@@ -676,7 +676,8 @@ namespace CADDraw.MoBan
             this.标重复线.Name = "标重复线";
             this.标重复线.Size = new System.Drawing.Size(48, 25);
             this.标重复线.TabIndex = 170;
-            this.标重复线.Text = "逆向";
+            this.标重复线.Text = "关闭";
+            this.toolTip1.SetToolTip(this.标重复线, "右键：关闭左侧面板(校管梁 & 板)");
             this.标重复线.UseVisualStyleBackColor = false;
             this.标重复线.MouseDown += new System.Windows.Forms.MouseEventHandler(this.关闭面板_Click);
             // 
@@ -686,8 +687,8 @@ namespace CADDraw.MoBan
             this.地区库.Name = "地区库";
             this.地区库.Size = new System.Drawing.Size(75, 25);
             this.地区库.TabIndex = 173;
-            this.地区库.Text = "还原锁闭";
-            this.toolTip1.SetToolTip(this.地区库, "快捷键 DL");
+            this.地区库.Text = "组合文字";
+            this.toolTip1.SetToolTip(this.地区库, "选择文字：短编号补全为以它开头的完整编号");
             this.地区库.UseVisualStyleBackColor = true;
             this.地区库.Click += new System.EventHandler(this.组合文字_Click);
             // 
@@ -697,8 +698,8 @@ namespace CADDraw.MoBan
             this.重置.Name = "重置";
             this.重置.Size = new System.Drawing.Size(75, 25);
             this.重置.TabIndex = 174;
-            this.重置.Text = "取图纸比例";
-            this.toolTip1.SetToolTip(this.重置, "图纸的空间原始平面");
+            this.重置.Text = "重置";
+            this.toolTip1.SetToolTip(this.重置, "重置");
             this.重置.UseVisualStyleBackColor = true;
             this.重置.Click += new System.EventHandler(this.重置_Click);
             // 
@@ -709,8 +710,8 @@ namespace CADDraw.MoBan
             this.区域库.Name = "区域库";
             this.区域库.Size = new System.Drawing.Size(75, 25);
             this.区域库.TabIndex = 175;
-            this.区域库.Text = "标准附号";
-            this.toolTip1.SetToolTip(this.区域库, "原始标准的平面定制 ");
+            this.区域库.Text = "加下划线";
+            this.toolTip1.SetToolTip(this.区域库, "加下划线(标注类型 AN)");
             this.区域库.UseVisualStyleBackColor = false;
             this.区域库.Click += new System.EventHandler(this.加下划线_Click);
             // 
