@@ -68,8 +68,8 @@ namespace CADDraw.Control
             this.AddLSBoard.Name = "New_PIPE";
             this.AddLSBoard.Size = new System.Drawing.Size(75, 25);
             this.AddLSBoard.TabIndex = 129;
-            this.AddLSBoard.Text = "画钢管";
-            this.TTip.SetToolTip(this.AddLSBoard, "按一下画钢管，可按多次，\r\n右键或单击右键结束画钢管。\r\n\r\n快捷指令：HD");
+            this.AddLSBoard.Text = "合并模板";
+            this.TTip.SetToolTip(this.AddLSBoard, "选择两块模板，合并为一块");
             this.AddLSBoard.UseVisualStyleBackColor = false;
             this.AddLSBoard.Click += new System.EventHandler(this.JoinBoard_Click);
             // 
@@ -82,8 +82,8 @@ namespace CADDraw.Control
             this.AddParts.Name = "New_EBOX";
             this.AddParts.Size = new System.Drawing.Size(75, 25);
             this.AddParts.TabIndex = 128;
-            this.AddParts.Text = "画电箱";
-            this.TTip.SetToolTip(this.AddParts, "按一下画电箱，可按多次");
+            this.AddParts.Text = "统计总量";
+            this.TTip.SetToolTip(this.AddParts, "选择楼板框线，按类别统计并注写总计(吨)");
             this.AddParts.UseVisualStyleBackColor = false;
             this.AddParts.MouseDown += new System.Windows.Forms.MouseEventHandler(this.SendTotalCommand_MouseClick);
             // 
@@ -97,8 +97,8 @@ namespace CADDraw.Control
             this.sbbq.Size = new System.Drawing.Size(75, 25);
             this.sbbq.TabIndex = 141;
             this.sbbq.Tag = "预览";
-            this.sbbq.Text = "预览生成";
-            this.TTip.SetToolTip(this.sbbq, "不会显示红色线：\r\n1.同CAD的UCS相同的方向(东南西北)的框线，\r\n宽度相同即可\r\n2.如果框线都在底帽上， \r\n只选择最前面的宽度方向即可，\r\n如果不在底帽上，\r\n则可通过预览生成再补充宽度。\r\n\r\n自动设置设计和校对");
+            this.sbbq.Text = "识别柱墙";
+            this.TTip.SetToolTip(this.sbbq, "选择柱墙轮廓线生成模板框线：\r\n左键：模板线(墙线)\r\n右键：辅助线(0M-CXQ)");
             this.sbbq.UseVisualStyleBackColor = false;
             this.sbbq.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnGJTypeMouseClick);
             // 
@@ -112,8 +112,8 @@ namespace CADDraw.Control
             this.phdyb.Size = new System.Drawing.Size(75, 25);
             this.phdyb.TabIndex = 142;
             this.phdyb.Tag = "";
-            this.phdyb.Text = "编辑图框";
-            this.TTip.SetToolTip(this.phdyb, "1.按住鼠标左键移动选中的框线，\r\n方向取决于校对字符的朝向。\r\n\r\n2.按Delete键可以删除框线");
+            this.phdyb.Text = "识别梁";
+            this.TTip.SetToolTip(this.phdyb, "选择梁线和集中标注生成梁框线：\r\n左键：点选\r\n右键：框选");
             this.phdyb.UseVisualStyleBackColor = false;
             this.phdyb.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnCollectMouseClick);
             // 
@@ -127,8 +127,8 @@ namespace CADDraw.Control
             this.mkdb.Size = new System.Drawing.Size(75, 25);
             this.mkdb.TabIndex = 145;
             this.mkdb.Tag = "修改";
-            this.mkdb.Text = "产生明细";
-            this.TTip.SetToolTip(this.mkdb, "1.按Delete键可以删除明细\r\n2.按鼠标左键选中一个明细，\r\n按住左键移动可移动选择的这个明细，\r\n如果目标位置无空洞则无法移动。\r\n\r\n下方编辑一次脚本操作框线上的一次脚本");
+            this.mkdb.Text = "板识别";
+            this.TTip.SetToolTip(this.mkdb, "点选板边界内一点，生成板框线和模板：\r\n左键：不检测孤岛\r\n右键：检测孤岛");
             this.mkdb.UseVisualStyleBackColor = false;
             this.mkdb.MouseDown += new System.Windows.Forms.MouseEventHandler(this.USOHuwwlg0);
             // 
@@ -141,8 +141,8 @@ namespace CADDraw.Control
             this.Setting.Name = "button4";
             this.Setting.Size = new System.Drawing.Size(75, 25);
             this.Setting.TabIndex = 151;
-            this.Setting.Text = "画钢索";
-            this.TTip.SetToolTip(this.Setting, "按一下画钢索，可按多次");
+            this.Setting.Text = "统计模板";
+            this.TTip.SetToolTip(this.Setting, "选择楼板框线，按类别复制模板并注写重量(千克)");
             this.Setting.UseVisualStyleBackColor = false;
             this.Setting.MouseDown += new System.Windows.Forms.MouseEventHandler(this.SendTemplateCommand_MouseClick);
             // 
@@ -155,8 +155,8 @@ namespace CADDraw.Control
             this.bcbxb.Name = "button5";
             this.bcbxb.Size = new System.Drawing.Size(75, 25);
             this.bcbxb.TabIndex = 146;
-            this.bcbxb.Text = "编辑明细";
-            this.TTip.SetToolTip(this.bcbxb, "按住鼠标左键移动选中的明细，\r\n如果目标位置无空洞则无法放置。");
+            this.bcbxb.Text = "生成视图";
+            this.TTip.SetToolTip(this.bcbxb, "左键：选择模板框线生成三维模板\r\n右键：删除或显示所选三维模板");
             this.bcbxb.UseVisualStyleBackColor = false;
             this.bcbxb.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ShowData_MouseUp);
             // 
@@ -169,7 +169,7 @@ namespace CADDraw.Control
             this.board.Name = "frbHSKVfA0";
             this.board.Size = new System.Drawing.Size(75, 25);
             this.board.TabIndex = 152;
-            this.board.Text = "照明分格";
+            this.board.Text = "材料表";
             this.board.UseVisualStyleBackColor = false;
             this.board.Click += new System.EventHandler(this.ShowMaterialTable_Click);
             // 
@@ -183,7 +183,7 @@ namespace CADDraw.Control
             this.qljbq.Size = new System.Drawing.Size(75, 25);
             this.qljbq.TabIndex = 147;
             this.qljbq.Tag = "预览";
-            this.qljbq.Text = "预览设备";
+            this.qljbq.Text = "吊边板";
             this.qljbq.UseVisualStyleBackColor = false;
             this.qljbq.Click += new System.EventHandler(this.QImHaisqCd);
             // 
@@ -196,7 +196,7 @@ namespace CADDraw.Control
             this.jfdyb.Name = "button4";
             this.jfdyb.Size = new System.Drawing.Size(75, 25);
             this.jfdyb.TabIndex = 138;
-            this.jfdyb.Text = "编辑设备";
+            this.jfdyb.Text = "释放视图";
             this.jfdyb.UseVisualStyleBackColor = false;
             this.jfdyb.Click += new System.EventHandler(this.ReleaseView_Click);
             // 
@@ -239,77 +239,77 @@ namespace CADDraw.Control
             // 
             this.ckua.Name = "uPaHvILbc";
             this.ckua.Size = new System.Drawing.Size(148, 22);
-            this.ckua.Text = "绘制开始框";
-            this.ckua.Click += new System.EventHandler(this.ChangeMaterialName_Click);
+            this.ckua.Text = "修改编号";
+            this.ckua.Click += new System.EventHandler(this.BoundaryNumberMenu_Click);
             // 
             // fqpT3TQTk
             // 
             this.ytua.Name = "fqpT3TQTk";
             this.ytua.Size = new System.Drawing.Size(148, 22);
-            this.ytua.Text = "绘制结束框";
-            this.ytua.Click += new System.EventHandler(this.ChangeWallThickness_Click);
+            this.ytua.Text = "顶面重拉";
+            this.ytua.Click += new System.EventHandler(this.ReLaTop_Click);
             // 
             // CzET1n0OQ
             // 
             this.zrua.Name = "CzET1n0OQ";
             this.zrua.Size = new System.Drawing.Size(148, 22);
-            this.zrua.Text = "编辑筛选项";
-            this.zrua.Click += new System.EventHandler(this.ChangePipeHoleHeight_Click);
+            this.zrua.Text = "底面重拉";
+            this.zrua.Click += new System.EventHandler(this.ReLaBottom_Click);
             // 
             // rEGdcrDMu
             // 
             this.zfua.Name = "rEGdcrDMu";
             this.zfua.Size = new System.Drawing.Size(148, 22);
-            this.zfua.Text = "编辑过滤项";
-            this.zfua.Click += new System.EventHandler(this.ChangeDrillHeight_Click);
+            this.zfua.Text = "负向重拉";
+            this.zfua.Click += new System.EventHandler(this.ReLaNegative_Click);
             // 
             // barb4df6e3743063b5d5
             // 
             this.szua.Name = "barb4df6e3743063b5d5";
             this.szua.Size = new System.Drawing.Size(148, 22);
-            this.szua.Text = "编辑外部项";
-            this.szua.Click += new System.EventHandler(this.ChangeMachiningCode_Click);
+            this.szua.Text = "正向重拉";
+            this.szua.Click += new System.EventHandler(this.ReLaPositive_Click);
             // 
             // HJgT9yMda
             // 
             this.rmua.Name = "HJgT9yMda";
             this.rmua.Size = new System.Drawing.Size(148, 22);
-            this.rmua.Text = "插入内部项";
-            this.rmua.Click += new System.EventHandler(this.ReLaTop_Click);
+            this.rmua.Text = "修改字高";
+            this.rmua.Click += new System.EventHandler(this.ChangeMaterialName_Click);
             // 
             // eET5fdLuW
             // 
             this.yjua.Name = "eET5fdLuW";
             this.yjua.Size = new System.Drawing.Size(148, 22);
-            this.yjua.Text = "插入外部项E";
-            this.yjua.Click += new System.EventHandler(this.ReLaBottom_Click);
+            this.yjua.Text = "修改相对标高";
+            this.yjua.Click += new System.EventHandler(this.ChangeWallThickness_Click);
             // 
             // nRwTAUh8i
             // 
             this.zlua.Name = "nRwTAUh8i";
             this.zlua.Size = new System.Drawing.Size(148, 22);
-            this.zlua.Text = "清除内部项";
-            this.zlua.Click += new System.EventHandler(this.ReLaNegative_Click);
+            this.zlua.Text = "修改层高";
+            this.zlua.Click += new System.EventHandler(this.ChangePipeHoleHeight_Click);
             // 
             // cuRo6b0C80wfXmfoZC
             // 
             this.htua.Name = "cuRo6b0C80wfXmfoZC";
             this.htua.Size = new System.Drawing.Size(148, 22);
-            this.htua.Text = "清除外部项";
-            this.htua.Click += new System.EventHandler(this.ReLaPositive_Click);
+            this.htua.Text = "修改板厚";
+            this.htua.Click += new System.EventHandler(this.ChangeDrillHeight_Click);
             // 
             // azr9nsZvseQo5dqkp4
             // 
             this.rlua.Name = "azr9nsZvseQo5dqkp4";
             this.rlua.Size = new System.Drawing.Size(148, 22);
-            this.rlua.Text = "注释内部使用块";
-            this.rlua.Click += new System.EventHandler(this.BoundaryNumberMenu_Click);
+            this.rlua.Text = "修改截面";
+            this.rlua.Click += new System.EventHandler(this.ChangeMachiningCode_Click);
             // 
             // aFb3yY8JIeiN3fBUaV
             // 
             this.sbua.Name = "aFb3yY8JIeiN3fBUaV";
             this.sbua.Size = new System.Drawing.Size(148, 22);
-            this.sbua.Text = "取消内部使用块注释";
+            this.sbua.Text = "重新编号";
             this.sbua.Click += new System.EventHandler(this.QchzMenu_Click);
             // 
             // button5
@@ -321,8 +321,8 @@ namespace CADDraw.Control
             this.AddBuBoard.Name = "button5";
             this.AddBuBoard.Size = new System.Drawing.Size(75, 25);
             this.AddBuBoard.TabIndex = 148;
-            this.AddBuBoard.Text = "编辑设备空";
-            this.TTip.SetToolTip(this.AddBuBoard, "1.按住鼠标左键移动选中的设备，\r\n如果目标位置无空洞则无法放置。\r\n2.设备移动时，<左>、<右>、<上>、<下>改\r\n变移动方向，\r\n");
+            this.AddBuBoard.Text = "补板";
+            this.TTip.SetToolTip(this.AddBuBoard, "左键：选择模板多段线补板\r\n右键：点选需要补板的区域内一点");
             this.AddBuBoard.UseVisualStyleBackColor = false;
             this.AddBuBoard.MouseDown += new System.Windows.Forms.MouseEventHandler(this.AddBuBoard_MouseDown);
             // 
@@ -335,7 +335,7 @@ namespace CADDraw.Control
             this.AddBoard.Name = "button6";
             this.AddBoard.Size = new System.Drawing.Size(75, 25);
             this.AddBoard.TabIndex = 149;
-            this.AddBoard.Text = "产生备空";
+            this.AddBoard.Text = "合并小板";
             this.AddBoard.UseVisualStyleBackColor = false;
             this.AddBoard.MouseDown += new System.Windows.Forms.MouseEventHandler(this.RunTemplateCommand_MouseDown);
             // 
@@ -348,7 +348,8 @@ namespace CADDraw.Control
             this.Brick.Name = "frbHSKVfA0";
             this.Brick.Size = new System.Drawing.Size(75, 25);
             this.Brick.TabIndex = 150;
-            this.Brick.Text = "预览备空";
+            this.Brick.Text = "抠洞";
+            this.TTip.SetToolTip(this.Brick, "选择需要开洞的剪力墙和梁，扣减洞口");
             this.Brick.UseVisualStyleBackColor = false;
             this.Brick.MouseDown += new System.Windows.Forms.MouseEventHandler(this.CutHole_MouseUp);
             // 

@@ -171,7 +171,7 @@ namespace CADDraw.Control
 					this.vQHHVNd6uw(transaction, list, point.Value);
 					transaction.Commit();
 				}
-				Tools.WorkingDocument.SendStringToExecute("EJMBBIAKB_DB ", true, false, false);
+				Tools.WorkingDocument.SendStringToExecute("EJMBBSB_DB ", true, false, false);
 			}
 		}
 
@@ -347,7 +347,7 @@ namespace CADDraw.Control
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void QImHaisqCd(object sender, EventArgs e)
 		{
-			Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[3] + "EJMBIAKB_DB ", true, false, false);
+			Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[3] + "EJMBBSB_DB ", true, false, false);
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace CADDraw.Control
         private void ContextMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
             string text = Grid.SelectedGridItem.Label;
-            if (text.Contains("线条颜色"))
+            if (text.Contains("编号▼"))
             {
                 ShowMenuItems(e, new int[2]
                 {
@@ -30,7 +30,7 @@ namespace CADDraw.Control
                 });
                 return;
             }
-            if (text.Contains("Xdata"))
+            if (text.Contains("修改模板▼"))
             {
                 ShowMenuItems(e, new int[4]
                 {
@@ -41,7 +41,7 @@ namespace CADDraw.Control
                 });
                 return;
             }
-            if (text.Contains("中心点"))
+            if (text.Contains("字高▼"))
             {
                 ShowMenuItems(e, new int[1]
                 {
@@ -49,7 +49,7 @@ namespace CADDraw.Control
                 });
                 return;
             }
-            if (text.Contains("文字高度"))
+            if (text.Contains("相对标高▼"))
             {
                 ShowMenuItems(e, new int[1]
                 {
@@ -57,7 +57,7 @@ namespace CADDraw.Control
                 });
                 return;
             }
-            if (text.Contains("详图编号"))
+            if (text.Contains("层高▼"))
             {
                 ShowMenuItems(e, new int[1]
                 {
@@ -65,7 +65,7 @@ namespace CADDraw.Control
                 });
                 return;
             }
-            if (text.Contains("线形转换"))
+            if (text.Contains("板厚▼"))
             {
                 ShowMenuItems(e, new int[1]
                 {
@@ -73,7 +73,7 @@ namespace CADDraw.Control
                 });
                 return;
             }
-            if (text.Contains("文字显示"))
+            if (text.Contains("截面▼"))
             {
                 ShowMenuItems(e, new int[1]
                 {
@@ -251,7 +251,7 @@ namespace CADDraw.Control
 
         private void QchzMenu_Click(object sender, System.EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("QCHZ", true, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJMBCXBH ", true, false, false);
         }
 
         private Autodesk.AutoCAD.Geometry.Point3dCollection GetRegionLoop(Autodesk.AutoCAD.DatabaseServices.Region region)

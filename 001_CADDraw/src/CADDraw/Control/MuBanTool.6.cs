@@ -78,22 +78,22 @@ namespace CADDraw.Control
        private void ReLaTop_Click(object sender, EventArgs e)
         {
             option_LS = 1;
-            Tools.WorkingDocument.SendStringToExecute("TransSolid ", true, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJMBLS ", true, false, false);
         }
        private void ReLaBottom_Click(object sender, EventArgs e)
         {
             option_LS = 2;
-            Tools.WorkingDocument.SendStringToExecute("TransSolid ", true, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJMBLS ", true, false, false);
         }
        private void ReLaNegative_Click(object sender, EventArgs e)
         {
             option_LS = 3;
-            Tools.WorkingDocument.SendStringToExecute("TransSolid ", true, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJMBLS ", true, false, false);
         }
        private void ReLaPositive_Click(object sender, EventArgs e)
         {
             option_LS = 4;
-            Tools.WorkingDocument.SendStringToExecute("TransSolid ", true, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJMBLS ", true, false, false);
         }
         /// <summary>
         /// 重拉实体
@@ -205,28 +205,28 @@ namespace CADDraw.Control
         }
         private void ChangeMaterialName_Click(object sender, EventArgs e)
         {
-            changeOption = "材料名称";
-            Tools.WorkingDocument.SendStringToExecute("ChangeInfo ", true, false, false);
+            changeOption = "字高";
+            Tools.WorkingDocument.SendStringToExecute("EJMBXGGJZ ", true, false, false);
         }
         private void ChangeWallThickness_Click(object sender, EventArgs e)
         {
-            changeOption = "材料壁厚";
-            Tools.WorkingDocument.SendStringToExecute("ChangeInfo ", true, false, false);
+            changeOption = "相对标高";
+            Tools.WorkingDocument.SendStringToExecute("EJMBXGGJZ ", true, false, false);
         }
         private void ChangePipeHoleHeight_Click(object sender, EventArgs e)
         {
-            changeOption = "钢管孔高";
-            Tools.WorkingDocument.SendStringToExecute("ChangeInfo ", true, false, false);
+            changeOption = "层高";
+            Tools.WorkingDocument.SendStringToExecute("EJMBXGGJZ ", true, false, false);
         }
         private void ChangeDrillHeight_Click(object sender, EventArgs e)
         {
-            changeOption = "打孔高度";
-            Tools.WorkingDocument.SendStringToExecute("ChangeInfo ", true, false, false);
+            changeOption = "板厚";
+            Tools.WorkingDocument.SendStringToExecute("EJMBXGGJZ ", true, false, false);
         }
         private void ChangeMachiningCode_Click(object sender, EventArgs e)
         {
-            changeOption = "机加代号";
-            Tools.WorkingDocument.SendStringToExecute("ChangeInfo ", true, false, false);
+            changeOption = "截面";
+            Tools.WorkingDocument.SendStringToExecute("EJMBXGGJZ ", true, false, false);
         }
          [CommandMethod("EJMBXGGJZ")]
         //修改组件属性
@@ -249,21 +249,21 @@ namespace CADDraw.Control
                         var xtype = (short)xdata.AsArray()[1].Value;
                         if (xtype != (int)EmXdataFormat.MoBan && xtype != (int)EmXdataFormat.MuBan_LS) continue;
                         var muBan = new MuBanPolyline(pl, xdata.AsArray());
-                        if (changeOption == "材料名称")
+                        if (changeOption == "字高")
                         {
                             muBan.ZG = ItemValue;
                         }
                         else if (xtype != (int)EmXdataFormat.MuBan_LS)
                         {
-                            if (changeOption == "材料壁厚")
+                            if (changeOption == "相对标高")
                             {
                                 muBan.XDBG = (int)(float.Parse(ItemValue) * 1000);
                             }
-                            else if (changeOption == "钢管孔高" || changeOption == "打孔高度")
+                            else if (changeOption == "层高" || changeOption == "板厚")
                             {
                                 muBan.GJGao = (int)(int.Parse(ItemValue));
                             }
-                            else if (changeOption == "机加代号")
+                            else if (changeOption == "截面")
                             {
                                 muBan.JM = ItemValue;
                                 //可能孔高后面有收缩

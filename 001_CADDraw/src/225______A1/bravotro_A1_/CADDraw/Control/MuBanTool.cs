@@ -152,7 +152,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SendTotalCommand_MouseClick(object sender, MouseEventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("TOTAL_COMMAND_PLACEHOLDER ", true, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJMBTJTFL ", true, false, false);
         }
 
         [CommandMethod("EJMBTJMB")]
