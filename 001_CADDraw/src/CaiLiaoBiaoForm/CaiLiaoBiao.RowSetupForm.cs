@@ -18,7 +18,7 @@ namespace CADDraw.MoBan
         {
             if (this.dGVBom.CurrentCell != null)
             {
-                object value = this.dGVBom[5, this.dGVBom.CurrentCell.RowIndex].Value;
+                object value = this.dGVBom["内容", this.dGVBom.CurrentCell.RowIndex].Value;
                 this.rowProp = new RowProp((value == null) ? "" : (value.ToString() ?? ""));
             }
             if (this.rowProp == null)
@@ -53,7 +53,7 @@ namespace CADDraw.MoBan
                 text2 = text2.Replace("左对齐", "靠左");
                 text2 = text2.Replace("右对齐", "靠右");
                 this.rowProp.FontAlign = text2;
-                this.dGVBom[5, this.dGVBom.CurrentCell.RowIndex].Value = this.rowProp.Write_RowProp();
+                this.dGVBom["内容", this.dGVBom.CurrentCell.RowIndex].Value = this.rowProp.Write_RowProp();
             }
             MuBan.Current.FontSize = this.rowProp.FontSize;
             MuBan.Current.ImageAlign = this.rowProp.ImageAlign;

@@ -294,7 +294,7 @@ namespace CADDraw.Control
                 polylines[i].BH1 = name + "-" + (i + 1);
                 polylines[i].BH2 = i + 1;
                 polylines[i].SaveXData();
-                Tools.AddEntity(trans, polylines[i].Pline, "LAYER_PLACEHOLDER");
+                Tools.AddEntity(trans, polylines[i].Pline, "0-EJMB-MBMB-LXX");
                 if (MuBan.Current.LZPB == Bool.是)
                 {
                     bounds = polylines[i].Pline.Bounds;
@@ -347,7 +347,7 @@ namespace CADDraw.Control
                 polylines[i].BH1 = name + "-" + (i + 1);
                 polylines[i].BH2 = i + 1;
                 polylines[i].SaveXData();
-                Tools.AddEntity(trans, polylines[i].Pline, "LAYER_PLACEHOLDER");
+                Tools.AddEntity(trans, polylines[i].Pline, "0-EJMB-MBMB-LXX");
                 if (MuBan.Current.LZPB == Bool.是)
                 {
                     bounds = polylines[i].Pline.Bounds;

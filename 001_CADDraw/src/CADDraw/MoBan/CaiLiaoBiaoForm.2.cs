@@ -23,20 +23,20 @@ namespace CADDraw.MoBan
 			int rowCount = this.dataGridView1.RowCount - 1;
 			for (int j = 0; j < rowCount; j++)
 			{
-				object value = this.dataGridView1["Col_A", j].Value;
+				object value = this.dataGridView1["序号", j].Value;
 				bool flag = (((value != null) ? value.ToString() : null) ?? "") == "";
 				if (flag)
 				{
-					object value2 = this.dataGridView1["Col_B", j].Value;
+					object value2 = this.dataGridView1["名称", j].Value;
 					bool flag2 = (((value2 != null) ? value2.ToString() : null) ?? "") == "";
 					if (flag2)
 					{
-						object value3 = this.dataGridView1["Col_C", j].Value;
+						object value3 = this.dataGridView1["内容", j].Value;
 						bool flag3 = (((value3 != null) ? value3.ToString() : null) ?? "") != "";
 						if (flag3)
 						{
-							object value4 = this.dataGridView1["Col_D", j].Value;
-							bool flag4 = Regex.IsMatch(((value4 != null) ? value4.ToString() : null) ?? "", "Pattern_D");
+							object value4 = this.dataGridView1["内容", j].Value;
+							bool flag4 = Regex.IsMatch(((value4 != null) ? value4.ToString() : null) ?? "", "\\[编号");
 							if (flag4)
 							{
 								this.dataGridView1.FirstDisplayedScrollingRowIndex = j;
@@ -59,39 +59,39 @@ namespace CADDraw.MoBan
 			int num5 = 0;
 			for (int i = startRow + 1; i < endRow; i++)
 			{
-				object value = this.dataGridView1["Col_Item", i].Value;
+				object value = this.dataGridView1["编号", i].Value;
 				bool flag = (((value != null) ? value.ToString() : null) ?? "") != "";
 				if (flag)
 				{
-					object value2 = this.dataGridView1["Col_Sum1", i].Value;
+					object value2 = this.dataGridView1["数量", i].Value;
 					bool flag2 = (((value2 != null) ? value2.ToString() : null) ?? "") != "";
 					if (flag2)
 					{
 						float num6 = num2;
-						object value3 = this.dataGridView1["Col_Sum1", i].Value;
+						object value3 = this.dataGridView1["数量", i].Value;
 						num2 = num6 + Common.TextToNum(((value3 != null) ? value3.ToString() : null) ?? "", 3);
 					}
-					object value4 = this.dataGridView1["Col_Sum2", i].Value;
+					object value4 = this.dataGridView1["面积", i].Value;
 					bool flag3 = (((value4 != null) ? value4.ToString() : null) ?? "") != "";
 					if (flag3)
 					{
 						float num7 = num3;
-						object value5 = this.dataGridView1["Col_Sum2", i].Value;
+						object value5 = this.dataGridView1["面积", i].Value;
 						num3 = num7 + Common.TextToNum(((value5 != null) ? value5.ToString() : null) ?? "", 3);
 					}
-					object value6 = this.dataGridView1["Col_Sum3", i].Value;
+					object value6 = this.dataGridView1["总面积", i].Value;
 					bool flag4 = (((value6 != null) ? value6.ToString() : null) ?? "") != "";
 					if (flag4)
 					{
 						float num8 = num4;
-						object value7 = this.dataGridView1["Col_Sum3", i].Value;
+						object value7 = this.dataGridView1["总面积", i].Value;
 						num4 = num8 + Common.TextToNum(((value7 != null) ? value7.ToString() : null) ?? "", 3);
 					}
 					num5++;
 				}
 				else
 				{
-					object value8 = this.dataGridView1["Col_Check", i].Value;
+					object value8 = this.dataGridView1["数据", i].Value;
 					bool flag5 = (((value8 != null) ? value8.ToString() : null) ?? "") == "";
 					if (flag5)
 					{
@@ -102,10 +102,10 @@ namespace CADDraw.MoBan
 			bool flag6 = num5 > 1;
 			if (flag6)
 			{
-				this.dataGridView1["Col_Count", num].Value = "Count_Prefix " + num5.ToString() + " Count_Suffix";
-				this.dataGridView1["Col_Sum1", num].Value = Math.Round((double)num2, 3);
-				this.dataGridView1["Col_Sum2", num].Value = Math.Round((double)num3, 3);
-				this.dataGridView1["Col_Sum3", num].Value = Math.Round((double)num4, 3);
+				this.dataGridView1["名称", num].Value = "合计 " + num5.ToString() + " 种";
+				this.dataGridView1["数量", num].Value = Math.Round((double)num2, 3);
+				this.dataGridView1["面积", num].Value = Math.Round((double)num3, 3);
+				this.dataGridView1["总面积", num].Value = Math.Round((double)num4, 3);
 			}
 			return num + num5;
 		}
@@ -116,31 +116,31 @@ namespace CADDraw.MoBan
 			int num = 1;
 			for (int i = 0; i < this.dataGridView1.Rows.Count - 1; i++)
 			{
-				object value = this.dataGridView1["Col_Item", i].Value;
+				object value = this.dataGridView1["编号", i].Value;
 				bool flag = (((value != null) ? value.ToString() : null) ?? "") != "";
 				if (flag)
 				{
-					this.dataGridView1["Col_Index", i].Value = num;
+					this.dataGridView1["序号", i].Value = num;
 					num++;
 				}
 				else
 				{
-					this.dataGridView1["Col_Index", i].Value = "";
+					this.dataGridView1["序号", i].Value = "";
 				}
 			}
 			bool flag2 = List_xh != null && List_xh.Count > 0;
 			if (flag2)
 			{
-				object value2 = this.dataGridView1["Col_Index", List_xh[0]].Value;
+				object value2 = this.dataGridView1["序号", List_xh[0]].Value;
 				string text = ((value2 != null) ? value2.ToString() : null) ?? "";
 				for (int i = 1; i < List_xh.Count; i++)
 				{
 					string text2 = text;
 					string text3 = ", ";
-					object value3 = this.dataGridView1["Col_Index", List_xh[i]].Value;
+					object value3 = this.dataGridView1["序号", List_xh[i]].Value;
 					text = text2 + text3 + ((value3 != null) ? value3.ToString() : null);
 				}
-				MessageBox.Show("Message_Prefix " + text + " Message_Suffix");
+				MessageBox.Show("所选行的序号: " + text);
 			}
 		}
 
@@ -150,16 +150,16 @@ namespace CADDraw.MoBan
 			int num = 1;
 			for (int i = 0; i < this.dataGridView1.Rows.Count - 1; i++)
 			{
-				object value = this.dataGridView1["Col_Item", i].Value;
+				object value = this.dataGridView1["编号", i].Value;
 				bool flag = (((value != null) ? value.ToString() : null) ?? "") != "";
 				if (flag)
 				{
-					this.dataGridView1["Col_Index", i].Value = num;
+					this.dataGridView1["序号", i].Value = num;
 					num++;
 				}
 				else
 				{
-					this.dataGridView1["Col_Index", i].Value = "";
+					this.dataGridView1["序号", i].Value = "";
 				}
 			}
 		}
@@ -184,14 +184,14 @@ namespace CADDraw.MoBan
 				string biaoti_text = text.Substring(0, num);
 				string beizhu_text = text.Substring(num + 1);
 				string biaoming = text.Substring(num2 + 1);
-				string str = MuBan.Current.Lb_path1.Replace("Path_Part", "") + "Export\\";
+				string str = MuBan.Current.Lb_path1.Replace(MuBan.Current.Project_name + "\\", "") + "Export\\";
 				bool flag2 = !Directory.Exists(str);
 				if (flag2)
 				{
 					Directory.CreateDirectory(str);
 				}
 				string fileName = str + biaoming + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xlsx";
-				this.MuBanToExcel(fileName, dataTable, array, array2, 30, biaoming + "Title_Suffix", biaoti_text, beizhu_text.Replace("Old_Text", "New_Text"), biaoming, MuBan.Current.Lb_Hxdy == Bool.是);
+				this.MuBanToExcel(fileName, dataTable, array, array2, 30, biaoming + MuBan.Current.Project_name, biaoti_text, beizhu_text.Replace("》", " "), biaoming, MuBan.Current.Lb_Hxdy == Bool.是);
 			}
 		}
 
@@ -203,7 +203,7 @@ namespace CADDraw.MoBan
 			for (int t = 0; t < dt.Count; t++)
 			{
 				this.npoiEdit.CreateSheet(biaoming[t]);
-				this.npoiEdit.PrintSetup(2, 2, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, MuBan.Current.Lb_Hxdy == Bool.是, "", "", "Footer_Text");
+				this.npoiEdit.PrintSetup(2, 2, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, MuBan.Current.Lb_Hxdy == Bool.是, "", "", MuBan.Current.Lb_yj);
 				this.MuBanToExcel("", dt[t], H_text, widths, rowHeight, MuBan.Current.Lb_bt, xmmc[t], gjmc[t], "", MuBan.Current.Lb_Hxdy == Bool.是);
 			}
 			this.npoiEdit.Save(fileName);
@@ -218,25 +218,25 @@ namespace CADDraw.MoBan
 				this.npoiEdit.CreateBook();
 				this.npoiEdit.SetFileBase(this.npoiEdit.myBook);
 				this.npoiEdit.CreateSheet(biaoming);
-				this.npoiEdit.PrintSetup(2, 2, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, landscape, "", "", "Footer_Text");
+				this.npoiEdit.PrintSetup(2, 2, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, landscape, "", "", MuBan.Current.Lb_yj);
 			}
-			this.npoiEdit.SetCellValue(0, 0, biaoti, 30, "Style_Title");
+			this.npoiEdit.SetCellValue(0, 0, biaoti, 30, "Big");
 			this.npoiEdit.MergedCells(0, 0, 0, H_text.Length - 3);
-			IRow row = this.npoiEdit.SetCellValue(1, 0, "Project_Label" + xmmc, 30, "Style_Left");
+			IRow row = this.npoiEdit.SetCellValue(1, 0, "单号:" + xmmc, 30, "string");
 			this.npoiEdit.MergedCells(1, 1, 0, 2);
-			this.npoiEdit.SetCellValue(row, 4, "Component_Label" + gjmc, "Style_Left");
+			this.npoiEdit.SetCellValue(row, 4, "品名:" + gjmc, "string");
 			this.npoiEdit.MergedCells(1, 1, 4, H_text.Length - 3);
 			IRow row2 = this.npoiEdit.CreateRow(2, rowHeight);
 			for (int i = 0; i < H_text.Length - 2; i++)
 			{
-				this.npoiEdit.SetCellValue(row2, i, H_text[i], "Style_Header");
+				this.npoiEdit.SetCellValue(row2, i, H_text[i], "Li");
 			}
 			int num = 3;
 			foreach (object obj in dt.Rows)
 			{
 				DataRow dataRow = (DataRow)obj;
 				IRow row3 = this.npoiEdit.CreateRow(num, rowHeight);
-				object value = dataRow["Col_RowProp"];
+				object value = dataRow["内容"];
 				string text = ((value != null) ? value.ToString() : null) ?? "";
 				CaiLiaoBiaoForm.RowProp rowProp = null;
 				bool flag = text.Length > 10;
@@ -251,7 +251,7 @@ namespace CADDraw.MoBan
 							this.npoiEdit.CreateCell(row3, i);
 						}
 						row3.CreateCell(0);
-						object value2 = dataRow["Col_Content"];
+						object value2 = dataRow["数据"];
 						string text2 = ((value2 != null) ? value2.ToString() : null) ?? "";
 						bool flag2 = text2.Length > 200;
 						if (flag2)
@@ -267,7 +267,7 @@ namespace CADDraw.MoBan
 						}
 						else
 						{
-							this.npoiEdit.SetCellValue(num, 0, text2, "Style_Left");
+							this.npoiEdit.SetCellValue(num, 0, text2, "string");
 						}
 						this.npoiEdit.MergedCells(num, num, 0, H_text.Length - 3);
 						num++;
@@ -288,7 +288,7 @@ namespace CADDraw.MoBan
 				for (int i = 0; i < H_text.Length - 2; i++)
 				{
 					this.npoiEdit.CreateCell(row3, i);
-					bool flag5 = H_text[i] == "Header_Shape" && dataRow[i].ToString().Length > 20;
+					bool flag5 = H_text[i] == "简图" && dataRow[i].ToString().Length > 20;
 					if (flag5)
 					{
 						Bitmap bitmap2 = this.DrawShapeBitmap(dataRow[i].ToString(), (int)((float)widths[i] / CaiLiaoBiaoForm.mbjtsf), (int)((float)num3 / CaiLiaoBiaoForm.mbjtsf));
@@ -302,11 +302,11 @@ namespace CADDraw.MoBan
 					else
 					{
 						row3.Height = (short)((double)(Math.Max(rowHeight, num3) * 16));
-						string cellstyle = "Style_Center";
-						bool flag7 = H_text[i] == "Header_Num1" || H_text[i] == "Header_Num2" || H_text[i] == "Header_Num3";
+						string cellstyle = "San";
+						bool flag7 = H_text[i] == "数量" || H_text[i] == "面积" || H_text[i] == "总面积";
 						if (flag7)
 						{
-							cellstyle = "Style_Number";
+							cellstyle = "num";
 						}
 						this.npoiEdit.SetCellValue(row3, i, ((dataRow[i] != null) ? dataRow[i].ToString() : null) ?? "", cellstyle);
 					}
@@ -345,7 +345,7 @@ namespace CADDraw.MoBan
 			this.npoiEdit.CreateBook();
 			this.npoiEdit.SetFileBase(this.npoiEdit.myBook);
 			this.npoiEdit.CreateSheet(biaoming);
-			this.npoiEdit.PrintSetup(2, 2, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, landscape, "", "", "Footer_Text" + ((MuBan.Current.Lb_Dysj != Bool.是) ? "" : "Footer_Time"));
+			this.npoiEdit.PrintSetup(2, 2, -1, -1, PaperSize.A4_TRANSVERSE_PAPERSIZE, landscape, "", "", MuBan.Current.Lb_yj + ((MuBan.Current.Lb_Dysj != Bool.是) ? "" : " " + DateTime.Now.ToString("yyyy-MM-dd")));
 			this.npoiEdit.DataGridViewToExcel(dgv, biaoti, beizhu, ziti);
 			this.npoiEdit.Save(fileName);
 			Process.Start(fileName.Substring(0, fileName.LastIndexOf('\\')));
@@ -355,7 +355,7 @@ namespace CADDraw.MoBan
 		public void RefreshTreeView()
 		{
 			this.LoadTreeNodes();
-			string text = this.libraryPathLabel.Text.Replace("Display_Sep", "Path_Sep");
+			string text = this.libraryPathLabel.Text.Replace("》", "\\");
 			CaiLiaoBiaoForm.MB_Table mb_Table = this.OpenTable(this.dataGridView1, MuBan.Current.Lb_path1 + text);
 			bool flag = mb_Table != null;
 			if (flag)
@@ -364,7 +364,7 @@ namespace CADDraw.MoBan
 			}
 			else
 			{
-				this.libraryPathLabel.Text = "No_Table";
+				this.libraryPathLabel.Text = DefaultLibraryText;
 				this.dataGridView1.Enabled = false;
 			}
 			this.SelectTreeNode(text);
@@ -426,10 +426,10 @@ namespace CADDraw.MoBan
 						}
 						else
 						{
-							bool flag3 = treeNode.Nodes[text + "Node_Suffix"] != null;
+							bool flag3 = treeNode.Nodes[text + ".mdb"] != null;
 							if (flag3)
 							{
-								treeNode = treeNode.Nodes[text + "Node_Suffix"];
+								treeNode = treeNode.Nodes[text + ".mdb"];
 							}
 						}
 					}
@@ -444,7 +444,7 @@ namespace CADDraw.MoBan
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ShowTable(string path, CaiLiaoBiaoForm.MB_Table table)
 		{
-			this.libraryPathLabel.Text = path.Replace("Path_Sep", "Display_Sep");
+			this.libraryPathLabel.Text = path.Replace("\\", "》");
 			this.fileNameTextBox.Text = table.Bianhao;
 			TextBox textBox = this.scaleTextBox;
 			string text = table.Xiangtong;
@@ -469,11 +469,11 @@ namespace CADDraw.MoBan
 				this.MenuStrip2.Items.Clear();
 				string[] array = new string[]
 				{
-					"Menu_Item1",
-					"Menu_Item2",
-					"Menu_Item3",
-					"Menu_Item4",
-					"Menu_Item5"
+					"新增栋号",
+					"显示文件夹",
+					"刷新目录",
+					"显示树状图",
+					"材料表文件路径设置"
 				};
 				foreach (string text in array)
 				{

@@ -162,9 +162,9 @@ namespace CADDraw.MoBan
             bool bl = true;
             if (h > 89)
             {
-                if ((dgvPrint[3, index].Value == null ? "" : dgvPrint[3, index].Value.ToString()).Length > 10)
+                if ((dgvPrint["内容", index].Value == null ? "" : dgvPrint["内容", index].Value.ToString()).Length > 10)
                 {
-                    this.prop = new CaiLiaoBiaoForm.RowProp((dgvPrint[13, index].Value == null ? "" : dgvPrint[13, index].Value.ToString()));
+                    this.prop = new CaiLiaoBiaoForm.RowProp((dgvPrint["内容", index].Value == null ? "" : dgvPrint["内容", index].Value.ToString()));
                 }
                 else
                 {
@@ -173,9 +173,9 @@ namespace CADDraw.MoBan
 
                 if (this.prop != null && this.prop.Merge == true)
                 {
-                    if ((dgvPrint[1, index].Value == null ? "" : dgvPrint[1, index].Value.ToString()).Length > 200)
+                    if ((dgvPrint["数据", index].Value == null ? "" : dgvPrint["数据", index].Value.ToString()).Length > 200)
                     {
-                        h = Common.Base64ToBitmap(dgv[2, index].Value == null ? "" : dgv[2, index].Value.ToString()).Height + 3; ;
+                        h = Common.Base64ToBitmap(dgv["数据", index].Value == null ? "" : dgv["数据", index].Value.ToString()).Height + 3; ;
                         bl = false;
                     }
                 }
@@ -341,7 +341,7 @@ namespace CADDraw.MoBan
 
             while ((iCellH + Common.ceiling(dgvPrint.Rows[currentRow].Height / CaiLiaoBiaoForm.jsbsf*1.15)) <= PHeigh - PBottom && currentRow < dgvPrint.RowCount - 1)
             {
-                var stgRQ = dgvPrint[3, currentRow].Value == null ? "" : dgvPrint[3, currentRow].Value.ToString();
+                var stgRQ = dgvPrint["内容", currentRow].Value == null ? "" : dgvPrint["内容", currentRow].Value.ToString();
                 if (stgRQ.Length > 10)
                 {
                     this.prop = new CaiLiaoBiaoForm.RowProp(stgRQ);
@@ -357,7 +357,7 @@ namespace CADDraw.MoBan
                     RectangleF rectangle = new RectangleF(PLeft, iCellH, this.totalWidth - PLeft, rowH);
                     e.Graphics.FillRectangle(new SolidBrush(ColorTranslator.FromHtml(this.prop.Colors)), rectangle);
                 }
-                var stg = dgvPrint[13, currentRow].Value == null ? "" : dgvPrint[13, currentRow].Value.ToString();
+                var stg = dgvPrint["数据", currentRow].Value == null ? "" : dgvPrint["数据", currentRow].Value.ToString();
                 #region 合并单元格的情况1
                 if (this.prop != null && this.prop.Merge == true)
                 {

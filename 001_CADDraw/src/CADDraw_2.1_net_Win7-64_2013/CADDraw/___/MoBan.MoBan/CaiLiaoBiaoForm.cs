@@ -205,7 +205,7 @@ namespace CADDraw.MoBan
                     MuBan.Current.PWidth += dataGridView1.Columns[i].Width;
                 }
             }
-            mbjtsf = (float)(dataGridView1.Columns[5].Width - 40) / MuBan.Current.CC2;
+            mbjtsf = (float)(dataGridView1.Columns["编号"].Width - 40) / MuBan.Current.CC2;
             RefreshTreeView();
             saveButton.Enabled = false;
             MuBan.Current.Lb_save = false;
