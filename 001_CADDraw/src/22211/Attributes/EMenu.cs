@@ -76,7 +76,7 @@ namespace CADDraw.Attributes
         [Category("1公共设置")]
         public isShowDB IsShowDB { get; set; }
 
-        public static string zigao;
+        public static string zigao = "300,200,100";
 
         /// <summary>
         /// 输入的文字样式和字高,用于对齐文字
@@ -92,7 +92,7 @@ namespace CADDraw.Attributes
         [Description("格式：40*d,墙大转角的La在这设置")]
         [TypeConverter(typeof(CRCDStrConverter))]
         [Category("1公共设置")]
-        public string Lae { get; set; }
+        public string Lae { get; set; } = "40*d";
 
         /// <summary>
         /// 记录的编号
@@ -100,7 +100,7 @@ namespace CADDraw.Attributes
         [Description("1+#为自动递增,无+号不递增\n[重新编号]右键1+?#相同钢筋合并编号")]
         [Category("2基本")]
         [DisplayName("编号▼")]
-        public string Bh { get; set; }
+        public string Bh { get; set; } = "1";
 
         /// <summary>
         /// 记录的规格和间距
@@ -109,13 +109,13 @@ namespace CADDraw.Attributes
         [DisplayName("规格间距▼")]
         [Category("2基本")]
         [Description("格式：C8@200;C8/10@200;5C8")]
-        public string Ggjj { get; set; }
+        public string Ggjj { get; set; } = "C8@200";
 
         /// <summary>
         /// 记录的判例表格式
         /// </summary>
         [Browsable(false)]
-        public List<string> PjList { get; set; }
+        public List<string> PjList { get; set; } = new List<string>() { "C8@200", "C8/10@200", "5C8" };
 
         /// <summary>
         /// 记录的左弯钩
@@ -124,12 +124,12 @@ namespace CADDraw.Attributes
         [DisplayName("左端部弯折▼")]
         [Description("格式：200;90 200;90 200 500;15*d")]
         [Category("2基本")]
-        public string Zwz { get; set; }
+        public string Zwz { get; set; } = "";
         /// <summary>
         /// 记录的弯折的判例
         /// </summary>
         [Browsable(false)]
-        public List<string> WzList { get; set; }
+        public List<string> WzList { get; set; } = new List<string>() { "200", "90 200", "90 200 500", "15*d" };
 
         /// <summary>
         /// 记录的左接头或弯钩
@@ -138,7 +138,7 @@ namespace CADDraw.Attributes
         [DisplayName("左接头或弯钩▼")]
         [Description("端部有弯折时,只可有弯钩不可有接头")]
         [Category("2基本")]
-        public string LDbJT { get; set; }
+        public string LDbJT { get; set; } = "";
 
         /// <summary>
         /// 记录的右弯钩
@@ -147,7 +147,7 @@ namespace CADDraw.Attributes
         [DisplayName("右端部弯折▼")]
         [Description("格式：200;90 200;90 200 500;15*d")]
         [Category("2基本")]
-        public string Ywz { get; set; }
+        public string Ywz { get; set; } = "";
 
         /// <summary>
         /// 记录的右接头或弯钩
@@ -156,7 +156,7 @@ namespace CADDraw.Attributes
         [DisplayName("右接头或弯钩▼")]
         [Description("端部有弯折时,只可有弯钩不可有接头")]
         [Category("2基本")]
-        public string RDbJT { get; set; }
+        public string RDbJT { get; set; } = "";
 
         /// <summary>
         /// 记录的起步距
@@ -165,7 +165,7 @@ namespace CADDraw.Attributes
         [DisplayName("起步距")]
         [Description("格式：50;S;S/2;50+S/2,S表示间距")]
         [Category("2基本")]
-        public string QBJ { get; set; }
+        public string QBJ { get; set; } = "50";
 
         /// <summary>
         /// 保护层厚度
@@ -174,13 +174,13 @@ namespace CADDraw.Attributes
         [Category("2基本")]
         [DisplayName("保护层")]
         [Description("保护层类型：50;-300;-35*d,-35*d,负数是外伸")]
-        public string BHC { get; set; }
+        public string BHC { get; set; } = "";
 
         /// <summary>
         /// 保护层的判例
         /// </summary>
         [Browsable(false)]
-        public List<string> BhcList { get; set; }
+        public List<string> BhcList { get; set; } = new List<string>() { "50", "-300", "-35*d,-35*d" };
 
         /// <summary>
         /// 接头类型
@@ -189,7 +189,7 @@ namespace CADDraw.Attributes
         [TypeConverter(typeof(MidjtlxItem))]
         [Description("右键修改或添加接头")]
         [Category("3接头")]
-        public string Jtlx { get; set; }
+        public string Jtlx { get; set; } = "搭接";
 
         /// <summary>
         /// 接头的长度
@@ -198,7 +198,7 @@ namespace CADDraw.Attributes
         [TypeConverter(typeof(CRCDStrConverter))]
         [Description("格式：500;35*d;35*d+50")]
         [Category("3接头")]
-        public string Jtcd { get; set; }
+        public string Jtcd { get; set; } = "";
         [Browsable(false)]
         public int JtLength(string zj)
         {
@@ -257,7 +257,7 @@ namespace CADDraw.Attributes
         /// 将构件零号钢筋归类.
         /// </summary>
         [Browsable(false)]
-        public string GSLZJ { get; set; }
+        public string GSLZJ { get; set; } = "";
 
         /// <summary>
         /// 梁平法 画主筋是否单独的线条
@@ -275,7 +275,7 @@ namespace CADDraw.Attributes
         /// 抓墙筋尺寸类型
         /// </summary>
         [Browsable(false)]
-        public string WQTZZ { get; set; }
+        public string WQTZZ { get; set; } = "";
 
         public float[] WQTZZs = new float[] { -0.35f, -0.5f, -0.85f, -2, 2, 3, 4 };
 

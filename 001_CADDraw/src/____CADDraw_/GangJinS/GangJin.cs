@@ -107,9 +107,9 @@ namespace CADDraw.Shape
             if (obj != null)
             {
                 string sl = obj.ToString();
-                if (sl != "" && Regex.IsMatch(sl, @"\d+((\.?\d+)|(\d+))"))
+                if (sl != "" && Regex.IsMatch(sl, @"\d+((\.?\d+)|(\d*))"))
                 {
-                    Regex regex = new Regex(@"\d+((\.?\d+)|(\d+))");
+                    Regex regex = new Regex(@"\d+((\.?\d+)|(\d*))");
                     float num = float.Parse(regex.Match(sl).Value);
                     if (len > 0)
                     {
