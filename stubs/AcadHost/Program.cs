@@ -32,15 +32,12 @@ namespace AcadHost
             CommandLine.Echo = Console.IsInputRedirected;
             StartInput();
             if (!Open(args)) return 1;
-            while (true)
+            // the input's end quits, as closing AutoCAD does: what the last command queued is not run
+            while (!CommandLine.AtEnd)
             {
                 CommandLine.Write("\nCommand: ");
                 string name = CommandLine.Read(false);
-                if (name == null)
-                {
-                    if (CommandLine.AtEnd) break;
-                    continue;
-                }
+                if (name == null) continue;
                 name = name.Trim();
                 if (name.StartsWith("("))
                 {

@@ -82,9 +82,10 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool ForceSubSelections { get; set; }
     }
 
+    /// <summary>As in AutoCAD, StringResult is never null: a cancelled prompt gives "".</summary>
     public class PromptResult
     {
-        internal PromptResult(PromptStatus status, string stringResult) { Status = status; StringResult = stringResult; }
+        internal PromptResult(PromptStatus status, string stringResult) { Status = status; StringResult = stringResult ?? ""; }
         public PromptStatus Status { get; }
         public string StringResult { get; }
     }
