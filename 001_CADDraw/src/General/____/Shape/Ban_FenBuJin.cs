@@ -580,7 +580,7 @@ namespace CADDraw.Shape
                     CreateSteel(Tools.ceiling(d2 + YanShenChangDu * 2, EBan.Current.QZ_FBJ), (int)Tools.GetQuantity(Math.Max(dist1[0], dist1[1]), GangJinZhiJu.jj1, QiBuJu), nearestPt, dir2.Angle, DdNo3[21388]);
                 }
 
-                Tools.AddEntity(tr, BuildText("根数", -2), AutoDraw.LayerName_FenBuJin);
+                Tools.AddEntity(tr, BuildText("分", -2), AutoDraw.LayerName_FenBuJin);
             }
             else if (points1.Count > 2 && points2.Count > 2)
             {
