@@ -63,11 +63,11 @@ namespace CADDraw.Forms
 			PromptSelectionOptions val = new PromptSelectionOptions();
 			if (fbj.FigureType == 15)
 			{
-				val.MessageForAdding = "";
+				val.MessageForAdding = "选择要同步的分布筋文字";
 			}
 			else if (fbj.FigureType == 16)
 			{
-				val.MessageForAdding = "";
+				val.MessageForAdding = "选择要同步的温度筋文字";
 			}
 			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(val, Tools.SelFilter(""));
 			if (selection.Status != PromptStatus.OK)
@@ -90,11 +90,11 @@ namespace CADDraw.Forms
 					{
 						if (fbj.FigureType == 15)
 						{
-							dBText.TextString = fbj.BianHao + "" + fbj.GenShu.ToString() + "" + fbj.ChangDu.ToString() + "" + fbj.GangJinZhiJu.ToString();
+							dBText.TextString = fbj.BianHao + "分" + fbj.ChangDu.ToString() + "×" + fbj.GenShu.ToString() + "根" + fbj.GangJinZhiJu.ToString();
 						}
 						else if (fbj.FigureType == 16)
 						{
-							dBText.TextString = fbj.BianHao + "" + fbj.GenShu.ToString() + "" + fbj.ChangDu.ToString() + "" + fbj.GangJinZhiJu.ToString() + "" + fbj.WanGou;
+							dBText.TextString = fbj.BianHao + "温" + fbj.ChangDu.ToString() + "×" + fbj.GenShu.ToString() + "根" + fbj.GangJinZhiJu.ToString() + " " + fbj.WanGou;
 						}
 					}
 				}
@@ -134,11 +134,11 @@ namespace CADDraw.Forms
 			}
 			if (fbj.FigureType == 15)
 			{
-				fbj.PeiLiaoText.TextString = fbj.BianHao + "" + fbj.GenShu.ToString() + "" + fbj.ChangDu.ToString() + "" + fbj.GangJinZhiJu.ToString();
+				fbj.PeiLiaoText.TextString = fbj.BianHao + "分" + fbj.ChangDu.ToString() + "×" + fbj.GenShu.ToString() + "根" + fbj.GangJinZhiJu.ToString();
 			}
 			else if (fbj.FigureType == 16)
 			{
-				fbj.PeiLiaoText.TextString = fbj.BianHao + "" + fbj.GenShu.ToString() + "" + fbj.ChangDu.ToString() + "" + fbj.GangJinZhiJu.ToString() + "" + fbj.WanGou;
+				fbj.PeiLiaoText.TextString = fbj.BianHao + "温" + fbj.ChangDu.ToString() + "×" + fbj.GenShu.ToString() + "根" + fbj.GangJinZhiJu.ToString() + " " + fbj.WanGou;
 			}
 		}
 
@@ -165,7 +165,7 @@ namespace CADDraw.Forms
 			label5.Visible = false;
 			if (fbj.FigureType == 16)
 			{
-				Text = "";
+				Text = "温度筋属性";
 				textBox5.Visible = true;
 				label5.Visible = true;
 			}
@@ -173,7 +173,7 @@ namespace CADDraw.Forms
 
 		private void textBox3_Validated(object a, EventArgs b)
 		{
-			if (!Regex.IsMatch(textBox3.Text, ""))
+			if (!Regex.IsMatch(textBox3.Text, "^\\d+$"))
 			{
 				textBox3.Text = savedSpacing;
 			}
@@ -191,7 +191,7 @@ namespace CADDraw.Forms
 
 		private void textBox4_Validated(object a, EventArgs b)
 		{
-			if (!Regex.IsMatch(textBox4.Text, ""))
+			if (!Regex.IsMatch(textBox4.Text, "^\\d+$"))
 			{
 				textBox4.Text = savedQuantity;
 			}
@@ -227,7 +227,7 @@ namespace CADDraw.Forms
 			label1.Name = "";
 			label1.Size = new Size(53, 12);
 			label1.TabIndex = 0;
-			label1.Text = "";
+			label1.Text = "配筋";
 			textBox1.Location = new Point(70, 17);
 			textBox1.Name = "";
 			textBox1.Size = new Size(100, 21);
@@ -236,7 +236,7 @@ namespace CADDraw.Forms
 			label2.Name = "";
 			label2.Size = new Size(29, 12);
 			label2.TabIndex = 2;
-			label2.Text = "";
+			label2.Text = "编号";
 			textBox2.Location = new Point(70, 44);
 			textBox2.Name = "";
 			textBox2.Size = new Size(100, 21);
@@ -245,7 +245,7 @@ namespace CADDraw.Forms
 			label3.Name = "";
 			label3.Size = new Size(29, 12);
 			label3.TabIndex = 4;
-			label3.Text = "";
+			label3.Text = "长度";
 			textBox3.Location = new Point(70, 71);
 			textBox3.Name = "";
 			textBox3.Size = new Size(100, 21);
@@ -262,33 +262,33 @@ namespace CADDraw.Forms
 			label4.Name = "";
 			label4.Size = new Size(29, 12);
 			label4.TabIndex = 7;
-			label4.Text = "";
+			label4.Text = "根数";
 			button1.Location = new Point(29, 156);
 			button1.Name = "";
 			button1.Size = new Size(55, 25);
 			button1.TabIndex = 8;
-			button1.Text = "";
+			button1.Text = "同步";
 			button1.UseVisualStyleBackColor = false;
 			button1.Click += button1_Click;
 			button2.Location = new Point(89, 156);
 			button2.Name = "";
 			button2.Size = new Size(55, 25);
 			button2.TabIndex = 9;
-			button2.Text = "";
+			button2.Text = "确定";
 			button2.UseVisualStyleBackColor = false;
 			button2.Click += button2_Click;
 			button3.Location = new Point(149, 156);
 			button3.Name = "";
 			button3.Size = new Size(55, 25);
 			button3.TabIndex = 10;
-			button3.Text = "";
+			button3.Text = "取消";
 			button3.UseVisualStyleBackColor = false;
 			button3.Click += button3_Click;
 			label5.Location = new Point(27, 128);
 			label5.Name = "";
 			label5.Size = new Size(29, 12);
 			label5.TabIndex = 12;
-			label5.Text = "";
+			label5.Text = "弯钩";
 			textBox5.Location = new Point(70, 125);
 			textBox5.Name = "";
 			textBox5.Size = new Size(100, 21);
@@ -315,7 +315,7 @@ namespace CADDraw.Forms
 			Name = "";
 			ShowIcon = false;
 			ShowInTaskbar = false;
-			Text = "";
+			Text = "分布筋属性";
 			Load += FenBuJin_Attribute_Load;
 			ResumeLayout(false);
 			PerformLayout();

@@ -41,7 +41,7 @@ namespace CADDraw.Forms
 			textBox1 = new TextBox();
 			SuspendLayout();
 			textBox1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-			textBox1.Font = new Font("", 10.5f, FontStyle.Regular, GraphicsUnit.Point, (byte)134);
+			textBox1.Font = new Font("宋体", 10.5f, FontStyle.Regular, GraphicsUnit.Point, (byte)134);
 			textBox1.Location = new Point(12, 12);
 			textBox1.Multiline = true;
 			textBox1.Name = "";
@@ -57,7 +57,7 @@ namespace CADDraw.Forms
 			Name = "";
 			ShowIcon = false;
 			StartPosition = FormStartPosition.CenterScreen;
-			Text = "";
+			Text = "说明";
 			TopMost = true;
 			Load += InfoForm_Load;
 			ResumeLayout(false);

@@ -593,7 +593,7 @@ namespace CADDraw.Forms
 			this.btnSave.TabIndex = 8;
 			this.btnSave.Text = "另存为";
 			this.btnSave.UseVisualStyleBackColor = false;
-			this.btnSave.Click += new System.EventHandler(this.btnOpen_Click);
+			this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
 			// 
 			// btnOpen
 			// 
@@ -605,7 +605,7 @@ namespace CADDraw.Forms
 			this.btnOpen.TabIndex = 7;
 			this.btnOpen.Text = "打开";
 			this.btnOpen.UseVisualStyleBackColor = false;
-			this.btnOpen.Click += new System.EventHandler(this.btnSave_Click);
+			this.btnOpen.Click += new System.EventHandler(this.btnOpen_Click);
 			// 
 			// BanTable
 			// 
