@@ -44,7 +44,8 @@ namespace Tests.CADDraw
             AssertSetUp(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database);
             AssertSetUp(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Add("acad.dwt").Database); // DocumentActivated repeats the set-up
             Assert.Contains("已加载", output.ToString()); // MakeBrandInfo
-            Assert.DoesNotContain("Exception", output.ToString()); // nor did the ribbon fail
+            Assert.DoesNotContain("Exception", output.ToString());
+            Assert.Equal(new[] { "1", "2" }, global::CADDraw.Ribbon.SubClass.GetRibbonControl().Tabs.Select(t => t.Id)); // EJAddRibbon
 
             // each overrule applies to its classes, and only to objects that carry the plug-in's XData
             var overrules = new (Type kind, Entity subject, Type overrule)[]
