@@ -45,7 +45,8 @@ namespace D3ENB2lwbSuHcUJqGS
                 if (c == '\\' && i + 1 < s.Length)
                 {
                     char n = s[++i];
-                    sb.Append(n == 't' ? '\t' : n == 'n' ? '\n' : n == 'r' ? '\r' : n);
+                    if (n == 't' || n == 'n' || n == 'r' || n == '\\') sb.Append(n == 't' ? '\t' : n == 'n' ? '\n' : n == 'r' ? '\r' : n);
+                    else sb.Append(c).Append(n); // any other backslash stays, as a regex's \d needs
                 }
                 else sb.Append(c);
             }

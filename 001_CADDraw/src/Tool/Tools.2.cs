@@ -125,23 +125,23 @@ namespace CADDraw.Tool
 				ZG = "12";
 			}
 			TextStyle[] array = new TextStyle[4];
-			int[] array2 = new int[4] { 1, 1, 1, 120 };
+			double[] array2 = new double[4] { 1, 1, 1, 120 };
 			string[] array3 = ZG.Split(',');
-			if (int.Parse(array3[0]) > 1)
+			if (double.Parse(array3[0]) > 1)
 			{
-				array2[0] = int.Parse(array3[0]);
+				array2[0] = double.Parse(array3[0]);
 			}
 			if (array3.Length != 1)
 			{
-				if (int.Parse(array3[1]) > 1)
+				if (double.Parse(array3[1]) > 1)
 				{
-					array2[1] = int.Parse(array3[1]);
+					array2[1] = double.Parse(array3[1]);
 				}
 				if (array3.Length != 2)
 				{
-					if (int.Parse(array3[2]) > 1)
+					if (double.Parse(array3[2]) > 1)
 					{
-						array2[2] = int.Parse(array3[2]);
+						array2[2] = double.Parse(array3[2]);
 					}
 				}
 				else
