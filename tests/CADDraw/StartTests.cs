@@ -9,6 +9,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
 using CADDraw;
+using CADDraw.Attributes;
 using CADDraw.DrawRule;
 using Xunit;
 
@@ -70,8 +71,8 @@ namespace Tests.CADDraw
             Assert.True(AcadHost.Program.lispFunctions.ContainsKey("EJ_TCH_TEXT"));
         }
 
-        [Fact]
-        public void FormworkPaletteRefusedWithoutNetwork()
+        /// <summary>Runs code that may show message boxes: each is closed at once and its text kept.</summary>
+        static List<string> Dismissing(Action action)
         {
             var shown = new List<string>();
             using (var timer = new Timer { Interval = 50 })
@@ -85,11 +86,36 @@ namespace Tests.CADDraw
                     }
                 };
                 timer.Start();
-                AcadHost.Program.Run(AcadHost.Program.commands["ShowMuBanLeftForm"]);
+                action();
             }
+            return shown;
+        }
+
+        [Fact]
+        public void FormworkPaletteRefusedWithoutNetwork()
+        {
+            var shown = Dismissing(() => AcadHost.Program.Run(AcadHost.Program.commands["ShowMuBanLeftForm"]));
             Assert.Equal(new[] { "网络未连接,请检查网络!" }, shown);
             Assert.Null(Palettes.MuBanLeftForm);
             Assert.Null(Palettes.MuBanRightForm);
+        }
+
+        [Fact]
+        public void SettingsAreSavedAndReadBack()
+        {
+            var tools = typeof(AutoDraw).Assembly.GetType("CADDraw.Tool.Tools");
+            EMenu.Current.PjList = new List<string> { "C12(150)", "2C8" };
+            EMenu.Current.ZG = new ETextStyle_Height { ZG = "350,250,150" };
+            try
+            {
+                tools.GetMethod("SaveSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                EMenu.Current.PjList = null;
+                EMenu.Current.ZG.ZG = "300,200,100";
+                Assert.Empty(Dismissing(() => tools.GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null)));
+                Assert.Equal(new[] { "C12(150)", "2C8" }, EMenu.Current.PjList);
+                Assert.Equal("350,250,150", EMenu.Current.ZG.ZG);
+            }
+            finally { File.Delete("CADDraw.ini"); }
         }
     }
 }
