@@ -173,14 +173,14 @@ namespace AcadHost
                 if (more == null) return;
                 text += " " + more;
             }
-            var values = Lisp.Parse(text, out string name);
-            if (!lispFunctions.TryGetValue(name, out var method))
-            {
-                CommandLine.Write("; error: no function definition: " + name.ToUpperInvariant() + "\n");
-                return;
-            }
             Run(() =>
             {
+                var values = Lisp.Parse(text, out string name);
+                if (!lispFunctions.TryGetValue(name, out var method))
+                {
+                    CommandLine.Write("; error: no function definition: " + name.ToUpperInvariant() + "\n");
+                    return;
+                }
                 var target = method.IsStatic ? null : CommandObject(method.DeclaringType);
                 object result = method.Invoke(target, new object[] { values });
                 CommandLine.Write(Lisp.Format(result) + "\n");
