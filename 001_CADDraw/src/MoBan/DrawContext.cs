@@ -28,6 +28,7 @@ namespace CADDraw.MoBan
         public DrawContext(Graphics graphics, float zoom) : this(graphics)
         {
             this.zoom = zoom;
+            graphics.ScaleTransform(zoom, zoom);
         }
 
         // A DrawString alignment code as a StringFormat (DrawShape's own conversion).

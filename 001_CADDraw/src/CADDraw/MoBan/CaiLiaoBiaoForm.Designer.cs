@@ -338,7 +338,6 @@ namespace CADDraw.MoBan
             // 
             this.colRemark.HeaderText = "数据";
             this.colRemark.Name = "数据";
-            this.colRemark.Visible = false;
             // 
             // statusLabel
             // 

@@ -110,16 +110,16 @@ namespace CADDraw.MoBan
                 {
                     if (sharedList == null || sharedList.Count == 0)
                     {
-                        itemsWithMDGV = new string[] { "选择原器件", "选择替代料", "选择耗用料", "复制数据", "剪切数据", "粘贴数据", 
-                        "删除数据", "标记设备", "复料位", "不复料位" };  //右键菜单中的条目名称
+                        itemsWithMDGV = new string[] { "复制数据", "剪切数据", "插入空行", "插入文本", "设置行高", "行设置", 
+                        "删除数据", "标记设备", "取消标记", "隐藏行" };  //右键菜单中的条目名称
                     }
                     else
-                        itemsWithMDGV = new string[] { "选择原器件", "选择替代料", "选择耗用料", "复制数据", "剪切数据", "粘贴数据", 
-                            "加年月日", "加判定栏", "加批次栏", "删除数据", "添加登记栏" };
+                        itemsWithMDGV = new string[] { "复制数据", "剪切数据", "粘贴数据", 
+                            "插入复制行", "插入空行", "插入文本", "设置行高", "行设置", "删除数据", "标记设备", "取消标记", "隐藏行" };
                 }
                 else if (lastRowIndex < dataGridView1.RowCount)
                 {
-                    itemsWithMDGV = new string[] { "复制单元格", "剪切单元格", "粘贴单元格", "清空单元格", "插入文本", "插入条码", "插入图片", "合并单元格", "友双击单元格" };
+                    itemsWithMDGV = new string[] { "复制单元格", "粘贴单元格", "清空单元格", "清空整列", "单元格求和", "整列求和", "递增填充", "粘贴表格" };
                 }
                 string[] items = itemsWithMDGV;
                 for (int i = 0; i < items.Length; i++)

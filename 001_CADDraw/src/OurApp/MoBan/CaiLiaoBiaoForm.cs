@@ -26,7 +26,7 @@ namespace CADDraw.MoBan
 			}
 			PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
 			promptSelectionOptions.MessageForAdding = "\n请选择需要统计的集体切割板块编号 ";
-			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("POLYLINE"));
+			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("LWPOLYLINE"));
 			if (selection.Status != PromptStatus.OK)
 			{
 				return;
@@ -123,7 +123,7 @@ namespace CADDraw.MoBan
 							"",
 							"",
 							muBanPolyline.SL.ToString() + "",
-							b + "-" + b2,
+							b + "|" + b2,
 							num4.ToString(),
 							(num4 * (double)muBanPolyline.SL).ToString(),
 							muBanPolyline.BH1,
@@ -157,7 +157,7 @@ namespace CADDraw.MoBan
 							RowProp rowProp = new RowProp();
 							rowProp.Merge = true;
 							rowProp.Classify = 2;
-							dataGridView1["编号", num5].Value = rowProp.Write_RowProp();
+							dataGridView1["内容", num5].Value = rowProp.Write_RowProp();
 						}
 					}
 				}
@@ -176,8 +176,8 @@ namespace CADDraw.MoBan
 			{
 				double num = a.GetPoint3dAt(i).X - minPoint.X + 0.501;
 				double num2 = a.GetPoint3dAt(i).Y - maxPoint.Y - 0.501;
-				b = b + ((i <= 0) ? "" : ",") + (int)num + "@" + (int)(0.0 - num2);
-				d = d + ((i <= 0) ? "" : "^") + a.GetBulgeAt(i);
+				b = b + ((i <= 0) ? "" : ",") + (int)num + "," + (int)(0.0 - num2);
+				d = d + ((i <= 0) ? "" : ",") + a.GetBulgeAt(i);
 				e += ((i <= 0) ? "" : "^") + "" + (int)(a.GetLineSegment2dAt(i).Length + 0.501);
 			}
 		}
@@ -266,15 +266,15 @@ namespace CADDraw.MoBan
 		{
 			int rowIndex = b.RowIndex;
 			int columnIndex = b.ColumnIndex;
-			if (columnIndex >= 0 && rowIndex >= 0 && (columnIndex == 3 || !((dataGridView1["编号", rowIndex].Value + "").Length == 0)))
+			if (columnIndex >= 0 && rowIndex >= 0 && (columnIndex == 3 || !((dataGridView1["数据", rowIndex].Value + "").Length == 0)))
 			{
-				if ((dataGridView1["备注", rowIndex].Value + "").Length > 10)
+				if ((dataGridView1["内容", rowIndex].Value + "").Length > 10)
 				{
-					rowProp = new RowProp(dataGridView1["备注", rowIndex].Value + "");
+					rowProp = new RowProp(dataGridView1["内容", rowIndex].Value + "");
 				}
 				if (rowProp != null && rowProp.Merge)
 				{
-					huajietuhezhenghangwenzi(b, rowIndex, columnIndex, dataGridView1["编号", rowIndex].Value + "", MuBan.Current.PWidth);
+					huajietuhezhenghangwenzi(b, rowIndex, columnIndex, dataGridView1["数据", rowIndex].Value + "", MuBan.Current.PWidth);
 					b.Handled = true;
 				}
 				else
@@ -299,7 +299,7 @@ namespace CADDraw.MoBan
 							List<PointF> points = new List<PointF>();
 							List<float> bulges = new List<float>();
 							List<PointF> points2 = new List<PointF>();
-							MuBan.GetDrawInfo(text, r.X, r.Y, points, bulges, points2);
+							MuBan.GetDrawInfo(text, r.X / CaiLiaoBiaoForm.mbjtsf, r.Y / CaiLiaoBiaoForm.mbjtsf, points, bulges, points2);
 							new EMuBanShape(points.ToArray(), bulges.ToArray(), points2.ToArray()).Draw(new DrawContext(bufferedGraphics.Graphics, CaiLiaoBiaoForm.mbjtsf), null);
 							bufferedGraphics.Render(b.Graphics);
 							bufferedGraphics.Dispose();

@@ -436,7 +436,7 @@ namespace CADDraw.MoBan
 
                         if (strA.Length > 0)
                         {
-                            if (col[i] == "B_img" && strA.Length > 20)
+                            if (col[i] == "编号" && strA.Length > 20)
                             {
                                 List<PointF> jdz = new List<PointF>();
 

@@ -24,7 +24,7 @@ namespace CADDraw.MoBan
     {
         private TextBox editTextBox = new TextBox();
         private ContextMenuStrip symbolMenu = new ContextMenuStrip();
-        public static float jsbsf;
+        public static float jsbsf = 1f;
         public static float mbjtsf;
         private static bool isLoaded;
         private int lastRowIndex = -1;
@@ -52,7 +52,7 @@ namespace CADDraw.MoBan
         protected CheckBox checkBox1 = new CheckBox();
         private RowProp rowProp;
         private int rowPropIndex;
-        protected static System.Drawing.Pen pen;
+        protected static System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.SystemColors.ControlDark);
         private MoBanJianTuForm jianTuForm = new MoBanJianTuForm();
         private ArrayList historyList = new ArrayList();
         private Stack undoStack = new Stack();
