@@ -102,7 +102,7 @@ namespace CADDraw.MoBan
             {
                 string[] t = Tools.SplitBianHao(MuBan.Current.BH);
                 int a = Convert.ToInt32(t[1]);
-                int b = Convert.ToInt32((MuBan.Current.MBZG.Split(','))[0]);
+                int b = (int)Convert.ToDouble((MuBan.Current.MBZG.Split(','))[0]);
                 //initialization
                 for (int i = 0; i < r2.Value.Count; i++)
                 {

@@ -26,7 +26,7 @@ namespace CADDraw.Control
             if (EMenu.Current.CADversion < 25) Tools.BoBao_("命令\"CXBH\"该功能需要CAD2015及以上版本支持，您可以通过以下快捷键调用该功能：\"CtrL+X,H\"");
 
             var getPlineOpts = new PromptSelectionOptions { MessageForAdding = "请选择需要重新生成件号字母的" + MuBan.Current.BH + "模块(包括辅助线)" };
-            var getPlineRes = Tools.WorkingEditor.GetSelection(getPlineOpts, Tools.SelFilter("POLYLINE"));
+            var getPlineRes = Tools.WorkingEditor.GetSelection(getPlineOpts, Tools.SelFilter("LWPOLYLINE"));
             if (getPlineRes.Status != PromptStatus.OK || getPlineRes.Value.Count < 1) return;
 
             SelectionSet set = getPlineRes.Value;
@@ -235,7 +235,7 @@ namespace CADDraw.Control
             if (EMenu.Current.CADversion < 25) Tools.BoBao_("命令\"" + changeOption + "\"该功能需要CAD2015及以上版本支持，您可以通过以下快捷键调用该功能：\"CtrL+X,S\"");
 
             var getPlineOpts = new PromptSelectionOptions { MessageForAdding = "请选择需要改变" + changeOption + "的组件(四棱锥为孔底部直径)" };
-            var getPlineRes = Tools.WorkingEditor.GetSelection(getPlineOpts, Tools.SelFilter("POLYLINE"));
+            var getPlineRes = Tools.WorkingEditor.GetSelection(getPlineOpts, Tools.SelFilter("LWPOLYLINE"));
             if (getPlineRes.Status == PromptStatus.OK && getPlineRes.Value.Count > 0)
             {
                 SelectionSet set = getPlineRes.Value;
