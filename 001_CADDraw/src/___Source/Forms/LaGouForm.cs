@@ -130,7 +130,7 @@ namespace CADDraw.Forms
 			}
 		}
 		[Autodesk.AutoCAD.Runtime.CommandMethod("JiSuangLaGou")]
-		public void JiSuangLaGou()
+		public static void JiSuangLaGou()
 		{
 			// WM_SETFOCUS
 			Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
