@@ -73,7 +73,7 @@ namespace CADDraw.Control
 
         private void SolidTool_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("HuaDuoBianXingShiTi ", false, false, false);
         }
 
         /// <summary>
@@ -310,7 +310,7 @@ namespace CADDraw.Control
 
         private void Quick_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("HuaJuXingShiTi ", false, false, false);
         }
 
 
@@ -378,7 +378,7 @@ namespace CADDraw.Control
 
         private void ViewLeft_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("SW ", false, false, false);
             Tools.WorkingDocument.SendStringToExecute("", false, false, false);
             Tools.WorkingDocument.SendStringToExecute("", false, false, false);
             Tools.WorkingDocument.SendStringToExecute("", false, false, false);
@@ -386,7 +386,7 @@ namespace CADDraw.Control
 
         private void ViewRight_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EW ", false, false, false);
             Tools.WorkingDocument.SendStringToExecute("", false, false, false);
             Tools.WorkingDocument.SendStringToExecute("", false, false, false);
             Tools.WorkingDocument.SendStringToExecute("", false, false, false);
@@ -394,12 +394,12 @@ namespace CADDraw.Control
 
         private void ToolA_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("SWL ", false, false, false);
         }
 
         private void ToolB_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("Extract3dLine ", false, false, false);
         }
 
         private void ExportMesh_Click(object sender, EventArgs e)
@@ -501,7 +501,7 @@ namespace CADDraw.Control
             }
 
             documentLock.Dispose();
-            Tools.WorkingDocument.SendStringToExecute("Extract3dLine ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("_XEDGES ", false, false, false);
         }
 
 
@@ -514,7 +514,7 @@ namespace CADDraw.Control
                 Tools.WorkingDocument.SendStringToExecute("_AL ", false, false, false);
             }
             else
-                Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+                Tools.WorkingDocument.SendStringToExecute("DelSolid ", false, false, false);
         }
 
 
@@ -540,7 +540,7 @@ namespace CADDraw.Control
 
             }
             else
-                Tools.WorkingDocument.SendStringToExecute("_PingYi ", false, false, false);
+                Tools.WorkingDocument.SendStringToExecute("_MoveFace ", false, false, false);
 
         }
 
@@ -560,7 +560,7 @@ namespace CADDraw.Control
                 Tools.WorkingDocument.SendStringToExecute("_AL ", false, false, false);
             }
             else
-                Tools.WorkingDocument.SendStringToExecute("_LiYou  ", false, false, false);
+                Tools.WorkingDocument.SendStringToExecute("_MoveFace ", false, false, false);
         }
 
 
@@ -833,7 +833,7 @@ namespace CADDraw.Control
         private void BJFW_Click(object sender, EventArgs e)
         {
 
-            Tools.WorkingDocument.SendStringToExecute("_BJFW_HD ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("GaiBJFW ", false, false, false);
 
         }
 
@@ -903,8 +903,8 @@ namespace CADDraw.Control
             this.btnBoolSubtract.Name = "btnBoolSubtract";
             this.btnBoolSubtract.Size = new System.Drawing.Size(70, 25);
             this.btnBoolSubtract.TabIndex = 12;
-            this.btnBoolSubtract.Text = "";
-            this.toolTip.SetToolTip(this.btnBoolSubtract, "");
+            this.btnBoolSubtract.Text = "减实体";
+            this.toolTip.SetToolTip(this.btnBoolSubtract, "左键：布尔差集；右键：画多边形范围，从所选实体中扣除");
             this.btnBoolSubtract.UseVisualStyleBackColor = false;
             this.btnBoolSubtract.MouseDown += new System.Windows.Forms.MouseEventHandler(this.BoolSubtract_MouseDown);
             // 
@@ -913,9 +913,10 @@ namespace CADDraw.Control
             this.btnSolidTool.AutoSize = true;
             this.btnSolidTool.Location = new System.Drawing.Point(19, 130);
             this.btnSolidTool.Name = "btnSolidTool";
+            this.toolTip.SetToolTip(this.btnSolidTool, "画多边形，按上方参数生成实体");
             this.btnSolidTool.Size = new System.Drawing.Size(70, 25);
             this.btnSolidTool.TabIndex = 11;
-            this.btnSolidTool.Text = "";
+            this.btnSolidTool.Text = "多边形实体";
             this.btnSolidTool.UseVisualStyleBackColor = true;
             this.btnSolidTool.Click += new System.EventHandler(this.SolidTool_Click);
             // 
@@ -926,7 +927,7 @@ namespace CADDraw.Control
             this.btnGQ.Name = "btnGQ";
             this.btnGQ.Size = new System.Drawing.Size(80, 25);
             this.btnGQ.TabIndex = 32;
-            this.btnGQ.Text = "";
+            this.btnGQ.Text = "可视化";
             this.btnGQ.UseVisualStyleBackColor = true;
             this.btnGQ.Click += new System.EventHandler(this.GQ_J);
             // 
@@ -935,9 +936,10 @@ namespace CADDraw.Control
             this.btnViewDown.AutoSize = true;
             this.btnViewDown.Location = new System.Drawing.Point(39, 261);
             this.btnViewDown.Name = "btnViewDown";
+            this.toolTip.SetToolTip(this.btnViewDown, "二维线框，平面俯视");
             this.btnViewDown.Size = new System.Drawing.Size(27, 25);
             this.btnViewDown.TabIndex = 31;
-            this.btnViewDown.Text = "";
+            this.btnViewDown.Text = "二";
             this.btnViewDown.UseVisualStyleBackColor = true;
             this.btnViewDown.Click += new System.EventHandler(this.TwoLine_Click);
             // 
@@ -946,9 +948,10 @@ namespace CADDraw.Control
             this.btnViewUp.AutoSize = true;
             this.btnViewUp.Location = new System.Drawing.Point(39, 209);
             this.btnViewUp.Name = "btnViewUp";
+            this.toolTip.SetToolTip(this.btnViewUp, "三维线框，西南等轴测");
             this.btnViewUp.Size = new System.Drawing.Size(27, 25);
             this.btnViewUp.TabIndex = 30;
-            this.btnViewUp.Text = "";
+            this.btnViewUp.Text = "线";
             this.btnViewUp.UseVisualStyleBackColor = true;
             this.btnViewUp.Click += new System.EventHandler(this.ThreeLine_Click);
             // 
@@ -957,9 +960,10 @@ namespace CADDraw.Control
             this.btnViewRight.AutoSize = true;
             this.btnViewRight.Location = new System.Drawing.Point(74, 235);
             this.btnViewRight.Name = "btnViewRight";
+            this.toolTip.SetToolTip(this.btnViewRight, "平面：俯视并消隐，隐藏模板实体");
             this.btnViewRight.Size = new System.Drawing.Size(27, 25);
             this.btnViewRight.TabIndex = 29;
-            this.btnViewRight.Text = "";
+            this.btnViewRight.Text = "平";
             this.btnViewRight.UseVisualStyleBackColor = true;
             this.btnViewRight.Click += new System.EventHandler(this.ViewRight_Click);
             // 
@@ -968,9 +972,10 @@ namespace CADDraw.Control
             this.btnViewLeft.AutoSize = true;
             this.btnViewLeft.Location = new System.Drawing.Point(4, 235);
             this.btnViewLeft.Name = "btnViewLeft";
+            this.toolTip.SetToolTip(this.btnViewLeft, "三维：西南等轴测并动态观察，显示模板实体");
             this.btnViewLeft.Size = new System.Drawing.Size(27, 25);
             this.btnViewLeft.TabIndex = 28;
-            this.btnViewLeft.Text = "";
+            this.btnViewLeft.Text = "三";
             this.btnViewLeft.UseVisualStyleBackColor = true;
             this.btnViewLeft.Click += new System.EventHandler(this.ViewLeft_Click);
             // 
@@ -981,7 +986,7 @@ namespace CADDraw.Control
             this.btnExport.Name = "btnExport";
             this.btnExport.Size = new System.Drawing.Size(60, 25);
             this.btnExport.TabIndex = 27;
-            this.btnExport.Text = "";
+            this.btnExport.Text = "导出";
             this.btnExport.UseVisualStyleBackColor = true;
             this.btnExport.Click += new System.EventHandler(this.ExportMesh_Click);
             // 
@@ -993,8 +998,8 @@ namespace CADDraw.Control
             this.btnViewCenter.Name = "btnViewCenter";
             this.btnViewCenter.Size = new System.Drawing.Size(42, 25);
             this.btnViewCenter.TabIndex = 26;
-            this.btnViewCenter.Text = "";
-            this.toolTip.SetToolTip(this.btnViewCenter, "");
+            this.btnViewCenter.Text = "轴测";
+            this.toolTip.SetToolTip(this.btnViewCenter, "西南等轴测视图");
             this.btnViewCenter.UseVisualStyleBackColor = false;
             this.btnViewCenter.Click += new System.EventHandler(this.Show3d_Click);
             // 
@@ -1005,8 +1010,8 @@ namespace CADDraw.Control
             this.btnQuick.Name = "btnQuick";
             this.btnQuick.Size = new System.Drawing.Size(75, 25);
             this.btnQuick.TabIndex = 25;
-            this.btnQuick.Text = "";
-            this.toolTip.SetToolTip(this.btnQuick, "");
+            this.btnQuick.Text = "矩形实体";
+            this.toolTip.SetToolTip(this.btnQuick, "指定两个对角点，按上方参数生成矩形实体");
             this.btnQuick.UseVisualStyleBackColor = true;
             this.btnQuick.Click += new System.EventHandler(this.Quick_Click);
             // 
@@ -1015,9 +1020,10 @@ namespace CADDraw.Control
             this.btnToolB.AutoSize = true;
             this.btnToolB.Location = new System.Drawing.Point(107, 235);
             this.btnToolB.Name = "btnToolB";
+            this.toolTip.SetToolTip(this.btnToolB, "新建图层“提取线3D”并置为当前，提取实体的边线");
             this.btnToolB.Size = new System.Drawing.Size(60, 25);
             this.btnToolB.TabIndex = 24;
-            this.btnToolB.Text = "";
+            this.btnToolB.Text = "提取线";
             this.btnToolB.UseVisualStyleBackColor = true;
             this.btnToolB.Click += new System.EventHandler(this.ToolB_Click);
             // 
@@ -1026,9 +1032,10 @@ namespace CADDraw.Control
             this.btnToolA.AutoSize = true;
             this.btnToolA.Location = new System.Drawing.Point(107, 208);
             this.btnToolA.Name = "btnToolA";
+            this.toolTip.SetToolTip(this.btnToolA, "西南等轴测，显示模板实体");
             this.btnToolA.Size = new System.Drawing.Size(60, 25);
             this.btnToolA.TabIndex = 23;
-            this.btnToolA.Text = "";
+            this.btnToolA.Text = "轴测线";
             this.btnToolA.UseVisualStyleBackColor = true;
             this.btnToolA.Click += new System.EventHandler(this.ToolA_Click);
             // 
@@ -1038,6 +1045,7 @@ namespace CADDraw.Control
             this.txtTopElevation.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.txtTopElevation.Location = new System.Drawing.Point(107, 14);
             this.txtTopElevation.Name = "txtTopElevation";
+            this.toolTip.SetToolTip(this.txtTopElevation, "顶标高(米)");
             this.txtTopElevation.Size = new System.Drawing.Size(42, 14);
             this.txtTopElevation.TabIndex = 36;
             this.txtTopElevation.Text = "0";
@@ -1050,6 +1058,7 @@ namespace CADDraw.Control
             this.txtWidenOffset.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.txtWidenOffset.Location = new System.Drawing.Point(46, 96);
             this.txtWidenOffset.Name = "txtWidenOffset";
+            this.toolTip.SetToolTip(this.txtWidenOffset, "外扩距离(毫米)");
             this.txtWidenOffset.Size = new System.Drawing.Size(42, 14);
             this.txtWidenOffset.TabIndex = 35;
             this.txtWidenOffset.Text = "0";
@@ -1062,6 +1071,7 @@ namespace CADDraw.Control
             this.txtSlopeAngle.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.txtSlopeAngle.Location = new System.Drawing.Point(15, 65);
             this.txtSlopeAngle.Name = "txtSlopeAngle";
+            this.toolTip.SetToolTip(this.txtSlopeAngle, "放坡角度(度，90为不放坡)");
             this.txtSlopeAngle.Size = new System.Drawing.Size(25, 14);
             this.txtSlopeAngle.TabIndex = 34;
             this.txtSlopeAngle.Text = "45";
@@ -1074,6 +1084,7 @@ namespace CADDraw.Control
             this.txtHeight.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.txtHeight.Location = new System.Drawing.Point(81, 54);
             this.txtHeight.Name = "txtHeight";
+            this.toolTip.SetToolTip(this.txtHeight, "实体高度(毫米)");
             this.txtHeight.Size = new System.Drawing.Size(42, 14);
             this.txtHeight.TabIndex = 33;
             this.txtHeight.Text = "1000";
@@ -1087,7 +1098,7 @@ namespace CADDraw.Control
             this.btnBanMianFanzhuan.Name = "btnBanMianFanzhuan";
             this.btnBanMianFanzhuan.Size = new System.Drawing.Size(80, 25);
             this.btnBanMianFanzhuan.TabIndex = 38;
-            this.btnBanMianFanzhuan.Text = "";
+            this.btnBanMianFanzhuan.Text = "板面翻转";
             this.btnBanMianFanzhuan.UseVisualStyleBackColor = true;
             this.btnBanMianFanzhuan.Visible = false;
             this.btnBanMianFanzhuan.Click += new System.EventHandler(this.btnBanMianFanzhuan_Click);
@@ -1106,7 +1117,7 @@ namespace CADDraw.Control
             this.grpParameters.Size = new System.Drawing.Size(220, 120);
             this.grpParameters.TabIndex = 39;
             this.grpParameters.TabStop = false;
-            this.grpParameters.Text = "";
+            this.grpParameters.Text = "实体参数";
             // 
             // btnShow2d
             // 
@@ -1116,8 +1127,8 @@ namespace CADDraw.Control
             this.btnShow2d.Name = "btnShow2d";
             this.btnShow2d.Size = new System.Drawing.Size(75, 25);
             this.btnShow2d.TabIndex = 40;
-            this.btnShow2d.Text = "";
-            this.toolTip.SetToolTip(this.btnShow2d, "");
+            this.btnShow2d.Text = "平面视图";
+            this.toolTip.SetToolTip(this.btnShow2d, "平面俯视，显示模板实体");
             this.btnShow2d.UseVisualStyleBackColor = false;
             this.btnShow2d.Click += new System.EventHandler(this.Show2d_Click);
             // 
@@ -1128,7 +1139,7 @@ namespace CADDraw.Control
             this.btnYanshi.Name = "btnYanshi";
             this.btnYanshi.Size = new System.Drawing.Size(80, 25);
             this.btnYanshi.TabIndex = 41;
-            this.btnYanshi.Text = "";
+            this.btnYanshi.Text = "超链接";
             this.btnYanshi.UseVisualStyleBackColor = true;
             this.btnYanshi.Click += new System.EventHandler(this.WD_yanshi_xjt);
             // 
@@ -1139,7 +1150,7 @@ namespace CADDraw.Control
             this.btnSelect.Name = "btnSelect";
             this.btnSelect.Size = new System.Drawing.Size(80, 25);
             this.btnSelect.TabIndex = 42;
-            this.btnSelect.Text = "";
+            this.btnSelect.Text = "选择";
             this.btnSelect.UseVisualStyleBackColor = true;
             this.btnSelect.Click += new System.EventHandler(this.LateSelect_Click_1);
             // 
@@ -1151,8 +1162,8 @@ namespace CADDraw.Control
             this.btnFaceCommand.Name = "btnFaceCommand";
             this.btnFaceCommand.Size = new System.Drawing.Size(80, 25);
             this.btnFaceCommand.TabIndex = 44;
-            this.btnFaceCommand.Text = "";
-            this.toolTip.SetToolTip(this.btnFaceCommand, "");
+            this.btnFaceCommand.Text = "删除面";
+            this.toolTip.SetToolTip(this.btnFaceCommand, "左键：选实体的面或边，删除所选的面");
             this.btnFaceCommand.UseVisualStyleBackColor = false;
             this.btnFaceCommand.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FaceCommand_MouseDown);
             // 
@@ -1164,8 +1175,8 @@ namespace CADDraw.Control
             this.btnBanMianPingyi.Name = "btnBanMianPingyi";
             this.btnBanMianPingyi.Size = new System.Drawing.Size(80, 25);
             this.btnBanMianPingyi.TabIndex = 45;
-            this.btnBanMianPingyi.Text = "";
-            this.toolTip.SetToolTip(this.btnBanMianPingyi, "");
+            this.btnBanMianPingyi.Text = "面平移";
+            this.toolTip.SetToolTip(this.btnBanMianPingyi, "左键：选实体，点取要平移的面，按调整值平移");
             this.btnBanMianPingyi.UseVisualStyleBackColor = false;
             this.btnBanMianPingyi.MouseDown += new System.Windows.Forms.MouseEventHandler(this.BanMianPingyi_MouseDown);
             // 
@@ -1177,8 +1188,8 @@ namespace CADDraw.Control
             this.btnTaper.Name = "btnTaper";
             this.btnTaper.Size = new System.Drawing.Size(80, 25);
             this.btnTaper.TabIndex = 46;
-            this.btnTaper.Text = "";
-            this.toolTip.SetToolTip(this.btnTaper, "");
+            this.btnTaper.Text = "面坡度";
+            this.toolTip.SetToolTip(this.btnTaper, "左键：选实体，点取要改坡度的面，按调整值改坡度");
             this.btnTaper.UseVisualStyleBackColor = false;
             this.btnTaper.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Taper_MouseDown);
             // 
@@ -1190,7 +1201,7 @@ namespace CADDraw.Control
             this.txtAdjustValue.Size = new System.Drawing.Size(45, 21);
             this.txtAdjustValue.TabIndex = 47;
             this.txtAdjustValue.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.toolTip.SetToolTip(this.txtAdjustValue, "");
+            this.toolTip.SetToolTip(this.txtAdjustValue, "调整值：平移距离；坡度可写 y角度(10~90)、h斜面高度，或水平距离");
             this.txtAdjustValue.Validated += new System.EventHandler(this.XGGD);
             // 
             // lblAdjustValue
@@ -1201,8 +1212,8 @@ namespace CADDraw.Control
             this.lblAdjustValue.Name = "lblAdjustValue";
             this.lblAdjustValue.Size = new System.Drawing.Size(29, 12);
             this.lblAdjustValue.TabIndex = 48;
-            this.lblAdjustValue.Text = "";
-            this.toolTip.SetToolTip(this.lblAdjustValue, "");
+            this.lblAdjustValue.Text = "调整";
+            this.toolTip.SetToolTip(this.lblAdjustValue, "右键：点取两点，以两点距离作调整值");
             this.lblAdjustValue.MouseDown += new System.Windows.Forms.MouseEventHandler(this.XGGD_MouseDown);
             // 
             // btnSHX
@@ -1212,8 +1223,8 @@ namespace CADDraw.Control
             this.btnSHX.Name = "btnSHX";
             this.btnSHX.Size = new System.Drawing.Size(48, 25);
             this.btnSHX.TabIndex = 89;
-            this.btnSHX.Text = "";
-            this.toolTip.SetToolTip(this.btnSHX, "");
+            this.btnSHX.Text = "大字体";
+            this.toolTip.SetToolTip(this.btnSHX, "设置SHX大字体");
             this.btnSHX.UseVisualStyleBackColor = false;
             this.btnSHX.Click += new System.EventHandler(this.xhuanZW_Click);
             // 
@@ -1223,8 +1234,8 @@ namespace CADDraw.Control
             this.btnShowAllLayer.Name = "btnShowAllLayer";
             this.btnShowAllLayer.Size = new System.Drawing.Size(48, 25);
             this.btnShowAllLayer.TabIndex = 88;
-            this.btnShowAllLayer.Text = "";
-            this.toolTip.SetToolTip(this.btnShowAllLayer, "");
+            this.btnShowAllLayer.Text = "全显";
+            this.toolTip.SetToolTip(this.btnShowAllLayer, "显示所有图层");
             this.btnShowAllLayer.UseVisualStyleBackColor = true;
             this.btnShowAllLayer.Click += new System.EventHandler(this.HuifuZMWJ_Click);
             // 
@@ -1235,8 +1246,8 @@ namespace CADDraw.Control
             this.btnBJFW.Name = "btnBJFW";
             this.btnBJFW.Size = new System.Drawing.Size(48, 25);
             this.btnBJFW.TabIndex = 87;
-            this.btnBJFW.Text = "";
-            this.toolTip.SetToolTip(this.btnBJFW, "");
+            this.btnBJFW.Text = "布筋";
+            this.toolTip.SetToolTip(this.btnBJFW, "改布筋范围");
             this.btnBJFW.UseVisualStyleBackColor = false;
             this.btnBJFW.Click += new System.EventHandler(this.BJFW_Click);
             // 

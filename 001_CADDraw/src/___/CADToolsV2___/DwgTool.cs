@@ -326,7 +326,7 @@ Tools.WorkingDocument.SendStringToExecute("\u4E1D\u72B6\u7EBF\u6279\u91CF\u7F29\
 }
 private void BlockTextToText_Click(object sender, System.EventArgs e)
 {
-Tools.WorkingDocument.SendStringToExecute("\u5757\u6587\u5B57\u8F6C\u5355\u6587\u5B57", false, false, false);
+Tools.WorkingDocument.SendStringToExecute("LuanMaChuLi ", false, false, false);
 }
 
 
