@@ -234,7 +234,7 @@ namespace CADDraw.MoBan
                 }
                 else if (b.ClickedItem.Text.Contains("新增"))
                 {
-                    Adds(treeView1.SelectedNode, b.ClickedItem.Text);
+                    Adds(treeView1.SelectedNode, b.ClickedItem.Text == "新增栋号" ? "项目" : b.ClickedItem.Text == "新增标段" ? "标段" : "材料表");
                 }
                 else if (b.ClickedItem.Text == "统计工程量")
                 {
