@@ -26,7 +26,7 @@ namespace CADDraw.Control
             }
             PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
             promptSelectionOptions.MessageForAdding = "选择EJ实体体";
-            PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("EJ"));
+            PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("3DSOLID"));
             if (selection.Status != PromptStatus.OK)
             {
                 return;

@@ -250,7 +250,7 @@ namespace CADDraw.Control
             // 提示用户选择对象
             var options = new PromptSelectionOptions();
             options.MessageForAdding = "选择需要删除或显示的工程模板3d数据";
-            var entRes = Tools.WorkingEditor.GetSelection(options, Tools.SelFilter("*REGION"));
+            var entRes = Tools.WorkingEditor.GetSelection(options, Tools.SelFilter("3DSOLID"));
             if (entRes.Status != PromptStatus.OK)
                 return;
 
@@ -317,7 +317,7 @@ namespace CADDraw.Control
             // 提示用户选择对象
             var options = new PromptSelectionOptions();
             options.MessageForAdding = "选择需要开洞的剪力墙和梁";
-            var entRes = Tools.WorkingEditor.GetSelection(options, Tools.SelFilter("*REGION"));
+            var entRes = Tools.WorkingEditor.GetSelection(options, Tools.SelFilter("3DSOLID"));
             if (entRes.Status != PromptStatus.OK)
                 return;
             using (Transaction tr = Tools.WorkingTransaction())

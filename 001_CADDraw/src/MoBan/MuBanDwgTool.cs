@@ -101,7 +101,7 @@ namespace CADDraw.MoBan
             using (Transaction trans = Tools.WorkingTransaction())
             {
                 string[] t = Tools.SplitBianHao(MuBan.Current.BH);
-                int a = Convert.ToInt32(t[1]);
+                int a = (t[1].Length <= 0) ? 1 : Convert.ToInt32(t[1]);
                 int b = (int)Convert.ToDouble((MuBan.Current.MBZG.Split(','))[0]);
                 //initialization
                 for (int i = 0; i < r2.Value.Count; i++)

@@ -31,7 +31,7 @@ namespace CADDraw.Control
                 {
                     MessageForAdding = "请选择需要演算的坐标框线！"
                 };
-                PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(selOpt, Tools.SelFilter("COORDBOX"));
+                PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(selOpt, Tools.SelFilter("3DSOLID"));
                 if (selection.Status != PromptStatus.OK)
                     return;
                 List<string> s = new List<string>();
@@ -91,7 +91,7 @@ namespace CADDraw.Control
                 {
                     MessageForAdding = "请选择需要演算的楼板框线！"
                 };
-                PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(selOpt, Tools.SelFilter("MANKUANG"));
+                PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(selOpt, Tools.SelFilter("LWPOLYLINE"));
                 if (selection.Status != PromptStatus.OK)
                     return;
 
@@ -165,7 +165,7 @@ namespace CADDraw.Control
             {
                 MessageForAdding = "请选择需要演算的楼板框线！"
             };
-            PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(selOpt, Tools.SelFilter("MANKUANG"));
+            PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(selOpt, Tools.SelFilter("LWPOLYLINE"));
             if (selection.Status != PromptStatus.OK)
                 return;
             List<MuBanPolyline>[] muBanPolylineListArr = new List<MuBanPolyline>[5]
