@@ -1287,9 +1287,9 @@ namespace CADDraw.Control
         private void contextMenuEasy3D_Opening(object sender, CancelEventArgs e)
         {
             string label = propertyGrid.SelectedGridItem.Label;
-            if (label.Contains("ArrowType"))
+            if (label.Contains("接头或弯钩"))
             {
-                if (label.Contains("L"))
+                if (label.Contains("左"))
                 {
                     ShowMenuItems(e, new int[1]);
                 }
@@ -1300,9 +1300,9 @@ namespace CADDraw.Control
                 JTWG = ItemValue;
                 return;
             }
-            if (label.Contains("Position"))
+            if (label.Contains("端部弯折"))
             {
-                if (label.Contains("L"))
+                if (label.Contains("左"))
                 {
                     JTWG = EMenu.Current.LDbJT;
                     ShowMenuItems(e, new int[] { 1, 8, 9 });
@@ -1315,29 +1315,29 @@ namespace CADDraw.Control
                 DBwz = ItemValue;
                 return;
             }
-            if (label.Contains("Joint"))
+            if (label.Contains("接头类型"))
             {
                 ShowMenuItems(e, new int[] { 2, 5 });
                 return;
             }
-            if (label.Contains("Component"))
+            if (label.Contains("规格间距"))
             {
                 FaBanChengTai.gridItem = propertyGrid.SelectedGridItem;
                 ShowMenuItems(e, new int[] { 3, 8, 9, 11 });
                 return;
             }
-            if (label.Contains("Grade"))
+            if (label.Contains("字高"))
             {
                 ShowMenuItems(e, new int[] { 4 });
                 ZG = ItemValue;
                 return;
             }
-            if (label.Contains("Spec"))
+            if (label.Contains("保护层"))
             {
                 ShowMenuItems(e, new int[] { 8, 9 });
                 return;
             }
-            if (label.Contains("Number"))
+            if (label.Contains("编号"))
             {
                 ShowMenuItems(e, new int[] { 10, 12 });
                 return;
@@ -1544,19 +1544,19 @@ namespace CADDraw.Control
 
         private void resetList_Click(object sender, EventArgs e)
         {
-            if (gridItem.Label == "PositionList")
+            if (gridItem.Label == "左端部弯折▼")
             {
-                EMenu.Current.WzList = new List<string>(new string[] { "Position1", "Position2", "Position3", "Position4", "Position5", "Position6", "Position7" });
+                EMenu.Current.WzList = new List<string>(new string[] { "200", "90 200", "90 200 500", "15*d" });
                 EMenu.Current.Zwz = EMenu.Current.WzList[0];
             }
-            else if (gridItem.Label == "SpecList")
+            else if (gridItem.Label == "规格间距▼")
             {
-                EMenu.Current.PjList = new List<string>(new string[] { "Spec1", "Spec2", "Spec3" });
+                EMenu.Current.PjList = new List<string>(new string[] { "C8@200", "C8/10@200", "5C8" });
                 EMenu.Current.Ggjj = EMenu.Current.PjList[0];
             }
-            else if (gridItem.Label == "BhcList")
+            else if (gridItem.Label == "保护层")
             {
-                EMenu.Current.BhcList = new List<string>(new string[] { "Bhc1", "Bhc2", "Bhc3" });
+                EMenu.Current.BhcList = new List<string>(new string[] { "50", "-300", "-35*d,-35*d" });
                 EMenu.Current.BHC = EMenu.Current.BhcList[0];
             }
             propertyGrid.SelectedObject = EMenu.Current;
@@ -1564,7 +1564,7 @@ namespace CADDraw.Control
 
         private void removeItem_Click(object sender, EventArgs e)
         {
-            if (gridItem.Label == "PositionList")
+            if (gridItem.Label == "左端部弯折▼")
             {
                 EMenu.Current.WzList.Remove(ItemValue);
                 if (EMenu.Current.WzList.Count > 0)
@@ -1572,7 +1572,7 @@ namespace CADDraw.Control
                     EMenu.Current.Zwz = EMenu.Current.WzList[0];
                 }
             }
-            else if (gridItem.Label == "SpecList")
+            else if (gridItem.Label == "规格间距▼")
             {
                 EMenu.Current.PjList.Remove(ItemValue);
                 if (EMenu.Current.PjList.Count > 0)
@@ -1580,7 +1580,7 @@ namespace CADDraw.Control
                     EMenu.Current.Ggjj = EMenu.Current.PjList[0];
                 }
             }
-            else if (gridItem.Label == "BhcList")
+            else if (gridItem.Label == "保护层")
             {
                 EMenu.Current.BhcList.Remove(ItemValue);
                 if (EMenu.Current.BhcList.Count > 0)
@@ -1928,12 +1928,12 @@ namespace CADDraw.Control
 
         private void memg_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("_.matchmemg ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("AddJT ", false, false, false);
         }
 
         private void xiugaidememginfo_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("MEMGINFO ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("SelJBZJ ", false, false, false);
         }
 
         private void change_zg(object sender, EventArgs e)
@@ -2139,56 +2139,56 @@ namespace CADDraw.Control
             //
             this.changeSameMenuItem.Name = "changeSameMenuItem";
             this.changeSameMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.changeSameMenuItem.Text = "Change (keep grade)";
+            this.changeSameMenuItem.Text = "Change end hook/joint (window)";
             this.changeSameMenuItem.Click += new System.EventHandler(this.changeSame_Click);
             //
             // changeMenuItem
             //
             this.changeMenuItem.Name = "changeMenuItem";
             this.changeMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.changeMenuItem.Text = "Change";
+            this.changeMenuItem.Text = "Change end bend and hook (window)";
             this.changeMenuItem.Click += new System.EventHandler(this.change_Click);
             //
             // modifyJTtypeMenuItem
             //
             this.modifyJTtypeMenuItem.Name = "modifyJTtypeMenuItem";
             this.modifyJTtypeMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.modifyJTtypeMenuItem.Text = "Joint type";
+            this.modifyJTtypeMenuItem.Text = "Change joint type";
             this.modifyJTtypeMenuItem.Click += new System.EventHandler(this.XGDBWH_Click);
             //
             // memgInfoMenuItem
             //
             this.memgInfoMenuItem.Name = "memgInfoMenuItem";
             this.memgInfoMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.memgInfoMenuItem.Text = "Component info";
+            this.memgInfoMenuItem.Text = "Pick spec from text";
             this.memgInfoMenuItem.Click += new System.EventHandler(this.xiugaidememginfo_Click);
             //
             // modifyZGMenuItem
             //
             this.modifyZGMenuItem.Name = "modifyZGMenuItem";
             this.modifyZGMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.modifyZGMenuItem.Text = "Change grade";
+            this.modifyZGMenuItem.Text = "Change text height";
             this.modifyZGMenuItem.Click += new System.EventHandler(this.change_zg);
             //
             // matchMemgMenuItem
             //
             this.matchMemgMenuItem.Name = "matchMemgMenuItem";
             this.matchMemgMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.matchMemgMenuItem.Text = "Match";
+            this.matchMemgMenuItem.Text = "Add joint";
             this.matchMemgMenuItem.Click += new System.EventHandler(this.memg_Click);
             //
             // modDBJTSameMenuItem
             //
             this.modDBJTSameMenuItem.Name = "modDBJTSameMenuItem";
             this.modDBJTSameMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.modDBJTSameMenuItem.Text = "End arrow (keep grade)";
+            this.modDBJTSameMenuItem.Text = "Change end hook/joint (pick)";
             this.modDBJTSameMenuItem.Click += new System.EventHandler(this.modDBJTSame_Click);
             //
             // modDBJTMenuItem
             //
             this.modDBJTMenuItem.Name = "modDBJTMenuItem";
             this.modDBJTMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.modDBJTMenuItem.Text = "End arrow";
+            this.modDBJTMenuItem.Text = "Change end bend and hook (pick)";
             this.modDBJTMenuItem.Click += new System.EventHandler(this.ModDBJT_Click);
             //
             // resetListMenuItem
@@ -2248,10 +2248,11 @@ namespace CADDraw.Control
             //
             this.export.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
             this.export.Image = CADDraw.Properties.Resources.Export;
-            this.export.Location = new System.Drawing.Point(22, 413);
+            this.export.Location = new System.Drawing.Point(3, 416);
             this.export.Name = "export";
-            this.export.Size = new System.Drawing.Size(30, 30);
+            this.export.Size = new System.Drawing.Size(62, 25);
             this.export.TabIndex = 19;
+            this.export.Text = "Export";
             this.toolTip1.SetToolTip(this.export, "Left: export summary, right: export by layer");
             this.export.UseVisualStyleBackColor = true;
             this.export.MouseDown += new System.Windows.Forms.MouseEventHandler(this.EMenu_Click);
