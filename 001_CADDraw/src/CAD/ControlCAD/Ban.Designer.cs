@@ -76,17 +76,17 @@ namespace CADDraw.Control
 			// oneUnitToolStripMenuItem
 			this.oneUnitToolStripMenuItem.Name = "oneUnitToolStripMenuItem";
 			this.oneUnitToolStripMenuItem.Size = new System.Drawing.Size(160, 22);
-			this.oneUnitToolStripMenuItem.Text = "拾取文字";
+			this.oneUnitToolStripMenuItem.Text = "拾取配筋文字";
 			this.oneUnitToolStripMenuItem.Click += new System.EventHandler(this.PickThicknessText_Click);
 			// DownkeyValueToolStripMenuItem
 			this.DownkeyValueToolStripMenuItem.Name = "DownkeyValueToolStripMenuItem";
 			this.DownkeyValueToolStripMenuItem.Size = new System.Drawing.Size(160, 22);
-			this.DownkeyValueToolStripMenuItem.Text = "误切数量修正";
+			this.DownkeyValueToolStripMenuItem.Text = "修改已绘钢筋取整";
 			this.DownkeyValueToolStripMenuItem.Click += new System.EventHandler(this.FixCutCount_Click);
 			// SavetoolStripMenuItem
 			this.SavetoolStripMenuItem.Name = "SavetoolStripMenuItem";
 			this.SavetoolStripMenuItem.Size = new System.Drawing.Size(160, 22);
-			this.SavetoolStripMenuItem.Text = "绘制筋架";
+			this.SavetoolStripMenuItem.Text = "按上次类型绘制降板/洞口";
 			this.SavetoolStripMenuItem.Click += new System.EventHandler(this.DrawBorder_Click);
 			// toolStripMenuItem4
 			this.toolStripMenuItem4.Name = "toolStripMenuItem4";
@@ -96,17 +96,17 @@ namespace CADDraw.Control
 			// toolStripMenuItem5
 			this.toolStripMenuItem5.Name = "toolStripMenuItem5";
 			this.toolStripMenuItem5.Size = new System.Drawing.Size(160, 22);
-			this.toolStripMenuItem5.Text = "X向筋架";
+			this.toolStripMenuItem5.Text = "绘制降板";
 			this.toolStripMenuItem5.Click += new System.EventHandler(this.SetBorderTypeX_Click);
 			// piLiangShuaXinToolStripMenuItem
 			this.piLiangShuaXinToolStripMenuItem.Name = "piLiangShuaXinToolStripMenuItem";
 			this.piLiangShuaXinToolStripMenuItem.Size = new System.Drawing.Size(160, 22);
-			this.piLiangShuaXinToolStripMenuItem.Text = "重复上一命令";
+			this.piLiangShuaXinToolStripMenuItem.Text = "修改降板高差";
 			this.piLiangShuaXinToolStripMenuItem.Click += new System.EventHandler(this.LastCommand_Click);
 			// miJianToolStripMenuItem2
 			this.miJianToolStripMenuItem2.Name = "miJianToolStripMenuItem2";
 			this.miJianToolStripMenuItem2.Size = new System.Drawing.Size(160, 22);
-			this.miJianToolStripMenuItem2.Text = "Y向筋架";
+			this.miJianToolStripMenuItem2.Text = "绘制洞口";
 			this.miJianToolStripMenuItem2.Click += new System.EventHandler(this.SetBorderTypeY_Click);
 			// btnPickDJ
 			this.btnPickDJ.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
@@ -162,7 +162,7 @@ namespace CADDraw.Control
 			this.btnArcBan.Size = new System.Drawing.Size(80, 23);
 			this.btnArcBan.TabIndex = 6;
 			this.btnArcBan.Text = "优化多段线";
-			this.toolTip1.SetToolTip(this.btnArcBan, "边线的多段线设为边线图层，钢筋线设为0图层");
+			this.toolTip1.SetToolTip(this.btnArcBan, "删除多段线的多余顶点");
 			this.btnArcBan.UseVisualStyleBackColor = true;
 			this.btnArcBan.Click += new System.EventHandler(this.button3_Click);
 			// btnBanPickUp
@@ -181,7 +181,7 @@ namespace CADDraw.Control
 			this.btn_NGJ.Name = "btn_NGJ";
 			this.btn_NGJ.Size = new System.Drawing.Size(80, 23);
 			this.btn_NGJ.TabIndex = 8;
-			this.btn_NGJ.Text = "板间加筋";
+			this.btn_NGJ.Text = "识别盖筋";
 			this.toolTip1.SetToolTip(this.btn_NGJ, "右键重选图层");
 			this.btn_NGJ.UseVisualStyleBackColor = true;
 			this.btn_NGJ.MouseClick += new System.Windows.Forms.MouseEventHandler(this.BanJianJiaJin_MouseClick);
@@ -219,8 +219,8 @@ namespace CADDraw.Control
 			this.btn_Gujia.Name = "btn_Gujia";
 			this.btn_Gujia.Size = new System.Drawing.Size(80, 23);
 			this.btn_Gujia.TabIndex = 12;
-			this.btn_Gujia.Text = "切刀导出";
-			this.toolTip1.SetToolTip(this.btn_Gujia, "右键切刀");
+			this.btn_Gujia.Text = "导出下料";
+			this.toolTip1.SetToolTip(this.btn_Gujia, "右键按切刀导出");
 			this.btn_Gujia.UseVisualStyleBackColor = true;
 			this.btn_Gujia.MouseClick += new System.Windows.Forms.MouseEventHandler(this.avRZqkPFQ5);
 			// btn_DJ_Length
@@ -257,7 +257,7 @@ namespace CADDraw.Control
 			this.chk_OnlyDraw.Location = new System.Drawing.Point(3, 520);
 			this.chk_OnlyDraw.Name = "chk_OnlyDraw";
 			this.chk_OnlyDraw.TabIndex = 16;
-			this.chk_OnlyDraw.Text = "加筋文字";
+			this.chk_OnlyDraw.Text = "查配筋表";
 			this.chk_OnlyDraw.UseVisualStyleBackColor = true;
 			this.chk_OnlyDraw.CheckedChanged += new System.EventHandler(this.NrUZQGL6IX);
 			// Ban

@@ -28,7 +28,7 @@ namespace CADDraw.Control
 		public static string ItemValue;
 		public static int BianKuanType = 0;
 		public static bool isDrawBK;
-		public static BanTable form = null;
+		public static BanTable form = new BanTable();
 		public static bool Isckecked = true;
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.Button btnSelBanType;

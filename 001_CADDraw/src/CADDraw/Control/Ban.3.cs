@@ -23,21 +23,21 @@ namespace CADDraw.Control
             {
                 ShowMenuItems(b, new int[1]);
             }
-            else if (text.Contains("厚度") || text.Contains("件数"))
+            else if (text.Contains("板厚"))
             {
                 ShowMenuItems(b, new int[]
                 {
                     1
                 });
             }
-            else if (text.Contains("规格"))
+            else if (text.Contains("规格间距") || text.Contains("配筋▼"))
             {
                 ShowMenuItems(b, new int[]
                 {
                     2
                 });
             }
-            else if (text.Contains("捆绑厚度"))
+            else if (text.Contains("盖筋取整"))
             {
                 ShowMenuItems(b, new int[]
                 {
@@ -51,25 +51,25 @@ namespace CADDraw.Control
                     4
                 });
             }
-            else if (text.Contains("导角接板厚度"))
+            else if (text.Contains("合并加腋筋"))
             {
                 ShowMenuItems(b, new int[]
                 {
                     5
                 });
             }
-            else if (text.Contains("边缝大样"))
+            else if (text.Contains("降板高差"))
             {
                 ShowMenuItems(b, new int[]
                 {
-                    6,8
+                    6,7
                 });
             }
-            else if (text.Contains("切口大样"))
+            else if (text.Contains("板洞口"))
             {
                 ShowMenuItems(b, new int[]
                 {
-                    7
+                    8
                 });
             }
             else
@@ -98,18 +98,18 @@ namespace CADDraw.Control
         private void PickThicknessText_Click(object a, EventArgs b)
         {
             ETreeView.ZG = ItemValue;
-            Tools.WorkingDocument.SendStringToExecute("(Z)(Z)SelBanJBZJ\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("SelBanJBZJ\n", false, false, false);
         }
 
         private void DrawBorder_Click(object a, EventArgs b)
         {
-            Tools.WorkingDocument.SendStringToExecute("(Z)(Z)EJHZJB\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJHZJB\n", false, false, false);
         }
 
         [CommandMethod("SelBanJBZJ")]
         public void SelBanJBZJ()
         {
-            string text = "请选取厚度文本（选取多个可连接）";
+            string text = "请选取配筋文字（选取多个可连接）";
             if (EMenu.Current.CADversion < 25)
             {
                 Tools.BoBao_(text);
@@ -132,7 +132,7 @@ namespace CADDraw.Control
                 string pattern = "\\d+\\.?\\d*";
                 if (Ban.gridItem != null && array[0].Length > 4)
                 {
-                    if(Ban.gridItem.Label.Contains("混凝土厚度"))
+                    if(Ban.gridItem.Label.Contains("规格间距"))
                     {
                         // 拆分array字符串数组，只保留数字和小数点
                         if (array.Length > 1 && array[1].Length > 4)
@@ -164,15 +164,15 @@ namespace CADDraw.Control
                     else
                     {
                         string value = Regex.Match(array[0], pattern).Value;
-                        if (Ban.gridItem.Label.Contains("肥边距"))
+                        if (Ban.gridItem.Label.Contains("分布筋"))
                         {
                             EBan.Current.JBZJ_FBJ = value;
                         }
-                        else if (Ban.gridItem.Label.Contains("外弹距"))
+                        else if (Ban.gridItem.Label.Contains("温度筋"))
                         {
                             EBan.Current.JBZJ_WDJ = value;
                         }
-                        else if (Ban.gridItem.Label.Contains("架边筋距"))
+                        else if (Ban.gridItem.Label.Contains("加腋板"))
                         {
                             EBan.Current.JBZJ_JYB = value;
                         }
@@ -181,11 +181,11 @@ namespace CADDraw.Control
                 }
                 if (QiangJiSuan.gridItem != null && array[0].Length > 4)
                 {
-                    if (QiangJiSuan.gridItem.Label.Contains("厚度"))
+                    if (QiangJiSuan.gridItem.Label.Contains("立筋"))
                     {
                         EQiangMenu.Current.LJ_LiJin = Regex.Match(array[0], pattern).Value;
                     }
-                    else if (QiangJiSuan.gridItem.Label.Contains("铺间距"))
+                    else if (QiangJiSuan.gridItem.Label.Contains("水平筋"))
                     {
                         EQiangMenu.Current.SPJ_PJ = string.Join("+", array);
                     }
@@ -199,7 +199,7 @@ namespace CADDraw.Control
 
         private void FixCutCount_Click(object a, EventArgs b)
         {
-            Tools.WorkingDocument.SendStringToExecute("(Z)(Z)CDQZXG\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("CDQZXG\n", false, false, false);
         }
         // 切钢筋数量
         [CommandMethod("CDQZXG")]
@@ -276,7 +276,7 @@ namespace CADDraw.Control
         
         private void ChangeThickness_Click(object a, EventArgs b)
         {
-            Tools.WorkingDocument.SendStringToExecute("(Z)(Z)XiuGaiBanHou\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("XiuGaiBanHou\n", false, false, false);
         }
         //修改板厚
         [CommandMethod("XiuGaiBanHou")]
@@ -319,12 +319,12 @@ namespace CADDraw.Control
         private void SetBorderTypeX_Click(object a, EventArgs b)
         {
             BianKuanType = 21;
-            Tools.WorkingDocument.SendStringToExecute("(Z)(Z)EJHZJB\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJHZJB\n", false, false, false);
         }
         private void SetBorderTypeY_Click(object a, EventArgs b)
         {
             BianKuanType = 22;
-            Tools.WorkingDocument.SendStringToExecute("(Z)(Z)EJHZJB\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("EJHZJB\n", false, false, false);
         }
 
         // 二板划中间
@@ -481,7 +481,7 @@ namespace CADDraw.Control
 
         private void LastCommand_Click(object a, System.EventArgs b)
         {
-            Tools.WorkingDocument.SendStringToExecute("(Z)(Z)LastCommand\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("XiuGaiGaoCa\n", false, false, false);
         }
     }
 }

@@ -544,10 +544,10 @@ namespace CADDraw.Control
             if (layerNames.Count == 0 || mouseEventArgs_0.Button == MouseButtons.Right)
             {
                 layerNames.Clear();
-                Tools.WorkingDocument.SendStringToExecute("BBK ", false, false, false);
+                Tools.WorkingDocument.SendStringToExecute("SelGaiJinLayers ", false, false, false);
                 return;
             }
-            Tools.WorkingDocument.SendStringToExecute("tj_bj_ban ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("OnePointGJ ", false, false, false);
         }
     }
 }

@@ -179,7 +179,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void nHQZUWeTct(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("HeBingJiaGe ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("HeBingJiaYeJin ", false, false, false);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         [CommandMethod("HeBingJiaYeJin")]
@@ -416,7 +416,7 @@ namespace CADDraw.Control
             {
                 ETreeView.ExportSort = "切刀线";
             }
-            Tools.WorkingDocument.SendStringToExecute("SortExportSmartDraw ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("SENDM ", false, false, false);
         }
         #endregion
         #region 按钮
