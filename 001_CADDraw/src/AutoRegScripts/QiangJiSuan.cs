@@ -28,7 +28,7 @@ namespace CADDraw
 
             if (checkBox_开启截面_测量.Checked)
             {
-                GetQiangBH("墙历");
+                GetQiangBH("DrawLJ\n");
             }
             else
             {
@@ -146,37 +146,33 @@ namespace CADDraw
         private void GjoPpSSWZ1_PopupMenu(object sender, CancelEventArgs e)
         {
             string label = propertyGrid1.SelectedGridItem.Label;
-            if (label.Contains("墙高"))
-            {
-                Changev(e, new int[] { 0 });
-            }
-            else if (label.Contains("人防高度"))
+            if (label.Contains("编号"))
             {
                 Changev(e, new int[] { 18, 20 });
             }
-            else if (label.Contains("立井"))
+            else if (label.Contains("立筋▼"))
             {
-                Changev(e, new int[] { 1, 16, 17 });
+                Changev(e, new int[] { 16, 17 });
             }
-            else if (label.Contains("梯形"))
+            else if (label.Contains("上接"))
             {
-                Changev(e, new int[] { 1, 7, 16, 17 });
+                Changev(e, new int[] { 0, 7, 8, 19, 16, 17 });
             }
-            else if (label.Contains("风道表高"))
+            else if (label.Contains("下插"))
             {
-                Changev(e, new int[] { 2, 8, 9, 16, 17 });
+                Changev(e, new int[] { 4, 19, 16, 17 });
             }
-            else if (label.Contains("风道梁高"))
+            else if (label.Contains("水平筋▼"))
             {
-                Changev(e, new int[] { 3, 8, 9, 16, 17 });
+                Changev(e, new int[] { 16, 17 });
             }
-            else if (label.Contains("内墙表高"))
+            else if (label.Contains("层高"))
             {
-                Changev(e, new int[] { 4 });
+                Changev(e, new int[] { 15 });
             }
-            else if (label.Contains("内墙梁高"))
+            else if (label.Contains("绘制排布图"))
             {
-                Changev(e, new int[] { 5 });
+                Changev(e, new int[] { 13 });
             }
             else if (label.Contains("内墙柱高"))
             {
@@ -254,7 +250,7 @@ namespace CADDraw
                 ExBH = ExBH.Replace("#门,", "#墙,");
             }
             PromptSelectionOptions pOption = new PromptSelectionOptions();
-            pOption.MessageForAdding = "\n请选择带编号" + ExBH + "的荷载线";
+            pOption.MessageForAdding = "\n请选择带编号" + ExBH + "的立筋";
             PromptSelectionResult pResult = Tools.WorkingEditor.GetSelection(pOption, Tools.SelFilter("Q_线"));
             if (pResult.Status != PromptStatus.OK || pResult.Value.Count == 0)
             {
@@ -353,24 +349,24 @@ namespace CADDraw
         //添加Item
         private void toolStripMenuItem9_Click(object sender, EventArgs e)
         {
-            if (gridItem.Label == "立井墙外轮廓荷载")
+            if (gridItem.Label == "立筋▼")
             {
-                EQiangMenu.Current.LjList = new List<string>() { "STIP墙N2#1#性别立井", "HrjzNL基础墙 #1#性别立井", "LRWGlj #1#性别立井" };
+                EQiangMenu.Current.LjList = new List<string>() { "C8@200;C8/10@200;C8@200*1,C10@200*1", "C8@200", "C8@200,C10@200" };
                 EQiangMenu.Current.LJ_LiJin = EQiangMenu.Current.LjList[0];
             }
-            else if (gridItem.Label == "门上窗下墙ND墙荷载")
+            else if (gridItem.Label == "上接▼")
             {
-                EQiangMenu.Current.SjList = new List<string>() { "3rwND墙 #1#性别ml", "Q_sj;801#Q_线墙", "门窗洞口ml #1#性别门 #1#性别门上窗下墙" ,"2FNz2#ml#1#门"};
+                EQiangMenu.Current.SjList = new List<string>() { "1.5L", "2.5L,3.5L", "2.5L+300", "套3500+150" };
                 EQiangMenu.Current.LJ_ShangJie = EQiangMenu.Current.SjList[0];
             }
-            else if (gridItem.Label == "窗下墙ND墙荷载")
+            else if (gridItem.Label == "下插▼")
             {
-                EQiangMenu.Current.XcList = new List<string>() { "PV2Jbcml #1#性别INrml", "侧墙型号 #1#性别INrml #1#性别侧墙", "JyNtpT东侧墙 #1#性别侧墙" };
+                EQiangMenu.Current.XcList = new List<string>() { "300+1050,300+1650", "300+1500(900)", "800+1050" };
                 EQiangMenu.Current.LJ_XiaCha = EQiangMenu.Current.XcList[0];
             }
-            else if (gridItem.Label.Contains("Q_jl"))
+            else if (gridItem.Label.Contains("水平筋▼"))
             {
-                EQiangMenu.Current.SpjList = new List<string>() { "2FNz2#墙厚#1#下三角坡", "A+&Bl_zM6ml #1#性别墙厚 #1#性别圆弧墙", "A+&ml #1#性别更性别墙墙厚 #1#性别墙厚" };
+                EQiangMenu.Current.SpjList = new List<string>() { "C8@200;C8/10@200;C8@200,C10@200", "C8@200", "C8@200,C10@200" };
                 EQiangMenu.Current.SPJ_PJ = EQiangMenu.Current.SpjList[0];
             }
             propertyGrid1.SelectedObject = EQiangMenu.Current;
@@ -378,7 +374,7 @@ namespace CADDraw
         //删除Item
         private void toolStripMenuItem12_Click(object sender, EventArgs e)
         {
-            if (gridItem.Label == "荷载线")
+            if (gridItem.Label == "立筋▼")
             {
                 EQiangMenu.Current.LjList.Remove(ItemValue);
                 if (EQiangMenu.Current.LjList.Count>0)
@@ -386,7 +382,7 @@ namespace CADDraw
                     EQiangMenu.Current.LJ_LiJin = EQiangMenu.Current.LjList[0];
                 }
             }
-            else if (gridItem.Label == "砌体记号线")
+            else if (gridItem.Label == "上接▼")
             {
                 EQiangMenu.Current.SjList.Remove(ItemValue);
                 if (EQiangMenu.Current.SjList.Count > 0)
@@ -394,7 +390,7 @@ namespace CADDraw
                     EQiangMenu.Current.LJ_ShangJie = EQiangMenu.Current.SjList[0];
                 }
             }
-            else if (gridItem.Label == "传力线")
+            else if (gridItem.Label == "下插▼")
             {
                 EQiangMenu.Current.XcList.Remove(ItemValue);
                 if (EQiangMenu.Current.XcList.Count > 0)
@@ -402,7 +398,7 @@ namespace CADDraw
                     EQiangMenu.Current.LJ_XiaCha = EQiangMenu.Current.XcList[0];
                 }
             }
-            else if (gridItem.Label.Contains("Q_jl"))
+            else if (gridItem.Label.Contains("水平筋▼"))
             {
                 EQiangMenu.Current.SpjList.Remove(ItemValue);
                 if (EQiangMenu.Current.SpjList.Count > 0)
@@ -415,7 +411,7 @@ namespace CADDraw
 
         private void toolStripMenuItem13_Click(object sender, EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute("DrawQiang\n", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("DrawSPJ\n", false, false, false);
         }
 
         private void toolStripMenuItem4_Click(object sender, EventArgs e)

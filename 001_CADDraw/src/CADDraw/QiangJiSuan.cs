@@ -227,12 +227,12 @@ namespace CADDraw
 
         void SelectConfigOver(object sender, EventArgs e)
         {
-            Tool.Tools.WorkingDocument.SendStringToExecute("ConfigFixingChips ", false, false, false);
+            Tool.Tools.WorkingDocument.SendStringToExecute("PolygonCut ", false, false, false);
         }
 
         void ExportEventOver(object sender, EventArgs e)
         {
-            Tool.Tools.WorkingDocument.SendStringToExecute("ldch ", false, false, false);
+            Tool.Tools.WorkingDocument.SendStringToExecute("CreateShapes ", false, false, false);
         }
 
 

@@ -149,10 +149,10 @@ namespace CADDraw
                 QiangBH = "";
                 if (checkBox_开启截面_测量.Checked)
                 {
-                    GetQiangBH("");
+                    GetQiangBH("DrawSPJ ");
                     return;
                 }
-                Tools.WorkingDocument.SendStringToExecute("", false, false, false);
+                Tools.WorkingDocument.SendStringToExecute("DrawSPJ ", false, false, false);
             }
         }
 
@@ -160,18 +160,23 @@ namespace CADDraw
         /// 选择墙编号文字
         /// </summary>
         [CommandMethod("GetQiangBH")]
+        public void GetQiangBH()
+        {
+            GetQiangBH("");
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetQiangBH(string cmd)
         {
             Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);//WM_SETFOCUS
-            string message = "";
+            string message = "\n选择墙编号文字:";
             if (EMenu.Current.CADversion < 25)
                 Tools.BoBao_(message);
 
             PromptSelectionOptions selectionOptions = new PromptSelectionOptions();
             selectionOptions.MessageForAdding = message;
             selectionOptions.SingleOnly = true;
-            PromptSelectionResult selectionResult = Tools.WorkingEditor.GetSelection(selectionOptions, new SelectionFilter(new TypedValue[] { new TypedValue(0, "") }));
+            PromptSelectionResult selectionResult = Tools.WorkingEditor.GetSelection(selectionOptions, new SelectionFilter(new TypedValue[] { new TypedValue(0, "TEXT") }));
             if (selectionResult.Status == PromptStatus.OK)
             {
                 Transaction trans = Tools.WorkingTransaction();

@@ -101,8 +101,8 @@ namespace CADDraw
             this.button_选择墙.Name = "button_选择墙";
             this.button_选择墙.Size = new System.Drawing.Size(80, 23);
             this.button_选择墙.TabIndex = 2;
-            this.button_选择墙.Text = "选择墙体";
-            this.tooltip1.SetToolTip(this.button_选择墙, "右键 沿海墙");
+            this.button_选择墙.Text = "绘制墙";
+            this.tooltip1.SetToolTip(this.button_选择墙, "右键不画立筋");
             this.button_选择墙.UseVisualStyleBackColor = true;
             this.button_选择墙.MouseDown += new MouseEventHandler(this.DrawSPJ_MouseClick);
             // 
@@ -114,7 +114,7 @@ namespace CADDraw
             this.button_选择端墙.Name = "button_选择端墙";
             this.button_选择端墙.Size = new System.Drawing.Size(80, 23);
             this.button_选择端墙.TabIndex = 3;
-            this.button_选择端墙.Text = "选择端墙";
+            this.button_选择端墙.Text = "绘制立筋";
             this.button_选择端墙.UseVisualStyleBackColor = true;
             this.button_选择端墙.Click += new System.EventHandler(this.button6_Click);
             // 
@@ -126,9 +126,10 @@ namespace CADDraw
             this.btn_增加.Name = "btn_增加";
             this.btn_增加.Size = new System.Drawing.Size(75, 23);
             this.btn_增加.TabIndex = 4;
-            this.btn_增加.Text = "增加";
+            this.btn_增加.Text = "立筋编号";
+            this.tooltip1.SetToolTip(this.btn_增加, "右键编号重新开始");
             this.btn_增加.UseVisualStyleBackColor = true;
-            this.btn_增加.Click += new System.EventHandler(this.toolStripMenuItem9_Click);
+            this.btn_增加.MouseDown += new MouseEventHandler(this.LjtjBh_MouseDown);
             // 
             // button_修改
             // 
@@ -138,9 +139,9 @@ namespace CADDraw
             this.button_修改.Name = "button_修改";
             this.button_修改.Size = new System.Drawing.Size(75, 23);
             this.button_修改.TabIndex = 5;
-            this.button_修改.Text = "修改";
+            this.button_修改.Text = "墙排布图";
             this.button_修改.UseVisualStyleBackColor = true;
-            this.button_修改.Click += new System.EventHandler(this.PaiBanXiuGai_Click);
+            this.button_修改.Click += new System.EventHandler(this.ExportEventOver);
             // 
             // btn_删除
             // 
@@ -150,9 +151,9 @@ namespace CADDraw
             this.btn_删除.Name = "btn_删除";
             this.btn_删除.Size = new System.Drawing.Size(75, 23);
             this.btn_删除.TabIndex = 8;
-            this.btn_删除.Text = "删除";
+            this.btn_删除.Text = "裁剪墙筋";
             this.btn_删除.UseVisualStyleBackColor = true;
-            this.btn_删除.Click += new System.EventHandler(this.toolStripMenuItem12_Click);
+            this.btn_删除.Click += new System.EventHandler(this.SelectConfigOver);
             // 
             // btn_删除表格
             // 
@@ -162,7 +163,7 @@ namespace CADDraw
             this.btn_删除表格.Name = "btn_删除表格";
             this.btn_删除表格.Size = new System.Drawing.Size(80, 23);
             this.btn_删除表格.TabIndex = 10;
-            this.btn_删除表格.Text = "删除表格";
+            this.btn_删除表格.Text = "墙表";
             this.btn_删除表格.UseVisualStyleBackColor = true;
             this.btn_删除表格.Click += new System.EventHandler(this.ShowForm_Click);
             // 
@@ -215,140 +216,140 @@ namespace CADDraw
             // 
             this.tsmi_选择表格数据.Name = "tsmi_选择表格数据";
             this.tsmi_选择表格数据.Size = new System.Drawing.Size(180, 22);
-            this.tsmi_选择表格数据.Text = "选择文字_标注_指引线";
+            this.tsmi_选择表格数据.Text = "修改上接";
             this.tsmi_选择表格数据.Click += new System.EventHandler(this.ShangJie_Click);
             // 
             // tsmi_选择拉筋分组
             // 
             this.tsmi_选择拉筋分组.Name = "tsmi_选择拉筋分组";
             this.tsmi_选择拉筋分组.Size = new System.Drawing.Size(180, 22);
-            this.tsmi_选择拉筋分组.Text = "选择拉筋分组明细";
+            this.tsmi_选择拉筋分组.Text = "修改下插(不生效)";
             this.tsmi_选择拉筋分组.Click += new System.EventHandler(this.XiaCha_Click);
             // 
             // ToolStripMenuItem_ModelSpace
             // 
             this.ToolStripMenuItem_ModelSpace.Name = "ToolStripMenuItem_ModelSpace";
             this.ToolStripMenuItem_ModelSpace.Size = new System.Drawing.Size(180, 22);
-            this.ToolStripMenuItem_ModelSpace.Text = "转模型空间";
+            this.ToolStripMenuItem_ModelSpace.Text = "选择立筋(材料)";
             this.ToolStripMenuItem_ModelSpace.Click += new System.EventHandler(this.CaiLiao_Click);
             // 
             // ToolStripMenuItem_Num
             // 
             this.ToolStripMenuItem_Num.Name = "ToolStripMenuItem_Num";
             this.ToolStripMenuItem_Num.Size = new System.Drawing.Size(180, 22);
-            this.ToolStripMenuItem_Num.Text = "区分正负筋计算根数";
+            this.ToolStripMenuItem_Num.Text = "选择立筋(保护层)";
             this.ToolStripMenuItem_Num.Click += new System.EventHandler(this.BaoHuCeng_Click);
             // 
             // 鞍角蝎板钢筋明细ToolStripMenuItem
             // 
             this.鞍角蝎板钢筋明细ToolStripMenuItem.Name = "鞍角蝎板钢筋明细ToolStripMenuItem";
             this.鞍角蝎板钢筋明细ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.鞍角蝎板钢筋明细ToolStripMenuItem.Text = "选择鞍角蝎板钢筋明细";
+            this.鞍角蝎板钢筋明细ToolStripMenuItem.Text = "修改下插";
             this.鞍角蝎板钢筋明细ToolStripMenuItem.Click += new System.EventHandler(this.JiaoJie_Click);
             // 
             // 框架结合点加劲肋统计ToolStripMenuItem
             // 
             this.框架结合点加劲肋统计ToolStripMenuItem.Name = "框架结合点加劲肋统计ToolStripMenuItem";
             this.框架结合点加劲肋统计ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.框架结合点加劲肋统计ToolStripMenuItem.Text = "框架结合点加劲肋统计";
+            this.框架结合点加劲肋统计ToolStripMenuItem.Text = "输入外面参数";
             this.框架结合点加劲肋统计ToolStripMenuItem.Click += new System.EventHandler(this.WaiMian_Click);
             // 
             // 钢梁加劲肋统计ToolStripMenuItem
             // 
             this.钢梁加劲肋统计ToolStripMenuItem.Name = "钢梁加劲肋统计ToolStripMenuItem";
             this.钢梁加劲肋统计ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.钢梁加劲肋统计ToolStripMenuItem.Text = "钢梁加劲肋统计";
+            this.钢梁加劲肋统计ToolStripMenuItem.Text = "输入内面参数";
             this.钢梁加劲肋统计ToolStripMenuItem.Click += new System.EventHandler(this.NeiMian_Click);
             // 
             // 更新梁截面ToolStripMenuItem
             // 
             this.更新梁截面ToolStripMenuItem.Name = "更新梁截面ToolStripMenuItem";
             this.更新梁截面ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.更新梁截面ToolStripMenuItem.Text = "更新梁截面";
+            this.更新梁截面ToolStripMenuItem.Text = "按层高计算上接";
             this.更新梁截面ToolStripMenuItem.Click += new System.EventHandler(this.CalcShangJie_Click);
             // 
             // 删除选中墙体ToolStripMenuItem
             // 
             this.删除选中墙体ToolStripMenuItem.Name = "删除选中墙体ToolStripMenuItem";
             this.删除选中墙体ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.删除选中墙体ToolStripMenuItem.Text = "删除选中墙体";
+            this.删除选中墙体ToolStripMenuItem.Text = "按下插计算上接";
             this.删除选中墙体ToolStripMenuItem.Click += new System.EventHandler(this.CalcShangJieByXiaCha_Click);
             // 
             // 删除选中钢梁ToolStripMenuItem
             // 
             this.删除选中钢梁ToolStripMenuItem.Name = "删除选中钢梁ToolStripMenuItem";
             this.删除选中钢梁ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.删除选中钢梁ToolStripMenuItem.Text = "删除选中钢梁";
+            this.删除选中钢梁ToolStripMenuItem.Text = "JL_Define";
             this.删除选中钢梁ToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItem4_Click);
             // 
             // 选择梁构件标记ToolStripMenuItem
             // 
             this.选择梁构件标记ToolStripMenuItem.Name = "选择梁构件标记ToolStripMenuItem";
             this.选择梁构件标记ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.选择梁构件标记ToolStripMenuItem.Text = "选择梁构件标记";
+            this.选择梁构件标记ToolStripMenuItem.Text = "绘制墙";
             this.选择梁构件标记ToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItem13_Click);
             // 
             // toors_剪力钉明细
             // 
             this.toors_剪力钉明细.Name = "toors_剪力钉明细";
             this.toors_剪力钉明细.Size = new System.Drawing.Size(180, 22);
-            this.toors_剪力钉明细.Text = "剪力钉表";
+            this.toors_剪力钉明细.Text = "RefreshWindow";
             this.toors_剪力钉明细.Click += new System.EventHandler(this.UpdateCallBack);
             // 
             // 删除选中圈梁ToolStripMenuItem
             // 
             this.删除选中圈梁ToolStripMenuItem.Name = "删除选中圈梁ToolStripMenuItem";
             this.删除选中圈梁ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.删除选中圈梁ToolStripMenuItem.Text = "删除选中圈梁";
+            this.删除选中圈梁ToolStripMenuItem.Text = "裁剪墙筋";
             this.删除选中圈梁ToolStripMenuItem.Click += new System.EventHandler(this.SelectConfigOver);
             // 
             // 圈梁拆分算量ToolStripMenuItem
             // 
             this.圈梁拆分算量ToolStripMenuItem.Name = "圈梁拆分算量ToolStripMenuItem";
             this.圈梁拆分算量ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.圈梁拆分算量ToolStripMenuItem.Text = "圈梁拆分算量";
+            this.圈梁拆分算量ToolStripMenuItem.Text = "绘制墙排布图";
             this.圈梁拆分算量ToolStripMenuItem.Click += new System.EventHandler(this.ExportEventOver);
             // 
             // 烟道处圈梁拆分算量ToolStripMenuItem
             // 
             this.烟道处圈梁拆分算量ToolStripMenuItem.Name = "烟道处圈梁拆分算量ToolStripMenuItem";
             this.烟道处圈梁拆分算量ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.烟道处圈梁拆分算量ToolStripMenuItem.Text = "烟道处圈梁拆分算量";
+            this.烟道处圈梁拆分算量ToolStripMenuItem.Text = "墙表";
             this.烟道处圈梁拆分算量ToolStripMenuItem.Click += new System.EventHandler(this.ShowForm_Click);
             // 
             // 绘制加劲肋ToolStripMenuItem
             // 
             this.绘制加劲肋ToolStripMenuItem.Name = "绘制加劲肋ToolStripMenuItem";
             this.绘制加劲肋ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.绘制加劲肋ToolStripMenuItem.Text = "绘制加劲肋[方便统计]";
+            this.绘制加劲肋ToolStripMenuItem.Text = "修改已绘墙的层高";
             this.绘制加劲肋ToolStripMenuItem.Click += new System.EventHandler(this.PaiBanXiuGai_Click);
             // 
             // 绘制抗剪钉ToolStripMenuItem
             // 
             this.绘制抗剪钉ToolStripMenuItem.Name = "绘制抗剪钉ToolStripMenuItem";
             this.绘制抗剪钉ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.绘制抗剪钉ToolStripMenuItem.Text = "绘制抗剪钉[方便统计]";
+            this.绘制抗剪钉ToolStripMenuItem.Text = "恢复默认列表";
             this.绘制抗剪钉ToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItem9_Click);
             // 
             // ToolStripMenuItem_SelectAll
             // 
             this.ToolStripMenuItem_SelectAll.Name = "ToolStripMenuItem_SelectAll";
             this.ToolStripMenuItem_SelectAll.Size = new System.Drawing.Size(180, 22);
-            this.ToolStripMenuItem_SelectAll.Text = "全选[数据层]";
+            this.ToolStripMenuItem_SelectAll.Text = "从列表删除此项";
             this.ToolStripMenuItem_SelectAll.Click += new System.EventHandler(this.toolStripMenuItem12_Click);
             // 
             // 自动绘制柱牛腿ToolStripMenuItem
             // 
             this.自动绘制柱牛腿ToolStripMenuItem.Name = "自动绘制柱牛腿ToolStripMenuItem";
             this.自动绘制柱牛腿ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.自动绘制柱牛腿ToolStripMenuItem.Text = "自动绘制柱牛腿";
+            this.自动绘制柱牛腿ToolStripMenuItem.Text = "立筋编号(右键重新开始)";
             this.自动绘制柱牛腿ToolStripMenuItem.MouseDown += new System.Windows.Forms.MouseEventHandler(this.LjtjBh_MouseDown);
             // 
             // ToolStripMenuItem_More
             // 
             this.ToolStripMenuItem_More.Name = "ToolStripMenuItem_More";
             this.ToolStripMenuItem_More.Size = new System.Drawing.Size(180, 22);
-            this.ToolStripMenuItem_More.Text = "";
+            this.ToolStripMenuItem_More.Text = "拾取文字";
             this.ToolStripMenuItem_More.Click += new System.EventHandler(this.ShuRu_Click);
             // 
             // checkBox_开启截面_测量
@@ -359,7 +360,7 @@ namespace CADDraw
             this.checkBox_开启截面_测量.Name = "checkBox_开启截面_测量";
             this.checkBox_开启截面_测量.Size = new System.Drawing.Size(72, 16);
             this.checkBox_开启截面_测量.TabIndex = 11;
-            this.checkBox_开启截面_测量.Text = "开启测量";
+            this.checkBox_开启截面_测量.Text = "先选墙号";
             this.checkBox_开启截面_测量.UseVisualStyleBackColor = true;
             this.checkBox_开启截面_测量.CheckedChanged += new System.EventHandler(this.Qiang_Key_info_CheckedChanged);
             // 
@@ -367,12 +368,13 @@ namespace CADDraw
             // 
             this.btn_详细图导出.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.btn_详细图导出.Image = global::CADDraw.Properties.Resources.ExportDetail;
-            this.btn_详细图导出.Location = new System.Drawing.Point(22, 429);
+            this.btn_详细图导出.Location = new System.Drawing.Point(8, 432);
             this.btn_详细图导出.Margin = new System.Windows.Forms.Padding(1);
             this.btn_详细图导出.Name = "btn_详细图导出";
-            this.btn_详细图导出.Size = new System.Drawing.Size(30, 30);
+            this.btn_详细图导出.Size = new System.Drawing.Size(60, 23);
             this.btn_详细图导出.TabIndex = 21;
-            this.tooltip1.SetToolTip(this.btn_详细图导出, "生成详细大样图");
+            this.btn_详细图导出.Text = "识别墙";
+            this.tooltip1.SetToolTip(this.btn_详细图导出, "自动识别墙，右键重选墙线和轴网图层");
             this.btn_详细图导出.UseVisualStyleBackColor = true;
             this.btn_详细图导出.MouseDown += new System.Windows.Forms.MouseEventHandler(this.btnDrawSPJ_MouseUp);
             // 
@@ -384,9 +386,10 @@ namespace CADDraw
             this.btn_建筑面积.Name = "btn_建筑面积";
             this.btn_建筑面积.Size = new System.Drawing.Size(60, 23);
             this.btn_建筑面积.TabIndex = 22;
-            this.btn_建筑面积.Text = "建筑面积";
+            this.btn_建筑面积.Text = "算上接";
+            this.tooltip1.SetToolTip(this.btn_建筑面积, "按层高和接头长度计算立筋上接");
             this.btn_建筑面积.UseVisualStyleBackColor = true;
-            this.btn_建筑面积.Click += new System.EventHandler(this.ShuRu_Click);
+            this.btn_建筑面积.Click += new System.EventHandler(this.CalcShangJie_Click);
             // 
             // button_文字替换
             // 
@@ -396,9 +399,10 @@ namespace CADDraw
             this.button_文字替换.Name = "button_文字替换";
             this.button_文字替换.Size = new System.Drawing.Size(60, 23);
             this.button_文字替换.TabIndex = 23;
-            this.button_文字替换.Text = "文字替换";
+            this.button_文字替换.Text = "下插算上接";
+            this.tooltip1.SetToolTip(this.button_文字替换, "按层高和下插计算立筋上接");
             this.button_文字替换.UseVisualStyleBackColor = true;
-            this.button_文字替换.Click += new System.EventHandler(this.ShuRu2_Click);
+            this.button_文字替换.Click += new System.EventHandler(this.CalcShangJieByXiaCha_Click);
             // 
             // button_钢筋表转折
             // 
@@ -408,8 +412,8 @@ namespace CADDraw
             this.button_钢筋表转折.Name = "button_钢筋表转折";
             this.button_钢筋表转折.Size = new System.Drawing.Size(80, 23);
             this.button_钢筋表转折.TabIndex = 53;
-            this.button_钢筋表转折.Text = "钢筋表转折";
-            this.tooltip1.SetToolTip(this.button_钢筋表转折, "选择表格");
+            this.button_钢筋表转折.Text = "墙编号";
+            this.tooltip1.SetToolTip(this.button_钢筋表转折, "右键从1#墙开始");
             this.button_钢筋表转折.UseVisualStyleBackColor = true;
             this.button_钢筋表转折.MouseDown += new MouseEventHandler(this.toolStripButton1_MouseDown);
             // 
@@ -417,7 +421,7 @@ namespace CADDraw
             // 
             this.提取梁柱截面ToolStripMenuItem.Name = "提取梁柱截面ToolStripMenuItem";
             this.提取梁柱截面ToolStripMenuItem.Size = new System.Drawing.Size(180, 22);
-            this.提取梁柱截面ToolStripMenuItem.Text = "提取梁柱截面";
+            this.提取梁柱截面ToolStripMenuItem.Text = "墙编号(右键从1#墙开始)";
             this.提取梁柱截面ToolStripMenuItem.MouseDown += new System.Windows.Forms.MouseEventHandler(this.toolStripButton1_MouseDown);
             // 
             // UserControl1

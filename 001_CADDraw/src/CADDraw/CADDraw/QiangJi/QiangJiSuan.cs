@@ -17,13 +17,13 @@ namespace CADDraw
 	{
 		private void ShuRu_Click(object a, EventArgs b)
 		{
-			Tools.WorkingDocument.SendStringToExecute("QiangJiSuanShuRu ", false, false, false);
+			Tools.WorkingDocument.SendStringToExecute("CollectText ", false, false, false);
 		}
 
 
 		private void ShuRu2_Click(object a, EventArgs b)
 		{
-			Tools.WorkingDocument.SendStringToExecute("QiangJiSuanShuRu_ ", false, false, false);
+			Tools.WorkingDocument.SendStringToExecute("CollectText ", false, false, false);
 		}
 
 		[Autodesk.AutoCAD.Runtime.CommandMethod("CollectText")]
@@ -57,14 +57,14 @@ namespace CADDraw
 							text2 = text2 + " " + dbtext.TextString;
 						}
 						text2 = text2.Trim();
-						bool flag2 = gridItem.Label.Contains("Fast lock");
+						bool flag2 = gridItem.Label.Contains("上接");
 						if (flag2)
 						{
 							EQiangMenu.Current.LJ_ShangJie = text2.Replace("upper part", "");
 						}
 						else
 						{
-							bool flag3 = gridItem.Label.Contains("Lower notch");
+							bool flag3 = gridItem.Label.Contains("下插");
 							if (flag3)
 							{
 								EQiangMenu.Current.LJ_XiaCha = text2.Replace("Undercut part", "");
@@ -447,7 +447,7 @@ namespace CADDraw
 
 		private void PaiBanXiuGai_Click(object a, EventArgs b)
 		{
-			Tools.WorkingDocument.SendStringToExecute("PaiBanXiuGai ", false, false, false);
+			Tools.WorkingDocument.SendStringToExecute("XiuGaiCengGao ", false, false, false);
 		}
 
 		[Autodesk.AutoCAD.Runtime.CommandMethod("XiuGaiCengGao")]
