@@ -326,7 +326,7 @@ namespace CADDraw.Control
             {
                 IsGYDY = false;
             }
-            Tools.WorkingDocument.SendStringToExecute("RegenAll LineCut ", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("RegenAll RecCut ", false, false, false);
         }
 
 

@@ -38,7 +38,7 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void PzcctzhjButton_Click(object a, EventArgs b)
         {
-            Tools.WorkingDocument.SendStringToExecute("PZCCTZHJ\u000D\u0020", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("PickFaBanBorder ", false, false, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -66,15 +66,15 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DfButton_MouseUp(object a, MouseEventArgs b)
         {
-            Tools.WorkingDocument.SendStringToExecute("DF\u000D\u0020", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("SCFaBanBorder ", false, false, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [CommandMethod("SCFaBanBorder")]
         public void SCFaBanBorder()
         {
-            PromptEntityOptions promptEntityOptions = new PromptEntityOptions("\u012F\u0132\u0135\u0138\u000D\u000A\u013B\u013E\u0141\u0144\u0146\u0149\u000D\u000A\u000D");
-            promptEntityOptions.SetRejectMessage("\u0147\u014A\u014D");
+            PromptEntityOptions promptEntityOptions = new PromptEntityOptions("\n选择筏板边线(闭合多段线或圆):");
+            promptEntityOptions.SetRejectMessage("\n必须是多段线或圆");
             promptEntityOptions.AddAllowedClass(typeof(Polyline), true);
             promptEntityOptions.AddAllowedClass(typeof(Circle), true);
             PromptEntityResult promptEntityResult = Tools.WorkingEditor.GetEntity(promptEntityOptions);
@@ -90,7 +90,7 @@ namespace CADDraw.Control
                     {
                         if (!polyline.Closed && (polyline.StartPoint - polyline.EndPoint).Length > 10.0)
                         {
-                            MessageBox.Show("\u0150\u0153\u0156\u000D\u000A\u014D\u0159\u000D\u000A\u0144\u015C\u015F\u015C\u000D\u000A\u015F\u015C\u0122\u0141\u0144\u000D\u000A\u0125\u0123\u0123\u0123\u0140\u0162\u0123\u0127\u0135\u0138\u000D\u000A\u013B\u013E\u0141\u0173\u0175\u0144\u000D\u000A\u0147\u014A\u014D\u015A\u0127\u000D\u000A\u014C\u0131\u0140\u0136\u0144\u015A\u0178\u000D\u000A\u015F\u015C");
+                            MessageBox.Show("多段线没有闭合，请先闭合筏板边线");
                         }
                         else
                         {
@@ -139,14 +139,14 @@ namespace CADDraw.Control
         private void ShengChengFaBanButton_MouseUp(object a, MouseEventArgs b)
         {
             FaBanChengTai.FB_CT_ZD = 0;
-            Tools.WorkingDocument.SendStringToExecute("S654\u000D\u0020", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("ShengChengFaBan ", false, false, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AzgcMenuItem_Click(object a, EventArgs b)
         {
             FaBanChengTai.FB_CT_ZD = 0;
-            Tools.WorkingDocument.SendStringToExecute("AZGC\u000D\u0020", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("ShengChengFaBan ", false, false, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -160,7 +160,7 @@ namespace CADDraw.Control
             {
                 ETreeView.ExportSort = "\u0040\u0041";
             }
-            Tools.WorkingDocument.SendStringToExecute("J\u000D\u0020", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("SENDM ", false, false, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -185,14 +185,14 @@ namespace CADDraw.Control
             {
                 FaBanChengTai.FB_CT_ZD = 1;
             }
-            Tools.WorkingDocument.SendStringToExecute("PCXZ\u000D\u0020", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("JiSuangJiCuGJ ", false, false, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void R146Button_MouseUp(object a, MouseEventArgs b)
         {
             FaBanChengTai.FB_CT_ZD = 1;
-            Tools.WorkingDocument.SendStringToExecute("R146\u000D\u0020", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("ShengChengFaBan ", false, false, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -201,10 +201,10 @@ namespace CADDraw.Control
         {
             if (EMenu.Current.CADversion < 25)
             {
-                Tools.BoBao_("\u0155\u0158\u015B\u0158\u0153\u000D\u000A\u01CB\u0135\u0122\u01D0\u0138\u000D\u000A\u0139\u01D5\u012A\u000D\u000A\u012D\u0123\u0139\u0156\u01DD\u0127\u0136\u01E3\u000D\u000A\u01CB\u01E6\u01CD\u01D0\u01ED\u000D\u000A\u015F\u015C");
+                Tools.BoBao_("请选择网格线");
             }
             PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
-            promptSelectionOptions.MessageForAdding = "\u01EF\u01F2\u01F5\u013F\u01F7\u013A\u01FA\u000D\u000A\u01FD\u01F9\u0200\u0136\u0203\u01F8\u0205\u0127\u0122\u0130\u0138\u000D\u000A\u0175\u013D\u0135\u0138\u000D\u000A\u015F\u015C";
+            promptSelectionOptions.MessageForAdding = "\n选择网格线:";
             Tools.WorkingDocument.LockDocument();
             PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("\u015E\u0161\u010A\u012A"));
             if (selection.Status == PromptStatus.OK)
@@ -272,7 +272,7 @@ namespace CADDraw.Control
                             Line line = list2[k].GetLine(false, -2);
                             if (line.Length < 50.0 || (list2[k].SL == 1 && ((list2[k].leftExtraLength > 100 && list2[k].leftLengths[0] < 50) || (list2[k].rightExtraLength > 100 && list2[k].rightLengths[0] < 50))))
                             {
-                                Tools.WorkingEditor.WriteMessage("\u25EF\u00a0\u7C02\u53E5\u5E10\u4E00\u0073\u0065\u0074\u0050\u0061\u0072\u0061\u006D\u0073");
+                                Tools.WorkingEditor.WriteMessage("\n钢筋太短，未生成");
                             }
                             else
                             {
@@ -312,14 +312,14 @@ namespace CADDraw.Control
                         transaction.Dispose();
                     }
                 }
-                Tools.WorkingDocument.SendStringToExecute("D\u0020\u0012\u0122\u0133\u0120\u0127\u0152\u02E8\u0134\u0126\u0161\u0159\u0135\u012F\u0139\u0125\u0136\u000D\u0020", false, false, false);
+                Tools.WorkingDocument.SendStringToExecute("ShengChengFaBan ", false, false, false);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SuoJianButton_Click(object a, EventArgs b)
         {
-            Tools.WorkingDocument.SendStringToExecute("02T\u000D\u0020", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("SuoJian_CT ", false, false, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -328,10 +328,10 @@ namespace CADDraw.Control
         {
             if (EMenu.Current.CADversion < 25)
             {
-                Tools.BoBao_("\u0155\u0158\u015B\u0158\u0153\u000D\u000A\u027E\u028B\u02BD\u019E\u0135\u0122\u01D0\u0138\u000D\u000A\u02C0\u028E\u0284\u000D\u000A\u012D\u0123\u0139\u0156\u01DD\u0127\u0136\u01E3\u000D\u000A\u02C0\u0290\u02C3\u02AC\u000D\u000A\u015F\u015C");
+                Tools.BoBao_("请选择承台钢筋");
             }
             PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
-            promptSelectionOptions.MessageForAdding = "\u02C6\u02CC\u02CF\u000D\u000A\u0128\u02D5\u02D1\u02D4\u000D\u000A\u02D7\u01CD\u01ED\u01FA\u0284\u0136\u011A\u011A\u000D\u000A\u0132\u0120\u0127\u0123\u0122\u0136\u000D\u000A\u02B2\u02D9\u02BD\u02BE\u02BC\u01FF\u02D8\u0203\u0290\u02C3\u02AC";
+            promptSelectionOptions.MessageForAdding = "\n选择承台钢筋:";
             Tools.WorkingDocument.LockDocument();
             PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("\u02DB"));
             if (selection.Status == PromptStatus.OK)
@@ -383,7 +383,7 @@ namespace CADDraw.Control
                         transaction.Dispose();
                     }
                 }
-                Tools.WorkingDocument.SendStringToExecute("D\u0020\u0012\u0122\u0133\u0120\u0127\u0152\u02C5\u02BB\u02BF\u02EC\u02BE\u0299\u02BD\u0102\u02A9\u02B5\u02BE\u02C0\u000D\u0020", false, false, false);
+                Tools.WorkingDocument.SendStringToExecute("SuoJian_CT ", false, false, false);
             }
         }
 
@@ -407,7 +407,7 @@ namespace CADDraw.Control
                 }
                 FaBanChengTai.inputValues = list.ToArray();
             }
-            Tools.WorkingDocument.SendStringToExecute("S654\u000D\u0020", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("ShengChengFaBan ", false, false, false);
         }
 
         private static string[] inputValues;

@@ -26,53 +26,33 @@ namespace CADDraw.Control
         private void propertyGrid1_Selecting(object sender, CancelEventArgs e)
         {
             var grid = propertyGrid.SelectedGridItem.Label;
-            if (grid.Contains("隔水层"))
+            if (grid.Contains("左弯钩") || grid.Contains("右弯钩"))
             {
-                if (grid.Contains("厚度"))
-                {
-                    ChangeMenuStripForItem(e, new int[] { 3, 4, 21 });
-                }
-                else
-                {
-                    ChangeMenuStripForItem(e, new int[] { 1, 2, 22 });
-                }
+                ChangeMenuStripForItem(e, new int[] { 0, 2, 3, 4, 5 });
             }
-            else if (grid.Contains("水层组"))
+            else if (grid.Contains("弯钩▼") || grid.Contains("延伸"))
             {
-                ChangeMenuStripForItem(e, new int[] { 19, 20 });
+                ChangeMenuStripForItem(e, new int[] { 22, 23, 13, 12 });
             }
-            else if (grid.Contains("含水层组底板") || grid.Contains("出水层组底板"))
+            else if (grid.Contains("X向钢筋") || grid.Contains("Y向钢筋") || grid.Contains("水平筋▼"))
             {
-                ChangeMenuStripForItem(e, new int[] { 0 });
+                ChangeMenuStripForItem(e, new int[] { 6, 14 });
             }
-            else if (grid.Contains("透水"))
+            else if (grid.Contains("锚固长度"))
             {
-                ChangeMenuStripForItem(e, new int[] { 23 });
+                ChangeMenuStripForItem(e, new int[] { 21 });
             }
-            else if (grid.Contains("钻孔标高"))
+            else if (grid.Contains("坡度"))
             {
-                ChangeMenuStripForItem(e, new int[] { 5, 7, 8 });
+                ChangeMenuStripForItem(e, new int[] { 16, 20, 7, 10, 11, 8 });
             }
-
-            else if (grid.Contains("钻孔结果"))
+            else if (grid.Contains("坡宽"))
             {
-                ChangeMenuStripForItem(e, new int[] { 6 });
+                ChangeMenuStripForItem(e, new int[] { 17, 20, 7, 10, 11, 8 });
             }
-            else if (grid.Contains("施工信息"))
+            else if (grid.Contains("坑深"))
             {
-                ChangeMenuStripForItem(e, new int[] { 10, 11, 12 });
-            }
-            else if (grid.Contains("含水层组变性"))
-            {
-                ChangeMenuStripForItem(e, new int[] { 13, 14, 15, 16 });
-            }
-            else if (grid.Contains("开采煤层"))
-            {
-                ChangeMenuStripForItem(e, new int[] { 9 });
-            }
-            else if (grid.Contains("质量分析"))
-            {
-                ChangeMenuStripForItem(e, new int[] { 17, 18 });
+                ChangeMenuStripForItem(e, new int[] { 18, 20, 7, 10, 11, 8 });
             }
             else
             {
@@ -118,7 +98,7 @@ namespace CADDraw.Control
         {
             if (e.Button == MouseButtons.Right)
             {
-                EQiangMenu.Current.SPJ_Number = "1000352";
+                EFaBan.Current.BianHao_CT = "CT-1";
             }
             Tools.WorkingDocument.LockDocument();
             EFaBan.Current.BianHao_CT = ToolCenter.CoverBianHao(EFaBan.Current.BianHao_CT);
@@ -130,7 +110,7 @@ namespace CADDraw.Control
             ETreeView.changeOption = 1;
             ETreeView.DBwz = ItemValue;
             ETreeView.JTWG = "导线方向";
-            string command = "SelWinPoint";
+            string command = "XGDBWG ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
         //导巷间床
@@ -139,14 +119,14 @@ namespace CADDraw.Control
             ETreeView.changeOption = 1;
             ETreeView.DBwz = ItemValue;
             ETreeView.JTWG = "导线间距";
-            string command = "SelWinPoint";
+            string command = "XGDBWG ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
         //选择面板宽度
         private void 选择面板宽度_Click(object sender, EventArgs e)
         {
             ChangeValue = 0;
-            string command = "SelectPanelLength";
+            string command = "XG3DDBWG ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
         private void 选择面板宽度ToolStripMenuItem_Click(object sender, EventArgs e)
@@ -154,7 +134,7 @@ namespace CADDraw.Control
             ExportPoint();
             if (ChangeValue != 0)
             {
-                string command = "PanelCoordinateTool";
+                string command = "XG3DDBWG ";
                 Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
             }
         }
@@ -162,7 +142,7 @@ namespace CADDraw.Control
         private void 选择面板长度_Click(object sender, EventArgs e)
         {
             ChangeValue = 0;
-            string command = "SelectPanelWidth";
+            string command = "XG3DDBWG_DX ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
         private void 选择面板长度ToolStripMenuItem_Click(object sender, EventArgs e)
@@ -170,14 +150,14 @@ namespace CADDraw.Control
             ExportPoint();
             if (ChangeValue != 0)
             {
-                string command = "PanelCoordinateTool";
+                string command = "XG3DDBWG_DX ";
                 Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
             }
         }
         private void ExportPoint()
         {
             Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
-            Autodesk.AutoCAD.EditorInput.PromptIntegerOptions jd = new PromptIntegerOptions("输入区域边界的面板数");
+            Autodesk.AutoCAD.EditorInput.PromptIntegerOptions jd = new PromptIntegerOptions("\n输入弯钩长度的增减值");
             jd.DefaultValue = ChangeValue;
             PromptIntegerResult pr2 = Tools.WorkingEditor.GetInteger(jd);
 
@@ -189,7 +169,7 @@ namespace CADDraw.Control
         //选择钻孔
         private void 选择钻孔_Click(object sender, EventArgs e)
         {
-            string command = "SelectDrill";
+            string command = "SelJBZJ ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
         [CommandMethod("SelJBZJ")]
@@ -247,9 +227,9 @@ namespace CADDraw.Control
                         Palettes.main_FaBanChengTai.Set_Select();
 
                     }
-                    else if (gridItem.Label.Contains("钻孔间距"))
+                    else if (gridItem.Label.Contains("规格间距"))
                     {
-                        EMenu.Current.Ggjj = Regex.Match(s, @"孔距:" + n).Value;
+                        EMenu.Current.Ggjj = Regex.Match(s, @"[A-Z]?" + n + @"(/" + n + ")?@" + n).Value;
                         Palettes.main_ETreeView.Set_Select();
                     }
                 }
@@ -259,13 +239,13 @@ namespace CADDraw.Control
         private void 绘制钻井坑木模型_Click(object sender, EventArgs e)
         {
             Option_JK = -1;
-            string command = "HuiZhiFaBanJiKengMoXing";
+            string command = "HuiZhiFaBanJiKengMoXing ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
         private void 生成钻井坑木模型_Click(object sender, EventArgs e)
         {
             Option_JK = -1;
-            string command = "CommandPlaceholder1";
+            string command = "ShengChengKengJing ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
         private void 执行绘图命令_Click(object sender, EventArgs e)
@@ -277,14 +257,14 @@ namespace CADDraw.Control
         private void 绘制回采区域_Click(object sender, EventArgs e)
         {
             Option_JK = 0;
-            string command = "HuiZhiFaBanJiKengMoXing";
+            string command = "HuiZhiFaBanJiKengMoXing ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
         //绘制巷道煤柱
         private void 绘制巷道煤柱_Click(object sender, EventArgs e)
         {
             Option_JK = 2;
-            string command = "HuiZhiFaBanJiKengMoXing";
+            string command = "HuiZhiFaBanJiKengMoXing ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
 
@@ -339,7 +319,7 @@ namespace CADDraw.Control
                     }
 
                     tr.Commit();   
-                    Tools.WorkingDocument.SendStringToExecute("DCKXZZ ", false, false, false);
+                    Tools.WorkingDocument.SendStringToExecute("HuiZhiFaBanJiKengMoXing ", false, false, false);
 
                 }
             }
@@ -486,7 +466,7 @@ namespace CADDraw.Control
             {
                 Option_JK = 2;
             }
-            string command = "SelHanShuiQu";
+            string command = "JiSuangJiKen ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
     }
