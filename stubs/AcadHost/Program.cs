@@ -31,6 +31,9 @@ namespace AcadHost
             CommandLine.Output = Console.Out;
             CommandLine.Echo = Console.IsInputRedirected;
             StartInput();
+            // as AutoCAD does, an exception in a palette's or dialog's event handler is reported and the program goes on
+            System.Windows.Forms.Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+            System.Windows.Forms.Application.ThreadException += (sender, e) => CommandLine.Write("\n" + e.Exception + "\n");
             if (!Open(args)) return 1;
             // the input's end quits, as closing AutoCAD does: what the last command queued is not run
             while (!CommandLine.AtEnd)
@@ -173,14 +176,15 @@ namespace AcadHost
                 if (more == null) return;
                 text += " " + more;
             }
+            string name = System.Text.RegularExpressions.Regex.Match(text, @"^\(\s*([^\s()]+)").Groups[1].Value;
+            if (!lispFunctions.TryGetValue(name, out var method))
+            {
+                CommandLine.Write("; error: no function definition: " + name.ToUpperInvariant() + "\n");
+                return;
+            }
             Run(() =>
             {
-                var values = Lisp.Parse(text, out string name);
-                if (!lispFunctions.TryGetValue(name, out var method))
-                {
-                    CommandLine.Write("; error: no function definition: " + name.ToUpperInvariant() + "\n");
-                    return;
-                }
+                var values = Lisp.Parse(text, out name);
                 var target = method.IsStatic ? null : CommandObject(method.DeclaringType);
                 object result = method.Invoke(target, new object[] { values });
                 CommandLine.Write(Lisp.Format(result) + "\n");

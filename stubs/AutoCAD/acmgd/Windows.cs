@@ -60,7 +60,15 @@ namespace Autodesk.AutoCAD.Windows
             control.Dock = DockStyle.Fill;
             page.Controls.Add(control);
             tabs.TabPages.Add(page);
+            UseContextMenuStrips(control);
             return new Palette(name);
+        }
+
+        /// <summary>Mono's PropertyGrid carries a ContextMenu of its own, which hides the grid's ContextMenuStrip; .NET's has none.</summary>
+        static void UseContextMenuStrips(Control control)
+        {
+            if (control is PropertyGrid grid && grid.ContextMenuStrip != null) grid.ContextMenu = null;
+            foreach (Control child in control.Controls) UseContextMenuStrips(child);
         }
 
         public void Close() => form.Hide();
