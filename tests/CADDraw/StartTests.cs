@@ -106,14 +106,17 @@ namespace Tests.CADDraw
             var tools = typeof(AutoDraw).Assembly.GetType("CADDraw.Tool.Tools");
             EMenu.Current.PjList = new List<string> { "C12(150)", "2C8" };
             EMenu.Current.ZG = new ETextStyle_Height { ZG = "350,250,150" };
+            EQiangMenu.Current.QiangBiaoData = new Dictionary<string, string[]> { { "Q1", new[] { "Q1", "250" } }, { "Q2", new[] { "Q2", "300" } } };
             try
             {
                 tools.GetMethod("SaveSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
                 EMenu.Current.PjList = null;
+                EQiangMenu.Current.QiangBiaoData = null;
                 EMenu.Current.ZG.ZG = "300,200,100";
                 Assert.Empty(Dismissing(() => tools.GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null)));
                 Assert.Equal(new[] { "C12(150)", "2C8" }, EMenu.Current.PjList);
                 Assert.Equal("350,250,150", EMenu.Current.ZG.ZG);
+                Assert.Equal(new[] { "Q2", "300" }, EQiangMenu.Current.QiangBiaoData["Q2"]);
             }
             finally { File.Delete("CADDraw.ini"); }
         }

@@ -457,7 +457,7 @@ namespace CADDraw.Tool
 			WorkingDocument.LockDocument();
 			if (EMenu.Current.CADversion < 25)
 			{
-				BoBao_("E8s7s9f8112s");
+				BoBao_("请选择多段线，获取编号:");
 			}
 			PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
 			promptSelectionOptions.MessageForAdding = "请选择多段线，获取编号:";

@@ -293,6 +293,7 @@ namespace CADDraw.Attributes
         [Browsable(false)]
         public string PrinterPaper { get; set; } = "";
 
+        [Browsable(false)]
         public bool IsLandscape { get; set; }
     }
 }
