@@ -37,6 +37,7 @@ namespace CADDraw.Forms
         private DataGridViewTextBoxColumn colX;
         private DataGridViewTextBoxColumn colY;
         private DataGridViewTextBoxColumn colAngle;
+        private DataGridViewTextBoxColumn colDistance;
 
         public ChengTaiTable()
         {
@@ -556,6 +557,7 @@ namespace CADDraw.Forms
             this.colX = new DataGridViewTextBoxColumn();
             this.colY = new DataGridViewTextBoxColumn();
             this.colAngle = new DataGridViewTextBoxColumn();
+            this.colDistance = new DataGridViewTextBoxColumn();
             ((ISupportInitialize)(this.dgv1)).BeginInit();
             this.SuspendLayout();
             // 
@@ -616,7 +618,8 @@ namespace CADDraw.Forms
             this.colFaBan,
             this.colX,
             this.colY,
-            this.colAngle});
+            this.colAngle,
+            this.colDistance});
             this.dgv1.Location = new Point(12, 41);
             this.dgv1.Name = "dgv1";
             dataGridViewCellStyle3.Alignment = DataGridViewContentAlignment.MiddleCenter;
@@ -699,6 +702,12 @@ namespace CADDraw.Forms
             this.colAngle.Name = "Angle";
             this.colAngle.SortMode = DataGridViewColumnSortMode.NotSortable;
             this.colAngle.Width = 110;
+            // 
+            // colDistance (the double-click reads the row's last value from it)
+            // 
+            this.colDistance.HeaderText = "间距";
+            this.colDistance.Name = "Distance";
+            this.colDistance.SortMode = DataGridViewColumnSortMode.NotSortable;
             // 
             // ChengTaiTable
             // 
