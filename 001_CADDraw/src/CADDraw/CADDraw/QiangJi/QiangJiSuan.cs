@@ -29,7 +29,7 @@ namespace CADDraw
 		[Autodesk.AutoCAD.Runtime.CommandMethod("CollectText")]
 		public void CollectText()
 		{
-			string text = "\nPlease select the text that needs to be merged:";
+			string text = "\n选择要合并的文字:";
 			if (EMenu.Current.CADversion < 25)
 			{
 				Tools.BoBao_(text);
@@ -152,7 +152,7 @@ namespace CADDraw
 			bool flag = option.Contains("(2)");
 			if (flag)
 			{
-				PromptStringOptions promptStringOptions = new PromptStringOptions("\nChange the element parameters [" + option + "]:");
+				PromptStringOptions promptStringOptions = new PromptStringOptions("\n修改立筋参数[" + option + "]:");
 				promptStringOptions.DefaultValue = ItemValue;
 				string stringResult = Tools.WorkingEditor.GetString(promptStringOptions).StringResult;
 				bool flag2 = option == " corner joint (2)";
@@ -190,7 +190,7 @@ namespace CADDraw
 			}
 			else
 			{
-				string text = "\nPlease select the shape that needs to be modified:";
+				string text = "\n选择要修改的立筋:";
 				if (EMenu.Current.CADversion < 25)
 				{
 					Tools.BoBao_(text);
@@ -453,7 +453,7 @@ namespace CADDraw
 		[Autodesk.AutoCAD.Runtime.CommandMethod("XiuGaiCengGao")]
 		public void XiuGaiCengGao()
 		{
-			string text = "\nPlease select the Taipei board that needs to be changed:";
+			string text = "\n选择要修改层高的墙:";
 			if (EMenu.Current.CADversion < 25)
 			{
 				Tools.BoBao_(text);

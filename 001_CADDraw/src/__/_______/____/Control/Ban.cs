@@ -185,7 +185,7 @@ namespace CADDraw.Control
         [CommandMethod("HeBingJiaYeJin")]
         public void HeBingJiaYeJin()
         {
-            string prompt = "A0D0A8CBF7D1A1D4F1B6DABCDBBCFE20A1C2A1CDA1C3";
+            string prompt = "\n选择要合并的加腋筋:";
             if (EMenu.Current.CADversion < 25)
             {
                 Tools.BoBao_(prompt);
