@@ -188,11 +188,11 @@ namespace CADDraw
                         if (EQiangMenu.Current.QiangBiaoData.Count > 0 && EQiangMenu.Current.QiangBiaoData[text.TextString] != null)
                             QiangBH = text.TextString;
                         else
-                            Tools.WorkingEditor.WriteMessage("");
+                            Tools.WorkingEditor.WriteMessage("\n墙表为空，请先在墙表中录入墙号");
                     }
                     catch (System.Exception ex)
                     {
-                        Tools.WorkingEditor.WriteMessage("" + ex.Message);
+                        Tools.WorkingEditor.WriteMessage("\n墙表中没有此墙号:" + ex.Message);
                     }
                 }
                 trans.Dispose();
@@ -235,8 +235,8 @@ namespace CADDraw
 
             //2023.09.08
             int SPJ_QiangHou = EQiangMenu.Current.SPJ_QiangHou;
-            if (dic_Qiang_Key != "" && dic_Qiang_Key != "普通墙")
-                SPJ_QiangHou = int.Parse(EQiangMenu.Current.QiangBiaoData[dic_Qiang_Key][1]);
+            if (dic_Qiang_Key != "" && QiangBH != "")
+                SPJ_QiangHou = int.Parse(EQiangMenu.Current.QiangBiaoData[QiangBH][1]);
 
             LineSegment2d jzLineSG = ExpandLine(new LineSegment2d(point2s.First(), point2s.Last()), SPJ_QiangHou + 60);//构造一条通过墙体的直线
             if (point2s.Count > 2 && point2s.Count % 2 == 0)//对线段进行处理 
