@@ -32,7 +32,16 @@ namespace Autodesk.AutoCAD.ApplicationServices
     {
         Application() { }
 
-        public static DialogResult ShowModalDialog(Form formToShow) => formToShow.ShowDialog();
+        /// <summary>Shows the dialog; the forms that were enabled before are enabled again after it, as .NET does
+        /// (Mono leaves them disabled when the dialog ends by hiding itself).</summary>
+        public static DialogResult ShowModalDialog(Form formToShow)
+        {
+            var enabled = new List<Form>();
+            foreach (Form f in System.Windows.Forms.Application.OpenForms) if (f != formToShow && f.Enabled) enabled.Add(f);
+            var result = formToShow.ShowDialog();
+            foreach (var f in enabled) if (!f.IsDisposed) f.Enabled = true;
+            return result;
+        }
 
         public static void ShowModelessDialog(Form formToShow) => formToShow.Show();
 
