@@ -135,7 +135,7 @@ namespace CADDraw.Forms
             this.CancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.CancelBtn.Location = new System.Drawing.Point(146, 52);
             this.CancelBtn.Name = "CancelBtn";
-            this.CancelBtn.Size = new System.Drawing.Size(60, 20);
+            this.CancelBtn.Size = new System.Drawing.Size(60, 23);
             this.CancelBtn.TabIndex = 13;
             this.CancelBtn.Text = "取消";
             this.CancelBtn.UseVisualStyleBackColor = true;
@@ -146,7 +146,7 @@ namespace CADDraw.Forms
             this.OkBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.OkBtn.Location = new System.Drawing.Point(80, 52);
             this.OkBtn.Name = "OkBtn";
-            this.OkBtn.Size = new System.Drawing.Size(60, 20);
+            this.OkBtn.Size = new System.Drawing.Size(60, 23);
             this.OkBtn.TabIndex = 12;
             this.OkBtn.Text = "确定";
             this.OkBtn.UseVisualStyleBackColor = true;
@@ -157,7 +157,7 @@ namespace CADDraw.Forms
             this.EqualBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.EqualBtn.Location = new System.Drawing.Point(14, 52);
             this.EqualBtn.Name = "EqualBtn";
-            this.EqualBtn.Size = new System.Drawing.Size(60, 20);
+            this.EqualBtn.Size = new System.Drawing.Size(60, 23);
             this.EqualBtn.TabIndex = 11;
             this.EqualBtn.Text = "同步";
             this.EqualBtn.UseVisualStyleBackColor = true;
