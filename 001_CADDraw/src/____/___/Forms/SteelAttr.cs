@@ -410,7 +410,7 @@ namespace CADDraw.Forms
             this.jzy11.Name = "jzy11";
             this.jzy11.Size = new System.Drawing.Size(29, 12);
             this.jzy11.TabIndex = 32;
-            this.jzy11.Text = "间距";
+            this.jzy11.Text = "备注";
             // 
             // JF
             // 
@@ -442,7 +442,7 @@ namespace CADDraw.Forms
             this.jzy13.Name = "jzy13";
             this.jzy13.Size = new System.Drawing.Size(29, 12);
             this.jzy13.TabIndex = 28;
-            this.jzy13.Text = "筋距";
+            this.jzy13.Text = "根数";
             // 
             // Sz
             // 
@@ -458,7 +458,7 @@ namespace CADDraw.Forms
             this.d0.Name = "d0";
             this.d0.Size = new System.Drawing.Size(29, 12);
             this.d0.TabIndex = 26;
-            this.d0.Text = "数值";
+            this.d0.Text = "编号";
             // 
             // Zbzdj
             // 
