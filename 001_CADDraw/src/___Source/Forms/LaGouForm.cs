@@ -132,6 +132,8 @@ namespace CADDraw.Forms
 		[Autodesk.AutoCAD.Runtime.CommandMethod("JiSuangLaGou")]
 		public static void JiSuangLaGou()
 		{
+			// typed without the dialog: the hook defaults the dialog would load
+			if (laGou == null) { laGou = new CADDraw.Shape.LaGou(); laGou.ReadTXT(); }
 			// WM_SETFOCUS
 			Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
 			Tools.WorkingDocument.LockDocument();
