@@ -177,7 +177,7 @@ namespace CADDraw
                             }
                         }
                     }
-                    textBox7.Text = num.ToString();
+                    if (textBox7 != null) textBox7.Text = num.ToString(); // the dialog's 结束号, when it was opened
                 }
             }
         }
