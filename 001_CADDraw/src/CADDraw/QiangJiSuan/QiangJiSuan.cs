@@ -223,7 +223,7 @@ namespace CADDraw
             // 
             this.tsmi_选择拉筋分组.Name = "tsmi_选择拉筋分组";
             this.tsmi_选择拉筋分组.Size = new System.Drawing.Size(180, 22);
-            this.tsmi_选择拉筋分组.Text = "修改下插(不生效)";
+            this.tsmi_选择拉筋分组.Text = "修改下插";
             this.tsmi_选择拉筋分组.Click += new System.EventHandler(this.XiaCha_Click);
             // 
             // ToolStripMenuItem_ModelSpace

@@ -85,12 +85,12 @@ namespace CADDraw
 		}
 		private void ShangJie_Click(object a, EventArgs b)
 		{
-			option = " upper part (2)";
+			option = "上接(2)";
 			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
 		}
 		private void XiaCha_Click(object a, EventArgs b)
 		{
-			option = " Undercut part (2)";
+			option = "下插(2)";
 			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
 		}
 
@@ -142,7 +142,7 @@ namespace CADDraw
 		}
 		private void JiaoJie_Click(object a, EventArgs b)
 		{
-			option = " corner joint (2)";
+			option = "下插(2)";
 			Tools.WorkingDocument.SendStringToExecute("XiuLiJinShuJu ", false, false, false);
 		}
 
@@ -155,7 +155,7 @@ namespace CADDraw
 				PromptStringOptions promptStringOptions = new PromptStringOptions("\n修改立筋参数[" + option + "]:");
 				promptStringOptions.DefaultValue = ItemValue;
 				string stringResult = Tools.WorkingEditor.GetString(promptStringOptions).StringResult;
-				bool flag2 = option == " corner joint (2)";
+				bool flag2 = option == "下插(2)";
 				if (flag2)
 				{
 					bool flag3 = stringResult.Length > 2;
@@ -171,7 +171,7 @@ namespace CADDraw
 				}
 				else
 				{
-					bool flag5 = !(option == " upper part (2)");
+					bool flag5 = !(option == "上接(2)");
 					if (!flag5)
 					{
 						bool flag6 = stringResult.Length > 2;
@@ -214,7 +214,7 @@ namespace CADDraw
 							{
 								Q_LiJin q_LiJin = new Q_LiJin(@object as Line, xdataForApplication.AsArray());
 								bool flag12 = false;
-								bool flag13 = option == " upper part (2)" && q_LiJin.ShangJie != ItemValue;
+								bool flag13 = option == "上接(2)" && q_LiJin.ShangJie != ItemValue;
 								if (flag13)
 								{
 									q_LiJin.ShangJie = ItemValue;
@@ -222,7 +222,7 @@ namespace CADDraw
 								}
 								else
 								{
-									bool flag14 = option == " Undercut part (2)" && q_LiJin.XiaCha != ItemValue;
+									bool flag14 = option == "下插(2)" && q_LiJin.XiaCha != ItemValue;
 									if (flag14)
 									{
 										q_LiJin.XiaCha = ItemValue;
