@@ -175,12 +175,12 @@ namespace CADDraw.Control
         [CommandMethod("SelJBZJ")]
         public void SelJBZJ()
         {
-            string str = "请选择考察文本";
+            string str = "请选择配筋文字";
             if (EMenu.Current.CADversion < 25)
             {
                 Tools.BoBao_(str);
             }
-            PromptEntityOptions promptEntityOptions2 = new PromptEntityOptions("选择考察文本");
+            PromptEntityOptions promptEntityOptions2 = new PromptEntityOptions("\n选择配筋文字:");
             promptEntityOptions2.SetRejectMessage("必须选择一个文本");
             promptEntityOptions2.AddAllowedClass(typeof(DBText), true);
             var pr2 = Tools.WorkingEditor.GetEntity(promptEntityOptions2);
