@@ -399,7 +399,7 @@ namespace CADDraw
             this.button_文字替换.Name = "button_文字替换";
             this.button_文字替换.Size = new System.Drawing.Size(60, 23);
             this.button_文字替换.TabIndex = 23;
-            this.button_文字替换.Text = "下插算上接";
+            this.button_文字替换.Text = "下插上接";
             this.tooltip1.SetToolTip(this.button_文字替换, "按层高和下插计算立筋上接");
             this.button_文字替换.UseVisualStyleBackColor = true;
             this.button_文字替换.Click += new System.EventHandler(this.CalcShangJieByXiaCha_Click);
