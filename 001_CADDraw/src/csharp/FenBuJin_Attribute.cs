@@ -69,7 +69,7 @@ namespace CADDraw.Forms
 			{
 				val.MessageForAdding = "选择要同步的温度筋文字";
 			}
-			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(val, Tools.SelFilter(""));
+			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(val, Tools.SelFilter("TEXT"));
 			if (selection.Status != PromptStatus.OK)
 			{
 				return;
@@ -223,6 +223,7 @@ namespace CADDraw.Forms
 			label5 = new Label();
 			textBox5 = new TextBox();
 			SuspendLayout();
+			label1.AutoSize = true;
 			label1.Location = new Point(27, 47);
 			label1.Name = "";
 			label1.Size = new Size(53, 12);
@@ -232,6 +233,7 @@ namespace CADDraw.Forms
 			textBox1.Name = "";
 			textBox1.Size = new Size(100, 21);
 			textBox1.TabIndex = 1;
+			label2.AutoSize = true;
 			label2.Location = new Point(27, 20);
 			label2.Name = "";
 			label2.Size = new Size(29, 12);
@@ -241,6 +243,7 @@ namespace CADDraw.Forms
 			textBox2.Name = "";
 			textBox2.Size = new Size(100, 21);
 			textBox2.TabIndex = 3;
+			label3.AutoSize = true;
 			label3.Location = new Point(27, 74);
 			label3.Name = "";
 			label3.Size = new Size(29, 12);
@@ -258,6 +261,7 @@ namespace CADDraw.Forms
 			textBox4.TabIndex = 6;
 			textBox4.Click += textBox4_Click;
 			textBox4.Validated += textBox4_Validated;
+			label4.AutoSize = true;
 			label4.Location = new Point(27, 101);
 			label4.Name = "";
 			label4.Size = new Size(29, 12);
@@ -284,6 +288,7 @@ namespace CADDraw.Forms
 			button3.Text = "取消";
 			button3.UseVisualStyleBackColor = false;
 			button3.Click += button3_Click;
+			label5.AutoSize = true;
 			label5.Location = new Point(27, 128);
 			label5.Name = "";
 			label5.Size = new Size(29, 12);
