@@ -120,7 +120,7 @@ namespace CADDraw.Tool
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static TextStyle[] ZiGao(this string ZG)
 		{
-			if (ZG.Length == 0)
+			if (!Regex.IsMatch(ZG, "^[0-9]"))
 			{
 				ZG = "12";
 			}

@@ -158,7 +158,7 @@ namespace CADDraw.Shape
         /// <param name="str">创建钢筋的简化字符</param>
         public GangJinS(string str)
         {
-            string reg_Gangjin = @"(?<gs>\d*)(?<jb>[Α-Ωα-ωA-Za-z]+)(?<zj>[\d\/\.]+)(\((?<jj1>\d+)\))?(\((?<jj2>\d+)\))?(\<(?<zs>\d+)\>)?(?<gs2>[+-]\d+)?";
+            string reg_Gangjin = @"(?<gs>\d*)(?<jb>[Α-Ωα-ωA-Za-z]+)(?<zj>[\d\/\.]+)([@(](?<jj1>\d+)\)?)?(\((?<jj2>\d+)\))?(\<(?<zs>\d+)\>)?(?<gs2>[+-]\d+)?";
 
             if (Regex.IsMatch(str, reg_Gangjin))
             {
@@ -253,7 +253,7 @@ namespace CADDraw.Shape
             string shor_text = gs_st + jb_st + zj_st + zj_st2;
 
             //STE（）
-            if (jj1 > 0) { shor_text += "(" + jj1.ToString(); }
+            if (jj1 > 0) { shor_text += "@" + jj1.ToString(); }
             if (jj2 > 0) { shor_text += "(" + jj2.ToString(); }
 
             //STE<>
