@@ -1,5 +1,6 @@
 // Part of the host (stand-in for AutoCAD): AutoCAD's own few commands that a user needs around the plug-in, in their
-// plain command-line form: LINE, PLINE, CIRCLE, ARC, TEXT, CLAYER, ERASE, MOVE, COPY, EXPLODE and LIST.
+// plain command-line form: LINE, PLINE, CIRCLE, ARC, TEXT, CLAYER, ERASE, MOVE, COPY, EXPLODE and LIST (and REGEN,
+// REGENALL, which the plug-in sends and which have nothing to do here).
 // MOVE, COPY and EXPLODE go through Entity.TransformBy, DeepClone and Explode, so the plug-in's overrules run.
 using System;
 using System.Collections.Generic;
@@ -30,6 +31,7 @@ namespace AcadHost
             commands["COPY"] = Copy;
             commands["EXPLODE"] = Explode;
             commands["LIST"] = List;
+            commands["REGEN"] = commands["REGENALL"] = () => { }; // there is no display to regenerate
         }
 
         /// <summary>Adds entities to model space on the current layer, in one transaction.</summary>

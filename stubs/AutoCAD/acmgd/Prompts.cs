@@ -204,7 +204,8 @@ namespace Autodesk.AutoCAD.EditorInput
     public class SelectionFilter
     {
         readonly TypedValue[] values;
-        public SelectionFilter(TypedValue[] value) { values = value; }
+        /// <summary>A filter made from null lets everything through.</summary>
+        public SelectionFilter(TypedValue[] value) { values = value ?? new TypedValue[0]; }
         public TypedValue[] GetFilter() => values;
     }
 }
