@@ -35,7 +35,15 @@ namespace AcadHost
             System.Windows.Forms.Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             System.Windows.Forms.Application.ThreadException += (sender, e) => CommandLine.Write("\n" + e.Exception + "\n");
             if (!Open(args)) return 1;
-            // the input's end quits, as closing AutoCAD does: what the last command queued is not run
+            Loop();
+            foreach (var app in applications) Run(app.Terminate);
+            return 0;
+        }
+
+        /// <summary>The command line: runs what is typed until the input's end, which quits, as closing AutoCAD does
+        /// (what the last command queued is not run).</summary>
+        public static void Loop()
+        {
             while (!CommandLine.AtEnd)
             {
                 CommandLine.Write("\nCommand: ");
@@ -56,8 +64,6 @@ namespace AcadHost
                 }
                 Run(command);
             }
-            foreach (var app in applications) Run(app.Terminate);
-            return 0;
         }
 
         /// <summary>Opens the empty drawing, registers AutoCAD's own commands and loads the plug-in named first, if any.</summary>

@@ -19,13 +19,9 @@ namespace Tests.CADDraw
     // test run, with nothing typed (every prompt is cancelled). Message boxes are read and closed by a timer.
     public class StartTests
     {
-        static readonly StringWriter output = new StringWriter();
+        static readonly StringWriter output = Cad.Output;
 
-        static StartTests()
-        {
-            CommandLine.Output = output;
-            Assert.True(AcadHost.Program.Open(new[] { typeof(AutoDraw).Assembly.Location }));
-        }
+        static StartTests() => Cad.Start();
 
         static void AssertSetUp(Database db)
         {
@@ -71,30 +67,10 @@ namespace Tests.CADDraw
             Assert.True(AcadHost.Program.lispFunctions.ContainsKey("EJ_TCH_TEXT"));
         }
 
-        /// <summary>Runs code that may show message boxes: each is closed at once and its text kept.</summary>
-        static List<string> Dismissing(Action action)
-        {
-            var shown = new List<string>();
-            using (var timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
-                    {
-                        shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                        box.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return shown;
-        }
-
         [Fact]
         public void FormworkPaletteRefusedWithoutNetwork()
         {
-            var shown = Dismissing(() => AcadHost.Program.Run(AcadHost.Program.commands["ShowMuBanLeftForm"]));
+            var shown = Cad.Dismissing(() => AcadHost.Program.Run(AcadHost.Program.commands["ShowMuBanLeftForm"]));
             Assert.Equal(new[] { "网络未连接,请检查网络!" }, shown);
             Assert.Null(Palettes.MuBanLeftForm);
             Assert.Null(Palettes.MuBanRightForm);
@@ -113,7 +89,7 @@ namespace Tests.CADDraw
                 EMenu.Current.PjList = null;
                 EQiangMenu.Current.QiangBiaoData = null;
                 EMenu.Current.ZG.ZG = "300,200,100";
-                Assert.Empty(Dismissing(() => tools.GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null)));
+                Assert.Empty(Cad.Dismissing(() => tools.GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null)));
                 Assert.Equal(new[] { "C12(150)", "2C8" }, EMenu.Current.PjList);
                 Assert.Equal("350,250,150", EMenu.Current.ZG.ZG);
                 Assert.Equal(new[] { "Q2", "300" }, EQiangMenu.Current.QiangBiaoData["Q2"]);
