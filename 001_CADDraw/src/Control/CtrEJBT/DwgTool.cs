@@ -145,7 +145,7 @@ namespace CADDraw.Control
                     {
                         for (var i = 0; i < selCount; i++)
                         {   //遍历墙对象
-                            var obj = trans.GetObject(selRes.Value[i].ObjectId, OpenMode.ForWrite);
+                            var obj = trans.GetObject(selRes.Value[i].ObjectId, OpenMode.ForWrite, true);
                             if (obj is Line line && dys.Contains(line.Layer))
                             {
                                 line.Layer = "AISX-STL_2";
