@@ -84,7 +84,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>Opens a new empty drawing (model space, layer 0, text style Standard) and makes it the active document.</summary>
         public Document Add(string templateFileName)
         {
-            var document = new Document(new Database(true, false), "Drawing" + (documents.Count + 1) + ".dwg");
+            // until it is saved, a new drawing's file name is the template's, as in AutoCAD
+            var document = new Document(new Database(true, false) { Filename = templateFileName }, "Drawing" + (documents.Count + 1) + ".dwg");
             documents.Add(document);
             MdiActiveDocument = document;
             return document;
