@@ -163,7 +163,7 @@ namespace Tests.CADDraw
         // I. Material tables and export
 
         [Fact]
-        public void ExportBarCutListToTableProgram()
+        public async Task ExportBarCutListToTableProgram()
         {
             Cad.NewDrawing();
             Cad.Type("SDraw\n0,0\n3000,0\n0,-500\n0,500\nESC\n");
@@ -171,7 +171,7 @@ namespace Tests.CADDraw
             {
                 var received = Task.Run(() => { table.WaitForConnection(); return (ArrayList)new BinaryFormatter().Deserialize(table); });
                 Cad.Type("sendm\nW\n-100,-1000\n4000,1000\n\n");
-                var row = (Hashtable)received.Result.Cast<object>().Single();
+                var row = (Hashtable)(await received).Cast<object>().Single();
                 Assert.Equal(("1", "C8", 6, "3000"), ((string)row["标号"], (string)row["角钢做参照，否则水平距离为中心线"], (int)row["根数"], ((string[])row["标尺"]).Single())); // mark, spec, count over 1000 @200, length
             }
         }
@@ -192,6 +192,20 @@ namespace Tests.CADDraw
             finally { Palettes.layerControl.cb_JTLX.Text = EMenu.Current.Jtlx = type; Palettes.layerControl.tb_JTCD.Text = EMenu.Current.Jtcd = length; }
         }
 
+        /// <summary>Opens the palette's tab, right-clicks its settings row and chooses the menu item.</summary>
+        static void GridMenu(Control palette, string row, string item)
+        {
+            ((TabControl)palette.Parent.Parent).SelectedTab = (TabPage)palette.Parent;
+            var grid = All(palette).OfType<PropertyGrid>().Single();
+            var root = grid.SelectedGridItem;
+            while (root.Parent != null) root = root.Parent;
+            grid.SelectedGridItem = Rows(root).First(r => r.Label.Contains(row));
+            grid.ContextMenuStrip.Show(grid, System.Drawing.Point.Empty);
+            grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+        }
+
+        static IEnumerable<GridItem> Rows(GridItem item) => item.GridItems.Cast<GridItem>().SelectMany(i => new[] { i }.Concat(Rows(i)));
+
         [Fact]
         public void PickSpecTextIntoSettings()
         {
@@ -200,19 +214,27 @@ namespace Tests.CADDraw
             {
                 Cad.NewDrawing();
                 Cad.Type("ShowTreeView\nTEXT\n0,0\n300\n0\n%%13210@150\n");
-                var grid = All(Palettes.main_ETreeView).OfType<PropertyGrid>().Single();
-                var root = grid.SelectedGridItem;
-                while (root.Parent != null) root = root.Parent;
-                grid.SelectedGridItem = Rows(root).First(r => r.Label.Contains("规格间距"));
-                grid.ContextMenuStrip.Show(grid, System.Drawing.Point.Empty);
-                grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Pick spec from text").PerformClick();
+                GridMenu(Palettes.main_ETreeView, "规格间距", "Pick spec from text");
                 Cad.Type("100,100\n");
                 Assert.Equal("C10@150", EMenu.Current.Ggjj);
             }
             finally { EMenu.Current.Ggjj = spec; }
         }
 
-        static IEnumerable<GridItem> Rows(GridItem item) => item.GridItems.Cast<GridItem>().SelectMany(i => new[] { i }.Concat(Rows(i)));
+        [Fact]
+        public void JoinPickedTextsIntoWallSetting()
+        {
+            var upper = EQiangMenu.Current.LJ_ShangJie;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\nTEXT\n0,0\n300\n0\n300+1050\nTEXT\n0,1000\n300\n0\nupper part 2C12\n");
+                GridMenu(Palettes.main_QiangJiSuan, "上接", "拾取文字");
+                Cad.Type("W\n-10,-10\n5000,1500\n\n");
+                Assert.Equal("300+1050  2C12", EQiangMenu.Current.LJ_ShangJie);
+            }
+            finally { EQiangMenu.Current.LJ_ShangJie = upper; }
+        }
 
         [Fact]
         public void EndOverRuleTurnsOverrulesOff()
@@ -304,6 +326,21 @@ namespace Tests.CADDraw
             Assert.Equal(("6m²", 400.0, "Ban"), (text.TextString, text.Height, text.Layer));
             var outline = Cad.ModelSpace().OfType<Polyline>().Single();
             Assert.Equal((true, 6e6, "Ban", (short)0), (outline.Closed, outline.Area, outline.Layer, (short)outline.GetXDataForApplication("JCAD_Data_Core").AsArray()[1].Value));
+        }
+
+        [Fact]
+        public void AreaLabelOfPickedCircleNotOfOpenPolyline()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowLayerControl\nCIRCLE\n0,0\n1000\nPLINE\n5000,0\n6000,0\n6000,1000\n\n");
+            try
+            {
+                Press(Button(Palettes.dwgTool, "面积标注"), MouseButtons.Right);
+                var (_, boxes) = Cad.Type("1000,0\n6000,500\n");
+                Assert.Equal(new[] { "所选多段线未闭合！" }, boxes);
+                Assert.Equal("3.14m²", Cad.ModelSpace().OfType<DBText>().Single().TextString);
+            }
+            finally { global::CADDraw.Control.DwgTool.option_area = 0; }
         }
 
         [Fact]
