@@ -68,5 +68,46 @@ namespace Tests.CADDraw
             }
             return shown;
         }
+
+        public static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        public static Button Button(Control palette, string text) => All(palette).OfType<Button>().Single(c => c.Text == text);
+
+        /// <summary>Presses a palette button the way its handler listens (MouseDown, MouseClick or Click).</summary>
+        public static void Press(Button button, MouseButtons mouse = MouseButtons.Left)
+        {
+            var e = new MouseEventArgs(mouse, 1, 5, 5, 0);
+            foreach (var on in mouse == MouseButtons.Left ? new[] { "OnMouseDown", "OnMouseClick", "OnClick" } : new[] { "OnMouseDown", "OnMouseClick" })
+                typeof(Control).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { e });
+        }
+
+        /// <summary>Runs code while a timer answers each window of the given type that it opens (a modal dialog).</summary>
+        public static void Answering(string formType, Action<Form> answer, Action run)
+        {
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    timer.Stop();
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == formType && f.Visible).ToArray()) answer(form);
+                    timer.Start();
+                };
+                timer.Start();
+                run();
+            }
+        }
+
+        /// <summary>Opens the palette's tab, right-clicks its settings row and chooses the menu item.</summary>
+        public static void GridMenu(Control palette, string row, string item)
+        {
+            ((TabControl)palette.Parent.Parent).SelectedTab = (TabPage)palette.Parent;
+            var grid = All(palette).OfType<PropertyGrid>().Single();
+            var root = grid.SelectedGridItem;
+            while (root.Parent != null) root = root.Parent;
+            grid.SelectedGridItem = Rows(root).First(r => r.Label.Contains(row));
+            grid.ContextMenuStrip.Show(grid, System.Drawing.Point.Empty);
+            grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+        }
+
+        public static IEnumerable<GridItem> Rows(GridItem item) => item.GridItems.Cast<GridItem>().SelectMany(i => new[] { i }.Concat(Rows(i)));
     }
 }

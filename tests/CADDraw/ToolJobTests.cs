@@ -42,33 +42,6 @@ namespace Tests.CADDraw
             }
         }
 
-        static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-        static Button Button(Control palette, string text) => All(palette).OfType<Button>().Single(c => c.Text == text);
-
-        /// <summary>Presses a palette button the way its handler listens (MouseDown, MouseClick or Click).</summary>
-        static void Press(Button button, MouseButtons mouse = MouseButtons.Left)
-        {
-            var e = new MouseEventArgs(mouse, 1, 5, 5, 0);
-            foreach (var on in mouse == MouseButtons.Left ? new[] { "OnMouseDown", "OnMouseClick", "OnClick" } : new[] { "OnMouseDown", "OnMouseClick" })
-                typeof(Control).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { e });
-        }
-
-        /// <summary>Runs code while a timer answers each window of the given type that it opens (a modal dialog).</summary>
-        static void Answering(string formType, Action<Form> answer, Action run)
-        {
-            using (var timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    timer.Stop();
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == formType && f.Visible).ToArray()) answer(form);
-                    timer.Start();
-                };
-                timer.Start();
-                run();
-            }
-        }
-
         // H. Layer tools
 
         [Fact]
@@ -130,10 +103,10 @@ namespace Tests.CADDraw
         {
             Cad.NewDrawing();
             Cad.Type("ShowLayerControl\nSDraw\n0,0\n3000,0\n0,-500\n0,500\nESC\n");
-            Press(Button(Palettes.layerControl, "筋着色"));
+            Cad.Press(Cad.Button(Palettes.layerControl, "筋着色"));
             Cad.Type("W\n-100,-1000\n4000,1000\n\n");
             Assert.Equal(2, Cad.ModelSpace().Single().ColorIndex); // C8: the second of 6,8,10…
-            Press(Button(Palettes.layerControl, "筋着色"), MouseButtons.Right);
+            Cad.Press(Cad.Button(Palettes.layerControl, "筋着色"), MouseButtons.Right);
             Cad.Type("W\n-100,-1000\n4000,1000\n\n");
             Assert.Equal(5, Cad.ModelSpace().Single().ColorIndex); // @200: the eleventh of 100,110…210
         }
@@ -163,7 +136,7 @@ namespace Tests.CADDraw
         // I. Material tables and export
 
         [Fact]
-        public async Task ExportBarCutListToTableProgram()
+        public void ExportBarCutListToTableProgram()
         {
             Cad.NewDrawing();
             Cad.Type("SDraw\n0,0\n3000,0\n0,-500\n0,500\nESC\n");
@@ -171,7 +144,7 @@ namespace Tests.CADDraw
             {
                 var received = Task.Run(() => { table.WaitForConnection(); return (ArrayList)new BinaryFormatter().Deserialize(table); });
                 Cad.Type("sendm\nW\n-100,-1000\n4000,1000\n\n");
-                var row = (Hashtable)(await received).Cast<object>().Single();
+                var row = (Hashtable)received.Result.Cast<object>().Single(); // no await: the test thread's WinForms context is not pumped
                 Assert.Equal(("1", "C8", 6, "3000"), ((string)row["标号"], (string)row["角钢做参照，否则水平距离为中心线"], (int)row["根数"], ((string[])row["标尺"]).Single())); // mark, spec, count over 1000 @200, length
             }
         }
@@ -192,20 +165,6 @@ namespace Tests.CADDraw
             finally { Palettes.layerControl.cb_JTLX.Text = EMenu.Current.Jtlx = type; Palettes.layerControl.tb_JTCD.Text = EMenu.Current.Jtcd = length; }
         }
 
-        /// <summary>Opens the palette's tab, right-clicks its settings row and chooses the menu item.</summary>
-        static void GridMenu(Control palette, string row, string item)
-        {
-            ((TabControl)palette.Parent.Parent).SelectedTab = (TabPage)palette.Parent;
-            var grid = All(palette).OfType<PropertyGrid>().Single();
-            var root = grid.SelectedGridItem;
-            while (root.Parent != null) root = root.Parent;
-            grid.SelectedGridItem = Rows(root).First(r => r.Label.Contains(row));
-            grid.ContextMenuStrip.Show(grid, System.Drawing.Point.Empty);
-            grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
-        }
-
-        static IEnumerable<GridItem> Rows(GridItem item) => item.GridItems.Cast<GridItem>().SelectMany(i => new[] { i }.Concat(Rows(i)));
-
         [Fact]
         public void PickSpecTextIntoSettings()
         {
@@ -214,7 +173,7 @@ namespace Tests.CADDraw
             {
                 Cad.NewDrawing();
                 Cad.Type("ShowTreeView\nTEXT\n0,0\n300\n0\n%%13210@150\n");
-                GridMenu(Palettes.main_ETreeView, "规格间距", "Pick spec from text");
+                Cad.GridMenu(Palettes.main_ETreeView, "规格间距", "Pick spec from text");
                 Cad.Type("100,100\n");
                 Assert.Equal("C10@150", EMenu.Current.Ggjj);
             }
@@ -229,7 +188,7 @@ namespace Tests.CADDraw
             {
                 Cad.NewDrawing();
                 Cad.Type("ShowTreeView\nTEXT\n0,0\n300\n0\n300+1050\nTEXT\n0,1000\n300\n0\nupper part 2C12\n");
-                GridMenu(Palettes.main_QiangJiSuan, "上接", "拾取文字");
+                Cad.GridMenu(Palettes.main_QiangJiSuan, "上接", "拾取文字");
                 Cad.Type("W\n-10,-10\n5000,1500\n\n");
                 Assert.Equal("300+1050  2C12", EQiangMenu.Current.LJ_ShangJie);
             }
@@ -256,12 +215,12 @@ namespace Tests.CADDraw
             Cad.NewDrawing();
             Cad.Type("ShowLayerControl\nCLAYER\n底筋\nLINE\n-100,-100\n-100,-500\n\nPLINE\n0,0\n4200,0\n4200,2970\n0,2970\nC\nPLINE\n5000,0\n9200,0\n9200,2970\n5000,2970\nC\n");
             int from = Cad.Output.GetStringBuilder().Length;
-            Answering("PrintForm", form =>
+            Cad.Answering("PrintForm", form =>
             {
                 CommandLine.Type("-100,-300\n");
-                Button(form, "确认(&S)").PerformClick();
+                Cad.Button(form, "确认(&S)").PerformClick();
                 form.Close();
-            }, () => Button(Palettes.layerControl, "打印").PerformClick());
+            }, () => Cad.Button(Palettes.layerControl, "打印").PerformClick());
             Assert.Equal(2, Cad.Output.ToString().Substring(from).Split(new[] { "[plot]" }, StringSplitOptions.None).Length - 1);
         }
 
@@ -273,7 +232,7 @@ namespace Tests.CADDraw
             var file = Path.Combine(Path.GetTempPath(), "split-test.dwg");
             try
             {
-                Answering("DialogForm", form =>
+                Cad.Answering("DialogForm", form =>
                 {
                     var dialog = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
                     ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = file;
@@ -335,7 +294,7 @@ namespace Tests.CADDraw
             Cad.Type("ShowLayerControl\nCIRCLE\n0,0\n1000\nPLINE\n5000,0\n6000,0\n6000,1000\n\n");
             try
             {
-                Press(Button(Palettes.dwgTool, "面积标注"), MouseButtons.Right);
+                Cad.Press(Cad.Button(Palettes.dwgTool, "面积标注"), MouseButtons.Right);
                 var (_, boxes) = Cad.Type("1000,0\n6000,500\n");
                 Assert.Equal(new[] { "所选多段线未闭合！" }, boxes);
                 Assert.Equal("3.14m²", Cad.ModelSpace().OfType<DBText>().Single().TextString);
@@ -349,7 +308,7 @@ namespace Tests.CADDraw
             Cad.NewDrawing();
             Cad.Type("ShowLayerControl\n");
             CommandLine.Type("4\n");
-            Press(Button(Palettes.dwgTool, "等分线"));
+            Cad.Press(Cad.Button(Palettes.dwgTool, "等分线"));
             Cad.Type("0,0\n3000,0\nESC\n");
             var dividers = Cad.ModelSpace().Cast<Line>().ToList();
             Assert.Equal(new[] { 750.0, 1500, 2250 }, dividers.Select(l => l.StartPoint.X));
@@ -376,7 +335,7 @@ namespace Tests.CADDraw
             Cad.NewDrawing();
             Cad.Type("ShowLayerControl\nLINE\n0,0,100\n100,0,50\n\n");
             CommandLine.Type("W\n-10,-10\n200,200\n\n");
-            Press(Button(Palettes.dwgTool, "Z值归零"));
+            Cad.Press(Cad.Button(Palettes.dwgTool, "Z值归零"));
             var line = (Line)Cad.ModelSpace().Single();
             Assert.Equal((new Point3d(0, 0, 0), new Point3d(100, 0, 0)), (line.StartPoint, line.EndPoint));
         }
