@@ -412,14 +412,14 @@ namespace CADDraw.Control
                                     dataTable.Rows.Add(dataRow);
                                 }
                             }
-                            dataTable.DefaultView.Sort = "Y asc";
+                            dataTable.DefaultView.Sort = "结果 asc";
                             DataTable dataTable2 = dataTable.DefaultView.ToTable();
                             int num = 0;
                             for (int j = dataTable2.Rows.Count - 1; j > 0; j--)
                             {
                                 if (string.Equals(dataTable2.Rows[j][0].ToString(), dataTable2.Rows[j - 1][0].ToString()))
                                 {
-                                    num = (int)dataTable2.Rows[j][5];
+                                    num = (int)dataTable2.Rows[j][4];
                                     dataTable2.Rows[j - 1]["数量-设计0"] = num + 1;
                                     dataTable2.Rows.RemoveAt(j);
                                 }
@@ -458,8 +458,8 @@ namespace CADDraw.Control
                                         }
                                         else if (j < dataTable3.Rows.Count)
                                         {
-                                            dbtext.TextString = dataTable3.Rows[j][0] + ":" + dataTable3.Rows[j][5];
-                                            num += Convert.ToInt32(dataTable2.Rows[j][5]);
+                                            dbtext.TextString = dataTable3.Rows[j][0] + ":" + dataTable3.Rows[j][4];
+                                            num += Convert.ToInt32(dataTable2.Rows[j][4]);
                                         }
                                         else if (j == dataTable3.Rows.Count)
                                         {
