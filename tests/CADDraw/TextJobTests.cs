@@ -130,6 +130,20 @@ namespace Tests.CADDraw
             Assert.Equal(new[] { "AB", "FAR" }, Texts().Select(t => t.TextString)); // lines less than 1.5 heights apart join top down, the far one stays
         }
 
+        [Fact]
+        public void RightClickJoinsTextUnderneath()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowLayerControl\nTEXT\n0,0\n300\n0\nABCDEFGH\nTEXT\n50,-400\n300\n0\nIJKLMNOP\n");
+            try
+            {
+                Cad.Press(Cad.Button(Palettes.dwgTool, "文字合并"), MouseButtons.Right);
+                Cad.Type("-\nW\n-100,-1000\n5000,500\n\nESC\n");
+                Assert.Equal("ABCDEFGH-IJKLMNOP", Texts().Single().TextString); // the text within 2.4 heights under it
+            }
+            finally { global::CADDraw.Control.DwgTool.option_join = 0; }
+        }
+
         // G7. Sum the numbers in texts
 
         [Fact]
