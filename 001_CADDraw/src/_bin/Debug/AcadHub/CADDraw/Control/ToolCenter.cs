@@ -166,12 +166,12 @@ namespace CADDraw.Control
                 foreach (var ban in neiZhiJins)
                 {
                     ban.BianHao = ApplyFix(ban.BianHao);
-                    ban.BuildText("PLACEHOLDER_TEXT_1", colorIndex);
+                    ban.BuildText("分", colorIndex);
                 }
                 foreach (var ban in xiaZhiJins)
                 {
                     ban.BianHao = ApplyFix(ban.BianHao);
-                    ban.BuildText("PLACEHOLDER_TEXT_2", colorIndex);
+                    ban.BuildText("温", colorIndex);
                 }
                 foreach (var steel in steels)
                 {
