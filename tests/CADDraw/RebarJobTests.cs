@@ -1,0 +1,382 @@
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using CADDraw.Attributes;
+using CADDraw.Shape;
+using Xunit;
+using Palettes = global::CADDraw.Palettes;
+
+namespace Tests.CADDraw
+{
+    // Jobs A of the plug-in (general rebar drawing and editing: the 符号块 palette's buttons and menus, and the bar commands
+    // of ToolCenter), typed at the host's command line or clicked on its palettes.
+    public class RebarJobTests
+    {
+        /// <summary>A bar C8@200 from (0,0) to (3000,0), bound over 1000 across it: 6 bars.</summary>
+        const string Bar = "SDraw\n0,0\n3000,0\n0,-500\n0,500\nESC\n";
+
+        static short Kind(Entity e) => (short)e.GetXDataForApplication("JCAD_Data_Core").AsArray()[1].Value;
+        static SteelShape Steel(Entity e) => new SteelShape((Line)e, e.GetXDataForApplication("JCAD_Data_Core").AsArray());
+        static PolyLineShape PolySteel(Entity e) => new PolyLineShape((Polyline)e, e.GetXDataForApplication("JCAD_Data_Core").AsArray());
+        static SteelShape OnlyBar() => Steel(Cad.ModelSpace().Single());
+
+        // A1 Draw a bar
+
+        [Fact]
+        public void DrawBarFromPalette()
+        {
+            var number = EMenu.Current.Bh;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n");
+                EMenu.Current.Bh = "1A#";
+                Cad.Press(Cad.Button(Palettes.main_ETreeView, "Draw bar"));
+                Cad.Type("0,0\n3000,0\n0,-500\n0,500\nESC\n");
+                var line = (Line)Cad.ModelSpace().Single();
+                var bar = Steel(line);
+                Assert.Equal(("变压器图元", (short)1, 3000.0), (line.Layer, Kind(line), line.Length));
+                Assert.Equal(("1A#", "C8@200", 6), (bar.BH, bar.JbZj.ToString(), bar.SL)); // 1000 wide @200
+                Assert.Equal("2A#", EMenu.Current.Bh); // the next bar's number
+            }
+            finally { EMenu.Current.Bh = number; }
+        }
+
+        [Fact]
+        public void DrawPolylineBar()
+        {
+            Cad.NewDrawing();
+            Cad.Type("Spolyg\n0,0\n3000,0\n3000,1000\n\n0,-500\n0,500\nESC\n");
+            var pl = (Polyline)Cad.ModelSpace().Single();
+            Assert.Equal(("变压器图元", (short)17, 3, 4000.0), (pl.Layer, Kind(pl), pl.NumberOfVertices, pl.Length));
+            Assert.Equal(6, PolySteel(pl).SL);
+        }
+
+        [Fact]
+        public void DrawBarRefusedWithoutDiameter()
+        {
+            var spec = EMenu.Current.Ggjj;
+            try
+            {
+                Cad.NewDrawing();
+                EMenu.Current.Ggjj = "";
+                var (_, boxes) = Cad.Type("SDraw\n");
+                Assert.Equal(new[] { "当前构件钢筋筋号为零构件号\r请在绘制前选择正确构件" }, boxes);
+                Assert.Empty(Cad.ModelSpace());
+            }
+            finally { EMenu.Current.Ggjj = spec; }
+        }
+
+        // A2 Convert lines to bars
+
+        [Fact]
+        public void ParallelLinesBecomeOneBar()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\nLINE\n0,200\n3000,200\n\nLINE\n0,400\n3000,400\n\n");
+            Cad.Press(Cad.Button(Palettes.main_ETreeView, "Line to bar"));
+            Cad.Type("W\n-10,-10\n3100,500\n\n\n");
+            var line = (Line)Cad.ModelSpace().Single(); // the lines are replaced
+            Assert.Equal(("变压器图元", (short)1, 3), (line.Layer, Kind(line), Steel(line).SL));
+            Assert.Equal(new Point3d(0, 200, 0), line.StartPoint);
+        }
+
+        [Fact]
+        public void LinesToSkeletonBars()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\n");
+            Cad.Press(Cad.Button(Palettes.main_ETreeView, "Line to bar"), MouseButtons.Right);
+            Cad.Type("1500,0\n\n300\n");
+            var line = (Line)Cad.ModelSpace().Single(e => e.Layer == "猎鹰图元");
+            var bar = Steel(line);
+            Assert.Equal(((short)1, "骨架线", "300", "90,300,-3000"), (Kind(line), bar.SPJType, bar.Zwz, bar.Ywz));
+        }
+
+        // A3 Offset copy
+
+        [Fact]
+        public void OffsetCopiesTowardsPickedPoint()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\nPLINE\n0,0\n3000,0\n\n");
+            Cad.Press(Cad.Button(Palettes.main_ETreeView, "Offset copy"));
+            Cad.Type("1500,0\n200\n1500,1000\nESC\n");
+            var copies = Cad.ModelSpace().Cast<Polyline>().Skip(1).ToList();
+            Assert.Equal(new[] { 200.0, 400, 600, 800 }, copies.Select(p => p.StartPoint.Y)); // within the picked 1000
+            Assert.All(copies, p => Assert.Equal(("变压器图元", 3000.0), (p.Layer, p.Length)));
+        }
+
+        // A4 Stirrups
+
+        [Fact]
+        public void DrawStirrupFromDialog()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\n");
+            Cad.Press(Cad.Button(Palettes.main_ETreeView, "Stirrup"));
+            var form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "DrawGuJin");
+            try
+            {
+                CommandLine.Type("0,0\n3000,0\n\n");
+                Cad.Dismissing(() => Cad.Button(form, "绘制钢筋").PerformClick());
+            }
+            finally { form.Close(); }
+            var line = (Line)Cad.ModelSpace().Single(e => Kind(e) == 18);
+            Assert.Equal(("猎鹰图元", 3000.0), (line.Layer, line.Length));
+            Assert.Contains(line.GetXDataForApplication("JCAD_Data_Core").AsArray(), v => "JL-01".Equals(v.Value));
+        }
+
+        // A5 Hooks
+
+        [Fact]
+        public void DrawHookAreaFromDialog()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\n");
+            Cad.Press(Cad.Button(Palettes.main_ETreeView, "Hook"));
+            var form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "LaGouForm");
+            try { Cad.Button(form, "Draw").PerformClick(); }
+            finally { form.Close(); }
+            Cad.Type("0,0\n2000,1000\nESC\n");
+            var pl = (Polyline)Cad.ModelSpace().Single();
+            Assert.Equal(("猎鹰图元", (short)19, 2e6), (pl.Layer, Kind(pl), pl.Area));
+        }
+
+        // A10 Text height of bars
+
+        [Fact]
+        public void ChangeTextHeightOfBars()
+        {
+            var heights = EMenu.Current.ZG.ZG;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n" + Bar);
+                EMenu.Current.ZG.ZG = "250,150,100";
+                Cad.GridMenu(Palettes.main_ETreeView, "字高", "Change text height");
+                Cad.Type("1500,0\n\n\n");
+                Assert.Equal("250,150,100", OnlyBar().ZG);
+            }
+            finally { EMenu.Current.ZG.ZG = heights; }
+        }
+
+        // A11 Spacing
+
+        [Fact]
+        public void MultiplyCountFromPaletteBox()
+        {
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowLayerControl\n" + Bar);
+                EMenu.Current.GSLZJ = "*2";
+                Cad.Press(Cad.Button(Palettes.layerControl, "改数量直径"));
+                Cad.Type("1500,0\nESC\n");
+                Assert.Equal(12, OnlyBar().SL);
+            }
+            finally { EMenu.Current.GSLZJ = ""; }
+        }
+
+        [Fact]
+        public void ChangeSpacingRecountsBars()
+        {
+            Cad.NewDrawing();
+            Cad.Type(Bar + "GaiJianJu\n150\n1500,0\n\n");
+            var bar = OnlyBar();
+            Assert.Equal(("C8@150", 7), (bar.JbZj.ToString(), bar.SL)); // 1000 @150
+        }
+
+        // A12 Merge and join
+
+        [Fact]
+        public void MergeBarSegments()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowLayerControl\n" + Bar + "SDraw\n3000,0\n5000,0\n0,-500\n0,500\nESC\n");
+            Cad.Press(Cad.Button(Palettes.layerControl, "合并钢筋"));
+            Cad.Type("W\n-10,-10\n5100,10\n\n\n");
+            var bar = OnlyBar();
+            Assert.Equal((12, "2000+3000"), (bar.SL, bar.CD));
+        }
+
+        [Fact]
+        public void JoinTwoBars()
+        {
+            Cad.NewDrawing();
+            Cad.Type(Bar + "SDraw\n3500,0\n5000,0\n0,-500\n0,500\nESC\nJoinSteel\nW\n-10,-10\n5100,10\n\n\nESC\n");
+            var line = (Line)Cad.ModelSpace().Single();
+            Assert.Equal((new Point3d(0, 0, 0), new Point3d(5000, 0, 0)), (line.StartPoint, line.EndPoint));
+        }
+
+        // A13 Split
+
+        [Fact]
+        public void CutBarAtPoint()
+        {
+            Cad.NewDrawing();
+            Cad.Type(Bar + "CutSteel\n1000,0\n\n");
+            var bars = Cad.ModelSpace().Cast<Line>().ToList();
+            Assert.Equal(new[] { 1000.0, 2000 }, bars.Select(l => l.Length));
+            Assert.All(bars, l => Assert.Equal(6, Steel(l).SL));
+        }
+
+        [Fact]
+        public void SplitBarCountInHalf()
+        {
+            Cad.NewDrawing();
+            Cad.Type(Bar + "ZhaKai\n1500,0\n1500,300\n");
+            var bars = Cad.ModelSpace().Cast<Line>().ToList();
+            Assert.Equal(new[] { 3, 3 }, bars.Select(l => Steel(l).SL));
+            Assert.Equal(300, bars[1].StartPoint.Y, 6); // the copy, where it was put
+        }
+
+        // A15 Label position
+
+        [Fact]
+        public void MoveBarLabel()
+        {
+            Cad.NewDrawing();
+            Cad.Type(Bar + "YDWZ1\n2500,0\n");
+            Assert.Equal(-500, OnlyBar().Position); // the picked point's distance from the middle, less half the length
+            Cad.Type("YDWZ\n700\nW\n-10,-10\n3100,10\n\nESC\n");
+            Assert.Equal(200, OnlyBar().Position); // moved on by 700
+        }
+
+        // A18 Attributes dialog
+
+        [Fact]
+        public void EditBarInAttributeDialog()
+        {
+            Cad.NewDrawing();
+            Cad.Type(Bar);
+            Cad.Answering("SteelAttr", form =>
+            {
+                Cad.All(form).OfType<TextBox>().Single(t => t.Name == "Sz").Text = "K1";
+                Cad.All(form).OfType<TextBox>().Single(t => t.Name == "JFQuantity").Text = "9";
+                Cad.Button(form, "确定").PerformClick();
+            }, () => Cad.Type("SX\n1500,0\n"));
+            Assert.Equal(("K1", 9), (OnlyBar().BH, OnlyBar().SL));
+        }
+
+        // A16 Explode
+
+        [Fact]
+        public void ExplodeBarsToPlainEntities()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowLayerControl\n" + Bar);
+            Cad.Press(Cad.Button(Palettes.layerControl, "解除"));
+            Cad.Type("W\n-10,-10\n3100,10\n\nESC\n");
+            var all = Cad.ModelSpace();
+            Assert.All(all, e => Assert.Null(e.GetXDataForApplication("JCAD_Data_Core")));
+            Assert.Contains(all.OfType<DBText>(), t => t.TextString.StartsWith("6C8@200"));
+            Assert.Equal(3000, all.OfType<Polyline>().Single().GetPoint2dAt(2).X);
+        }
+
+        // A17 Hook extension
+
+        [Fact]
+        public void ExtendBarByHookLength()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowLayerControl\n" + Bar);
+            Cad.Press(Cad.Button(Palettes.layerControl, "S钩"));
+            Cad.Type("200\n100,0\nESC\n");
+            var line = (Line)Cad.ModelSpace().Single();
+            Assert.Equal((new Point3d(-200, 0, 0), 3200.0), (line.StartPoint, line.Length));
+        }
+
+        // A8 Joints
+
+        [Fact]
+        public void AddJointThenChangeItsType()
+        {
+            var type = EMenu.Current.Jtlx;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n" + Bar + "AddJT\n1000,0\nESC\n");
+                var joint = OnlyBar().JieTous.Single();
+                Assert.Equal((1000, JietouType.搭接), (joint.Distance, joint.Type));
+                EMenu.Current.Jtlx = "套筒";
+                Cad.GridMenu(Palettes.main_ETreeView, "中间接头类型", "Change joint type");
+                Cad.Type((1000 - joint.Length / 2) + ",0\nESC\n"); // the joint's middle
+                Assert.Equal(JietouType.套筒, OnlyBar().JieTous.Single().Type);
+            }
+            finally { EMenu.Current.Jtlx = type; }
+        }
+
+        // A7 Bar ends
+
+        [Fact]
+        public void BarEndBendsByWindowAndByPick()
+        {
+            var (left, right) = (EMenu.Current.Zwz, EMenu.Current.Ywz);
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n" + Bar);
+                EMenu.Current.Zwz = "90 200";
+                Cad.GridMenu(Palettes.main_ETreeView, "左端部弯折", "Change end bend and hook (window)");
+                Cad.Type("-100,-100\n100,100\nESC\n");
+                Assert.Equal(("90 200", ""), (OnlyBar().Zwz, OnlyBar().Ywz));
+                EMenu.Current.Ywz = "15*d";
+                Cad.GridMenu(Palettes.main_ETreeView, "右端部弯折", "Change end bend and hook (pick)");
+                Cad.Type("2800,0\nESC\n");
+                Assert.Equal(("90 200", "15*d"), (OnlyBar().Zwz, OnlyBar().Ywz));
+            }
+            finally { (EMenu.Current.Zwz, EMenu.Current.Ywz) = (left, right); }
+        }
+
+        // A9 Compute joints
+
+        [Fact]
+        public void ComputeJointsOfLongBar()
+        {
+            var stock = EMenu.Current.Yccd;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowLayerControl\nSDraw\n0,0\n20000,0\n0,-500\n0,500\nESC\n");
+                var drawn = OnlyBar().JieTous.Count;
+                EMenu.Current.Yccd = 6000;
+                Cad.Press(Cad.Button(Palettes.layerControl, "计算接头"));
+                Cad.Type("W\n-10,-10\n20100,10\n\nESC\n");
+                Assert.Equal((2, 3), (drawn, OnlyBar().JieTous.Count)); // a joint each 9000, then each 6000
+            }
+            finally { EMenu.Current.Yccd = stock; }
+        }
+
+        // A6 Shared count
+
+        [Fact]
+        public void ShareCountOverReferenceLines()
+        {
+            var spec = EMenu.Current.Ggjj;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type(Bar);
+                EMenu.Current.Ggjj = "2C8@200";
+                var (_, boxes) = Cad.Type("EJJDFBJ\nW\n-10,-10\n3100,10\n\n0,-1000\n2000,-1000\n\nESC\n");
+                var reference = Steel(Cad.ModelSpace().Last());
+                Assert.Equal(new[] { "Total: 11\nUpdate the bars?" }, boxes);
+                Assert.Equal("(200) N=11)", reference.BZ);
+            }
+            finally { EMenu.Current.Ggjj = spec; }
+        }
+
+        // A6 Shared count
+
+        [Fact]
+        public void ShareCountRefusedWithoutCount()
+        {
+            Cad.NewDrawing();
+            var (_, boxes) = Cad.Type("EJJDFBJ\n");
+            Assert.Equal(new[] { "Bar count of the current component is zero" }, boxes);
+        }
+    }
+}
