@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -81,6 +82,26 @@ namespace Tests.CADDraw
             var line = (Line)Cad.ModelSpace().Single(); // the lines are replaced
             Assert.Equal(("变压器图元", (short)1, 3), (line.Layer, Kind(line), Steel(line).SL));
             Assert.Equal(new Point3d(0, 200, 0), line.StartPoint);
+        }
+
+        [Fact]
+        public void ArcsBecomeOnePolylineBar()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ARC\n1000,0\n707.1068,707.1068\n0,1000\nARC\n1200,0\n848.528,848.528\n0,1200\nLineToGJ\nW\n-10,-10\n1300,1300\n\n\n");
+            var pl = (Polyline)Cad.ModelSpace().Single();
+            Assert.Equal(((short)17, 2), (Kind(pl), PolySteel(pl).SL));
+            var (from, to) = (pl.GetPoint2dAt(0), pl.GetPoint2dAt(1));
+            Assert.Equal((1100.0, 0.0, 0.0, 1100.0), (Math.Round(from.X, 6), Math.Round(from.Y, 6), Math.Round(to.X, 6), Math.Round(to.Y, 6))); // between the arcs
+        }
+
+        [Fact]
+        public void LineToBarSkipsBars()
+        {
+            Cad.NewDrawing();
+            Cad.Type(Bar + "LineToGJ\n1500,0\n\n\n");
+            var bar = OnlyBar();
+            Assert.Equal(("1", 6), (bar.BH, bar.SL));
         }
 
         [Fact]
@@ -203,6 +224,21 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void MergeKeepsBarsOfOtherSpec()
+        {
+            var spec = EMenu.Current.Ggjj;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type(Bar);
+                EMenu.Current.Ggjj = "C10@200";
+                Cad.Type("SDraw\n3000,0\n5000,0\n0,-500\n0,500\nESC\nHeBing_FB\nW\n-10,-10\n5100,10\n\n\n");
+                Assert.Equal(new[] { 3000.0, 2000 }, Cad.ModelSpace().Cast<Line>().Select(l => l.Length));
+            }
+            finally { EMenu.Current.Ggjj = spec; }
+        }
+
+        [Fact]
         public void JoinTwoBars()
         {
             Cad.NewDrawing();
@@ -231,6 +267,33 @@ namespace Tests.CADDraw
             var bars = Cad.ModelSpace().Cast<Line>().ToList();
             Assert.Equal(new[] { 3, 3 }, bars.Select(l => Steel(l).SL));
             Assert.Equal(300, bars[1].StartPoint.Y, 6); // the copy, where it was put
+        }
+
+        // A14 Binding range
+
+        [Fact]
+        public void ChangeBindingRangeRecountsBars()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowLayerControl\n" + Bar);
+            Cad.Press(Cad.Button(Palettes.layerControl, "改布筋范围"));
+            Cad.Type("1500,0\n\n0,-1000\n0,1000\nESC\n");
+            Assert.Equal(11, OnlyBar().SL); // 2000 @200
+        }
+
+        [Fact]
+        public void BindingRangeRefusedForCloseSpacing()
+        {
+            var spec = EMenu.Current.Ggjj;
+            try
+            {
+                Cad.NewDrawing();
+                EMenu.Current.Ggjj = "C8@40";
+                Cad.Type(Bar);
+                var (_, boxes) = Cad.Type("GaiBJFW\n1500,0\n\n0,-1000\n0,1000\nESC\n");
+                Assert.Equal(new[] { "基础板保护层不支持修改钢筋方向！" }, boxes);
+            }
+            finally { EMenu.Current.Ggjj = spec; }
         }
 
         // A15 Label position
@@ -348,6 +411,14 @@ namespace Tests.CADDraw
                 Assert.Equal((2, 3), (drawn, OnlyBar().JieTous.Count)); // a joint each 9000, then each 6000
             }
             finally { EMenu.Current.Yccd = stock; }
+        }
+
+        [Fact]
+        public void CriticalDistanceShorterThanJointRefused()
+        {
+            Cad.NewDrawing();
+            var (printed, _) = Cad.Type("ComputeJTCD\n500\nESC\n");
+            Assert.Contains("临界距离不合法", printed);
         }
 
         // A6 Shared count

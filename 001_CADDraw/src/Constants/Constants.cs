@@ -96,10 +96,10 @@ namespace CADDraw
         public const string q = "M1+";
     }
 
-    // The selection filter option of the plug-in's members (Tools.SelFilter).
+    // The selection filter option of the plug-in's members (Tools.SelFilter): GaiBJFW reads bars (lines) and polyline bars.
     public static class Models
     {
-        public const string CHENG_ZHI_Models_Type = "选择矩形线";
+        public const string CHENG_ZHI_Models_Type = "LINE,LWPOLYLINE";
     }
 
     // Voice prompt of a formwork command that needs a newer AutoCAD (MuBanTool.cs).
