@@ -122,12 +122,14 @@ namespace Tests.CADDraw
         public void OffsetCopiesTowardsPickedPoint()
         {
             Cad.NewDrawing();
-            Cad.Type("ShowTreeView\nPLINE\n0,0\n3000,0\n\n");
+            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\nPLINE\n0,5000\n3000,5000\n\n");
             Cad.Press(Cad.Button(Palettes.main_ETreeView, "Offset copy"));
             Cad.Type("1500,0\n200\n1500,1000\nESC\n");
-            var copies = Cad.ModelSpace().Cast<Polyline>().Skip(1).ToList();
-            Assert.Equal(new[] { 200.0, 400, 600, 800 }, copies.Select(p => p.StartPoint.Y)); // within the picked 1000
-            Assert.All(copies, p => Assert.Equal(("变压器图元", 3000.0), (p.Layer, p.Length)));
+            Cad.Press(Cad.Button(Palettes.main_ETreeView, "Offset copy"));
+            Cad.Type("1500,5000\n200\n1500,4000\nESC\n");
+            var copies = Cad.ModelSpace().Cast<Curve>().Skip(2).ToList();
+            Assert.Equal(new[] { 200.0, 400, 600, 800, 4800, 4600, 4400, 4200 }, copies.Select(c => c.StartPoint.Y)); // within the picked 1000
+            Assert.All(copies, c => Assert.Equal(("变压器图元", 3000.0), (c.Layer, c.EndPoint.X - c.StartPoint.X)));
         }
 
         // A4 Stirrups

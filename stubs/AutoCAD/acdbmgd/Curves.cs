@@ -47,6 +47,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         public override void GetStretchPoints(Point3dCollection stretchPoints) { stretchPoints.Add(start); stretchPoints.Add(end); }
         internal override Curve FromSegs(List<Seg> segs) => segs.Count == 1 && !segs[0].IsArc ? new Line(ToWorld(segs[0].A), ToWorld(segs[0].B)) : base.FromSegs(segs);
+        /// <summary>A line's parallel: unlike polylines, AutoCAD offsets a line to the left of its direction (normal × direction)
+        /// for a positive distance, toward smaller coordinates for a negative one (the plug-in's CopyMove relies on both).</summary>
+        public override DBObjectCollection GetOffsetCurves(double offsetDist) => base.GetOffsetCurves(-offsetDist);
     }
 
     public class Arc : Curve
