@@ -150,6 +150,13 @@ namespace Tests.CADDraw
             var line = (Line)Cad.ModelSpace().Single(e => Kind(e) == 18);
             Assert.Equal(("猎鹰图元", 3000.0), (line.Layer, line.Length));
             Assert.Contains(line.GetXDataForApplication("JCAD_Data_Core").AsArray(), v => "JL-01".Equals(v.Value));
+
+            Cad.Answering("DrawGuJin", dialog => // SX opens it in edit mode
+            {
+                Cad.All(dialog).OfType<TextBox>().Single(t => t.Name == "txBH").Text = "JL-02";
+                Cad.Button(dialog, "更改钢筋说明").PerformClick();
+            }, () => Cad.Type("SX\n1500,0\n"));
+            Assert.Contains(Cad.ModelSpace().Single(e => Kind(e) == 18).GetXDataForApplication("JCAD_Data_Core").AsArray(), v => "JL-02".Equals(v.Value));
         }
 
         // A5 Hooks
@@ -166,6 +173,13 @@ namespace Tests.CADDraw
             Cad.Type("0,0\n2000,1000\nESC\n");
             var pl = (Polyline)Cad.ModelSpace().Single();
             Assert.Equal(("猎鹰图元", (short)19, 2e6), (pl.Layer, Kind(pl), pl.Area));
+
+            Cad.Answering("LaGouForm", dialog => // SX opens it in edit mode
+            {
+                Cad.All(dialog).OfType<TextBox>().Single(t => t.Name == "txtBH").Text = "LG2";
+                Cad.Button(dialog, "Modify").PerformClick();
+            }, () => Cad.Type("SX\n1000,0\n"));
+            Assert.Contains(Cad.ModelSpace().Single().GetXDataForApplication("JCAD_Data_Core").AsArray(), v => "LG2".Equals(v.Value));
         }
 
         // A10 Text height of bars
