@@ -236,7 +236,12 @@ namespace Tests.CADDraw
             Cad.Press(Cad.Button(Palettes.layerControl, "合并钢筋"));
             Cad.Type("W\n-10,-10\n5100,10\n\n\n");
             var bar = OnlyBar();
-            Assert.Equal((12, "2000+3000"), (bar.SL, bar.CD));
+            Assert.Equal((12, "2000+3000"), (bar.SL, bar.CD)); // lengths differing by over 100: one bar between them
+
+            Cad.NewDrawing();
+            Cad.Type(Bar + "SDraw\n0,300\n3000,300\n0,-500\n0,500\nESC\nHeBing_FB\nW\n-10,-10\n3100,310\n\n\n");
+            var line = (Line)Cad.ModelSpace().Single();
+            Assert.Equal((0.0, 12, ""), (line.StartPoint.Y, Steel(line).SL, Steel(line).CD)); // equal lengths: the first keeps the sum
         }
 
         [Fact]
@@ -322,6 +327,8 @@ namespace Tests.CADDraw
             Assert.Equal(-500, OnlyBar().Position); // the picked point's distance from the middle, less half the length
             Cad.Type("YDWZ\n700\nW\n-10,-10\n3100,10\n\nESC\n");
             Assert.Equal(200, OnlyBar().Position); // moved on by 700
+            Cad.Type("YDWZ\n5000\nW\n-10,-10\n3100,10\n\nESC\n");
+            Assert.Equal(1700, OnlyBar().Position); // over 2000 moves by 1500
         }
 
         // A18 Attributes dialog
@@ -403,6 +410,9 @@ namespace Tests.CADDraw
                 Cad.Type("-100,-100\n100,100\nESC\n");
                 Assert.Equal(("90 200", ""), (OnlyBar().Zwz, OnlyBar().Ywz));
                 EMenu.Current.Ywz = "15*d";
+                Cad.GridMenu(Palettes.main_ETreeView, "右端部弯折", "Change end bend and hook (pick)");
+                Cad.Type("1500,0\nESC\n"); // the middle third is no end
+                Assert.Equal("", OnlyBar().Ywz);
                 Cad.GridMenu(Palettes.main_ETreeView, "右端部弯折", "Change end bend and hook (pick)");
                 Cad.Type("2800,0\nESC\n");
                 Assert.Equal(("90 200", "15*d"), (OnlyBar().Zwz, OnlyBar().Ywz));
