@@ -101,7 +101,7 @@ namespace CADDraw.Tool
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string[] SplitBianHao(string bh)
 		{
-			string pattern = "(ZA?)?(\\d*)([#.,]|/[A-Z](/[A-Z])?)(.*)";
+			string pattern = "(ZA?)?(\\d*)([A-Z](-[A-Z])?|[#.,]|/[A-Z](?:/[A-Z])?)(.*)";
 			Match match = Regex.Match(bh, pattern);
 			if (string.IsNullOrEmpty(match.Groups[3].Value) && bh.Length > 1 && bh.Contains("+"))
 			{
