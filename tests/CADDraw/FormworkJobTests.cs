@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Xunit;
+using MuBan = global::CADDraw.MoBan.MuBan;
+using Palettes = global::CADDraw.Palettes;
+
+namespace Tests.CADDraw
+{
+    // Job F of the plug-in (formwork): the commands typed at the host's command line and the 模板视口 palette
+    // (ShowMuBanRightForm). The left palette 校管梁 & 板 keeps its licence check and stays closed (StartTests).
+    public class FormworkJobTests
+    {
+        /// <summary>The plug-in's XData of an entity, [1] its kind.</summary>
+        static object[] Data(Entity e) => e.GetXDataForApplication("JCAD_Data_Core").AsArray().Select(v => v.Value).ToArray();
+
+        static List<Polyline> Kind(int kind) => Cad.ModelSpace().OfType<Polyline>().Where(p => p.GetXDataForApplication("JCAD_Data_Core") is ResultBuffer x && (short)x.AsArray()[1].Value == kind).ToList();
+
+        /// <summary>Runs a job with the formwork number setting 编号 set (its numbers then read ZA1, ZA2 …) and puts it back.</summary>
+        static void Numbered(string bh, Action job)
+        {
+            var old = MuBan.Current.BH;
+            MuBan.Current.BH = bh;
+            try { job(); }
+            finally { MuBan.Current.BH = old; }
+        }
+
+        // F1 绘制构件
+
+        [Fact]
+        public void DrawWallOutlinesNumbered()
+        {
+            Numbered("ZA1B", () =>
+            {
+                Cad.NewDrawing();
+                Cad.Type("EJMBHZGJ\n0,0\n3000,200\nEJMBHZGJ\n0,1000\n200,4000\n");
+                var walls = Kind(40);
+                Assert.Equal(new[] { "ZA1", "ZA2" }, walls.Select(w => (string)Data(w)[4]));
+                Assert.All(walls, w => Assert.Equal(("0M-CXQ", (short)2, 600000.0, true), (w.Layer, (short)Data(w)[2], w.Area, w.Closed))); // 墙, by its diagonal
+                Assert.Equal("ZA3B", MuBan.Current.BH);
+            });
+        }
+
+        // F2 识别构件
+
+        [Fact]
+        public void IdentifyOutlinesFromDrawing()
+        {
+            Numbered("ZA1B", () =>
+            {
+                Cad.NewDrawing();
+                Cad.Type("PLINE\n1000,0\n1300,0\n1300,2000\n1000,2000\nC\nPLINE\n0,0\n500,0\n500,500\n0,500\nC\nEJMBSBZBK\nW\n-10,-10\n3000,3000\n\n");
+                var outlines = Kind(40);
+                Assert.Equal(new[] { ("ZA1", 250000.0), ("ZA2", 600000.0) }, outlines.Select(o => ((string)Data(o)[4], o.Area))); // numbered from the left
+                Assert.All(outlines, o => Assert.Equal(("0M-CXQ", 10.0), (o.Layer, o.ConstantWidth)));
+                Assert.Equal(4, Cad.ModelSpace().Count); // the drawn lines stay
+            });
+        }
+
+        [Fact]
+        public void SlabOutlineAndPanelsFromPickedEdge()
+        {
+            Cad.NewDrawing();
+            Cad.Type("PLINE\n0,0\n4000,0\n4000,3000\n0,3000\nC\nEJMBBSB_DB\n2000,1500\nESC\n");
+            var slab = Kind(40).Single();
+            Assert.Equal(("0-EJMB-MBMB-LXX", (short)5, 12e6), (slab.Layer, (short)Data(slab)[2], slab.Area));
+            var panels = Kind(42);
+            Assert.Equal(10, panels.Count);
+            Assert.Equal(12e6, panels.Sum(p => p.Area), 3);
+            Assert.Equal(915 * 1830.0, panels.Max(p => p.Area)); // the 模板规格 915×1830
+            Assert.All(panels, p => Assert.Equal(("变压器图元", 1), (p.Layer, (int)Data(p)[9])));
+        }
+
+        // F9 编号
+
+        [Fact]
+        public void NumberOutlinesAtTheirCentres()
+        {
+            Numbered("ZA1B", () =>
+            {
+                Cad.NewDrawing();
+                Cad.Type("PLINE\n0,0\n500,0\n500,500\n0,500\nC\nPLINE\n1000,0\n1300,0\n1300,2000\n1000,2000\nC\nEJMBQZBH\nW\n-10,-10\n3000,3000\n\n");
+                var texts = Cad.ModelSpace().OfType<DBText>().ToList();
+                Assert.Equal(new[] { ("ZA1", new Point3d(250, 250, 0), 0.0), ("ZA2", new Point3d(1150, 1000, 0), Math.PI / 2) },
+                    texts.Select(t => (t.TextString, t.Position, t.Rotation))); // along each outline's longer side
+                Assert.All(texts, t => Assert.Equal("0M-BH", t.Layer));
+                Assert.Equal("ZA3B", MuBan.Current.BH);
+            });
+        }
+
+        [Fact]
+        public void RenumberWallsByPosition()
+        {
+            Numbered("ZA1B", () =>
+            {
+                Cad.NewDrawing();
+                Cad.Type("EJMBHZGJ\n0,5000\n3000,5200\nEJMBHZGJ\n0,0\n3000,200\n");
+                MuBan.Current.BH = "ZA5B";
+                Cad.Type("EJMBCXBH\nW\n-10,-10\n4000,6000\n\n");
+                Assert.Equal(new[] { ("ZA6", 5000.0), ("ZA5", 0.0) }, Kind(40).Select(w => ((string)Data(w)[4], w.Bounds.Value.MinPoint.Y))); // from the bottom up
+                Assert.Equal("ZA7B", MuBan.Current.BH);
+            });
+        }
+
+        // F12 统计
+
+        [Fact]
+        public void FormworkTotalsByType()
+        {
+            Cad.NewDrawing();
+            Cad.Type("EJMBHZGJ\n0,0\n3000,200\nEJMBTJTFL\nW\n-10,-10\n4000,400\n\n0,-1000\n");
+            var texts = Cad.ModelSpace().OfType<DBText>().ToList();
+            Assert.Equal(new[] { "加强钢筋:1.8", "总计:1.8吨" }, texts.Select(t => t.TextString)); // 3000×200 × 层高 3000
+            Assert.All(texts, t => Assert.Equal("轴网编号_图纸", t.Layer));
+        }
+
+        // F13 材料表
+
+        [Fact]
+        public void MaterialTableOfSlabPanels()
+        {
+            Numbered("ZA1B", () =>
+            {
+                Cad.NewDrawing();
+                Cad.Type("PLINE\n0,0\n4000,0\n4000,3000\n0,3000\nC\nEJMBBSB_DB\n2000,1500\nESC\n");
+                var (_, boxes) = Cad.Type("EJMBSCSJB\nW\n-10,-10\n5000,4000\n\n");
+                var form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "CaiLiaoBiaoForm" && f.Visible);
+                try
+                {
+                    var grid = Cad.All(form).OfType<DataGridView>().First();
+                    var rows = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells.Cast<DataGridViewCell>().Select(c => c.Value + "").ToArray()).ToList();
+                    Assert.Equal(11, rows.Count); // the 箱柜板 heading, then the 10 panels
+                    Assert.Equal("箱柜板[编号备注] ", rows[0][7]);
+                    Assert.Equal(new[] { "1", "", "1", "0,0,0,915,1830,915,1830,0|0,0,0,0", "1.68", "1.68", "ZA1B#1" }, rows[1].Take(7)); // 序号 名称 数量 编号(outline) 面积 总面积 备注
+                    Assert.Equal(new[] { "10", "", "1", "0,0,0,340,1170,340,1170,0|0,0,0,0", "0.4", "0.4", "ZA1B#10" }, rows[10].Take(7));
+                    Assert.Equal(new[] { "户型信息赋值存在问题，请按照顺序选择户型及立面图..." }, boxes); // saved only once a table file is open
+                }
+                finally { form.Close(); }
+            });
+        }
+
+        [Fact]
+        public void MaterialTableOnlyOfCutPanels()
+        {
+            Cad.NewDrawing();
+            Cad.Type("EJMBHZGJ\n0,0\n3000,200\nPLINE\n0,1000\n915,1000\n915,2830\n0,2830\nC\nEJMBSCSJB\nW\n-10,-10\n5000,4000\n\n");
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "CaiLiaoBiaoForm" && f.Visible); // neither the wall outline nor a plain polyline
+        }
+
+        // F14 模板视口
+
+        [Fact]
+        public void EraseTextsNotStartingWithNumber()
+        {
+            Cad.NewDrawing();
+            Cad.Type("TEXT\n0,0\n300\n0\n5-200\nTEXT\n0,1000\n300\n0\nA12\nEJMBSDYBZ\nW\n-10,-10\n3000,2000\n\n");
+            Assert.Equal(new[] { "5-200" }, Cad.ModelSpace().OfType<DBText>().Select(t => t.TextString));
+        }
+
+        [Fact]
+        public void FormworkViewPaletteJoinsOutlinesAndCompletesNumbers()
+        {
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowMuBanRightForm\nLINE\n0,0\n1000,0\n\nLINE\n1000,0\n1000,1000\n\nLINE\n1000,1000\n0,1000\n\nLINE\n0,1000\n0,0\n\nLINE\n3000,0\n4000,0\n\nLINE\n4000,0\n4000,1000\n\n");
+                Cad.Press(Cad.Button(Palettes.muBanDwgTool, "清环边墙"));
+                var (printed, _) = Cad.Type("W\n-10,-10\n5000,2000\n\n");
+                var outline = Cad.ModelSpace().OfType<Polyline>().Single(); // the open chain's lines are left out
+                Assert.Equal(("0M-CXQ", true, 1e6, 10.0), (outline.Layer, outline.Closed, outline.Area, outline.ConstantWidth));
+                Assert.Contains("Unknown command", printed); // it hands on to CQAUTO, which no part of the plug-in defines
+
+                Cad.NewDrawing();
+                Cad.Type("TEXT\n0,0\n300\n0\nA1/2-墙板/B3-4-顶板/C5-6\nTEXT\n0,1000\n300\n0\nA1/2\n");
+                CommandLine.Type("W\n-10,-10\n9000,2000\n\n");
+                Cad.Press(Cad.Button(Palettes.muBanDwgTool, "组合文字"));
+                Assert.Equal(new[] { "A1/2-墙板/B3-4-顶板/C5-6", "A1/2-墙板/B3-4-顶板/C5-6" }, Cad.ModelSpace().OfType<DBText>().Select(t => t.TextString));
+            }
+            finally
+            {
+                Palettes.MuBanRightForm?.Dispose(); // StartTests asserts that the refused left palette opened no right one
+                Palettes.MuBanRightForm = null;
+            }
+        }
+    }
+}
