@@ -75,6 +75,35 @@ namespace Tests.CADDraw
             Assert.All(panels, p => Assert.Equal(("变压器图元", 1), (p.Layer, (int)Data(p)[9])));
         }
 
+        // F8 合并小板 (both end by handing on to a command named by the licence's MBMLS or by nothing)
+
+        const string SmallSlab = "PLINE\n0,0\n2000,0\n2000,2200\n0,2200\nC\nEJMBBSB_DB\n1000,1100\nESC\n"; // panels 1830×915 with strips 170 and 370 wide
+
+        static (double, double, double, double) Box(Polyline p) => (p.Bounds.Value.MinPoint.X, p.Bounds.Value.MinPoint.Y, p.Bounds.Value.MaxPoint.X, p.Bounds.Value.MaxPoint.Y);
+
+        [Fact]
+        public void MergeSmallPanelsOfSelection()
+        {
+            Cad.NewDrawing();
+            Cad.Type(SmallSlab);
+            Assert.Equal(6, Kind(42).Count);
+            Cad.Type("EJMBSBHB\nW\n-10,-10\n3000,3000\n\n");
+            var panels = Kind(42);
+            Assert.Equal(5, panels.Count); // the two 170×915 strips became one 170×1830 panel; no other pair fits 915×1830
+            var merged = panels.Single(p => Box(p) == (1830, 0, 2000, 1830));
+            Assert.Equal(("变压器图元", (short)5, 1), (merged.Layer, (short)Data(merged)[2], (int)Data(merged)[9]));
+        }
+
+        [Fact]
+        public void MergeTwoPickedPanels()
+        {
+            Cad.NewDrawing();
+            Cad.Type(SmallSlab + "EJMBZXCZ\n1900,915\n1900,1830\n");
+            var panels = Kind(42);
+            Assert.Equal(5, panels.Count);
+            Assert.Contains(panels, p => Box(p) == (1830, 915, 2000, 2200)); // 170×915 and 170×370, picked on their shared edges
+        }
+
         // F9 编号
 
         [Fact]
@@ -103,6 +132,17 @@ namespace Tests.CADDraw
                 Cad.Type("EJMBCXBH\nW\n-10,-10\n4000,6000\n\n");
                 Assert.Equal(new[] { ("ZA6", 5000.0), ("ZA5", 0.0) }, Kind(40).Select(w => ((string)Data(w)[4], w.Bounds.Value.MinPoint.Y))); // from the bottom up
                 Assert.Equal("ZA7B", MuBan.Current.BH);
+            });
+        }
+
+        [Fact]
+        public void NumberPanelsOfSelection()
+        {
+            Numbered("ZA7B", () =>
+            {
+                Cad.NewDrawing();
+                Cad.Type(SmallSlab + "EJMBXGBH\nW\n-10,-10\n3000,3000\n\n");
+                Assert.All(Kind(42).Concat(Kind(40)), p => Assert.Equal("ZA7", Data(p)[4])); // the slab and its panels get one number
             });
         }
 
