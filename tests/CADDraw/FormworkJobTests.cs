@@ -58,7 +58,20 @@ namespace Tests.CADDraw
                 Assert.Equal(new[] { ("ZA1", 250000.0), ("ZA2", 600000.0) }, outlines.Select(o => ((string)Data(o)[4], o.Area))); // numbered from the left
                 Assert.All(outlines, o => Assert.Equal(("0M-CXQ", 10.0), (o.Layer, o.ConstantWidth)));
                 Assert.Equal(4, Cad.ModelSpace().Count); // the drawn lines stay
+                Cad.Type("EJMBSBZBK\nW\n-10,-10\n3000,3000\n\n");
+                Assert.Equal(new[] { "ZA3", "ZA4" }, Kind(40).Select(o => (string)Data(o)[4])); // identified again, the earlier outlines give way
             });
+        }
+
+        [Fact]
+        public void BeamOutlineFromLinePair()
+        {
+            Cad.NewDrawing();
+            var (printed, _) = Cad.Type("LINE\n0,0\n5000,0\n\nLINE\n0,450\n5000,450\n\nEJMBLSB\nW\n-10,-10\n6000,600\n\n");
+            var beam = Kind(40).Single();
+            Assert.Equal(("小绿图廓", 2250000.0, 10.0), (beam.Layer, beam.Area, beam.ConstantWidth));
+            Assert.Equal(((short)4, 1000, "450*1000"), ((short)Data(beam)[2], (int)Data(beam)[7], (string)Data(beam)[8])); // 次梁 of the setting 截面 450*1000
+            Assert.Contains("Unknown command \"ZOOM\"", printed); // then AutoCAD's own "zoom e"
         }
 
         [Fact]
@@ -156,6 +169,17 @@ namespace Tests.CADDraw
             var texts = Cad.ModelSpace().OfType<DBText>().ToList();
             Assert.Equal(new[] { "加强钢筋:1.8", "总计:1.8吨" }, texts.Select(t => t.TextString)); // 3000×200 × 层高 3000
             Assert.All(texts, t => Assert.Equal("轴网编号_图纸", t.Layer));
+        }
+
+        [Fact]
+        public void PanelCopiesWithWeight()
+        {
+            Cad.NewDrawing();
+            Cad.Type(SmallSlab + "EJMBTJMB\nW\n-10,-10\n3000,3000\n\n5000,0\n");
+            var copies = Cad.ModelSpace().OfType<Polyline>().Where(p => p.Layer == "轴网编号_图纸").ToList();
+            Assert.Equal(new[] { 1830 * 915.0, 1830 * 370.0, 915 * 170.0, 370 * 170.0 }, copies.Select(p => p.Area)); // one of each size, largest first, below the point
+            Assert.All(copies, p => Assert.Equal(5000, p.Bounds.Value.MinPoint.X));
+            Assert.Equal("马凳筋:\\P重量（千克）4.4", Cad.ModelSpace().OfType<DBText>().Single().TextString); // 2000×2200 in all
         }
 
         // F13 材料表
