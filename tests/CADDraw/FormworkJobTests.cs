@@ -37,6 +37,8 @@ namespace Tests.CADDraw
             Numbered("ZA1B", () =>
             {
                 Cad.NewDrawing();
+                Cad.Type("EJMBHZGJ\n0,0\n\n");
+                Assert.Equal(("ZA1B", 0), (MuBan.Current.BH, Cad.ModelSpace().Count)); // Enter before the second corner: nothing
                 Cad.Type("EJMBHZGJ\n0,0\n3000,200\nEJMBHZGJ\n0,1000\n200,4000\n");
                 var walls = Kind(40);
                 Assert.Equal(new[] { "ZA1", "ZA2" }, walls.Select(w => (string)Data(w)[4]));
@@ -239,10 +241,10 @@ namespace Tests.CADDraw
                 Assert.Contains("Unknown command", printed); // it hands on to CQAUTO, which no part of the plug-in defines
 
                 Cad.NewDrawing();
-                Cad.Type("TEXT\n0,0\n300\n0\nA1/2-墙板/B3-4-顶板/C5-6\nTEXT\n0,1000\n300\n0\nA1/2\n");
+                Cad.Type("TEXT\n0,0\n300\n0\nA1/2-墙板/B3-4-顶板/C5-6\nTEXT\n0,1000\n300\n0\nA1/2\nTEXT\n0,1500\n300\n0\nB9\n");
                 CommandLine.Type("W\n-10,-10\n9000,2000\n\n");
                 Cad.Press(Cad.Button(Palettes.muBanDwgTool, "组合文字"));
-                Assert.Equal(new[] { "A1/2-墙板/B3-4-顶板/C5-6", "A1/2-墙板/B3-4-顶板/C5-6" }, Cad.ModelSpace().OfType<DBText>().Select(t => t.TextString));
+                Assert.Equal(new[] { "A1/2-墙板/B3-4-顶板/C5-6", "A1/2-墙板/B3-4-顶板/C5-6", "B9" }, Cad.ModelSpace().OfType<DBText>().Select(t => t.TextString));
             }
             finally
             {
