@@ -90,7 +90,7 @@ namespace Tests.CADDraw
             Assert.All(panels, p => Assert.Equal(("变压器图元", 1), (p.Layer, (int)Data(p)[9])));
         }
 
-        // F8 合并小板 (both end by handing on to a command named by the licence's MBMLS or by nothing)
+        // F8 合并小板 (EJMBSBHB then stops at MuBan.MBMLS, the names only the licence check hands over; its merge is done before)
 
         const string SmallSlab = "PLINE\n0,0\n2000,0\n2000,2200\n0,2200\nC\nEJMBBSB_DB\n1000,1100\nESC\n"; // panels 1830×915 with strips 170 and 370 wide
 
@@ -238,7 +238,7 @@ namespace Tests.CADDraw
                 var (printed, _) = Cad.Type("W\n-10,-10\n5000,2000\n\n");
                 var outline = Cad.ModelSpace().OfType<Polyline>().Single(); // the open chain's lines are left out
                 Assert.Equal(("0M-CXQ", true, 1e6, 10.0), (outline.Layer, outline.Closed, outline.Area, outline.ConstantWidth));
-                Assert.Contains("Unknown command", printed); // it hands on to CQAUTO, which no part of the plug-in defines
+                Assert.Contains("Unknown command \"CQAUTO\"", printed); // it hands on to CQAUTO, which no part of the plug-in defines
 
                 Cad.NewDrawing();
                 Cad.Type("TEXT\n0,0\n300\n0\nA1/2-墙板/B3-4-顶板/C5-6\nTEXT\n0,1000\n300\n0\nA1/2\nTEXT\n0,1500\n300\n0\nB9\n");
