@@ -21,7 +21,11 @@ namespace Tests.CADDraw
         {
             CommandLine.Output = Output;
             Assert.True(AcadHost.Program.Open(new[] { typeof(AutoDraw).Assembly.Location }));
+            Started = Output.ToString();
         }
+
+        /// <summary>What the host printed while it loaded the plug-in.</summary>
+        public static readonly string Started;
 
         public static void Start() { }
 

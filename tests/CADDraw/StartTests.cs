@@ -19,7 +19,6 @@ namespace Tests.CADDraw
     // test run, with nothing typed (every prompt is cancelled). Message boxes are read and closed by a timer.
     public class StartTests
     {
-        static readonly StringWriter output = Cad.Output;
 
         static StartTests() => Cad.Start();
 
@@ -40,8 +39,8 @@ namespace Tests.CADDraw
         {
             AssertSetUp(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database);
             AssertSetUp(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Add("acad.dwt").Database); // DocumentActivated repeats the set-up
-            Assert.Contains("已加载", output.ToString()); // MakeBrandInfo
-            Assert.DoesNotContain("Exception", output.ToString());
+            Assert.Contains("已加载", Cad.Started); // MakeBrandInfo
+            Assert.DoesNotContain("Exception", Cad.Started);
             Assert.Equal(new[] { "1", "2" }, global::CADDraw.Ribbon.SubClass.GetRibbonControl().Tabs.Select(t => t.Id)); // EJAddRibbon
 
             // each overrule applies to its classes, and only to objects that carry the plug-in's XData
