@@ -19,7 +19,6 @@ namespace Tests.CADDraw
     // test run, with nothing typed (every prompt is cancelled). Message boxes are read and closed by a timer.
     public class StartTests
     {
-
         static StartTests() => Cad.Start();
 
         static void AssertSetUp(Database db)
