@@ -287,7 +287,7 @@ namespace CADDraw.Control
             SelectionFilter filter = new SelectionFilter(new TypedValue[]
             {
                 new TypedValue((int)DxfCode.ExtendedDataRegAppName, AutoDraw.AppName),
-                new TypedValue((int)DxfCode.Start, "LINE")
+                new TypedValue((int)DxfCode.Start, "LWPOLYLINE")
             });
 
             PromptSelectionResult psr = Tools.WorkingEditor.GetSelection(selOp, filter);

@@ -128,7 +128,7 @@ namespace CADDraw.Shape
             string BGLetterStr = "";
             double mindLineAngle;
             {
-                Vector2d vector2D = mindLine2d.Direction;
+                Vector2d vector2D = (mindLine2d ?? toLine).Direction;
                 mindLineAngle = Tools.RotationRectify(vector2D.Angle);
             }
             for (int i = 0; i < ETexts.Count; i++)

@@ -38,7 +38,7 @@ namespace CADDraw.Control
                 {
                     pts.Add(b.GetPoint3dAt(i));
                 }
-                PromptSelectionResult psr = Tools.WorkingEditor.SelectCrossingPolygon(pts, Tools.SelFilter("QFKDabcsefg-"));
+                PromptSelectionResult psr = Tools.WorkingEditor.SelectCrossingPolygon(pts, Tools.SelFilter("TEXT"));
                 if (psr.Status == PromptStatus.OK && psr != null)
                 {
                     foreach (SelectedObject so in psr.Value)

@@ -744,7 +744,7 @@ namespace CADDraw.Shape
                 InitDimMiddleText(ETexts);
                 diJin.InitDimMiddleText(ETexts, 1);
             }
-            Vector2d direction = ((LinearEntity2d)mindLine2d).Direction;
+            Vector2d direction = ((LinearEntity2d)diJin.mindLine2d).Direction;
             int num = 0;
             int num2 = 0;
             int num3 = (!(lCaptain > 0.0)) ? 0 : 1;
