@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -214,6 +215,7 @@ namespace Tests.CADDraw
         public void RatioTableEditedAndSavedOnClose()
         {
             var data = EBan.Current.BanTableData;
+            var settings = File.Exists("CADDraw.ini") ? File.ReadAllBytes("CADDraw.ini") : null; // saving the table saves the settings
             try
             {
                 EBan.Current.BanTableData = new Dictionary<string, string> { ["1①"] = "10@200" };
@@ -232,7 +234,51 @@ namespace Tests.CADDraw
                 Assert.Equal(new[] { "1①=10@200" }, shown);
                 Assert.Equal(new[] { "1①=10@200", "2①=12@150" }, EBan.Current.BanTableData.Select(p => p.Key + "=" + p.Value)); // saved; the spec refused
             }
-            finally { EBan.Current.BanTableData = data; global::CADDraw.Forms.BanTable.BanTempDgv = null; }
+            finally
+            {
+                EBan.Current.BanTableData = data;
+                global::CADDraw.Forms.BanTable.BanTempDgv = null;
+                if (settings == null) File.Delete("CADDraw.ini"); else File.WriteAllBytes("CADDraw.ini", settings);
+            }
+        }
+
+        [Fact]
+        public void CoverBarOverSupportBetweenSlabs()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\nJiSuangMianJi\n0,0\n6000,0\n6000,4000\n0,4000\n\nESC\nJiSuangMianJi\n6300,0\n12300,0\n12300,4000\n6300,4000\n\nESC\n"
+                + "PLINE\n5000,2000\n7300,2000\n\nTEXT\n6150,2100\n200\n0\nC10@200\n");
+            var source = Cad.ModelSpace().OfType<Polyline>().Single(p => p.Layer == "0");
+            using (var tr = source.Database.TransactionManager.StartTransaction())
+            {
+                ((Polyline)tr.GetObject(source.ObjectId, OpenMode.ForWrite)).ConstantWidth = 50; // drawn as a thick bar
+                tr.Commit();
+            }
+            CommandLine.Type("6150,2100\n\n");
+            Cad.Press(Cad.Button(Palettes.main_Ban, "识别盖筋"), MouseButtons.Right);
+            Cad.Type("");
+            Cad.Press(Cad.Button(Palettes.main_Ban, "识别盖筋"));
+            Cad.Type("W\n-100,-100\n12400,4100\n\nESC\n");
+            var bar = Cad.ModelSpace().OfType<Line>().Single();
+            Assert.Equal((new Point3d(5500, 2000, 0), new Point3d(6800, 2000, 0)), (bar.StartPoint, bar.EndPoint)); // 500 past each slab edge
+            Assert.Equal(("盖筋", (short)14, "C10@200", 21), (bar.Layer, Kind(bar), (string)Data(bar)[4], (int)Data(bar)[13]));
+        }
+
+        [Fact]
+        public void RatioTableRowsReadFromAnnotationTexts()
+        {
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\nTEXT\n0,0\n100\n0\nB1\nTEXT\n500,0\n100\n0\n1①\nTEXT\n1000,0\n100\n0\n10@200\n");
+                Cad.Answering("BanTable", form => Cad.Button(form, "识别配筋率").PerformClick(), () => Cad.Press(Cad.Button(Palettes.main_Ban, "配筋率")));
+                Cad.Type("W\n-100,-100\n2000,200\n\nESC\n");
+                Assert.Contains(global::CADDraw.Forms.BanTable.BanTempDgv, r => r.SequenceEqual(new[] { "B1", "1① 10@200" })); // the plate's name, its bar and spacing
+                var table = Application.OpenForms.OfType<global::CADDraw.Forms.BanTable>().Single(f => f.Visible); // shown again with the rows read
+                Assert.Contains("B1=1① 10@200", Cad.All(table).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value));
+                table.Hide();
+            }
+            finally { global::CADDraw.Forms.BanTable.BanTempDgv = null; }
         }
     }
 }

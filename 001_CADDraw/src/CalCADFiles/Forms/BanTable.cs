@@ -143,7 +143,7 @@ namespace CADDraw.Forms
 		private void btn_Close_Click(object sender, EventArgs e)
 		{
 			Hide();
-			Tools.WorkingDocument.SendStringToExecute("Get_Symbol", false, false, false);
+			Tools.WorkingDocument.SendStringToExecute("Get_Symbol ", false, false, false);
 		}
 
 		[CommandMethod("Get_Symbol")]
