@@ -221,11 +221,11 @@ namespace CADDraw.Control
                         {
                             if (list2.Count == 0)
                             {
-                                list2 = list[i][0].CreateSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2750\u2752\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
+                                list2 = list[i][0].CreateSteelShapes(list[i], "nenjinPingFa", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
                             }
                             else
                             {
-                                List<SteelShape> list3 = list[i][0].CreateSteelShapes(list[i], "\u2E68\u2E6B\u2E6E\u2754\u2795\u2763\u000D\u000A\u000D", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
+                                List<SteelShape> list3 = list[i][0].CreateSteelShapes(list[i], "nenjinPingFa", list[i][0], 500.0, EFaBan.Current.DTCL_SC == IsZhaKai.炸开);
                                 int j = 0;
                                 while (j < list3.Count)
                                 {
@@ -256,7 +256,7 @@ namespace CADDraw.Control
                             string layerName;
                             if (list2[k].flangeSign != -1000.0)
                             {
-                                if (!list2[k].BH.Contains("\u2F9A"))
+                                if (!list2[k].BH.Contains("ZBH"))
                                 {
                                     layerName = AutoDraw.LayerName_FB_Y;
                                 }

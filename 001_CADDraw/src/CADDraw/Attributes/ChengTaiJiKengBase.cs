@@ -341,7 +341,7 @@ namespace CADDraw.Attributes
         {
             get => _PD_JK; set
             {
-                if (Regex.IsMatch(value, @"^\{.+\}$"))
+                if (Regex.IsMatch(value, @"^\{.+\}$") || Regex.IsMatch(value, @"^\d+(,\d+)*$")) // the slope calculators write plain angles, which JC_JiKen reads
                     _PD_JK = value;
                 else if (value == "{}")
                     _PD_JK = "{自动}";

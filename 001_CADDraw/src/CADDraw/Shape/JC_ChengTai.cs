@@ -266,7 +266,7 @@ namespace CADDraw.Shape
                     }
 
                     List<List<SteelShape>> SGS = new List<List<SteelShape>>();
-                    SGS.Add(steels.FindAll(t => t.BH[0] == 'X'));
+                    SGS.Add(steels.FindAll(t => t.BH[0] == 'Z')); // SetFaBanXData numbers the X bars ZBH
                     SGS.Add(steels.FindAll(t => t.BH[0] == 'Y'));
                     for (int i = 0; i < 2; i++)
                     {

@@ -299,7 +299,7 @@ namespace CADDraw.Shape
         private string GetSpecialGangJ(string cgj)
         {
             string t = ""; string[] rpj;
-            if (EQiangMenu.Current.LJ_LiJin != "" && EQiangMenu.Current.LJ_LiJin.Contains("{"))
+            if (EQiangMenu.Current.LJ_LiJin != "")
             {
                 t = EQiangMenu.Current.LJ_LiJin;
                 if (cgj.Length < 2 && QiangJiSuan.dic_Qiang_Key == "集中标") foreach (var s in EQiangMenu.Current.QiangBiaoData.Keys) if (s.Contains("集中标") || s.Contains("原位标")) { cgj = s; break; }

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using CADDraw.Attributes;
+using Xunit;
+using Palettes = global::CADDraw.Palettes;
+
+namespace Tests.CADDraw
+{
+    // Jobs C of the plug-in (walls: the 墙梁板配筋 palette and its commands), typed at the host's command line or clicked on the palette.
+    public class WallJobTests
+    {
+        static TypedValue[] XData(Entity e) => e.GetXDataForApplication("JCAD_Data_Core").AsArray();
+
+        /// <summary>The wall block the test drew: its layer, kind, number, storey height and thickness (XData 5, 9 and 11).</summary>
+        static (string, short, string, int, int) Wall()
+        {
+            var wall = Cad.ModelSpace().OfType<BlockReference>().Single();
+            var xd = XData(wall);
+            return (wall.Layer, (short)xd[1].Value, (string)xd[5].Value, (int)xd[9].Value, (int)xd[11].Value);
+        }
+
+        // C1 Draw wall bars by points
+
+        [Fact]
+        public void DrawWallFromPaletteWithoutTies()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\n");
+            Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "绘制墙"), MouseButtons.Right); // right click: no tie search
+            Cad.Type("0,0\n3000,0\n\n");
+            Assert.Equal(("墙纵筋", (short)3, "0001", 3000, 200), Wall());
+            Assert.Single(Cad.ModelSpace());
+        }
+
+        [Fact]
+        public void DrawWallWithTieRangeBetweenInnerPoints()
+        {
+            Cad.NewDrawing();
+            Cad.Type("DrawSPJ\n0,0\n1000,0\n2000,0\n3000,0\n\n");
+            Assert.Equal(("墙纵筋", (short)3), (Wall().Item1, Wall().Item2));
+            var tie = (Line)Cad.ModelSpace().Single(e => e is Line);
+            Assert.Equal(("墙拉筋", (short)4), (tie.Layer, (short)XData(tie)[1].Value));
+            Assert.Equal((new Point3d(1000, 0, 0), new Point3d(2000, 0, 0)), (tie.StartPoint, tie.EndPoint));
+        }
+
+        [Fact]
+        public void DrawTieByTwoPointsFromPalette()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\n");
+            Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "绘制立筋"));
+            Cad.Type("0,0\n0,3000\nESC\n");
+            var tie = (Line)Cad.ModelSpace().Single();
+            Assert.Equal(("墙拉筋", (short)4, 3000.0), (tie.Layer, (short)XData(tie)[1].Value, tie.Length));
+        }
+
+        [Fact]
+        public void WallNumberPickedFirstTakesItsTableRow()
+        {
+            var table = EQiangMenu.Current.QiangBiaoData;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\nTEXT\n0,0\n300\n0\nQ1\n");
+                var (printed, _) = Cad.Type("GetQiangBH\n100,100\n");
+                Assert.Contains("墙表为空，请先在墙表中录入墙号", printed); // no table: the wall number is refused
+
+                EQiangMenu.Current.QiangBiaoData = new Dictionary<string, string[]> { ["Q1"] = new[] { "Q1", "300", "C10@200", "C12@200", "C6@600x600", "3600", "", "" } };
+                var box = Cad.All(Palettes.main_QiangJiSuan).OfType<CheckBox>().Single(c => c.Text == "先选墙号");
+                box.Checked = true;
+                CommandLine.Type("100,100\n0,1000\n3000,1000\n\n\n"); // the button asks for the number at once, then sends DrawSPJ
+                Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "绘制墙"), MouseButtons.Right);
+                Cad.Type("\n");
+                Assert.Equal(("Q1+0001", 3600, 300), (Wall().Item3, Wall().Item4, Wall().Item5)); // number, storey height and thickness from the table row Q1
+                box.Checked = false;
+            }
+            finally { EQiangMenu.Current.QiangBiaoData = table; global::CADDraw.QiangJiSuan.QiangBH = ""; }
+        }
+
+        [Fact]
+        public void NumberTiesFromPalette()
+        {
+            var number = EQiangMenu.Current.SPJ_Number;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\nDrawLJ\n1000,0\n1000,3000\n0,0\n0,3000\nESC\n");
+                EQiangMenu.Current.SPJ_Number = "Q2";
+                CommandLine.Type("W\n-100,-100\n1100,3100\n\nESC\n");
+                Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "立筋编号"));
+                Assert.Equal(new[] { "Q2", "Q2" }, Cad.ModelSpace().Select(l => (string)XData(l)[11].Value)); // a number without # is not counted up
+            }
+            finally { EQiangMenu.Current.SPJ_Number = number; }
+        }
+
+        // C7 Change wall storey height
+
+        [Fact]
+        public void ChangeStoreyHeightOfDrawnWall()
+        {
+            var height = EQiangMenu.Current.SPJ_CengGao;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\nDrawSPJ\n0,0\n3000,0\n\n");
+                EQiangMenu.Current.SPJ_CengGao = 4500;
+                Palettes.main_QiangJiSuan.propertyGrid1.SelectedObject = EQiangMenu.Current;
+                Cad.GridMenu(Palettes.main_QiangJiSuan, "层高", "修改已绘墙的层高");
+                Cad.Type("W\n-100,-1000\n3100,1000\n\nESC\n");
+                Assert.Equal(4500, Wall().Item4);
+            }
+            finally { EQiangMenu.Current.SPJ_CengGao = height; }
+        }
+
+        // C8 Lap-length calculators
+
+        [Fact]
+        public void UpperLapFromStoreyHeight()
+        {
+            var (lower, upper) = (EQiangMenu.Current.LJ_XiaCha, EQiangMenu.Current.LJ_ShangJie);
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n");
+                EQiangMenu.Current.LJ_XiaCha = "300+1050";
+                Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "算上接"));
+                Assert.Equal("3500", EQiangMenu.Current.LJ_ShangJie); // storey 3000 + joint 500, to 10
+            }
+            finally { (EQiangMenu.Current.LJ_XiaCha, EQiangMenu.Current.LJ_ShangJie) = (lower, upper); }
+        }
+    }
+}
