@@ -50,12 +50,16 @@ namespace Tests.CADDraw
         });
 
         [Fact]
-        public void PickedRaftEdgeCircleOrOpenPolyline() => WithSpecs(() =>
+        public void RaftGridInPickedCircleNotInOpenPolyline() => WithSpecs(() =>
         {
             Cad.Type("CIRCLE\n0,0\n1000\nPLINE\n3000,0\n4000,0\n4000,1000\n\n");
             Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "选筏板边"));
             Cad.Type("1000,0\n");
             Assert.Equal(950, Cad.ModelSpace().OfType<Circle>().Single(c => c.Layer == "Ban").Radius); // the cover's circle
+            var grid = GridLines();
+            Assert.Contains(grid, l => l.StartPoint.Y == l.EndPoint.Y);
+            Assert.Contains(grid, l => l.StartPoint.X == l.EndPoint.X);
+            Assert.All(grid, l => Assert.Equal((950.0, 950.0), (Math.Round(l.StartPoint.DistanceTo(Point3d.Origin), 6), Math.Round(l.EndPoint.DistanceTo(Point3d.Origin), 6)))); // cut at the cover's circle
             var (_, boxes) = Cad.Type("SCFaBanBorder\n4000,500\n");
             Assert.Equal(new[] { "多段线没有闭合，请先闭合筏板边线" }, boxes);
         });
@@ -118,11 +122,21 @@ namespace Tests.CADDraw
         // D5 Cut raft bars
 
         [Fact]
-        public void CutGridLinesAlongLine() => WithSpecs(() =>
+        public void CutGridLinesAlongLineOrEveryOther() => WithSpecs(() =>
         {
             Cad.Type("PickFaBanBorder\n0,0\n3000,0\n3000,1000\n0,1000\n\nESC\nLineCut\n1500,-100\n1500,1100\nESC\n");
             var rows = GridLines().Where(l => l.StartPoint.Y == 100).OrderBy(l => l.StartPoint.X).ToList();
             Assert.Equal((new Point3d(50, 100, 0), new Point3d(1500, 100, 0), new Point3d(2950, 100, 0)), (rows[0].StartPoint, rows[1].StartPoint, rows[1].EndPoint));
+
+            var box = Cad.All(Palettes.main_FaBanChengTai).OfType<CheckBox>().Single(c => c.Text == "隔一断一");
+            try
+            {
+                typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+                Cad.NewDrawing();
+                Cad.Type("PickFaBanBorder\n0,0\n3000,0\n3000,1000\n0,1000\n\nESC\nLineCut\n1500,-100\n1500,1100\nESC\n");
+                Assert.Equal(new[] { 2, 1, 2, 1, 2 }, GridLines().Where(l => l.StartPoint.Y == l.EndPoint.Y).GroupBy(l => l.StartPoint.Y).OrderBy(g => g.Key).Select(g => g.Count()));
+            }
+            finally { box.Checked = false; FaBanChengTai.IsGYDY = false; }
         });
 
         [Fact]

@@ -46,6 +46,11 @@ namespace Tests.CADDraw
             var tie = (Line)Cad.ModelSpace().Single(e => e is Line);
             Assert.Equal(("墙拉筋", (short)4), (tie.Layer, (short)XData(tie)[1].Value));
             Assert.Equal((new Point3d(1000, 0, 0), new Point3d(2000, 0, 0)), (tie.StartPoint, tie.EndPoint));
+
+            Cad.NewDrawing();
+            var (printed, _) = Cad.Type("DrawSPJ\n0,0\n1000,0\n3000,0\n\n\n");
+            Assert.Contains("点位数据没有成对出现：自动退出", printed); // an inner point without its pair
+            Assert.Empty(Cad.ModelSpace());
         }
 
         [Fact]
