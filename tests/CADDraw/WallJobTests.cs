@@ -135,6 +135,9 @@ namespace Tests.CADDraw
                 EQiangMenu.Current.LJ_XiaCha = "300+1050";
                 Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "算上接"));
                 Assert.Equal("3500", EQiangMenu.Current.LJ_ShangJie); // storey 3000 + joint 500, to 10
+                EQiangMenu.Current.LJ_XiaCha = "300+1500(900)";
+                Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "下插上接"));
+                Assert.Equal("4300/100", EQiangMenu.Current.LJ_ShangJie); // storey 3000 + (base 1750 - 900 inserted) - 50 + joint 500, to 10; then 12d
             }
             finally { (EQiangMenu.Current.LJ_XiaCha, EQiangMenu.Current.LJ_ShangJie) = (lower, upper); }
         }
