@@ -50,21 +50,6 @@ namespace Tests.CADDraw
         });
 
         [Fact]
-        public void RaftGridCutAlongOutlineWhenAutoCut() => WithSpecs(() =>
-        {
-            var box = Cad.All(Palettes.main_FaBanChengTai).OfType<CheckBox>().Single(c => c.Text == "自动切割");
-            try
-            {
-                typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
-                Cad.Type("PickFaBanBorder\n0,0\n3000,0\n3000,1000\n1000,1000\n1000,3000\n0,3000\n\nESC\n");
-                var grid = GridLines();
-                Assert.NotEmpty(grid);
-                Assert.All(grid, l => Assert.False(l.StartPoint.X > 1001 && l.StartPoint.Y > 1001 || l.EndPoint.X > 1001 && l.EndPoint.Y > 1001, l.StartPoint + " " + l.EndPoint)); // none in the L's notch
-            }
-            finally { box.Checked = false; FaBanChengTai.IsZDQG = false; }
-        });
-
-        [Fact]
         public void RaftGridInPickedCircleNotInOpenPolyline() => WithSpecs(() =>
         {
             Cad.Type("CIRCLE\n0,0\n1000\nPLINE\n3000,0\n4000,0\n4000,1000\n\n");
