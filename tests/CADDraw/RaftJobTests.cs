@@ -85,6 +85,8 @@ namespace Tests.CADDraw
             Cad.Type("W\n-100,-100\n2100,1100\n\n5000,0\nESC\n");
             var cap = Cad.ModelSpace().OfType<BlockReference>().Single();
             Assert.Equal((6, new Point3d(5000, 0, 0)), (Kind(cap), cap.Position));
+            using (var tr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
+                Assert.Equal(2, ((BlockTableRecord)tr.GetObject(cap.BlockTableRecord, OpenMode.ForRead)).Cast<ObjectId>().Count(id => tr.GetObject(id, OpenMode.ForRead) is Line)); // its X and its Y bar
         });
 
         // D3 Shorten alternate pile-cap bars
@@ -193,6 +195,7 @@ namespace Tests.CADDraw
                 EFaBan.Current.IsDelWGX_SC = IsDelWGX.删除;
                 Cad.Type("PickFaBanBorder\n0,0\n1000,0\n1000,1000\n0,1000\n\n5000,0\n6000,0\n6000,1000\n5000,1000\n\nESC\nShengChengFaBan\nW\n-100,-100\n6100,1100\n\nESC\n");
                 Assert.Equal(4, Cad.ModelSpace().OfType<Line>().Count(l => Kind(l) == 6));
+                Assert.Empty(GridLines()); // 删除: the grid lines go once the bars are made
                 Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "斜角撑"));
                 Cad.Type("200,500\n5200,500\n500,200\n5500,200\n\n");
                 var brace = Cad.ModelSpace().OfType<Line>().Single(l => Kind(l) == 6);
