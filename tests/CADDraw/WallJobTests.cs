@@ -64,6 +64,8 @@ namespace Tests.CADDraw
             Assert.Equal(("墙拉筋", (short)4, 3000.0), (tie.Layer, (short)XData(tie)[1].Value, tie.Length));
         }
 
+        static CheckBox Box() => Cad.All(Palettes.main_QiangJiSuan).OfType<CheckBox>().Single(c => c.Text == "先选墙号");
+
         [Fact]
         public void WallNumberPickedFirstTakesItsTableRow()
         {
@@ -71,20 +73,19 @@ namespace Tests.CADDraw
             try
             {
                 Cad.NewDrawing();
+                EQiangMenu.Current.QiangBiaoData = new Dictionary<string, string[]>();
                 Cad.Type("ShowTreeView\nTEXT\n0,0\n300\n0\nQ1\n");
                 var (printed, _) = Cad.Type("GetQiangBH\n100,100\n");
                 Assert.Contains("墙表为空，请先在墙表中录入墙号", printed); // no table: the wall number is refused
 
                 EQiangMenu.Current.QiangBiaoData = new Dictionary<string, string[]> { ["Q1"] = new[] { "Q1", "300", "C10@200", "C12@200", "C6@600x600", "3600", "", "" } };
-                var box = Cad.All(Palettes.main_QiangJiSuan).OfType<CheckBox>().Single(c => c.Text == "先选墙号");
-                box.Checked = true;
+                Box().Checked = true;
                 CommandLine.Type("100,100\n0,1000\n3000,1000\n\n\n"); // the button asks for the number at once, then sends DrawSPJ
                 Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "绘制墙"), MouseButtons.Right);
                 Cad.Type("\n");
                 Assert.Equal(("Q1+0001", 3600, 300), (Wall().Item3, Wall().Item4, Wall().Item5)); // number, storey height and thickness from the table row Q1
-                box.Checked = false;
             }
-            finally { EQiangMenu.Current.QiangBiaoData = table; global::CADDraw.QiangJiSuan.QiangBH = ""; }
+            finally { EQiangMenu.Current.QiangBiaoData = table; global::CADDraw.QiangJiSuan.QiangBH = ""; Box().Checked = false; }
         }
 
         [Fact]
