@@ -265,6 +265,19 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void CoverBarPickedFromBaseDrawing()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\n" + Slab + "JiSuangMianJi\n0,0\n6000,0\n6000,4000\n0,4000\n\nESC\n"
+                + "CLAYER\n拆图示意\nLINE\n5000,2000\n7300,2000\n\nTEXT\n5500,2100\n200\n0\nC10@200\n"); // the bar's line across the beam lines x=6000, 6300
+            Cad.Press(Cad.Button(Palettes.main_Ban, "盖筋"));
+            Cad.Type("W\n-400,-400\n7400,4400\n\n6150,0\n6150,4000\nESC\n"); // then its range along the beam
+            var bar = Cad.ModelSpace().OfType<Line>().Single(l => l.Layer == "盖筋");
+            Assert.Equal((new Point3d(5500, 2000, 0), new Point3d(6800, 2000, 0)), (bar.StartPoint, bar.EndPoint)); // 500 past each slab edge
+            Assert.Equal(((short)14, "C10@200", 21), (Kind(bar), (string)Data(bar)[4], (int)Data(bar)[13]));
+        }
+
+        [Fact]
         public void RatioTableRowsReadFromAnnotationTexts()
         {
             try

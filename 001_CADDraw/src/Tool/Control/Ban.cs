@@ -240,7 +240,7 @@ namespace CADDraw.Control
                         }
                         else if (isGo2 != 2)
                         {
-                            if (gaiJin.ExTendLine.Count > 4 && gaiJin.ExTendLine.Count % 2 == 0 && gaiJin._MidLine.Length > EMenu.Current.Yccd)     //分布为两层钢筋时
+                            if (gaiJin.junctions.Count > 4 && gaiJin.junctions.Count % 2 == 0 && gaiJin._MidLine.Length > EMenu.Current.Yccd)     //分布为两层钢筋时
                             {
                                 LayoutTwoLayerBars(t, gaiJin);
                             }
@@ -308,7 +308,7 @@ namespace CADDraw.Control
         int SelectGaiJinObjects(Transaction t, List<Polyline> loopLines, List<LineSegment2d> mainRebarSegs, List<LineSegment2d> addiBarLine, List<EText> etests, List<LineSegment2d> BJJline, ref bool isBBK)
         {
             PromptSelectionOptions pso = new PromptSelectionOptions();
-            pso.MessageForAdding = "选择区域线、钢筋线和钢筋内容";
+            pso.MessageForAdding = "选择区域线、钢筋线、支座线和钢筋内容";
             PromptSelectionResult res = Tools.WorkingEditor.GetSelection(pso, new SelectionFilter(new TypedValue[] {
                 new TypedValue((int)DxfCode.Operator, "<OR"), new TypedValue((int)DxfCode.Start, "TEXT"), new TypedValue((int)DxfCode.Start, "LINE"),
                 new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), new TypedValue((int)DxfCode.Operator, "OR>") }));
@@ -333,7 +333,7 @@ namespace CADDraw.Control
                     LineSegment2d seg = new LineSegment2d(line.StartPoint.ToPoint2d(), line.EndPoint.ToPoint2d());
                     if (line.Layer == AutoDraw.LayerName_GaiJin)
                         addiBarLine.Add(seg);
-                    else if (line.GetXDataForApplication(AutoDraw.AppName) != null)
+                    else if (DJlayerNames.Contains(line.Layer))
                         BJJline.Add(seg);
                     else
                         mainRebarSegs.Add(seg);
@@ -402,15 +402,15 @@ namespace CADDraw.Control
         {
             List<double[]> areas = new List<double[]>() { new double[2] };
 
-            for (int i = 2; i < gaiJin.ExTendLine.Count; i += 2)
+            for (int i = 2; i < gaiJin.junctions.Count; i += 2)
             {
-                Point2d point2D = gaiJin.ExTendLine[i];//取用两次钢筋的中心点区域
-                Point2d point2d2 = gaiJin.ExTendLine[i - 1];
+                Point2d point2D = gaiJin.junctions[i];//取用两次钢筋的中心点区域
+                Point2d point2d2 = gaiJin.junctions[i - 1];
                 Point2d ptA = point2d2.Add((point2D - point2d2) / 2);
-                Vector2d vector2d = gaiJin.ExTendLine[i] - gaiJin.ExTendLine[i - 1];
+                Vector2d vector2d = gaiJin.junctions[i] - gaiJin.junctions[i - 1];
                 double v = vector2d.Length / 6;       //将两次钢筋区分开来的中间区域
-                areas[areas.Count - 1][1] = ptA.GetDistanceTo(gaiJin.ExTendLine[0]) - v;
-                areas.Add(new double[] { ptA.GetDistanceTo(gaiJin.ExTendLine[0]) + v, 0 });
+                areas[areas.Count - 1][1] = ptA.GetDistanceTo(gaiJin.junctions[0]) - v;
+                areas.Add(new double[] { ptA.GetDistanceTo(gaiJin.junctions[0]) + v, 0 });
             }
 
             areas[areas.Count - 1][1] = gaiJin._MidLine.Length;
