@@ -142,5 +142,26 @@ namespace Tests.CADDraw
             }
             finally { (EQiangMenu.Current.LJ_XiaCha, EQiangMenu.Current.LJ_ShangJie) = (lower, upper); }
         }
+
+        [Fact]
+        public void TypedLapValueInHalfWidthOrRefused()
+        {
+            var (lower, list) = (EQiangMenu.Current.LJ_XiaCha, EQiangMenu.Current.XcList.ToList());
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n");
+                ((TabControl)Palettes.main_QiangJiSuan.Parent.Parent).SelectedTab = (TabPage)Palettes.main_QiangJiSuan.Parent;
+                var grid = Cad.All(Palettes.main_QiangJiSuan).OfType<PropertyGrid>().Single();
+                var root = grid.SelectedGridItem;
+                while (root.Parent != null) root = root.Parent;
+                var row = Cad.Rows(root).First(r => r.Label == "下插▼");
+                var context = (System.ComponentModel.ITypeDescriptorContext)row;
+                Assert.Equal("300+1200(900)", row.PropertyDescriptor.Converter.ConvertFrom(context, null, "３００＋１２００（９００）")); // typed as a Chinese keyboard gives it
+                Assert.Equal("300+1200(900)", EQiangMenu.Current.XcList[0]); // and offered in the row's list
+                Assert.Equal(row.Value, row.PropertyDescriptor.Converter.ConvertFrom(context, null, "abc")); // not a lap value: the row keeps its value
+            }
+            finally { (EQiangMenu.Current.LJ_XiaCha, EQiangMenu.Current.XcList) = (lower, list); }
+        }
     }
 }
