@@ -252,7 +252,7 @@ namespace CADDraw.Tool
 			{
 				return 0f;
 			}
-			if (Regex.IsMatch(expression, "^(\\d+|\\d+.\\d+)$"))
+			if (Regex.IsMatch(expression, "^(\\d+|\\d+\\.\\d+)$"))
 			{
 				return int.Parse(expression);
 			}
@@ -264,8 +264,8 @@ namespace CADDraw.Tool
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string sizeyunsuan(string txt, string ope)
 		{
-			string text = "(\\d+(.\\d+)?)";
-			string pattern = text + ope + text;
+			string text = "(\\d+(?:\\.\\d+)?)";
+			string pattern = text + "(" + ope + ")" + text;
 			while (Regex.IsMatch(txt, pattern))
 			{
 				Match match = Regex.Match(txt, pattern);

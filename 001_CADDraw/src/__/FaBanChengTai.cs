@@ -436,7 +436,7 @@ namespace CADDraw.Control
                             pts.Add(selectRange.GetPoint3dAt(n));
                         }
 
-                        PromptSelectionResult pr2 = Tools.WorkingEditor.SelectCrossingPolygon(pts, new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "-3DSOLID,POLYLINE") }));
+                        PromptSelectionResult pr2 = Tools.WorkingEditor.SelectCrossingPolygon(pts, new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "3DSOLID,POLYLINE") }));
                         if (pr2.Status == PromptStatus.OK)
                         {
                             var entId = pr2.Value[0].ObjectId;

@@ -23,7 +23,7 @@ namespace Autodesk.AutoCAD.BoundaryRepresentation
             get
             {
                 var faces = new List<Face>();
-                if (entity is Body b) for (int i = 0; i < b.faces.Count; i++) faces.Add(new Face(this, new SubentityId(SubentityType.Face, i + 1), () => Region.FromPolygonArea(b, i)));
+                if (entity is Body b) for (int i = 0; i < b.faces.Count; i++) { int k = i; faces.Add(new Face(this, new SubentityId(SubentityType.Face, k + 1), () => Region.FromPolygonArea(b, k))); }
                 else if (entity is Region r) faces.Add(new Face(this, new SubentityId(SubentityType.Face, 1), () => r.Area));
                 return new BrepFaceCollection(faces);
             }

@@ -201,7 +201,7 @@ namespace CADDraw.Shape
                 pj.CopyTo(XieJiao_MGJ_CD);
             }
             最小截面 = Tools.QiBuJu(EFaBan.Current.QBJ_FB,XieJiao_MGJ_CD.jj1);
-            扣筋长度 = Tools.CalcByJs(biancheng钢筋[biancheng钢筋[0].Length > biancheng钢筋[1].Length ? 0 : 1].Replace("o", XieJiao_MGJ_CD.zj1.ToString()));
+            扣筋长度 = Tools.CalcByJs(biancheng钢筋[biancheng钢筋[0].Length > biancheng钢筋[1].Length ? 0 : 1].Replace("d", XieJiao_MGJ_CD.zj1.ToString()));
         }
 
         public string XiePoGangJinChangDu(int zy,double[] ks1)
@@ -209,14 +209,14 @@ namespace CADDraw.Shape
             float T1 ;
             if (DingBuGangJin_XY != "n")
             {
-                T1 = Tools.CalcByJs(DingBuGangJin_XY.Replace("o", XieJiao_MGJ_CD.zj1.ToString()));
+                T1 = Tools.CalcByJs(DingBuGangJin_XY.Replace("d", XieJiao_MGJ_CD.zj1.ToString()));
             }
             else
             {
                 T1 = -1;
             }
 
-            var T2 = Tools.CalcByJs(斜坡钢筋.Replace("o", XieJiao_MGJ_CD.zj1.ToString()));
+            var T2 = Tools.CalcByJs(斜坡钢筋.Replace("d", XieJiao_MGJ_CD.zj1.ToString()));
             if(XieJiao_MGJ_CD.zj1 > 25)
             {
                 T2 = T2 * 1.1f;
