@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using CADDraw.Attributes;
 using Xunit;
@@ -116,14 +117,20 @@ namespace Tests.CADDraw
         }
 
         [Fact]
-        public void MoveFaceRefusesZeroValue()
+        public void FaceEditsRefuseZeroMoveAndSlopeOutsideRange()
         {
             Cad.NewDrawing();
             Cad.Type("ShowLayerControl\n");
-            Enter("txtAdjustValue", "0");
-            Cad.Press(Cad.Button(Palettes.modelTool, "面平移"));
-            var (printed, _) = Cad.Type("");
-            Assert.Contains("数据需大于0！", printed);
+            try
+            {
+                Enter("txtAdjustValue", "0");
+                Cad.Press(Cad.Button(Palettes.modelTool, "面平移"));
+                Assert.Contains("数据需大于0！", Cad.Type("").printed);
+                Enter("txtAdjustValue", "y5"); // the box shows Y5: a slope angle of 5°
+                Cad.Press(Cad.Button(Palettes.modelTool, "面坡度"));
+                Assert.Contains("数据需在10-90之内！", Cad.Type("").printed);
+            }
+            finally { Enter("txtAdjustValue", "0"); }
         }
 
         // E11, E12. View switching and 3D line extraction
@@ -320,6 +327,12 @@ namespace Tests.CADDraw
                 var after = Points(Cad.ModelSpace().OfType<Polyline3d>().Last()); // the bar is redrawn
                 Assert.Equal(before.Skip(1), after.Skip(1));
                 Assert.Equal(0, after[0].DistanceTo(after[1] - new Vector3d(0, 0, 200)), 6); // its sloped start becomes a 200 hook down
+
+                CommandLine.Type("100\n");
+                Cad.GridMenu(Palettes.main_FaBanChengTai, "左弯钩", "增减三维筋弯钩长度(点选)");
+                Cad.Type("1000,45.7107\n");
+                after = Points(Cad.ModelSpace().OfType<Polyline3d>().Last());
+                Assert.Equal(0, after[0].DistanceTo(after[1] - new Vector3d(0, 0, 300)), 6); // lengthened by 100
             }
             finally { EFaBan.Current = saved; }
         }

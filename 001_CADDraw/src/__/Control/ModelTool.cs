@@ -520,7 +520,7 @@ namespace CADDraw.Control
 
         private void XGGD(object sender, EventArgs e)
         {
-            string pbk = txtAdjustValue.Text.Trim();
+            string pbk = txtAdjustValue.Text.Trim().ToLower();
             if (System.Text.RegularExpressions.Regex.IsMatch(pbk, "^[xyh]")) tzxx = pbk[0].ToString();
             else tzxx = "";
             tzz = float.Parse(System.Text.RegularExpressions.Regex.Match(pbk, @"[^xyh]+").Value);
