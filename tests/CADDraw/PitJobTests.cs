@@ -273,6 +273,28 @@ namespace Tests.CADDraw
             finally { EFaBan.Current = saved; }
         }
 
+        [Fact]
+        public void PitBottomBarsOnCentreLineOrRefusal()
+        {
+            var saved = EFaBan.Current;
+            try
+            {
+                EFaBan.Current = PitSettings();
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n");
+                Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "单向布筋"));
+                Cad.Type("0,0\n0,3000\n0,0\n0,3000\n1000,0\n1000,3000\n"); // both boundaries on one line: the centre line is asked
+                var bar = (Line)Cad.ModelSpace().Single();
+                Assert.Equal(("结扣Y筋", 13, 1000.0), (bar.Layer, Kind(bar), bar.StartPoint.X));
+
+                Cad.NewDrawing();
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Cad.Button(Palettes.main_FaBanChengTai, "坑深布筋"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                Assert.Contains("射线长度过小，并且用户未选择边界线中心点", Cad.Type("0,0\n0,3000\n0,0\n0,3000\n").printed); // 坑深布筋 needs the distance
+                Assert.Empty(Cad.ModelSpace());
+            }
+            finally { EFaBan.Current = saved; }
+        }
+
         // E5, E7. 3D bars from a pit solid, swept into rods
 
         /// <summary>A pit solid (the model tool's 45° frustum, 1000 deep) and its 3D bars.</summary>
