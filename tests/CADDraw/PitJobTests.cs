@@ -358,5 +358,25 @@ namespace Tests.CADDraw
             }
             finally { EFaBan.Current = saved; }
         }
+
+        [Fact]
+        public void HooksOnBarEndsInWindow()
+        {
+            var saved = EFaBan.Current;
+            try
+            {
+                EFaBan.Current = PitSettings();
+                EFaBan.Current.ZWG_FB = "200";
+                PitBars();
+                Cad.GridMenu(Palettes.main_FaBanChengTai, "左弯钩", "修改三维筋弯钩(框选)");
+                Cad.Type("-1000,-1000\n100,100\n"); // the corner where the first bars start
+                var bars = Cad.ModelSpace().OfType<Polyline3d>().Select(Points).ToList();
+                var hooked = bars.Where(p => p[0].DistanceTo(p[1] - new Vector3d(0, 0, 200)) < 1e-6).ToList();
+                Assert.Equal(120, bars.Count); // each changed bar is redrawn in place of the old
+                Assert.NotEmpty(hooked);
+                Assert.All(hooked, p => Assert.True(p[1].X >= -1000 && p[1].X <= 100 && p[1].Y >= -1000 && p[1].Y <= 100)); // hooks only at ends in the window
+            }
+            finally { EFaBan.Current = saved; }
+        }
     }
 }
