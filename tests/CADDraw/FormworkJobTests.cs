@@ -230,6 +230,7 @@ namespace Tests.CADDraw
         [Fact]
         public void FormworkViewPaletteJoinsOutlinesAndCompletesNumbers()
         {
+            var model = Palettes.modelTool;
             try
             {
                 Cad.NewDrawing();
@@ -250,6 +251,7 @@ namespace Tests.CADDraw
             {
                 Palettes.MuBanRightForm?.Dispose(); // StartTests asserts that the refused left palette opened no right one
                 Palettes.MuBanRightForm = null;
+                Palettes.modelTool = model; // the right palette made its own 切换视图; the layer palette's stays
             }
         }
     }

@@ -117,7 +117,7 @@ namespace Tests.CADDraw
                 EQiangMenu.Current.SPJ_CengGao = 4500;
                 Palettes.main_QiangJiSuan.propertyGrid1.SelectedObject = EQiangMenu.Current;
                 Cad.GridMenu(Palettes.main_QiangJiSuan, "层高", "修改已绘墙的层高");
-                Cad.Type("W\n-100,-1000\n3100,1000\n\nESC\n");
+                Cad.Type("ALL\n\nESC\n"); // (the wall's extents grow with the text heights that other tests set)
                 Assert.Equal(4500, Wall().Item4);
             }
             finally { EQiangMenu.Current.SPJ_CengGao = height; }
