@@ -1,4 +1,5 @@
 using System;
+using System.IO.Pipes;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -157,6 +158,32 @@ namespace Tests.CADDraw
                 Cad.Button(dialog, "更改钢筋说明").PerformClick();
             }, () => Cad.Type("SX\n1500,0\n"));
             Assert.Contains(Cad.ModelSpace().Single(e => Kind(e) == 18).GetXDataForApplication("JCAD_Data_Core").AsArray(), v => "JL-02".Equals(v.Value));
+        }
+
+        [Fact]
+        public void StirrupWithSectionSpecExportsItsGroups()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\n");
+            EMenu.Current.HuaZhuJin = false;
+            Cad.Press(Cad.Button(Palettes.main_ETreeView, "Stirrup"));
+            var form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "DrawGuJin");
+            try
+            {
+                foreach (var (box, text) in new[] { ("txPJ", "C8@100(200)"), ("txJieM", "300x600"), ("txJMQ", "1.5H"), ("txData", "250@550&拉筋:550&1010:15d+2C20+15d:50;50") })
+                    Cad.All(form).OfType<TextBox>().Single(t => t.Name == box).Text = text;
+                CommandLine.Type("0,0\n6000,0\n\n");
+                Cad.Dismissing(() => Cad.Button(form, "绘制钢筋").PerformClick());
+            }
+            finally { form.Close(); }
+            using (var table = new NamedPipeServerStream("EJTable", PipeDirection.In))
+            {
+                var received = System.Threading.Tasks.Task.Run(() => { table.WaitForConnection(); return (System.Collections.ArrayList)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(table); });
+                Cad.Type("sendm\nW\n-100,-1000\n7000,1000\n\n");
+                var rows = received.Result.Cast<string[]>().Select(r => string.Join("|", r)).ToList(); // no await: the WinForms context is not pumped
+                // 5900 between the start distances: 10 @100 at each end over 1.5×600, 20 @200 between
+                Assert.Equal(new[] { "JL-01|箍筋135|250@550|C8|40|@100/200|", "|拉筋135|550|C8|40|@100/200|", "|1010|300 5900 300|C20|2||" }, rows);
+            }
         }
 
         // A5 Hooks

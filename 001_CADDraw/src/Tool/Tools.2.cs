@@ -264,8 +264,8 @@ namespace CADDraw.Tool
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string sizeyunsuan(string txt, string ope)
 		{
-			string text = "(\\d+(.\\d+)?)";
-			string pattern = text + ope + text;
+			string text = "(\\d+(?:\\.\\d+)?)";
+			string pattern = text + "(" + ope + ")" + text;
 			while (Regex.IsMatch(txt, pattern))
 			{
 				Match match = Regex.Match(txt, pattern);
