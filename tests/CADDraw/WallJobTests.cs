@@ -163,5 +163,32 @@ namespace Tests.CADDraw
             }
             finally { (EQiangMenu.Current.LJ_XiaCha, EQiangMenu.Current.XcList) = (lower, list); }
         }
+
+        [Fact]
+        public void TypedBarSpecsNormalisedOrRefused()
+        {
+            var (spj, lj) = (EQiangMenu.Current.SpjList.ToList(), EQiangMenu.Current.LjList.ToList());
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n");
+                ((TabControl)Palettes.main_QiangJiSuan.Parent.Parent).SelectedTab = (TabPage)Palettes.main_QiangJiSuan.Parent;
+                var grid = Cad.All(Palettes.main_QiangJiSuan).OfType<PropertyGrid>().Single();
+                var root = grid.SelectedGridItem;
+                while (root.Parent != null) root = root.Parent;
+                object Typed(string label, string text)
+                {
+                    var row = Cad.Rows(root).First(r => r.Label == label);
+                    return row.PropertyDescriptor.Converter.ConvertFrom((System.ComponentModel.ITypeDescriptorContext)row, null, text);
+                }
+                Assert.Equal("C6@600x600", Typed("拉钩▼", "C6@600")); // a square tie grid when one spacing is typed
+                Assert.Equal("C6@600*400", Typed("拉钩▼", "C6@600*400")); // quincunx
+                Assert.Equal("C8@200,C10@200", Typed("水平筋▼", "c8＠200，c10＠200")); // inner and outer rows
+                Assert.Equal("C10@150*2", Typed("立筋▼", "C10@150")); // two rows unless *1 is typed
+                Assert.Equal("C8@150*1,C10@150*1", Typed("立筋▼", "C8@150*1 C10@150*1"));
+                Assert.Equal(EQiangMenu.Current.SPJ_LaGou, Typed("拉钩▼", "abc")); // not a spec: the row keeps its value
+            }
+            finally { (EQiangMenu.Current.SpjList, EQiangMenu.Current.LjList) = (spj, lj); }
+        }
     }
 }
