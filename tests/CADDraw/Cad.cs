@@ -73,6 +73,10 @@ namespace Tests.CADDraw
             return shown;
         }
 
+        /// <summary>The values of an object's plug-in XData (JCAD_Data_Core); [1] is its kind.</summary>
+        public static object[] Data(Entity e) => e.GetXDataForApplication("JCAD_Data_Core").AsArray().Select(v => v.Value).ToArray();
+        public static short Kind(Entity e) => (short)Data(e)[1];
+
         public static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         public static Button Button(Control palette, string text) => All(palette).OfType<Button>().Single(c => c.Text == text);
 
@@ -100,18 +104,27 @@ namespace Tests.CADDraw
             }
         }
 
-        /// <summary>Opens the palette's tab, right-clicks its settings row and chooses the menu item.</summary>
-        public static void GridMenu(Control palette, string row, string item)
+        /// <summary>Opens the palette's tab and gives the rows of its property grid.</summary>
+        public static IEnumerable<GridItem> GridRows(Control palette)
         {
             ((TabControl)palette.Parent.Parent).SelectedTab = (TabPage)palette.Parent;
-            var grid = All(palette).OfType<PropertyGrid>().Single();
-            var root = grid.SelectedGridItem;
+            var root = All(palette).OfType<PropertyGrid>().Single().SelectedGridItem;
             while (root.Parent != null) root = root.Parent;
-            grid.SelectedGridItem = Rows(root).First(r => r.Label.Contains(row));
-            grid.ContextMenuStrip.Show(grid, System.Drawing.Point.Empty);
-            grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+            return Rows(root);
         }
 
-        public static IEnumerable<GridItem> Rows(GridItem item) => item.GridItems.Cast<GridItem>().SelectMany(i => new[] { i }.Concat(Rows(i)));
+        /// <summary>Opens the palette's tab, right-clicks its settings row and gives the menu item.</summary>
+        public static ToolStripItem GridMenuItem(Control palette, string row, string item)
+        {
+            var grid = All(palette).OfType<PropertyGrid>().Single();
+            grid.SelectedGridItem = GridRows(palette).First(r => r.Label.Contains(row));
+            grid.ContextMenuStrip.Show(grid, System.Drawing.Point.Empty);
+            return grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == item);
+        }
+
+        /// <summary>Opens the palette's tab, right-clicks its settings row and chooses the menu item.</summary>
+        public static void GridMenu(Control palette, string row, string item) => GridMenuItem(palette, row, item).PerformClick();
+
+        static IEnumerable<GridItem> Rows(GridItem item) => item.GridItems.Cast<GridItem>().SelectMany(i => new[] { i }.Concat(Rows(i)));
     }
 }

@@ -16,8 +16,6 @@ namespace Tests.CADDraw
     public class FormworkJobTests
     {
         /// <summary>The plug-in's XData of an entity, [1] its kind.</summary>
-        static object[] Data(Entity e) => e.GetXDataForApplication("JCAD_Data_Core").AsArray().Select(v => v.Value).ToArray();
-
         static List<Polyline> Kind(int kind) => Cad.ModelSpace().OfType<Polyline>().Where(p => p.GetXDataForApplication("JCAD_Data_Core") is ResultBuffer x && (short)x.AsArray()[1].Value == kind).ToList();
 
         /// <summary>Runs a job with the formwork number setting 编号 set (its numbers then read ZA1, ZA2 …) and puts it back.</summary>
@@ -41,8 +39,8 @@ namespace Tests.CADDraw
                 Assert.Equal(("ZA1B", 0), (MuBan.Current.BH, Cad.ModelSpace().Count)); // Enter before the second corner: nothing
                 Cad.Type("EJMBHZGJ\n0,0\n3000,200\nEJMBHZGJ\n0,1000\n200,4000\n");
                 var walls = Kind(40);
-                Assert.Equal(new[] { "ZA1", "ZA2" }, walls.Select(w => (string)Data(w)[4]));
-                Assert.All(walls, w => Assert.Equal(("0M-CXQ", (short)2, 600000.0, true), (w.Layer, (short)Data(w)[2], w.Area, w.Closed))); // 墙, by its diagonal
+                Assert.Equal(new[] { "ZA1", "ZA2" }, walls.Select(w => (string)Cad.Data(w)[4]));
+                Assert.All(walls, w => Assert.Equal(("0M-CXQ", (short)2, 600000.0, true), (w.Layer, (short)Cad.Data(w)[2], w.Area, w.Closed))); // 墙, by its diagonal
                 Assert.Equal("ZA3B", MuBan.Current.BH);
             });
         }
@@ -57,11 +55,11 @@ namespace Tests.CADDraw
                 Cad.NewDrawing();
                 Cad.Type("PLINE\n1000,0\n1300,0\n1300,2000\n1000,2000\nC\nPLINE\n0,0\n500,0\n500,500\n0,500\nC\nEJMBSBZBK\nW\n-10,-10\n3000,3000\n\n");
                 var outlines = Kind(40);
-                Assert.Equal(new[] { ("ZA1", 250000.0), ("ZA2", 600000.0) }, outlines.Select(o => ((string)Data(o)[4], o.Area))); // numbered from the left
+                Assert.Equal(new[] { ("ZA1", 250000.0), ("ZA2", 600000.0) }, outlines.Select(o => ((string)Cad.Data(o)[4], o.Area))); // numbered from the left
                 Assert.All(outlines, o => Assert.Equal(("0M-CXQ", 10.0), (o.Layer, o.ConstantWidth)));
                 Assert.Equal(4, Cad.ModelSpace().Count); // the drawn lines stay
                 Cad.Type("EJMBSBZBK\nW\n-10,-10\n3000,3000\n\n");
-                Assert.Equal(new[] { "ZA3", "ZA4" }, Kind(40).Select(o => (string)Data(o)[4])); // identified again, the earlier outlines give way
+                Assert.Equal(new[] { "ZA3", "ZA4" }, Kind(40).Select(o => (string)Cad.Data(o)[4])); // identified again, the earlier outlines give way
             });
         }
 
@@ -72,7 +70,7 @@ namespace Tests.CADDraw
             var (printed, _) = Cad.Type("LINE\n0,0\n5000,0\n\nLINE\n0,450\n5000,450\n\nEJMBLSB\nW\n-10,-10\n6000,600\n\n");
             var beam = Kind(40).Single();
             Assert.Equal(("小绿图廓", 2250000.0, 10.0), (beam.Layer, beam.Area, beam.ConstantWidth));
-            Assert.Equal(((short)4, 1000, "450*1000"), ((short)Data(beam)[2], (int)Data(beam)[7], (string)Data(beam)[8])); // 次梁 of the setting 截面 450*1000
+            Assert.Equal(((short)4, 1000, "450*1000"), ((short)Cad.Data(beam)[2], (int)Cad.Data(beam)[7], (string)Cad.Data(beam)[8])); // 次梁 of the setting 截面 450*1000
             Assert.Contains("Unknown command \"ZOOM\"", printed); // then AutoCAD's own "zoom e"
         }
 
@@ -82,12 +80,12 @@ namespace Tests.CADDraw
             Cad.NewDrawing();
             Cad.Type("PLINE\n0,0\n4000,0\n4000,3000\n0,3000\nC\nEJMBBSB_DB\n2000,1500\nESC\n");
             var slab = Kind(40).Single();
-            Assert.Equal(("0-EJMB-MBMB-LXX", (short)5, 12e6), (slab.Layer, (short)Data(slab)[2], slab.Area));
+            Assert.Equal(("0-EJMB-MBMB-LXX", (short)5, 12e6), (slab.Layer, (short)Cad.Data(slab)[2], slab.Area));
             var panels = Kind(42);
             Assert.Equal(10, panels.Count);
             Assert.Equal(12e6, panels.Sum(p => p.Area), 3);
             Assert.Equal(915 * 1830.0, panels.Max(p => p.Area)); // the 模板规格 915×1830
-            Assert.All(panels, p => Assert.Equal(("变压器图元", 1), (p.Layer, (int)Data(p)[9])));
+            Assert.All(panels, p => Assert.Equal(("变压器图元", 1), (p.Layer, (int)Cad.Data(p)[9])));
         }
 
         // F8 合并小板 (EJMBSBHB then stops at MuBan.MBMLS, the names only the licence check hands over; its merge is done before)
@@ -106,7 +104,7 @@ namespace Tests.CADDraw
             var panels = Kind(42);
             Assert.Equal(5, panels.Count); // the two 170×915 strips became one 170×1830 panel; no other pair fits 915×1830
             var merged = panels.Single(p => Box(p) == (1830, 0, 2000, 1830));
-            Assert.Equal(("变压器图元", (short)5, 1), (merged.Layer, (short)Data(merged)[2], (int)Data(merged)[9]));
+            Assert.Equal(("变压器图元", (short)5, 1), (merged.Layer, (short)Cad.Data(merged)[2], (int)Cad.Data(merged)[9]));
         }
 
         [Fact]
@@ -145,7 +143,7 @@ namespace Tests.CADDraw
                 Cad.Type("EJMBHZGJ\n0,5000\n3000,5200\nEJMBHZGJ\n0,0\n3000,200\n");
                 MuBan.Current.BH = "ZA5B";
                 Cad.Type("EJMBCXBH\nW\n-10,-10\n4000,6000\n\n");
-                Assert.Equal(new[] { ("ZA6", 5000.0), ("ZA5", 0.0) }, Kind(40).Select(w => ((string)Data(w)[4], w.Bounds.Value.MinPoint.Y))); // from the bottom up
+                Assert.Equal(new[] { ("ZA6", 5000.0), ("ZA5", 0.0) }, Kind(40).Select(w => ((string)Cad.Data(w)[4], w.Bounds.Value.MinPoint.Y))); // from the bottom up
                 Assert.Equal("ZA7B", MuBan.Current.BH);
             });
         }
@@ -157,7 +155,7 @@ namespace Tests.CADDraw
             {
                 Cad.NewDrawing();
                 Cad.Type(SmallSlab + "EJMBXGBH\nW\n-10,-10\n3000,3000\n\n");
-                Assert.All(Kind(42).Concat(Kind(40)), p => Assert.Equal("ZA7", Data(p)[4])); // the slab and its panels get one number
+                Assert.All(Kind(42).Concat(Kind(40)), p => Assert.Equal("ZA7", Cad.Data(p)[4])); // the slab and its panels get one number
             });
         }
 

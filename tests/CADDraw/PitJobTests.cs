@@ -44,21 +44,12 @@ namespace Tests.CADDraw
 
         static T Only<T>(string layer) where T : Entity => Cad.ModelSpace().OfType<T>().Single(e => e.Layer == layer);
 
-        static short Kind(Entity e) => (short)e.GetXDataForApplication("JCAD_Data_Core").AsArray()[1].Value;
-
         /// <summary>Opens the 负板和楼梯 grid's menu on the row and presses the item (some items listen to MouseDown).</summary>
         static void GridMenuDown(string row, string item, MouseButtons mouse = MouseButtons.Left)
         {
-            var palette = Palettes.main_FaBanChengTai;
-            ((TabControl)palette.Parent.Parent).SelectedTab = (TabPage)palette.Parent;
-            var grid = Cad.All(palette).OfType<PropertyGrid>().Single();
-            var root = grid.SelectedGridItem;
-            while (root.Parent != null) root = root.Parent;
-            grid.SelectedGridItem = Cad.Rows(root).First(r => r.Label.Contains(row));
-            grid.ContextMenuStrip.Show(grid, System.Drawing.Point.Empty);
-            var menuItem = grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == item);
+            var menuItem = Cad.GridMenuItem(Palettes.main_FaBanChengTai, row, item);
             typeof(ToolStripItem).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menuItem, new object[] { new MouseEventArgs(mouse, 1, 5, 5, 0) });
-            grid.ContextMenuStrip.Close();
+            ((ToolStripDropDown)menuItem.Owner).Close();
         }
 
         // E8. Prism solid from an outline, with the palette's height and slope
@@ -173,7 +164,7 @@ namespace Tests.CADDraw
                 Assert.Equal(13000 * 11000.0, Only<Polyline>("Ban").Area, 3);
                 var bars = Cad.ModelSpace().OfType<Line>().ToList(); // one bottom bar and two slope bars each way
                 Assert.Equal(new[] { ("结扣X筋", 3), ("结扣Y筋", 3) }, bars.GroupBy(b => b.Layer).Select(g => (g.Key, g.Count())).OrderBy(g => g.Key));
-                Assert.All(bars, b => Assert.Equal(13, Kind(b)));
+                Assert.All(bars, b => Assert.Equal(13, Cad.Kind(b)));
                 Assert.Equal(9958, bars[0].Length, 6); // the bottom X bar: 21 from each side
             }
             finally { EFaBan.Current = saved; }
@@ -267,7 +258,7 @@ namespace Tests.CADDraw
                 Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "单向布筋"));
                 Cad.Type("0,0\n0,3000\n2000,0\n2000,3000\n");
                 var bar = (Line)Cad.ModelSpace().Single(); // one bar (its count in XData) on the slope between the lines
-                Assert.Equal(("结扣Y筋", 13, 2900.0), (bar.Layer, Kind(bar), bar.Length)); // 50 cover at each end
+                Assert.Equal(("结扣Y筋", 13, 2900.0), (bar.Layer, Cad.Kind(bar), bar.Length)); // 50 cover at each end
                 Assert.InRange(bar.StartPoint.X, 0, 2000);
             }
             finally { EFaBan.Current = saved; }
@@ -285,7 +276,7 @@ namespace Tests.CADDraw
                 Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "单向布筋"));
                 Cad.Type("0,0\n0,3000\n0,0\n0,3000\n1000,0\n1000,3000\n"); // both boundaries on one line: the centre line is asked
                 var bar = (Line)Cad.ModelSpace().Single();
-                Assert.Equal(("结扣Y筋", 13, 1000.0), (bar.Layer, Kind(bar), bar.StartPoint.X));
+                Assert.Equal(("结扣Y筋", 13, 1000.0), (bar.Layer, Cad.Kind(bar), bar.StartPoint.X));
 
                 Cad.NewDrawing();
                 typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Cad.Button(Palettes.main_FaBanChengTai, "坑深布筋"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
@@ -319,7 +310,7 @@ namespace Tests.CADDraw
                 var bars = Cad.ModelSpace().OfType<Polyline3d>().ToList();
                 var solid = Only<Solid3d>("三维引用").GeometricExtents;
                 Assert.Equal(new[] { ("XG_直竖筋_X1", 55), ("XG_直竖筋_Y2", 65) }, bars.GroupBy(b => b.Layer).Select(g => (g.Key, g.Count())));
-                Assert.All(bars, b => Assert.Equal(7, Kind(b)));
+                Assert.All(bars, b => Assert.Equal(7, Cad.Kind(b)));
                 Assert.All(bars, b => Assert.True(b.GeometricExtents.MinPoint.Z > solid.MinPoint.Z && b.GeometricExtents.MaxPoint.Z < solid.MaxPoint.Z));
 
                 Cad.Type("Polyline3dToSolid3d\nW\n-3000,-3000\n13000,11000\n\n");

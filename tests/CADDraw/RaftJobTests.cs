@@ -16,7 +16,6 @@ namespace Tests.CADDraw
     // clicked on the palette. The raft's bar specs are set first, as a user fills the palette's X向钢筋/Y向钢筋 rows.
     public class RaftJobTests
     {
-        static short Kind(Entity e) => (short)e.GetXDataForApplication("JCAD_Data_Core").AsArray()[1].Value;
         static List<Line> GridLines() => Cad.ModelSpace().OfType<Line>().Where(l => l.Layer == "腹板网筋").ToList();
 
         /// <summary>Runs a raft job with the palette open and the X/Y specs C12@200 and C14@250, then puts the settings back.</summary>
@@ -42,11 +41,11 @@ namespace Tests.CADDraw
             Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "画筏板"));
             Cad.Type("0,0\n2000,0\n2000,1000\n0,1000\n\nESC\n");
             var grid = GridLines();
-            Assert.All(grid, l => Assert.Equal(5, Kind(l)));
+            Assert.All(grid, l => Assert.Equal(5, Cad.Kind(l)));
             Assert.Equal(new[] { 100.0, 300, 500, 700, 900 }, grid.Where(l => l.StartPoint.Y == l.EndPoint.Y).Select(l => l.StartPoint.Y)); // @200 inside the cover of 50
             Assert.Equal(8, grid.Count(l => l.StartPoint.X == l.EndPoint.X)); // @250 across 1900
             var outline = Cad.ModelSpace().OfType<Polyline>().Single();
-            Assert.Equal(("Ban", true, (short)0), (outline.Layer, outline.Closed, Kind(outline)));
+            Assert.Equal(("Ban", true, (short)0), (outline.Layer, outline.Closed, Cad.Kind(outline)));
         });
 
         [Fact]
@@ -74,7 +73,7 @@ namespace Tests.CADDraw
             Cad.Type("W\n-100,-100\n2100,1100\n\nESC\n");
             var bars = Cad.ModelSpace().OfType<Line>().Where(l => l.Layer != "腹板网筋").ToList();
             Assert.Equal(new[] { "腹板X筋", "腹板Y筋" }, bars.Select(b => b.Layer).OrderBy(n => n));
-            Assert.All(bars, b => Assert.Equal(6, Kind(b)));
+            Assert.All(bars, b => Assert.Equal(6, Cad.Kind(b)));
         });
 
         [Fact]
@@ -84,7 +83,7 @@ namespace Tests.CADDraw
             Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "生成承台"));
             Cad.Type("W\n-100,-100\n2100,1100\n\n5000,0\nESC\n");
             var cap = Cad.ModelSpace().OfType<BlockReference>().Single();
-            Assert.Equal((6, new Point3d(5000, 0, 0)), (Kind(cap), cap.Position));
+            Assert.Equal((6, new Point3d(5000, 0, 0)), (Cad.Kind(cap), cap.Position));
             using (var tr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
                 Assert.Equal(2, ((BlockTableRecord)tr.GetObject(cap.BlockTableRecord, OpenMode.ForRead)).Cast<ObjectId>().Count(id => tr.GetObject(id, OpenMode.ForRead) is Line)); // its X and its Y bar
         });
@@ -194,11 +193,11 @@ namespace Tests.CADDraw
                 EFaBan.Current.JBZJ_FB_Y = "C12@200";
                 EFaBan.Current.IsDelWGX_SC = IsDelWGX.删除;
                 Cad.Type("PickFaBanBorder\n0,0\n1000,0\n1000,1000\n0,1000\n\n5000,0\n6000,0\n6000,1000\n5000,1000\n\nESC\nShengChengFaBan\nW\n-100,-100\n6100,1100\n\nESC\n");
-                Assert.Equal(4, Cad.ModelSpace().OfType<Line>().Count(l => Kind(l) == 6));
+                Assert.Equal(4, Cad.ModelSpace().OfType<Line>().Count(l => Cad.Kind(l) == 6));
                 Assert.Empty(GridLines()); // 删除: the grid lines go once the bars are made
                 Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "斜角撑"));
                 Cad.Type("200,500\n5200,500\n500,200\n5500,200\n\n");
-                var brace = Cad.ModelSpace().OfType<Line>().Single(l => Kind(l) == 6);
+                var brace = Cad.ModelSpace().OfType<Line>().Single(l => Cad.Kind(l) == 6);
                 Assert.Equal("水平斜角撑", brace.GetXDataForApplication("JCAD_Data_Core").AsArray()[18].Value);
             }
             finally { EFaBan.Current.IsDelWGX_SC = delete; }

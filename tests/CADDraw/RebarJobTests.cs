@@ -19,7 +19,6 @@ namespace Tests.CADDraw
         /// <summary>A bar C8@200 from (0,0) to (3000,0), bound over 1000 across it: 6 bars.</summary>
         const string Bar = "SDraw\n0,0\n3000,0\n0,-500\n0,500\nESC\n";
 
-        static short Kind(Entity e) => (short)e.GetXDataForApplication("JCAD_Data_Core").AsArray()[1].Value;
         static SteelShape Steel(Entity e) => new SteelShape((Line)e, e.GetXDataForApplication("JCAD_Data_Core").AsArray());
         static PolyLineShape PolySteel(Entity e) => new PolyLineShape((Polyline)e, e.GetXDataForApplication("JCAD_Data_Core").AsArray());
         static SteelShape OnlyBar() => Steel(Cad.ModelSpace().Single());
@@ -39,7 +38,7 @@ namespace Tests.CADDraw
                 Cad.Type("0,0\n3000,0\n0,-500\n0,500\nESC\n");
                 var line = (Line)Cad.ModelSpace().Single();
                 var bar = Steel(line);
-                Assert.Equal(("变压器图元", (short)1, 3000.0), (line.Layer, Kind(line), line.Length));
+                Assert.Equal(("变压器图元", (short)1, 3000.0), (line.Layer, Cad.Kind(line), line.Length));
                 Assert.Equal(("1A#", "C8@200", 6), (bar.BH, bar.JbZj.ToString(), bar.SL)); // 1000 wide @200
                 Assert.Equal("2A#", EMenu.Current.Bh); // the next bar's number
             }
@@ -52,7 +51,7 @@ namespace Tests.CADDraw
             Cad.NewDrawing();
             Cad.Type("Spolyg\n0,0\n3000,0\n3000,1000\n\n0,-500\n0,500\nESC\n");
             var pl = (Polyline)Cad.ModelSpace().Single();
-            Assert.Equal(("变压器图元", (short)17, 3, 4000.0), (pl.Layer, Kind(pl), pl.NumberOfVertices, pl.Length));
+            Assert.Equal(("变压器图元", (short)17, 3, 4000.0), (pl.Layer, Cad.Kind(pl), pl.NumberOfVertices, pl.Length));
             Assert.Equal(6, PolySteel(pl).SL);
         }
 
@@ -81,7 +80,7 @@ namespace Tests.CADDraw
             Cad.Press(Cad.Button(Palettes.main_ETreeView, "Line to bar"));
             Cad.Type("W\n-10,-10\n3100,500\n\n\n");
             var line = (Line)Cad.ModelSpace().Single(); // the lines are replaced
-            Assert.Equal(("变压器图元", (short)1, 3), (line.Layer, Kind(line), Steel(line).SL));
+            Assert.Equal(("变压器图元", (short)1, 3), (line.Layer, Cad.Kind(line), Steel(line).SL));
             Assert.Equal(new Point3d(0, 200, 0), line.StartPoint);
         }
 
@@ -91,7 +90,7 @@ namespace Tests.CADDraw
             Cad.NewDrawing();
             Cad.Type("ARC\n1000,0\n707.1068,707.1068\n0,1000\nARC\n1200,0\n848.528,848.528\n0,1200\nLineToGJ\nW\n-10,-10\n1300,1300\n\n\n");
             var pl = (Polyline)Cad.ModelSpace().Single();
-            Assert.Equal(((short)17, 2), (Kind(pl), PolySteel(pl).SL));
+            Assert.Equal(((short)17, 2), (Cad.Kind(pl), PolySteel(pl).SL));
             var (from, to) = (pl.GetPoint2dAt(0), pl.GetPoint2dAt(1));
             Assert.Equal((1100.0, 0.0, 0.0, 1100.0), (Math.Round(from.X, 6), Math.Round(from.Y, 6), Math.Round(to.X, 6), Math.Round(to.Y, 6))); // between the arcs
         }
@@ -114,7 +113,7 @@ namespace Tests.CADDraw
             Cad.Type("1500,0\n\n300\n");
             var line = (Line)Cad.ModelSpace().Single(e => e.Layer == "猎鹰图元");
             var bar = Steel(line);
-            Assert.Equal(((short)1, "骨架线", "300", "90,300,-3000"), (Kind(line), bar.SPJType, bar.Zwz, bar.Ywz));
+            Assert.Equal(((short)1, "骨架线", "300", "90,300,-3000"), (Cad.Kind(line), bar.SPJType, bar.Zwz, bar.Ywz));
         }
 
         // A3 Offset copy
@@ -148,7 +147,7 @@ namespace Tests.CADDraw
                 Cad.Dismissing(() => Cad.Button(form, "绘制钢筋").PerformClick());
             }
             finally { form.Close(); }
-            var line = (Line)Cad.ModelSpace().Single(e => Kind(e) == 18);
+            var line = (Line)Cad.ModelSpace().Single(e => Cad.Kind(e) == 18);
             Assert.Equal(("猎鹰图元", 3000.0), (line.Layer, line.Length));
             Assert.Contains(line.GetXDataForApplication("JCAD_Data_Core").AsArray(), v => "JL-01".Equals(v.Value));
 
@@ -157,7 +156,7 @@ namespace Tests.CADDraw
                 Cad.All(dialog).OfType<TextBox>().Single(t => t.Name == "txBH").Text = "JL-02";
                 Cad.Button(dialog, "更改钢筋说明").PerformClick();
             }, () => Cad.Type("SX\n1500,0\n"));
-            Assert.Contains(Cad.ModelSpace().Single(e => Kind(e) == 18).GetXDataForApplication("JCAD_Data_Core").AsArray(), v => "JL-02".Equals(v.Value));
+            Assert.Contains(Cad.ModelSpace().Single(e => Cad.Kind(e) == 18).GetXDataForApplication("JCAD_Data_Core").AsArray(), v => "JL-02".Equals(v.Value));
         }
 
         [Fact]
@@ -199,7 +198,7 @@ namespace Tests.CADDraw
             finally { form.Close(); }
             Cad.Type("0,0\n2000,1000\nESC\n");
             var pl = (Polyline)Cad.ModelSpace().Single();
-            Assert.Equal(("猎鹰图元", (short)19, 2e6), (pl.Layer, Kind(pl), pl.Area));
+            Assert.Equal(("猎鹰图元", (short)19, 2e6), (pl.Layer, Cad.Kind(pl), pl.Area));
 
             Cad.Answering("LaGouForm", dialog => // SX opens it in edit mode
             {

@@ -21,8 +21,6 @@ namespace Tests.CADDraw
         const string Column = "PLINE\n7000,0\n7100,0\n7100,100\nC\nSelDiJinLayers\n7050,0\n\n";
         const string Slab = "LINE\n0,0\n6000,0\n6000,4000\n0,4000\n0,0\n\nLINE\n-300,-300\n6300,-300\n6300,4300\n-300,4300\n-300,-300\n\n" + Column;
 
-        static object[] Data(Entity e) => e.GetXDataForApplication("JCAD_Data_Core").AsArray().Select(v => v.Value).ToArray();
-        static short Kind(Entity e) => (short)Data(e)[1];
         static List<Line> Bars() => Cad.ModelSpace().OfType<Line>().Where(l => l.Layer == "底筋").ToList();
         static Polyline Outline() => Cad.ModelSpace().OfType<Polyline>().Single(p => p.Layer == "Ban");
         /// <summary>Answers a message box Yes (OK where it has no Yes).</summary>
@@ -35,10 +33,10 @@ namespace Tests.CADDraw
         {
             var bars = Bars().OrderBy(b => b.Angle).ToList();
             Assert.Equal(new[] { 6400.0, 4400 }, bars.Select(b => b.Length));
-            Assert.All(bars, b => Assert.Equal(((short)13, "C8@200"), (Kind(b), (string)Data(b)[4])));
-            Assert.Equal(new[] { 21, 31 }, bars.Select(b => (int)Data(b)[13])); // 4000/200+1, 6000/200+1
+            Assert.All(bars, b => Assert.Equal(((short)13, "C8@200"), (Cad.Kind(b), (string)Cad.Data(b)[4])));
+            Assert.Equal(new[] { 21, 31 }, bars.Select(b => (int)Cad.Data(b)[13])); // 4000/200+1, 6000/200+1
             var outline = Outline();
-            Assert.Equal((6000 * 4000.0, (short)0), (outline.Area, Kind(outline)));
+            Assert.Equal((6000 * 4000.0, (short)0), (outline.Area, Cad.Kind(outline)));
             Assert.Equal(new[] { 0.0, 6000 }, Vertices(outline).Select(v => v.X).Distinct().OrderBy(x => x));
         }
 
@@ -101,7 +99,7 @@ namespace Tests.CADDraw
             Cad.Type("W\n-400,-100\n6400,4100\n\n3000,0\n3000,4000\nESC\n");
             var bar = Bars().Single();
             Assert.Equal((new Point3d(-200, 2700, 0), new Point3d(6200, 2700, 0)), (bar.StartPoint, bar.EndPoint));
-            Assert.Equal(((short)13, 21), (Kind(bar), (int)Data(bar)[13]));
+            Assert.Equal(((short)13, 21), (Cad.Kind(bar), (int)Cad.Data(bar)[13]));
         }
 
         [Fact]
@@ -111,11 +109,11 @@ namespace Tests.CADDraw
             Cad.Type("ARC\n5000,0\n0,5000\n-5000,0\nARC\n6000,0\n0,6000\n-6000,0\nLINE\n0,4000\n0,7000\n\nLINE\n4000,0\n7000,0\n\n"
                 + "MakeArcBan\nW\n-8000,-100\n8000,8000\n\nESC\n");
             var arc = Cad.ModelSpace().OfType<Polyline>().Single();
-            Assert.Equal(("底筋", (short)17), (arc.Layer, Kind(arc)));
+            Assert.Equal(("底筋", (short)17), (arc.Layer, Cad.Kind(arc)));
             Assert.Equal(5500, arc.GetPoint2dAt(0).GetDistanceTo(Point2d.Origin), 0); // midway between the arcs, a quarter turn
             Assert.Equal(System.Math.Tan(System.Math.PI / 8), -arc.GetBulgeAt(0), 1);
             var radial = Cad.ModelSpace().OfType<Line>().Single(l => l.Layer == "底筋");
-            Assert.Equal(13, Kind(radial));
+            Assert.Equal(13, Cad.Kind(radial));
             Assert.Equal((radial.StartPoint.X, radial.EndPoint.X), (radial.StartPoint.Y, radial.EndPoint.Y)); // along the 45° radius
         }
 
@@ -142,14 +140,14 @@ namespace Tests.CADDraw
                 Cad.Type("0,0\n1000,0\n2000,0\n3000,0\n0,0\n0,1000\n0,2000\n0,3000\nESC\n");
                 var texts = Cad.ModelSpace().Cast<DBText>().ToList();
                 Assert.Equal(2, texts.Count);
-                Assert.All(texts, t => Assert.Equal(("变压器图元", (short)15, mark + "分1300×12根C6@200"), (t.Layer, Kind(t), t.TextString)));
+                Assert.All(texts, t => Assert.Equal(("变压器图元", (short)15, mark + "分1300×12根C6@200"), (t.Layer, Cad.Kind(t), t.TextString)));
 
                 Cad.NewDrawing();
                 Cad.Type("JiSuangMianJi\n0,0\n6000,0\n6000,4000\n0,4000\n\nESC\nCLAYER\n盖筋\nLINE\n3000,-500\n3000,1200\n\n");
                 Cad.Press(Cad.Button(Palettes.main_Ban, "文字转分布筋"));
                 Cad.Type("W\n-1000,-1000\n6100,4100\n\n");
                 var text = Cad.ModelSpace().OfType<DBText>().Single(); // the area label is replaced
-                Assert.Equal(("变压器图元", (short)15, mark + "分6300×7根C6@200"), (text.Layer, Kind(text), text.TextString));
+                Assert.Equal(("变压器图元", (short)15, mark + "分6300×7根C6@200"), (text.Layer, Cad.Kind(text), text.TextString));
             }
             finally { EBan.Current.BH_PB = mark; }
         }
@@ -182,7 +180,7 @@ namespace Tests.CADDraw
                 EBan.Current.BH_DJ = 120;
                 Cad.GridMenu(Palettes.main_Ban, "板厚", "修改板厚");
                 Cad.Type("3000,1000\n\n");
-                Assert.Equal(120, (int)Data(Outline())[2]);
+                Assert.Equal(120, (int)Cad.Data(Outline())[2]);
             }
             finally { EBan.Current.BH_DJ = thickness; }
         }
@@ -195,7 +193,7 @@ namespace Tests.CADDraw
             Cad.GridMenu(Palettes.main_Ban, "降板高差", "绘制降板");
             Cad.Type("0,0\n6000,0\n6000,4000\n0,4000\n\nESC\n");
             var text = Cad.ModelSpace().OfType<DBText>().Single();
-            Assert.Equal(("结扣X筋", (short)21, "X筋架钢筋 钢筋间距:-50"), (text.Layer, Kind(text), text.TextString));
+            Assert.Equal(("结扣X筋", (short)21, "X筋架钢筋 钢筋间距:-50"), (text.Layer, Cad.Kind(text), text.TextString));
             Assert.Equal(new Point3d(3000, 2000, 0), text.Position);
             Assert.Equal(300, Cad.ModelSpace().OfType<Line>().Single().StartPoint.Y); // the bar on the edge is gone
         }
@@ -261,7 +259,7 @@ namespace Tests.CADDraw
             Cad.Type("W\n-100,-100\n12400,4100\n\nESC\n");
             var bar = Cad.ModelSpace().OfType<Line>().Single();
             Assert.Equal((new Point3d(5500, 2000, 0), new Point3d(6800, 2000, 0)), (bar.StartPoint, bar.EndPoint)); // 500 past each slab edge
-            Assert.Equal(("盖筋", (short)14, "C10@200", 21), (bar.Layer, Kind(bar), (string)Data(bar)[4], (int)Data(bar)[13]));
+            Assert.Equal(("盖筋", (short)14, "C10@200", 21), (bar.Layer, Cad.Kind(bar), (string)Cad.Data(bar)[4], (int)Cad.Data(bar)[13]));
         }
 
         [Fact]
@@ -274,7 +272,7 @@ namespace Tests.CADDraw
             Cad.Type("W\n-400,-400\n7400,4400\n\n6150,0\n6150,4000\nESC\n"); // then its range along the beam
             var bar = Cad.ModelSpace().OfType<Line>().Single(l => l.Layer == "盖筋");
             Assert.Equal((new Point3d(5500, 2000, 0), new Point3d(6800, 2000, 0)), (bar.StartPoint, bar.EndPoint)); // 500 past each slab edge
-            Assert.Equal(((short)14, "C10@200", 21), (Kind(bar), (string)Data(bar)[4], (int)Data(bar)[13]));
+            Assert.Equal(((short)14, "C10@200", 21), (Cad.Kind(bar), (string)Cad.Data(bar)[4], (int)Cad.Data(bar)[13]));
         }
 
         [Fact]

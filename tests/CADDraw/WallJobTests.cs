@@ -151,11 +151,7 @@ namespace Tests.CADDraw
             {
                 Cad.NewDrawing();
                 Cad.Type("ShowTreeView\n");
-                ((TabControl)Palettes.main_QiangJiSuan.Parent.Parent).SelectedTab = (TabPage)Palettes.main_QiangJiSuan.Parent;
-                var grid = Cad.All(Palettes.main_QiangJiSuan).OfType<PropertyGrid>().Single();
-                var root = grid.SelectedGridItem;
-                while (root.Parent != null) root = root.Parent;
-                var row = Cad.Rows(root).First(r => r.Label == "下插▼");
+                var row = Cad.GridRows(Palettes.main_QiangJiSuan).First(r => r.Label == "下插▼");
                 var context = (System.ComponentModel.ITypeDescriptorContext)row;
                 Assert.Equal("300+1200(900)", row.PropertyDescriptor.Converter.ConvertFrom(context, null, "３００＋１２００（９００）")); // typed as a Chinese keyboard gives it
                 Assert.Equal("300+1200(900)", EQiangMenu.Current.XcList[0]); // and offered in the row's list
@@ -172,13 +168,10 @@ namespace Tests.CADDraw
             {
                 Cad.NewDrawing();
                 Cad.Type("ShowTreeView\n");
-                ((TabControl)Palettes.main_QiangJiSuan.Parent.Parent).SelectedTab = (TabPage)Palettes.main_QiangJiSuan.Parent;
-                var grid = Cad.All(Palettes.main_QiangJiSuan).OfType<PropertyGrid>().Single();
-                var root = grid.SelectedGridItem;
-                while (root.Parent != null) root = root.Parent;
+                var rows = Cad.GridRows(Palettes.main_QiangJiSuan).ToList();
                 object Typed(string label, string text)
                 {
-                    var row = Cad.Rows(root).First(r => r.Label == label);
+                    var row = rows.First(r => r.Label == label);
                     return row.PropertyDescriptor.Converter.ConvertFrom((System.ComponentModel.ITypeDescriptorContext)row, null, text);
                 }
                 Assert.Equal("C6@600x600", Typed("拉钩▼", "C6@600")); // a square tie grid when one spacing is typed
