@@ -500,6 +500,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool Has(ObjectId id) => id.obj != null && records.Contains(id.obj) && !id.IsErased;
         public ObjectId Add(SymbolTableRecord record)
         {
+            // as in AutoCAD, a block named "*" and a letter (*U) is anonymous: it is given the next free number (*U1, *U2 …)
+            if (this is BlockTable && System.Text.RegularExpressions.Regex.IsMatch(record.Name, @"^\*[A-Za-z]$"))
+                for (int n = 1; ; n++) if (!Has(record.Name + n)) { record.Name += n; break; }
             if (Has(record.Name)) throw new AcException(ErrorStatus.DuplicateRecordName, record.Name);
             db?.TransactionManager.TopTransaction?.Touched(this);
             records.Add(record);
