@@ -88,6 +88,18 @@ namespace Tests.CADDraw
                 Assert.Equal(2, ((BlockTableRecord)tr.GetObject(cap.BlockTableRecord, OpenMode.ForRead)).Cast<ObjectId>().Count(id => tr.GetObject(id, OpenMode.ForRead) is Line)); // its X and its Y bar
         });
 
+        [Fact]
+        public void TwoPileCapsInOneDrawing() => WithSpecs(() =>
+        {
+            foreach (var x in new[] { 0, 3000 })
+            {
+                Cad.Type($"PickFaBanBorder\n{x},0\n{x + 2000},0\n{x + 2000},1000\n{x},1000\n\nESC\n");
+                Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "生成承台"));
+                Cad.Type($"W\n{x - 100},-100\n{x + 2100},1100\n\n{x},5000\nESC\n");
+            }
+            Assert.Equal(new[] { 0.0, 3000 }, Cad.ModelSpace().OfType<BlockReference>().Select(b => b.Position.X));
+        });
+
         // D3 Shorten alternate pile-cap bars
 
         [Fact]

@@ -54,6 +54,14 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void TwoWallsInOneDrawing()
+        {
+            Cad.NewDrawing();
+            Cad.Type("DrawSPJ\n0,0\n3000,0\n\n\nDrawSPJ\n0,1000\n3000,1000\n\n"); // the empty line ends the Draw5 it sends
+            Assert.Equal(new[] { 0.0, 1000 }, Cad.ModelSpace().OfType<BlockReference>().Select(b => b.Position.Y)); // each its own anonymous block
+        }
+
+        [Fact]
         public void DrawTieByTwoPointsFromPalette()
         {
             Cad.NewDrawing();
