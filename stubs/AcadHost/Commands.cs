@@ -90,12 +90,26 @@ namespace AcadHost
             var first = Point("\nSpecify start point: ");
             if (first == null) return;
             var pl = new Polyline();
+            double width = 0; // the width of the segments to come: a vertex holds the start and end width of the segment from it
             pl.AddVertexAt(0, new Point2d(first.Value.X, first.Value.Y), 0, 0, 0);
             while (true)
             {
-                var r = Editor.GetPoint(pl.NumberOfVertices > 2 ? "\nSpecify next point or [Close(C)/Undo(U)]: " : "\nSpecify next point or [Undo(U)]: ");
-                if (r.Status == PromptStatus.OK) { pl.AddVertexAt(pl.NumberOfVertices, new Point2d(r.Value.X, r.Value.Y), 0, 0, 0); continue; }
+                var r = Editor.GetPoint(pl.NumberOfVertices > 2 ? "\nSpecify next point or [Close(C)/Width(W)/Undo(U)]: " : "\nSpecify next point or [Width(W)/Undo(U)]: ");
+                if (r.Status == PromptStatus.OK) { pl.AddVertexAt(pl.NumberOfVertices, new Point2d(r.Value.X, r.Value.Y), 0, width, width); continue; }
                 if (r.Status == PromptStatus.Keyword && r.StringResult == "U") { if (pl.NumberOfVertices > 1) pl.RemoveVertexAt(pl.NumberOfVertices - 1); continue; }
+                if (r.Status == PromptStatus.Keyword && r.StringResult == "W")
+                {
+                    var start = Editor.GetDouble(new PromptDoubleOptions("\nSpecify starting width") { DefaultValue = width });
+                    if (start.Status != PromptStatus.OK) return;
+                    var end = Editor.GetDouble(new PromptDoubleOptions("\nSpecify ending width") { DefaultValue = start.Value });
+                    if (end.Status != PromptStatus.OK) return;
+                    int last = pl.NumberOfVertices - 1;
+                    var at = pl.GetPoint2dAt(last);
+                    pl.RemoveVertexAt(last);
+                    pl.AddVertexAt(last, at, 0, start.Value, end.Value);
+                    width = end.Value;
+                    continue;
+                }
                 if (r.Status == PromptStatus.Keyword && r.StringResult == "C" && pl.NumberOfVertices > 2) pl.Closed = true;
                 else if (r.Status != PromptStatus.None) return;
                 if (pl.NumberOfVertices > 1) Add(pl);

@@ -245,13 +245,7 @@ namespace Tests.CADDraw
         {
             Cad.NewDrawing();
             Cad.Type("ShowTreeView\nJiSuangMianJi\n0,0\n6000,0\n6000,4000\n0,4000\n\nESC\nJiSuangMianJi\n6300,0\n12300,0\n12300,4000\n6300,4000\n\nESC\n"
-                + "PLINE\n5000,2000\n7300,2000\n\nTEXT\n6150,2100\n200\n0\nC10@200\n");
-            var source = Cad.ModelSpace().OfType<Polyline>().Single(p => p.Layer == "0");
-            using (var tr = source.Database.TransactionManager.StartTransaction())
-            {
-                ((Polyline)tr.GetObject(source.ObjectId, OpenMode.ForWrite)).ConstantWidth = 50; // drawn as a thick bar
-                tr.Commit();
-            }
+                + "PLINE\n5000,2000\nW\n50\n\n7300,2000\n\nTEXT\n6150,2100\n200\n0\nC10@200\n"); // the bar drawn 50 wide
             CommandLine.Type("6150,2100\n\n");
             Cad.Press(Cad.Button(Palettes.main_Ban, "识别盖筋"), MouseButtons.Right);
             Cad.Type("");
