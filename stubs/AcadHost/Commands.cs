@@ -1,7 +1,8 @@
 // Part of the host (stand-in for AutoCAD): AutoCAD's own few commands that a user needs around the plug-in, in their
-// plain command-line form: LINE, PLINE, CIRCLE, ARC, TEXT, CLAYER, ERASE, MOVE, COPY, EXPLODE and LIST (and REGEN,
-// REGENALL, which the plug-in sends and which have nothing to do here).
+// plain command-line form: LINE, PLINE, CIRCLE, ARC, TEXT, MTEXT, HATCH, CLAYER, -LAYER, ATTDEF, BLOCK, INSERT, ERASE, MOVE,
+// COPY, EXPLODE and LIST (and REGEN, REGENALL, which the plug-in sends and which have nothing to do here).
 // MOVE, COPY and EXPLODE go through Entity.TransformBy, DeepClone and Explode, so the plug-in's overrules run.
+// LIST, ERASE, MOVE and COPY take the pick-first set when there is one (objects picked at the Command: prompt, or set by the plug-in).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,7 +26,13 @@ namespace AcadHost
             commands["CIRCLE"] = Circle;
             commands["ARC"] = Arc;
             commands["TEXT"] = Text;
+            commands["MTEXT"] = Mtext;
+            commands["HATCH"] = Hatch;
             commands["CLAYER"] = Clayer;
+            commands["LAYER"] = Layer; // typed -LAYER: the command line's form
+            commands["ATTDEF"] = Attdef;
+            commands["BLOCK"] = Block;
+            commands["INSERT"] = Insert;
             commands["ERASE"] = () => Each(e => e.Erase());
             commands["MOVE"] = Move;
             commands["COPY"] = Copy;
@@ -165,6 +172,34 @@ namespace AcadHost
             Add(new DBText { Position = position.Value, Height = height.Value, Rotation = rotation.Value * Math.PI / 180, TextString = text.StringResult, TextStyleId = Document.Database.Textstyle });
         }
 
+        /// <summary>Multiline text: two corners of its box (its top left is the text's location), then the text; "\P" breaks a line.</summary>
+        static void Mtext()
+        {
+            var a = Point("\nSpecify first corner: ");
+            var b = a.HasValue ? Point("\nSpecify opposite corner: ") : null;
+            if (!b.HasValue) return;
+            var text = Editor.GetString(new PromptStringOptions("\nMText: ") { AllowSpaces = true });
+            if (text.Status != PromptStatus.OK || text.StringResult.Length == 0) return;
+            Add(new MText
+            {
+                Location = new Point3d(Math.Min(a.Value.X, b.Value.X), Math.Max(a.Value.Y, b.Value.Y), a.Value.Z), Width = Math.Abs(b.Value.X - a.Value.X),
+                Contents = text.StringResult, TextStyleId = Document.Database.Textstyle
+            });
+        }
+
+        /// <summary>A hatch of the pattern named, filling the closed polylines and circles selected (each a loop; inner ones are holes).</summary>
+        static void Hatch()
+        {
+            var pattern = Editor.GetString(new PromptStringOptions("\nEnter a pattern name") { DefaultValue = "ANSI31" });
+            if (pattern.Status != PromptStatus.OK) return;
+            var r = Editor.GetSelection();
+            if (r.Status != PromptStatus.OK) return;
+            var hatch = new Hatch { PatternName = pattern.StringResult.ToUpperInvariant() };
+            foreach (var id in r.Value.GetObjectIds()) hatch.AppendLoop(HatchLoopTypes.Default, new ObjectIdCollection(new[] { id }));
+            if (hatch.NumberOfLoops > 0) Add(hatch);
+            else CommandLine.Write("\nNo closed boundary selected.\n");
+        }
+
         static void Clayer()
         {
             var db = Document.Database;
@@ -180,10 +215,119 @@ namespace AcadHost
             }
         }
 
+        /// <summary>-LAYER's options M (makes the layer unless it exists, and sets it current) and ? (lists the layers); Enter ends.</summary>
+        static void Layer()
+        {
+            var db = Document.Database;
+            while (true)
+            {
+                var option = Editor.GetString("\nEnter an option [?/Make]: ");
+                if (option.Status != PromptStatus.OK || option.StringResult.Length == 0) return;
+                using (var tr = db.TransactionManager.StartTransaction())
+                {
+                    var layers = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
+                    if (option.StringResult == "?")
+                        foreach (ObjectId id in layers)
+                        {
+                            var l = (LayerTableRecord)tr.GetObject(id, OpenMode.ForRead);
+                            CommandLine.Write("\n\"" + l.Name + "\"  " + (l.IsOff ? "off" : "on") + "  " + (l.IsFrozen ? "frozen" : "thawed") + "  " + (l.IsLocked ? "locked" : "unlocked") + "  color " + l.Color.ColorIndex + (id == db.Clayer ? "  (current)" : ""));
+                        }
+                    else if (option.StringResult.ToUpperInvariant().StartsWith("M"))
+                    {
+                        var name = Editor.GetString(new PromptStringOptions("\nEnter name for new layer (becomes the current layer)") { DefaultValue = ((LayerTableRecord)tr.GetObject(db.Clayer, OpenMode.ForRead)).Name });
+                        if (name.Status != PromptStatus.OK) return;
+                        if (!layers.Has(name.StringResult))
+                        {
+                            var layer = new LayerTableRecord { Name = name.StringResult };
+                            layers.UpgradeOpen();
+                            layers.Add(layer);
+                            tr.AddNewlyCreatedDBObject(layer, true);
+                        }
+                        db.Clayer = layers[name.StringResult];
+                    }
+                    else CommandLine.Write("\nInvalid option keyword.");
+                    tr.Commit();
+                }
+            }
+        }
+
+        /// <summary>An attribute definition: its tag (also its prompt), default value, start point and height.</summary>
+        static void Attdef()
+        {
+            var tag = Editor.GetString("\nEnter attribute tag name: ");
+            if (tag.Status != PromptStatus.OK || tag.StringResult.Length == 0) return;
+            var value = Editor.GetString(new PromptStringOptions("\nEnter default attribute value: ") { AllowSpaces = true });
+            if (value.Status != PromptStatus.OK) return;
+            var position = Point("\nSpecify start point of text: ");
+            if (position == null) return;
+            var height = Editor.GetDouble(new PromptDoubleOptions("\nSpecify height") { DefaultValue = 2.5 });
+            if (height.Status != PromptStatus.OK) return;
+            Add(new AttributeDefinition(position.Value, value.StringResult, tag.StringResult.ToUpperInvariant(), tag.StringResult, Document.Database.Textstyle) { Height = height.Value });
+        }
+
+        /// <summary>A block definition: its name, base point and objects, which leave model space for the block.</summary>
+        static void Block()
+        {
+            var name = Editor.GetString("\nEnter block name: ");
+            if (name.Status != PromptStatus.OK || name.StringResult.Length == 0) return;
+            var basePoint = Point("\nSpecify insertion base point: ");
+            var r = basePoint.HasValue ? Editor.GetSelection() : null;
+            if (r?.Status != PromptStatus.OK) return;
+            var db = Document.Database;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                if (blocks.Has(name.StringResult)) { CommandLine.Write("\nBlock \"" + name.StringResult + "\" already exists.\n"); return; }
+                var block = new BlockTableRecord { Name = name.StringResult, Origin = basePoint.Value };
+                blocks.Add(block);
+                tr.AddNewlyCreatedDBObject(block, true);
+                foreach (var id in r.Value.GetObjectIds())
+                {
+                    var e = (Entity)tr.GetObject(id, OpenMode.ForWrite);
+                    var copy = e.DeepClone(block, new IdMapping(), true);
+                    if (copy != null) tr.AddNewlyCreatedDBObject(copy, true);
+                    e.Erase();
+                }
+                tr.Commit();
+            }
+        }
+
+        /// <summary>A block reference: the block's name, the insertion point, then a value for each attribute (Enter keeps the default).</summary>
+        static void Insert()
+        {
+            var name = Editor.GetString("\nEnter block name: ");
+            if (name.Status != PromptStatus.OK || name.StringResult.Length == 0) return;
+            var blocks = (BlockTable)Document.Database.BlockTableId.GetObject(OpenMode.ForRead);
+            if (!blocks.Has(name.StringResult)) { CommandLine.Write("\nBlock \"" + name.StringResult + "\" not found.\n"); return; }
+            var position = Point("\nSpecify insertion point: ");
+            if (position == null) return;
+            var reference = new BlockReference(position.Value, blocks[name.StringResult]);
+            foreach (ObjectId id in (BlockTableRecord)reference.BlockTableRecord.GetObject(OpenMode.ForRead))
+            {
+                if (!(id.GetObject(OpenMode.ForRead) is AttributeDefinition definition)) continue;
+                var value = Editor.GetString(new PromptStringOptions("\n" + definition.Prompt + (definition.TextString.Length == 0 ? ": " : "")) { DefaultValue = definition.TextString, AllowSpaces = true });
+                if (value.Status != PromptStatus.OK) return;
+                var attribute = new AttributeReference();
+                attribute.SetAttributeFromBlock(definition, reference.BlockTransform);
+                attribute.TextString = value.StringResult;
+                reference.AttributeCollection.AppendAttribute(attribute);
+            }
+            Add(reference);
+        }
+
+        /// <summary>The pick-first set when there is one (then cleared, as AutoCAD does), else the objects the user selects.</summary>
+        static PromptSelectionResult Selection()
+        {
+            var implied = Editor.SelectImplied();
+            if (implied.Status != PromptStatus.OK) return Editor.GetSelection();
+            Editor.SetImpliedSelection(new ObjectId[0]);
+            return implied;
+        }
+
         /// <summary>Asks for objects and runs f on each, opened for write, in one transaction.</summary>
         static void Each(Action<Entity> f)
         {
-            var r = Editor.GetSelection();
+            var r = Selection();
             if (r.Status == PromptStatus.OK) Transform(r.Value.GetObjectIds(), f);
         }
 
@@ -196,7 +340,7 @@ namespace AcadHost
 
         static void Move()
         {
-            var r = Editor.GetSelection();
+            var r = Selection();
             if (r.Status != PromptStatus.OK) return;
             var offset = Displacement();
             if (offset == null) return;
@@ -215,7 +359,7 @@ namespace AcadHost
         /// <summary>Copies the objects from a base point to each second point given, until Enter.</summary>
         static void Copy()
         {
-            var r = Editor.GetSelection();
+            var r = Selection();
             if (r.Status != PromptStatus.OK) return;
             var ids = r.Value.GetObjectIds();
             var basePoint = Point("\nSpecify base point: ");
@@ -264,14 +408,16 @@ namespace AcadHost
         static string P(Point3d p) => "(" + N(p.X) + "," + N(p.Y) + "," + N(p.Z) + ")";
         static string Angle(double radians) => N(radians * 180 / Math.PI);
 
-        /// <summary>Prints every entity of model space: handle, type, layer, geometry, text and XData.</summary>
+        /// <summary>Prints the entities of the pick-first set, else every entity of model space: handle, type, layer, geometry, text and XData.</summary>
         static void List()
         {
             var db = Document.Database;
+            var implied = Editor.SelectImplied();
+            Editor.SetImpliedSelection(new ObjectId[0]);
             using (var tr = db.TransactionManager.StartTransaction())
             {
                 var ms = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                foreach (ObjectId id in ms)
+                foreach (ObjectId id in implied.Status == PromptStatus.OK ? implied.Value.GetObjectIds() : ms.Cast<ObjectId>())
                 {
                     var e = (Entity)tr.GetObject(id, OpenMode.ForRead);
                     CommandLine.Write("\n" + Autodesk.AutoCAD.Runtime.RXClass.GetClass(e.GetType()).DxfName + "  handle " + e.Handle + "  layer \"" + e.Layer + "\"  color " + e.ColorIndex + "\n");
@@ -311,7 +457,7 @@ namespace AcadHost
                     yield return "length " + N(a.Length);
                     break;
                 case DBText t:
-                    yield return "text \"" + t.TextString + "\"";
+                    yield return (t is AttributeDefinition d ? "tag " + d.Tag + "  default " : "text ") + "\"" + t.TextString + "\"";
                     yield return "position " + P(t.Position) + "  height " + N(t.Height) + "  rotation " + Angle(t.Rotation) + "  width factor " + N(t.WidthFactor);
                     break;
                 case MText m:
@@ -320,7 +466,15 @@ namespace AcadHost
                     break;
                 case BlockReference b:
                     yield return "block \"" + b.Name + "\"  position " + P(b.Position) + "  rotation " + Angle(b.Rotation);
+                    foreach (ObjectId id in b.AttributeCollection)
+                    {
+                        var a = (AttributeReference)id.GetObject(OpenMode.ForRead);
+                        yield return "attribute " + a.Tag + " \"" + a.TextString + "\"  position " + P(a.Position) + "  height " + N(a.Height);
+                    }
                     break;
+                case Hatch h:
+                    yield return "pattern " + h.PatternName + "  " + h.NumberOfLoops + " loops  area " + N(h.Area);
+                    goto default;
                 default:
                     var box = e.Bounds;
                     if (box.HasValue) yield return "extents " + P(box.Value.MinPoint) + " to " + P(box.Value.MaxPoint);

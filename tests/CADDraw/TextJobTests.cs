@@ -189,26 +189,7 @@ namespace Tests.CADDraw
         public void ExplodeBlockWithAttributeToText()
         {
             Cad.NewDrawing();
-            using (var tr = Db.TransactionManager.StartTransaction())
-            {
-                var blocks = (BlockTable)tr.GetObject(Db.BlockTableId, OpenMode.ForWrite);
-                var block = new BlockTableRecord { Name = "TAG" };
-                var id = blocks.Add(block);
-                tr.AddNewlyCreatedDBObject(block, true);
-                foreach (Entity e in new Entity[] { new Line(Point3d.Origin, new Point3d(500, 0, 0)), new AttributeDefinition(new Point3d(0, 100, 0), "?", "NO", "No.", ObjectId.Null) { Height = 200 } })
-                {
-                    block.AppendEntity(e);
-                    tr.AddNewlyCreatedDBObject(e, true);
-                }
-                var space = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-                var insert = new BlockReference(new Point3d(1000, 0, 0), id);
-                space.AppendEntity(insert);
-                tr.AddNewlyCreatedDBObject(insert, true);
-                var value = new AttributeReference(new Point3d(1000, 100, 0), "A1", "NO", ObjectId.Null) { Height = 200 };
-                insert.AttributeCollection.AppendAttribute(value);
-                tr.AddNewlyCreatedDBObject(value, true);
-                tr.Commit();
-            }
+            Cad.Type("LINE\n0,0\n500,0\n\nATTDEF\nNO\n?\n0,100\n200\nBLOCK\nTAG\n0,0\nW\n-100,-100\n600,400\n\nINSERT\nTAG\n1000,0\nA1\n");
             Cad.Type("QianLiFenJieKuai\nW\n-100,-100\n3000,1000\n\n");
             var parts = Cad.ModelSpace();
             Assert.Equal(new[] { "Line", "DBText" }, parts.Select(e => e.GetType().Name));

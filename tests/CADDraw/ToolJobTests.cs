@@ -330,6 +330,16 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void HatchToBoundaryLines()
+        {
+            Cad.NewDrawing();
+            Cad.Type("PLINE\n0,0\n1000,0\n1000,500\n0,500\nC\nHATCH\nANSI31\n0,250\n\nEJTCFJ\n500,250\n\n");
+            var lines = Cad.ModelSpace().OfType<Line>().ToList();
+            Assert.Equal(new[] { 1000.0, 500, 1000, 500 }, lines.Select(l => l.Length)); // the hatch's boundary, the hatch gone
+            Assert.Equal(new[] { "Polyline", "Line", "Line", "Line", "Line" }, Cad.ModelSpace().Select(e => e.GetType().Name));
+        }
+
+        [Fact]
         public void FlattenZOfSelection()
         {
             Cad.NewDrawing();

@@ -537,6 +537,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByAci, 7);
         public bool IsOff { get; set; }
+        public bool IsFrozen { get; set; }
         public bool IsLocked { get; set; }
         public LineWeight LineWeight { get; set; } = LineWeight.ByLineWeightDefault;
         public string Description { get; set; } = "";

@@ -13,6 +13,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum BooleanOperationType { BoolUnite = 0, BoolIntersect = 1, BoolSubtract = 2 }
     public enum SubentityType { Null = 0, Face = 1, Edge = 2, Vertex = 3, Mline = 4, Class = 5 }
+    public enum HatchLoopTypes { Default = 0 }
 
     public struct SubentityId
     {
@@ -212,12 +213,30 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     internal enum PointContainmentKind { Inside, OnBoundary, Outside }
 
-    /// <summary>A hatch; only its pattern is kept (its fill is not drawn).</summary>
+    /// <summary>A hatch: its pattern and its boundary's loops, kept as a region's (the first bounds, the others are holes).
+    /// The fill is not drawn, so exploding a hatch gives the lines and arcs of its boundary.</summary>
     public class Hatch : Entity
     {
+        internal List<List<Seg>> loops = new List<List<Seg>>();
+        internal Vector3d normal = Vector3d.ZAxis; internal double elevation;
         public string PatternName { get; set; } = "SOLID";
-        internal override IEnumerable<Point3d> ExtentPoints() => Enumerable.Empty<Point3d>();
-        internal override void ApplyTransform(Matrix3d m) { }
+        public int NumberOfLoops => loops.Count;
+        public double Area => Loops.Area(loops);
+        /// <summary>Adds the loops that the objects' curves make.</summary>
+        public void AppendLoop(HatchLoopTypes loopType, ObjectIdCollection dbObjIds)
+        {
+            Touch();
+            loops.AddRange(Loops.FromCurves(dbObjIds.Select(id => id.obj).OfType<Entity>(), out normal, out elevation));
+        }
+        Region Boundary => new Region { loops = loops, normal = normal, elevation = elevation };
+        internal override IEnumerable<Point3d> ExtentPoints() => Boundary.ExtentPoints();
+        internal override void ApplyTransform(Matrix3d m) { var b = Boundary; b.ApplyTransform(m); (loops, normal, elevation) = (b.loops, b.normal, b.elevation); }
+        internal override void RealExplode(DBObjectCollection set)
+        {
+            var parts = new DBObjectCollection();
+            Boundary.RealExplode(parts);
+            foreach (Entity e in parts) set.Add(WithProps(e));
+        }
     }
 
     /// <summary>Shared polyhedron of Solid3d and Surface: vertices and faces (index loops, counter-clockwise seen from outside).</summary>
