@@ -41,15 +41,17 @@ namespace AcadHost
         }
 
         /// <summary>The command line: runs what is typed until the input's end, which quits, as closing AutoCAD does
-        /// (what the last command queued is not run).</summary>
+        /// (what the last command queued is not run). A point typed here picks the object under it, as a click does.</summary>
         public static void Loop()
         {
             while (!CommandLine.AtEnd)
             {
                 CommandLine.Write("\nCommand: ");
                 string name = CommandLine.Read(false);
-                if (name == null) continue;
+                var editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
+                if (name == null) { if (!CommandLine.AtEnd) editor.SetImpliedSelection(null); continue; } // ESC empties the pick-first set
                 name = name.Trim();
+                if (editor.TryParsePoint(name, out var picked)) { editor.PickFirst(picked); continue; } // a click: the object under it is picked first
                 if (name.StartsWith("("))
                 {
                     CallLisp(name);

@@ -134,17 +134,20 @@ namespace Autodesk.AutoCAD.EditorInput
 
     public class SelectedObject
     {
-        internal SelectedObject(ObjectId id) { ObjectId = id; }
+        readonly SelectedSubObject[] subentities;
+        internal SelectedObject(ObjectId id, SelectedSubObject[] subentities = null) { ObjectId = id; this.subentities = subentities; }
         public ObjectId ObjectId { get; }
-        /// <summary>Picked faces, edges and vertices of solids are not told apart here: there are none.</summary>
-        public SelectedSubObject[] GetSubentities() => null;
+        /// <summary>The sub-entities picked (a solid's face), or null when the whole object was selected.</summary>
+        public SelectedSubObject[] GetSubentities() => subentities;
     }
 
     public class SelectionSet : IEnumerable<SelectedObject>
     {
         readonly List<SelectedObject> items;
         internal SelectionSet(IEnumerable<SelectedObject> items) { this.items = items.ToList(); }
-        public static SelectionSet FromObjectIds(ObjectId[] ids) => new SelectionSet(ids.Select(id => new SelectedObject(id)));
+        public static SelectionSet FromObjectIds(ObjectId[] ids) => FromObjectIds(ids, null);
+        internal static SelectionSet FromObjectIds(ObjectId[] ids, Dictionary<ObjectId, SelectedSubObject[]> subentities) =>
+            new SelectionSet(ids.Select(id => new SelectedObject(id, subentities != null && subentities.TryGetValue(id, out var s) ? s : null)));
         public int Count => items.Count;
         public SelectedObject this[int index] => items[index];
         public ObjectId[] GetObjectIds() => items.Select(o => o.ObjectId).ToArray();

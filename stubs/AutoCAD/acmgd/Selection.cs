@@ -2,7 +2,9 @@
 // Selections work on the entities of the document's model space: picks (the nearest entity within the pick box),
 // windows (wholly inside), crossing windows and polygons (inside or touching the edge), fences (touching the line),
 // all, the implied (pickfirst) and the previous set; each through a SelectionFilter (entity type, layer, colour,
-// closed flag, vertex count, layout, XData application and values, with the -4 operators).
+// closed flag, vertex count, layout, XData application and values, with the -4 operators). As in AutoCAD, picks,
+// windows and fences pass over objects on layers that are off or frozen (SelectAll and ALL, like ssget "X", take every
+// object); a pick on a solid with sub-selections forced gives the face seen from above.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -61,6 +63,9 @@ namespace Autodesk.AutoCAD.EditorInput
             return ext.HasValue ? Math.Max(1e-6, ext.Value.MinPoint.DistanceTo(ext.Value.MaxPoint) / 200) : 1e-6;
         }
 
+        /// <summary>Whether the entity's layer is on and thawed.</summary>
+        static bool Shown(Entity e) => !(e.LayerId.obj is LayerTableRecord l) || !l.IsOff && !l.IsFrozen;
+
         /// <summary>The entity under p (and its type): the nearest curve within the pick box, else an entity whose box holds p.</summary>
         KeyValuePair<ObjectId, Type>? Pick(Point3d p, TypedValue[] filter)
         {
@@ -71,7 +76,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 double bestDistance = double.MaxValue;
                 foreach (var e in list)
                 {
-                    if (filter != null && !Matches(e, filter)) continue;
+                    if (filter != null && !Matches(e, filter) || !Shown(e)) continue;
                     var b = Bounds(e);
                     if (!b.HasValue || p.X < b.Value.MinPoint.X - aperture || p.X > b.Value.MaxPoint.X + aperture
                         || p.Y < b.Value.MinPoint.Y - aperture || p.Y > b.Value.MaxPoint.Y + aperture) continue;
@@ -163,16 +168,32 @@ namespace Autodesk.AutoCAD.EditorInput
             return crossing ? corners.Any(c => Inside(polygon, c)) : corners.All(c => Inside(polygon, c));
         }
 
-        PromptSelectionResult Result(IEnumerable<ObjectId> ids)
+        PromptSelectionResult Result(IEnumerable<ObjectId> ids, Dictionary<ObjectId, SelectedSubObject[]> subentities = null)
         {
             var list = ids.Distinct().ToArray();
             if (list.Length == 0) return new PromptSelectionResult(PromptStatus.Error, null);
             previous = list;
-            return new PromptSelectionResult(PromptStatus.OK, SelectionSet.FromObjectIds(list));
+            return new PromptSelectionResult(PromptStatus.OK, SelectionSet.FromObjectIds(list, subentities));
         }
 
+        /// <summary>The entities that pass the filter and the test, on layers that are on and thawed; with no test (ALL), every one.</summary>
         List<ObjectId> Select(SelectionFilter filter, Func<Entity, bool> test) =>
-            WithEntities(list => list.Where(e => (filter == null || Matches(e, filter.GetFilter())) && test(e)).Select(e => e.ObjectId).ToList());
+            WithEntities(list => list.Where(e => (filter == null || Matches(e, filter.GetFilter())) && (test == null || Shown(e) && test(e))).Select(e => e.ObjectId).ToList());
+
+        /// <summary>The face of a solid seen from above at p: the highest of those whose outline holds p in plan.</summary>
+        static SelectedSubObject[] Face(ObjectId id, Point3d p)
+        {
+            if (!(id.obj is Body body)) return null;
+            var faces = Enumerable.Range(0, body.faces.Count).Where(i => Inside(Flat(body.Face(i)), new Point2d(p.X, p.Y))).OrderByDescending(i => body.Face(i).Max(q => q.Z));
+            return faces.Any() ? new[] { new SelectedSubObject(new FullSubentityPath(new[] { id }, new SubentityId(SubentityType.Face, faces.First() + 1))) } : null;
+        }
+
+        /// <summary>A point typed at the Command: prompt, as a click there: the object under it joins the pick-first set.</summary>
+        internal void PickFirst(Point3d p)
+        {
+            var hit = Pick(p, null);
+            if (hit.HasValue && !implied.Contains(hit.Value.Key)) implied = implied.Concat(new[] { hit.Value.Key }).ToArray();
+        }
 
         static List<Point2d> Rectangle(Point3d a, Point3d b) => new List<Point2d>
         {
@@ -181,7 +202,7 @@ namespace Autodesk.AutoCAD.EditorInput
         };
 
         public PromptSelectionResult SelectAll() => SelectAll(null);
-        public PromptSelectionResult SelectAll(SelectionFilter filter) => Result(Select(filter, e => true));
+        public PromptSelectionResult SelectAll(SelectionFilter filter) => Result(Select(filter, null));
 
         public PromptSelectionResult SelectWindow(Point3d pt1, Point3d pt2) => SelectWindow(pt1, pt2, null);
         public PromptSelectionResult SelectWindow(Point3d pt1, Point3d pt2, SelectionFilter filter) =>
@@ -218,6 +239,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
         {
             var chosen = new List<ObjectId>();
+            var faces = new Dictionary<ObjectId, SelectedSubObject[]>();
             var f = filter?.GetFilter();
             while (true)
             {
@@ -227,7 +249,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 if (answer.Length == 0) break;
                 List<ObjectId> found = null;
                 string word = answer.ToUpperInvariant();
-                if (word == "ALL") found = Select(filter, e => true);
+                if (word == "ALL") found = Select(filter, null);
                 else if (word == "P") found = previous.Where(id => id.IsValid && !id.IsErased).ToList();
                 else if (word == "W" || word == "C")
                 {
@@ -239,7 +261,12 @@ namespace Autodesk.AutoCAD.EditorInput
                 else if (TryParsePoint(answer, out var p))
                 {
                     var hit = Pick(p, f);
-                    if (hit.HasValue) found = new List<ObjectId> { hit.Value.Key };
+                    if (hit.HasValue)
+                    {
+                        found = new List<ObjectId> { hit.Value.Key };
+                        var face = options.ForceSubSelections ? Face(hit.Value.Key, p) : null;
+                        if (face != null) faces[hit.Value.Key] = face;
+                    }
                     else
                     {
                         var b = AskCorner("\nSpecify opposite corner: ");
@@ -253,7 +280,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 CommandLine.Write(string.Format("\n{0} found, {1} total", found.Count, chosen.Count));
                 if (options.SingleOnly && chosen.Count > before) break;
             }
-            return Result(chosen);
+            return Result(chosen, faces);
         }
 
         Point3d? AskCorner(string message)
