@@ -80,11 +80,11 @@ namespace Tests.CADDraw
         public static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         public static Button Button(Control palette, string text) => All(palette).OfType<Button>().Single(c => c.Text == text);
 
-        /// <summary>Presses a palette button the way its handler listens (MouseDown, MouseClick or Click).</summary>
+        /// <summary>Presses a palette button as a Button raises it: a left click MouseDown, MouseClick and Click, a right click only MouseDown and MouseUp.</summary>
         public static void Press(Button button, MouseButtons mouse = MouseButtons.Left)
         {
             var e = new MouseEventArgs(mouse, 1, 5, 5, 0);
-            foreach (var on in mouse == MouseButtons.Left ? new[] { "OnMouseDown", "OnMouseClick", "OnClick" } : new[] { "OnMouseDown", "OnMouseClick" })
+            foreach (var on in mouse == MouseButtons.Left ? new[] { "OnMouseDown", "OnMouseClick", "OnClick" } : new[] { "OnMouseDown", "OnMouseUp" })
                 typeof(Control).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { e });
         }
 

@@ -126,7 +126,7 @@ namespace CADDraw.Control
 			this.btnSelBanType.Text = "异形板";
 			this.toolTip1.SetToolTip(this.btnSelBanType, "右键只绘制板边");
 			this.btnSelBanType.UseVisualStyleBackColor = true;
-			this.btnSelBanType.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnYiXingBanMouseClick);
+			this.btnSelBanType.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnYiXingBanMouseClick);
 			// btn_RoofBan
 			this.btn_RoofBan.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.btn_RoofBan.Location = new System.Drawing.Point(167, 386);
@@ -174,7 +174,7 @@ namespace CADDraw.Control
 			this.btnBanPickUp.Text = "盖筋";
 			this.toolTip1.SetToolTip(this.btnBanPickUp, "右键异形盖筋");
 			this.btnBanPickUp.UseVisualStyleBackColor = true;
-			this.btnBanPickUp.MouseClick += new System.Windows.Forms.MouseEventHandler(this.PickGaiJin_MouseClick);
+			this.btnBanPickUp.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PickGaiJin_MouseClick);
 			// btn_NGJ
 			this.btn_NGJ.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.btn_NGJ.Location = new System.Drawing.Point(85, 438);
@@ -184,7 +184,7 @@ namespace CADDraw.Control
 			this.btn_NGJ.Text = "识别盖筋";
 			this.toolTip1.SetToolTip(this.btn_NGJ, "右键重选图层");
 			this.btn_NGJ.UseVisualStyleBackColor = true;
-			this.btn_NGJ.MouseClick += new System.Windows.Forms.MouseEventHandler(this.BanJianJiaJin_MouseClick);
+			this.btn_NGJ.MouseDown += new System.Windows.Forms.MouseEventHandler(this.BanJianJiaJin_MouseClick);
 			// btn_NGJboth
 			this.btn_NGJboth.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.btn_NGJboth.Location = new System.Drawing.Point(167, 438);
@@ -194,7 +194,7 @@ namespace CADDraw.Control
 			this.btn_NGJboth.Text = "点布加腋板";
 			this.toolTip1.SetToolTip(this.btn_NGJboth, "右键绘制板边");
 			this.btn_NGJboth.UseVisualStyleBackColor = true;
-			this.btn_NGJboth.MouseClick += new System.Windows.Forms.MouseEventHandler(this.DianBuJiaYeBanClick);
+			this.btn_NGJboth.MouseDown += new System.Windows.Forms.MouseEventHandler(this.DianBuJiaYeBanClick);
 			// button1
 			this.button1.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.button1.Location = new System.Drawing.Point(3, 464);
@@ -222,7 +222,7 @@ namespace CADDraw.Control
 			this.btn_Gujia.Text = "导出下料";
 			this.toolTip1.SetToolTip(this.btn_Gujia, "右键按切刀导出");
 			this.btn_Gujia.UseVisualStyleBackColor = true;
-			this.btn_Gujia.MouseClick += new System.Windows.Forms.MouseEventHandler(this.avRZqkPFQ5);
+			this.btn_Gujia.MouseDown += new System.Windows.Forms.MouseEventHandler(this.avRZqkPFQ5);
 			// btn_DJ_Length
 			this.btn_DJ_Length.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.btn_DJ_Length.Location = new System.Drawing.Point(3, 490);
@@ -232,7 +232,7 @@ namespace CADDraw.Control
 			this.btn_DJ_Length.Text = "编号";
 			this.toolTip1.SetToolTip(this.btn_DJ_Length, "右键从AB1开始");
 			this.btn_DJ_Length.UseVisualStyleBackColor = true;
-			this.btn_DJ_Length.MouseClick += new System.Windows.Forms.MouseEventHandler(this.l0vZ192PDE);
+			this.btn_DJ_Length.MouseDown += new System.Windows.Forms.MouseEventHandler(this.l0vZ192PDE);
 			// btn_DataSelect
 			this.btn_DataSelect.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.btn_DataSelect.Location = new System.Drawing.Point(85, 490);
