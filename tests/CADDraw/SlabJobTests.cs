@@ -84,10 +84,11 @@ namespace Tests.CADDraw
             Cad.NewDrawing();
             Cad.Type(Column); // no beams around
             Cad.Press(Cad.Button(Palettes.main_Ban, "异形板"));
-            Cad.Type("0,0\n6000,0\n6000,4000\n0,4000\n\nESC\n");
+            Cad.Type("0,0\n6000,0\n6000,3000\n3000,3000\n3000,6000\n0,6000\n\nESC\n"); // an L
             var bars = Bars().OrderBy(b => b.Angle).ToList();
-            Assert.Equal(new[] { 5970.0, 3970 }, bars.Select(b => b.Length)); // 15 cover at the free edges
-            Assert.Equal(6000 * 4000.0, Outline().Area);
+            Assert.Equal(new[] { 5970.0, 2970, 5970, 2970 }, bars.Select(b => b.Length)); // 15 cover at the free edges
+            Assert.All(bars, b => Assert.Equal(((short)13, EBan.Current.BH_PB, "C8@200"), (Cad.Kind(b), (string)Cad.Data(b)[3], (string)Cad.Data(b)[4])));
+            Assert.Equal(27e6, Outline().Area);
         }
 
         [Fact]
@@ -206,6 +207,7 @@ namespace Tests.CADDraw
             Cad.Press(Cad.Button(Palettes.main_Ban, "点布加腋板"));
             Cad.Type("3000,2000\n");
             Assert.Equal(2, Bars().Count);
+            Assert.All(Bars(), b => Assert.Equal(((short)13, "C8@200"), (Cad.Kind(b), (string)Cad.Data(b)[4])));
             Assert.Equal(6000 * 4000.0, Outline().Area);
         }
 

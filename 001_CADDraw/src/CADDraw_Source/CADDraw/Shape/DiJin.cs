@@ -1085,7 +1085,7 @@ namespace CADDraw.Shape
             }
             if (num > 0)
             {
-                List<SteelShape> list3 = list[0].CreateSteelShapes(list, "平", GJ1, GJ1.gangJinS.jj1 * 2.5, false);
+                List<SteelShape> list3 = list[0].CreateSteelShapes(list, "JibengangjinM", GJ1, GJ1.gangJinS.jj1 * 2.5, false);
                 for (int m = 0; m < list3.Count; m++)
                 {
                     if (option == "带筋")
@@ -1283,7 +1283,7 @@ namespace CADDraw.Shape
                 {
                     list.Add(list2[num2]);
                 }
-                List<SteelShape> list5 = list[0].CreateSteelShapes(list, "平", GJ1, GJ1.gangJinS.jj1 * 2.5, false);
+                List<SteelShape> list5 = list[0].CreateSteelShapes(list, "JibengangjinM", GJ1, GJ1.gangJinS.jj1 * 2.5, false);
                 for (int num3 = 0; num3 < list5.Count; num3++)
                 {
                     if (CADDraw.Control.Ban.IsMJ)
