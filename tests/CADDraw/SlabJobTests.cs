@@ -73,6 +73,23 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void BottomBarsAtSpecPickedFromText()
+        {
+            var spec = EBan.Current.JBZJ_PB;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n" + Slab + "TEXT\n10000,0\n200\n0\nC10@150\n");
+                Cad.GridMenu(Palettes.main_Ban, "规格间距", "拾取配筋文字");
+                Cad.Type("10000,0\n\n");
+                Cad.Press(Cad.Button(Palettes.main_Ban, "点布底筋"));
+                Cad.Type("3000,2000\n");
+                Assert.Equal(new[] { ("C10@150", 27), ("C10@150", 41) }, Bars().OrderBy(b => b.Angle).Select(b => ((string)Cad.Data(b)[4], (int)Cad.Data(b)[13])));
+            }
+            finally { EBan.Current.JBZJ_PB = spec; }
+        }
+
+        [Fact]
         public void ShapedSlabDrawnOrOnlyItsOutline()
         {
             Cad.NewDrawing();

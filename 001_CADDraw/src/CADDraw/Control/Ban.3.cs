@@ -137,7 +137,7 @@ namespace CADDraw.Control
                         // 拆分array字符串数组，只保留数字和小数点
                         if (array.Length > 1 && array[1].Length > 4)
                         {
-                            EBan.Current.JBZJ_PB = Regex.Match(array[0], pattern).Value;
+                            EBan.Current.JBZJ_PB = array[0];
                             // 如果array[1]含有10*100，则用*连接在前面，否则用+连接在后面
                             if (array[1].Contains("10*100"))
                             {
@@ -145,7 +145,7 @@ namespace CADDraw.Control
                             }
                             else
                             {
-                                EBan.Current.JBZJ_PB += "+" + Regex.Match(array[1], pattern).Value;
+                                EBan.Current.JBZJ_PB += "+" + array[1];
                             }
                             
                         }
@@ -158,12 +158,12 @@ namespace CADDraw.Control
                         else
                         {
                             // 将array[0]中的数字和小数点提取出来
-                            EBan.Current.JBZJ_PB = Regex.Match(array[0], pattern).Value;
+                            EBan.Current.JBZJ_PB = array[0];
                         }
                     }
                     else
                     {
-                        string value = Regex.Match(array[0], pattern).Value;
+                        string value = array[0];
                         if (Ban.gridItem.Label.Contains("分布筋"))
                         {
                             EBan.Current.JBZJ_FBJ = value;
