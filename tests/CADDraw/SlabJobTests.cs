@@ -229,6 +229,17 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void MergeHaunchBarsSelectsLinesOnly()
+        {
+            Cad.NewDrawing();
+            var (printed, _) = Cad.Type("LINE\n0,0\n3000,0\n\nPLINE\n0,500\n3000,500\n\nTEXT\n0,1000\n200\n0\nC8@200\n"
+                + "HeBingJiaYeJin\nW\n-100,-100\n4000,1500\n\n");
+            Assert.Contains("1 found", printed); // the line: the polyline and the text are no haunch bars
+            Assert.DoesNotContain("Exception", printed);
+            Assert.Equal(3, Cad.ModelSpace().Count);
+        }
+
+        [Fact]
         public void RatioTableEditedAndSavedOnClose()
         {
             var data = EBan.Current.BanTableData;
