@@ -122,8 +122,6 @@ namespace CADDraw.Shape
             CadLine = line;//原始Cad对象
             Point2d L0 = line.StartPoint.ToPoint2d();
             Point2d L1 = line.EndPoint.ToPoint2d();
-            StartPoint3d = Tools.ToPoint3d(L0);//构造三维始端点
-            EndPoint3d = Tools.ToPoint3d(L1);//构造三维末端点
 
             var xd = line.XData; //读取扩展数据
             if (xd != null && (short)xd.AsArray()[1].Value == 5)
@@ -138,6 +136,8 @@ namespace CADDraw.Shape
                 this.line = Tools.Point2dToLineS2d(L0, L1);//通过反复判定确定标注方向
                 if (Tools.IsX(this.line, 0)) { axleNumber = 0; }
             }
+            StartPoint3d = Tools.ToPoint3d(this.line.StartPoint);//构造三维始端点
+            EndPoint3d = Tools.ToPoint3d(this.line.EndPoint);//构造三维末端点
             moveVector1 = this.line.Direction;//赋值
             midPoint = this.line.MidPoint;//中点先赋值
         }
