@@ -76,12 +76,12 @@ namespace Tests.CADDraw
         public void ParallelLinesBecomeOneBar()
         {
             Cad.NewDrawing();
-            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\nLINE\n0,200\n3000,200\n\nLINE\n0,400\n3000,400\n\n");
+            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\nLINE\n0,200\n3000,200\n\nLINE\n3000,400\n0,400\n\n"); // the last drawn the other way
             Cad.Press(Cad.Button(Palettes.main_ETreeView, "Line to bar"));
             Cad.Type("W\n-10,-10\n3100,500\n\n\n");
             var line = (Line)Cad.ModelSpace().Single(); // the lines are replaced
-            Assert.Equal(("变压器图元", (short)1, 3), (line.Layer, Cad.Kind(line), Steel(line).SL));
-            Assert.Equal(new Point3d(0, 200, 0), line.StartPoint);
+            Assert.Equal(("变压器图元", (short)1, 3, EMenu.Current.Ggjj), (line.Layer, Cad.Kind(line), Steel(line).SL, Steel(line).JbZj.ToString()));
+            Assert.Equal((new Point3d(0, 200, 0), 3000.0), (line.StartPoint, line.Length));
         }
 
         [Fact]

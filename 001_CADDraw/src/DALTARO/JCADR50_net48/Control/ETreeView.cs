@@ -402,6 +402,7 @@ namespace CADDraw.Control
                         var linesteels = lines[0].CreateSteelShapes(lines, "", null, ef.jj1 * 2.5, false);
                         for (int i = 0; i < linesteels.Count; i++)
                         {
+                            linesteels[i].SetXData();
                             Tools.AddEntity(Trans, linesteels[i].GetLine(false, -2), AutoDraw.LayerName);
                         }
                     }
