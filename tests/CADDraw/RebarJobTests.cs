@@ -466,6 +466,14 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void CriticalDistancesPlaceJoints()
+        {
+            Cad.NewDrawing();
+            Cad.Type("SDraw\n0,0\n20000,0\n0,-500\n0,500\nESC\nComputeJTCD\n3000+4000\nW\n-10,-10\n20100,10\n\nESC\n");
+            Assert.Equal(new[] { 3000, 4000, 4000, 4000, 4000 }, OnlyBar().JieTous.Select(j => j.Distance)); // was each 9000
+        }
+
+        [Fact]
         public void CriticalDistanceShorterThanJointRefused()
         {
             Cad.NewDrawing();

@@ -129,6 +129,7 @@ namespace CADDraw.Control
             }
             if (EMenu.Current.yccds.Count > 0)
             {
+                ETreeView.recOption = 3;//按输入的临界距离计算
                 ComJT();
                 return;
             }
@@ -196,9 +197,9 @@ namespace CADDraw.Control
                                 case 14:
                                     Line d = ee as Line;
                                     SteelShape steel = new SteelShape(d, xDatas.AsArray());
-                                    if (ETreeView.recOption == 1)
+                                    if (ETreeView.recOption == 1 || ETreeView.recOption == 3)
                                     {
-                                        Jietou.ComputeJt(steel);
+                                        Jietou.ComputeJt(steel, ETreeView.recOption == 3);
                                     }
                                     //计算节约长度
                                     else if (ETreeView.recOption == 2)
@@ -227,7 +228,7 @@ namespace CADDraw.Control
                                 case 17:
                                     #region 节头计算
                                     PolyLineShape polyLineShape = new PolyLineShape(d, xDatas.AsArray());
-                                    if (ETreeView.recOption == 1)
+                                    if (ETreeView.recOption == 1 || ETreeView.recOption == 3)
                                     {
                                         Jietou.ComputeJt_pl(polyLineShape);
                                     }
