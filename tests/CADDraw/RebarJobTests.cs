@@ -252,6 +252,21 @@ namespace Tests.CADDraw
             Assert.Equal(("C8@150", 7), (bar.JbZj.ToString(), bar.SL)); // 1000 @150
         }
 
+        [Fact]
+        public void ChangeSpacingOfBarsAtOldSpacing()
+        {
+            var spec = EMenu.Current.Ggjj;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type(Bar);
+                EMenu.Current.Ggjj = "C8@100";
+                Cad.Type("SDraw\n0,300\n3000,300\n0,-500\n0,500\nESC\nGaiJianJu\n200-150\n1500,0\n1500,300\nESC\n");
+                Assert.Equal(new[] { ("C8@150", 7), ("C8@100", 10) }, Cad.ModelSpace().Select(e => (Steel(e).JbZj.ToString(), Steel(e).SL)));
+            }
+            finally { EMenu.Current.Ggjj = spec; }
+        }
+
         // A12 Merge and join
 
         [Fact]

@@ -354,7 +354,7 @@ namespace CADDraw.Control
                     }
                 }
                 int JJA = 0;
-                if(Regex.IsMatch(oldJJ, @"^[1-9][0-9].*")) JJA = Convert.ToInt32(Regex.Match(oldJJ, @"^[1-9][0-9]+").Value);
+                if(Regex.IsMatch(oldJJ, @"^[1-9][0-9]+\D")) JJA = Convert.ToInt32(Regex.Match(oldJJ, @"^[1-9][0-9]+").Value);
                 int JJB = 0;
                 if (oldJJ.Length > 3 && Regex.IsMatch(oldJJ, @"^[@du].*"))
                      JJB = Convert.ToInt32(Regex.Match(oldJJ, @"[1-9][0-9]+").Value.Substring(1));
