@@ -76,12 +76,12 @@ namespace Tests.CADDraw
         public void ParallelLinesBecomeOneBar()
         {
             Cad.NewDrawing();
-            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\nLINE\n0,200\n3000,200\n\nLINE\n0,400\n3000,400\n\n");
+            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\nLINE\n0,200\n3000,200\n\nLINE\n3000,400\n0,400\n\n"); // the last drawn the other way
             Cad.Press(Cad.Button(Palettes.main_ETreeView, "Line to bar"));
             Cad.Type("W\n-10,-10\n3100,500\n\n\n");
             var line = (Line)Cad.ModelSpace().Single(); // the lines are replaced
-            Assert.Equal(("变压器图元", (short)1, 3), (line.Layer, Cad.Kind(line), Steel(line).SL));
-            Assert.Equal(new Point3d(0, 200, 0), line.StartPoint);
+            Assert.Equal(("变压器图元", (short)1, 3, EMenu.Current.Ggjj), (line.Layer, Cad.Kind(line), Steel(line).SL, Steel(line).JbZj.ToString()));
+            Assert.Equal((new Point3d(0, 200, 0), 3000.0), (line.StartPoint, line.Length));
         }
 
         [Fact]
@@ -250,6 +250,21 @@ namespace Tests.CADDraw
             Cad.Type(Bar + "GaiJianJu\n150\n1500,0\n\n");
             var bar = OnlyBar();
             Assert.Equal(("C8@150", 7), (bar.JbZj.ToString(), bar.SL)); // 1000 @150
+        }
+
+        [Fact]
+        public void ChangeSpacingOfBarsAtOldSpacing()
+        {
+            var spec = EMenu.Current.Ggjj;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type(Bar);
+                EMenu.Current.Ggjj = "C8@100";
+                Cad.Type("SDraw\n0,300\n3000,300\n0,-500\n0,500\nESC\nGaiJianJu\n200-150\n1500,0\n1500,300\nESC\n");
+                Assert.Equal(new[] { ("C8@150", 7), ("C8@100", 10) }, Cad.ModelSpace().Select(e => (Steel(e).JbZj.ToString(), Steel(e).SL)));
+            }
+            finally { EMenu.Current.Ggjj = spec; }
         }
 
         // A12 Merge and join
@@ -463,6 +478,14 @@ namespace Tests.CADDraw
                 Assert.Equal((2, 3), (drawn, OnlyBar().JieTous.Count)); // a joint each 9000, then each 6000
             }
             finally { EMenu.Current.Yccd = stock; }
+        }
+
+        [Fact]
+        public void CriticalDistancesPlaceJoints()
+        {
+            Cad.NewDrawing();
+            Cad.Type("SDraw\n0,0\n20000,0\n0,-500\n0,500\nESC\nComputeJTCD\n3000+4000\nW\n-10,-10\n20100,10\n\nESC\n");
+            Assert.Equal(new[] { 3000, 4000, 4000, 4000, 4000 }, OnlyBar().JieTous.Select(j => j.Distance)); // was each 9000
         }
 
         [Fact]

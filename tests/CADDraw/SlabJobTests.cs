@@ -73,6 +73,23 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void BottomBarsAtSpecPickedFromText()
+        {
+            var spec = EBan.Current.JBZJ_PB;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n" + Slab + "TEXT\n10000,0\n200\n0\nC10@150\n");
+                Cad.GridMenu(Palettes.main_Ban, "规格间距", "拾取配筋文字");
+                Cad.Type("10000,0\n\n");
+                Cad.Press(Cad.Button(Palettes.main_Ban, "点布底筋"));
+                Cad.Type("3000,2000\n");
+                Assert.Equal(new[] { ("C10@150", 27), ("C10@150", 41) }, Bars().OrderBy(b => b.Angle).Select(b => ((string)Cad.Data(b)[4], (int)Cad.Data(b)[13])));
+            }
+            finally { EBan.Current.JBZJ_PB = spec; }
+        }
+
+        [Fact]
         public void ShapedSlabDrawnOrOnlyItsOutline()
         {
             Cad.NewDrawing();
@@ -84,10 +101,11 @@ namespace Tests.CADDraw
             Cad.NewDrawing();
             Cad.Type(Column); // no beams around
             Cad.Press(Cad.Button(Palettes.main_Ban, "异形板"));
-            Cad.Type("0,0\n6000,0\n6000,4000\n0,4000\n\nESC\n");
+            Cad.Type("0,0\n6000,0\n6000,3000\n3000,3000\n3000,6000\n0,6000\n\nESC\n"); // an L
             var bars = Bars().OrderBy(b => b.Angle).ToList();
-            Assert.Equal(new[] { 5970.0, 3970 }, bars.Select(b => b.Length)); // 15 cover at the free edges
-            Assert.Equal(6000 * 4000.0, Outline().Area);
+            Assert.Equal(new[] { 5970.0, 2970, 5970, 2970 }, bars.Select(b => b.Length)); // 15 cover at the free edges
+            Assert.All(bars, b => Assert.Equal(((short)13, EBan.Current.BH_PB, "C8@200"), (Cad.Kind(b), (string)Cad.Data(b)[3], (string)Cad.Data(b)[4])));
+            Assert.Equal(27e6, Outline().Area);
         }
 
         [Fact]
@@ -206,7 +224,19 @@ namespace Tests.CADDraw
             Cad.Press(Cad.Button(Palettes.main_Ban, "点布加腋板"));
             Cad.Type("3000,2000\n");
             Assert.Equal(2, Bars().Count);
+            Assert.All(Bars(), b => Assert.Equal(((short)13, "C8@200"), (Cad.Kind(b), (string)Cad.Data(b)[4])));
             Assert.Equal(6000 * 4000.0, Outline().Area);
+        }
+
+        [Fact]
+        public void MergeHaunchBarsSelectsLinesOnly()
+        {
+            Cad.NewDrawing();
+            var (printed, _) = Cad.Type("LINE\n0,0\n3000,0\n\nPLINE\n0,500\n3000,500\n\nTEXT\n0,1000\n200\n0\nC8@200\n"
+                + "HeBingJiaYeJin\nW\n-100,-100\n4000,1500\n\n");
+            Assert.Contains("1 found", printed); // the line: the polyline and the text are no haunch bars
+            Assert.DoesNotContain("Exception", printed);
+            Assert.Equal(3, Cad.ModelSpace().Count);
         }
 
         [Fact]
