@@ -79,9 +79,10 @@ namespace CADDraw.Control
         {
             if (Replace_GJFH.Count == 0)
             {
-                if (File.Exists("C:\\Users\\user\\AppData\\Roaming\\Autodesk\\ApplicationPlugins\\Newpzywgj.bundle\\Contents\\QM.txt"))
+                string qm = Path.Combine(Path.GetDirectoryName(typeof(DwgTool).Assembly.Location), "QM.txt"); // the bundle's Contents folder: the one CADDraw.dll is installed in
+                if (File.Exists(qm))
                 {
-                    using (StreamReader streamReader = new StreamReader("C:\\Users\\user\\AppData\\Roaming\\Autodesk\\ApplicationPlugins\\Newpzywgj.bundle\\Contents\\QM.txt", Encoding.UTF8))
+                    using (StreamReader streamReader = new StreamReader(qm, Encoding.UTF8))
                     {
                         string text;
                         string key = "";
