@@ -183,6 +183,19 @@ namespace Tests.CADDraw
             Assert.All(Texts(), t => Assert.Equal(256, t.ColorIndex)); // ByLayer
         }
 
+        // G11. 乱码处理 (LuanMaChuLi) and 图纸处理 (EJTZCL): the rebar-symbol table QM.txt (shipped beside CADDraw.dll,
+        // read when the palettes open) turns the fonts' grade codes into letters
+
+        [Fact]
+        public void GradeCodesBecomeLetters()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\nTEXT\n0,0\n300\n0\n%%13210@200\nLuanMaChuLi\nALL\n\n");
+            Assert.Equal("C10@200", Texts().Single().TextString);
+            Cad.Type("TEXT\n0,1000\n300\n0\n%%13112@150\nEJTZCL\nW\n-100,900\n3000,1500\n\nESC\n"); // its selection takes texts
+            Assert.Equal(new[] { "C10@200", "B12@150" }, Texts().Select(t => t.TextString));
+        }
+
         // G12. Explode blocks to text
 
         [Fact]

@@ -112,12 +112,10 @@ namespace CADDraw.Control
                 new TypedValue(-4, "<or"),
                 new TypedValue(-4, "<OR"),
                 new TypedValue((int)DxfCode.ExtendedDataRegAppName, AutoDraw.AppName),
-                new TypedValue(-4, "OR>"),
-                new TypedValue(-4, "OR>"),
                 new TypedValue((int)DxfCode.Start, "Polyline"),
                 new TypedValue((int)DxfCode.Start, "MText"),
                 new TypedValue((int)DxfCode.Start, "Dimension"),
-                new TypedValue((int)DxfCode.Start, "DBText"),
+                new TypedValue((int)DxfCode.Start, "TEXT"),
                 new TypedValue((int)DxfCode.Start, "Line"),
                 new TypedValue(-4, "or>"),
                 new TypedValue(-4, "or>")
