@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
@@ -184,15 +186,20 @@ namespace Tests.CADDraw
 
         // F13 材料表
 
+        const string SlabPanels = "PLINE\n0,0\n4000,0\n4000,3000\n0,3000\nC\nEJMBBSB_DB\n2000,1500\nESC\n";
+        const string TablePanels = "EJMBSCSJB\nW\n-10,-10\n5000,4000\n\n";
+
+        static Form TableForm() => Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "CaiLiaoBiaoForm" && f.Visible);
+
         [Fact]
         public void MaterialTableOfSlabPanels()
         {
             Numbered("ZA1B", () =>
             {
                 Cad.NewDrawing();
-                Cad.Type("PLINE\n0,0\n4000,0\n4000,3000\n0,3000\nC\nEJMBBSB_DB\n2000,1500\nESC\n");
-                var (_, boxes) = Cad.Type("EJMBSCSJB\nW\n-10,-10\n5000,4000\n\n");
-                var form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "CaiLiaoBiaoForm" && f.Visible);
+                Cad.Type(SlabPanels);
+                var (_, boxes) = Cad.Type(TablePanels);
+                var form = TableForm();
                 try
                 {
                     var grid = Cad.All(form).OfType<DataGridView>().First();
@@ -205,6 +212,61 @@ namespace Tests.CADDraw
                 }
                 finally { form.Close(); }
             });
+        }
+
+        /// <summary>Right-clicks the table tree (on a node, or on its empty part) and chooses the menu item.</summary>
+        static void TreeMenu(Form form, TreeNode node, string item)
+        {
+            var tree = Cad.All(form).OfType<TreeView>().Single();
+            if (node == null) Handler(form, "TreeView_MouseDown", new MouseEventArgs(MouseButtons.Right, 1, 5, tree.Height - 5, 0));
+            else Handler(form, "TreeView_NodeMouseClick", new TreeNodeMouseClickEventArgs(node, MouseButtons.Right, 1, 5, 5));
+            var menu = ((global::CADDraw.MoBan.CaiLiaoBiaoForm)form).MenuStrip2;
+            typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(menu.Items.Cast<ToolStripItem>().Single(i => i.Text == item)) });
+        }
+
+        static void Handler(Form form, string name, EventArgs e) => form.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, e });
+
+        static ToolStripItem ToolButton(Form form, string text) => Cad.All(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Text == text);
+
+        [Fact]
+        public void MaterialTableLibrarySavesAndExportsTable()
+        {
+            var old = MuBan.Current.Lb_path1;
+            var library = MuBan.Current.Lb_path1 = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName + "/";
+            Cad.NewDrawing();
+            Cad.Type(SlabPanels + TablePanels); // the table opens with the panels, not yet in a file
+            var form = TableForm();
+            try
+            {
+                var tree = Cad.All(form).OfType<TreeView>().Single();
+                var boxes = Cad.Dismissing(() =>
+                {
+                    TreeMenu(form, null, "新增栋号");
+                    TreeMenu(form, tree.Nodes[0], "新增标段");
+                    TreeMenu(form, tree.Nodes[0].Nodes[0], "新增文件");
+                });
+                boxes.AddRange(Cad.Type(TablePanels).boxes); // the panels go into 材料表1, which is saved
+                boxes.AddRange(Cad.Dismissing(() => ToolButton(form, "保存").PerformClick()));
+                try { ToolButton(form, "导出Excel").PerformClick(); }
+                catch (System.ComponentModel.Win32Exception) { } // it then opens the export folder, which has no desktop to go to under Mono
+                Assert.Empty(boxes);
+                var grid = Cad.All(form).OfType<DataGridView>().First();
+                int[] columns = { 0, 1, 2, 4, 5, 6 }; // 序号 名称 数量 面积 总面积 备注 (the 简图 column is a picture in the workbook)
+                using (var file = File.OpenRead(Directory.GetFiles(library, "*.xlsx", SearchOption.AllDirectories).Single()))
+                {
+                    var sheet = NPOI.SS.UserModel.WorkbookFactory.Create(file).GetSheetAt(0);
+                    Assert.Equal(grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => string.Join("|", columns.Select(c => r.Cells[c].Value + ""))),
+                        Enumerable.Range(3, sheet.LastRowNum - 2).Select(i => string.Join("|", columns.Select(c => sheet.GetRow(i).GetCell(c) + "")))); // under the title, 单号 and heading rows
+                }
+                Cad.Dismissing(() => TreeMenu(form, tree.Nodes[0].Nodes[0], "新增文件"));
+                Assert.Equal(new[] { "材料表1", "材料表2" }, tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+            }
+            finally
+            {
+                form.Close();
+                MuBan.Current.Lb_path1 = old;
+                Directory.Delete(library, true);
+            }
         }
 
         [Fact]

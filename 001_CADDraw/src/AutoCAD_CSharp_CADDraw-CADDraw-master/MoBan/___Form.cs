@@ -414,8 +414,8 @@ namespace CADDraw.MoBan
                 SelectedNode = SelectedNode.Parent;
             }
             BuildNodePath(treeView1, SelectedNode);
-            int count_Csv = TableCount(MuBan.Current.Lb_path1 + selectedPath + itemText);
-            string path = MuBan.Current.Lb_path1 + selectedPath + itemText + count_Csv.ToString() + ".csv";
+            int count_Csv = TableCount(MuBan.Current.Lb_path1 + selectedPath + "\\" + itemText);
+            string path = MuBan.Current.Lb_path1 + selectedPath + "\\" + itemText + count_Csv.ToString() + ".csv";
 
             if (dataGridView1.RowCount > 1)
             {
@@ -423,7 +423,7 @@ namespace CADDraw.MoBan
             }
             scaleTextBox.Text = "0";
             fileNameTextBox.Text = "";
-            libraryPathLabel.Text = (selectedPath + "材料表" + count_Csv.ToString()).Replace("/未命名", "");
+            libraryPathLabel.Text = (selectedPath + "\\材料表" + count_Csv.ToString()).Replace("/未命名", "").Replace("\\", "》");
             SaveTable("");
             DeleteTemp();
             MuBan.Current.Lb_save = false;
@@ -458,7 +458,7 @@ namespace CADDraw.MoBan
             do
             {
                 i += 1;
-                RFP = pathname + i.ToString() + ".csv";
+                RFP = pathname + i.ToString() + "ming1.bj1";
             }
             while (File.Exists(RFP));
             return i;
@@ -534,7 +534,7 @@ namespace CADDraw.MoBan
                     SelectedNode = SelectedNode.Parent;
                 }
                 BuildNodePath(treeView1, SelectedNode);
-                string szs = MuBan.Current.Lb_path1 + selectedPath + itemText;
+                string szs = MuBan.Current.Lb_path1 + selectedPath;
                 bgs = 2;
                 FileIssue(SelectedNode, itemText, szs, bgs);
             }
