@@ -270,6 +270,22 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void PanelSketchOpensOnDoubleClick()
+        {
+            Cad.NewDrawing();
+            Cad.Type(SlabPanels + TablePanels);
+            var form = TableForm();
+            try
+            {
+                var grid = Cad.All(form).OfType<DataGridView>().First();
+                Cad.Answering("MoBanJianTuForm", sketch => Cad.Button(sketch, "保存退出").PerformClick(), () =>
+                    typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns["数据"].Index, 1) }));
+                Assert.StartsWith("0,0,0,915,1830,915,1830,0|0,0,0,0|", grid["编号", 1].Value + ""); // the panel's outline, edited in the sketch and handed back
+            }
+            finally { form.Close(); }
+        }
+
+        [Fact]
         public void MaterialTableOnlyOfCutPanels()
         {
             Cad.NewDrawing();

@@ -264,11 +264,11 @@ namespace CADDraw.MoBan
                 if (fjsj.Length > 20)
                 {
                     jianTuForm.IsSave = false;
-                    jianTuForm.SetData(dataGridView1["数据", e.RowIndex].Value.ToString());
+                    jianTuForm.SetData(dataGridView1["编号", e.RowIndex].Value.ToString()); // the panel's sketch (简图)
                     Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(jianTuForm);
                     if (jianTuForm.IsSave)
                     {
-                        dataGridView1["数据", e.RowIndex].Value = jianTuForm.GetData();
+                        dataGridView1["编号", e.RowIndex].Value = jianTuForm.GetData();
                         SaveTemp();
                         MuBan.Current.Lb_save = true;
                     }
