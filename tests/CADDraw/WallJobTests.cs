@@ -41,7 +41,7 @@ namespace Tests.CADDraw
         public void DrawWallWithTieRangeBetweenInnerPoints()
         {
             Cad.NewDrawing();
-            Cad.Type("DrawSPJ\n0,0\n1000,0\n2000,0\n3000,0\n\n");
+            Assert.Empty(Cad.Type("DrawSPJ\n0,0\n1000,0\n2000,0\n3000,0\n\n").boxes); // the default end hook a+2.5d is read
             Assert.Equal(("墙纵筋", (short)3), (Wall().Item1, Wall().Item2));
             var tie = (Line)Cad.ModelSpace().Single(e => e is Line);
             Assert.Equal(("墙拉筋", (short)4), (tie.Layer, (short)XData(tie)[1].Value));

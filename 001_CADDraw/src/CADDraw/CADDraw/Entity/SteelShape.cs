@@ -432,7 +432,7 @@ namespace CADDraw.Shape
                     return;
                 int start = 1;
                 int angle;
-                if (strArray.Length < 2)
+                if (strArray.Length < 2 || !int.TryParse(strArray[0], out angle))
                 {
                     int num3 = 1;
                     if (strArray[0].Length > 1 && strArray[0][0] == '-')
@@ -443,8 +443,6 @@ namespace CADDraw.Shape
                     angle = 90 * num3;
                     start = 0;
                 }
-                else
-                    angle = int.Parse(strArray[0]);
                 int[] numArray = new int[strArray.Length - start];
                 string[] strArray1 = new string[strArray.Length - start];
                 int index1 = 0;
