@@ -104,6 +104,42 @@ namespace Tests.CADDraw
             finally { EQiangMenu.Current.SPJ_Number = number; }
         }
 
+        // C2 Identify walls from a section drawing
+
+        [Fact]
+        public void IdentifyWallTakesLayersByLine()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\n");
+            Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "识别墙"), MouseButtons.Right); // right click: the layers are picked again
+            var (printed, _) = Cad.Type("1500,0\n\n1500,0\n\n\n"); // a line of the section drawing, then one of the axis drawing
+            Assert.Contains("请选择墙图", printed); // both layers taken: the drawing is asked for next
+        }
+
+        // C4 Wall rib elevation
+
+        [Fact]
+        public void WallModelSelectsWallAndTie()
+        {
+            Cad.NewDrawing();
+            Cad.Type("DrawSPJ\n0,0\n1000,0\n2000,0\n3000,0\n\n\n");
+            Assert.Contains("2 found", Cad.Type("CreateShapes\nW\n-1000,-2000\n4000,2000\n\n").printed); // the wall block and its tie
+        }
+
+        // C5 Trim wall bars with a rectangle
+
+        [Fact]
+        public void TrimWallBarsLeavesText()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\nDrawSPJ\n0,0\n3000,0\n\n\nEXPLODE\nALL\n\nTEXT\n1500,0\n100\n0\nabc\n");
+            Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "裁剪墙筋"));
+            Cad.Type("1000,-500\n2000,500\n\n");
+            var bars = Cad.ModelSpace().OfType<Line>().Select(l => (Math.Round(l.StartPoint.X), Math.Round(l.EndPoint.X))).OrderBy(x => x);
+            Assert.Equal(new[] { (50.0, 950.0), (50.0, 950.0), (2050.0, 2950.0), (2050.0, 2950.0) }, bars); // both bars cut 50 inside the rectangle
+            Assert.Contains(Cad.ModelSpace().OfType<DBText>(), t => t.TextString == "abc");
+        }
+
         // C7 Change wall storey height
 
         [Fact]

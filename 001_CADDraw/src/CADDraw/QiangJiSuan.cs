@@ -122,7 +122,7 @@ namespace CADDraw
                 {
                     var id = res.Value[i].ObjectId;
                     var line = id.GetObject(OpenMode.ForRead) as Line;
-                    var td = line.GetXDataForApplication(AutoDraw.AppName)?.AsArray();
+                    var td = line?.GetXDataForApplication(AutoDraw.AppName)?.AsArray();
                     if (td == null)
                         continue;
                     if ((short)td[1].Value == (short)WallInType.DuanBHCG)

@@ -222,8 +222,8 @@ namespace CADDraw.Tool
                     new TypedValue((int) DxfCode.Start, "TEXT"),
                     new TypedValue((int) DxfCode.Operator, AutoDraw.AppName + ".管线标注")
                 };
-            // Most callers pass the DXF names of the entity types they select ("LINE,ARC", "*POLYLINE").
-            if (acTypValAr == null && System.Text.RegularExpressions.Regex.IsMatch(option, @"^(\s*\*?(LINE|ARC|CIRCLE|TEXT|MTEXT|INSERT|HATCH|LWPOLYLINE|POLYLINE|REGION|SOLID|3DSOLID|ELLIPSE|SPLINE|POINT|DIMENSION)\w*\s*(,|$))+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            // Most callers pass the DXF names of the entity types they select ("LINE,ARC", "*POLYLINE"); CreateShapes' "Polyline" takes the wall block and its ties (no filter).
+            if (acTypValAr == null && option != "Polyline" && System.Text.RegularExpressions.Regex.IsMatch(option, @"^(\s*\*?(LINE|ARC|CIRCLE|TEXT|MTEXT|INSERT|HATCH|LWPOLYLINE|POLYLINE|REGION|SOLID|3DSOLID|ELLIPSE|SPLINE|POINT|DIMENSION)\w*\s*(,|$))+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                 acTypValAr = new[] { new TypedValue((int)DxfCode.Start, option) };
             SelectionFilter GetFilter = new SelectionFilter(acTypValAr);
             return GetFilter;
