@@ -32,7 +32,7 @@ namespace Tests.CADDraw
         [Fact]
         public void DrawWallOutlinesNumbered()
         {
-            Numbered("ZA1B", () =>
+            Numbered(new MuBan().BH, () => // the default number
             {
                 Cad.NewDrawing();
                 Cad.Type("EJMBHZGJ\n0,0\n\n");

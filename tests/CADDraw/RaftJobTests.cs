@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using CADDraw.Attributes;
 using Xunit;
@@ -21,7 +22,7 @@ namespace Tests.CADDraw
         /// <summary>Runs a raft job with the palette open and the X/Y specs C12@200 and C14@250, then puts the settings back.</summary>
         static void WithSpecs(Action job)
         {
-            var (x, y, mode) = (EFaBan.Current.JBZJ_FB_X, EFaBan.Current.JBZJ_FB_Y, FaBanChengTai.FB_CT_ZD);
+            var (x, y, mode, number) = (EFaBan.Current.JBZJ_FB_X, EFaBan.Current.JBZJ_FB_Y, FaBanChengTai.FB_CT_ZD, EFaBan.Current.BianHao_CT);
             try
             {
                 EFaBan.Current.JBZJ_FB_X = "C12@200";
@@ -30,7 +31,7 @@ namespace Tests.CADDraw
                 Cad.Type("ShowTreeView\n");
                 job();
             }
-            finally { (EFaBan.Current.JBZJ_FB_X, EFaBan.Current.JBZJ_FB_Y, FaBanChengTai.FB_CT_ZD) = (x, y, mode); }
+            finally { (EFaBan.Current.JBZJ_FB_X, EFaBan.Current.JBZJ_FB_Y, FaBanChengTai.FB_CT_ZD, EFaBan.Current.BianHao_CT) = (x, y, mode, number); }
         }
 
         // D1 Raft rebar grid in an outline
@@ -80,12 +81,15 @@ namespace Tests.CADDraw
         public void PileCapBlockFromGridLines() => WithSpecs(() =>
         {
             Cad.Type("PickFaBanBorder\n0,0\n2000,0\n2000,1000\n0,1000\n\nESC\n");
+            CommandLine.Type("W\n-100,-100\n2100,1100\n\n\n"); // 编号's right click starts the numbers again and renumbers the selection (no bars yet), then asks again
+            Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "编号"), MouseButtons.Right);
             Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "生成承台"));
             Cad.Type("W\n-100,-100\n2100,1100\n\n5000,0\nESC\n");
             var cap = Cad.ModelSpace().OfType<BlockReference>().Single();
             Assert.Equal((6, new Point3d(5000, 0, 0)), (Cad.Kind(cap), cap.Position));
             using (var tr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
                 Assert.Equal(2, ((BlockTableRecord)tr.GetObject(cap.BlockTableRecord, OpenMode.ForRead)).Cast<ObjectId>().Count(id => tr.GetObject(id, OpenMode.ForRead) is Line)); // its X and its Y bar
+            Assert.Equal("2#-CT", EFaBan.Current.BianHao_CT); // the cap took the first number, the next is counted up
         });
 
         // D3 Shorten alternate pile-cap bars

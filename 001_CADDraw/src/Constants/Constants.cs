@@ -90,10 +90,10 @@ namespace CADDraw
         public static readonly string[] AnBanName = Enum.GetNames(typeof(JietouType));
     }
 
-    // The formwork number's default prefix (MuBan.BH: "1+" numbers upward).
+    // The formwork number's default prefix (MuBan.BH: SplitBianHao counts ZA1B up to ZA2B).
     public static class 编号前缀
     {
-        public const string q = "M1+";
+        public const string q = "ZA1B";
     }
 
     // The selection filter option of the plug-in's members (Tools.SelFilter): GaiBJFW reads bars (lines) and polyline bars.

@@ -98,7 +98,7 @@ namespace CADDraw.Control
         {
             if (e.Button == MouseButtons.Right)
             {
-                EFaBan.Current.BianHao_CT = "CT-1";
+                EFaBan.Current.BianHao_CT = "1#-CT";
             }
             Tools.WorkingDocument.LockDocument();
             EFaBan.Current.BianHao_CT = ToolCenter.CoverBianHao(EFaBan.Current.BianHao_CT);

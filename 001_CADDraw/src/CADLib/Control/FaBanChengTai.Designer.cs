@@ -289,7 +289,7 @@ namespace CADDraw.Control
 			selectOverlapIconButton.Size = new System.Drawing.Size(32, 23);
 			selectOverlapIconButton.Text = "编号";
 			selectOverlapIconButton.TabIndex = 20;
-			toolTip.SetToolTip(selectOverlapIconButton, "重新编号，右键从CT-1开始");
+			toolTip.SetToolTip(selectOverlapIconButton, "重新编号，右键从1#-CT开始");
 			selectOverlapIconButton.UseVisualStyleBackColor = true;
 			selectOverlapIconButton.MouseDown += new System.Windows.Forms.MouseEventHandler(面板编号_MouseClick);
 			overlapSelectButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
