@@ -253,6 +253,7 @@ namespace Tests.CADDraw
             try
             {
                 EFaBan.Current = PitSettings();
+                EFaBan.Current.BHC_FB = ""; // 保护层 left empty: the pit's default 50
                 Cad.NewDrawing();
                 Cad.Type("ShowTreeView\n");
                 Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "单向布筋"));

@@ -19,7 +19,7 @@ namespace CADDraw.Shape
 
         internal int[] biancheng厚 = new[] { 100, 50 };
 
-        internal string[] biancheng钢筋 = new[] { "12@200", "12@200" };
+        internal string[] biancheng钢筋 = new[] { "50", "50" };
 
         /// <summary>
         /// 拔模角度
