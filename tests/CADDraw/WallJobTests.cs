@@ -118,9 +118,9 @@ namespace Tests.CADDraw
         public void IdentifyWallTakesLayersByLine()
         {
             Cad.NewDrawing();
-            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\n");
+            Cad.Type("ShowTreeView\nLINE\n0,0\n3000,0\n\n-LAYER\nM\n轴网\n\nLINE\n0,1000\n3000,1000\n\n");
             Cad.Press(Cad.Button(Palettes.main_QiangJiSuan, "识别墙"), MouseButtons.Right); // right click: the layers are picked again
-            var (printed, _) = Cad.Type("1500,0\n\n1500,0\n\n\n"); // a line of the section drawing, then one of the axis drawing
+            var (printed, _) = Cad.Type("1500,0\n\n1500,1000\n\n\n"); // a line of the section drawing, then one of the axis drawing (a picked layer is hidden)
             Assert.Contains("请选择墙图", printed); // both layers taken: the drawing is asked for next
         }
 
