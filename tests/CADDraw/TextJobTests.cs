@@ -183,7 +183,7 @@ namespace Tests.CADDraw
             Assert.All(Texts(), t => Assert.Equal(256, t.ColorIndex)); // ByLayer
         }
 
-        // G11. 乱码处理 (LuanMaChuLi) and 图纸处理 (EJTZCL): the rebar-symbol table QM.txt (shipped beside CADDraw.dll,
+        // G11. 乱码处理 (LuanMaChuLi), 图纸处理 (EJTZCL) and 多行文字转单行 (MTEXT_TEXT): the rebar-symbol table QM.txt (shipped beside CADDraw.dll,
         // read when the palettes open) turns the fonts' grade codes into letters
 
         [Fact]
@@ -194,6 +194,8 @@ namespace Tests.CADDraw
             Assert.Equal("C10@200", Texts().Single().TextString);
             Cad.Type("TEXT\n0,1000\n300\n0\n%%13112@150\nEJTZCL\nW\n-100,900\n3000,1500\n\nESC\n"); // its selection takes texts
             Assert.Equal(new[] { "C10@200", "B12@150" }, Texts().Select(t => t.TextString));
+            Cad.Type("MTEXT\n0,3000\n3000,2500\n%%13310@100\\Psecond line\nMTEXT_TEXT\nW\n-100,2000\n3000,3100\n\n"); // 多行文字转单行: a text a line
+            Assert.Equal(new[] { "C10@200", "B12@150", "D10@100", "second line" }, Texts().Select(t => t.TextString));
         }
 
         // G12. Explode blocks to text
