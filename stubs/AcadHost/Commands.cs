@@ -475,6 +475,9 @@ namespace AcadHost
                 case Hatch h:
                     yield return "pattern " + h.PatternName + "  " + h.NumberOfLoops + " loops  area " + N(h.Area);
                     goto default;
+                case Body solid:
+                    foreach (var operation in solid.Operations) yield return "operation: " + operation;
+                    goto default;
                 default:
                     var box = e.Bounds;
                     if (box.HasValue) yield return "extents " + P(box.Value.MinPoint) + " to " + P(box.Value.MaxPoint);

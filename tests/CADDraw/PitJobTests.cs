@@ -88,6 +88,28 @@ namespace Tests.CADDraw
             Assert.Equal(2, Cad.ModelSpace().OfType<Solid3d>().Count(s => s.Layer == "三维引用"));
         }
 
+        // E9b. Delete the face under a picked edge (删除面); a pick inside the top face deletes nothing
+
+        [Fact]
+        public void DeleteFaceUnderPickedEdge()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowLayerControl\n");
+            try
+            {
+                Enter("txtSlopeAngle", "90");
+                Cad.Type("HuaJuXingShiTi\n0,0\n3000,2000\n");
+                Cad.Press(Cad.Button(Palettes.modelTool, "删除面"));
+                Cad.Type("0,1000\n");
+                var solid = Cad.ModelSpace().OfType<Solid3d>().Single();
+                Assert.Equal(new[] { "delete face 1 from (0,0,-1000) to (0,2000,0)" }, solid.Operations); // the side face under the left edge
+                Cad.Press(Cad.Button(Palettes.modelTool, "删除面"));
+                Cad.Type("1500,1000\n");
+                Assert.Single(Cad.ModelSpace().OfType<Solid3d>().Single().Operations);
+            }
+            finally { Enter("txtSlopeAngle", "45"); }
+        }
+
         // E10. Move a solid's face by the adjust value
 
         [Fact]

@@ -404,6 +404,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
             foreach (var k in ks) verts[k] = matrix * verts[k];
         }
         public void TaperFaces(SubentityId[] faceSubentityIds, Point3d basePoint, Vector3d draftVector, double draftAngle) { Touch(); Operations.Add("taper " + draftAngle); }
-        public void DeleteSubentityPaths(FullSubentityPath[] subentityPaths) { Touch(); Operations.Add("delete " + subentityPaths.Length + " sub-entities"); }
+        public void DeleteSubentityPaths(FullSubentityPath[] subentityPaths)
+        {
+            Touch();
+            Operations.Add("delete " + string.Join(", ", subentityPaths.Select(s => s.SubentId.Type.ToString().ToLower() + " " + s.SubentId.IndexPtr
+                + (GetSubentity(s)?.Bounds is Extents3d b ? " from " + b.MinPoint + " to " + b.MaxPoint : ""))));
+        }
     }
 }

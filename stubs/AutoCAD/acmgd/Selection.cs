@@ -180,12 +180,26 @@ namespace Autodesk.AutoCAD.EditorInput
         List<ObjectId> Select(SelectionFilter filter, Func<Entity, bool> test) =>
             WithEntities(list => list.Where(e => (filter == null || Matches(e, filter.GetFilter())) && (test == null || Shown(e) && test(e))).Select(e => e.ObjectId).ToList());
 
-        /// <summary>The face of a solid seen from above at p: the highest of those whose outline holds p in plan.</summary>
-        static SelectedSubObject[] Face(ObjectId id, Point3d p)
+        /// <summary>The sub-entity of a solid under p in plan: the highest edge within the pick box, else the highest face whose outline holds p (the face seen from above).</summary>
+        static SelectedSubObject[] Face(ObjectId id, Point3d p, double aperture)
         {
             if (!(id.obj is Body body)) return null;
-            var faces = Enumerable.Range(0, body.faces.Count).Where(i => Inside(Flat(body.Face(i)), new Point2d(p.X, p.Y))).OrderByDescending(i => body.Face(i).Max(q => q.Z));
-            return faces.Any() ? new[] { new SelectedSubObject(new FullSubentityPath(new[] { id }, new SubentityId(SubentityType.Face, faces.First() + 1))) } : null;
+            var q = new Point2d(p.X, p.Y);
+            SelectedSubObject[] Sub(SubentityType type, int i) => new[] { new SelectedSubObject(new FullSubentityPath(new[] { id }, new SubentityId(type, i + 1))) };
+            var edges = body.Edges();
+            var onEdge = Enumerable.Range(0, edges.Count).Where(i => Distance(Flat(new[] { body.verts[edges[i].Item1], body.verts[edges[i].Item2] }), q) <= aperture)
+                .OrderByDescending(i => Math.Max(body.verts[edges[i].Item1].Z, body.verts[edges[i].Item2].Z));
+            if (onEdge.Any()) return Sub(SubentityType.Edge, onEdge.First());
+            var faces = Enumerable.Range(0, body.faces.Count).Where(i => Inside(Flat(body.Face(i)), q)).OrderByDescending(i => body.Face(i).Max(v => v.Z));
+            return faces.Any() ? Sub(SubentityType.Face, faces.First()) : null;
+        }
+
+        /// <summary>The distance in plan from p to the segment.</summary>
+        static double Distance(List<Point2d> segment, Point2d p)
+        {
+            var ab = segment[1] - segment[0];
+            double t = ab.Length < 1e-12 ? 0 : Math.Max(0, Math.Min(1, (p - segment[0]).DotProduct(ab) / ab.DotProduct(ab)));
+            return (segment[0] + ab * t).GetDistanceTo(p);
         }
 
         /// <summary>A point typed at the Command: prompt, as a click there: the object under it joins the pick-first set.</summary>
@@ -264,7 +278,7 @@ namespace Autodesk.AutoCAD.EditorInput
                     if (hit.HasValue)
                     {
                         found = new List<ObjectId> { hit.Value.Key };
-                        var face = options.ForceSubSelections ? Face(hit.Value.Key, p) : null;
+                        var face = options.ForceSubSelections ? Face(hit.Value.Key, p, Aperture()) : null;
                         if (face != null) faces[hit.Value.Key] = face;
                     }
                     else
