@@ -187,19 +187,11 @@ namespace Autodesk.AutoCAD.EditorInput
             var q = new Point2d(p.X, p.Y);
             SelectedSubObject[] Sub(SubentityType type, int i) => new[] { new SelectedSubObject(new FullSubentityPath(new[] { id }, new SubentityId(type, i + 1))) };
             var edges = body.Edges();
-            var onEdge = Enumerable.Range(0, edges.Count).Where(i => Distance(Flat(new[] { body.verts[edges[i].Item1], body.verts[edges[i].Item2] }), q) <= aperture)
+            var onEdge = Enumerable.Range(0, edges.Count).Where(i => new Seg(CurveMath.P2(body.verts[edges[i].Item1]), CurveMath.P2(body.verts[edges[i].Item2]), 0).Closest(q).GetDistanceTo(q) <= aperture)
                 .OrderByDescending(i => Math.Max(body.verts[edges[i].Item1].Z, body.verts[edges[i].Item2].Z));
             if (onEdge.Any()) return Sub(SubentityType.Edge, onEdge.First());
             var faces = Enumerable.Range(0, body.faces.Count).Where(i => Inside(Flat(body.Face(i)), q)).OrderByDescending(i => body.Face(i).Max(v => v.Z));
             return faces.Any() ? Sub(SubentityType.Face, faces.First()) : null;
-        }
-
-        /// <summary>The distance in plan from p to the segment.</summary>
-        static double Distance(List<Point2d> segment, Point2d p)
-        {
-            var ab = segment[1] - segment[0];
-            double t = ab.Length < 1e-12 ? 0 : Math.Max(0, Math.Min(1, (p - segment[0]).DotProduct(ab) / ab.DotProduct(ab)));
-            return (segment[0] + ab * t).GetDistanceTo(p);
         }
 
         /// <summary>A point typed at the Command: prompt, as a click there: the object under it joins the pick-first set.</summary>
