@@ -80,7 +80,7 @@ namespace CADDraw.MoBan
 			}
 			treeNode.ImageIndex = num3 * 2;
 			treeNode.SelectedImageIndex = num3 * 2 + 1;
-			if (this.infoTexts[0] != "0" && this.infoTexts[3] == "")
+			if (this.infoTexts[0] != "0" && this.infoTexts[3] == "" && num == level)
 			{
 				node = node.Parent;
 			}
@@ -236,7 +236,7 @@ namespace CADDraw.MoBan
 				}
 				else if (i == 1 && array4[0] > -1)
 				{
-					for (int j = 0; j < this.treeView1.Nodes[array4[0]].GetNodeCount(true); j++)
+					for (int j = 0; j < this.treeView1.Nodes[array4[0]].Nodes.Count; j++)
 					{
 						if (this.treeView1.Nodes[array4[0]].Nodes[j].Text == array3[i])
 						{
