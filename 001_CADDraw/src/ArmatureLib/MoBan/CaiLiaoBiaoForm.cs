@@ -109,6 +109,11 @@ namespace CADDraw.MoBan
 							mB_Table.Shouhang = int.Parse(item.InnerText);
 							continue;
 						}
+						if (item.Name == "Rq")
+						{
+							mB_Table.Rq = item.InnerText;
+							continue;
+						}
 						if (item.Name == "BH")
 						{
 							mB_Table.BH = item.InnerText;
@@ -214,7 +219,7 @@ namespace CADDraw.MoBan
 			int result = 0;
 			if (str != null && str != "" && Regex.IsMatch(str, "-?\\d+\\.?\\d*"))
 			{
-				result = int.Parse(Regex.Match(str, "-?\\d+\\.?\\d*").Value);
+				result = (int)double.Parse(Regex.Match(str, "-?\\d+\\.?\\d*").Value);
 			}
 			return result;
 		}
@@ -459,8 +464,7 @@ namespace CADDraw.MoBan
 				string value = Regex.Match(expression, pattern).Value;
 				string text = value.Substring(4, value.Length - 5);
 				ComputeBrackets(ref text);
-				ComputeOperator(ref text, "*");
-				ComputeOperator(ref text, "/");
+				ComputeOperator(ref text, "*/");
 				double num = Math.Sqrt(TextToNum(text));
 				string newValue = num.ToString("0.0000");
 				expression = expression.Replace(value, newValue);
@@ -476,8 +480,7 @@ namespace CADDraw.MoBan
 				string value = match.Value;
 				string text = match.Groups[1].Value;
 				ComputeHashPair(ref text);
-				ComputeOperator(ref text, "*");
-				ComputeOperator(ref text, "/");
+				ComputeOperator(ref text, "*/");
 				expression = expression.Replace(value, text);
 			}
 		}
@@ -492,8 +495,7 @@ namespace CADDraw.MoBan
 			ComputeSqrt(ref text);
 			ComputeBrackets(ref text);
 			ComputeHashPair(ref text);
-			ComputeOperator(ref text, "*");
-			ComputeOperator(ref text, "/");
+			ComputeOperator(ref text, "*/");
 			if (L > -1)
 			{
 				string text2 = Math.Round(double.Parse(text), L).ToString();
