@@ -333,7 +333,7 @@ namespace CADDraw.Attributes
                 {
                     int _y0 = _y + _height / 2;
                    
-                    if (System.Text.RegularExpressions.Regex.IsMatch(_type, @"^\d+m$"))//指定长度弯头
+                    if (System.Text.RegularExpressions.Regex.IsMatch(_type, @"^(\d+(\.\d+)?dm|135)$"))//指定长度弯头
                     {
                         int _x4 = _x + 4;
                         int _x6 = _x + _width - 4;
