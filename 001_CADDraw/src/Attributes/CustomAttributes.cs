@@ -116,7 +116,7 @@ namespace CADDraw.Attributes
                 value = value.Trim();
                 if (value.Length > 2)
                 {
-                    if (Regex.IsMatch(value, @"^[0-9]##+(,,[0-9]##+)*##$"))
+                    if (Regex.IsMatch(value, @"^[0-9]+(,[0-9]+,[0-9]+)?$"))
                     {
                         EMenu.zigao = value;
                     }
@@ -275,10 +275,10 @@ namespace CADDraw.Attributes
             {
                 if (str.Contains("+") && !str.Contains("("))
                 {
-                    str = str.Replace("+", "+(");
+                    str = str.Replace("+", "+(") + ")";
                 }
                 str = str.Replace("+)", ")").Replace("[,", "[");
-                if (Regex.IsMatch(str, @"^(\d{1,4}/)?(\d{0,4}[+／/])+\d{1,4}$"))
+                if (Regex.IsMatch(str, @"^(\d{1,4}/)?(\d{0,4}[+／/]\(?)+\d{1,4}\)?$"))
                 {
                     return str;
                 }
@@ -324,7 +324,7 @@ namespace CADDraw.Attributes
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             string str = value.ToString().ToUpper().Trim();
-            if (str.Length > 0 && Regex.IsMatch(str, @"^(X|XP|P)?[Φ|⊙](P)?\d{1,2}@\d{2,3}(\(\d{2,3}|200\))$"))
+            if (str.Length > 0 && Regex.IsMatch(str, @"^(X|XP|P)?[Φ|⊙](P)?\d{1,2}@\d{2,3}(\(\d{2,3}\))?$"))
             {
                 return str;
             }
@@ -341,7 +341,7 @@ namespace CADDraw.Attributes
             {
                 if (str.Contains("±") && !str.Contains("("))
                 {
-                    str = str.Replace("±", "±(");
+                    str = str.Replace("±", "±(") + ")";
                 }
                 if (Regex.IsMatch(str, @"^±?\(\+?-?\d{1,4}\)$"))
                 {
