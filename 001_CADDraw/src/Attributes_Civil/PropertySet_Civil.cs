@@ -10,13 +10,14 @@ namespace CADDraw.Attributes
     /// </summary>
     public class CivilGriderFramePropertySet : CivilQxBase
     {
+        private string cengHao;
         [Category("编号"), DisplayName("001.层号"),
         TypeConverterAttribute(typeof(gridBmItem)),
         Description("标注在图纸上的编号部分（结构构件编号）；半自动标注则要求以编号为依据")]
         public string Cs
         {
-            get { return bianhao; }
-            set { bianhao = value.ToUpper(); }
+            get { return cengHao; }
+            set { cengHao = value.ToUpper(); }
         }
 
         [Category("编号"), DisplayName("001.普通柱编号"),
