@@ -332,7 +332,8 @@ namespace CADDraw.MoBan
                 }
                 else
                 {
-                    Directory.CreateDirectory((destinationPath + Suffix).Trim());
+                    destinationPath = (destinationPath + Suffix).Trim();
+                    Directory.CreateDirectory(destinationPath);
                 }
                 string[] fileList = Directory.GetFileSystemEntries(sourcePath);
                 foreach (string file in fileList)
@@ -479,7 +480,7 @@ namespace CADDraw.MoBan
             TreeNode SelectedNode = treeView1.SelectedNode;
             if (SelectedNode == null)
             {
-                Adds(null, "材料表");
+                Adds(null, "项目");
                 SelectedNode = treeView1.SelectedNode;
             }
             int i = SelectedNode.Level;
