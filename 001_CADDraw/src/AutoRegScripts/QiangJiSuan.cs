@@ -91,7 +91,7 @@ namespace CADDraw
                         Point2d position = new Point2d();
                         foreach (SelectedObject item in firstSide.Value)
                         {
-                            var Pline = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
+                            var Pline = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                             if (Pline != null && Pline.Length > 150)
                             {
                                 LineSegment2d temp = new LineSegment2d(Pline.StartPoint.ToPoint2d(), Pline.EndPoint.ToPoint2d());
@@ -106,7 +106,7 @@ namespace CADDraw
                         {
                             foreach (SelectedObject item in secondSide.Value)
                             {
-                                Line pLine = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
+                                Autodesk.AutoCAD.DatabaseServices.Polyline pLine = pTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                                 if (pLine != null && pLine.Length > 150)
                                 {
                                     LineSegment2d temp = new LineSegment2d(pLine.StartPoint.ToPoint2d(), pLine.EndPoint.ToPoint2d());
@@ -335,7 +335,7 @@ namespace CADDraw
                     }
                 }
                 pTrans.Commit();
-                EJQLJBH(ExBH);
+                ExBH = EJQLJBH(ExBH);
             }
             finally
             {
