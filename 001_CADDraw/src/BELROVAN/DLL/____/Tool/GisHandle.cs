@@ -144,9 +144,11 @@ namespace CADDraw.Tool
                     else
                     {
 
-                       if (!item.IsColinearTo(line, new Tolerance(0.1,1)) &&
-                            (item.IsParallelTo(line,new Tolerance(0.1,1)) ||
-                            item.IsPerpendicularTo(line, new Tolerance(0.1,1))))
+                       if (item.IsColinearTo(line, new Tolerance(0.1,1)))
+                        {
+                            return;
+                        }
+                        if (ReferenceEquals(item, lines[lines.Count - 1]))
                         {
                             lines.Add(line);
                             break;
@@ -325,7 +327,7 @@ namespace CADDraw.Tool
                 case 2:
                     double x2 = L1S.X;
                     double y2 = (L2S.X - x2) * (-K2) + L2S.Y;
-                    bool b2 = IsPointOnLine(new Point3d(x2, y2, 0), L2S, L2E);
+                    bool b2 = IsPointOnLine(new Point3d(x2, y2, 0), L1S, L1E);
                     if (b2)
                     {
                         return new Point3d(x2, y2, 0);
