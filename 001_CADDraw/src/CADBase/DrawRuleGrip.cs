@@ -111,7 +111,8 @@ namespace CADDraw.DrawRule
                             BlockReference blkRef = entity as BlockReference;
                             Q_SPJ q_SPJ = new Q_SPJ(blkRef, xDatRb.AsArray());
                             Document doc = CADDraw.Tool.Tools.WorkingDocument;
-                            DocumentLock moc = doc.LockDocument();
+                            using (DocumentLock moc = doc.LockDocument())
+                            {
                             using (Transaction transaction = CADDraw.Tool.Tools.WorkingTransaction())
                             {
                                 EGrip PickGrip = grips[0] as EGrip;
@@ -251,7 +252,7 @@ namespace CADDraw.DrawRule
 
                                 transaction.Commit();
                             }
-                            moc.Dispose();
+                            }
                         }
                     }
 
