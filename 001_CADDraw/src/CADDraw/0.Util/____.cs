@@ -17,10 +17,10 @@ namespace CADDraw.Tool
             if (option == "选择管廊")
                 acTypValAr = new[]
                 {
-                    new TypedValue((int) DxfCode.Operator, "LINE,POLYLINE"),
+                    new TypedValue((int) DxfCode.Operator, "<and"),
                     new TypedValue((int) DxfCode.ExtendedDataRegAppName, AutoDraw.AppName),
-                    new TypedValue((int) DxfCode.Start, "BEG"),
-                    new TypedValue((int) DxfCode.Operator, "LINE,POLYLINE")
+                    new TypedValue((int) DxfCode.Start, "LINE,POLYLINE"),
+                    new TypedValue((int) DxfCode.Operator, "and>")
                 };
             else if (option == "选择管廊2")
                 acTypValAr = new[]
@@ -179,15 +179,12 @@ namespace CADDraw.Tool
             else if (option == "选择排管注释")
                 acTypValAr = new[]
                 {
-                    new TypedValue((int) DxfCode.Operator, "INSERT"),
-                    new TypedValue((int) DxfCode.Operator, AutoDraw.AppName + ".单管管线标注"),
+                    new TypedValue((int) DxfCode.Start, "INSERT"),
                     new TypedValue((int) DxfCode.ExtendedDataRegAppName, AutoDraw.AppName),
                     new TypedValue((int) DxfCode.Operator, "<or"),
-                    new TypedValue((int) DxfCode.Operator, AutoDraw.AppName + ".管线标注"),
-                    new TypedValue((int) DxfCode.Start, "or>"),
-                    new TypedValue((int) DxfCode.Start, "INSERT"),
-                    new TypedValue((int) DxfCode.Operator, AutoDraw.AppName + ".单管管线标注"),
-                    new TypedValue((int) DxfCode.Operator, "<or")
+                    new TypedValue((int) DxfCode.BlockName, AutoDraw.AppName + ".管线标注"),
+                    new TypedValue((int) DxfCode.BlockName, AutoDraw.AppName + ".单管管线标注"),
+                    new TypedValue((int) DxfCode.Operator, "or>")
                 };
             else if (option == "选择块")
                 acTypValAr = new[]
