@@ -375,7 +375,7 @@ namespace CADDraw.Attributes
         {
             get => _KB_JK; set
             {
-                if (Regex.IsMatch(value.ToString() ?? "", @"^\d{0,5}$"))
+                if (Regex.IsMatch(value.ToString() ?? "", @"^-?\d{0,5}$"))
                     _KB_JK = value;
             }
         }
