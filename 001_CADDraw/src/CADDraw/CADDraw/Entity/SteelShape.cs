@@ -259,7 +259,7 @@ namespace CADDraw.Shape
             bs.Add(new TypedValue(1000, (object)this.CD));
             bs.Add(new TypedValue(1000, (object)this.BZ));
             bs.Add(new TypedValue(1000, (object)this.SPJType));
-            bs.Add(new TypedValue(1000, (object)this.BanSign));
+            bs.Add(new TypedValue(1000, (object)this.BanSign.ToString()));
             bs.Add(new TypedValue(1071, (object)this.Position));
             bs.Add(new TypedValue(1000, (object)this.ZG));
             bs.Add(new TypedValue(1010, (object)new Point3d((double)(byte)this.JieTou.Type, (double)this.JieTou.Length, (double)this.JieTou.Distance)));
@@ -514,9 +514,10 @@ namespace CADDraw.Shape
                         num1 += la.GetKoujian(90f);
                 }
             }
-            if (Regex.IsMatch(bJt, "^[0-9s1-9~]{2,}"))
+            int num2;
+            if (Regex.IsMatch(bJt, "^[0-9s1-9~]{2,}") && int.TryParse(Regex.Match(bJt, "^[0-9]+").Value, out num2))
             {
-                int num2 = Math.Abs(int.Parse(bJt));
+                num2 = Math.Abs(num2);
                 num1 += la.GetKoujian((float)num2) + (num2 == 180 ? 3 : 10);
             }
             if (isZBj)
@@ -1388,7 +1389,7 @@ namespace CADDraw.Shape
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetRebarText(string jb)
         {
-            string oldValue = Regex.Match(jb, "[0-9]{1,3}(\\(|（)[0-9]{1,3}").Value;
+            string oldValue = Regex.Match(jb, "[0-9]{1,3}(\\(|（)[0-9]{1,3}").Value.Replace('（', '(');
             if (oldValue != null && oldValue != "" && !oldValue.Contains("("))
             {
                 this.SL = int.Parse(oldValue);
@@ -1412,19 +1413,21 @@ namespace CADDraw.Shape
         {
             Vector3d normal = (this.endPoint - this.startPoint).GetNormal();
             Vector3d vector3d = normal.RotateBy(Math.PI / 2.0, Vector3d.ZAxis);
+            int leftAngle = this.leftAngle;
+            int rightAngle = this.rightAngle;
             if (normal.GetAngleTo(Vector3d.XAxis) > Math.PI / 2.0 + (normal.Y > 0.0 ? 0.1 : -0.1))
             {
-                this.leftAngle = -this.leftAngle;
-                this.rightAngle = -this.rightAngle;
+                leftAngle = -leftAngle;
+                rightAngle = -rightAngle;
             }
             if (this.leftEndType > 0)
             {
-                Vector3d vector3d1 = normal.RotateBy((double)this.leftAngle * Math.PI / 180.0, Vector3d.ZAxis);
+                Vector3d vector3d1 = normal.RotateBy((double)leftAngle * Math.PI / 180.0, Vector3d.ZAxis);
                 Point3d point3d = this.startPoint + vector3d1 * (double)-this.leftLengths[0];
                 gripDataCollection.Add(new EGrip("R禾K", this.SPJType, this.leftTexts[0], la.MidPoint(this.startPoint, point3d), vector3d1, 200, -1));
                 if (this.leftEndType > 2)
                 {
-                    Vector3d vector3d2 = this.leftEndType <= 3 ? -normal : (this.leftAngle <= 0 ? vector3d : -vector3d);
+                    Vector3d vector3d2 = this.leftEndType <= 3 ? -normal : (leftAngle <= 0 ? vector3d : -vector3d);
                     gripDataCollection.Add(new EGrip("R禾1", this.SPJType, this.leftTexts[1], la.MidPoint(point3d, point3d + vector3d2 * (double)this.leftLengths[1]), vector3d2, 200, -1));
                     point3d = point3d + vector3d2 * (double)this.leftLengths[1];
                 }
@@ -1433,12 +1436,12 @@ namespace CADDraw.Shape
             }
             if (this.rightEndType > 0)
             {
-                Vector3d vector3d1 = normal.RotateBy((double)(180 - this.rightAngle) * Math.PI / 180.0, Vector3d.ZAxis);
+                Vector3d vector3d1 = normal.RotateBy((double)(180 - rightAngle) * Math.PI / 180.0, Vector3d.ZAxis);
                 Point3d point3d = this.endPoint + vector3d1 * (double)-this.rightLengths[0];
                 gripDataCollection.Add(new EGrip("L禾K", this.SPJType, this.rightTexts[0], la.MidPoint(this.endPoint, point3d), vector3d1, 200, -1));
                 if (this.rightEndType > 2)
                 {
-                    Vector3d vector3d2 = this.rightEndType <= 3 ? normal : (this.rightAngle <= 0 ? vector3d : -vector3d);
+                    Vector3d vector3d2 = this.rightEndType <= 3 ? normal : (rightAngle <= 0 ? vector3d : -vector3d);
                     gripDataCollection.Add(new EGrip("L禾1", this.SPJType, this.rightTexts[1], la.MidPoint(point3d, point3d + vector3d2 * (double)this.rightLengths[1]), vector3d2, 200, -1));
                     point3d = point3d + vector3d2 * (double)this.rightLengths[1];
                 }
