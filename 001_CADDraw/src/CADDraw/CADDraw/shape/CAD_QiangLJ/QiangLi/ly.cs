@@ -425,11 +425,15 @@ namespace CADDraw.Shape
         {
             if (wumg.SJGJ)
             {
-                if (ShangJie.Length < 3) return;
+                if (ShangJie.Length >= 3)
+                {
                 List<Q_LiJin> A1 = ParseJieJin(ShangJie, true);
 
                 int[] dao = new int[1] { DS * JS };
+                if (A1.Count > 0 && A1[0].Zsl1 != 0 && A1[0].Zsl1 != 3)
+                    dao = GetDaoCounts(A1.Count);
                 OutputJieJin(LJT, A1, dao, false, false);
+                }
             }
             if (QiangJiSuan.CJ)
             {
