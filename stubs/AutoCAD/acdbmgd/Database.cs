@@ -376,6 +376,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             db.TransactionManager.TopTransaction?.Touched(this);
             erased = erasing;
         }
+        public bool IsWriteEnabled => isWriteEnabled;
         public void UpgradeOpen() { db?.TransactionManager.TopTransaction?.Touched(this); isWriteEnabled = true; }
         public void DowngradeOpen() => isWriteEnabled = false;
         public void Close() { }

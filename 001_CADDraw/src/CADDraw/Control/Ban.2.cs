@@ -448,7 +448,8 @@ namespace CADDraw.Control
                     var text = ent as DBText;
                     if (text != null)
                     {
-                        text.UpgradeOpen();
+                        if (!text.IsWriteEnabled)
+                            text.UpgradeOpen();
                         text.Erase(true);
                         continue;
                     }
@@ -471,7 +472,7 @@ namespace CADDraw.Control
                     {
                         if (Isckecked)
                         {
-                            var rbs = polylines[i].GetXDataForApplication(AutoDraw.AppName).AsArray();
+                            var rbs = polylines[i].GetXDataForApplication(AutoDraw.AppName)?.AsArray();
 
                             if (rbs != null && (int)rbs[2].Value > 10)
                             {
