@@ -261,7 +261,7 @@ namespace CADDraw.Control
                 var points = eLines[i].OffsetSegment.IntersectWith(eLines[i == 0 ? 3 : i - 1].OffsetSegment, new Tolerance(0.1, 8000));
                 if (points != null)
                 {
-                    polyline.AddVertexAt(i, points[0], 0, 0, 0);
+                    polyline.AddVertexAt(polyline.NumberOfVertices, points[0], 0, 0, 0);
                 }
             }
             if (polyline.NumberOfVertices != 4)
