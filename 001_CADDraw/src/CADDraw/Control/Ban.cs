@@ -20,7 +20,7 @@ namespace CADDraw.Control
 		{
 			Ban.DJlayerNames.Clear();
 			Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
-			Tools.WorkingDocument.LockDocument();
+			IDisposable documentLock = Tools.WorkingDocument.LockDocument();
 			Transaction transaction = Tools.WorkingTransaction();
 			try
 			{
@@ -65,6 +65,7 @@ namespace CADDraw.Control
 				{
 					((IDisposable)transaction).Dispose();
 				}
+				documentLock.Dispose();
 			}
 		}
 
