@@ -70,12 +70,7 @@ namespace CADDraw.Control
                                             pis.AddRange(new Point2d[] { line1.StartPoint, line1.EndPoint, zhuL2ds[j].lineSegment2d.StartPoint, zhuL2ds[j].lineSegment2d.EndPoint });
                                             pis.Sort((a, b) =>
                                             {
-                                                if (a.X > b.X && a.Y > b.Y)
-                                                    return 1;
-                                                else if (a.X < b.X && a.Y < b.Y)
-                                                    return -1;
-                                                else
-                                                    return 0;
+                                                return (a - line1.StartPoint).DotProduct(line1.Direction).CompareTo((b - line1.StartPoint).DotProduct(line1.Direction));
                                             });
                                             bool line1change = false;
                                             if ((pis[0] - pis[1]).Length > 150)
@@ -169,10 +164,13 @@ namespace CADDraw.Control
                         if (tr != null)
                             tr.Dispose();
                     }
+                    docLock.Dispose();
                     QiangTuRevise();
+                    return;
                 }
             }
             #endregion
+            docLock.Dispose();
         }
         #region 选择修正墙图
         /// <summary>
@@ -395,7 +393,7 @@ namespace CADDraw.Control
 
             }
             //去除轴线包裹下的线
-            for (int i = 0; i < zhuL2ds.Count - 1; i++)
+            for (int i = 0; i < zhuL2ds.Count; i++)
             {
                 if (zhuL2ds[i].num >= 0) continue;
                 LineSegment2d line1 = (zhuL2ds[i].lineSegment2d);
