@@ -271,7 +271,7 @@ namespace CADDraw.Control
                                     if (line.Length > 50)
                                     {
                                         NewBtr.AppendEntity(line);
-                                        if (hatch.Layer == "defpoints")
+                                        if (hatch.Layer == "0")
                                         {
                                             line.Layer = layerName;
                                         }
