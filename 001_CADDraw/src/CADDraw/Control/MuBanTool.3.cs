@@ -127,6 +127,7 @@ namespace CADDraw.Control
                         for (int j = 0; j < JJX2.Value.Count; j++)
                         {
                             var tl = Trans.GetObject(JJX2.Value[j].ObjectId, OpenMode.ForWrite) as Line;
+                            if (tl == null) { continue; }
                             Vector2d vx = zx.ToVector2d();
                             Vector2d vl = tl.EndPoint.ToPoint2d() - tl.StartPoint.ToPoint2d();
 
