@@ -219,11 +219,19 @@ namespace CADDraw.Control
 					DBText dbtext = selectedObject.ObjectId.GetObject(OpenMode.ForRead) as DBText;
 					if (Regex.IsMatch(dbtext.TextString, "^出缝"))
 					{
-						gap = int.Parse(Regex.Match(dbtext.TextString, "\\d+(\\.\\d+)?").Value);
+						Match gapMatch = Regex.Match(dbtext.TextString, "\\d+(\\.\\d+)?");
+						if (gapMatch.Success)
+						{
+							gap = (int)float.Parse(gapMatch.Value);
+						}
 					}
 					else if (Regex.IsMatch(dbtext.TextString, "^吊边高"))
 					{
-						height = (int)(float.Parse(Regex.Match(dbtext.TextString, "\\d+(\\.\\d+)?").Value) * 1000f);
+						Match heightMatch = Regex.Match(dbtext.TextString, "\\d+(\\.\\d+)?");
+						if (heightMatch.Success)
+						{
+							height = (int)(float.Parse(heightMatch.Value) * 1000f);
+						}
 					}
 				}
 			}
