@@ -424,7 +424,7 @@ namespace CADDraw.Control
                         MuBan.Current.BH = array[0] + ((Convert.ToInt32(array[1]) + 1)).ToString() + array[2] + array[3];
                     }
                     Grid.SelectedObject = MuBan.Current;
-                    Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[4] + "EJMJC", true, false, false);
+                    Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[4] + "EJMJC ", true, false, false);
                 }
                 finally
                 {
@@ -466,7 +466,7 @@ namespace CADDraw.Control
 
         private void BoundaryNumberMenu_Click(object sender, System.EventArgs e)
         {
-            Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[4] + "EJMBXGBH", true, false, false);
+            Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[4] + "EJMBXGBH ", true, false, false);
         }
     }
 }
