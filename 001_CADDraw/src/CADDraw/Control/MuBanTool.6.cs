@@ -268,11 +268,11 @@ namespace CADDraw.Control
                                 muBan.JM = ItemValue;
                                 //可能孔高后面有收缩
                                 var astr = Regex.Match(ItemValue, @"(?<![\d\.])((\d+(\.\d+)?)\+(\d+(\.\d+)?)=(\d+(\.\d+)?))(?![\d\.])$");
-                                muBan.GJGao = int.Parse(astr.Groups[2].Value);
-                                if ((short)xdata.AsArray()[2].Value == (int)EmMuBanType.KW || (short)xdata.AsArray()[2].Value == (int)EmMuBanType.KW80)
+                                if (astr.Success) muBan.GJGao = (int)double.Parse(astr.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture);
+                                if (astr.Success && ((short)xdata.AsArray()[2].Value == (int)EmMuBanType.KW || (short)xdata.AsArray()[2].Value == (int)EmMuBanType.KW80))
                                 {
                                     //检测钢管尺寸和大小, 改变大小板颜色
-                                    int sized = int.Parse(astr.Groups[6].Value);
+                                    double sized = double.Parse(astr.Groups[6].Value, System.Globalization.CultureInfo.InvariantCulture);
                                     if (Math.Abs(sized - pl.GetLineSegment2dAt(0).Length) < 2 ||
                                         Math.Abs(sized - pl.GetLineSegment2dAt(1).Length) < 2)
                                         pl.ColorIndex = 121;
