@@ -243,6 +243,7 @@ namespace CADDraw.Control
                         if (sPJ.BlockRef == null) continue;
                         bool Bool = false;
                         List<Entity> List = new List<Entity>();
+                        List<ObjectId> erasedIds = new List<ObjectId>();
 
                         BlockTable BlockTable = BlockTools.WorkingBlockTable(ttrans);
                         BlockTableRecord B = ttrans.GetObject(BlockTable[sPJ.BlockRef.Name], OpenMode.ForRead) as BlockTableRecord;
@@ -269,6 +270,7 @@ namespace CADDraw.Control
                                 else
                                 {
                                     lien.Erase(true);
+                                    erasedIds.Add(id);
                                     Line line3 = new Line(lien.StartPoint, lien.EndPoint);
                                     line3.XData = lien.XData;
                                     lien.Dispose();
@@ -288,6 +290,7 @@ namespace CADDraw.Control
                                 text2.AlignmentPoint = text1.AlignmentPoint;
                                 text2.Rotation = text1.Rotation;
                                 text1.Erase(true);
+                                erasedIds.Add(id);
                                 text1.Dispose();
                                 List.Add(text2);
                             }
@@ -304,10 +307,16 @@ namespace CADDraw.Control
                             sPJ.InsertBlock();
                         }
                         else
+                        {
                             for (int i = 0; i < List.Count; i++)
                             {
                                 List[i].Dispose();
                             }
+                            foreach (ObjectId erasedId in erasedIds)
+                            {
+                                ttrans.GetObject(erasedId, OpenMode.ForWrite, true).Erase(false);
+                            }
+                        }
                     }
                 }
 
