@@ -37,11 +37,23 @@ namespace CADDraw.Control
                 {
                     using (Transaction transaction = Tools.WorkingTransaction())
                     {
-                        Polyline polyline = selectedObject.ObjectId.GetObject(OpenMode.ForRead) as Polyline;
+                        Entity boundaryEntity = selectedObject.ObjectId.GetObject(OpenMode.ForRead) as Entity;
+                        Polyline polyline = boundaryEntity as Polyline;
                         Point3dCollection point3dCollection = new Point3dCollection();
-                        for (int i = 0; i < polyline.NumberOfVertices; i++)
+                        if (polyline != null)
                         {
-                            point3dCollection.Add(polyline.GetPoint3dAt(i));
+                            for (int i = 0; i < polyline.NumberOfVertices; i++)
+                            {
+                                point3dCollection.Add(polyline.GetPoint3dAt(i));
+                            }
+                        }
+                        else
+                        {
+                            Polyline2d polyline2d = (Polyline2d)boundaryEntity;
+                            foreach (ObjectId vertexId in polyline2d)
+                            {
+                                point3dCollection.Add(polyline2d.VertexPosition((Vertex2d)transaction.GetObject(vertexId, OpenMode.ForRead)));
+                            }
                         }
                         SelectionSet selectionSet;
                         PromptSelectionResult promptSelectionResult2 = Tools.WorkingEditor.SelectCrossingPolygon(point3dCollection);
@@ -50,7 +62,7 @@ namespace CADDraw.Control
                             break;
                         }
                         selectionSet = promptSelectionResult2.Value;
-                        double num = polyline.Bounds.Value.MaxPoint.Y;
+                        double num = boundaryEntity.Bounds.Value.MaxPoint.Y;
                         string str2 = "\u8bf7\u6307\u5C4F\u5E55\u65B9\u5411\u4ECE\u539F\u70B9\u9009\u62E9\u81F3\u53E6\u4E00\u70B9\uFF1A";
                         if (EMenu.Current.CADversion < 25)
                         {
