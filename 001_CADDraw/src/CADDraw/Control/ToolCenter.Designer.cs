@@ -171,7 +171,7 @@ namespace CADDraw.Control
                 {
                     str = str.Replace("++", "+6.25*");
                 }
-                if (System.Text.RegularExpressions.Regex.IsMatch(str, @"(([0-9]*[+*/-]*)*)+[0-9]*$"))
+                if (System.Text.RegularExpressions.Regex.IsMatch(str, @"^(\[G\])?[0-9.+*/%cd-]*$"))
                 {
                     CADDraw.Attributes.EMenu.Current.Jtcd = str;
                     if (Palettes.main_ETreeView != null)
@@ -374,7 +374,7 @@ namespace CADDraw.Control
                     else
                     {
                         Document doc = CADDraw.Tool.Tools.WorkingDocument;
-                        doc.LockDocument();
+                        DocumentLock docLock = doc.LockDocument();
                         Autodesk.AutoCAD.DatabaseServices.Database workingDatabase = doc.Database;
                         Transaction transaction = CADDraw.Tool.Tools.WorkingTransaction();
                         try
@@ -393,7 +393,7 @@ namespace CADDraw.Control
                                 "|",
                                 "<>"
                                 }, StringSplitOptions.RemoveEmptyEntries));
-                                if (array[0].Contains(strFind))
+                                if (array.Length > 0 && array[0].Contains(strFind))
                                 {
                                     DataRow dataRow = dataTable.NewRow();
                                     dataRow["结果"] = array[0].Trim();
@@ -488,6 +488,7 @@ namespace CADDraw.Control
                             {
                                 ((IDisposable)transaction).Dispose();
                             }
+                            docLock.Dispose();
                         }
                     }
                 }
