@@ -77,7 +77,7 @@ namespace CADDraw.Control
                             DiJing2[m].auxText1 = text;
                         }
                     }
-                    List<SteelShape> DiJing3 = DiJing2.OrderByDescending(p7 => p7.Position).OrderByDescending(p8 => p8.auxText1).OrderByDescending(p9 => p9.BanSign).OrderByDescending(p10 => p10.auxValue1).ToList();
+                    List<SteelShape> DiJing3 = DiJing2.OrderByDescending(p10 => p10.auxValue1).ThenByDescending(p8 => p8.auxText1).ThenByDescending(p9 => p9.BanSign).ThenByDescending(p7 => p7.Position).ToList();
                     for (int n = 0; n < DiJing3.Count; n++)
                     {
                         if (n == 0 || DiJing3[n].BanSign == DiJing3[n - 1].BanSign || DiJing3[n].auxValue1 == DiJing3[n - 1].auxValue1 && DiJing3[n].auxText1 == DiJing3[n - 1].auxText1)
@@ -118,7 +118,7 @@ namespace CADDraw.Control
                 else
                 {
                     List<Ban_FenBuJin> list2 = new List<Ban_FenBuJin>();
-                    list2 = fbj.OrderByDescending(p2 => p2.FigureType).OrderByDescending(p3 => p3.ChangDu).ToList();
+                    list2 = fbj.OrderByDescending(p2 => p2.FigureType).OrderByDescending(p3 => p3.ChangDu).GroupBy(p7 => p7.Sign).SelectMany(g => g).ToList();
                     int num3;
                     for (int j = 0; j < list2.Count; j = num3 + 1)
                     {
