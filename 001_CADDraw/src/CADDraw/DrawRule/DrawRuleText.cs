@@ -41,7 +41,7 @@ namespace CADDraw.DrawRule
         {           
             //板件材料信息
             string str = text.TextString;
-            str = str.Split('-')[0] + "-" + "δ" + str.Split('-')[1];
+            if (str.IndexOf('-') >= 0) str = str.Split('-')[0] + "-" + "δ" + str.Split('-')[1];
             //绘制板件材料信息的框框
             Vector3d xiang = text.Rotation.GetAngleVector();
             if (xiang.X < 0) xiang = -xiang;
