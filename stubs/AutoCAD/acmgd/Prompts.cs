@@ -160,6 +160,8 @@ namespace Autodesk.AutoCAD.EditorInput
         public string Message { get; set; }
         public UserInputControls UserInputControls { get; set; }
         public bool AppendKeywordsToMessage { get; set; } = true;
+        /// <summary>The prompt; its bracketed options are the keywords that the command line accepts.</summary>
+        public void SetMessageAndKeywords(string messageAndKeywords, string globalKeywords) { Message = messageAndKeywords; }
     }
 
     public class JigPromptGeometryOptions : JigPromptOptions

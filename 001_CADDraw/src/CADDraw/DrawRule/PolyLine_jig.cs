@@ -38,7 +38,7 @@ namespace CADDraw.DrawRule
                 | UserInputControls.NoNegativeResponseAccepted | UserInputControls.NullResponseAccepted);
             pointOptions.UseBasePoint = true;
             pointOptions.BasePoint = this.Pts[this.Pts.Count - 2];
-            pointOptions.Message = "\n请输入下一个点 [附加圆弧段(P)/附加线性段(L)/撤销(U)]:";
+            pointOptions.SetMessageAndKeywords("\n请输入下一个点 [附加圆弧段(P)/附加线性段(L)/撤销(U)]:", "P L U");
             PromptPointResult dragResult = prompts.AcquirePoint(pointOptions);
             if (dragResult.Status == PromptStatus.Keyword)
             {
