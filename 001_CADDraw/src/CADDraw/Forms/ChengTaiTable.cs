@@ -79,6 +79,10 @@ namespace CADDraw.Forms
                 {
                     MessageBox.Show(exc.Message);
                 }
+                catch (FormatException exc)
+                {
+                    MessageBox.Show(exc.Message);
+                }
             }
         }
 
@@ -122,7 +126,7 @@ namespace CADDraw.Forms
                 string[] rows = ((string)iData.GetData(DataFormats.UnicodeText)).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string row0 in rows)
                 {
-                    string[] cols = row0.Split(new string[] { "\t" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] cols = row0.Split(new string[] { "\t" }, StringSplitOptions.None);
                     if (cols.Length <= dgv1.ColumnCount)
                     {
                         dgv1.Rows.Add();
@@ -281,6 +285,11 @@ namespace CADDraw.Forms
                             mm++;
                         }
 
+                        if (FaBanChengTai.ChengTaiTempDgv == null)
+                        {
+                            if (dgv1.RowCount <= 1) InitaddDataInDGV();
+                            Getfbcts2();
+                        }
                         FaBanChengTai.ChengTaiTempDgv.Add(cts);
                     }
                 }

@@ -397,7 +397,7 @@ namespace CADDraw.MoBan
                     {
                         if (pasteRow >= dataGridView1.RowCount - 1)
                             dataGridView1.Rows.Add();
-                        string[] Mcols = Mrows[i].Split(new string[] { "\t" }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] Mcols = Mrows[i].Split(new string[] { "\t" }, StringSplitOptions.None);
                         for (int j = 0; j < Mcols.Length; j++)
                         {
                             dataGridView1[pasteCol + j, pasteRow].Value = Mcols[j];
