@@ -136,6 +136,7 @@ namespace CADDraw.Control
             PromptStringOptions strOpt = new PromptStringOptions("请输入编号");
             strOpt.DefaultValue = optionName;
             PromptResult str = Tools.WorkingEditor.GetString(strOpt);
+            if (str.Status != PromptStatus.OK) return;
             optionName = str.StringResult;
             ToolCenter.CoverBianHao(optionName);
 
