@@ -137,9 +137,14 @@ namespace CADDraw.MoBan
                 {
                     this.dgvPrint.Rows[i].Height = 910;
                 }
-                while (pageHeight + this.dgvPrint.Rows[i].Height <= PHeigh - PBottom && i < this.dgvPrint.RowCount - 1)
+                int start = i;
+                while (pageHeight + Common.ceiling(this.dgvPrint.Rows[i].Height / CaiLiaoBiaoForm.jsbsf * 1.15) <= PHeigh - PBottom && i < this.dgvPrint.RowCount - 1)
                 {
                     pageHeight += Common.ceiling(this.dgvPrint.Rows[i].Height / CaiLiaoBiaoForm.jsbsf * 1.15);
+                    i++;
+                }
+                if (i == start)
+                {
                     i++;
                 }
                 pageNum++;
@@ -213,12 +218,13 @@ namespace CADDraw.MoBan
                     pageHeight = PTop + 44;                 
                 }
                 
+                int start = i;
                 while (pageHeight <= PHeigh - PBottom && i < dgvPrint.RowCount)
                 {
                     pageHeight += Common.ceiling(this.dgvPrint.Rows[i].Height / CaiLiaoBiaoForm.jsbsf*1.15);
                     i++;
                 }
-                i -= 2;
+                i = Math.Max(i - 2, start);
                 pageNum++;
                pageRow.Add(pageNum, i);
             }
