@@ -26,9 +26,10 @@ namespace CADDraw
 
             var values = new List<TypedValue>();
             values.Add(new TypedValue((int)DxfCode.Operator, "<AND"));
-            values.Add(new TypedValue((int)DxfCode.Start, "<OR"));
+            values.Add(new TypedValue((int)DxfCode.Operator, "<OR"));
             values.Add(new TypedValue((int)DxfCode.LayerName, "墙体汇总"));
             values.Add(new TypedValue((int)DxfCode.Operator, "OR>"));
+            values.Add(new TypedValue((int)DxfCode.Operator, "AND>"));
 
             var res = Tool.Tools.WorkingEditor.SelectFence(pl, new SelectionFilter(values.ToArray()));
             if (res.Status != PromptStatus.OK || res.Value.Count == 0) return null;
@@ -38,6 +39,7 @@ namespace CADDraw
             {
                 var id = res.Value[i].ObjectId;
                 var line = id.GetObject(OpenMode.ForRead) as Line;
+                if (line == null) continue;
                 var point2ds = seg.IntersectWith(new LineSegment2d(Tool.Tools.ToPoint2d(line.StartPoint), Tool.Tools.ToPoint2d(line.EndPoint)));
                 if (point2ds == null) continue;
                 var bool0 = false;
@@ -121,7 +123,7 @@ namespace CADDraw
                 for (int i = 0; i < res.Value.Count; i++)
                 {
                     var id = res.Value[i].ObjectId;
-                    var line = id.GetObject(OpenMode.ForRead) as Line;
+                    var line = id.GetObject(OpenMode.ForWrite) as Line;
                     var td = line?.GetXDataForApplication(AutoDraw.AppName)?.AsArray();
                     if (td == null)
                         continue;
