@@ -205,7 +205,7 @@ namespace CADDraw.Shape
                     }
                     else
                     {
-                        BGLetterStr = v[1].Length > 4 ? v[1] : v[0];  // 排除工程中部分错误数据
+                        BGLetterStr = v.Length > 1 && v[1].Length > 4 ? v[1] : v[0];  // 排除工程中部分错误数据
                     }
                 }
                 else
@@ -247,7 +247,9 @@ namespace CADDraw.Shape
                             if ((pp - linePoint[j]).Length < 50)
                             {
                                 sameOne = true;
-                                ZZLine.RemoveAt(j);
+                                ZZLine.RemoveAt(i);
+                                i--;
+                                break;
                             }
                         }
                     }
@@ -284,7 +286,9 @@ namespace CADDraw.Shape
                                 if ((secondPoint[0] - linePoint[j]).Length < 50)
                                 {
                                     sameOne = true;
-                                    ZZLine.RemoveAt(j);
+                                    ZZLine.RemoveAt(i);
+                                    i--;
+                                    break;
                                 }
                             }
                         }
