@@ -349,7 +349,7 @@ namespace CADDraw.Shape
             if (IsWink > -1)
             {
                 Jietou ss = new Jietou((JietouType)(Byte)IsWink, 400, 0, true);
-                if (Regex.IsMatch(DbWg, @"_[\s\S]*"))
+                if (Regex.IsMatch(DbWg, @"_[\s\S]*") && Regex.IsMatch(DbWg, @"[0-9]+"))
                 {
                     ss.BianJing = int.Parse(Regex.Match(DbWg, @"[0-9]+").Value);
                 }
