@@ -128,13 +128,18 @@ namespace CADDraw.Tool
             DBObjectCollection objs = new DBObjectCollection();
 
             if (pline.NumberOfVertices < 3) return false;
-            objs.Add(pline);
+            Polyline shape = pline.Closed ? pline : (Polyline)pline.Clone();
+            objs.Add(shape);
 
             //将点映射到Polyline的图形坐标位置中
             if (point.Z != 0) point = new Point3d(point.X, point.Y, 0);
-            if (!pline.Closed) pline.Closed = true;
+            if (!shape.Closed) shape.Closed = true;
 
-            using (Brep brep = new Brep((Region)Region.CreateFromCurves(objs)[0]))
+            DBObjectCollection regions = null;
+            try
+            {
+            regions = Region.CreateFromCurves(objs);
+            using (Brep brep = new Brep((Region)regions[0]))
             {
                 if (brep != null)
                 {
@@ -143,6 +148,12 @@ namespace CADDraw.Tool
 
                     try { if (brepEnt is Autodesk.AutoCAD.BoundaryRepresentation.Face) return true; } finally { if (brepEnt != null) brepEnt.Dispose(); }
                 }
+            }
+            }
+            finally
+            {
+                if (regions != null) foreach (DBObject r in regions) r.Dispose();
+                if (!ReferenceEquals(shape, pline)) shape.Dispose();
             }
             return false;
         }
