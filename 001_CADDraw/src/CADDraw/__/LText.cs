@@ -70,7 +70,7 @@ namespace CADDraw.Shape
             Point3d recordP = Pt.Add(direction * thisLength);//初始的段落开始位置，SingleRowText中会有移动
             try
             {
-                double x = 0, y = 0;
+                double x = recordP.X, y = recordP.Y;
                 using (var text = NDBText(recordP, Str,Tstyle.TextSize)) //不知道正确的方式获取文字宽度，暂先这样
                 {
                     text.WidthFactor = widthFactor;//设定宽度比例
@@ -87,6 +87,7 @@ namespace CADDraw.Shape
                             x = recordP.X + width * Angle.Negate().X;
                             y = recordP.Y + width * Angle.Negate().Y;
                             break;
+                        case TextHorizontalMode.TextCenter:
                         case TextHorizontalMode.TextMid:
                             x = recordP.X + width * Angle.Negate().X / 2;
                             y = recordP.Y + width * Angle.Negate().Y / 2;
