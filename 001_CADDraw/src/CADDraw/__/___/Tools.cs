@@ -204,10 +204,10 @@ namespace CADDraw.Tool
             if (jiem.Length > 4 && Regex.IsMatch(jiem, @"[0-9]*"))
             {
                 string[] strs = jiem.Split(new string[] { "x", "X", "×" }, StringSplitOptions.RemoveEmptyEntries);
-                if (strs.Length == 2)
+                if (strs.Length == 2 && int.TryParse(strs[0], out int w) && int.TryParse(strs[1], out int h))
                 {
-                    vs[0] = int.Parse(strs[0]);
-                    vs[1] = int.Parse(strs[1]);
+                    vs[0] = w;
+                    vs[1] = h;
                 }
             }
             return vs;
@@ -500,7 +500,7 @@ namespace CADDraw.Tool
         {
             var d1 = L1.Direction;
             var d2 = L2.Direction;
-            if (Math.Abs(Math.Abs(d1.X) - Math.Abs(d2.X)) < 0.01 && Math.Abs(Math.Abs(d1.Y) - Math.Abs(d2.Y)) < 0.01)
+            if (Math.Abs(d1.X - d2.X) < 0.01 && Math.Abs(d1.Y - d2.Y) < 0.01)
             {
                 return true;
             }
