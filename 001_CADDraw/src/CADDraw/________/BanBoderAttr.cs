@@ -76,7 +76,7 @@ namespace CADDraw.Forms
             SelectionFilter filter = new SelectionFilter(new TypedValue[]
             {
                 new TypedValue(1001, AutoDraw.AppName),
-                new TypedValue(0, "POLYLINE")
+                new TypedValue(0, "LWPOLYLINE")
             });
             PromptSelectionOptions opts = new PromptSelectionOptions();
             opts.MessageForAdding = "选择要修改层数的多段线：";
