@@ -285,10 +285,12 @@ namespace CADDraw.Shape
             {
                 if (EMenu.Current.Zwz.Length > 1)
                 {
+                    Zwz = EMenu.Current.Zwz;
                     SetEndData(Zwz, LDbJT, true);
                 }
                 if (EMenu.Current.Ywz.Length > 1)
                 {
+                    Ywz = EMenu.Current.Ywz;
                     SetEndData(Ywz, RDbJT, false);
                 }
             }
@@ -886,7 +888,7 @@ namespace CADDraw.Shape
                         }
                     }
 
-                    if (vectors[i].SuoChi != 0)
+                    if (vectors[i].SuoChi != 0 && i < vectors.Count - 1)
                     {
                         ls[ls.Count - 1] = ((double)int.Parse(ls[ls.Count - 1]) - vectors[i].SuoChi).ceiling(5) + " ~ " + ((double)int.Parse(ls[ls.Count - 1]) + vectors[i].SuoChi).ceiling(5);
                     }
@@ -1004,12 +1006,12 @@ namespace CADDraw.Shape
        public override bool IsSelSteel(Point3d p)
         {
             bool re = false;
-            double minLeft = double.MinValue;
-            double maxLeft = double.MaxValue;
-            double minRight = double.MinValue;
-            double maxRight = double.MaxValue;
             for (int i = 1; i < mPoly.NumberOfVertices; i++)
             {
+                double minLeft = double.MaxValue;
+                double maxLeft = double.MinValue;
+                double minRight = double.MaxValue;
+                double maxRight = double.MinValue;
                 var p1 = mPoly.GetPoint3dAt(i - 1);
                 var p2 = mPoly.GetPoint3dAt(i);
                 if (minLeft > p1.X) minLeft = p1.X;
@@ -1024,9 +1026,9 @@ namespace CADDraw.Shape
                 if (maxRight < p1.Y) maxRight = p1.Y;
                 if (maxRight < p2.Y) maxRight = p2.Y;
 
-                if (p.X>maxLeft||p.X<minLeft||p.Y>maxRight||p.Y<minRight)
+                if (p.X>maxLeft+50||p.X<minLeft-50||p.Y>maxRight+50||p.Y<minRight-50)
                 {
-                    return re;
+                    continue;
                 }
 
                 Vector3d v = p2 - p1;
@@ -1133,7 +1135,7 @@ namespace CADDraw.Shape
                 JbZj.jj1 = d.jj1;
                 if (Regex.IsMatch(BZ, @"加工精度等级IT"))
                 {
-                    BZ = Regex.Replace(BZ, @"\d+|$", "方钢管壁厚 " + d.jj1.ToString());
+                    BZ = new Regex(@"方钢管壁厚 \d+|$").Replace(BZ, "方钢管壁厚 " + d.jj1.ToString(), 1);
                 }
             }
             UpdatePolyline(false, -1);
@@ -1296,6 +1298,11 @@ namespace CADDraw.Shape
             shape.BZ = BZ;
             shape.SPJType = SPJType;
             shape.ZG = ZG;
+            shape.JYB = JYB;
+            shape.Position = Position;
+            shape.vector2 = vector2;
+            shape.vector3 = vector3;
+            shape.startId = startId;
             return shape;
         }
     }
