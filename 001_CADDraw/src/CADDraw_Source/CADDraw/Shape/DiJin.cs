@@ -238,7 +238,7 @@ namespace CADDraw.Shape
             {
                 rCaptain = (pts[num2] - pts[num2 + 1]).Length;
             }
-            if (num2 < num)
+            if (num2 <= num)
             {
                 num2 = num + 1;
             }
@@ -258,7 +258,7 @@ namespace CADDraw.Shape
         public static int GetMRZZCD(string zzWidth, string gjzj)
         {
             int num = 0;              
-            if (Regex.IsMatch(CADDraw.Attributes.EBan.Current.MRZZ_DJ, "\\d+"))
+            if (Regex.IsMatch(CADDraw.Attributes.EBan.Current.MRZZ_DJ, "^-?\\d+$"))
             {
                 num = int.Parse(CADDraw.Attributes.EBan.Current.MRZZ_DJ);
             }
@@ -1132,7 +1132,7 @@ namespace CADDraw.Shape
             {
                 num = CADDraw.Tool.Tools.ceiling(int.Parse(Regex.Match(CADDraw.Attributes.EBan.Current.BHC_DJ, "\\d+").Value) * d, 0);
             }
-            double num2 = (!CADDraw.Control.Ban.IsMJ && !(a < 1.0)) ? GetMRZZCD(a.ToString("<0"), d.ToString()) : (a - num);
+            double num2 = (!CADDraw.Control.Ban.IsMJ && !(a < 1.0)) ? GetMRZZCD(a.ToString("0"), d.ToString()) : (a - num);
             if (CADDraw.Attributes.EBan.Current.MRZZ_DJ.Contains("ZZ2") && b > 0.1 && b < 1.4707963267948965)
             {
                 num2 = num2 / Math.Sin(b);
