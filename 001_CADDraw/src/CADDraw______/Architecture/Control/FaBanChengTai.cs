@@ -88,7 +88,13 @@ namespace CADDraw.Control
 
 		private void InputJianJu_Click(object sender, EventArgs e)
 		{
-			double num = int.Parse(Regex.Match(EFaBan.Current.KS_JK, "[0-9]+").Value);
+			Match matchKS = Regex.Match(EFaBan.Current.KS_JK, "[0-9]+");
+			int numKS;
+			if (!matchKS.Success || !int.TryParse(matchKS.Value, out numKS))
+			{
+				return;
+			}
+			double num = numKS;
 			PromptStringOptions promptStringOptions = new PromptStringOptions("\n请输入跨度为：" + num + "米时的间距尺寸数据（最多输出100个数值）:");
 			double num2 = num * 1.414;
 			promptStringOptions.DefaultValue = num2.ToString("0.00");
@@ -101,7 +107,12 @@ namespace CADDraw.Control
 				int[] array3 = new int[array.Length];
 				for (int num4 = 0; num4 < array.Length; num4++)
 				{
-					float num7 = float.Parse(array[num4]);
+					float num7;
+					if (!float.TryParse(array[num4], out num7))
+					{
+						Tools.WorkingEditor.WriteMessage("\n输入的间距数据格式不正确");
+						return;
+					}
 					array3[num4] = Tools.ceiling(Math.Sqrt(num7 * num7 - num * num), 5);
 					array2[num4] = Tools.ceiling(90.0 - Math.Atan(array3[num4] / num) / 3.1415926535897931 * 180.0, 0);
 				}
