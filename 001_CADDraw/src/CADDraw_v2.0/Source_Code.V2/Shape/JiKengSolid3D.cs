@@ -1278,9 +1278,9 @@ namespace CADDraw.Shape
                             var sXgs4 = sXgs[c1].Split('~');
                             i1[c12] = (int.Parse(sXgs4[0]) + int.Parse(sXgs4[1])) / 2;//范围值
                         }
-                        else if (Regex.IsMatch(sXgs[c1], @"^[\+|\-|\*|\/|\(|\)|\d]+(\.[\d]+)?$"))
+                        else if (Regex.IsMatch(sXgs[c1], @"^[\+|\-|\*|\/|\(|\)|\d|d]+(\.[\d]+)?$"))
                         {
-                            i1[c12] = (int)CalcByJs(sXgs[c1].Replace("d", gg));
+                            i1[c12] = (int)CalcByJs(Regex.Replace(sXgs[c1], @"(?<=\d)d", "*d").Replace("d", gg));
                         }
                     }
                     c12 += 1;
