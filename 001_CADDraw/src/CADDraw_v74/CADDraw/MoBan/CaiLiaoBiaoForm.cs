@@ -97,7 +97,7 @@ namespace CADDraw.MoBan
             {
                 if (sharedTable.Rows.Count > 0)
                 {
-                    sharedTable.DefaultView.Sort = "Row";
+                    sharedTable.DefaultView.Sort = "Row, Cell";
                     DataTable dt = sharedTable.DefaultView.ToTable();
                     if (sharedTable.Rows.Count > 1)
                     {
@@ -328,7 +328,7 @@ namespace CADDraw.MoBan
                             }
                             else
                             {
-                                dgv[col, i].Value = qian + num.ToString() + qianzhui + houzhui;
+                                dgv[col, i].Value = qian + num.ToString() + houzhui;
                             }                                
                         }                            
                     }
@@ -394,6 +394,11 @@ namespace CADDraw.MoBan
                 }
                 else
                 {
+                    for (int i = 0; i < sharedList.Count; i++)
+                    {
+                        dgv.Rows.RemoveAt(index);
+                    }
+                    isLoaded = true;
                     return;
                 }
             }
@@ -569,6 +574,10 @@ namespace CADDraw.MoBan
                         }
                         System.IO.File.Move(bj1_file + "ming1_LS.bj1", bj1_file + "ming1.bj1");
                         MuBan.Current.Lb_save = false;
+                    }
+                    else
+                    {
+                        return false;
                     }
                 }
                 else
