@@ -214,7 +214,7 @@ namespace CADDraw.Shape
                 tvList.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, PJ));          //1000  钢筋配筋
                 tvList.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, Data));        //1000  数据
 
-                tvList.Add(new TypedValue((int)DxfCode.ExtendedDataInteger16, IsJX));            //排序
+                tvList.Add(new TypedValue((int)DxfCode.ExtendedDataInteger16, (short)(IsJX ? 1 : 0)));            //排序
                 tvList.Add(new TypedValue((int)DxfCode.ExtendedDataWorldPosition, new Point3d(Vector2.X, Vector2.Y, 0)));   //1010 
                 tvList.Add(new TypedValue((int)DxfCode.ExtendedDataWorldPosition, new Point3d(TextV.X, TextV.Y, TextV.Z)));  //1010 
                 tvList.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, BJFS));          // 1000 
