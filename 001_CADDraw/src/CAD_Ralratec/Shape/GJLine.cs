@@ -519,7 +519,7 @@ namespace CADDraw.Shape
             {
                 String st0 = x[0] == x1[0] ? x[0] : isReverse ? $"{x1[0]}%{x[0]}" : $"{x[0]}%{x1[0]}";
                 String st = st0;
-                if (x[0][0] == '-') { st = "-" + st.Replace("-", ""); }
+                if (x[0].StartsWith("-")) { st = "-" + st.Replace("-", ""); }
                 return st;
             }
             else if (x.Length > 1 && x.Length == x1.Length && x[0] == x1[0])
