@@ -632,7 +632,7 @@ namespace CADDraw.Shape
                     }
                     curDistance = curDistance + Tools.ceiling(jts[index].Distance - jts[index].Length, 5);
                 }
-                if(curDistance > DLen)
+                if(curDistance >= DLen - jts[index].Length / 2 - 50)
                 {
                     curDistance = curDistance - DLen;
                 }                
