@@ -106,11 +106,14 @@ namespace CADDraw.Forms
 					plotInfo.Layout = layout.ObjectId;
 					new PlotSettings(layout.ModelType).CopyFrom(layout);
 					StringCollection plotDeviceList = PlotSettingsValidator.Current.GetPlotDeviceList();
+					string savedPrinterName = EMenu.Current.PrinterName;
+					string savedPrinterPaper = EMenu.Current.PrinterPaper;
 					ComplistCombobox.DataSource = plotDeviceList;
-					if (EMenu.Current.PrinterName.Length > 1 && plotDeviceList.Contains(EMenu.Current.PrinterName))
+					if (savedPrinterName.Length > 1 && plotDeviceList.Contains(savedPrinterName))
 					{
-						ComplistCombobox.Text = EMenu.Current.PrinterName;
+						ComplistCombobox.Text = savedPrinterName;
 					}
+					EMenu.Current.PrinterPaper = savedPrinterPaper;
 				}
 				finally
 				{
@@ -159,10 +162,11 @@ namespace CADDraw.Forms
 					{
 						stringCollection.Add(current2.GetLocaleMediaName(plotSettings, canonicalMediaNameList[i]));
 					}
+					string savedPrinterPaper = EMenu.Current.PrinterPaper;
 					PapersComboBox.DataSource = stringCollection;
-					if (EMenu.Current.PrinterPaper.Length > 1 && stringCollection.Contains(EMenu.Current.PrinterPaper))
+					if (savedPrinterPaper.Length > 1 && stringCollection.Contains(savedPrinterPaper))
 					{
-						PapersComboBox.Text = EMenu.Current.PrinterPaper;
+						PapersComboBox.Text = savedPrinterPaper;
 					}
 				}
 				finally
