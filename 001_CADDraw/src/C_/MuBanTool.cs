@@ -479,7 +479,7 @@ namespace CADDraw.Control
 						if (vector3d.Length < MuBanPolyline.CC2 + 10)
 						{
 							Autodesk.AutoCAD.DatabaseServices.Polyline polyline3 = this.MergePolylines(polyline, polyline2, MuBan.Current.CC2, MuBan.Current.CC2, new Point2d(point3d.X, point3d.Y));
-							if (polyline3 != null)
+							if (polyline3 != null && list.Count > 1)
 							{
 								List<Autodesk.AutoCAD.DatabaseServices.Polyline> list2 = new List<Autodesk.AutoCAD.DatabaseServices.Polyline>();
 								list2.Add(polyline3);
