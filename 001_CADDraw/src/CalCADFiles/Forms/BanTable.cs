@@ -230,7 +230,7 @@ namespace CADDraw.Forms
 			if (Str.Contains("i") || Str.Contains("'") || Str.Contains("j"))
 			{
 				Str = Str.Replace("i", "①").Replace("j", "②").Replace("'", "②");
-				Str = Str.Substring(0, Str.IndexOf('('));
+				Str = (Str.IndexOf('(') >= 0) ? Str.Substring(0, Str.IndexOf('(')) : Str;
 			}
 			return Str;
 		}
@@ -301,6 +301,10 @@ namespace CADDraw.Forms
 				for (int j = 0; j < dataTable2.Rows.Count; j++)
 				{
 					EBan.Current.BanTableData.Add(dataTable2.Rows[j][0].ToString(), dataTable2.Rows[j][1].ToString());
+				}
+				if (text.Length > 0)
+				{
+					MessageBox.Show(text);
 				}
 				BanTempDgv = null;
 				ReadData();
