@@ -55,7 +55,7 @@ namespace CADDraw.Control
                     var lines = new List<LineSegment2d>();
                     bool isNeedStl = ysb.Count > 0 && dys.Count > 0; //需要进行墙线和地面处理
                     bool isNeedZts = ddst.Count > 0;//需要进行色标判断条件
-                    if (isNeedStl)
+                    if (isNeedStl || isNeedZts)
                     {
                         LayerTools.CreateLayer("AISX-STL", 0);
                         LayerTools.CreateLayer("AISX-STL_2", 4);
@@ -164,6 +164,7 @@ namespace CADDraw.Control
                     LayerTools.CreateLayer("LX-JSX", 1);
                     LayerTools.CreateLayer("LX-BLSZF", 2);
                     LayerTools.CreateLayer("ZNZT_GSAO", 7);
+                    LayerTools.CreateLayer("AEC-WALL-OTLN", 7);
 
                     #region 获取色标多段线的方向
                     //方向表示
