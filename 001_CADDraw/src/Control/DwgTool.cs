@@ -39,9 +39,10 @@ namespace CADDraw.Control
 
             UnlockLayer();
             Transaction Trans = Tools.WorkingTransaction();
+            IDisposable docLock = null;
             try
             {
-                Tools.WorkingDocument.LockDocument();
+                docLock = Tools.WorkingDocument.LockDocument();
                 for (int i = 0; i < PSR.Value.Count; i++)
                 {
                     DBObject obj = Trans.GetObject(PSR.Value[i].ObjectId, OpenMode.ForWrite);
@@ -90,6 +91,7 @@ namespace CADDraw.Control
             finally
             {
                 Trans?.Dispose();
+                docLock?.Dispose();
             }
         }
 
@@ -502,7 +504,7 @@ namespace CADDraw.Control
                     {
                         if (!string.IsNullOrEmpty(txt.TextString))
                         {
-                            TextStyleTableRecord ttr = ts.GetObject(txt.TextStyleId, OpenMode.ForWrite) as TextStyleTableRecord;
+                            TextStyleTableRecord ttr = ts.GetObject(txt.TextStyleId, OpenMode.ForRead) as TextStyleTableRecord;
                             memStream = CreateDBTextMemoryStream(txt, ttr.XScale);
                         }
                     }
