@@ -178,6 +178,10 @@ namespace CADDraw.Control
                                     double k = 0;
                                     for (int l = 0; l < mubanPolyline.Pline.NumberOfVertices; l++)
                                     {
+                                        if (mubanPolyline.Pline.GetSegmentType(l) != SegmentType.Arc)
+                                        {
+                                            continue;
+                                        }
                                         CircularArc2d circularArc2d = mubanPolyline.Pline.GetArcSegment2dAt(l);
                                         if (circularArc2d.Radius > 200)
                                         {

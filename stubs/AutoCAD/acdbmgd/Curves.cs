@@ -176,6 +176,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (s.IsArc) throw new AcException(ErrorStatus.NotApplicable, "segment " + index + " is an arc");
             return new LineSegment3d(ToWorld(s.A), ToWorld(s.B));
         }
+        public SegmentType GetSegmentType(int index) => index < 0 || index >= vertices.Count ? throw new AcException(ErrorStatus.InvalidIndex, "segment " + index)
+            : !closed && index == vertices.Count - 1 ? SegmentType.Empty : Seg(index).IsArc ? SegmentType.Arc : SegmentType.Line;
         public CircularArc2d GetArcSegment2dAt(int index)
         {
             var s = Seg(index);
@@ -248,6 +250,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
+    public enum SegmentType { Line = 0, Arc = 1, Coincident = 2, Point = 3, Empty = 4 }
     public enum Poly2dType { SimplePoly = 0, FitCurvePoly = 1, QuadSplinePoly = 2, CubicSplinePoly = 3 }
     public enum Poly3dType { SimplePoly = 0, QuadSplinePoly = 1, CubicSplinePoly = 2 }
 
