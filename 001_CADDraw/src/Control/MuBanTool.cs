@@ -50,8 +50,11 @@ namespace CADDraw.Control
                     var height_yswz = heights[i - 1];
                     for (int a1 = 0; a1 < points_sl + 1; a1++)
                     {
-                        var point_mid1 = startpoint.RotateBy(pian_angle * a1, Vector3d.ZAxis, point_mid);
-                        points.Add(new Point3d(point_mid1.X, point_mid1.Y, height_yswz + height_pj * a1));
+                        if (!(points.Count > 0 && a1 == 0))
+                        {
+                            var point_mid1 = startpoint.RotateBy(pian_angle * a1, Vector3d.ZAxis, point_mid);
+                            points.Add(new Point3d(point_mid1.X, point_mid1.Y, height_yswz + height_pj * a1));
+                        }
                     }
                     points[points.Count - 1] = new Point3d(endpoint.X, endpoint.Y, heights[i]);
                 }
@@ -83,7 +86,7 @@ namespace CADDraw.Control
                 }
             }
            
-            var sp = new Spline(points, points.Count, 1);
+            var sp = new Spline(points, Math.Min(points.Count, 4), 1);
             sp.Type = SplineType.FitPoints;
             return sp;
         }
@@ -409,8 +412,8 @@ namespace CADDraw.Control
                 bool isdo = false;
                 foreach (DBObject db in dbs)
                 {
-                    Autodesk.AutoCAD.DatabaseServices.Region reg = (Autodesk.AutoCAD.DatabaseServices.Region)db;
-                    if (reg.Normal.Z < -0.9)
+                    Autodesk.AutoCAD.DatabaseServices.Region reg = db as Autodesk.AutoCAD.DatabaseServices.Region;
+                    if (reg != null && reg.Normal.Z < -0.9)
                     {
                         DBObjectCollection lines = new DBObjectCollection();
                         reg.Explode(lines);
@@ -421,7 +424,7 @@ namespace CADDraw.Control
                         List<MBLine> data = new List<MBLine>();
                         foreach (var line in lines)
                         {
-                            Line line1 = (Line)line;
+                            Curve line1 = (Curve)line;
                             data.Add(new MBLine(new LineSegment2d(Tools.ToPoint2d(line1.StartPoint),
                                 Tools.ToPoint2d(line1.EndPoint))));
                         }
