@@ -163,22 +163,23 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         void analysisString(string str,ref int newd, ref int JJ, ref GangJinS newSpacing)
         {
-            if (Regex.IsMatch(str, @"^[1-9123]*$"))  newd = Convert.ToInt32(str);
+            if (Regex.IsMatch(str, @"^[1-9123]+$"))  newd = Convert.ToInt32(str);
             else if (Regex.IsMatch(str, @"^[qQ][<《](.*[1-9])[\〉>]$"))
             {
                 str = str.Replace("》",">");
-                int JJA = str.IndexOf('(');
+                int JJA = str.IndexOfAny(new[] { '<', '《' });
                 JJ = Convert.ToInt32(str.Substring(JJA + 1, str.Length - JJA - 2));
             }
             else if (Regex.IsMatch(str, @"^[B1-9]*[<(](.*[1-9])[\〉>)]$"))
             {
                 str = str.Replace("（", "(");
-                int dA = str.IndexOf('(');
-                newd = Convert.ToInt32(str.Substring(0, dA));
+                int dA = str.IndexOfAny(new[] { '(', '<' });
+                string dStr = str.Substring(0, dA).Replace("B", "");
+                if (dStr.Length > 0) newd = Convert.ToInt32(dStr);
                 JJ = Convert.ToInt32(str.Substring(dA + 1, str.Length - dA - 2));
             }
             else if (Regex.IsMatch(str, @"^[dD]@[1-9123]*$"))
-                newSpacing.jj1 = Convert.ToInt32(str.Substring(1));
+                newSpacing.jj1 = Convert.ToInt32(str.Substring(2));
             else if (Regex.IsMatch(str, @"^[d|D|q|Q|B|b][@](.*?[1-9]*)"))
             {
                 newSpacing = new GangJinS(str);
@@ -295,7 +296,7 @@ namespace CADDraw.Control
                 string str_new = strArray.Length > 1 ? strArray[1]: strArray[0];
                 string str_old = strArray.Length > 1 ? strArray[0]: "";
                 if (str_new.Length < 2 || !Regex.IsMatch(str_new, @"^[1-9][0-9]+$")
-                    || (str_old.Length > 1 && !Regex.IsMatch(str_new, @"^[0-9]+$")))
+                    || (str_old.Length > 1 && !Regex.IsMatch(str_old, @"[1-9][0-9]+$")))
                 {
                     if (EMenu.Current.CADversion < 25) Tools.BoBao_("数据格式不正确");
                     GaiJianJu();
@@ -357,9 +358,9 @@ namespace CADDraw.Control
                 if(Regex.IsMatch(oldJJ, @"^[1-9][0-9]+\D")) JJA = Convert.ToInt32(Regex.Match(oldJJ, @"^[1-9][0-9]+").Value);
                 int JJB = 0;
                 if (oldJJ.Length > 3 && Regex.IsMatch(oldJJ, @"^[@du].*"))
-                     JJB = Convert.ToInt32(Regex.Match(oldJJ, @"[1-9][0-9]+").Value.Substring(1));
+                     JJB = Convert.ToInt32(Regex.Match(oldJJ, @"[1-9][0-9]+").Value);
                 else if(oldJJ.Length > 1 && Regex.IsMatch(oldJJ,@"^[0-9].*"))
-                    JJB = Convert.ToInt32(oldJJ);
+                    JJB = Convert.ToInt32(Regex.Match(oldJJ, @"[0-9]+$").Value);
                 int d = Convert.ToInt32(newJJ);
                 foreach (SteelShape ss in steelShapeList)
                 {
