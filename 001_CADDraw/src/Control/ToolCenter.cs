@@ -136,7 +136,8 @@ namespace CADDraw.Control
                     }
                     for (int i = 0; i < SPJ.Count; i++)
                     {
-                        SPJ[i].Index = Convert.ToInt32(new Regex(@"(\.?\d+)").Match(SPJ[i].SpjIns).Value);
+                        int spjIndex;
+                        SPJ[i].Index = int.TryParse(new Regex(@"(\d+)").Match(SPJ[i].SpjIns).Value, out spjIndex) ? spjIndex : 0;
                         SPJ[i].Ratio = (SPJ[i].Spt - SPJ[i].TextPoint).Length;
                         for (int j = 0; j < LL.Count; j++)
                         {
