@@ -61,7 +61,7 @@ namespace CADDraw.Crood
                 Point3d pt = lineSeg.StartPoint;
                 Vector3d vect = lineSeg.Direction;
                 Vector3d vec90 = vect.RotateBy(Math.PI / 2, Vector3d.ZAxis);
-                if (isBetweenEndPoints(pt, vec90, closedPolyline.StartPoint, closedPolyline.EndPoint))
+                if (isBetweenEndPoints(pt, vec90, closedPolyline.StartPoint, closedPolyline.GetPoint3dAt(closedPolyline.NumberOfVertices - 1)))
                 {
                     pt1 = pt;
                     break;
@@ -78,7 +78,7 @@ namespace CADDraw.Crood
                 Point3d pt = lineSeg.StartPoint;
                 Vector3d vect = lineSeg.Direction;
                 Vector3d vec90 = vect.RotateBy(Math.PI / 2, Vector3d.ZAxis);
-                if (isBetweenEndPoints(pt, vec90, closedPolyline.StartPoint, closedPolyline.EndPoint))
+                if (isBetweenEndPoints(pt, vec90, closedPolyline.StartPoint, closedPolyline.GetPoint3dAt(closedPolyline.NumberOfVertices - 1)))
                 {
                     pt1 = pt;
                     break;
