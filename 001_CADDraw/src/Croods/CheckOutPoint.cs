@@ -30,8 +30,13 @@ namespace CADDraw.Crood
                 for (int i = 0; i < acPoly.NumberOfVertices; i++)
                 {
                     if ((i + 1) >= acPoly.NumberOfVertices)
-                        continue;
-                    else if ((i + 2) >= acPoly.NumberOfVertices)
+                    {
+                        if (!acPoly.Closed)
+                            continue;
+                        ac2dSeg1 = acPoly.GetLineSegment2dAt(i);
+                        ac2dSeg2 = acPoly.GetLineSegment2dAt(0);
+                    }
+                    else if (!acPoly.Closed && (i + 2) >= acPoly.NumberOfVertices)
                     {
                         ac2dSeg1 = acPoly.GetLineSegment2dAt(i);
                         ac2dSeg2 = acPoly.GetLineSegment2dAt(0);
