@@ -273,6 +273,10 @@ namespace CADDraw.Control
                                         {
                                             //重新读取一下
                                             var resultBuff = d.GetXDataForApplication(AutoDraw.AppName);
+                                            if (resultBuff == null)
+                                            {
+                                                continue;
+                                            }
                                             SteelShape steel = new SteelShape(d, resultBuff.AsArray());
                                             if (ETreeView.recOption >= 10) {
                                                 var pp = point3DPick.Value;
