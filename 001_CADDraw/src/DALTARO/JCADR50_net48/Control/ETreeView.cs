@@ -170,7 +170,7 @@ namespace CADDraw.Control
             if (EMenu.Current.yccds.Count > 0)
                 EMenu.Current.yccds.Clear();
             SteelShape Steels = new SteelShape(PPR.Value, Sjig.Value, false);
-            if (EMenu.Current.Ggjj != "" && !(new Regex("直拉筋|拉钩筋|钢筋\\(\\d\\)").IsMatch(EMenu.Current.Ggjj.Substring(0, 1))))
+            if (EMenu.Current.Ggjj != "" && !(new Regex("^\\d|直拉筋|拉钩筋|钢筋\\(\\d\\)").IsMatch(EMenu.Current.Ggjj)))
             {
                 LineSegment2d BJFW = Tools.GetBJFW_point("\n选择绑筋范围", "\n点取绑筋范围[梁顶边线--梁底边线]的第1个点");
                 if (BJFW.Length == 0)
@@ -1639,7 +1639,7 @@ namespace CADDraw.Control
                     Entity pEnt = Result.Value[i].ObjectId.GetObject(OpenMode.ForWrite) as Entity;
                     ResultBuffer result = pEnt.GetXDataForApplication(AutoDraw.AppName);
                     if (result == null)
-                        XGDBWG();
+                        continue;
                     var kind = (short)result.AsArray()[1].Value;
                     var lin = pEnt as Line;
                     if (lin != null)
