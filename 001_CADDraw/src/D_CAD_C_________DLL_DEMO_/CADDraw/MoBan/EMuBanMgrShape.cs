@@ -149,12 +149,13 @@ namespace CADDraw.MoBan
             {
                 g.DrawPath(p1, path);
                 
-                for (int i = 0; i < path.PointCount; i++)
+                for (int i = 0; i < Pts.Count; i++)
                 {
                     if (Texts.Count > i)
                     {
-                        var a = path.PathPoints[i - 1 == -1 ? path.PointCount - 1 : i - 1];
-                        var b = path.PathPoints[i];
+                        var pa = Pts[i - 1 == -1 ? Pts.Count - 1 : i - 1];
+                        var a = new PointF(pa.X, pa.Y);
+                        var b = new PointF(Pts[i].X, Pts[i].Y);
                         var mid = CommonTool.MidPointF(a, b);
                         var sign = 1;
                         var angle = CommonTool.GetTextRot(a.X, a.Y, b.X, b.Y, sign);
@@ -213,7 +214,7 @@ namespace CADDraw.MoBan
         /// </summary>
         internal EMuBanShape Clone()
         {
-            var tshape = new EMuBanShape(Pts, Texts);
+            var tshape = new EMuBanShape(Pts.Select((a) => { var np = new PolyPoint(a.X, a.Y, 0); np.Bulge = a.Bulge; return np; }).ToList(), Texts);
             tshape.Highlight = Highlight;
             return tshape;
         }
@@ -255,10 +256,10 @@ namespace CADDraw.MoBan
             StringFormat sf = (StringFormat)StringFormat.GenericDefault.Clone();
             var p2 = Pts[Pts.Count - 1];
             Texts[0].Text = ((double)(CommonTool.pLength(p1.X, p1.Y, p2.X, p2.Y))).ToString();
-            for (int i = 1; i < Pts.Count; i++)
+            for (int i = 1; i <= Pts.Count; i++)
             {
-                p2 = Pts[i];
-                Texts[i].Text = ((double)(CommonTool.pLength(p1.X, p1.Y, p2.X, p2.Y))).ToString();
+                p2 = Pts[i % Pts.Count];
+                Texts[i % Pts.Count].Text = ((double)(CommonTool.pLength(p1.X, p1.Y, p2.X, p2.Y))).ToString();
                 if (p1.Bulge == 0)
                 {
                     path.AddLine(p1.X, p1.Y, p2.X, p2.Y);
@@ -274,7 +275,7 @@ namespace CADDraw.MoBan
                     var a1 = (float)(Math.Atan2(vy, vx) * 180 / Math.PI);
                     path.AddArc(bound, a1, p1.Bulge * 4);
                 }
-                if (i == Pts.Count - 1)
+                if (i == Pts.Count)
                     path.CloseFigure();
                 p1 = p2;
             }
