@@ -39,7 +39,7 @@ namespace CADDraw.Forms
                 guJinInfo = guJinInfo1;
             }
             else if (ETreeView.GuJinInfo.Length > 20)
-                guJinInfo = ETreeView.GuJinInfo.Split('&');
+                guJinInfo = ETreeView.GuJinInfo.Split(new[] { '&' }, _xbox.Length);
 
             if (guJinInfo != null && guJinInfo.Length >= _xbox.Length)
                 for (var i = 0; i < _xbox.Length; i++)
@@ -116,17 +116,17 @@ namespace CADDraw.Forms
         public void DrawGuJ()
         {
             Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 0x0007, IntPtr.Zero, IntPtr.Zero);
-            Tools.WorkingDocument.LockDocument();
+            var docLock = Tools.WorkingDocument.LockDocument();
             PromptPointOptions ppo = new PromptPointOptions("指定梁左边界:");
             ppo.AllowNone = true;
             PromptPointResult ppr = Tools.WorkingEditor.GetPoint(ppo);
-            if (ppr.Status != PromptStatus.OK) return;
+            if (ppr.Status != PromptStatus.OK) { docLock.Dispose(); return; }
             PromptPointOptions ppo2 = new PromptPointOptions("指定梁右边界:");
             ppo2.AllowNone = true;
             ppo2.BasePoint = ppr.Value;
             ppo2.UseBasePoint = true;
             PromptPointResult ppr2 = Tools.WorkingEditor.GetPoint(ppo2);
-            if (ppr2.Status != PromptStatus.OK) return;
+            if (ppr2.Status != PromptStatus.OK) { docLock.Dispose(); return; }
             Point3d p1_ = new Point3d(ppr.Value.X, ppr.Value.Y, 0);
             Point3d p2_ = new Point3d(ppr2.Value.X, ppr2.Value.Y, 0);
             Vector3d vTmp = p1_ - p2_;
@@ -187,6 +187,7 @@ namespace CADDraw.Forms
                 var zhujin = String.Join(",", zj);
                 new GuJin(p1_, p2_, bh, txPJ.Text, txJieM.Text, txJMQ.Text, zhujin);
             }
+            docLock.Dispose();
             DrawGuJ();
         }
 
