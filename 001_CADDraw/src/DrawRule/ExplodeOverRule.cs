@@ -16,6 +16,7 @@ namespace CADDraw.DrawRule
         /// <param name="entitySet">返回实体集合</param>
         public override void Explode(Entity entity, DBObjectCollection entitySet)
         {
+            var handled = false;
             try
             {
                 if (entity.XData != null)
@@ -96,6 +97,7 @@ namespace CADDraw.DrawRule
 
                         if (res)
                         {
+                            handled = true;
                             foreach (Entity item in entitySet)
                             {
                                 item.Layer = entity.Layer;
@@ -107,6 +109,10 @@ namespace CADDraw.DrawRule
             }
             catch
             {
+            }
+            if (!handled)
+            {
+                base.Explode(entity, entitySet);
             }
         }
 
