@@ -167,7 +167,7 @@ namespace CADDraw.Shape
 
             if (Regex.IsMatch(biancheng钢筋[0], "[1-9]+"))
             {
-                wall_height模板高 = int.Parse(biancheng钢筋[0]);
+                wall_height模板高 = Tools.ceiling(Tools.CalcByJs(biancheng钢筋[0].Replace("d", XieJiao_MGJ_CD.zj1.ToString())), 0);
             }
             for (int i = 0; i < 2; i++)
             {
