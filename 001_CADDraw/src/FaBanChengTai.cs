@@ -55,7 +55,7 @@ namespace CADDraw.Control
 								    {
 									    if (list2.Count > 0 && list2.Count < 3)
 									    {
-										    list2.Sort((Point2d x, Point2d y) => x.X.CompareTo(y.X));
+										    list2.Sort((Point2d x, Point2d y) => (!isX) ? x.X.CompareTo(y.X) : x.Y.CompareTo(y.Y));
 										    string endAnchor = list[i][j].RightMark;
 										    Point3dCollection point3DCollection3 = new Point3dCollection();
 										    int bendIndex = list[i][j].StartIndex;
