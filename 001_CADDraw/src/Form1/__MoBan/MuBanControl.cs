@@ -342,7 +342,7 @@ namespace CADDraw.MoBan
 					}
 					else
 					{
-						Owner.CurrentShape.Drag(-1f, 0f, Owner.SelectedObject);
+						Owner.CurrentShape?.Drag(-1f, 0f, Owner.SelectedObject);
 					}
 				}
 				else
@@ -373,7 +373,7 @@ namespace CADDraw.MoBan
 						}
 						else
 						{
-							Owner.CurrentShape.Drag(0f, -1f, Owner.SelectedObject);
+							Owner.CurrentShape?.Drag(0f, -1f, Owner.SelectedObject);
 						}
 					}
 					else
@@ -404,7 +404,7 @@ namespace CADDraw.MoBan
 							}
 							else
 							{
-								Owner.CurrentShape.Drag(1f, 0f, Owner.SelectedObject);
+								Owner.CurrentShape?.Drag(1f, 0f, Owner.SelectedObject);
 							}
 						}
 						else
@@ -435,7 +435,7 @@ namespace CADDraw.MoBan
 								}
 								else
 								{
-									Owner.CurrentShape.Drag(0f, 1f, Owner.SelectedObject);
+									Owner.CurrentShape?.Drag(0f, 1f, Owner.SelectedObject);
 								}
 							}
 							else
