@@ -410,10 +410,7 @@ namespace CADDraw.Shape
             }
             if (points.Count > 4)
             {
-                points.Add(Tuple.Create(points[0].Item1, points[0].Item2));
-                points.Add(Tuple.Create(points[1].Item1, points[1].Item2));
-                points.Add(Tuple.Create(points[points.Count - 2].Item1, points[points.Count - 2].Item2));
-                points.Add(Tuple.Create(points[points.Count - 1].Item1, points[points.Count - 1].Item2));
+                points.RemoveRange(2, points.Count - 4);
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
