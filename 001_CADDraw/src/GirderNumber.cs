@@ -85,7 +85,8 @@ namespace CADDraw
                     PromptSelectionResult result2 = WorkingEditor.GetSelection(options, filter);
                     if (result2.Status == PromptStatus.OK)
                     {
-                        WorkingDocument.LockDocument();
+                        using (WorkingDocument.LockDocument())
+                        {
                         DataTable table = new DataTable();
                         table.Columns.Add("bz", typeof(string));
                         table.Columns.Add("X", typeof(double));
@@ -175,6 +176,7 @@ namespace CADDraw
                             {
                                 num = NumberGroups(table2, "X", num, num2, height);
                             }
+                        }
                         }
                     }
                     if (textBox7 != null) textBox7.Text = num.ToString(); // the dialog's 结束号, when it was opened
@@ -301,7 +303,8 @@ namespace CADDraw
                             }
                         }
                     }
-                    WorkingDocument.LockDocument();
+                    using (WorkingDocument.LockDocument())
+                    {
                     table2 = transaction.GetObject(WorkingDocument.Database.BlockTableId, OpenMode.ForRead) as BlockTable;
                     btr = transaction.GetObject(table2[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
                     LayerTools.CreateLayer("XZ", 4);
@@ -335,6 +338,7 @@ namespace CADDraw
                     }
                     transaction.Commit();
                     textBox7.Text = num.ToString();
+                    }
                 }
                 finally
                 {
@@ -606,7 +610,8 @@ namespace CADDraw
             string str2 = this.textBox8.Text;
             SendMessage(WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
             string prompt = "\n拾取序号位置： ";
-            WorkingDocument.LockDocument();
+            using (WorkingDocument.LockDocument())
+            {
             LayerTools.CreateLayer("XZ", 4);
             int num3 = 0;
             int num4 = int.Parse(textBox7.Text);
@@ -660,6 +665,7 @@ namespace CADDraw
                     }
                 }
                 num4 += Convert.ToInt32(this.textBox3.Text);
+            }
             }
         }
 
