@@ -329,7 +329,8 @@ namespace CADDraw.Control
         public static void UnlockLayer()
         {
             Document doc = Tools.WorkingDocument;
-            var dl = doc.LockDocument();
+            using (var dl = doc.LockDocument())
+            {
             var db = doc.Database;
             using (Transaction tr = Tools.WorkingTransaction())
             {
@@ -347,6 +348,7 @@ namespace CADDraw.Control
                     }
                 }
                 tr.Commit();
+            }
             }
         }
 
