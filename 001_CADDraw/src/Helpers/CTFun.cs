@@ -17,7 +17,7 @@ namespace CTDrawing
         /// <returns></returns>
         public static int Wangouzhoucd(int _quantou) 
         {
-            if (_quantou % 125 == 0)
+            if (_quantou % 12 == 0)
             {
                 return _quantou / 12 * 10;
             }
