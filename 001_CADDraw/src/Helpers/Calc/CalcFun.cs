@@ -21,7 +21,7 @@ namespace CTDrawing {
         /// <param name="d"></param>
         /// <returns></returns>
         public static int 四舍五入2的整倍数(double d) {
-            int n = (int)Math.Round(d / 2, 0) * 2;
+            int n = (int)Math.Round(d / 2, 0, MidpointRounding.AwayFromZero) * 2;
             if ((n - d) >= 2) {
                 return n - 2;
             } else {
