@@ -357,18 +357,20 @@ namespace CADDraw.Control
                                             {
                                                 PolyLineShape y = new PolyLineShape(pline, Datas);
                                                 y.WorldDraw(dbObjCollection);
+                                                isbook = true;
                                             }
                                             else if (sType == 19)
                                             {
                                                 LaGou p = new LaGou(pline, Datas);
                                                 p.SetToDBC(dbObjCollection);
+                                                isbook = true;
                                             }
                                             else if (sType == 40 || sType == 42)
                                             {
                                                 MuBanPolyline m = new MuBanPolyline(pline, Datas);
                                                 m.WorldDraw1(dbObjCollection);
+                                                isbook = true;
                                             }
-                                            isbook = true;
                                         }
                                         else 
                                         {
