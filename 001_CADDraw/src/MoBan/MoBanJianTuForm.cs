@@ -55,7 +55,13 @@ namespace CADDraw.MoBan
                 mBanJianShape.Texts[k].dPoint.Y = float.Parse(array4[k * 2 + 1]);
             }
             this.cadView.Shapes.Add(mBanJianShape);
+            this.cadView.BorderStyle = BorderStyle.FixedSingle;
+            this.cadView.Location = new Point(12, 12);
+            this.cadView.Name = "cadView";
+            this.cadView.Size = new Size(540, 300);
+            this.cadView.TabIndex = 0;
             this.InitializeComponent();
+            Controls.Add(this.cadView);
             float num = 1f / CommonTool.E1;
             CommonTool.m_Matrix = new Matrix(num, 0f, 0f, num, 0f, 0f);
         }
