@@ -246,7 +246,8 @@ namespace CADDraw.MoBan
         private void 组合文字_Click(object sender, EventArgs e)
         {
             Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
-            Tools.WorkingDocument.LockDocument();
+            using (Tools.WorkingDocument.LockDocument())
+            {
             string Prompt = "请选择要组合成编号的文字";
             if (Attributes.EMenu.Current.CADversion < 25)
             {
@@ -293,6 +294,7 @@ namespace CADDraw.MoBan
                     }
                 }
                 trans.Commit();
+            }
             }
         }
         #endregion
