@@ -22,7 +22,7 @@ namespace CADDraw.MoBan
         {
             string s = value.ToString().Trim();
 
-            if (s.Length > 0 && Regex.IsMatch(s, "^([0-9]\\d*\\.?\\d*)|(0\\.\\d*[0-9])$"))
+            if (s.Length > 0 && Regex.IsMatch(s, "^-?(([0-9]\\d*\\.?\\d*)|(0\\.\\d*[0-9]))$"))
             {
                 double d = double.Parse(s);
                 if (Math.Abs(d) > 20)
@@ -44,7 +44,7 @@ namespace CADDraw.MoBan
         {
             string s = value.ToString().Trim();
 
-            if (s.Length > 0 && Regex.IsMatch(s, "^([0-9]\\d*\\.?\\d*)|(0\\.\\d*[0-9])$"))
+            if (s.Length > 0 && Regex.IsMatch(s, "^(([0-9]\\d*\\.?\\d*)|(0\\.\\d*[0-9]))$"))
             {
                 double d = double.Parse(s);
                 if (Math.Abs(d) < 20)
@@ -157,7 +157,7 @@ namespace CADDraw.MoBan
                                 lines[k].Mark = -1;
                                 lines[i].L.Set(mNbr_head > 0 ? sp1 : lines[k].L.StartPoint, sNbr_end > 0 ? ep1 : lines[k].L.EndPoint);
                                 if (mNbr_head + sNbr_end >= 2)
-                                    break;
+                                    continue;
                                 else
                                 {
                                     i--;
