@@ -101,6 +101,10 @@ namespace CADDraw.MoBan
 							}
 						}
 					}
+					if (((Curve)array[j][0].Pline).Area < 20000.0)
+					{
+						array[j][0].cloneSL = 0;
+					}
 					list2 = new List<string[]>
 					{
 						new string[9] { "", "", "", "", "", "", "", array2[j], "" }
@@ -178,8 +182,14 @@ namespace CADDraw.MoBan
 				double num2 = a.GetPoint3dAt(i).Y - maxPoint.Y - 0.501;
 				b = b + ((i <= 0) ? "" : ",") + (int)num + "," + (int)(0.0 - num2);
 				d = d + ((i <= 0) ? "" : ",") + a.GetBulgeAt(i);
-				e += ((i <= 0) ? "" : "^") + "" + (int)(a.GetLineSegment2dAt(i).Length + 0.501);
+				e += ((i <= 0) ? "" : "^") + "" + (int)(((a.GetSegmentType(i) == SegmentType.Arc) ? ArcSegmentLength(a.GetArcSegment2dAt(i)) : a.GetLineSegment2dAt(i).Length) + 0.501);
 			}
+		}
+
+		private static double ArcSegmentLength(CircularArc2d arc)
+		{
+			Interval interval = arc.GetInterval();
+			return arc.GetLength(interval.LowerBound, interval.UpperBound);
 		}
 
 		private void SaveButton_Click(object a, EventArgs b)
@@ -272,7 +282,7 @@ namespace CADDraw.MoBan
 				{
 					rowProp = new RowProp(dataGridView1["内容", rowIndex].Value + "");
 				}
-				if (rowProp != null && rowProp.Merge)
+				if ((dataGridView1["内容", rowIndex].Value + "").Length > 10 && rowProp.Merge)
 				{
 					huajietuhezhenghangwenzi(b, rowIndex, columnIndex, dataGridView1["数据", rowIndex].Value + "", MuBan.Current.PWidth);
 					b.Handled = true;
