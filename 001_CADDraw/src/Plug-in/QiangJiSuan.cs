@@ -343,7 +343,7 @@ namespace CADDraw
                 Tools.WorkingEditor.WriteMessage("点位数据没有成对出现：自动退出\n");
             }
 
-            Tools.WorkingDocument.SendStringToExecute("Draw5", false, false, false);
+            Tools.WorkingDocument.SendStringToExecute("Draw5 ", false, false, false);
         }
 
 
