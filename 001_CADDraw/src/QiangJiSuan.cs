@@ -125,6 +125,8 @@ namespace CADDraw
                         }
                     }
 
+                    if (isxms[0].Count == 0) return;
+
                     //生成墙身，筋
                     BlockTable bt = BlockTools.WorkingBlockTable(acTrans);//图块表
                     BlockTableRecord bti = acTrans.GetObject(bt[q_sj.BlockRef.Name], OpenMode.ForRead) as BlockTableRecord;
