@@ -404,7 +404,7 @@ namespace CADDraw.Shape
             }
             else if(Regex.IsMatch(jsx, @"^[0-9]"))
             {
-                kk = int.Parse(EMenu.Current.Jtcd);
+                kk = Tools.CalcByJs(Regex.Match(jsx, @"^\d+(\.\d+)?([\+\-\*/]\d+(\.\d+)?)*").Value);
             }
 
             int num = 0;
