@@ -120,8 +120,8 @@ namespace CADDraw.Tool
             {
                 if (clip.HasValue)
                 {
-                    Extents3d box = part.GeometricExtents;
-                    if (box.MinPoint.X < clip.Value.MinPoint.X || box.MinPoint.Y < clip.Value.MinPoint.Y || box.MaxPoint.X > clip.Value.MaxPoint.X || box.MaxPoint.Y > clip.Value.MaxPoint.Y)
+                    Extents3d? box = part.Bounds;
+                    if (!box.HasValue || box.Value.MinPoint.X < clip.Value.MinPoint.X || box.Value.MinPoint.Y < clip.Value.MinPoint.Y || box.Value.MaxPoint.X > clip.Value.MaxPoint.X || box.Value.MaxPoint.Y > clip.Value.MaxPoint.Y)
                     {
                         part.Dispose();
                         continue;
