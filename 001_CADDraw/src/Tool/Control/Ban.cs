@@ -46,7 +46,7 @@ namespace CADDraw.Control
                         ObjectId selectedId = so.ObjectId;
                         DBText dbText = selectedId.GetObject(OpenMode.ForRead) as DBText;
 
-                        if (dbText.TextString.Substring(0, 2) == "QF'" || dbText.TextString == "QFKD-")
+                        if (dbText.TextString.StartsWith("QF'") || dbText.TextString == "QFKD-")
                         {
                             ResultBuffer rb = dbText.GetXDataForApplication(AutoDraw.AppName);
                             if (rb != null)     //判断是不是通过本软件添加的XDATA
@@ -374,7 +374,8 @@ namespace CADDraw.Control
             {
                 Point2d mid = gj.mindLine2d.MidPoint;
                 gj.toLine.TransformBy(Matrix2d.Displacement(mid - Tools.GetPerpendicularFoot(mid, gj.toLine.StartPoint, gj.toLine.EndPoint, 200).Item1));
-                bEtxets[0].Midpoint = Tools.ToPoint3d(Tools.GetProjectedPoint(Tools.ToPoint2d(bEtxets[0].Midpoint), gj.toLine));
+                if (bEtxets.Count > 0)
+                    bEtxets[0].Midpoint = Tools.ToPoint3d(Tools.GetProjectedPoint(Tools.ToPoint2d(bEtxets[0].Midpoint), gj.toLine));
             }
             if (!gj.SetType(BJJLines, jdyd))       //确定类型
             {
@@ -490,6 +491,7 @@ namespace CADDraw.Control
                                     areas[i][0] = SLlayers[s][0];
                                 }
                                 SLlayers.RemoveAt(s);
+                                s--;
                             }
                             else if (SLlayers[s][0] > areas[i][0] && SLlayers[s][0] < areas[i][1])
                             {
@@ -498,6 +500,7 @@ namespace CADDraw.Control
                                     areas[i][1] = SLlayers[s][1];
                                 }
                                 SLlayers.RemoveAt(s);
+                                s--;
                             }
                         }
                     }
