@@ -254,10 +254,11 @@ namespace CADDraw.Tool
 			}
 			if (Regex.IsMatch(expression, "^(\\d+|\\d+\\.\\d+)$"))
 			{
-				return int.Parse(expression);
+				return float.Parse(expression);
 			}
 			expression = sizeyunsuan(expression, "\\*");
 			expression = sizeyunsuan(expression, "/");
+			expression = sizeyunsuan(expression, "[\\+\\-]");
 			return float.Parse(expression);
 		}
 
@@ -305,13 +306,13 @@ namespace CADDraw.Tool
 			{
 				result = int.Parse(La);
 			}
-			else if (Regex.IsMatch(La, "^[Zz[\\d\\+\\-\\*\\/\\.()E]+]$"))
+			else if (Regex.IsMatch(La, "^[Zz\\d\\+\\-\\*\\/\\.()E]+$"))
 			{
 				if (zj > 25f && Option == 0)
 				{
 					zj *= 1.1f;
 				}
-				result = (int)CalcByJs(La.Replace("Z", zj.ToString()));
+				result = (int)CalcByJs(La.ToUpper().Replace("Z", zj.ToString()));
 			}
 			return result;
 		}
@@ -393,16 +394,17 @@ namespace CADDraw.Tool
 		{
 			SelectionFilter filter = new SelectionFilter(new TypedValue[1]
 			{
-				new TypedValue(0, "TEXT,MTEXT")
+				new TypedValue(0, "TEXT")
 			});
 			PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
 			promptSelectionOptions.MessageForAdding = "请选择需要计算的" + option + "文字:";
 			PromptSelectionResult selection = WorkingEditor.GetSelection(promptSelectionOptions, filter);
 			if (selection.Status == PromptStatus.OK && selection.Value.Count > 1)
 			{
+				DocumentLock documentLock = null;
 				try
 				{
-					WorkingDocument.LockDocument();
+					documentLock = WorkingDocument.LockDocument();
 					List<EText> list = new List<EText>();
 					using (Transaction transaction = WorkingTransaction())
 					{
@@ -446,6 +448,10 @@ namespace CADDraw.Tool
 				{
 					MessageBox.Show("获取配筋表出现错误\n" + ex.Message + "\n位置：" + MethodBase.GetCurrentMethod().DeclaringType.FullName + "." + MethodBase.GetCurrentMethod().Name);
 				}
+				finally
+				{
+					documentLock?.Dispose();
+				}
 			}
 			return null;
 		}
@@ -454,7 +460,8 @@ namespace CADDraw.Tool
 		public static string GetBianHao()
 		{
 			SendMessage(WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
-			WorkingDocument.LockDocument();
+			using (WorkingDocument.LockDocument())
+			{
 			if (EMenu.Current.CADversion < 25)
 			{
 				BoBao_("请选择多段线，获取编号:");
@@ -463,7 +470,7 @@ namespace CADDraw.Tool
 			promptSelectionOptions.MessageForAdding = "请选择多段线，获取编号:";
 			PromptSelectionResult selection = WorkingEditor.GetSelection(promptSelectionOptions, new SelectionFilter(new TypedValue[1]
 			{
-				new TypedValue(0, "TEXT,MTEXT")
+				new TypedValue(0, "TEXT")
 			}));
 			if (selection.Status == PromptStatus.OK)
 			{
@@ -474,8 +481,8 @@ namespace CADDraw.Tool
 					for (int i = 0; i < value.Count; i++)
 					{
 						DBObject @object = transaction.GetObject(value[i].ObjectId, OpenMode.ForRead);
-						string value2 = Regex.Match((@object as DBText).TextString.Trim(), "(?<ma>(ZA?)?)0*(?<me>[1-9]*)#").Value;
-						value2 = value2.Split(new string[1] { "#" }, StringSplitOptions.RemoveEmptyEntries)[0];
+						string value2 = Regex.Match((@object as DBText).TextString.Trim(), "(?<ma>(ZA?)?)0*(?<me>\\d*)#").Value;
+						value2 = value2.Split(new string[1] { "#" }, StringSplitOptions.None)[0];
 						value2 = Regex.Replace(value2, "^0+", "");
 						list.Add(value2);
 					}
@@ -484,6 +491,7 @@ namespace CADDraw.Tool
 						return list[0] + ((list.Count > 1) ? list[1] : "");
 					}
 				}
+			}
 			}
 			return "";
 		}
