@@ -103,7 +103,7 @@ namespace CADDraw.Shape
                 var llaa7 = junctions[i - 1] - junctions[i];
                 if (llaa7.Length < 50)
                 {
-                    junctions.RemoveAt(i);
+                    junctions.RemoveAt(i--);
                 }
             }
             int leftmark = 0;
@@ -238,7 +238,7 @@ namespace CADDraw.Shape
             var a1 = BoundsBanJinS(ZZLine, LinC, 0, true);
             var a2 = BoundsBanJinS(ZZLine, lineStart, 0, true);
             var a3 = BoundsBanJinS(ZZLine, lineEnd, 0, true);
-            if (a1.Count < 2)
+            if (a1.Count < 2 || a2.Count == 0 || a3.Count == 0)
             {
                 return false;
             }
