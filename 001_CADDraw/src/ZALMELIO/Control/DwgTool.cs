@@ -44,7 +44,7 @@ namespace CADDraw.Control
 
                             IdMapping idmap = new IdMapping();
                             idmap.DestinationDatabase = db2;
-                            db2.WblockCloneObjects(newIds, db2.CurrentSpaceId, idmap, DuplicateRecordCloning.Ignore, false);
+                            db.WblockCloneObjects(newIds, db2.CurrentSpaceId, idmap, DuplicateRecordCloning.Ignore, false);
 
                             // 保存文件
                             db2.SaveAs(sfd.FileName, DwgVersion.Newest);
