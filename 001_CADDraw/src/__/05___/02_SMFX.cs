@@ -334,9 +334,9 @@ namespace CADDraw.MoBan
                 if (dgv.Columns[h].Visible)
                 {
                     SetCellValue(myRow, it, dgv.Columns[h].HeaderText, ziti);
-                    mySheet.SetColumnWidth(h, dgv.Columns[h].Width * 35);
+                    mySheet.SetColumnWidth(it, dgv.Columns[h].Width * 35);
+                    it++;
                 }
-                it++;
             }
             //添加数据行
             int ir = 0;//行
@@ -360,11 +360,11 @@ namespace CADDraw.MoBan
                             {
                                 SetCellValue(RowValue, it, ss, "San");
                             }
+                            it++;
                         }
-                        it++;
                     }
+                    ir++;
                 }
-                ir++;
             }
             //添加结尾部分
             this.SetCellValue(ir + 3, 0, beizhu, 20, "Base");
@@ -430,6 +430,10 @@ namespace CADDraw.MoBan
                             dt.Columns.Add(Convert.ToChar(((int)'A') + j).ToString());
                         }
                         num++;
+                    }
+                    for (int j = dt.Columns.Count; j < row.LastCellNum; j++)
+                    {
+                        dt.Columns.Add(Convert.ToChar(((int)'A') + j).ToString());
                     }
                     DataRow dr = dt.NewRow();
                     for (int j = 0; j < row.LastCellNum; j++)
