@@ -85,7 +85,7 @@ namespace Tests.CADDraw
             Cad.Press(Cad.Button(Palettes.modelTool, "减实体"), MouseButtons.Right);
             Cad.Type("2000,500\n4000,500\n4000,1500\n\n");
             Assert.Equal(new[] { "BoolSubtract with a solid of 5 faces" }, Cad.ModelSpace().OfType<Solid3d>().First().Operations);
-            Assert.Equal(2, Cad.ModelSpace().OfType<Solid3d>().Count(s => s.Layer == "三维引用"));
+            Assert.Equal(1, Cad.ModelSpace().OfType<Solid3d>().Count(s => s.Layer == "三维引用")); // the cutting prism is not left behind
         }
 
         // E9b. Delete the face under a picked edge (删除面); a pick inside the top face deletes nothing

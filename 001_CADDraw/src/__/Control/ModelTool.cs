@@ -131,10 +131,19 @@ namespace CADDraw.Control
 
                 if (ents.Status == PromptStatus.OK) //如果选择成功
                 {
-                    ObjectId myId = ents.Value[0].ObjectId;
-                    Solid3d ddd3 = myId.GetObject(OpenMode.ForWrite) as Solid3d;
-                    ddd3.BooleanOperation(BooleanOperationType.BoolSubtract, solid1);
+                    foreach (SelectedObject selObj in ents.Value)
+                    {
+                        ObjectId myId = selObj.ObjectId;
+                        if (myId == solid1.ObjectId) continue;
+                        Solid3d ddd3 = myId.GetObject(OpenMode.ForWrite) as Solid3d;
+                        if (ddd3 == null) continue;
+                        using (Solid3d cutSolid = (Solid3d)solid1.Clone())
+                        {
+                            ddd3.BooleanOperation(BooleanOperationType.BoolSubtract, cutSolid);
+                        }
+                    }
                 }
+                solid1.Erase();
 
 
                 Myt.Commit();
@@ -523,7 +532,7 @@ namespace CADDraw.Control
             string pbk = txtAdjustValue.Text.Trim().ToLower();
             if (System.Text.RegularExpressions.Regex.IsMatch(pbk, "^[xyh]")) tzxx = pbk[0].ToString();
             else tzxx = "";
-            tzz = float.Parse(System.Text.RegularExpressions.Regex.Match(pbk, @"[^xyh]+").Value);
+            float.TryParse(System.Text.RegularExpressions.Regex.Match(pbk, @"[^xyh]+").Value, out tzz);
 
         }
 
@@ -605,12 +614,14 @@ namespace CADDraw.Control
                     {
                         List<FullSubentityPath> items = new List<FullSubentityPath>();
                         Extents3d ext3d = new Extents3d();
+                        bool hasExt = false;
                         for (int j = 0; j < sso.Length; j++)
                         {
                             if (sso[j].FullSubentityPath.SubentId.Type == SubentityType.Edge)
                             {
-                                Line line = solid.GetSubentity(sso[j].FullSubentityPath) as Line;
-                                ext3d.AddExtents(line.Bounds.Value);
+                                Entity line = solid.GetSubentity(sso[j].FullSubentityPath) as Entity;
+                                if (!hasExt) { ext3d = line.Bounds.Value; hasExt = true; }
+                                else ext3d.AddExtents(line.Bounds.Value);
                             }
                         }
                         for (int i = 0; i < sso.Length; i++)
@@ -622,7 +633,7 @@ namespace CADDraw.Control
                                 var edgeEnum = eles.GetEnumerator();
                                 while (edgeEnum.MoveNext())
                                 {
-                                    Region region = solid.GetSubentity((edgeEnum.Current.Face).SubentityPath) as Region;
+                                    Entity region = solid.GetSubentity((edgeEnum.Current.Face).SubentityPath) as Entity;
                                     if (region.Bounds.Value.MinPoint.X >= ext3d.MinPoint.X)
                                         if (region.Bounds.Value.MinPoint.Y >= ext3d.MinPoint.Y)
                                             if (region.Bounds.Value.MaxPoint.X <= ext3d.MaxPoint.X)
@@ -705,6 +716,7 @@ namespace CADDraw.Control
                     while (BFE.MoveNext())
                     {
                         Region region = solid.GetSubentity((BFE.Current).SubentityPath) as Region;
+                        if (region == null) continue;
                         if (pickedP.X >= region.Bounds.Value.MinPoint.X
                                 && pickedP.X <= region.Bounds.Value.MaxPoint.X
                                 && pickedP.Y >= region.Bounds.Value.MinPoint.Y
