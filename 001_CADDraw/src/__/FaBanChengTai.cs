@@ -329,14 +329,14 @@ namespace CADDraw.Control
         private void 绘制断层带岩胶底板开采区域_Click(object sender, EventArgs e)
         {
             Option_JK = 0;
-            string command = "DCKXZZ";
+            string command = "DCKXZZ ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }    
         //绘制断层带岩胶底板开采区域308x
         private void 绘制断层带岩胶底板开采区域308x_Click(object sender, EventArgs e)
         {
             Option_JK = 0;
-            string command = "DCKXZZ308x";
+            string command = "DCKXZZ308x ";
             Tools.WorkingDocument.SendStringToExecute(command, false, false, false);
         }
         //生成坑井模型
@@ -398,7 +398,7 @@ namespace CADDraw.Control
                                 var p0 = Tools.ToPoint2d(lsti[j].Position);
                                 if (Tools.PointInPolygon(p0, polyLineList[i]) > 0)
                                 {
-                                    string matvalue = Regex.Match(lsti[j].TextString, @"(?<=底板).*").Value;
+                                    string matvalue = Regex.Match(lsti[j].TextString, @"(?<=底板)\s*\d+").Value;
                                     if (matvalue.Length > 1 && int.Parse(matvalue) > 199 && int.Parse(matvalue) < 10000)
                                     {
                                         dmax = int.Parse(matvalue);
@@ -439,10 +439,15 @@ namespace CADDraw.Control
                         PromptSelectionResult pr2 = Tools.WorkingEditor.SelectCrossingPolygon(pts, new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "3DSOLID,POLYLINE") }));
                         if (pr2.Status == PromptStatus.OK)
                         {
-                            var entId = pr2.Value[0].ObjectId;
-                            var ent = entId.GetObject((OpenMode.ForWrite)) as Entity;
-                            var solid2 = ent as Solid3d;
-                            solid2.BooleanOperation(BooleanOperationType.BoolSubtract, solid);
+                            foreach (SelectedObject so in pr2.Value)
+                            {
+                                var solid2 = so.ObjectId.GetObject((OpenMode.ForWrite)) as Solid3d;
+                                if (solid2 != null)
+                                {
+                                    solid2.BooleanOperation(BooleanOperationType.BoolSubtract, solid);
+                                    break;
+                                }
+                            }
                         }
 
                     }
