@@ -212,8 +212,10 @@ namespace CADDraw.Control
         private void ButtonExItem24_Click(object sender, MouseEventArgs e)
         {
             Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
-            Tools.WorkingDocument.LockDocument();
-            dfs = Tools.GetInputInt("请输入等分数", 3);
+            using (Tools.WorkingDocument.LockDocument())
+            {
+                dfs = Tools.GetInputInt("请输入等分数", 3);
+            }
             Tools.WorkingDocument.SendStringToExecute("EJDFX ", false, false, false);
         }
 
@@ -325,7 +327,7 @@ namespace CADDraw.Control
                     }
                     int countQty = MoBan.Common.TextToInt(bdjzlStr);
                     bool _IsBianShang = bdjzlStr[0] == '/';
-                    bool _auto = bdjzlStr.Contains("i");
+                    bool _auto = bdjzlStr.Contains("i") || bdjzlStr.Contains("I");
                     int _qibujv = Tools.QiBuJu(EMenu.Current.QBJ, EMenu.Current.Ggjj);
                     string[] bhs = EMenu.Current.BHC.Split(new char[] { ',' });
                     int[] duanjin = new int[2];
