@@ -85,7 +85,7 @@ namespace CADDraw.Control
             Vector2d normal = direction.RotateBy(Math.PI / 2);
             DiJin bottomRebar = new DiJin(id)
             {
-                toLine = new LineSegment2d(points[1].Add(-normal * 1000), points[1].Add(normal * 100))
+                toLine = new LineSegment2d(points[0].Add(-normal * 1000), points[0].Add(normal * 100))
             };
             if (kind == "板_一压切不干胶" && EBan.Current.JBZJ_JYB.Length > 4)
             {
@@ -250,6 +250,7 @@ namespace CADDraw.Control
                                             }
                                             merged.Add(i);
                                             merged.Add(other);
+                                            break;
                                         }
                                     }
                                 }
@@ -438,9 +439,11 @@ namespace CADDraw.Control
             {
                 EBan.Current.BH_PB = "AB1";
             }
-            Tools.WorkingDocument.LockDocument();
-            EBan.Current.BH_PB = ToolCenter.CoverBianHao(EBan.Current.BH_PB);
-            Palettes.main_Ban.ShowCurrentBan();
+            using (Tools.WorkingDocument.LockDocument())
+            {
+                EBan.Current.BH_PB = ToolCenter.CoverBianHao(EBan.Current.BH_PB);
+                Palettes.main_Ban.ShowCurrentBan();
+            }
 
         }
         #endregion
