@@ -130,7 +130,7 @@ points.Add(centerPoint + v);
 /// </summary>
 private void DTOP10(object sender, System.EventArgs e)
 {
-Tools.WorkingDocument.SendStringToExecute("\u53E0\u52A0\u56FE\u5C42", false, false, false);
+Tools.WorkingDocument.SendStringToExecute("\u53E0\u52A0\u56FE\u5C42" + " ", false, false, false);
 }
 
 private void CommandButton_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -320,9 +320,9 @@ catch { }
 private void LeaderBatchScale_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
 {
 if (e.Button == MouseButtons.Right)
-Tools.WorkingDocument.SendStringToExecute("\u591A\u91CD\u5F15\u7EBF\u6279\u91CF\u7F29\u653E", false, false, false);
+Tools.WorkingDocument.SendStringToExecute("\u591A\u91CD\u5F15\u7EBF\u6279\u91CF\u7F29\u653E" + " ", false, false, false);
 else
-Tools.WorkingDocument.SendStringToExecute("\u4E1D\u72B6\u7EBF\u6279\u91CF\u7F29\u653E", false, false, false);
+Tools.WorkingDocument.SendStringToExecute("\u4E1D\u72B6\u7EBF\u6279\u91CF\u7F29\u653E" + " ", false, false, false);
 }
 private void BlockTextToText_Click(object sender, System.EventArgs e)
 {
@@ -381,15 +381,15 @@ H = H + (Eobj.ActualHeight - sArray.Count() * Eobj.TextHeight) / (sArray.Length 
 AttachmentPoint acTY = Eobj.Attachment;
 if (acTY == AttachmentPoint.BaselineLeft || acTY == AttachmentPoint.BottomLeft || acTY == AttachmentPoint.MiddleLeft || acTY == AttachmentPoint.TopLeft)
 {
-abc = 1;
+abc = 0;
 }
 else if (acTY == AttachmentPoint.BaselineCenter || acTY == AttachmentPoint.BottomCenter || acTY == AttachmentPoint.MiddleCenter || acTY == AttachmentPoint.TopCenter)
 {
-abc = 2;
+abc = 1;
 }
 else if (acTY == AttachmentPoint.MiddleRight || acTY == AttachmentPoint.TopRight || acTY == AttachmentPoint.BottomRight || acTY == AttachmentPoint.BaselineRight)
 {
-def = 2;
+abc = 2;
 }
 var mtv = new Autodesk.AutoCAD.Geometry.Vector3d(Math.Cos(Eobj.Rotation), Math.Sin(Eobj.Rotation), 0);
 var LocationVector = mtv.RotateBy(Math.PI * 1.5, Autodesk.AutoCAD.Geometry.Vector3d.ZAxis);
@@ -404,6 +404,7 @@ sArray[i] = new System.Text.RegularExpressions.Regex("{[^;}]*;")
 if (sArray[i] != "")
 {
 DBText acText = new DBText();
+acText.SetDatabaseDefaults();
 acText.Position = txtLocation.Add(LocationVector * H * (double)i);
 acText.Height = Eobj.TextHeight;
 acText.WidthFactor = 0.8;
@@ -419,7 +420,6 @@ acText.HorizontalMode = (TextHorizontalMode)abc;
 acText.VerticalMode = (TextVerticalMode)ghf;
 acText.AlignmentPoint = acText.Position;
 }
-acText.SetDatabaseDefaults();
 acBlkTblRec.AppendEntity(acText);
 acTrans.AddNewlyCreatedDBObject(acText, true);
 }
