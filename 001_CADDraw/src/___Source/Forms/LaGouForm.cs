@@ -136,7 +136,8 @@ namespace CADDraw.Forms
 			if (laGou == null) { laGou = new CADDraw.Shape.LaGou(); laGou.ReadTXT(); }
 			// WM_SETFOCUS
 			Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
-			Tools.WorkingDocument.LockDocument();
+			using (Tools.WorkingDocument.LockDocument())
+			{
 			Polyline polyline = null;
 			Point3d basePoint = new Point3d();
 			if (option == 1)
@@ -199,12 +200,14 @@ namespace CADDraw.Forms
 				}
 				Tools.WorkingDocument.SendStringToExecute("JiSuangLaGou ", false, false, false);
 			}
+			}
 		}
 		private void btnXuanZhe_Click(object sender, EventArgs e)
 		{
 			// WM_SETFOCUS
 			Tools.SendMessage(Tools.WorkingDocument.Window.Handle, 7, IntPtr.Zero, IntPtr.Zero);
-			Tools.WorkingDocument.LockDocument();
+			using (Tools.WorkingDocument.LockDocument())
+			{
 			PromptSelectionResult psr = Tools.WorkingEditor.GetSelection(Tools.SelFilter("LWPOLYLINE"));
 			if (psr.Status != PromptStatus.OK || psr.Value.Count < 1)
 			{
@@ -231,6 +234,7 @@ namespace CADDraw.Forms
 				trans.Commit();
 			}
 			Close();
+			}
 		}
 		protected override void Dispose(bool disposing)
 		{
