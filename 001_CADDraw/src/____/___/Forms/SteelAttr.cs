@@ -252,9 +252,10 @@ namespace CADDraw.Forms
                     }
                     s.CopyTo(shape.JbZj);
                 }
-                if (JFQuantity.Text != "" && JFQuantity.Text != shape.SL.ToString())
+                int quantityValue;
+                if (JFQuantity.Text != "" && JFQuantity.Text != shape.SL.ToString() && int.TryParse(JFQuantity.Text, out quantityValue))
                 {
-                    shape.SL = Convert.ToInt32(JFQuantity.Text);
+                    shape.SL = quantityValue;
                 }
                 //调整节头定位
                 if (Quote.Text.Trim() != TotalLen1)
@@ -263,7 +264,13 @@ namespace CADDraw.Forms
                     string[] yt = Quote.Text.Trim().Split('+');
                     for (int i = 0; i < yt.Length - 1; i++)
                     {
-                        EMenu.Current.yccds.Add(Convert.ToInt32(yt[i]));
+                        int jtValue;
+                        if (!int.TryParse(yt[i].Trim(), out jtValue))
+                        {
+                            Tools.WorkingEditor.WriteMessage("\n节头定位非法");
+                            return;
+                        }
+                        EMenu.Current.yccds.Add(jtValue);
                     }
                     Jietou.ComputeJt_pl(polyLine, true, false);
                 }
@@ -274,11 +281,6 @@ namespace CADDraw.Forms
                 string JT = Quote.Text.Trim();
                 if (JT != TotalLen1)
                 {
-                    //存在则清除节头
-                    if (shape.JieTous.Count > 0)
-                    {
-                        shape.JieTous.Clear();
-                    }
                     EMenu.Current.yccds = new List<int>();
                     //判断TotalLen是否为数字文本
                     //数字 平+平如222+222
@@ -288,7 +290,7 @@ namespace CADDraw.Forms
                         string[] ytDistance = JT.Split('+');
                         for (int i = 0; i < ytDistance.Length; i++)
                         {
-                            if (Regex.IsMatch(ytDistance[i].Trim(), "^[0-9]*$"))
+                            if (Regex.IsMatch(ytDistance[i].Trim(), "^[0-9]+$"))
                             {
                                 int x = Convert.ToInt32(ytDistance[i]);
                                 if ((shape.Length > 1000 && x < Math.Max(EMenu.Current.JtLength(shape.JbZj.zj) + 100, Math.Min(shape.Length - 10, 1000))) || x > EMenu.Current.Yccd)
@@ -304,9 +306,14 @@ namespace CADDraw.Forms
                             }
                         }
                     }
-                    if (Regex.IsMatch(JT, "^[0-9]*$") && Int32.Parse(JT) != shape.Length)
+                    if (Regex.IsMatch(JT, "^[0-9]+$") && Int32.Parse(JT) != shape.Length)
                     {
                         Tools.WorkingEditor.WriteMessage("\n节头定位与总长不相等");
+                    }
+                    //存在则清除节头
+                    if (shape.JieTous.Count > 0)
+                    {
+                        shape.JieTous.Clear();
                     }
                     shape.CD = "";
                     shape.EndLength = 0;
@@ -329,10 +336,11 @@ namespace CADDraw.Forms
                     }
                     s.CopyTo(shape.JbZj);
                 }
-                if (JFQuantity.Text != "" && JFQuantity.Text != shape.SL.ToString())
+                int quantityValue;
+                if (JFQuantity.Text != "" && JFQuantity.Text != shape.SL.ToString() && int.TryParse(JFQuantity.Text, out quantityValue))
                 {
-                    int 差值 = Convert.ToInt32(JFQuantity.Text) - shape.SL;
-                    shape.SL = Convert.ToInt32(JFQuantity.Text);
+                    int 差值 = quantityValue - shape.SL;
+                    shape.SL = quantityValue;
                     int 总变化值 = 差值 * shape.JbZj.jj1;
                     shape.AdjustDiagonal(总变化值);//调换点的值
                 }
