@@ -254,7 +254,7 @@ namespace CADDraw.Shape
 
             //STE（）
             if (jj1 > 0) { shor_text += "@" + jj1.ToString(); }
-            if (jj2 > 0) { shor_text += "(" + jj2.ToString(); }
+            if (jj2 > 0) { shor_text += "(" + jj2.ToString() + ")"; }
 
             //STE<>
             if (zhishu > 0) { shor_text += "<" + zhishu.ToString() + ">"; }
