@@ -382,7 +382,7 @@ namespace CADDraw.Control
                 return;
             }
 
-            Tools.WorkingDocument.LockDocument();
+            using (Tools.WorkingDocument.LockDocument())
             using (Transaction trans = Tools.WorkingTransaction())
             {
                 var ent = selRes.ObjectId.GetObject(OpenMode.ForRead) as Entity;
