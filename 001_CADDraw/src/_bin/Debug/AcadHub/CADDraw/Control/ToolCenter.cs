@@ -216,7 +216,7 @@ namespace CADDraw.Control
             PromptEntityResult result = Tools.WorkingEditor.GetEntity(opt);
             if (result.Status == PromptStatus.OK)
             {
-                Tools.WorkingDocument.LockDocument();
+                using (Tools.WorkingDocument.LockDocument())
                 using (Transaction trans = Tools.WorkingTransaction())
                 {
                     Entity ent = result.ObjectId.GetObject(OpenMode.ForWrite) as Entity;
@@ -401,7 +401,7 @@ namespace CADDraw.Control
             for (int i = 0; i < newsteel.mPoly.NumberOfVertices; i++)
             {
                 newsteel.mPoly.SetPointAt(i, Tools.ToPoint2d(newsteel.mPoly.GetPoint3dAt(i).TransformBy(transform)));
-                newsteel.vectors[i] = new PolyVector(newsteel.mPoly.GetPoint3dAt(i).TransformBy(transform),
+                newsteel.vectors[i] = new PolyVector(newsteel.mPoly.GetPoint3dAt(i),
                     newsteel.mPoly.GetBulgeAt(i), newsteel.vectors[i].jietous, newsteel.vectors[i].SuoChi);
                 if (newsteel.vectors[i].jietous.Count > 0)
                 {
