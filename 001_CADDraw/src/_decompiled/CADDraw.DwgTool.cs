@@ -251,7 +251,7 @@ public partial class DwgTool : UserControl
 		}
 		SelectionSet value = selection.Value;
 		Document document = Tools.WorkingDocument;
-		document.LockDocument();
+		using DocumentLock documentLock = document.LockDocument();
 		Database database = document.Database;
 		BlockTable blockTable = transaction.GetObject(database.BlockTableId, OpenMode.ForRead) as BlockTable;
 		BlockTableRecord modelSpace = transaction.GetObject(((SymbolTable)blockTable)[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
@@ -288,11 +288,11 @@ public partial class DwgTool : UserControl
 					try
 					{
 						BlockTools.ExplodeBlockA(blockReference, transaction, modelSpace, null);
+						entity.Erase(true);
 					}
 					catch
 					{
 					}
-					entity.Erase(true);
 				}
 				else if (flag2)
 				{
