@@ -158,8 +158,10 @@ namespace CADDraw.Forms
 		{
 			textBox1.Text = fbj.BianHao;
 			textBox4.Text = fbj.GenShu.ToString();
+			savedQuantity = textBox4.Text;
 			textBox2.Text = fbj.GangJinZhiJu.ToString();
 			textBox3.Text = fbj.ChangDu.ToString();
+			savedSpacing = textBox3.Text;
 			textBox5.Text = fbj.WanGou;
 			textBox5.Visible = false;
 			label5.Visible = false;
