@@ -36,7 +36,7 @@ namespace CADDraw.Helper
             else if (type == "cp")
                 psr = editor.SelectCrossingPolygon(Points, SelFilter);
             else if (type == "f")
-                psr = editor.SelectCrossingPolygon(Points, SelFilter);
+                psr = editor.SelectFence(Points, SelFilter);
             else if (type == "wp")
                 psr = editor.SelectWindowPolygon(Points, SelFilter);
             else if (type == "c")
