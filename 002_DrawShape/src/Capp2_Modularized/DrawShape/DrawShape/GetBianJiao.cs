@@ -91,7 +91,7 @@ namespace DrawShape
                 if (realXsq < 20)
                 {
                     isSame = true;
-                    if (maxValue >= 0 && maxValue < (20 / realXsq))
+                    if (realXsq > 0 && maxValue >= 0 && maxValue < (20 / realXsq))
                         maxValue = 20 / realXsq;
 
                 }
