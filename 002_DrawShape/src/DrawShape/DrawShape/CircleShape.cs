@@ -183,8 +183,10 @@ namespace DrawShape {
             float[] m = matrix.Elements;
             if (m[0] != 1 && m[1] == 0 && m[2] == 0 && m[3] == 1)
                 this.m_Width = (int)(r.Width / 2);
-            else
+            else {
+                this.m_Width = (int)(r.Width / 2);
                 this.m_Height = (int)(r.Height / 2);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -209,6 +211,7 @@ namespace DrawShape {
             f.WriteInt32(0);
             if (this.LineType == DashStyle.Solid) f.WriteInt32(1);
             else if (LineType == DashStyle.Dash) f.WriteInt32(2);
+            else f.WriteInt32(1);
             f.WriteInt32(LineWidth);
             f.WriteInt32(this.Point.X);
             f.WriteInt32(this.Point.Y);
