@@ -297,6 +297,10 @@ namespace DrawShape
                     textMark.Point.X = fs.ReadInt32();
                     textMark.Point.Y = fs.ReadInt32();
                     textMark.Color = Color.Black;
+                    if (sj > 0)
+                        Shapes.Add(textShape);
+                    textShape = new TextShape(textMark);
+                    textShape.FontSize = 9;
                 }
                 if (sjshu > 0)
                     Shapes.Add(textShape);
@@ -818,6 +822,7 @@ namespace DrawShape
 
                 for (int i = 0; i < Shapes.Count; i++)
                 {
+                    if (!(Shapes[i] is SteelShape)) continue;
                     int j = 0;
                     while (j < ((SteelShape)Shapes[i]).mVertexs.Length)
                     {
@@ -1042,7 +1047,7 @@ namespace DrawShape
                         ((SteelShape)Shapes[0]).mStartType = (SByte)(-1 * SteelShape.getDuanbuType(str3[0],
                                   ref ((SteelShape)Shapes[0]).StartCD));
                         ((SteelShape)Shapes[Shapes.Count - 1]).mEndType = (SByte)(-1 * SteelShape.getDuanbuType(str3[str3.Length - 1],
-                            ref ((SteelShape)Shapes[0]).EndCD));
+                            ref ((SteelShape)Shapes[Shapes.Count - 1]).EndCD));
 
                         int index = 0;
                         for (int j = 0; j < Shapes.Count; j++)
@@ -1126,6 +1131,7 @@ namespace DrawShape
                 }
                 for (int i = 0; i < Shapes.Count; i++)
                 {
+                    if (!(Shapes[i] is SteelShape)) continue;
                     int j = 0;
                     while (j < ((SteelShape)Shapes[i]).mVertexs.Length)
                     {
@@ -1160,6 +1166,7 @@ namespace DrawShape
                     int index = 0;
                     for (int i = 0; i < Shapes.Count; i++)
                     {
+                        if (!(Shapes[i] is SteelShape)) continue;
                         for (int k = 0; k < ((SteelShape)Shapes[i]).mVertexs.Length - 1; k++)
                         {
                             if (str1.Length >= k + index)
@@ -1389,7 +1396,7 @@ namespace DrawShape
                         ((SteelShape)Shapes[0]).mStartType = (SByte)(-1 * SteelShape.getDuanbuType(parts[0],
                                    ref ((SteelShape)Shapes[0]).StartCD));
                         ((SteelShape)Shapes[Shapes.Count - 1]).mEndType = (SByte)(-1 * SteelShape.getDuanbuType(parts[parts.Length - 1],
-                            ref ((SteelShape)Shapes[0]).EndCD));
+                            ref ((SteelShape)Shapes[Shapes.Count - 1]).EndCD));
                         int index = 0;
                         for (int j = 0; j < Shapes.Count; j++)
                         {
@@ -1471,6 +1478,7 @@ namespace DrawShape
                 }
                 for (int i = 0; i < Shapes.Count; i++)
                 {
+                    if (!(Shapes[i] is SteelShape)) continue;
                     int j = 0;
                     while (j < ((SteelShape)Shapes[i]).mVertexs.Length)
                     {
@@ -1505,6 +1513,7 @@ namespace DrawShape
                     int index = 0;
                     for (int i = 0; i < Shapes.Count; i++)
                     {
+                        if (!(Shapes[i] is SteelShape)) continue;
                         for (int k = 0; k < ((SteelShape)Shapes[i]).mVertexs.Length - 1; k++)
                         {
                             if (str1.Length >= k + index)
@@ -1726,7 +1735,7 @@ namespace DrawShape
                         ((SteelShape)Shapes[0]).mStartType = (SByte)(-1 * SteelShape.getDuanbuType(parts[0],
                                    ref ((SteelShape)Shapes[0]).StartCD));
                         ((SteelShape)Shapes[Shapes.Count - 1]).mEndType = (SByte)(-1 * SteelShape.getDuanbuType(parts[parts.Length - 1],
-                            ref ((SteelShape)Shapes[0]).EndCD));
+                            ref ((SteelShape)Shapes[Shapes.Count - 1]).EndCD));
                         int index = 0;
                         for (int j = 0; j < Shapes.Count; j++)
                         {
@@ -3609,6 +3618,8 @@ namespace DrawShape
             if (EditBox.Tag == null)
             {
                 //显示第一个编辑框
+                if (textmarks.Count == 0)
+                    return retvalue;
                 Point offset = new Point(mWidth / 2, mHeight / 2);
                 int x1 = 1000, x2 = -1000;
                 int y1 = 1000, y2 = -1000;
