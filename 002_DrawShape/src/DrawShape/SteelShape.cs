@@ -194,7 +194,7 @@ namespace DrawShape
                 {
                     if (mDashLine == 1)
                     {
-                        for (int i = 0; i < mVertexs.Length; i++)
+                        for (int i = 0; i < mVertexs.Length - 1; i++)
                         {
                             if (mVertexs[i].JieTous.Count > 1)
                             {
@@ -886,7 +886,7 @@ namespace DrawShape
                 else if (index == 1)
                 {
                     mVertexs[index].Angle = GetAngle(index);
-                    mVertexs[index - 1].Angle = GetAngle(index + 1);
+                    mVertexs[index + 1].Angle = GetAngle(index + 1);
                 }
                 else if (index == mVertexs.Length - 2)
                 {
@@ -1794,8 +1794,8 @@ namespace DrawShape
                                     if (!System.Text.RegularExpressions.Regex.IsMatch(p.JieTous[jt_i].length.Text, @"^\d"))
                                         p.JieTous[jt_i].length.Text = "0";
 
-                                    int d1 = int.Parse(p.length.Text);            //筋长
-                                    int d2 = int.Parse(p.JieTous[jt_i].length.Text);  //筋接缝长度
+                                    int d1; int.TryParse(System.Text.RegularExpressions.Regex.Match(p.length.Text, @"^\d+").Value, out d1);            //筋长
+                                    int d2; int.TryParse(System.Text.RegularExpressions.Regex.Match(p.JieTous[jt_i].length.Text, @"^\d+").Value, out d2);  //筋接缝长度
 
                                     var lenAB = ShapeGeometry.DistanceF(A, B);
                                     if (d1 > d2)
@@ -1826,8 +1826,8 @@ namespace DrawShape
                                     if (!System.Text.RegularExpressions.Regex.IsMatch(p.JieTous[jt_i].length.Text, @"^\d"))
                                         p.JieTous[jt_i].length.Text = "0";
 
-                                    int d3 = int.Parse(p.JieTous[jt_i - 1].length.Text);//筋长
-                                    int d4 = int.Parse(p.JieTous[jt_i].length.Text);   //筋接缝长度
+                                    int d3; int.TryParse(System.Text.RegularExpressions.Regex.Match(p.JieTous[jt_i - 1].length.Text, @"^\d+").Value, out d3);//筋长
+                                    int d4; int.TryParse(System.Text.RegularExpressions.Regex.Match(p.JieTous[jt_i].length.Text, @"^\d+").Value, out d4);   //筋接缝长度
 
                                     var lgAB = ShapeGeometry.DistanceF(A, B);
                                     if (d3 > d4)
