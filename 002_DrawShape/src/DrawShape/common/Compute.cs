@@ -142,7 +142,7 @@ namespace DrawShape.common
                         string lisStr = "_5引";
                         if (!(lisStr.Contains(new Regex(@"^(.).*").Replace(jts[0], ""))))
                         {
-                            if (jt2.Shapes[0] is SteelShape)
+                            if (jt2.Shapes.Count > 0 && jt2.Shapes[0] is SteelShape)
                             {
                                 ((SteelShape)jt2.Shapes[0]).mVertexs[0].JieTous[0].IsDraw = false;
                             }
