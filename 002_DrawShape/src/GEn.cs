@@ -553,7 +553,7 @@ float y = point1.Y - point2.Y;
 					if(n2 != 0) {
 						if(s == "*") {
 							result = result + s + FormatDecimal(n2, 1);
-						} else if(s == "0") {
+						} else if(s == "~") {
 							result = result + s + FormatDecimal(n2, 0);
 						}
 					}
