@@ -52,8 +52,10 @@ namespace GraphicsBackends
 		}
 		public override void DrawLine(Pen pen, float x1, float y1, float x2, float y2, int angle = 0)
 		{
+			System.Drawing.Drawing2D.GraphicsState old = graphics.Save();
 			graphics.RotateTransform(angle);
 			graphics.DrawLine(pen, x1, y1, x2, y2);
+			graphics.Restore(old);
 		}
 		public override void DrawEllipse(Pen pen, float x, float y, float width, float height)
 		{
