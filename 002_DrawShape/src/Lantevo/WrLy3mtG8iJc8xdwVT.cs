@@ -98,8 +98,11 @@ namespace DrawShape
                 if (Enum.IsDefined(typeof(JtType), db_L[0]))
                 {
                     ShapeSymbol jt1b = new ShapeSymbol(1, db_L[0], true);
-                    jt1b.Diameter = Int32.Parse(db_L[1]);
-                    jt1b.Interval = Int32.Parse(db_L[2]);
+                    if (db_L.Length > 2)
+                    {
+                        jt1b.Diameter = Int32.Parse(db_L[1].Replace("mm", ""));
+                        jt1b.Interval = Int32.Parse(db_L[2].Replace("mm", ""));
+                    }
 
                     if (db_L[0] == JtType.JTP.ToString() ||
                         db_L[0] == JtType.JT_Package.ToString() || db_L[0] == JtType.JTP_GJ.ToString() ||
@@ -118,7 +121,7 @@ namespace DrawShape
                         ShapeSymbol jt1c = new ShapeSymbol(1, jt[0], true);
                         vertexs[0].JieTous[0] = jt1c;
                         cd = cd.Where(s => cd.ToList().IndexOf(s) != 0).ToArray();
-                        jt = jt.Where(s => jt.ToList().IndexOf(s) != 0).ToArray();
+                        jt = jt.Skip(1).ToArray();
                     }
                 }
                 else
@@ -348,8 +351,11 @@ namespace DrawShape
                 if (Enum.IsDefined(typeof(JtType), db_R[0]))
                 {
                     ShapeSymbol jt1b = new ShapeSymbol(1, db_R[0], true);
-                    jt1b.Diameter = Int32.Parse(db_R[1]);
-                    jt1b.Interval = Int32.Parse(db_R[2]);
+                    if (db_R.Length > 2)
+                    {
+                        jt1b.Diameter = Int32.Parse(db_R[1].Replace("mm", ""));
+                        jt1b.Interval = Int32.Parse(db_R[2].Replace("mm", ""));
+                    }
                     if (db_R[0] == JtType.JTP.ToString() ||
                         db_R[0] == JtType.JT_Package.ToString() || db_R[0] == JtType.JTP_GJ.ToString() ||
                         db_R[0] == JtType.JT_PACKAGED4.ToString() || db_R[0] == JtType.JTPG_C_Package.ToString())
@@ -987,9 +993,9 @@ namespace DrawShape
                                         jt1.Type == JtType.JT_PACKAGED4.ToString() || jt1.Type == JtType.JTPG_C_Package.ToString())
                                         jt1.IsDraw = false;
                                     if (vertexs[vertexs.Count - 1].JieTous.Count > 0)
-                                        vertexs[i - offset].JieTous[0] = jt1;
+                                        vertexs[vertexs.Count - 1].JieTous[0] = jt1;
                                     else
-                                        vertexs[i - offset].JieTous.Add(jt1);
+                                        vertexs[vertexs.Count - 1].JieTous.Add(jt1);
                                 }
                             }
                             else
@@ -1550,7 +1556,7 @@ namespace DrawShape
             }
             if (db.Length == 1)
             {
-                if (Regex.IsMatch(jt, @"[0-9]{2}(?=mm)") && int.Parse(jt) < 90)
+                if (Regex.IsMatch(jt, @"[0-9]{2}(?=mm)") && int.Parse(Regex.Match(jt, @"[0-9]{2}(?=mm)").Value) < 90)
                 {
                     db = newl.ToArray();
                     return db_L;
