@@ -150,8 +150,10 @@ namespace MaskRendering
 				return;
 			using (Pen pd = new Pen(Color.White, pen.Width))
 			{
+				System.Drawing.Drawing2D.GraphicsState old = graphics.Save();
 				graphics.RotateTransform(angle);
 				graphics.DrawLine(pd, x1, y1, x2, y2);
+				graphics.Restore(old);
 			}
 			hit = ScanAndClear();
 		}
