@@ -48,7 +48,7 @@ namespace DrawShape
         private void tsBtnOKClick(object a, EventArgs b)
         {
             Formula = txbFormula.Text;
-            if (!Formula.Equals(ctrl.Drawing.Formula)) 
+            if (ctrl != null && !Formula.Equals(ctrl.Drawing.Formula)) 
                 ctrl.Drawing.Formula = Formula;
 
             Close();
