@@ -27,8 +27,8 @@ namespace ShapeEditing2
             if (Canvas.SelectedJoint != null)
             {
                 var c = Point.Round(Canvas.SelectedJoint.Point);
-                a = Point.Round(ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, a));
-                if (Canvas.SelectedJoint.Hit(a.X - c.X, a.Y - c.Y))
+                var w = Point.Round(ShapeGeometry.ToWorldPoint(Canvas.m_Matrix, a));
+                if (Canvas.SelectedJoint.Hit(w.X - c.X, w.Y - c.Y))
                     return true;
             }
             if (Canvas.HoverJoint != null)
