@@ -50,7 +50,7 @@ namespace ShapeEditing
         public void ClearAll()
         {
             foreach (DrawShape.IShape item in mShapes) item.Status = 0;
-            form.Grips.Clear();
+            if (form != null) form.Grips.Clear();
             mShapes.Clear();
             m_layer_status = 0;
         }
