@@ -160,6 +160,28 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void StirrupDialogReopensWithAllDataGroups()
+        {
+            const string data = "250@550&拉筋:550&1010:15d+2C20+15d:50;50";
+            var saved = global::CADDraw.Control.ETreeView.GuJinInfo;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n");
+                Cad.Press(Cad.Button(Palettes.main_ETreeView, "Stirrup"));
+                var form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "DrawGuJin");
+                foreach (var (box, text) in new[] { ("txPJ", "4Φ18"), ("txData", data) }) // a short spec: the section does not refill the data box
+                    Cad.All(form).OfType<TextBox>().Single(t => t.Name == box).Text = text;
+                form.Close();
+                Cad.Press(Cad.Button(Palettes.main_ETreeView, "Stirrup"));
+                form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "DrawGuJin");
+                try { Assert.Equal(data, Cad.All(form).OfType<TextBox>().Single(t => t.Name == "txData").Text); }
+                finally { form.Close(); }
+            }
+            finally { global::CADDraw.Control.ETreeView.GuJinInfo = saved; }
+        }
+
+        [Fact]
         public void StirrupWithSectionSpecExportsItsGroups()
         {
             Cad.NewDrawing();
