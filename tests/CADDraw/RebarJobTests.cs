@@ -344,6 +344,15 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void CutBesideWallBarsKeepsWall()
+        {
+            Cad.NewDrawing();
+            Cad.Type("DrawSPJ\n0,0\n3000,0\n\n\nCutSteel\n1600,950\n\nEXPLODE\nALL\n\n"); // a pick on the wall's number, on none of its bars
+            Assert.Equal(new[] { 300.0, -300 }, Cad.ModelSpace().OfType<Line>().Select(l => l.StartPoint.Y));
+            Assert.Contains("0001", Cad.ModelSpace().OfType<DBText>().Select(t => t.TextString)); // its number
+        }
+
+        [Fact]
         public void SplitBarCountInHalf()
         {
             Cad.NewDrawing();
