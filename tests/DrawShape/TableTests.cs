@@ -75,6 +75,19 @@ namespace Tests.DrawShape
         }
 
         [Fact]
+        public void ReadData_OlderStringsWithDataTexts()
+        {
+            SteelDrawing d2013 = SteelDrawing.ReadData("5F/A1 0 0 100 0 100 50/2100 50 20 0 1,50 110 30 0 1/390,90,90/QR1 10 10");
+            Assert.Equal(new[] { "100", "50" }, d2013.GetCD());
+            Assert.Equal("R1", d2013.Shapes.OfType<DataTextShape>().Single().Text.Text);
+            SteelDrawing d2015 = SteelDrawing.ReadData("6T/A1 0 0 100 0 100 50/2100 50 20 0 1,50 110 30 0 1/390,90,90/QR1 10 10 0/B1,1");
+            Assert.Equal(new[] { "100", "50" }, d2015.GetCD());
+            Assert.Equal("R1", d2015.Shapes.OfType<DataTextShape>().Single().Text.Text);
+            SteelShape last = SteelDrawing.ReadData("5F/A1 0 0 100 0 100 50,1 0 60 100 60/2100 50 20 0 1,50 110 30 0 1,100 50 70 0 1/390,90,90,135").Shapes.GetSteels()[1];
+            Assert.Equal(("②", -2), (last.EndCD, (int)last.mEndType)); // the end of the last bar
+        }
+
+        [Fact]
         public void TableApi_SetsAndGetsLengthsJointsAndAngles()
         {
             SteelDrawing d = Ui.Bar();
