@@ -168,6 +168,15 @@ namespace Tests.DrawShape
         }
 
         [Fact]
+        public void CreateFromFields_TakesAnEndTypeAlone()
+        {
+            SteelDrawing d = null;
+            Assert.Empty(Ui.Dismissing(() => d = CreateSeltetra.CreateSeltetra_ZY(new[] { "J_MA" }, new[] { "J_MA" }, new[] { "6000" }, null)));
+            Assert.Equal(new[] { "J_MA", "J_MA" }, d.GetJT());
+            Assert.Equal(new[] { "6000" }, d.GetCD());
+        }
+
+        [Fact]
         public void Fenjie_SplitsTheBarAtItsSplices_BuildShapeListCutsStockLengths()
         {
             SteelDrawing d = CreateSeltetra.CreateSeltetra_point(new[] { "3000", "4000" }, new float[] { 0, 0, 30, 0, 70, 0 }, new[] { "", "5-特", "" }, null);
