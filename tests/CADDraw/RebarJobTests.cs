@@ -419,6 +419,21 @@ namespace Tests.CADDraw
             Assert.Equal(("K1", 9), (OnlyBar().BH, OnlyBar().SL));
         }
 
+        [Fact]
+        public void OutlineAreaDialogSyncsPickedOutlines()
+        {
+            Cad.NewDrawing();
+            Cad.Type("PickFaBanBorder\n0,0\n2000,0\n2000,1000\n0,1000\n\n3000,0\n5000,0\n5000,1000\n3000,1000\n\nESC\n");
+            Cad.Answering("BanBoderAttr", form =>
+            {
+                Cad.All(form).OfType<TextBox>().Single(t => t.Name == "txtJmj").Text = "250";
+                CommandLine.Type("3050,500\n\n");
+                Cad.Button(form, "同步").PerformClick();
+                Cad.Button(form, "确定").PerformClick();
+            }, () => Cad.Type("SX\n50,500\n"));
+            Assert.Equal(new[] { 250, 250 }, Cad.ModelSpace().OfType<Polyline>().Select(p => (int)Cad.Data(p)[2]));
+        }
+
         // A16 Explode
 
         [Fact]
