@@ -507,6 +507,22 @@ namespace Tests.CADDraw
             finally { (EMenu.Current.Zwz, EMenu.Current.Ywz) = (left, right); }
         }
 
+        [Fact]
+        public void BarEndBendByWindowOverPlainLine()
+        {
+            var left = EMenu.Current.Zwz;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n" + Bar + "LINE\n-50,-50\n-50,50\n\n");
+                EMenu.Current.Zwz = "90 200";
+                Cad.GridMenu(Palettes.main_ETreeView, "左端部弯折", "Change end bend and hook (window)");
+                Cad.Type("-100,-100\n100,100\nESC\n"); // the window also takes the plain line
+                Assert.Equal("90 200", Steel(Cad.ModelSpace().First()).Zwz);
+            }
+            finally { EMenu.Current.Zwz = left; }
+        }
+
         // A9 Compute joints
 
         [Fact]
