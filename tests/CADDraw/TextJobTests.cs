@@ -198,6 +198,14 @@ namespace Tests.CADDraw
             Assert.Equal(new[] { "C10@200", "B12@150", "D10@100", "second line" }, Texts().Select(t => t.TextString));
         }
 
+        [Fact]
+        public void MTextLinesKeepTheirLayer()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\n-LAYER\nM\n文字\n\nMTEXT\n0,3000\n3000,2500\nabc\\Pdef\nCLAYER\n0\nMTEXT_TEXT\nW\n-100,2000\n3000,3100\n\n");
+            Assert.Equal(new[] { ("abc", "文字"), ("def", "文字") }, Texts().Select(t => (t.TextString, t.Layer))); // the MText's layer, not the current one
+        }
+
         // G12. Explode blocks to text
 
         [Fact]
