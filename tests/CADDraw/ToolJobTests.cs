@@ -288,6 +288,15 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void ExplodeAreaOutlineGivesItsSides()
+        {
+            Cad.NewDrawing();
+            Cad.Type("JiSuangMianJi\n0,0\n3000,0\n3000,2000\n0,2000\n\nESC\nEXPLODE\n1500,0\n\n");
+            Assert.Equal(new[] { 3000.0, 2000, 3000, 2000 }, Cad.ModelSpace().OfType<Line>().Select(l => l.Length)); // the outline's sides, not nothing
+            Assert.Single(Cad.ModelSpace().OfType<DBText>());
+        }
+
+        [Fact]
         public void AreaLabelOfPickedCircleNotOfOpenPolyline()
         {
             Cad.NewDrawing();
