@@ -331,6 +331,14 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void SpacingLinesWithUppercaseI()
+        {
+            Cad.NewDrawing();
+            Cad.Type("LINE\n0,0\n0,1000\n\nLINE\n1000,0\n1000,1000\n\nEJBDJZL\n200I\nW\n-10,-10\n1010,1010\n\nESC\n"); // the prompt takes I as i
+            Assert.Equal(new[] { 50.0, 230, 410, 590, 770, 950 }, Cad.ModelSpace().Cast<Line>().Skip(2).Select(b => b.StartPoint.Y));
+        }
+
+        [Fact]
         public void TchTextToText()
         {
             Cad.NewDrawing();
