@@ -198,6 +198,26 @@ namespace Tests.CADDraw
             }
         });
 
+        [Fact]
+        public void PileCapTableReadKeepsSavedRows() => WithSpecs(() =>
+        {
+            var saved = (EFaBan.Current.ChengTaiBiaoData, FaBanChengTai.ChengTaiTempDgv);
+            try
+            {
+                // as at start: the saved table in the settings, the table form not opened yet
+                EFaBan.Current.ChengTaiBiaoData = new Dictionary<string, string[]> { ["CT1"] = new[] { "CT1", "承台20", "", "C16@150", "C18@150", "C12@200", "C10@200" } };
+                FaBanChengTai.ChengTaiTempDgv = null;
+                Cad.Type("TEXT\n0,0\n300\n0\nCT2\nTEXT\n1000,0\n300\n0\n承台30\nTEXT\n2000,0\n300\n0\nC16@150\nTEXT\n3000,0\n300\n0\nC18@150\n");
+                Cad.Type("Get_ChengTaiBiao\nW\n-100,-100\n6000,500\n\n");
+                Assert.Equal(new[] { "CT1", "CT2" }, FaBanChengTai.ChengTaiTempDgv.Select(row => row[0])); // the saved row stays, the read one is added
+            }
+            finally
+            {
+                foreach (Form form in Application.OpenForms.OfType<global::CADDraw.Forms.ChengTaiTable>().ToArray()) form.Hide();
+                (EFaBan.Current.ChengTaiBiaoData, FaBanChengTai.ChengTaiTempDgv) = saved;
+            }
+        });
+
         // D7 Merge 4 brace bars into one
 
         [Fact]
