@@ -523,6 +523,21 @@ namespace Tests.CADDraw
             finally { EMenu.Current.Zwz = left; }
         }
 
+        [Fact]
+        public void EndNamedWithoutNumberIsDrawn()
+        {
+            var left = EMenu.Current.LDbJT;
+            try
+            {
+                Cad.NewDrawing();
+                EMenu.Current.LDbJT = "直角_左"; // a listed end name (the one the letter s stands for)
+                Cad.Type("ShowTreeView\n" + Bar + "EXPLODE\nALL\n\n");
+                var mark = Cad.ModelSpace().OfType<Polyline>().Single(p => p.Length < 1000); // besides the bar's own line
+                Assert.Equal((-100.0, 100.0), (Math.Round(mark.GeometricExtents.MinPoint.X), Math.Round(mark.GeometricExtents.MaxPoint.X))); // at the bar's start
+            }
+            finally { EMenu.Current.LDbJT = left; }
+        }
+
         // A9 Compute joints
 
         [Fact]
