@@ -119,6 +119,17 @@ namespace Tests.CADDraw
             Assert.Contains(panels, p => Box(p) == (1830, 915, 2000, 2200)); // 170×915 and 170×370, picked on their shared edges
         }
 
+        [Fact]
+        public void MergePanelWithPlainPolylineLeavesBoth()
+        {
+            Cad.NewDrawing();
+            Cad.Type(SmallSlab + "PLINE\n2000,0\n2170,0\n2170,915\n2000,915\nC\n");
+            int count = Cad.ModelSpace().Count;
+            var (printed, _) = Cad.Type("EJMBZXCZ\n1900,0\n2170,500\n"); // the 170×915 strip, then the plain polyline beside it
+            Assert.DoesNotContain("Exception", printed);
+            Assert.Equal((6, count), (Kind(42).Count, Cad.ModelSpace().Count)); // nothing merged: the plain polyline is no panel
+        }
+
         // F9 编号
 
         [Fact]
