@@ -297,6 +297,30 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void PanelSketchTakesArrowKeyWithNothingSelected()
+        {
+            Cad.NewDrawing();
+            Cad.Type(SlabPanels + TablePanels);
+            var form = TableForm();
+            try
+            {
+                var grid = Cad.All(form).OfType<DataGridView>().First();
+                Exception error = null;
+                Cad.Answering("MoBanJianTuForm", sketch =>
+                {
+                    var view = Cad.All(sketch).Single(c => c.GetType().Name == "MuBanControl");
+                    try { typeof(Control).GetMethod("OnPreviewKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new PreviewKeyDownEventArgs(Keys.Left) }); }
+                    catch (TargetInvocationException e) { error = e.InnerException; }
+                    Cad.Button(sketch, "保存退出").PerformClick();
+                }, () =>
+                    typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns["数据"].Index, 1) }));
+                Assert.Null(error); // no shape picked: the arrow key moves nothing
+                Assert.StartsWith("0,0,0,915,1830,915,1830,0|0,0,0,0|", grid["编号", 1].Value + "");
+            }
+            finally { form.Close(); }
+        }
+
+        [Fact]
         public void MaterialTableOnlyOfCutPanels()
         {
             Cad.NewDrawing();
