@@ -321,6 +321,28 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void MaterialTableIncreaseFillKeepsPrefix()
+        {
+            Cad.NewDrawing();
+            Cad.Type(SlabPanels + TablePanels);
+            var form = TableForm();
+            try
+            {
+                var grid = Cad.All(form).OfType<DataGridView>().First();
+                int name = grid.Columns["名称"].Index;
+                grid[name, 1].Value = "KL1"; // typed into the first panel's 名称
+                grid.CurrentCell = grid[name, 1];
+                grid[name, 2].Selected = grid[name, 3].Selected = true;
+                Handler(form, "DataGridView_CellMouseDown", new DataGridViewCellMouseEventArgs(name, 1, 5, 5, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0)));
+                var menu = (ContextMenuStrip)form.GetType().GetField("symbolMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Cad.Answering("InputBox", box => Cad.Button(box, "确定").PerformClick(), () => // the step 1 it offers
+                    typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "递增填充")) }));
+                Assert.Equal(new[] { "KL1", "KL2", "KL3" }, new[] { 1, 2, 3 }.Select(r => grid[name, r].Value + ""));
+            }
+            finally { form.Close(); }
+        }
+
+        [Fact]
         public void MaterialTableOnlyOfCutPanels()
         {
             Cad.NewDrawing();
