@@ -73,6 +73,16 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void BottomBarsOfSlabWithShortTextInside()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\n" + Slab + "TEXT\n1000,1000\n200\n0\n1\n"); // a one-character label in the slab
+            Cad.Press(Cad.Button(Palettes.main_Ban, "点布底筋"));
+            Cad.Type("3000,2000\n");
+            AssertSlabBars();
+        }
+
+        [Fact]
         public void BottomBarsAtSpecPickedFromText()
         {
             var spec = EBan.Current.JBZJ_PB;
