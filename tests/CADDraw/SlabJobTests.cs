@@ -310,6 +310,19 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void CoverBarPickedOnSlabOutlineWithoutText()
+        {
+            Cad.NewDrawing();
+            Cad.Type("ShowTreeView\n" + Slab + "CLAYER\nBan\nPLINE\n0,0\n6000,0\n6000,4000\n0,4000\nC\n"
+                + "CLAYER\n拆图示意\nLINE\n5000,2000\n7300,2000\n\n"); // the slab's border, the bar's line, no bar text
+            Cad.Press(Cad.Button(Palettes.main_Ban, "盖筋"));
+            Cad.Type("W\n-400,-400\n7400,4400\n\n6150,0\n6150,4000\nESC\n");
+            var bar = Cad.ModelSpace().OfType<Line>().Single(l => l.Layer == "盖筋");
+            Assert.Equal((new Point3d(5500, 2000, 0), new Point3d(6800, 2000, 0)), (bar.StartPoint, bar.EndPoint)); // 500 past each slab edge
+            Assert.Equal(((short)14, 21), (Cad.Kind(bar), (int)Cad.Data(bar)[13]));
+        }
+
+        [Fact]
         public void RatioTableRowsReadFromAnnotationTexts()
         {
             try
