@@ -162,6 +162,23 @@ namespace Tests.DrawShape
         }
 
         [Fact]
+        public void DraggingTheSecondVertex_TurnsTheAngleAtTheThird()
+        {
+            using (FormJT form = Ui.Open(Ui.Bar()))
+            {
+                ShapeControl c = form.shapeControl1;
+                SteelShape bar = Ui.Steel(c);
+                Ui.Click(c, new PointF(90, bar.mVertexs[1].Y));
+                Assert.Equal(new[] { 0, -90, -90, 0 }, bar.mVertexs.Select(x => x.Angle));
+                Vertex v = bar.mVertexs[1];
+                Ui.Mouse(c, "Move", new PointF(v.X, v.Y), MouseButtons.None);
+                Ui.Mouse(c, "Down", new PointF(v.X, v.Y));
+                Ui.Mouse(c, "Up", new PointF(v.X, v.Y + 30)); // the second corner's grip dragged 30 down
+                Assert.Equal(new[] { 0, -100, -80, 0 }, bar.mVertexs.Select(x => x.Angle)); // the start keeps its angle
+            }
+        }
+
+        [Fact]
         public void WheelZoomsAndMiddleDragPans()
         {
             using (FormJT form = Ui.Open(Ui.Bar()))
