@@ -29,7 +29,7 @@ namespace Tests.CADDraw
             finally { MuBan.Current.BH = old; }
         }
 
-        // F1 绘制构件
+        // 绘制构件
 
         [Fact]
         public void DrawWallOutlinesNumbered()
@@ -47,7 +47,7 @@ namespace Tests.CADDraw
             });
         }
 
-        // F2 识别构件
+        // 识别构件
 
         [Fact]
         public void IdentifyOutlinesFromDrawing()
@@ -90,7 +90,7 @@ namespace Tests.CADDraw
             Assert.All(panels, p => Assert.Equal(("变压器图元", 1), (p.Layer, (int)Cad.Data(p)[9])));
         }
 
-        // F8 合并小板 (EJMBSBHB then stops at MuBan.MBMLS, the names only the licence check hands over; its merge is done before)
+        // 合并小板 (EJMBSBHB then stops at MuBan.MBMLS, the names only the licence check hands over; its merge is done before)
 
         const string SmallSlab = "PLINE\n0,0\n2000,0\n2000,2200\n0,2200\nC\nEJMBBSB_DB\n1000,1100\nESC\n"; // panels 1830×915 with strips 170 and 370 wide
 
@@ -130,7 +130,7 @@ namespace Tests.CADDraw
             Assert.Equal((6, count), (Kind(42).Count, Cad.ModelSpace().Count)); // nothing merged: the plain polyline is no panel
         }
 
-        // F9 编号
+        // 编号
 
         [Fact]
         public void NumberOutlinesAtTheirCentres()
@@ -172,7 +172,7 @@ namespace Tests.CADDraw
             });
         }
 
-        // F12 统计
+        // 统计
 
         [Fact]
         public void FormworkTotalsByType()
@@ -195,7 +195,7 @@ namespace Tests.CADDraw
             Assert.Equal("马凳筋:\\P重量（千克）4.4", Cad.ModelSpace().OfType<DBText>().Single().TextString); // 2000×2200 in all
         }
 
-        // F13 材料表
+        // 材料表
 
         const string SlabPanels = "PLINE\n0,0\n4000,0\n4000,3000\n0,3000\nC\nEJMBBSB_DB\n2000,1500\nESC\n";
         const string TablePanels = "EJMBSCSJB\nW\n-10,-10\n5000,4000\n\n";
@@ -350,7 +350,7 @@ namespace Tests.CADDraw
             Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "CaiLiaoBiaoForm" && f.Visible); // neither the wall outline nor a plain polyline
         }
 
-        // F14 模板视口
+        // 模板视口
 
         [Fact]
         public void EraseTextsNotStartingWithNumber()

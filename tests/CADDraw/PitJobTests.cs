@@ -52,7 +52,7 @@ namespace Tests.CADDraw
             ((ToolStripDropDown)menuItem.Owner).Close();
         }
 
-        // E8. Prism solid from an outline, with the palette's height and slope
+        // Prism solid from an outline, with the palette's height and slope
 
         [Fact]
         public void PrismSolidsFromRectangleAndPolygon()
@@ -75,7 +75,7 @@ namespace Tests.CADDraw
             finally { Enter("txtHeight", "1000"); Enter("txtSlopeAngle", "45"); }
         }
 
-        // E9. Subtract a drawn polygon's prism from the solid under it
+        // Subtract a drawn polygon's prism from the solid under it
 
         [Fact]
         public void SubtractPolygonPrismFromSolid()
@@ -110,7 +110,7 @@ namespace Tests.CADDraw
             finally { Enter("txtSlopeAngle", "45"); }
         }
 
-        // E10. Move a solid's face by the adjust value
+        // Move a solid's face by the adjust value
 
         [Fact]
         public void MoveSolidFaceByAdjustValue()
@@ -146,7 +146,7 @@ namespace Tests.CADDraw
             finally { Enter("txtAdjustValue", "0"); }
         }
 
-        // E11, E12. View switching and 3D line extraction
+        // View switching and 3D line extraction
 
         [Fact]
         public void ViewCommandsShowOrHideFormworkSolids()
@@ -169,7 +169,7 @@ namespace Tests.CADDraw
                 Assert.Equal("提取线3D", ((LayerTableRecord)tr.GetObject(Db.Clayer, OpenMode.ForRead)).Name);
         }
 
-        // E2. Pit body and its bars from a boundary
+        // Pit body and its bars from a boundary
 
         [Fact]
         public void PitBodyAndBarsFromBoundary()
@@ -210,7 +210,7 @@ namespace Tests.CADDraw
             finally { EFaBan.Current = saved; }
         }
 
-        // E3. Pit model from a drawn outline
+        // Pit model from a drawn outline
 
         [Fact]
         public void PitModelFromDrawnOutline()
@@ -246,7 +246,7 @@ namespace Tests.CADDraw
             finally { EFaBan.Current = saved; }
         }
 
-        // E4. Pit solids subtracted from the ground solid
+        // Pit solids subtracted from the ground solid
 
         [Fact]
         public void PitSubtractedFromGround()
@@ -266,7 +266,7 @@ namespace Tests.CADDraw
             finally { EFaBan.Current = saved; }
         }
 
-        // E1. Pit bars between two boundary lines
+        // Pit bars between two boundary lines
 
         [Fact]
         public void PitBarsBetweenBoundaries()
@@ -309,7 +309,7 @@ namespace Tests.CADDraw
             finally { EFaBan.Current = saved; }
         }
 
-        // E5, E7. 3D bars from a pit solid, swept into rods
+        // 3D bars from a pit solid, swept into rods
 
         /// <summary>A pit solid (the model tool's 45° frustum, 1000 deep) and its 3D bars.</summary>
         static void PitBars()
@@ -346,7 +346,7 @@ namespace Tests.CADDraw
             finally { EFaBan.Current = saved; }
         }
 
-        // E6. Hooks of 3D bars
+        // Hooks of 3D bars
 
         [Fact]
         public void HookOnPickedBar()

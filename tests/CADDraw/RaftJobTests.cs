@@ -34,7 +34,7 @@ namespace Tests.CADDraw
             finally { (EFaBan.Current.JBZJ_FB_X, EFaBan.Current.JBZJ_FB_Y, FaBanChengTai.FB_CT_ZD, EFaBan.Current.BianHao_CT) = (x, y, mode, number); }
         }
 
-        // D1 Raft rebar grid in an outline
+        // Raft rebar grid in an outline
 
         [Fact]
         public void RaftGridInDrawnOutline() => WithSpecs(() =>
@@ -64,7 +64,7 @@ namespace Tests.CADDraw
             Assert.Equal(new[] { "多段线没有闭合，请先闭合筏板边线" }, boxes);
         });
 
-        // D2 Generate raft / pile-cap bars from grid lines
+        // Generate raft / pile-cap bars from grid lines
 
         [Fact]
         public void RaftBarsFromGridLines() => WithSpecs(() =>
@@ -104,7 +104,7 @@ namespace Tests.CADDraw
             Assert.Equal(new[] { 0.0, 3000 }, Cad.ModelSpace().OfType<BlockReference>().Select(b => b.Position.X));
         });
 
-        // D3 Shorten alternate pile-cap bars
+        // Shorten alternate pile-cap bars
 
         [Fact]
         public void ShortenEveryOtherInnerBar() => WithSpecs(() =>
@@ -119,7 +119,7 @@ namespace Tests.CADDraw
             Assert.Equal((250.0, 50.0), (rows[1].StartPoint.X, rows[2].StartPoint.X)); // shortened at alternate ends
         });
 
-        // D4 Extend bars along a fence
+        // Extend bars along a fence
 
         [Fact]
         public void ExtendGridLinesCrossedByFence() => WithSpecs(() =>
@@ -136,7 +136,7 @@ namespace Tests.CADDraw
             finally { EFaBan.Current.YS_QG = extension; }
         });
 
-        // D5 Cut raft bars
+        // Cut raft bars
 
         [Fact]
         public void CutGridLinesAlongLineOrEveryOther() => WithSpecs(() =>
@@ -167,7 +167,7 @@ namespace Tests.CADDraw
             Assert.DoesNotContain(grid, l => l.GetClosestPointTo(new Point3d(1500, 1500, 0), false).DistanceTo(new Point3d(1500, 1500, 0)) < 1);
         });
 
-        // D6 Pile-cap table
+        // Pile-cap table
 
         [Fact]
         public void PileCapTableRowIntoSettings() => WithSpecs(() =>
@@ -218,7 +218,7 @@ namespace Tests.CADDraw
             }
         });
 
-        // D7 Merge 4 brace bars into one
+        // Merge 4 brace bars into one
 
         [Fact]
         public void MergeFourBarsIntoCornerBrace() => WithSpecs(() =>
@@ -239,7 +239,7 @@ namespace Tests.CADDraw
             finally { EFaBan.Current.IsDelWGX_SC = delete; }
         });
 
-        // D8 Slope calculator
+        // Slope calculator
 
         [Fact]
         public void SlopeFromDepthAndWidth() => WithSpecs(() =>

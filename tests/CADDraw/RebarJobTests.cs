@@ -23,7 +23,7 @@ namespace Tests.CADDraw
         static PolyLineShape PolySteel(Entity e) => new PolyLineShape((Polyline)e, e.GetXDataForApplication("JCAD_Data_Core").AsArray());
         static SteelShape OnlyBar() => Steel(Cad.ModelSpace().Single());
 
-        // A1 Draw a bar
+        // Draw a bar
 
         [Fact]
         public void DrawBarFromPalette()
@@ -70,7 +70,7 @@ namespace Tests.CADDraw
             finally { EMenu.Current.Ggjj = spec; }
         }
 
-        // A2 Convert lines to bars
+        // Convert lines to bars
 
         [Fact]
         public void ParallelLinesBecomeOneBar()
@@ -116,7 +116,7 @@ namespace Tests.CADDraw
             Assert.Equal(((short)1, "骨架线", "300", "90,300,-3000"), (Cad.Kind(line), bar.SPJType, bar.Zwz, bar.Ywz));
         }
 
-        // A3 Offset copy
+        // Offset copy
 
         [Fact]
         public void OffsetCopiesTowardsPickedPoint()
@@ -132,7 +132,7 @@ namespace Tests.CADDraw
             Assert.All(copies, c => Assert.Equal(("变压器图元", 3000.0), (c.Layer, c.EndPoint.X - c.StartPoint.X)));
         }
 
-        // A4 Stirrups
+        // Stirrups
 
         [Fact]
         public void DrawStirrupFromDialog()
@@ -207,7 +207,7 @@ namespace Tests.CADDraw
             }
         }
 
-        // A5 Hooks
+        // Hooks
 
         [Fact]
         public void DrawHookAreaFromDialog()
@@ -230,7 +230,7 @@ namespace Tests.CADDraw
             Assert.Contains(Cad.ModelSpace().Single().GetXDataForApplication("JCAD_Data_Core").AsArray(), v => "LG2".Equals(v.Value));
         }
 
-        // A10 Text height of bars
+        // Text height of bars
 
         [Fact]
         public void ChangeTextHeightOfBars()
@@ -248,7 +248,7 @@ namespace Tests.CADDraw
             finally { EMenu.Current.ZG.ZG = heights; }
         }
 
-        // A11 Spacing
+        // Spacing
 
         [Fact]
         public void MultiplyCountFromPaletteBox()
@@ -289,7 +289,7 @@ namespace Tests.CADDraw
             finally { EMenu.Current.Ggjj = spec; }
         }
 
-        // A12 Merge and join
+        // Merge and join
 
         [Fact]
         public void MergeBarSegments()
@@ -331,7 +331,7 @@ namespace Tests.CADDraw
             Assert.Equal((new Point3d(0, 0, 0), new Point3d(5000, 0, 0)), (line.StartPoint, line.EndPoint));
         }
 
-        // A13 Split
+        // Split
 
         [Fact]
         public void CutBarAtPoint()
@@ -362,7 +362,7 @@ namespace Tests.CADDraw
             Assert.Equal(300, bars[1].StartPoint.Y, 6); // the copy, where it was put
         }
 
-        // A14 Binding range
+        // Binding range
 
         [Fact]
         public void ChangeBindingRangeRecountsBars()
@@ -389,7 +389,7 @@ namespace Tests.CADDraw
             finally { EMenu.Current.Ggjj = spec; }
         }
 
-        // A15 Label position
+        // Label position
 
         [Fact]
         public void MoveBarLabel()
@@ -403,7 +403,7 @@ namespace Tests.CADDraw
             Assert.Equal(1700, OnlyBar().Position); // over 2000 moves by 1500
         }
 
-        // A18 Attributes dialog
+        // Attributes dialog
 
         [Fact]
         public void EditBarInAttributeDialog()
@@ -434,7 +434,7 @@ namespace Tests.CADDraw
             Assert.Equal(new[] { 250, 250 }, Cad.ModelSpace().OfType<Polyline>().Select(p => (int)Cad.Data(p)[2]));
         }
 
-        // A16 Explode
+        // Explode
 
         [Fact]
         public void ExplodeBarsToPlainEntities()
@@ -449,7 +449,7 @@ namespace Tests.CADDraw
             Assert.Equal(3000, all.OfType<Polyline>().Single().GetPoint2dAt(2).X);
         }
 
-        // A17 Hook extension
+        // Hook extension
 
         [Fact]
         public void ExtendBarByHookLength()
@@ -462,7 +462,7 @@ namespace Tests.CADDraw
             Assert.Equal((new Point3d(-200, 0, 0), 3200.0), (line.StartPoint, line.Length));
         }
 
-        // A8 Joints
+        // Joints
 
         [Fact]
         public void AddJointThenChangeItsType()
@@ -482,7 +482,7 @@ namespace Tests.CADDraw
             finally { EMenu.Current.Jtlx = type; }
         }
 
-        // A7 Bar ends
+        // Bar ends
 
         [Fact]
         public void BarEndBendsByWindowAndByPick()
@@ -538,7 +538,7 @@ namespace Tests.CADDraw
             finally { EMenu.Current.LDbJT = left; }
         }
 
-        // A9 Compute joints
+        // Compute joints
 
         [Fact]
         public void ComputeJointsOfLongBar()
@@ -573,7 +573,7 @@ namespace Tests.CADDraw
             Assert.Contains("临界距离不合法", printed);
         }
 
-        // A6 Shared count
+        // Shared count
 
         [Fact]
         public void ShareCountOverReferenceLines()
@@ -592,7 +592,7 @@ namespace Tests.CADDraw
             finally { EMenu.Current.Ggjj = spec; }
         }
 
-        // A6 Shared count
+        // Shared count
 
         [Fact]
         public void ShareCountRefusedWithoutCount()

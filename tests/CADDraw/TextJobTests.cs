@@ -40,7 +40,7 @@ namespace Tests.CADDraw
         const string ThreeBars = "SDraw\n2000,0\n5000,0\n2000,-500\n2000,500\nESC\nSDraw\n0,1000\n3000,1000\n0,500\n0,1500\nESC\nSDraw\n0,2000\n2000,2000\n0,1500\n0,2500\nESC\n";
         const string AllBars = "W\n-100,-1000\n6000,3000\n\n";
 
-        // G1. Renumber plug-in objects
+        // Renumber plug-in objects
 
         [Fact]
         public void RenumberBarsInSequenceOrByPosition()
@@ -62,7 +62,7 @@ namespace Tests.CADDraw
             Assert.Equal(new[] { "5", "5", "5" }, Numbers());
         }
 
-        // G2. Prefix and suffix
+        // Prefix and suffix
 
         [Fact]
         public void PrefixSuffixAddedAndRemoved()
@@ -74,7 +74,7 @@ namespace Tests.CADDraw
             Assert.Equal("1x", Numbers().Single());
         }
 
-        // G3. One number for the slab bars of a region
+        // One number for the slab bars of a region
 
         [Fact]
         public void OneSlabNumberForBarsOfRegion()
@@ -87,7 +87,7 @@ namespace Tests.CADDraw
             Assert.All(Cad.ModelSpace(), l => Assert.Equal("底筋", l.Layer));
         }
 
-        // G4. Beam numbering
+        // Beam numbering
 
         [Fact]
         public void GirderNumbersByLabel()
@@ -100,7 +100,7 @@ namespace Tests.CADDraw
             Assert.All(numbers, t => Assert.Equal((500.0, 300.0), (t.Height, Math.Round(t.Position.Y, 6)))); // above each label (by its height), as high as the spacing
         }
 
-        // G5. Count labels by prefix
+        // Count labels by prefix
 
         [Fact]
         public void CountLabelsByPrefix()
@@ -112,7 +112,7 @@ namespace Tests.CADDraw
             Assert.Equal(new[] { 0.0, -450, -900, -1350 }, column.Select(t => t.Position.Y));
         }
 
-        // G6. Join texts
+        // Join texts
 
         [Fact]
         public void JoinTwoTexts()
@@ -144,7 +144,7 @@ namespace Tests.CADDraw
             finally { global::CADDraw.Control.DwgTool.option_join = 0; }
         }
 
-        // G7. Sum the numbers in texts
+        // Sum the numbers in texts
 
         [Fact]
         public void SumNumbersInTexts()
@@ -155,7 +155,7 @@ namespace Tests.CADDraw
             Assert.Equal(("2个数据，合计：19.5", 400.0, "Ban"), (sum.TextString, sum.Height, sum.Layer));
         }
 
-        // G8. Delete overlapping duplicates
+        // Delete overlapping duplicates
 
         [Fact]
         public void DeleteOverlappingDuplicateTexts()
@@ -166,7 +166,7 @@ namespace Tests.CADDraw
             Assert.Equal(new[] { 0.0, 1000, 2000 }, Texts().Select(t => t.Position.Y).OrderBy(y => y));
         }
 
-        // G9. Texts to layers by direction
+        // Texts to layers by direction
 
         [Fact]
         public void SplitTextsByDirection()
@@ -183,7 +183,7 @@ namespace Tests.CADDraw
             Assert.All(Texts(), t => Assert.Equal(256, t.ColorIndex)); // ByLayer
         }
 
-        // G11. 乱码处理 (LuanMaChuLi), 图纸处理 (EJTZCL) and 多行文字转单行 (MTEXT_TEXT): the rebar-symbol table QM.txt (shipped beside CADDraw.dll,
+        // 乱码处理 (LuanMaChuLi), 图纸处理 (EJTZCL) and 多行文字转单行 (MTEXT_TEXT): the rebar-symbol table QM.txt (shipped beside CADDraw.dll,
         // read when the palettes open) turns the fonts' grade codes into letters
 
         [Fact]
@@ -206,7 +206,7 @@ namespace Tests.CADDraw
             Assert.Equal(new[] { ("abc", "文字"), ("def", "文字") }, Texts().Select(t => (t.TextString, t.Layer))); // the MText's layer, not the current one
         }
 
-        // G12. Explode blocks to text
+        // Explode blocks to text
 
         [Fact]
         public void ExplodeBlockWithAttributeToText()
@@ -221,7 +221,7 @@ namespace Tests.CADDraw
             Assert.Equal(("A1", new Point3d(1000, 100, 0), 200.0), (text.TextString, text.Position, text.Height));
         }
 
-        // G13. Search texts by keyword
+        // Search texts by keyword
 
         [Fact]
         public void SearchTextsAndCentreOnOne()
@@ -246,7 +246,7 @@ namespace Tests.CADDraw
             finally { form.Close(); }
         }
 
-        // G14. Reformat reference annotations
+        // Reformat reference annotations
 
         [Fact]
         public void ReformatReferenceAnnotations()
@@ -262,7 +262,7 @@ namespace Tests.CADDraw
             Assert.Equal((new Point3d(20030, -200, 0), 150.0), (texts[1].Position, texts[1].Height)); // the number under it is stacked below it
         }
 
-        // G15. Compress a drawing region
+        // Compress a drawing region
 
         [Fact]
         public void CompressRegionAlongPickedDirection()
@@ -274,7 +274,7 @@ namespace Tests.CADDraw
             Assert.Equal(2500, Cad.ModelSpace().OfType<Polyline>().Single().GetPoint2dAt(1).X);
         }
 
-        // G16. Pick a number from text into the settings
+        // Pick a number from text into the settings
 
         [Fact]
         public void PickNumberFromTextIntoSettings()

@@ -24,7 +24,7 @@ namespace Tests.CADDraw
             return (wall.Layer, (short)xd[1].Value, (string)xd[5].Value, (int)xd[9].Value, (int)xd[11].Value);
         }
 
-        // C1 Draw wall bars by points
+        // Draw wall bars by points
 
         [Fact]
         public void DrawWallFromPaletteWithoutTies()
@@ -112,7 +112,7 @@ namespace Tests.CADDraw
             finally { EQiangMenu.Current.SPJ_Number = number; }
         }
 
-        // C2 Identify walls from a section drawing
+        // Identify walls from a section drawing
 
         [Fact]
         public void IdentifyWallTakesLayersByLine()
@@ -124,7 +124,7 @@ namespace Tests.CADDraw
             Assert.Contains("请选择墙图", printed); // both layers taken: the drawing is asked for next
         }
 
-        // C4 Wall rib elevation
+        // Wall rib elevation
 
         [Fact]
         public void WallModelSelectsWallAndTie()
@@ -134,7 +134,7 @@ namespace Tests.CADDraw
             Assert.Contains("2 found", Cad.Type("CreateShapes\nW\n-1000,-2000\n4000,2000\n\n").printed); // the wall block and its tie
         }
 
-        // C5 Trim wall bars with a rectangle
+        // Trim wall bars with a rectangle
 
         [Fact]
         public void TrimWallBarsLeavesText()
@@ -148,7 +148,7 @@ namespace Tests.CADDraw
             Assert.Contains(Cad.ModelSpace().OfType<DBText>(), t => t.TextString == "abc");
         }
 
-        // C7 Change wall storey height
+        // Change wall storey height
 
         [Fact]
         public void ChangeStoreyHeightOfDrawnWall()
@@ -167,7 +167,7 @@ namespace Tests.CADDraw
             finally { EQiangMenu.Current.SPJ_CengGao = height; }
         }
 
-        // C8 Lap-length calculators
+        // Lap-length calculators
 
         [Fact]
         public void UpperLapFromStoreyHeight()
