@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 
 namespace CADDraw.Menus
 {
-    internal class MenuGroupProxy : mn62WIFJIq98xVQWxU.FsLRSS6UwHThdLeyTH
+    internal class MenuGroupProxy : ComObjectProxy
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private MenuGroupProxy(object comObject)
@@ -39,7 +39,7 @@ namespace CADDraw.Menus
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PopupMenuProxy GetMenu(string name)
         {
-            return new PopupMenuProxy(NewLateBinding.LateGet(NewLateBinding.LateGet(this.m0DY5s7MQy, null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14776), new object[0], null, null, null), null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14790), new object[1]
+            return new PopupMenuProxy(NewLateBinding.LateGet(NewLateBinding.LateGet(this.comObject, null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14776), new object[0], null, null, null), null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14790), new object[1]
 	        {
 		        name
 	        }, null, null, null));

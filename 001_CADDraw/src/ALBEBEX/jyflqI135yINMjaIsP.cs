@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 
 namespace CADDraw.Menus
 {
-    internal class PopupMenuProxy : mn62WIFJIq98xVQWxU.FsLRSS6UwHThdLeyTH
+    internal class PopupMenuProxy : ComObjectProxy
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal PopupMenuProxy(object comObject)
@@ -20,7 +20,7 @@ namespace CADDraw.Menus
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InsertAt(int index)
         {
-            NewLateBinding.LateCall(this.m0DY5s7MQy, null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14800), new object[1]
+            NewLateBinding.LateCall(this.comObject, null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14800), new object[1]
 	        {
                 index
 	        }, null, null, null, true);
@@ -29,7 +29,7 @@ namespace CADDraw.Menus
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PopupMenuProxy AddItem(int index, string label, string macro)
         {
-            return new PopupMenuProxy(NewLateBinding.LateGet(this.m0DY5s7MQy, null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14834), new object[3]
+            return new PopupMenuProxy(NewLateBinding.LateGet(this.comObject, null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14834), new object[3]
 	        {
                 index,
 		        label,
@@ -40,7 +40,7 @@ namespace CADDraw.Menus
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveAt(int index)
         {
-            NewLateBinding.LateCall(this.m0DY5s7MQy, null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14860), new object[1]
+            NewLateBinding.LateCall(this.comObject, null, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(14860), new object[1]
 	        {
 		        index
 	        }, null, null, null, true);
