@@ -1,406 +1,455 @@
-using Autodesk.AutoCAD.EditorInput;
-using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Colors;
-
-using CADDraw.Tool;
+using Autodesk.AutoCAD.Runtime;
+using CADDraw.Control;
 using CADDraw.Shape;
+using CADDraw.Tool;
 using CADDraw.Attributes;
+using Autodesk.AutoCAD.ApplicationServices;
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection.Emit;
-using System.Resources;
-using System.Text.RegularExpressions;
+using System.Linq;
 using System.Windows.Forms;
+using System.Security.Cryptography;
+using System.Text.RegularExpressions;
+using System.ComponentModel;
+using Autodesk.AutoCAD.Colors;
 
 namespace CADDraw
 {
-    /// <summary>
-    /// 建立墙肋
-    /// </summary>
     public partial class QiangJiSuan : UserControl
     {
-        /// <summary>
-        /// 请在CAD中选择墙身、筋，进行墙肋建模。
-        /// </summary>
-        [CommandMethod("CreateShapes")]
-        public void CreateShapes()
+#if DUPLICATE_OF_QiangJiSuan_Designer // kept in CADDraw/QiangJiSuan/QiangJiSuan.cs
+        public static string wzcd = "";
+#endif
+        public static bool isDrawLJ = false;
+#if DUPLICATE_OF_QiangJiSuan_Designer // kept in CADDraw/QiangJiSuan/QiangJiSuan.cs
+        public static string QiangBH = "";
+        public static GridItem gridItem;
+#endif
+        public static string ItemValue = "";
+#if DUPLICATE_OF_QiangJiSuan_Designer // kept in CADDraw/QiangJiSuan/QiangJiSuan.cs, whose designer creates these controls under its own names
+        public static string option ="";
+        public static bool IsKouJian = false;
+        public static bool CJ = false;
+        public static bool IsSXLG = false;
+        public static string dic_Qiang_Key = null;
+        public static QiangTable form;
+        IContainer components;
+        Button button1;
+        Button button2;
+        Button button3;
+        Button button4;
+        Button button5;
+        Button button10;
+        internal PropertyGrid propertyGrid1;
+        CheckBox checkBox1;
+        Button button7;
+        ContextMenuStrip contextMenuStrip1;
+        ToolStripMenuItem toolStripMenuItem1;
+        Button button6;
+        Button button8;
+        ToolTip toolTip;
+        Button button9;
+        ToolStripMenuItem 恢复默认值ToolStripMenuItem;
+        ToolStripMenuItem toolStripMenuItem2;
+        ToolStripMenuItem toolStripMenuItem3;
+        ToolStripMenuItem toolStripMenuItem4;
+        ToolStripMenuItem toolStripMenuItem5;
+        ToolStripMenuItem toolStripMenuItem6;
+        ToolStripMenuItem toolStripMenuItem7;
+        ToolStripMenuItem toolStripMenuItem8;
+        ToolStripMenuItem toolStripMenuItem9;
+        ToolStripMenuItem toolStripMenuItem10;
+        ToolStripMenuItem toolStripMenuItem11;
+        ToolStripMenuItem toolStripMenuItem12;
+        ToolStripMenuItem toolStripMenuItem13;
+        ToolStripMenuItem toolStripMenuItem14;
+        ToolStripMenuItem toolStripMenuItem15;
+        ToolStripMenuItem toolStripMenuItem16;
+        ToolStripMenuItem toolStripMenuItem17;
+        ToolStripMenuItem toolStripMenuItem18;
+        ToolStripMenuItem toolStripMenuItem19;
+        ToolStripMenuItem toolStripMenuItem20;
+#endif
+
+        public QiangJiSuan()
         {
-            PromptSelectionOptions options = new PromptSelectionOptions();
-            options.MessageForAdding = "请在CAD中选择墙身和筋。";
-            
-            PromptSelectionResult result = Tools.WorkingEditor.GetSelection(options,
-                Tools.SelFilter("Polyline"));
-            if (result.Status != PromptStatus.OK)
+            InitializeComponent();
+        }
+
+        private void QiangJiSuan_Load(object sender, EventArgs e)
+        {
+            propertyGrid1.SelectedObject = EQiangMenu.Current;
+        }
+
+        internal void RefreshProperty()
+        {
+            propertyGrid1.SelectedObject = EQiangMenu.Current;
+        }
+
+        public void propertyGrid1_PropertyValueChanged(object s,PropertyValueChangedEventArgs e)
+        {
+            propertyGrid1.SelectedObject = EQiangMenu.Current;
+
+        }
+
+        private void btnDrawSPJ_MouseUp(object sender, MouseEventArgs e)
+        {
+            DocumentLock docLock = Tools.WorkingDocument.LockDocument();
+            Transaction trans = Tools.WorkingTransaction();
+            try
+            {
+                LayerTools.SetCurrentLayer(Tools.WorkingDatabase, AutoDraw.LayerName_QiangSPJ);
+
+                trans.Commit();
+            }
+            finally
+            {
+                if (trans != null)
+                {
+                    ((IDisposable)trans).Dispose();
+                }
+            }
+            docLock.Dispose();
+            if (DwgTool.QingLayer.Count == 0 || DwgTool.ZhuLayer.Count == 0 || e.Button==MouseButtons.Right)
+            {
+                DwgTool.Option = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3516);
+                Tools.WorkingDocument.SendStringToExecute(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3526), false, false, false);
+            }else{
+                Tools.WorkingDocument.SendStringToExecute(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3566), false, false, false);
+            }
+
+        }
+
+        [CommandMethod("AutoID_DrawQiang")]
+        public void AutoID_DrawSPJ()
+        {
+            List<LineS2d_Q> linesQ_Qing = new List<LineS2d_Q>();
+            List<LineS2d_Q> linxxQ_ZhuL = new List<LineS2d_Q>();
+            List<EText> texts = new List<EText>();
+            var frameid = DwgTool.SelectionQiangInfo(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3604), linesQ_Qing, linxxQ_ZhuL, texts);
+            if(frameid == null)
             {
                 return;
             }
-            SelectionSet selectionSet = result.Value;
-            using (Transaction acTrans = Tools.WorkingTransaction())
+            if (linesQ_Qing.Count < 2 || linxxQ_ZhuL.Count < 2)
             {
-                Q_SPJ q_sj = null;
-                List<Q_LiJin> liJins = new List<Q_LiJin>();
-                for (int i = 0; i < selectionSet.Count; i++)
+                string msg = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3622);
+                if (linesQ_Qing.Count < 2)
                 {
-                    DBObject dbObject = acTrans.GetObject(selectionSet[i].ObjectId, OpenMode.ForRead);
-                    ResultBuffer rbOne = dbObject.GetXDataForApplication(AutoDraw.AppName);//验证是否是自定义的类
+                    msg = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3644);
+                }
+                if (EMenu.Current.CADversion < 25)
+                {
+                    Tools.BoBao_(msg);
+                }
+                Tools.WorkingEditor.WriteMessage(msg + "图层设置不正确，无法绘制!");
+                return;
+            }
+            DwgTool.ExcludeCoincide(linesQ_Qing, linxxQ_ZhuL);
+            int p = EQiangMenu.Current.SPJ_QiangHou + 50;
 
-                    if (rbOne != null)
+            // 确认墙问题
+            List<QiangInfo> qiangs = new List<QiangInfo>();
+
+            linesQ_Qing = linesQ_Qing.OrderBy(it => it.lineSegment2d.Length).OrderBy(it => it.IsX).ToList();
+
+            bool flag = false;
+
+            for (int i = 0; i < linesQ_Qing.Count - 1; ++i)
+            {
+                if (linesQ_Qing[i].num < 0)
+                {
+                    linesQ_Qing[i].num = i;
+
+                    flag = false;
+
+                    for (int k = i + 1; k < linesQ_Qing.Count; ++k)
                     {
-                        if ((short)rbOne.AsArray()[1].Value == 3)//墙身
+                        if (linesQ_Qing[k].num < 0 && linesQ_Qing[i].lineSegment2d.IsParallelTo(linesQ_Qing[k].lineSegment2d, new Tolerance(0.01, 0.0)))
                         {
-                            if (dbObject is BlockReference block)
+                            var c = (linesQ_Qing[i].lineSegment2d.StartPoint - linesQ_Qing[k].lineSegment2d.StartPoint).Length;
+                            var m = p;
+                            for (var n = 0; n < 3; ++n)
                             {
-                                if (q_sj != null)
+                                if (c < m)
                                 {
-                                    continue;
+                                    var fPoint = Tools.GetPerpendicularFoot(linesQ_Qing[i].lineSegment2d.StartPoint, linesQ_Qing[k].lineSegment2d.StartPoint, linesQ_Qing[k].lineSegment2d.EndPoint, 10.0);
+                                    var d = fPoint.Item2;
+
+                                    if (d < 100.0)
+                                    {
+                                        linesQ_Qing[k].num = 100000;
+                                        break;
+                                    }
+                                    if (d < m)
+                                    {
+                                        linesQ_Qing[k].num = i;
+
+                                        var dir = fPoint.Item1 - linesQ_Qing[i].lineSegment2d.StartPoint;
+
+                                        qiangs.Add(new QiangInfo(linesQ_Qing[i].lineSegment2d, dir, d + 0.01, linesQ_Qing[i].IsX));
+                                        flag = true;
+                                        break;
+                                    }
                                 }
-                                q_sj = new Q_SPJ(block, rbOne.AsArray());
+                                else
+                                {
+                                    m += p;
+                                }
                             }
                         }
-                        else if ((short)rbOne.AsArray()[1].Value == 4)//筋
+                        if (flag)
                         {
-                            if (dbObject is Line line)
+                            break;
+                        }
+                    }
+                }
+            }
+
+            // 处理同线合并
+            for (var i = 0; i < qiangs.Count - 1; ++i)
+            {
+                if (qiangs[i].QiangH > 0)
+                {
+                    var xLine = qiangs[i].S1;
+                    for (var k = i + 1; k < qiangs.Count; ++k)
+                    {
+                        if (qiangs[k].QiangH > 0)
+                        {
+                            var iLine = qiangs[k].S1;
+                            if (xLine.IsColinearTo(iLine, new Tolerance(0.01, 3.0)))
                             {
-                                liJins.Add(new Q_LiJin(line, rbOne.AsArray()));
+                                var selectorIndex = 0;
+                                if ((xLine.StartPoint - iLine.StartPoint).Length + (xLine.EndPoint - iLine.StartPoint).Length < xLine.Length + 5.0)
+                                {
+                                    selectorIndex = 1;
+                                }
+                                else if ((xLine.StartPoint - iLine.EndPoint).Length + (xLine.EndPoint - iLine.EndPoint).Length < xLine.Length + 5.0)
+                                {
+                                    selectorIndex = 2;
+                                }
+
+                                if (selectorIndex > 0)
+                                {
+                                    qiangs[i].S1 = new LineSegment2d(selectorIndex == 1 ? xLine.StartPoint : iLine.StartPoint, selectorIndex == 1 ? iLine.EndPoint : xLine.EndPoint);
+                                    qiangs[k].QiangH = 0;
+                                    xLine = qiangs[i].S1;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+
+
+            for (var idx = 0; idx < qiangs.Count; ++idx)
+            {
+                if (qiangs[idx].QiangH != 0)
+                {
+                    FindAxisPoints(qiangs[idx].DownQ, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].S1.StartPoint.Add(qiangs[idx].D1 * (-600.0)), qiangs[idx].MidP), qiangs[idx].D1, true);
+                    FindAxisPoints(qiangs[idx].UpQ, linxxQ_ZhuL, new LineSegment2d(qiangs[idx].MidP, qiangs[idx].S1.EndPoint.Add(qiangs[idx].D1 * (600.0))), qiangs[idx].D1, false);
+
+                    if (qiangs[idx].DownQ.Count > 1 && qiangs[idx].UpQ.Count > 1)
+                    {
+                        if (!Tools.IsX(qiangs[idx].S1, 0))
+                        {
+                            qiangs[idx].DownQ = qiangs[idx].DownQ.OrderByDescending(it => it.X).ToList();
+                            qiangs[idx].UpQ = qiangs[idx].UpQ.OrderBy(it => it.X).ToList();
+                        }
+                        else
+                        {
+                            qiangs[idx].DownQ = qiangs[idx].DownQ.OrderByDescending(it => it.Y).ToList();
+                            qiangs[idx].UpQ = qiangs[idx].UpQ.OrderBy(it => it.Y).ToList();
+                        }
+
+                        var readLIne = new LineSegment2d(qiangs[idx].DownQ[0], qiangs[idx].UpQ[0]);
+                        qiangs[idx].UD.Add(readLIne);
+
+                        var heightLine = new LineSegment2d(qiangs[idx].DownQ[1], qiangs[idx].UpQ[1]);
+
+                        var offset = EQiangMenu.Current.SPJ_DuanBHC;
+                        qiangs[idx].S1 = new LineSegment2d(heightLine.StartPoint.Add(qiangs[idx].D1 * offset), heightLine.EndPoint.Add(qiangs[idx].D1 * (-offset)));
+
+
+                        if (texts.Count > 0)
+                        {
+                            for (var i = 0; i < texts.Count; ++i)
+                            {
+                                if (!texts[i].Mark)
+                                {
+                                    var dis = Tools.GetPerpendicularFoot(texts[i].Midpoint, Tools.ToPoint3d(heightLine.StartPoint), Tools.ToPoint3d(heightLine.EndPoint), 10.0).Item2;
+                                    var isBianHao = Regex.IsMatch(texts[i].Text, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3672));
+                                    if (isBianHao && qiangs[idx].Level.Length < 5)
+                                    {
+                                        if (Math.Abs(qiangs[idx].jdRad - texts[i].Rotation) < 0.1 && dis < 900)
+                                        {
+                                            qiangs[idx].Level = Tools.ChuLIne(texts[i].Text);
+                                            texts[i].Mark = true;
+                                        }
+                                    }
+                                    else if (!isBianHao && texts[i].Text.Contains(D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3702)) && qiangs[idx].QiangLevel.Length < 2)
+                                    {
+                                        var value = 600.0;
+
+                                        for (var j = 0; j < 3; ++j)
+                                        {
+                                            if (dis < value )
+                                            {
+                                                qiangs[idx].QiangLevel = texts[i].Text;
+
+                                                texts[i].Mark = true;
+                                                break;
+                                            }
+                                            if (Math.Abs(qiangs[idx].jdRad - texts[i].Rotation) < 0.1)
+                                            {
+                                                value += 200.0;
+                                            }
+                                            else
+                                            {
+                                                break;
+                                            }
+                                        }
+                                    }
+
+                                }
+                            }
+                        }
+
+                        // 添加整体布局的构件
+                        if (EQiangMenu.Current.SPJ_WanGouFS == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(3708))
+                        {
+                            qiangs[idx].LQH = GetEndState(linxxQ_ZhuL, qiangs[idx].V1, qiangs[idx].QiangH, readLIne.StartPoint.Add(qiangs[idx].D1 * (-offset)), qiangs[idx].S1.StartPoint);
+                            qiangs[idx].RQH = GetEndState(linxxQ_ZhuL, qiangs[idx].V1, qiangs[idx].QiangH, readLIne.EndPoint.Add(qiangs[idx].D1 * (offset)), qiangs[idx].S1.EndPoint);
+                        }
+                    }
+                    else
+                    {
+                        qiangs[idx].QiangH = 0;
+                    }
+                }
+            }
+
+            // 开始绘制
+            DrawQiangInfos(qiangs);
+            // 重复识别
+            AutoID_DrawSPJ();
+        }
+
+        // 沿着轴网布局
+        private void FindAxisPoints(List<Point2d> pts, List<LineS2d_Q> zhuL2ds, LineSegment2d line, Vector2d direction, bool isStart)
+        {
+            for (var n = 0; n < 6; ++n)
+            {
+                for (var i = 0; i < zhuL2ds.Count; ++i)
+                {
+                    if (!line.IsParallelTo(zhuL2ds[i].lineSegment2d, new Tolerance(0.1, 0.0)))
+                    {
+                        var aPoints = line.IntersectWith(zhuL2ds[i].lineSegment2d);
+                        if (aPoints != null)
+                        {
+                            var hasPoint = false;
+                            for (var j = 0; j < pts.Count; ++j)
+                            {
+                                var vect = aPoints[0] - pts[j];
+                                if (vect.Length < 50.0)
+                                {
+                                    hasPoint = true;
+                                }
+                            }
+                            if (!hasPoint)
+                            {
+                                pts.Add(aPoints[0]);
                             }
                         }
                     }
                 }
 
-                if (q_sj != null)
+                if (pts.Count == 0 && n > 2 || pts.Count > 1)
                 {
-                    List<Q_LiJin> yongHuLiJins = new List<Q_LiJin>();
-                    for (int i = 0; i < liJins.Count; i++)
-                    {
-                        if (q_sj.IsInOpening(liJins[i]))
-                        {
-                            liJins[i].hx1 = 1;
-                        }
-                        yongHuLiJins.Add(liJins[i]);
-                    }
+                    break;
+                }
 
-                    if (yongHuLiJins.Count == 0) return;
-
-                    bool isx = Tools.IsX(new LineSegment2d(yongHuLiJins[0].Spt.ToPoint2d(), yongHuLiJins[0].Ept.ToPoint2d()));
-                    List<Q_LiJin>[] isxms = new List<Q_LiJin>[] { new List<Q_LiJin>(), new List<Q_LiJin>() };
-                    for (int i = 0; i < yongHuLiJins.Count; i++)
-                    {
-                        for (int j = i + 1; j < yongHuLiJins.Count; j++)
-                        {
-                            if (yongHuLiJins[j].hx1 > 0)
-                            {
-                                Vector3d distence = yongHuLiJins[i].Spt - yongHuLiJins[j].Spt;//两根筋间距，判断是同一根筋接起来
-                                if (distence.Length < q_sj.Qianghou * 2)
-                                {
-                                    int index = 0;
-                                    if (Regex.IsMatch(yongHuLiJins[i].BZ, @"S\d+-\d+") && Regex.IsMatch(yongHuLiJins[j].BZ, @"N\d+-\d+"))//如果是三层内外非的话，分到下层（外非）
-                                    {
-                                        if (yongHuLiJins[i].BZ.Contains("-2"))
-                                        {
-                                            index = 1;
-                                        }
-                                    }
-                                    else if ((isx && yongHuLiJins[i].Spt.Y > yongHuLiJins[j].Spt.Y) || (!isx && yongHuLiJins[i].Spt.X < yongHuLiJins[j].Spt.X))//如果在上层
-                                    {
-                                        index = 1;
-                                    }
-                                    isxms[index].Add(yongHuLiJins[i]);//上层筋
-                                    isxms[index == 0 ? 1 : 0].Add(yongHuLiJins[j]);//下层筋
-                                    yongHuLiJins[i].hx1 = 0;
-                                    yongHuLiJins[j].hx1 = 0;
-                                }
-                            }
-                        }
-                        if (yongHuLiJins[i].hx1 > 0)
-                        {
-                            isxms[0].Add(yongHuLiJins[i]);
-                            if (yongHuLiJins[i].JS > 1)
-                            {
-                                isxms[1].Add(yongHuLiJins[i]);
-                            }
-                            yongHuLiJins[i].hx1 = 0;
-                        }
-                    }
-
-                    if (isxms[0].Count == 0) return;
-
-                    //生成墙身，筋
-                    BlockTable bt = BlockTools.WorkingBlockTable(acTrans);//图块表
-                    BlockTableRecord bti = acTrans.GetObject(bt[q_sj.BlockRef.Name], OpenMode.ForRead) as BlockTableRecord;
-                    SteelShape[] shangXiaCengUp = new SteelShape[2];
-                    foreach (ObjectId id in bti)
-                    {
-                        Line shapeLine = acTrans.GetObject(id, OpenMode.ForWrite) as Line;
-                        if (shapeLine != null)
-                        {
-                            ResultBuffer rbOne = shapeLine.GetXDataForApplication(AutoDraw.AppName);//验证是否是自定义的类
-                            SteelShape spj = new SteelShape(shapeLine, rbOne.AsArray());
-                            if (spj.SPJType == "墙顶钢筋" || spj.SPJType == "中间钢筋" || spj.SPJType == "墙底钢筋")
-                            {
-                                shangXiaCengUp[0] = spj;
-                            }
-                            else if (spj.SPJType == "上层钢筋" || spj.SPJType == "下层钢筋")
-                            {
-                                shangXiaCengUp[1] = spj;
-                            }
-                        }
-                    }
-
-                    if (shangXiaCengUp[0] == null || (shangXiaCengUp[0].SPJType != "墙顶钢筋" && shangXiaCengUp[1] == null)) return;
-
-
-                    //标注拉筋
-                    Polyline3d hengxiangDiJlpoly3d = GetCutLineXy(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.Ept.ToPoint2d()));//创建一个底层的图形
-                    if (hengxiangDiJlpoly3d == null)
-                    {
-                        hengxiangDiJlpoly3d = JiKengSolid3D.GetDiXingPolyline3d(new LineSegment2d(q_sj.Spt.ToPoint2d(), q_sj.Ept.ToPoint2d()));
-                    }
-
-                    Vector2d vector2X = new Vector2d(1, 0);
-                    Vector2d vector2Y = new Vector2d(0, 1);
-
-                    PromptPointResult pPtRes;
-                    pPtRes = Tools.WorkingEditor.GetPoint("请指定拉筋标注的位置");
-                    if (pPtRes.Status == PromptStatus.OK)
-                    {
-                        int duanBuhouchang = EQiangMenu.Current.SPJ_DuanBHC;
-                        Point2d qiadianpt = pPtRes.Value.ToPoint2d() + vector2X * duanBuhouchang;
-                        int zhuanwandianbiaoshi = 10;
-                        if (EQiangMenu.Current.HZPBT == PBTXX.单侧上接)
-                        {
-                            zhuanwandianbiaoshi = 11;
-                        }
-                        else if (EQiangMenu.Current.HZPBT == PBTXX.单侧插筋与上接)
-                        {
-                            zhuanwandianbiaoshi = 12;
-                        }
-                        if (EQiangMenu.Current.HZPBT == PBTXX.双侧插筋)
-                        {
-                            zhuanwandianbiaoshi = 20;
-                        }
-                        if (EQiangMenu.Current.HZPBT == PBTXX.双侧上接)
-                        {
-                            zhuanwandianbiaoshi = 21;
-                        }
-                        if (EQiangMenu.Current.HZPBT == PBTXX.双侧插筋与上接)
-                        {
-                            zhuanwandianbiaoshi = 22;
-                        }
-                        double hdHcD = q_sj.LineVector.Length + duanBuhouchang * 2;
-                        for (int mm = 0; mm < (zhuanwandianbiaoshi > 19 ? 2 : 1); mm++)
-                        {
-                            if (mm == 1)//标第二个转弯点时，右平行方向偏移
-                            {
-                                qiadianpt = qiadianpt.Add(vector2X * (hdHcD + 400));
-                            }
-                            Point3d InsertPtZJ = qiadianpt.Add(-vector2X * duanBuhouchang).ToPoint3d();
-                            for (int i = 0; i < 2; i++)
-                            {
-                                for (int j = 0; j < 2; j++)
-                                {
-                                    Line line = null;
-                                    if (i == 0)//水平两条线
-                                    {
-                                        line = new Line(InsertPtZJ, InsertPtZJ.Add(vector2X.ToVector3d() * hdHcD));
-                                        if (j == 1)
-                                        {
-                                            if (zhuanwandianbiaoshi % 10 < 1)
-                                            {
-                                                continue;
-                                            }
-                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2Y.ToVector3d() * q_sj.CengGao) - InsertPtZJ));
-                                        }
-                                    }
-                                    else//垂直两条线
-                                    {
-                                        Point3d spt = InsertPtZJ.Add(-vector2Y.ToVector3d() * isxms[0][0].XCCD);
-                                        Point3d ept;
-                                        if (zhuanwandianbiaoshi % 10 >= 1)
-                                        {
-                                            ept = InsertPtZJ.Add(vector2Y.ToVector3d() * q_sj.CengGao);
-                                        }
-                                        else
-                                        {
-                                            ept = InsertPtZJ;
-                                        }
-                                        line = new Line(spt, ept);
-                                        if (j == 1)
-                                        {
-                                            line.TransformBy(Matrix3d.Displacement(InsertPtZJ.Add(vector2X.ToVector3d() * hdHcD) - InsertPtZJ));
-                                        }
-                                    }
-                                    line.Color=Autodesk.AutoCAD.Colors.Color.FromRgb(248, 153, 30);
-                                    Tools.AddEntity(acTrans, line, AutoDraw.LayerName_JK_X);
-                                }
-                            }
-
-                            //墙身拉筋坑（底部）
-                            if (hengxiangDiJlpoly3d != null)
-                            {
-                                Point3d ept = pPtRes.Value;
-                                Point3d ipfr = ept.Add(vector2X.ToVector3d() * duanBuhouchang);
-                                if (mm == 0)
-                                {
-                                    hengxiangDiJlpoly3d.TransformBy(Matrix3d.Displacement(ipfr - q_sj.Spt));//水平中线移动到标注的拉筋点的位置
-                                    Tools.AddEntity(acTrans, hengxiangDiJlpoly3d, "墙身钢筋");
-                                }
-                                else
-                                {
-                                    Polyline3d hengxinag1 = (Polyline3d)hengxiangDiJlpoly3d.Clone();
-                                    hengxinag1.TransformBy(Matrix3d.Displacement(qiadianpt.ToPoint3d() - ipfr));//水平中线移动到标注的拉筋点的位置
-                                    Tools.AddEntity(acTrans, hengxinag1, "墙身钢筋");
-                                }
-                            }
-
-                            //生成墙顶、中间、墙底钢筋,上、下层筋
-                            if (shangXiaCengUp[mm] != null)
-                            {
-                                for (int i2 = 0; i2 < 2; i2++)
-                                {
-                                    if (i2 == 0 && zhuanwandianbiaoshi % 10 == 1) continue;//只做上接筋
-                                    if (i2 == 1 && zhuanwandianbiaoshi % 10 < 1) continue;//只做插筋
-
-                                    int gangJinShu = i2 <= 0 ? 2 : shangXiaCengUp[mm].SL;
-                                    GangJinS[] henggjs = null;
-                                    bool isHEngWQf = false;
-                                    if (shangXiaCengUp[mm].JbZj.zj2 > 0)
-                                    {
-                                        henggjs = ChaiFenGangJin(shangXiaCengUp[mm].JbZj);
-                                        isHEngWQf = true;
-                                    }
-
-                                    SteelShape qdSS = shangXiaCengUp[mm].CloneSteel();
-
-                                    Point2d zxpt = new Point2d().GetProjectedPoint(new LineSegment2d(qdSS.startPoint.ToPoint2d(), qdSS.endPoint.ToPoint2d()));
-                                    Point3d qdSpt = qiadianpt.Add(vector2X * (zxpt - qdSS.startPoint.ToPoint2d()).Length).ToPoint3d();
-
-                                    Point3d lxpt = qdSpt.Add(vector2X.ToVector3d() * qdSS.Length);
-                                    for (int k = 0; k < gangJinShu; k++)
-                                    {
-                                        Vector3d wyi = vector2Y.ToVector3d() * (50 + qdSS.JbZj.jj1 * k);
-                                        if (i2 == 0)
-                                        {
-                                            wyi = -wyi;
-                                        }
-                                        qdSS.startPoint = qdSpt.Add(wyi);//起点
-                                        qdSS.endPoint = lxpt.Add(wyi);//终点
-                                        qdSS.sourceLine=new Line(qdSS.startPoint,qdSS.endPoint);
-                                        qdSS.SL = 1;
-                                        qdSS.ZG = "墙身钢筋";
-                                        if (isHEngWQf)
-                                        {
-                                            henggjs[k % 2].CopyTo(qdSS.JbZj);
-                                        }
-                                        Tools.AddEntity(acTrans, qdSS.GetLine(false, -2), EQiangMenu.Current.HZPBT==PBTXX.无?AutoDraw.LayerName_QiangSPJ: AutoDraw.LayerName_DiJin);
-                                    }
-                                }
-                            }
-
-                            //标墙身筋
-                            foreach (Q_LiJin liJin in isxms[mm])
-                            {
-                                if (liJin.XiaCha.Length < 3)//插筋盖筋未获取成功时
-                                {
-                                    if(EMenu.Current.CADversion < 25)
-                                    {
-                                        Tools.BoBao_("该筋没有找到对应的插筋或接筋可能会导致墙肋那文件打开看到的筋可能看不到，您可以通过完善转弯筋缺失的信息重新出图即可。");
-                                    }
-                                    Tools.WorkingEditor.WriteMessage("该筋没有找到对应的插筋或接筋可能会导致墙肋那文件打开看到的筋可能看不到，您可以通过完善转弯筋缺失的信息重新出图即可。");
-                                   
-                                }
-                                else
-                                {
-                                    Vector3d distence = liJin.Spt - q_sj.Spt;
-                                    double nextSpace = distence.Length + liJin.stman;//当前筋距离底边平行方向长度
-                                    GangJinS[] liJinHeng = null;
-                                    bool isLJHWQF = false;
-                                    if (liJin.Jbz.zj2 > 0)
-                                    {
-                                        liJinHeng = ChaiFenGangJin(liJin.Jbz);
-                                        isLJHWQF = true;
-                                    }
-
-                                    Point2d ljpt = qiadianpt.Add(vector2X * nextSpace);//标墙身筋插筋或锚固长度
-
-                                    //插筋结束钢筋处理
-                                    List<Q_LiJin> chaJins = liJin.ParseJieJin(liJin.XiaCha, false);//获取所有的盖筋
-                                    if (chaJins.Count == 1)
-                                    {
-                                        chaJins.Add(chaJins[0]);
-                                    }
-
-                                    SteelShape[] cjjg = new SteelShape[] { chaJins[0].ToSteelShape(), chaJins.Count > 1 ? chaJins[1].ToSteelShape() : chaJins[0].ToSteelShape() };
-                                    if (zhuanwandianbiaoshi % 10 != 1)//插筋筋
-                                    {
-                                        if (liJin.XiaCha.Length < 3) continue;
-                                        Point2d cspoint = ljpt.Add(-vector2Y * chaJins[0].XCCD);//插筋第二个盖筋端点
-                                        for (int jj = 0; jj < liJin.DS; jj++)//墙肋筋
-                                        {
-                                            int mmmjj = jj % 2;
-                                            if (isLJHWQF)
-                                            {
-                                                liJinHeng[jj % 2].CopyTo(cjjg[mmmjj].JbZj);
-                                            }
-                                            cjjg[mmmjj].startPoint = (cspoint.Add(vector2X * cjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
-                                            cjjg[mmmjj].endPoint = cjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * chaJins[mmmjj].Jscd);
-                                            Tools.AddEntity(acTrans, cjjg[mmmjj].GetLine(false, -2), AutoDraw.LayerName_QiangLJ);
-                                        }
-                                    }
-
-                                    //接筋结束钢筋处理
-                                    if (zhuanwandianbiaoshi % 10 > 0 && liJin.ShangJie.Length >= 3)
-                                    {
-                                        List<Q_LiJin> jiejins = liJin.ParseJieJin(liJin.ShangJie, true);//获取所有的盖筋
-                                        if (jiejins.Count == 1)
-                                        {
-                                            jiejins.Add(jiejins[0]);
-                                        }
-                                        SteelShape[] jjjg = new SteelShape[] { jiejins[0].ToSteelShape(), jiejins.Count > 1 ? jiejins[1].ToSteelShape() : jiejins[0].ToSteelShape() };
-
-                                        //获取插筋间距（标筋）
-                                        int[] mdxas = new int[2] { chaJins[0].Jscd - chaJins[0].XCCD, chaJins[0].Jscd - chaJins[0].XCCD };
-                                        if (chaJins.Count > 1)
-                                        {
-                                            mdxas[1] = chaJins[1].Jscd - chaJins[1].XCCD;
-                                        }
-                                        Point2d[] jjspoints = new Point2d[2];//接筋拉筋第一根起点
-                                        jjspoints[0] = ljpt.Add(vector2Y * (mdxas[0] - Tools.CalcByJs(chaJins[0].Jtcd.Replace("L", jjjg[0].JbZj.zj))));//吧jt1的值代入jtcd计算
-                                        jjspoints[1] = ljpt.Add(vector2Y * (mdxas[1] - Tools.CalcByJs(chaJins[1].Jtcd.Replace("L", jjjg[1].JbZj.zj))));
-                                        for (int jj = 0; jj < liJin.DS; jj++)
-                                        {
-                                            int mmmjj = jj % 2;
-                                            if (isLJHWQF)
-                                            {
-                                                liJinHeng[mmmjj].CopyTo(jjjg[mmmjj].JbZj);
-                                            }
-                                            jjjg[mmmjj].startPoint = (jjspoints[jj % 2].Add(vector2X * jjjg[mmmjj].JbZj.jj1 * jj)).ToPoint3d();//起点
-                                            jjjg[mmmjj].endPoint = jjjg[mmmjj].startPoint.Add(vector2Y.ToVector3d() * jiejins[mmmjj].Jscd);
-                                            Tools.AddEntity(acTrans, jjjg[mmmjj].GetLine(false, -2), AutoDraw.LayerName_GaiJin);
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                        acTrans.Commit();
-                    }
+                if (isStart)
+                {
+                    var spt = line.StartPoint;
+                    line = new LineSegment2d(spt.Add(direction * (-500.0)), line.EndPoint);
+                }
+                else
+                {
+                    var spt = line.StartPoint;
+                    line = new LineSegment2d(spt, line.EndPoint.Add(direction * 500.0));
                 }
             }
         }
 
-        private GangJinS[] ChaiFenGangJin(GangJinS gangJin)
+        // 计算割线状态
+        private int GetEndState(List<LineS2d_Q> zhuL2ds, Vector2d normal, int thickness, Point2d startPoint, Point2d endPoint)
         {
-            GangJinS[] gangJinSs = new GangJinS[2];
-            gangJinSs[0] = new GangJinS();
-            gangJinSs[1] = new GangJinS();
-            gangJin.CopyTo(gangJinSs[0]);
-            gangJin.CopyTo(gangJinSs[1]);
-            gangJinSs[1].zj1 = gangJin.zj2;
-            gangJinSs[0].zj2 = 0;
-            gangJinSs[1].zj2 = 0;
-            return gangJinSs;
+            var v = startPoint - endPoint;
+            if (v.Length < 100.0)
+            {
+                return 1;
+            }
+
+            int probeLength = thickness / 2 + 110;
+
+            var isEnds = new bool[4];
+            var probeLines = new List<LineSegment2d>();
+            probeLines.Add(new LineSegment2d(startPoint, startPoint.Add(normal * (-probeLength))));
+            probeLines.Add(new LineSegment2d(endPoint, endPoint.Add(normal * (-probeLength))));
+            probeLines.Add(new LineSegment2d(startPoint, startPoint.Add(normal * (probeLength))));
+            probeLines.Add(new LineSegment2d(endPoint, endPoint.Add(normal * (probeLength))));
+
+            for (var i = 0; i < zhuL2ds.Count; ++i)
+            {
+                var line = zhuL2ds[i].lineSegment2d;
+                if (probeLines[0].IsPerpendicularTo(line, new Tolerance(0.1, 0.0)))
+                {
+                    for (var j = 0; j < 4; ++j)
+                    {
+                        if (probeLines[j].IntersectWith(line, new Tolerance(0.1, 0.0)) != null)
+                        {
+                            isEnds[j] = true;
+                        }
+                    }
+                }
+            }
+
+            if (isEnds[0] && isEnds[2])
+            {
+                if (!isEnds[1] && !isEnds[3])
+                {
+                    return 2;
+                }
+                else if (!isEnds[1])
+                {
+                    return 3;
+                }
+                else if (!isEnds[3])
+                {
+                    return 4;
+                }
+            }
+            else
+            {
+                if (!isEnds[0] && !isEnds[2] && !isEnds[1] && !isEnds[3])
+                {
+                    return 5;
+                }
+                else if (!isEnds[0] && !isEnds[1] && isEnds[2] && isEnds[3])
+                {
+                    return 6;
+                }
+                else if (isEnds[0] && isEnds[1] && !isEnds[2] && !isEnds[3])
+                {
+                    return 7;
+                }
+            }
+
+            return 1;
         }
     }
 }

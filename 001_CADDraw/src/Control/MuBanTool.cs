@@ -1,514 +1,514 @@
-using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using CADDraw.Attributes;
 using CADDraw.MoBan;
 using CADDraw.Tool;
+using NPOI.XSSF.UserModel;
 using System;
 using System.Collections.Generic;
-using System.Drawing;
+using System.ComponentModel;
 using System.Linq;
-using Autodesk.AutoCAD.Colors;
-using CADDraw.Control;
 using System.Windows.Forms;
-using Application = Autodesk.AutoCAD.ApplicationServices.Application;
+
 
 namespace CADDraw.Control
 {
     public partial class MuBanTool : UserControl
     {
-        private  Spline PolylineToSpline(Polyline polyline, List<int> heights)
-        {
-            var points = new Point3dCollection();
+#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
+		public static int ZJCC;
 
-            for (var i = 1; i < polyline.NumberOfVertices; i++)
-            {
-                var height_dt = heights[i] - heights[i - 1];
-                var points_sl = height_dt / 100;
-                var bulge = polyline.GetBulgeAt(i - 1);
-                if (bulge != 0)
-                {
-                    var startpoint = polyline.GetPoint3dAt(i - 1);
-                    var endpoint = polyline.GetPoint3dAt(i); 
-                    var vec2 = endpoint - startpoint;
+		public static int bubanOption;
 
-                    var len = (int)vec2.Length / 1000;
-                    if (points_sl < len)
-                    {
-                        points_sl = len;
-                    }
-                    if (points_sl < 1)
-                    {
-                        points_sl = 1;
-                    }
-                    var height_pj = height_dt / points_sl;
-                    //计算起点到终点
-                    var point_mid = Tools.GetArcCenter(startpoint.X, startpoint.Y, endpoint.X, endpoint.Y, bulge);
-                    var pian_angle = Math.Atan(bulge) * 4 ; //偏转角度
-                    pian_angle = pian_angle / points_sl;
-                    var height_yswz = heights[i - 1];
-                    for (int a1 = 0; a1 < points_sl + 1; a1++)
-                    {
-                        if (!(points.Count > 0 && a1 == 0))
-                        {
-                            var point_mid1 = startpoint.RotateBy(pian_angle * a1, Vector3d.ZAxis, point_mid);
-                            points.Add(new Point3d(point_mid1.X, point_mid1.Y, height_yswz + height_pj * a1));
-                        }
-                    }
-                    points[points.Count - 1] = new Point3d(endpoint.X, endpoint.Y, heights[i]);
-                }
-                else
-                {
-                    var start = polyline.GetPoint2dAt(i - 1);
-                    var end = polyline.GetPoint2dAt(i);
-                    var vec1 = end - start;
-                    var len = (int)vec1.Length / 1000;
-                    if (points_sl < len)
-                    {
-                        points_sl = len;
-                    }
-                    if (points_sl < 1)
-                    {
-                        points_sl = 1;
-                    }
-                    var vec = end - start;
-                    var height_yswz = heights[i - 1];
-                    var height_pj = (double)height_dt / (double)points_sl;
-                    for (int ii = 0; ii < points_sl + 1; ii++)
-                    {
-                        if (!(points.Count > 0 && ii == 0))
-                        {
-                            var point1 = start + vec / points_sl * ii;
-                            points.Add(new Point3d(point1.X, point1.Y, height_yswz + height_pj * ii));
-                        }
-                    }
-                }
-            }
-           
-            var sp = new Spline(points, Math.Min(points.Count, 4), 1);
-            sp.Type = SplineType.FitPoints;
-            return sp;
-        }
+		public static int GJType;
 
-        //释放视图
-        private  void ReleaseView_Click(object sender, EventArgs e)
-        {
-            MuBanSolid3d.IsShowSolid3d = false;
-            Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[1] + "EJMBZDSB ", true, false, false);
-        }
+		public static string collectOption;
 
+		public static bool GuDaoTiShi = false;
+#endif
 
+		public static GridItem gridItem;
 
-        [Autodesk.AutoCAD.Runtime.CommandMethod("EJMBZDSB")]
-        public  void EJMBZDSB()
-        {
-            //初始化模板类
-            var muBanPolylines = new List<MuBanPolyline>[5];
-            for (var i = 0; i < 5; i++)
-            {
-                muBanPolylines[i] = new List<MuBanPolyline>();
-            }
+#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
+		public static string ItemValue;
+#endif
 
-            // 读取图形内的目标
-            using (Transaction tr = Tools.WorkingTransaction())
-            {
-                if (EMenu.Current.CADversion < 25)
-                {
-                    Tools.BoBao_("请选择CAD2020及之后版本！！");
-                }
-                // 提示用户选择对象
-                var options = new PromptSelectionOptions();
-                options.MessageForAdding = "选择需要重新定义XData的工程模板闭合多段线数据";
-                var entRes = Tools.WorkingEditor.GetSelection(options, Tools.SelFilter("*POLYLINE"));
-                if (entRes.Status != PromptStatus.OK)
-                    return;
-                SelectionSet ents_polylines_muban = entRes.Value;
+		private IContainer components = null;
 
-                
-                for (int index = 0; index < ents_polylines_muban.Count; index++)
-                {
-                    ObjectId id = ents_polylines_muban[index].ObjectId;
-                    Entity polyline = id.GetObject(OpenMode.ForWrite) as Entity;
-                    ResultBuffer re = polyline.GetXDataForApplication(AutoDraw.AppName);
+		private ToolTip TTip;
 
-                    if (re != null)
-                    {
-                        var type = (short)re.AsArray()[2].Value;
-                        bool isMuBan = false;
+		private Button AddBuBoard;
 
-                        if (MuBan.Current.SCMB_ == SCMB.全部 && type>0 && type<6 )
-                        {
-                            isMuBan = true;
-                        }
-                        else if (MuBan.Current.SCMB_ == SCMB.柱墙 && type > 0 && type < 3)
-                        {
-                            isMuBan = true;
-                        }
-                        else if (MuBan.Current.SCMB_ == SCMB.梁板 && type > 2 && type < 6)
-                        {
-                            isMuBan = true;
-                        }
-                        else if (MuBan.Current.SCMB_ == SCMB.梁 && type > 2 && type < 5) //只读取梁
-                        {
-                            isMuBan = true;
-                        }
-                        else if (MuBan.Current.SCMB_ == SCMB.板 && type == 5)//只读取板
-                        {
-                            isMuBan = true;
-                        }
-                       
+		private Button AddLSBoard;
 
-                        //判断是否为模板参数
-                        if (isMuBan)
-                        {
-                            if ((short)re.AsArray()[1].Value == 40)//为能够建模的闭合多段线
-                            {
-                                var muban1 = polyline as Polyline;
-                                if (muban1 != null)
-                                {
-                                    muBanPolylines[type - 1].Add(new MuBanPolyline(muban1, re.AsArray()));
-                                }
-                            }
-                            else if ((short)re.AsArray()[1].Value == 41)//建模完成已创建3D实体的多段线
-                            {
-                                if (polyline is Solid3d)
-                                {
-                                    polyline.Erase();
-                                }
-                            }
-                        }
-                        
-                    }
-                }
-               
-                tr.Commit();
-            }
-            //创建模板图层
-            LayerTools.CreateLayer(MuBan.MBMLS[0], 140);
-            LayerTools.CreateLayer(MuBan.MBMLS[3], 7);
-            LayerTools.CreateLayer(MuBan.MBMLS[2], 4);
-            LayerTools.CreateLayer(MuBan.MBMLS[4], 121);
-            //显示数据
-            for (int j = 0; j < 5; j++)
-            {
-                using (Transaction tr = Tools.WorkingTransaction())
-                {
-                    for (int index = 0; index < muBanPolylines[j].Count; index++)
-                    {
-                        //展示柱墙
-                        if (j == 0 || j == 1)
-                        {
-                            if (muBanPolylines[j][index].Ltype == 6) //展示圆柱型
-                            {
-                                D4aHWj1reD(tr, muBanPolylines[j][index]);
-                            }
-                            else
-                            {
-                                CreateWallSolids(tr, muBanPolylines[j][index]);
-                            }
-                        }
-                        else if (j == 2 || j == 3)
-                        {
-                            if (muBanPolylines[j][index].Ltype == 6)
-                            {
-                                GkdHDGlYN3(tr, muBanPolylines[j][index]);
-                            }
-                            else
-                            {
-                                XwYk5wA1A2(tr, muBanPolylines[j][index]);
-                            }
-                        }
-                        else if (j == 4)
-                        {
-                            pN4HI4ZO9M(tr, muBanPolylines[j][index]);
-                        }
-                    }
-                    tr.Commit();
-                }
-            }
-        }
+		private Button AddBoard;
 
-        private void ShowData_MouseUp(object sender, MouseEventArgs e)
-        {
-            if (e.Button == MouseButtons.Right)
-            {
-                Tools.WorkingDocument.SendStringToExecute("EJMBXGWKJBK ", false, false, false);
-            }
-            else
-            {
-                Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[2] + "EJMBZDSB ", false, false, false);
-            }
-        }
+		private Button Setting;
 
-        //删除或显示3d模板
-        [Autodesk.AutoCAD.Runtime.CommandMethod("EJMBXGWKJBK")]
-        public  void EJMBXGWKJBK()
-        {
-            if (EMenu.Current.CADversion < 25)
-            {
-                Tools.BoBao_("请选择CAD2020及之后版本！！");
-            }
+		private Button Brick;
 
-            // 提示用户选择对象
-            var options = new PromptSelectionOptions();
-            options.MessageForAdding = "选择需要删除或显示的工程模板3d数据";
-            var entRes = Tools.WorkingEditor.GetSelection(options, Tools.SelFilter("3DSOLID"));
-            if (entRes.Status != PromptStatus.OK)
-                return;
+		internal PropertyGrid Grid;
 
-            using (Transaction tr = Tools.WorkingTransaction())
-            {
-                List<MuBanSolid3d> muban = new List<MuBanSolid3d>();
-                // 读取图形内的目标
-                SelectionSet ents_polylines_muban = entRes.Value;
-                for (int index = 0; index < ents_polylines_muban.Count; index++)
-                {
-                    ObjectId id = ents_polylines_muban[index].ObjectId;
-                    Solid3d polyline = tr.GetObject(id, OpenMode.ForWrite) as Solid3d;
-                    ResultBuffer re = polyline.GetXDataForApplication(AutoDraw.AppName);
-                    if (re != null)
-                    {
-                        if ((short)re.AsArray()[1].Value == 41)//为模板对象
-                        {
-                            var k = (int)re.AsArray()[6].Value;
-                            if (k != 0)//可选择删除或显示的模板
-                            {
-                                muban.Add(new MuBanSolid3d(polyline, re.AsArray()));
-                            }
-                        }
-                    }
-                }
+		private Button AddParts;
 
-                if (muban.Count == 0)
-                {
-                    return;
-                }
-                //显示数据
-                for (int j = 0; j < muban.Count; j++)
-                {
-                    if (muban[j].ID == -1)//删除的切换为显示
-                    {
-                        muban[j].ID = muban[j].Mark - 100;
-                        muban[j].Mark = -1;
-                        muban[j].Solid.ColorIndex = muban[j].ShapeType1 >= 3 ? 4 : 9;
-                    }
-                    else
-                    {
-                        muban[j].Mark = muban[j].ID + 100;
-                        muban[j].ID = -1;
-                        muban[j].Solid.ColorIndex = 2;
-                    }
-                    muban[j].SaveXData();
-                }
-                tr.Commit();
-            }
+		private Button board;
 
-            Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[2] + "EJMBZDSB ", false, false, false);
+		private ContextMenuStrip xzgdzz;
 
-        }
+		private ToolStripMenuItem ckua;
 
-        //抠洞
-        [Autodesk.AutoCAD.Runtime.CommandMethod("EJMBLKKJ")]
-        public  void EJMBLKKJ()
-        {
-            if (EMenu.Current.CADversion < 25)
-            {
-                Tools.BoBao_("请选择CAD2020及之后版本！！");
-            }
+		private ToolStripMenuItem ytua;
 
-            // 提示用户选择对象
-            var options = new PromptSelectionOptions();
-            options.MessageForAdding = "选择需要开洞的剪力墙和梁";
-            var entRes = Tools.WorkingEditor.GetSelection(options, Tools.SelFilter("3DSOLID"));
-            if (entRes.Status != PromptStatus.OK)
-                return;
-            using (Transaction tr = Tools.WorkingTransaction())
-            {
-                List<Solid3d> muban = new List<Solid3d>();
-                // 读取图形内的目标
-                SelectionSet ents_polylines_muban = entRes.Value;
-                for (int index = 0; index < ents_polylines_muban.Count; index++)
-                {
-                    ObjectId id = ents_polylines_muban[index].ObjectId;
-                    Solid3d polyline = tr.GetObject(id, OpenMode.ForWrite) as Solid3d;
-                    ResultBuffer re = polyline.GetXDataForApplication(AutoDraw.AppName);
-                    if (re != null)
-                    {
-                        if ((short)re.AsArray()[1].Value == 41)//为模板对象
-                        {
-                            if ((int)re.AsArray()[6].Value == -1)//可选择的模板
-                            {
-                                muban.Add(polyline);
-                            }
-                        }
-                    }
-                }
+		private ToolStripMenuItem zrua;
 
-                if (muban.Count == 0)
-                {
-                    return;
-                }
+		private ToolStripMenuItem zfua;
 
-                //显示数据
-                for (int j = 0; j < muban.Count; j++)
-                {
-                    //求得solid切开的地方
-                    var bounds = muban[j].Bounds;
-                    var pt1 = bounds.Value.MinPoint;
-                    var pt2 = bounds.Value.MaxPoint;
-                    Point3dCollection pts2 = new Point3dCollection(new Point3d[]
-                    {                    
-                    new Point3d(pt1.X,pt1.Y,0),
-                    new Point3d(pt2.X,pt1.Y,0),
-                    new Point3d(pt2.X,pt2.Y,0),
-                    new Point3d(pt1.X,pt2.Y,0)
-                    });
+		private ToolStripMenuItem szua;
 
-                    var datas = WAfHwnjCFL(tr, null, pts2, 5, default(Vector2d));
-                    //给抠洞墙体创建洞
-                    CutBeamHole(datas, muban[j]);
-                }
-                
-                tr.Commit();
-            }
+		private ToolStripMenuItem rmua;
 
-            Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[2] + "EJMBZDSB " + "EJMBLKKJ ", false, false, false);
-        }
+		private ToolStripMenuItem yjua;
 
-        //创建墙体的洞
-        private  void CutWallHoles(Transaction ts, List<MuBanSolid3d> muBans, Solid3d solid)
-        {
-            for (int j = 0; j < muBans.Count; j++)
-            {
-                try
-                {
-                    Solid3d solid3d = (Solid3d)solid.Clone();
-                    Tools.AddEntity(ts, solid3d, MuBan.MBMLS[5]);
-                    muBans[j].Solid.BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
-                    muBans[j].Mark = 9;
-                    muBans[j].SaveXData();
-                    solid3d.Erase();
-                }
-                catch (Exception e)
-                {
-                    Tools.WorkingEditor.WriteMessage("MuBanDoor.Create3Html抠洞错误" + e.Message);
-                }
-            }
-            solid.Erase();
-        }
+		private ToolStripMenuItem zlua;
 
-        //创建梁的洞
-        private  void CutBeamHole(List<Solid3d> solids_zhu, Solid3d hole)
-        {
-            var bounds = hole.Bounds;
-            var center = Tools.ToPoint2d(Tools.Centre(bounds.Value));
-            for (int j = 0; j < solids_zhu.Count; j++)
-            {
-                DBObjectCollection dbs = new DBObjectCollection();
-                var solid3d_explode = (Solid3d)solids_zhu[j].Clone();
-                solid3d_explode.Explode(dbs);
-                Polyline zhu_polyline = null;
-                bool isdo = false;
-                foreach (DBObject db in dbs)
-                {
-                    Autodesk.AutoCAD.DatabaseServices.Region reg = db as Autodesk.AutoCAD.DatabaseServices.Region;
-                    if (reg != null && reg.Normal.Z < -0.9)
-                    {
-                        DBObjectCollection lines = new DBObjectCollection();
-                        reg.Explode(lines);
-                        if (lines.Count < 3)
-                        {
-                            break;
-                        }
-                        List<MBLine> data = new List<MBLine>();
-                        foreach (var line in lines)
-                        {
-                            Curve line1 = (Curve)line;
-                            data.Add(new MBLine(new LineSegment2d(Tools.ToPoint2d(line1.StartPoint),
-                                Tools.ToPoint2d(line1.EndPoint))));
-                        }
-                        zhu_polyline = MuBan.CreatePolyline(data, ref isdo);
+		private ToolStripMenuItem htua;
 
-                        if (!isdo)//创建polyline出错
-                        {
-                            break;
-                        }
-                    }
-                }
+		private ToolStripMenuItem rlua;
 
-                if (!isdo)//创建polyline出错
-                {
-                    break;
-                }
+		private ToolStripMenuItem sbua;
 
-                if (Tools.PointInPolygon(center, zhu_polyline, null) > 0)
-                {
-                    try
-                    {
-                        solids_zhu[j].BooleanOperation(BooleanOperationType.BoolSubtract, hole);//开洞
-                        hole.Erase();
-                        break;
-                    }
-                    catch (Exception e1)
-                    {
-                        Tools.WorkingEditor.WriteMessage("MuBanDoor.Create3Html抠洞错误" + e1.Message);
-                        break;
-                    }
-                }
-            }
-        }
+		private Button sbbq;
 
-        //建立洞
-        private  void CreateHoles(Transaction ts, List<Solid3d> solids_zhu, Solid3d solid)
-        {
-            for (int j = 0; j < solids_zhu.Count; j++)
-            {
-                try
-                {
-                    Solid3d solid3d = (Solid3d)solids_zhu[j].Clone();
+		private Button phdyb;
 
-                    solid3d.OffsetBody(0.2); //膨胀0.2
-                    Tools.AddEntity(ts, solid3d, MuBan.MBMLS[5]);
-                    solid.BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
-                    solid3d.Erase();
-                }
-                catch (Exception e)
-                {
-                    Tools.WorkingEditor.WriteMessage("MuBanDoor.Create3HUON抠洞错误" + e.Message);
-                }
-            }
-        }
+		private Button mkdb;
 
-        //从各实体中减去给定实体
-        private  void SubtractSolid(Transaction ts, List<Solid3d> solids_zhu, Solid3d solid)
-        {
-            for (int j = 0; j < solids_zhu.Count; j++)
-            {
-                try
-                {
-                    Solid3d solid3d = (Solid3d)solid.Clone();
-                    Tools.AddEntity(ts, solid3d, MuBan.MBMLS[5]);
-                    solids_zhu[j].BooleanOperation(BooleanOperationType.BoolSubtract, solid3d);
-                    solid3d.Erase();
-                }
-                catch (Exception e)
-                {
-                    Tools.WorkingEditor.WriteMessage("MuBanDoor.Create3SFSopen裁剪错误" + e.Message);
-                }
-            }
-        }
-        private void CutHole_MouseUp(object sender, MouseEventArgs e)
-        {
-            if (e.Button == MouseButtons.Right)
-            {
-                Tools.WorkingDocument.SendStringToExecute("EJMBLKKJ ", true, false, false);
-            }
-            else
-            {
-                Tools.WorkingDocument.SendStringToExecute("EJMBLKKJ S ", true, false, false);
-            }
-            
-        }
-    }
+		private Button qljbq;
+
+		private Button bcbxb;
+
+		private Button jfdyb;
+
+#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
+		public static int option_LS;
+
+		public static string changeOption;
+
+		public static CaiLiaoBiaoForm form;
+#endif
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public MuBanTool()
+		{
+			this.InitializeComponent();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void MuBanTool_Load(object sender, EventArgs e)
+		{
+			LayerTools.CreateLayer(EncryptedStrings.Get(80714), 181);
+			LayerTools.CreateLayer(EncryptedStrings.Get(80736), 171);
+			LayerTools.CreateLayer(EncryptedStrings.Get(80758), 121);
+			LayerTools.CreateLayer(EncryptedStrings.Get(80782), 121);
+			LayerTools.CreateLayer(EncryptedStrings.Get(80804), 71);
+			LayerTools.CreateLayer(EncryptedStrings.Get(80826), 140);
+			LayerTools.CreateLayer(EncryptedStrings.Get(80848), 7);
+			LayerTools.CreateLayer(EncryptedStrings.Get(80870), 4);
+			LayerTools.CreateLayer(EncryptedStrings.Get(80892), 121);
+			this.Grid.SelectedObject = MuBan.Current;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void Grid_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e)
+		{
+			this.Grid.SelectedObject = MuBan.Current;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void AddBuBoard_MouseDown(object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Right)
+			{
+				bubanOption = 1;
+			}
+			else
+			{
+				bubanOption = 0;
+			}
+			Tools.WorkingDocument.SendStringToExecute(EncryptedStrings.Get(80914), true, false, false);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[Autodesk.AutoCAD.Runtime.CommandMethodAttribute("EJMBCXBB")]
+		public void EJMBCXBB()
+		{
+			Transaction transaction = Tools.WorkingTransaction();
+			try
+			{
+				Point3d point3d = default(Point3d);
+				Autodesk.AutoCAD.DatabaseServices.Polyline polyline = null;
+				List<Autodesk.AutoCAD.DatabaseServices.Polyline> list = new List<Autodesk.AutoCAD.DatabaseServices.Polyline>();
+				ResultBuffer resultBuffer = null;
+				int num = bubanOption;
+
+				if (num == 0)
+				{
+					string text = EncryptedStrings.Get(80936);
+					if (EMenu.Current.CADversion < 25)
+					{
+						Tools.BoBao_(text);
+					}
+					PromptEntityOptions promptEntityOptions = new PromptEntityOptions(text);
+					promptEntityOptions.SetRejectMessage(text);
+					promptEntityOptions.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.Polyline), true);
+					PromptEntityResult entity = Tools.WorkingEditor.GetEntity(promptEntityOptions);
+					if (((PromptResult)(object)entity).Status == PromptStatus.OK)
+					{
+						point3d = ((PromptEntityResult)(object)entity).PickedPoint;
+						polyline = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)transaction.GetObject(entity.ObjectId, OpenMode.ForWrite);
+						resultBuffer = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
+						if (resultBuffer == null || (short)(object)resultBuffer.AsArray()[1].Value != 42 || (int)(object)resultBuffer.AsArray()[9].Value != 0)
+						{
+							return;
+						}
+						list.Add(polyline);
+						list.Add(polyline);
+					}
+				}
+				else if (num == 1)
+				{
+					PromptPointOptions promptPointOptions = new PromptPointOptions(EncryptedStrings.Get(80958));
+					((PromptCornerOptions)(object)promptPointOptions).AllowNone = true;
+					PromptPointResult point = Tools.WorkingEditor.GetPoint(promptPointOptions);
+					if (((PromptResult)(object)point).Status == PromptStatus.OK)
+					{
+						point3d = ((PromptPointResult)(object)point).Value;
+						list = this.HuaFen(point3d, true);
+						if (list == null)
+						{
+							return;
+						}
+						Point3dCollection point3dCollection = new Point3dCollection();
+						for (int i = 0; i < list[0].NumberOfVertices; i++)
+						{
+							point3dCollection.Add(list[0].GetPoint3dAt(i));
+						}
+						PromptSelectionResult promptSelectionResult = Tools.WorkingEditor.SelectCrossingPolygon(point3dCollection, Tools.SelFilter(EncryptedStrings.Get(81002)));
+						if (promptSelectionResult.Status == PromptStatus.OK)
+						{
+							SelectionSet value = promptSelectionResult.Value;
+							bool flag = false;
+							for (int j = 0; j < value.Count; j++)
+							{
+								polyline = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)transaction.GetObject(value[j].ObjectId, OpenMode.ForWrite);
+								resultBuffer = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
+								if (resultBuffer != null && (short)(object)resultBuffer.AsArray()[1].Value == 42 && (int)(object)resultBuffer.AsArray()[9].Value == 0)
+								{
+									flag = true;
+									break;
+								}
+							}
+							if (!flag)
+							{
+								polyline = null;
+							}
+						}
+					}
+				}
+				if (polyline != null)
+				{
+					MuBanPolyline muBanPolyline = new MuBanPolyline(list[0], resultBuffer.AsArray());
+					Autodesk.AutoCAD.Geometry.Vector2d vector2d = new Autodesk.AutoCAD.Geometry.Vector2d(1.0, 0.0);
+					Point2d point2d = default(Point2d);
+					this.HuaFen(list[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
+					this.HuaFenALL(transaction, 42, muBanPolyline.ShapeType1, list, point2d, vector2d, muBanPolyline.BH1, 1, -1);
+					transaction.Commit();
+					Tools.WorkingDocument.SendStringToExecute(EncryptedStrings.Get(81016), true, false, false);
+				}
+			}
+			finally
+			{
+				if (transaction != null)
+				{
+					((IDisposable)transaction).Dispose();
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void RunTemplateCommand_MouseDown(object sender, MouseEventArgs e)
+		{
+			Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[5] + EncryptedStrings.Get(81038), true, false, false);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[Autodesk.AutoCAD.Runtime.CommandMethodAttribute("EJMBSBHB")]
+		public void EJMBSBHB()
+		{
+			PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
+			promptSelectionOptions.MessageForAdding = EncryptedStrings.Get(81044);
+			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter(EncryptedStrings.Get(81064)));
+			if (selection.Status == PromptStatus.OK && selection.Value.Count > 0)
+			{
+				SelectionSet value = selection.Value;
+				List<MuBanPolyline> list = new List<MuBanPolyline>();
+				Transaction transaction = Tools.WorkingTransaction();
+				try
+				{
+					for (int i = 0; i < value.Count; i++)
+					{
+						Autodesk.AutoCAD.DatabaseServices.Polyline polyline = transaction.GetObject(value[i].ObjectId, OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
+						ResultBuffer xDataForApplication = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
+						if (xDataForApplication != null && (short)(object)xDataForApplication.AsArray()[1].Value == 42 && ((Curve)(object)polyline).Area < (double)(MuBanPolyline.Area0 - 20000))
+						{
+							list.Add(new MuBanPolyline(polyline, xDataForApplication.AsArray()));
+						}
+					}
+					List<int> list2 = new List<int>();
+					for (int j = 0; j < list.Count; j++)
+					{
+						if (list[j].cloneSL <= 0)
+						{
+							continue;
+						}
+						for (int k = 0; k < list.Count; k++)
+						{
+							if (k != j && list[k].cloneSL > 0 && ((Curve)(object)list[j].Pline).Area + ((Curve)(object)list[k].Pline).Area <= (double)MuBanPolyline.Area0)
+							{
+								Autodesk.AutoCAD.Geometry.Vector3d vector3d = Tools.Centre(list[j].Pline.Bounds.Value) - Tools.Centre(list[k].Pline.Bounds.Value);
+								if (vector3d.Length < MuBanPolyline.CC2 + 10)
+								{
+									Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = this.MergePolylines(list[j].Pline, list[k].Pline, MuBan.Current.CC1, MuBan.Current.CC2, new Point2d(0.0, 0.0));
+									if (polyline2 != null)
+									{
+										MuBanPolyline muBanPolyline = new MuBanPolyline(polyline2, 42, 5);
+										muBanPolyline.BH1 = list[j].BH1;
+										muBanPolyline.BH2 = list[j].BH2;
+										muBanPolyline.TextV = list[j].TextV;
+										muBanPolyline.Ltype = 1;
+										muBanPolyline.SaveXData();
+										Tools.AddEntity(transaction, muBanPolyline.Pline, AutoDraw.LayerName_FenBuJin);
+										list[j].cloneSL = 0;
+										list[k].cloneSL = 0;
+										list2.Add(j);
+										list2.Add(k);
+										break;
+									}
+								}
+							}
+						}
+					}
+					if (list2.Count > 0)
+					{
+						list2.Reverse();
+						for (int l = 0; l < list2.Count; l++)
+						{
+							((DBObject)(object)list[list2[l]].Pline).Erase();
+						}
+					}
+					transaction.Commit();
+				}
+				finally
+				{
+					if (transaction != null)
+					{
+						((IDisposable)transaction).Dispose();
+					}
+				}
+				Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[5] + EncryptedStrings.Get(81078), true, false, false);
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private Autodesk.AutoCAD.DatabaseServices.Polyline MergePolylines(Autodesk.AutoCAD.DatabaseServices.Polyline first, Autodesk.AutoCAD.DatabaseServices.Polyline second, int maxHeight, int maxWidth, Point2d pickPoint)
+		{
+			List<LineSegment2d> list = new List<LineSegment2d>();
+			int num = 0;
+			LineSegment2d item;
+			while (num < first.NumberOfVertices)
+			{
+				item = first.GetLineSegment2dAt(num);
+				list.Add(item);
+				int num2 = num + 1;
+				num = num2;
+			}
+			List<LineSegment2d> list2 = new List<LineSegment2d>();
+			int num3 = 0;
+			while (num3 < second.NumberOfVertices)
+			{
+				item = second.GetLineSegment2dAt(num3);
+				list2.Add(item);
+				int num2 = num3 + 1;
+				num3 = num2;
+			}
+			int num5 = -1;
+			int num6 = -1;
+			for (int k = 0; k < list.Count && num5 < 0; k++)
+			{
+				for (int m = 0; m < list2.Count; m++)
+				{
+					Autodesk.AutoCAD.Geometry.Vector2d vector2d = list[k].MidPoint - list2[m].MidPoint;
+					if (vector2d.Length < 5.0 && Math.Abs(list[k].Length - list2[m].Length) < 5.0)
+					{
+						num5 = k;
+						num6 = m;
+						break;
+					}
+				}
+			}
+			if (num5 < 0)
+			{
+				return null;
+			}
+			list.RemoveAt(num5);
+			list2.RemoveAt(num6);
+			List<MBLine> list3 = new List<MBLine>();
+			for (int i = 0; i < list.Count; i++)
+			{
+				list3.Add(new MBLine(list[i]));
+			}
+			for (int j = 0; j < list2.Count; j++)
+			{
+				list3.Add(new MBLine(list2[j]));
+			}
+			bool flag = false;
+			Autodesk.AutoCAD.DatabaseServices.Polyline polyline = MuBan.CreatePolyline(list3, ref flag);
+			if (!flag)
+			{
+				return null;
+			}
+			List<Point2d> list4 = new List<Point2d>();
+			Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = this.HPline(polyline, list4, 0);
+			Autodesk.AutoCAD.DatabaseServices.Polyline polyline3 = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)((Autodesk.AutoCAD.Runtime.RXObject)(object)polyline2).Clone();
+			int num7 = 0;
+			double length = polyline3.GetLineSegment2dAt(0).Length;
+			double item2 = Tools.GetPerpendicularFoot(pickPoint, polyline3.GetPoint2dAt(0), polyline3.GetPoint2dAt(1), 10.0).Item2;
+			for (int j = 1; j < polyline3.NumberOfVertices; j++)
+			{
+				if (pickPoint.X != 0.0)
+				{
+					int next = (j + 1 < polyline3.NumberOfVertices) ? (j + 1) : 0;
+					double item3 = Tools.GetPerpendicularFoot(pickPoint, polyline3.GetPoint2dAt(j), polyline3.GetPoint2dAt(next), 10.0).Item2;
+					if (item3 < item2)
+					{
+						item2 = item3;
+						num7 = j;
+					}
+				}
+				else if (polyline3.GetLineSegment2dAt(j).Length > length)
+				{
+					length = polyline3.GetLineSegment2dAt(j).Length;
+					num7 = j;
+				}
+			}
+			Autodesk.AutoCAD.Geometry.Vector2d direction = polyline3.GetLineSegment2dAt(num7).Direction;
+			double angle = -direction.Angle;
+			Autodesk.AutoCAD.Geometry.Vector3d axis = Autodesk.AutoCAD.Geometry.Vector3d.ZAxis;
+			Extents3d extents3d = polyline3.Bounds.Value;
+			Autodesk.AutoCAD.Geometry.Matrix3d matrix3d = Autodesk.AutoCAD.Geometry.Matrix3d.Rotation(angle, axis, extents3d.MinPoint);
+			((Entity)polyline3).TransformBy(matrix3d);
+			extents3d = polyline3.Bounds.Value;
+			if (extents3d.MaxPoint.Y - extents3d.MinPoint.Y > (double)(maxHeight + 10))
+			{
+				return null;
+			}
+			extents3d = polyline3.Bounds.Value;
+			if (extents3d.MaxPoint.X - extents3d.MinPoint.X > (double)(maxWidth + 10))
+			{
+				return null;
+			}
+			return polyline2;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void JoinBoard_Click(object sender, EventArgs e)
+		{
+			Tools.WorkingDocument.SendStringToExecute(EncryptedStrings.Get(81084), true, false, false);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[Autodesk.AutoCAD.Runtime.CommandMethodAttribute("EJMBZXCZ")]
+		public void EJMBZXCZ()
+		{
+			string text = EncryptedStrings.Get(81106);
+			if (EMenu.Current.CADversion < 25)
+			{
+				Tools.BoBao_(text);
+			}
+			PromptEntityOptions promptEntityOptions = new PromptEntityOptions(text);
+			promptEntityOptions.SetRejectMessage(text);
+			promptEntityOptions.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.Polyline), true);
+			PromptEntityResult entity = Tools.WorkingEditor.GetEntity(promptEntityOptions);
+			if (((PromptResult)(object)entity).Status != PromptStatus.OK)
+			{
+				return;
+			}
+			Transaction transaction = Tools.WorkingTransaction();
+			try
+			{
+				Point3d point3d = entity.PickedPoint;
+				List<MuBanPolyline> list = new List<MuBanPolyline>();
+				Autodesk.AutoCAD.DatabaseServices.Polyline polyline = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)transaction.GetObject(entity.ObjectId, OpenMode.ForWrite);
+				ResultBuffer xDataForApplication = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
+				if (xDataForApplication != null && (short)(object)xDataForApplication.AsArray()[1].Value == 42)
+				{
+					list.Add(new MuBanPolyline(polyline, xDataForApplication.AsArray()));
+					((Entity)(object)polyline).Highlight();
+				}
+				text = EncryptedStrings.Get(81130);
+				if (EMenu.Current.CADversion < 25)
+				{
+					Tools.BoBao_(text);
+				}
+				promptEntityOptions = new PromptEntityOptions(text);
+				promptEntityOptions.SetRejectMessage(text);
+				promptEntityOptions.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.Polyline), true);
+				PromptEntityResult entity2 = Tools.WorkingEditor.GetEntity(promptEntityOptions);
+				if (((PromptResult)(object)entity2).Status == PromptStatus.OK && entity2.ObjectId.GetHashCode() != entity.ObjectId.GetHashCode())
+				{
+					Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)transaction.GetObject(entity2.ObjectId, OpenMode.ForWrite);
+					xDataForApplication = ((DBObject)(object)polyline2).GetXDataForApplication(AutoDraw.AppName);
+					if (xDataForApplication != null && (short)(object)xDataForApplication.AsArray()[1].Value == 42)
+					{
+						list.Add(new MuBanPolyline(polyline2, xDataForApplication.AsArray()));
+					}
+					if (((Curve)(object)polyline).Area + ((Curve)(object)polyline2).Area <= (double)(MuBanPolyline.Area0 * 2 + 100))
+					{
+						Autodesk.AutoCAD.Geometry.Vector3d vector3d = Tools.Centre(polyline.Bounds.Value) - Tools.Centre(polyline2.Bounds.Value);
+						if (vector3d.Length < MuBanPolyline.CC2 + 10)
+						{
+							Autodesk.AutoCAD.DatabaseServices.Polyline polyline3 = this.MergePolylines(polyline, polyline2, MuBan.Current.CC2, MuBan.Current.CC2, new Point2d(point3d.X, point3d.Y));
+							if (polyline3 != null && list.Count > 1)
+							{
+								List<Autodesk.AutoCAD.DatabaseServices.Polyline> list2 = new List<Autodesk.AutoCAD.DatabaseServices.Polyline>();
+								list2.Add(polyline3);
+								list2.Add(polyline3);
+								List<Autodesk.AutoCAD.DatabaseServices.Polyline> list3 = list2;
+								Autodesk.AutoCAD.Geometry.Vector2d vector2d = new Autodesk.AutoCAD.Geometry.Vector2d(1.0, 0.0);
+								Point2d point2d = default(Point2d);
+								this.HuaFen(list3[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
+								this.HuaFenALL(transaction, 42, 5, list3, point2d, vector2d, list[0].BH1, list[0].BH2, list[1].BH2);
+								((DBObject)(object)polyline).Erase();
+								((DBObject)(object)polyline2).Erase();
+								transaction.Commit();
+							}
+							else
+							{
+								((Entity)(object)polyline).Unhighlight();
+							}
+						}
+					}
+					Tools.WorkingDocument.SendStringToExecute(EncryptedStrings.Get(81146), true, false, false);
+				}
+			}
+			finally
+			{
+				if (transaction != null)
+				{
+					((IDisposable)transaction).Dispose();
+				}
+			}
+		}
+	}
 }

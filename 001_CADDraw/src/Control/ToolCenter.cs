@@ -1,532 +1,519 @@
-using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.EditorInput;
-using CADDraw.Attributes;
-using CADDraw.Tool;
-using CADDraw.Shape;
-using NPOI.HSSF.UserModel;
-using NPOI.XSSF.UserModel;
-using System;
-using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
-using System.Linq;
-using System.Text.RegularExpressions;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using System.Web.Script.Serialization;
+using Autodesk.AutoCAD.Colors;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.EditorInput;
+using System;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using CADDraw.Shape;
+using CADDraw.Tool;
+using static CADDraw.Tool.Tools;
 
 namespace CADDraw.Control
 {
     public partial class ToolCenter : UserControl
     {
-        /// <summary>
-        /// 编号修正
-        /// </summary>
-        /// <param name="ExBH"></param>
-        /// <returns></returns>
-        public static string CoverBianHao(string ExBH)
+        private bool IsAddEvents;
+        public static bool isMultiSelect;
+        public static string PrefixStr;
+        private static string optionName;
+
+        public static string CSCD = "";
+
+        public static int option_bjys;
+        private static int option_changjian;
+        private static double option_wucha;
+
+        private System.ComponentModel.IContainer components;
+        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button button4;
+        private System.Windows.Forms.Button button5;
+        private System.Windows.Forms.Button button6;
+        private System.Windows.Forms.Button button7;
+        private System.Windows.Forms.Button button8;
+        private System.Windows.Forms.Button button9;
+        private System.Windows.Forms.Button button10;
+        private System.Windows.Forms.Button button11;
+        private System.Windows.Forms.Button button12;
+        private System.Windows.Forms.ToolTip toolTip;
+        private System.Windows.Forms.Button button13;
+        private System.Windows.Forms.Button button14;
+        private System.Windows.Forms.TextBox tb_GSLZJ;
+        private System.Windows.Forms.Button button15;
+        public System.Windows.Forms.ComboBox cb_YCCD;
+        public System.Windows.Forms.ComboBox cb_JTLX;
+        public System.Windows.Forms.TextBox tb_JTCD;
+        private System.Windows.Forms.Button button16;
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Button button17;
+        private System.Windows.Forms.Button button18;
+        private System.Windows.Forms.Button button19;
+        private System.Windows.Forms.Button button20;
+        private System.Windows.Forms.Button button21;
+        private System.Windows.Forms.Button button22;
+        private System.Windows.Forms.Button button23;
+        private System.Windows.Forms.Button button24;
+        private System.Windows.Forms.Button button25;
+        private System.Windows.Forms.Button button26;
+        private System.Windows.Forms.Button button27;
+
+        public static void SetJtcd()
         {
-            //替换中文符号
-            if(ExBH.Contains("，"))
+            if (CADDraw.Attributes.EMenu.Current.Jtlx == "低强度锚杆")
             {
-                ExBH = ExBH.Replace("，", ",");
-            }
-            SelectionFilter sf = new SelectionFilter(new TypedValue[] {
-                new TypedValue((int)DxfCode.ExtendedDataRegAppName, AutoDraw.AppName),
-            });
-            PromptSelectionOptions pso = new PromptSelectionOptions();
-            pso.MessageForAdding = "请选择所有编号为" + ExBH + "的钢梁";
-            PromptSelectionResult acSSPrompt = Tools.WorkingEditor.GetSelection(pso, sf);
-            if (acSSPrompt.Status == PromptStatus.OK)
-            {
-                SelectionSet SSet = acSSPrompt.Value;
-                if (SSet.Count == 0)
-                    return ExBH;
-                List<SteelShape> GL = new List<SteelShape>();
-                List<SteelShape> BL = new List<SteelShape>();
-                List<Ban_FenBuJin> BEditor = new List<Ban_FenBuJin>();
-                List<Ban_FenBuJin> LEditor = new List<Ban_FenBuJin>();
-                List<Q_SPJ> SPJ = new List<Q_SPJ>();
-                List<Q_LiJin> LL = new List<Q_LiJin>();
-                List<JC_ChengTai> CT = new List<JC_ChengTai>();
-                List<PolyLineShape> ZPLi = new List<PolyLineShape>();
-                List<GuJin> GJ = new List<GuJin>();
-                List<LaGou> LG = new List<LaGou>();
-                using (Transaction trans = Tools.WorkingTransaction())
+                string[] ss = CADDraw.Attributes.EMenu.Current.Lae.Split(new char[] { '*' }); ;
+                if (ss.Length > 1 && ss[1] == "6C")
                 {
-                    int XZColor = -1;
-                    BlockTable blockTable = BlockTools.WorkingBlockTable(trans);
-                    for (int i = 0; i < SSet.Count; i++)
-                    {
-                        Entity ent = trans.GetObject(SSet[i].ObjectId, OpenMode.ForRead) as Entity;
-                        ResultBuffer xdata = ent.GetXDataForApplication(AutoDraw.AppName);
-                        if (xdata != null)
-                        {
-                            short type = (short)xdata.AsArray()[1].Value;
-                            Line line = ent as Line;
-                            if (line != null)
-                            {
-                                if(type == 1 || type == 6 || type == 14)
-                                {
-                                    GL.Add(new SteelShape(line, xdata.AsArray()));
-                                }else if(type == 13)
-                                {
-                                    BL.Add(new SteelShape(line, xdata.AsArray()));
-                                }else if(type == 18)
-                                {
-                                    GJ.Add(new GuJin(line, xdata.AsArray()));
-                                }else if(type == 4)
-                                {
-                                    LL.Add(new Q_LiJin(line, xdata.AsArray()));
-                                }
-                            }
-                            else
-                            {
-                                DBText dbText = ent as DBText;
-                                if (dbText != null)
-                                {
-                                    if(type == 15)
-                                    {
-                                        BEditor.Add(new Ban_FenBuJin(dbText, xdata.AsArray()));
-                                    }else if(type == 16)
-                                    {
-                                        LEditor.Add(new Ban_FenBuJin(dbText, xdata.AsArray()));
-                                    }
-                                }
-                                else
-                                {
-                                    BlockReference blockReference = ent as BlockReference;
-                                    if (blockReference != null)
-                                    {
-                                        if (type == 3)
-                                        {
-                                            SPJ.Add(new Q_SPJ(blockReference, xdata.AsArray()));
-                                        }else if(type == 6)
-                                        {
-                                            CT.Add(new JC_ChengTai(trans, blockReference));
-                                        }
-                                    }
-                                    else
-                                    {
-                                        Polyline PL = ent as Polyline;
-                                        if(PL != null)
-                                        {
-                                            if(type == 17 || type == 19)
-                                            {
-                                                if(type == 17)
-                                                    ZPLi.Add(new PolyLineShape(PL, xdata.AsArray()));
-                                                else if(type == 19)
-                                                {
-                                                    LG.Add(new LaGou(PL, xdata.AsArray()));
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-                            }
-                            if (type != 4)
-                            {
-                                //输出CAD时检查颜色
-                                if (EMenu.Current.ExportColor != IsChangeColor.不改变)
-                                {
-                                    ChangeColor(trans, blockTable, ent, type, ref XZColor, false);
-                                }
-                            }
-                        }
-
-                    }
-                    for (int i = 0; i < SPJ.Count; i++)
-                    {
-                        int spjIndex;
-                        SPJ[i].Index = int.TryParse(new Regex(@"(\d+)").Match(SPJ[i].SpjIns).Value, out spjIndex) ? spjIndex : 0;
-                        SPJ[i].Ratio = (SPJ[i].Spt - SPJ[i].TextPoint).Length;
-                        for (int j = 0; j < LL.Count; j++)
-                        {
-                            if (!SPJ[i].IsInOpening(LL[j]))
-                                continue;
-                            SPJ[i].LiJinList.Add(LL[j]);
-                            SPJ[i].Ratio += LL[j].line.Length + LL[j].XCCD;
-                        }
-                    }
-                    if (ExBH.Contains("/A"))
-                    {
-                        #region 完结模块判断
-                        if (BL.Count < 2 && GL.Count < 2 && LEditor.Count < 2 && BEditor.Count < 2 && SPJ.Count < 2
-                            && CT.Count < 2 && ZPLi.Count < 2 && GJ.Count < 2 && LG.Count < 2)
-                        {
-                            MessageBox.Show("当前无可更改项，该做法用于批量修改选中的编号，现在无法修改任何项");
-                            ReNumBer();
-                        }
-                        #endregion
-                        #region 批量修改集合
-                        //编辑
-                        SetFenBuJinBianHao(BEditor, ref ExBH, "/B", XZColor);
-                        //巷道
-                        SetFenBuJinBianHao(LEditor, ref ExBH, "/L", XZColor);
-                        //钢梁
-                        SetDiJinBianHao(BL, ref ExBH, XZColor);
-                        if (GL.Count > 0)
-                        {
-                            for (int i = 0; i < GL.Count; i++)
-                            {
-                                GL[i].auxValue2 = Tools.ceiling(GL[i].Length, GL[i].QZ);
-                                GL[i].auxValue1 = (int)(GL[i].auxValue2 + GL[i].leftExtraLength + GL[i].rightExtraLength);
-                                if (GL[i].JieTous.Count > 0)
-                                    GL[i].JointDistance = GL[i].JieTous[0].Distance;
-                            }
-                            List<SteelShape> list = GL.OrderByDescending(g => g.TDH).OrderByDescending(g => g.SecondLayer).OrderByDescending(g => g.FirstLayer).OrderByDescending(g => g.auxValue1).OrderByDescending(g => g.Angle).ToList();
-                            //EDH
-                            string[] BH = Tools.SplitBianHao(ExBH);
-                            int _BianHao = Convert.ToInt32(BH[1]);
-                            //开始修改名称
-                            for (int i = 0; i < list.Count; i++)
-                            {
-                                if (i > 0 && list[i].IsSameAs(list[i - 1]) == false)
-                                    _BianHao++;
-                                list[i].BH = BH[0] + _BianHao + BH[3];
-                                list[i].GetLine(false, XZColor);
-                            }
-                            ExBH = BH[0] + ++_BianHao + BH[2] + BH[3];
-                        }
-                        //SPJ
-                        if (SPJ.Count > 0)
-                        {
-                            List<Q_SPJ> SPJ_L = SPJ.OrderByDescending(g => g.Ratio).OrderByDescending(g => g.Index).ToList();
-                            string[] BH = Tools.SplitBianHao(ExBH);
-                            int _BianHao = Convert.ToInt32(BH[1]);
-                            for (int i = 0; i < SPJ_L.Count; i++)
-                            {
-                                if (i > 0 && SPJ_L[i].IsSameAs(SPJ_L[i - 1]) == false)
-                                    _BianHao++;
-                                SPJ_L[i].Number = AddBianHaoPrefix(SPJ_L[i].Number, BH[0] + _BianHao + BH[3]);
-                                SPJ_L[i].UpdateTextAndColor(trans, SPJ_L[i].Number, XZColor);
-                                SPJ_L[i].UpdateXData(trans);
-                            }
-                            ExBH = BH[0] + ++_BianHao + BH[2] + BH[3];
-                        }
-                        //JC
-                        if (CT.Count > 0)
-                        {
-                            List<JC_ChengTai> CTList = CT.OrderBy(ct => ct.JC_WIDTH).OrderBy(ct => ct.Position.X).OrderBy(ct => ct.Position.Y).ToList();
-                            string[] BH = Tools.SplitBianHao(ExBH);
-                            int _BianHao = Convert.ToInt32(BH[1]);
-                            bool[] used = new bool[CTList.Count];
-                            for (int i = 0; i < CTList.Count; i++)
-                            {
-                                if (used[i])
-                                    continue;
-                                CTList[i].BH = BH[0] + _BianHao + BH[3];
-                                CTList[i].ReplaceTextAndBlock(trans, XZColor);
-                                used[i] = true;
-                                int _able = i + 1;
-                                for (; _able < CTList.Count; _able++)
-                                {
-                                    if (CTList[i].IsSameSteels(CTList[_able]) == false)
-                                    {
-                                        break;
-                                    }
-                                    CTList[_able].BH = BH[0] + _BianHao + BH[3];
-                                    CTList[_able].ReplaceTextAndBlock(trans, XZColor);
-                                    used[_able] = true;
-                                }
-                                _BianHao++;
-                            }
-                            ExBH = BH[0] + _BianHao + BH[2] + BH[3];
-                        }
-                        //CXGS
-                        if (ZPLi.Count > 0)
-                        {
-                            List<PolyLineShape> plist = ZPLi.OrderByDescending(p => p.SecondLayer).OrderByDescending(p => p.FirstLayer).OrderByDescending(p => p.Angle).ToList();
-                            //EDH
-                            string[] BH = Tools.SplitBianHao(ExBH);
-                            int _BianHao = Convert.ToInt32(BH[1]);
-                            //开始修改名称
-                            for (int i = 0; i < plist.Count; i++)
-                            {
-                                if (i > 0 && plist[i].IsSameShape(plist[i - 1]) == false)
-                                    _BianHao++;
-                                plist[i].BH = BH[0] + _BianHao + BH[3];
-                                plist[i].UpdatePolyline(false, XZColor);
-                            }
-                            ExBH = BH[0] + ++_BianHao + BH[2] + BH[3];
-                        }
-                        //固进
-                        if (GJ.Count > 0)
-                        {
-                            List<GuJin> GJ_L = GJ.OrderByDescending(g => g.FirstLayer).OrderByDescending(g => g.SecondLayer).ToList();
-                            string[] BH = Tools.SplitBianHao(ExBH);
-                            int _BianHao = Convert.ToInt32(BH[1]);
-                            for (int i = 0; i < GJ_L.Count; i++)
-                            {
-                                if (i > 0 && GJ_L[i].IsSame(GJ_L[i - 1]) == false)
-                                    _BianHao++;
-                                GJ_L[i].BH = BH[0] + _BianHao + BH[3];
-                                GJ_L[i].AddXData(XZColor);
-                            }
-                            ExBH = BH[0] + ++_BianHao + BH[2] + BH[3];
-                        }
-                        //拉钩
-                        if (LG.Count > 0)
-                        {
-                            List<LaGou> GJ_L = LG.OrderByDescending(g => g.FirstLayer).OrderBy(g => g.BH).OrderBy(g => g.BH.Length).ToList();
-                            string[] BH = Tools.SplitBianHao(ExBH);
-                            int _BianHao = Convert.ToInt32(BH[1]);
-                            for (int i = 0; i < GJ_L.Count; i++)
-                            {
-                                if (i > 0 && GJ_L[i].Compare(GJ_L[i - 1]) == false)
-                                    _BianHao++;
-                                GJ_L[i].BH =  BH[0] + _BianHao + BH[3];
-                                GJ_L[i].SaveXData(XZColor);
-                            }
-                            ExBH = BH[0] + ++_BianHao + BH[2] + BH[3];
-                        }
-                        #endregion
-                    }
-                    else if (ExBH.Contains("/B") || ExBH == "/G" || !ExBH.Contains("/D"))
-                    {
-                        string BH = ExBH == "/G" ? "" : ExBH;
-                        string[] _BH = new string[0];
-                        if (ExBH.Contains("/G"))
-                        {
-                            _BH = Tools.SplitBianHao(ExBH);
-                            BH = _BH[0] + _BH[1] + _BH[3];
-                            ExBH = _BH[0] + (Convert.ToInt32(_BH[1]) + 1) + _BH[2] + _BH[3];
-                        }
-                        //编辑器编号
-                        for (int i = 0; i < BEditor.Count; i++)
-                        {
-                            BEditor[i].BianHao = BH;
-                            BEditor[i].BuildText("分", XZColor);
-                        }
-                        //巷道编辑器编号
-                        for (int i = 0; i < LEditor.Count; i++)
-                        {
-                            LEditor[i].BianHao = BH;
-                            LEditor[i].BuildText("温", XZColor);
-                        }
-                        //钢梁
-                        for (int i = 0; i < GL.Count; i++)
-                        {
-                            GL[i].BH = BH;
-                            GL[i].GetLine(false, XZColor);
-                        }
-                        //Line钢梁
-                        for (int i = 0; i < BL.Count; i++)
-                        {
-                            BL[i].BH = BH;
-                            BL[i].GetLine(false, XZColor);
-                        }
-                        //SPJ
-                        for (int i = 0; i < SPJ.Count; i++)
-                        {
-                            SPJ[i].Number = BH;
-                            SPJ[i].UpdateXData(trans);
-                            SPJ[i].UpdateTextAndColor(trans, BH, XZColor);
-                        }
-                        //CT
-                        for (int i = 0; i < CT.Count; i++)
-                        {
-                            CT[i].BH = BH;
-                            CT[i].ReplaceTextAndBlock(trans, XZColor);
-                        }
-                        for (int i = 0; i < ZPLi.Count; i++)
-                        {
-                            ZPLi[i].BH = BH;
-                            ZPLi[i].UpdatePolyline(false, XZColor);
-                        }
-                        //GJ
-                        for (int i = 0; i < GJ.Count;++i)
-                        {
-                            GJ[i].BH = BH;
-                            GJ[i].AddXData(XZColor);
-                        }
-
-                        for (int i = 0; i < LG.Count; ++i)
-                        {
-                            LG[i].BH = BH;
-                            LG[i].SaveXData(XZColor);
-                        }
-                    }
-                    else if (ExBH.Contains("/D"))
-                    {
-                        string[] BH = Tools.SplitBianHao(ExBH);
-                        int _BianHao = Convert.ToInt32(BH[1]);
-                        bool Ac = ExBH.Contains("/C");
-                        if(GL.Count > 0)
-                        {
-                            List<SteelShape> GLSHList;
-                            if (Ac == false)
-                                GLSHList = GL;
-                            else
-                                GLSHList = GL.OrderBy(a=>a.startPoint.X).OrderBy(a=>a.SC).ToList();
-                            for (int i = 0; i < GLSHList.Count; i++)
-                            {
-                                GLSHList[i].BH = BH[0] + _BianHao + BH[3];
-                                GLSHList[i].GetLine(false, XZColor);
-                                _BianHao++;
-                            }
-                        }
-                        if(BL.Count > 0)
-                        {
-                            List<SteelShape> BLSHList;
-                            if (Ac == false)
-                                BLSHList = BL;
-                            else
-                                BLSHList = BL.OrderBy(a => a.startPoint.X).OrderBy(a => a.SC).ToList();
-                            //确保板类型的班号为单数，这里使用班哨子的方式确定
-                            List<long> BanSignList = new List<long>();
-                            for (int i = 0; i < BLSHList.Count; i++)
-                            {
-                                if(BanSignList.Contains(BLSHList[i].BanSign) == false)
-                                {
-                                    BanSignList.Add(BLSHList[i].BanSign);
-                                    string str = BH[0] + _BianHao + BH[3];
-                                    BLSHList[i].BH = str;
-                                    BLSHList[i].GetLine(false, XZColor);
-                                    for (int j = i + 1; j < BLSHList.Count; j++)
-                                    {
-                                        if (BLSHList[j].BanSign == BLSHList[i].BanSign)
-                                        {
-                                            BLSHList[j].BH = str;
-                                            BLSHList[j].GetLine(false, XZColor);
-                                        }
-                                    }
-                                    _BianHao++;
-                                }
-                            }
-                        }
-                        //BA
-                        for (int i = 0; i < 2; i++)
-                        {
-                            List<Ban_FenBuJin> TBLSHList = new List<Ban_FenBuJin>();
-                            if (i == 0 && BEditor.Count > 0)
-                            {
-                                if (Ac == false)
-                                    TBLSHList = BEditor;
-                                else
-                                    TBLSHList = BEditor.OrderBy(a => a.PeiLiaoText.Position.X).OrderBy(a => a.BE_Ycolumn).ToList();
-                            }
-                            if (i == 1 && LEditor.Count > 0)
-                            {
-                                if (Ac == false)
-                                    TBLSHList = LEditor;
-                                else
-                                    TBLSHList = LEditor.OrderBy(a => a.PeiLiaoText.Position.X).OrderBy(a => a.GE_Xcolumn).ToList();
-                            }
-                            List<long> BanSignList = new List<long>();
-                            //确保板类型的班号为单数，这里使用班哨子的方式确定
-                            for (int j = 0; j < TBLSHList.Count; j++)
-                            {
-                                if (BanSignList.Contains(TBLSHList[j].Sign) == false)
-                                {
-                                    BanSignList.Add(TBLSHList[j].Sign);
-                                    string str = BH[0] + _BianHao + BH[3];
-                                    TBLSHList[j].BianHao = str;
-                                    if(i == 0)
-                                        TBLSHList[j].BuildText("分", XZColor);
-                                    else
-                                        TBLSHList[j].BuildText("温", XZColor);
-                                    for (int k = j + 1; k < TBLSHList.Count; k++)
-                                    {
-                                        if (TBLSHList[k].Sign == TBLSHList[j].Sign)
-                                        {
-                                            TBLSHList[k].BianHao = str;
-                                            if (i == 0)
-                                                TBLSHList[k].BuildText("分", XZColor);
-                                            else
-                                                TBLSHList[k].BuildText("温", XZColor);
-                                            break;
-                                        }
-                                    }
-                                    _BianHao++;
-                                }
-                            }
-                        }
-                        // SPJ
-                        if(SPJ.Count > 0)
-                        {
-
-                            List<Q_SPJ> QSPJList;
-                            if (Ac == false)
-                                QSPJList = SPJ;
-                            else
-                                QSPJList = SPJ.OrderBy(a => a.Spt.X).OrderBy(a => a.TextPoint.X).ToList();
-                            for (int i = 0; i < QSPJList.Count; i++)
-                            {
-                                string BHHHH = AddBianHaoPrefix(QSPJList[i].Number, BH[0] + _BianHao + BH[3]);
-                                QSPJList[i].Number = BHHHH;
-                                QSPJList[i].UpdateTextAndColor(trans, BHHHH, XZColor);
-                                QSPJList[i].UpdateXData(trans);
-                                _BianHao++;
-                            }
-                        }
-                        //JC
-                        if(CT.Count > 0)
-                        {
-                            List<JC_ChengTai> JCCT;
-                            if (Ac == false)
-                                JCCT = CT;
-                            else
-                                JCCT = CT.OrderBy(a => a.Position.X).OrderBy(a => a.Position.Y).ToList();
-                            for (int i = 0; i < JCCT.Count; i++)
-                            {
-                                JCCT[i].BH = BH[0] + _BianHao + BH[3];
-                                JCCT[i].ReplaceTextAndBlock(trans, XZColor);
-                                _BianHao++;
-                            }
-                        }
-                        // CXGS
-                        if(ZPLi.Count > 0)
-                        {
-                            List<PolyLineShape> CXGS;
-                            if (Ac == false)
-                                CXGS = ZPLi;
-                            else
-                                CXGS = ZPLi.OrderBy(a => a.startpt.X).OrderBy(a => a.SC).ToList();
-                            for (int i = 0; i < CXGS.Count; i++)
-                            {
-                                CXGS[i].BH = BH[0] + _BianHao + BH[3];
-                                CXGS[i].UpdatePolyline(false, XZColor);
-                                _BianHao++;
-                            }
-                        }
-                        //GJ
-                        if(GJ.Count > 0)
-                        {
-                            List<GuJin> GuJin;
-                            if (Ac == false)
-                                GuJin = GJ;
-                            else
-                                GuJin = GJ.OrderBy(g => g.startPoint.X).OrderBy(g => g.Sc).ToList();
-                            for (int i = 0; i < GuJin.Count; i++)
-                            {
-                                GuJin[i].BH = BH[0] + _BianHao + BH[3];
-                                GuJin[i].AddXData(XZColor);
-                                _BianHao++;
-                            }
-                        }
-                        //LG
-                        if(LG.Count > 0)
-                        {
-                            List<LaGou> lgList;
-                            if (Ac == false)
-                                lgList = LG;
-                            else
-                                lgList = LG.OrderBy(g => g.pt0.X).OrderBy(g => g.polyline.StartPoint.X).ToList();
-                            for (int i = 0; i < lgList.Count; i++)
-                            {
-                                lgList[i].BH = BH[0] + _BianHao + BH[3];
-                                lgList[i].SaveXData(XZColor);
-                                _BianHao++;
-                            }
-                        }
-                        ExBH = BH[0] + _BianHao + BH[2] + BH[3];
-                    }
-                    trans.Commit();
+                    CADDraw.Attributes.EMenu.Current.Jtcd = (int.Parse(ss[0]) * 1.4).ToString() + ".8";
                 }
-                optionName = ExBH;
-                CoverBianHao(ExBH);
+                else
+                    CADDraw.Attributes.EMenu.Current.Jtcd = "盘条且数量不符合要求";
             }
-            return optionName;
+            else if (CADDraw.Attributes.EMenu.Current.Jtlx == "焊接方式")
+            {
+                CADDraw.Attributes.EMenu.Current.Jtcd = "-10";
+
+            }
+            else if (CADDraw.Attributes.EMenu.Current.Jtlx == "成型加工")
+            {
+                CADDraw.Attributes.EMenu.Current.Jtcd = "-10";
+
+            }
+            else if (CADDraw.Attributes.EMenu.Current.Jtlx == "正丝" || CADDraw.Attributes.EMenu.Current.Jtlx == "反丝" || CADDraw.Attributes.EMenu.Current.Jtlx == "锚板" || CADDraw.Attributes.EMenu.Current.Jtlx == "对顶")
+            {
+                CADDraw.Attributes.EMenu.Current.Jtcd = "-1";
+            }
         }
+
+        #region VS Code
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ToolCenter()
+        {
+            InitializeComponent();
+            this.cb_JTLX.DataSource = new CADDraw.Shape.JietouType[] { CADDraw.Shape.JietouType.搭接, CADDraw.Shape.JietouType.套筒, CADDraw.Shape.JietouType.反套, CADDraw.Shape.JietouType.飞套, CADDraw.Shape.JietouType.对焊, CADDraw.Shape.JietouType.单面焊, CADDraw.Shape.JietouType.双面焊, CADDraw.Shape.JietouType.正丝, CADDraw.Shape.JietouType.反丝, CADDraw.Shape.JietouType.锚板 };
+            this.tb_GSLZJ.Text = CADDraw.Attributes.EMenu.Current.GSLZJ;
+            this.cb_YCCD.Text = CADDraw.Attributes.EMenu.Current.Yccd + "";
+            this.cb_JTLX.Text = CADDraw.Attributes.EMenu.Current.Jtlx;
+            this.tb_JTCD.Text = CADDraw.Attributes.EMenu.Current.Jtcd;
+            if (CADDraw.Attributes.EMenu.Current.yccds.Count == 0)
+            {
+                CADDraw.Attributes.EMenu.Current.yccds.Add(CADDraw.Attributes.EMenu.Current.Yccd);
+            }
+        }
+
+        #endregion
+
+        #region events
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void timer2_Tick(object sender, System.EventArgs e)
+        {
+            this.IsAddEvents = true;
+            DwgTool.IsExistsGJFH();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void cb_JTLX_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+            if (!this.IsAddEvents)
+            {
+                return;
+            }
+            if (CADDraw.Attributes.EMenu.Current.Jtlx != this.cb_JTLX.Text)
+            {
+                CADDraw.Attributes.EMenu.Current.Jtlx = this.cb_JTLX.Text;
+                ToolCenter.SetJtcd();
+                this.tb_JTCD.Text = CADDraw.Attributes.EMenu.Current.Jtcd;
+                if (Palettes.main_ETreeView != null)
+                {
+                    Palettes.main_ETreeView.Set_Select();
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void tb_GSLZJ_TextChanged(object sender, System.EventArgs e)
+        {
+            if (tb_GSLZJ.Text != "")
+            {
+                CADDraw.Attributes.EMenu.Current.GSLZJ = this.tb_GSLZJ.Text;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void cb_YCCD_TextChanged(object sender, System.EventArgs e)
+        {
+            if (IsAddEvents && cb_YCCD.Text != "" && System.Text.RegularExpressions.Regex.IsMatch(cb_YCCD.Text, "^[0-9]*$"))
+            {
+                CADDraw.Attributes.EMenu.Current.Yccd = System.Convert.ToInt32(cb_YCCD.Text);
+                if (Palettes.main_ETreeView != null)
+                {
+                    Palettes.main_ETreeView.Set_Select();
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void tb_CD_TextChanged(object sender, System.EventArgs e)
+        {
+            if (IsAddEvents)
+            {
+                string str = tb_JTCD.Text;
+                if (str.Contains("++") && !str.Contains("+++"))
+                {
+                    str = str.Replace("++", "+6.25*");
+                }
+                if (System.Text.RegularExpressions.Regex.IsMatch(str, @"^(\[G\])?[0-9.+*/%cd-]*$"))
+                {
+                    CADDraw.Attributes.EMenu.Current.Jtcd = str;
+                    if (Palettes.main_ETreeView != null)
+                    {
+                        Palettes.main_ETreeView.Set_Select();
+                    }
+                }
+
+            }
+        }
+
+        #region 工具栏
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void ks_Click(object sender, System.EventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw CSKS ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void button22_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (e.Button == System.Windows.Forms.MouseButtons.Right)
+                ToolCenter.optionName = "3";
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ReNumBer ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void button22_Click(object sender, System.EventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("CADDrawTZ_UC ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void b_jituan3_Click(object sender, System.EventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw byp ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void qlb_Click(object sender, System.EventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("HeBing_FB ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void sf_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (e.Button == System.Windows.Forms.MouseButtons.Right)
+            {
+                ToolCenter.isMultiSelect = true;
+            }
+            else
+            {
+                ToolCenter.isMultiSelect = false;
+            }
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("GaiBJFW ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void b_SMSTK_Click(object sender, System.EventArgs e)
+        {
+            ETreeView.recOption = 1;
+            SetOption();
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ComJT ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void b_JGGJSCTK_Click(object sender, System.EventArgs e)
+        {
+            ETreeView.recOption = 2;
+            SetOption();
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ComJT ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetOption()
+        {
+            if (cb_YCCD.Text != CADDraw.Attributes.EMenu.Current.Yccd.ToString())
+            {
+                cb_YCCD.Text = CADDraw.Attributes.EMenu.Current.Yccd.ToString();
+            }
+            if (cb_JTLX.Text != CADDraw.Attributes.EMenu.Current.Jtlx)
+            {
+                this.cb_JTLX.Text = CADDraw.Attributes.EMenu.Current.Jtlx;
+            }
+            if (this.tb_JTCD.Text != CADDraw.Attributes.EMenu.Current.Jtcd)
+            {
+                this.tb_JTCD.Text = CADDraw.Attributes.EMenu.Current.Jtcd;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void btn_ClearAll_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (e.Button == System.Windows.Forms.MouseButtons.Right)
+            {
+                CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw CFQB ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            }
+            else
+            {
+                CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw SY ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void qk_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw DRHZ ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void lb_Click(object sender, System.EventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw BJ ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void jiansuo_Click(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            CADDraw.Forms.RetrievalForm.ShowForm();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void bt_mtext_Click(object sender, System.EventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("MTEXT_TEXT ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void btnUnLayerOff_Click(object sender, System.EventArgs e)
+        {
+            ShowAllLayer();
+            SendMessage(CADDraw.Tool.Tools.WorkingDocument.Window.Handle, 7, System.IntPtr.Zero, System.IntPtr.Zero);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void dd_Click(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (e.Button == System.Windows.Forms.MouseButtons.Right)
+            {
+                CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw GJHPX ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            }
+            else
+            {
+                CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("$CADDraw CADDrawGJSYBPX ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void b_jxgjsldj_Click(object sender, System.EventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ModifySLZJ ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void PiLiangBianhaoBZ_GJ_Click(object sender, System.EventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("ReNumBer ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [CommandMethod("ShuLiangTongJi")]
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void ShuLiangTongJi()
+        {
+            try
+            {
+                string text = "请选择设计序号， 这些设计序号必须包含在你要统计的文字中，如选择｛1’，2’，3’，G11’，G12｝，则将统计出现了1’，2’，3’，G11’，G12的次数";
+                if (CADDraw.Attributes.EMenu.Current.CADversion < 25)
+                {
+                    CADDraw.Tool.Tools.BoBao_(text);
+                }
+                PromptStringOptions promptStringOptions = new PromptStringOptions("请输入统计的选择基准的设计序号缩写(例如：*G)");
+                promptStringOptions.DefaultValue = "*G";
+                PromptResult promptResult = CADDraw.Tool.Tools.WorkingEditor.GetString(promptStringOptions);
+                if (promptResult.Status != PromptStatus.OK)
+                {
+                }
+                else
+                {
+                    string strFind = promptResult.StringResult.Trim();
+                    if (strFind.Length == 0)
+                    {
+                        return;
+                    }
+                    PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
+                    text = "\n请选择统计区域\n";
+                    if (CADDraw.Attributes.EMenu.Current.CADversion < 25)
+                    {
+                        CADDraw.Tool.Tools.BoBao_(text);
+                    }
+                    promptSelectionOptions.MessageForAdding = text;
+                    SelectionFilter selectionFilter = new SelectionFilter(new TypedValue[]
+                    {
+                    new TypedValue(0, "TEXT")
+                    });
+                    PromptSelectionResult selection = CADDraw.Tool.Tools.WorkingEditor.GetSelection(promptSelectionOptions, selectionFilter);
+                    if (selection.Status != PromptStatus.OK)
+                    {
+                    }
+                    else
+                    {
+                        Document doc = CADDraw.Tool.Tools.WorkingDocument;
+                        DocumentLock docLock = doc.LockDocument();
+                        Autodesk.AutoCAD.DatabaseServices.Database workingDatabase = doc.Database;
+                        Transaction transaction = CADDraw.Tool.Tools.WorkingTransaction();
+                        try
+                        {
+                            DataTable dataTable = new System.Data.DataTable();
+                            dataTable.Columns.Add("结果", typeof(string));
+                            dataTable.Columns.Add("X", typeof(double));
+                            dataTable.Columns.Add("Y", typeof(double));
+                            dataTable.Columns.Add("颜色", typeof(string));
+                            dataTable.Columns.Add("数量-设计0", typeof(int));
+                            dataTable.Columns.Add("重复数", typeof(int));
+                            for (int i = 0; i < selection.Value.Count; i++)
+                            {
+                                string[] array = ((transaction.GetObject(selection.Value[i].ObjectId, OpenMode.ForRead) as DBText).TextString.ToString().Split(new string[]
+                                {
+                                "|",
+                                "<>"
+                                }, StringSplitOptions.RemoveEmptyEntries));
+                                if (array.Length > 0 && array[0].Contains(strFind))
+                                {
+                                    DataRow dataRow = dataTable.NewRow();
+                                    dataRow["结果"] = array[0].Trim();
+                                    string pattern = "[+|，,]?(?'name'),?[+|，,]?";
+                                    Match match = Regex.Match(array[0], pattern);
+                                    dataRow["颜色"] = match.Groups["name"].Value;
+                                    if (string.IsNullOrEmpty(match.Groups[2].Value))
+                                    {
+                                        dataRow["X"] = 0;
+                                    }
+                                    else
+                                    {
+                                        dataRow["X"] = match.Groups["count"].Value;
+                                    }
+                                    dataRow["数量-设计0"] = 1;
+                                    dataTable.Rows.Add(dataRow);
+                                }
+                            }
+                            dataTable.DefaultView.Sort = "结果 asc";
+                            DataTable dataTable2 = dataTable.DefaultView.ToTable();
+                            int num = 0;
+                            for (int j = dataTable2.Rows.Count - 1; j > 0; j--)
+                            {
+                                if (string.Equals(dataTable2.Rows[j][0].ToString(), dataTable2.Rows[j - 1][0].ToString()))
+                                {
+                                    num = (int)dataTable2.Rows[j][4];
+                                    dataTable2.Rows[j - 1]["数量-设计0"] = num + 1;
+                                    dataTable2.Rows.RemoveAt(j);
+                                }
+                            }
+                            dataTable2.DefaultView.Sort = "X asc";
+                            DataTable dataTable3 = dataTable2.DefaultView.ToTable();
+                            text = "\n请选择\n";
+                            if (CADDraw.Attributes.EMenu.Current.CADversion < 25)
+                            {
+                                CADDraw.Tool.Tools.BoBao_(text);
+                            }
+                            promptSelectionOptions.MessageForAdding = text;
+                            PromptPointOptions promptPointOptions = new PromptPointOptions(text);
+                            promptPointOptions.AllowNone = true;
+                            PromptPointResult point = CADDraw.Tool.Tools.WorkingEditor.GetPoint(promptPointOptions);
+                            if (point.Status != PromptStatus.OK)
+                            {
+                            }
+                            else
+                            {
+                                BlockTable blockTable = (BlockTable)transaction.GetObject(workingDatabase.BlockTableId, OpenMode.ForRead);
+                                BlockTableRecord blockTableRecord = (BlockTableRecord)transaction.GetObject(blockTable[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                                num = 0;
+                                int num2 = 300;
+                                double num3 = point.Value.X;
+                                double num4 = point.Value.Y;
+                                for (int j = -1; j <= dataTable3.Rows.Count; j++)
+                                {
+                                    DBText dbtext = new DBText();
+                                    try
+                                    {
+                                        dbtext.Position = new Point3d(num3, num4, 0.0);
+                                        if (j < 0)
+                                        {
+                                            dbtext.TextString = "统计结果：" + strFind + "\n";
+                                        }
+                                        else if (j < dataTable3.Rows.Count)
+                                        {
+                                            dbtext.TextString = dataTable3.Rows[j][0] + ":" + dataTable3.Rows[j][4];
+                                            num += Convert.ToInt32(dataTable2.Rows[j][4]);
+                                        }
+                                        else if (j == dataTable3.Rows.Count)
+                                        {
+                                            dbtext.TextString = "总个数：" + num;
+                                        }
+                                        dbtext.Height = (double)num2;
+                                        dbtext.WidthFactor = 0.8;
+                                        blockTableRecord.AppendEntity(dbtext);
+                                        transaction.AddNewlyCreatedDBObject(dbtext, true);
+                                        num4 -= (double)(num2 * 1.5);
+                                    }
+                                    finally
+                                    {
+                                        if (dbtext != null)
+                                        {
+                                            ((IDisposable)dbtext).Dispose();
+                                        }
+                                    }
+                                }
+                            }
+                            transaction.Commit();
+                        }
+                        finally
+                        {
+                            if (transaction != null)
+                            {
+                                ((IDisposable)transaction).Dispose();
+                            }
+                            docLock.Dispose();
+                        }
+                    }
+                }
+            }
+            catch (System.Exception ex)
+            {
+                CADDraw.Tool.Tools.WorkingEditor.WriteMessage(ex.Message);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void TiJiTongJi_Click(object sender, System.EventArgs e)
+        {
+            CADDraw.Tool.Tools.WorkingDocument.SendStringToExecute("Solid3dVolume ", bActivateDocument: false, bCopyToClipboard: false, bWrapUpInactiveDoc: false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void button75_Click(object sender, EventArgs e)
+        {
+            GirderNumber GirderNumber = new GirderNumber();
+            GirderNumber.ShowInTaskbar = false;
+            GirderNumber.Show(this);
+        }
+        #endregion
+
+        #endregion
     }
 }
