@@ -72,7 +72,7 @@ namespace CADDraw.Control
                     Line line = ent as Line;
                     if (line != null)
                     {
-                        zFTkJP1Mcj(line, list, WFH, ref nx, ref ZS);
+                        CollectBeamLine(line, list, WFH, ref nx, ref ZS);
                         continue;
                     }
                 }
@@ -134,7 +134,7 @@ namespace CADDraw.Control
                             double ang = vx.GetAngleTo(vl.GetNormal());
                             if (ang < 0.3 || ang > 2.84)
                             {
-                                zFTkJP1Mcj(tl, list, WFH, ref nx, ref ZS);
+                                CollectBeamLine(tl, list, WFH, ref nx, ref ZS);
                             }
                         }
                         if (CPL > 1)
@@ -185,7 +185,7 @@ namespace CADDraw.Control
                             Line line = ent as Line;
                             if (line != null)
                             {
-                                zFTkJP1Mcj(line, list, WFH, ref nx, ref ZS);
+                                CollectBeamLine(line, list, WFH, ref nx, ref ZS);
                                 continue;
                             }
                             DBText txt = ent as DBText;
@@ -387,8 +387,8 @@ namespace CADDraw.Control
                                     if (LType > 0) { dad.Ltype = LType; }
                                     LineSegment2d cv = new LineSegment2d(ll2.StartPoint, list[u].L.StartPoint);
                                     //加载标记
-                                    string[] opm = whskEpLNvo(txl, cv.MidPoint, cv.MidPoint + ll2.Direction * ll2.Length, L_CLCC, xm);
-                                    KZNkfNXmjX(dad, lh, s, opm);
+                                    string[] opm = FindSectionAndElevation(txl, cv.MidPoint, cv.MidPoint + ll2.Direction * ll2.Length, L_CLCC, xm);
+                                    SetBeamLabel(dad, lh, s, opm);
                                     dad.Pline.ConstantWidth = 10;//加载线宽
                                     Tools.AddEntity(Trans, dad.Pline, WFH ? "小绿图号" : "小绿图廓");
                                     list[u].Mark = 1;

@@ -6,7 +6,7 @@ namespace CADDraw.Control
 {
 	public partial class MuBanTool :System.Windows.Forms.UserControl
 	{
-		private void KZNkfNXmjX(CADDraw.MoBan.MuBanPolyline polyline, string bh1, int bh2, string[] texts)
+		private void SetBeamLabel(CADDraw.MoBan.MuBanPolyline polyline, string bh1, int bh2, string[] texts)
 		{
 			polyline.BH1 = bh1;
 			polyline.BH2 = bh2;
@@ -30,7 +30,7 @@ namespace CADDraw.Control
 			polyline.SaveXData();
 		}
 
-		private void zFTkJP1Mcj(Autodesk.AutoCAD.DatabaseServices.Line line, List<CADDraw.MoBan.MBLine> liangs, bool flag, ref Autodesk.AutoCAD.Geometry.Vector2d direction, ref bool isX)
+		private void CollectBeamLine(Autodesk.AutoCAD.DatabaseServices.Line line, List<CADDraw.MoBan.MBLine> liangs, bool flag, ref Autodesk.AutoCAD.Geometry.Vector2d direction, ref bool isX)
 		{
 			if (line.Length > 300.0)
 			{
@@ -51,7 +51,7 @@ namespace CADDraw.Control
 			}
 		}
 
-		private string[] whskEpLNvo(List<Autodesk.AutoCAD.DatabaseServices.DBText> biaozhus, Autodesk.AutoCAD.Geometry.Point2d start, Autodesk.AutoCAD.Geometry.Point2d end, string defaultSection, string defaultElevation)
+		private string[] FindSectionAndElevation(List<Autodesk.AutoCAD.DatabaseServices.DBText> biaozhus, Autodesk.AutoCAD.Geometry.Point2d start, Autodesk.AutoCAD.Geometry.Point2d end, string defaultSection, string defaultElevation)
 		{
 			string[] result = new string[2]
 			{
@@ -84,7 +84,7 @@ namespace CADDraw.Control
 			return result;
 		}
 
-		private void XwYk5wA1A2(Autodesk.AutoCAD.DatabaseServices.Transaction tr, CADDraw.MoBan.MuBanPolyline muBan)
+		private void CreateBeamSolids(Autodesk.AutoCAD.DatabaseServices.Transaction tr, CADDraw.MoBan.MuBanPolyline muBan)
 		{
 			int bh = CreateId(muBan.BH1, muBan.BH2);
 			List<Autodesk.AutoCAD.Geometry.LineSegment2d> segments = new List<Autodesk.AutoCAD.Geometry.LineSegment2d>();
@@ -106,8 +106,8 @@ namespace CADDraw.Control
 				Autodesk.AutoCAD.Geometry.Vector2d direction = (points[start + 1] - points[start]).GetNormal();
 				points[start] += direction * (double)mbhd;
 				points[start + 1] -= direction * (double)mbhd;
-				points[vohkz0DADm(4, start - 1)] += direction * (double)mbhd;
-				points[vohkz0DADm(4, start + 2)] -= direction * (double)mbhd;
+				points[WrapIndex(4, start - 1)] += direction * (double)mbhd;
+				points[WrapIndex(4, start + 2)] -= direction * (double)mbhd;
 				muBan.Pline = new Autodesk.AutoCAD.DatabaseServices.Polyline();
 				for (int i = 0; i < 4; i++)
 				{
@@ -118,7 +118,7 @@ namespace CADDraw.Control
 			if ((int)CADDraw.MoBan.MuBan.Current.L_SFBB == 0 && muBan.Pline.NumberOfVertices == 4)
 			{
 				Autodesk.AutoCAD.Geometry.Point2d[] expanded = new Autodesk.AutoCAD.Geometry.Point2d[4];
-				int previous = vohkz0DADm(4, start - 1);
+				int previous = WrapIndex(4, start - 1);
 				Autodesk.AutoCAD.Geometry.Vector2d direction1 = (points[start] - points[previous]).GetNormal();
 				expanded[previous] = points[previous] - direction1 * (double)mbhd;
 				expanded[start] = points[start] + direction1 * (double)mbhd;
@@ -144,15 +144,15 @@ namespace CADDraw.Control
 			CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82768));
 			for (int j = start; j < 4 + start; j++)
 			{
-				PcNkFS2Ryb(tr, points, j, muBan.ShapeType1, muBan.Ltype, muBan.BH1, muBan.BH2, (start != 1) ? (j + 1) : j, bh, muBan.XDBG, muBan.GJGao, isRect);
+				CreateBeamSideSolid(tr, points, j, muBan.ShapeType1, muBan.Ltype, muBan.BH1, muBan.BH2, (start != 1) ? (j + 1) : j, bh, muBan.XDBG, muBan.GJGao, isRect);
 			}
 		}
 
-		private void PcNkFS2Ryb(Autodesk.AutoCAD.DatabaseServices.Transaction tr, List<Autodesk.AutoCAD.Geometry.Point2d> points, int index, int shapeType, int ltype, string bh1, int bh2, int side, int bh, int xdbg, int gjgao, bool isRect)
+		private void CreateBeamSideSolid(Autodesk.AutoCAD.DatabaseServices.Transaction tr, List<Autodesk.AutoCAD.Geometry.Point2d> points, int index, int shapeType, int ltype, string bh1, int bh2, int side, int bh, int xdbg, int gjgao, bool isRect)
 		{
 			int count = points.Count;
-			Autodesk.AutoCAD.Geometry.Point2d start = points[vohkz0DADm(count, index)];
-			Autodesk.AutoCAD.Geometry.Point2d end = points[vohkz0DADm(count, index + 1)];
+			Autodesk.AutoCAD.Geometry.Point2d start = points[WrapIndex(count, index)];
+			Autodesk.AutoCAD.Geometry.Point2d end = points[WrapIndex(count, index + 1)];
 			int mbhd = CADDraw.MoBan.MuBan.Current.MBHD;
 			Autodesk.AutoCAD.DatabaseServices.Polyline polyline;
 			if (side % 2 == 0)
@@ -182,25 +182,25 @@ namespace CADDraw.Control
 				{
 					if (ltype == 0 && shapeType == 4 && (int)CADDraw.MoBan.MuBan.Current.L_CLSRZL == 0)
 					{
-						polyline = BE7H7podqG(start, end, width, 0, 0);
+						polyline = CreateRectOutline(start, end, width, 0, 0);
 					}
 					else
 					{
-						polyline = BE7H7podqG(start, end, width, mbhd, mbhd);
+						polyline = CreateRectOutline(start, end, width, mbhd, mbhd);
 					}
 				}
 				else
 				{
-					polyline = fjBkpk4omg(start, end, points[vohkz0DADm(count, index - 1)], points[vohkz0DADm(count, index + 2)], width, mbhd, mbhd);
+					polyline = CreateMiteredOutline(start, end, points[WrapIndex(count, index - 1)], points[WrapIndex(count, index + 2)], width, mbhd, mbhd);
 				}
 			}
 			else if (isRect)
 			{
-				polyline = BE7H7podqG(start, end, mbhd, 0, 0);
+				polyline = CreateRectOutline(start, end, mbhd, 0, 0);
 			}
 			else
 			{
-				polyline = fjBkpk4omg(start, end, points[vohkz0DADm(count, index - 1)], points[vohkz0DADm(count, index + 2)], mbhd, 0, 0);
+				polyline = CreateMiteredOutline(start, end, points[WrapIndex(count, index - 1)], points[WrapIndex(count, index + 2)], mbhd, 0, 0);
 			}
 			CADDraw.MoBan.MuBanSolid3d muBanSolid3d = new CADDraw.MoBan.MuBanSolid3d();
 			int dbhd = CADDraw.MoBan.MuBan.Current.L_DBHD;
@@ -237,18 +237,18 @@ namespace CADDraw.Control
 			CADDraw.Tool.Tools.AddEntity(tr, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82790));
 			if (side % 2 == 0)
 			{
-				List<Autodesk.AutoCAD.DatabaseServices.Solid3d> heads = WAfHwnjCFL(tr, polyline, null, 4, default(Autodesk.AutoCAD.Geometry.Vector2d));
+				List<Autodesk.AutoCAD.DatabaseServices.Solid3d> heads = SelectColumnBeamSolids(tr, polyline, null, 4, default(Autodesk.AutoCAD.Geometry.Vector2d));
 				CutBeamHole(heads, muBanSolid3d.Solid);
 				return;
 			}
 			if (side % 2 == 1)
 			{
-				List<Autodesk.AutoCAD.DatabaseServices.Solid3d> head = WAfHwnjCFL(tr, polyline, null, 3, vector);
+				List<Autodesk.AutoCAD.DatabaseServices.Solid3d> head = SelectColumnBeamSolids(tr, polyline, null, 3, vector);
 				CreateHoles(tr, head, muBanSolid3d.Solid);
 			}
 		}
 
-		private Autodesk.AutoCAD.DatabaseServices.Polyline fjBkpk4omg(Autodesk.AutoCAD.Geometry.Point2d start, Autodesk.AutoCAD.Geometry.Point2d end, Autodesk.AutoCAD.Geometry.Point2d previous, Autodesk.AutoCAD.Geometry.Point2d next, int width, int startExtend, int endExtend)
+		private Autodesk.AutoCAD.DatabaseServices.Polyline CreateMiteredOutline(Autodesk.AutoCAD.Geometry.Point2d start, Autodesk.AutoCAD.Geometry.Point2d end, Autodesk.AutoCAD.Geometry.Point2d previous, Autodesk.AutoCAD.Geometry.Point2d next, int width, int startExtend, int endExtend)
 		{
 			Autodesk.AutoCAD.Geometry.Vector2d direction = (end - start).GetNormal();
 			Autodesk.AutoCAD.Geometry.Vector2d startSide = (start - previous).GetNormal();
@@ -280,7 +280,7 @@ namespace CADDraw.Control
 			return polyline;
 		}
 
-		private int vohkz0DADm(int count, int index)
+		private int WrapIndex(int count, int index)
 		{
 			if (index > count - 1)
 			{
@@ -293,10 +293,10 @@ namespace CADDraw.Control
 			return index;
 		}
 
-		private void D4aHWj1reD(Autodesk.AutoCAD.DatabaseServices.Transaction tr, CADDraw.MoBan.MuBanPolyline muBan)
+		private void CreateArcWallSolids(Autodesk.AutoCAD.DatabaseServices.Transaction tr, CADDraw.MoBan.MuBanPolyline muBan)
 		{
 			int bh = CreateId(muBan.BH1, muBan.BH2);
-			List<Autodesk.AutoCAD.Geometry.Point3d> list = l0gHPLYPBI(muBan.Pline);
+			List<Autodesk.AutoCAD.Geometry.Point3d> list = GetSortedBulgePoints(muBan.Pline);
 			if (list.Count != 4)
 			{
 				return;
@@ -312,9 +312,9 @@ namespace CADDraw.Control
 			for (int i = start; i < list.Count + start; i++)
 			{
 				int side = (start != 1) ? (i + 1) : i;
-				Autodesk.AutoCAD.Geometry.Point2d p1 = new Autodesk.AutoCAD.Geometry.Point2d(list[vohkz0DADm(count, i)].X, list[vohkz0DADm(count, i)].Y);
-				Autodesk.AutoCAD.Geometry.Point2d p2 = new Autodesk.AutoCAD.Geometry.Point2d(list[vohkz0DADm(count, i + 1)].X, list[vohkz0DADm(count, i + 1)].Y);
-				Autodesk.AutoCAD.DatabaseServices.Polyline polyline = (side % 2 != 0) ? ANJHxyhfs0(list, i, CADDraw.MoBan.MuBan.Current.MBHD) : HC3HYM1Ovq(p1, p2, CADDraw.MoBan.MuBan.Current.MBHD, CADDraw.MoBan.MuBan.Current.MBHD);
+				Autodesk.AutoCAD.Geometry.Point2d p1 = new Autodesk.AutoCAD.Geometry.Point2d(list[WrapIndex(count, i)].X, list[WrapIndex(count, i)].Y);
+				Autodesk.AutoCAD.Geometry.Point2d p2 = new Autodesk.AutoCAD.Geometry.Point2d(list[WrapIndex(count, i + 1)].X, list[WrapIndex(count, i + 1)].Y);
+				Autodesk.AutoCAD.DatabaseServices.Polyline polyline = (side % 2 != 0) ? CreateArcSideOutline(list, i, CADDraw.MoBan.MuBan.Current.MBHD) : CreateStraightSideOutline(p1, p2, CADDraw.MoBan.MuBan.Current.MBHD, CADDraw.MoBan.MuBan.Current.MBHD);
 				CADDraw.MoBan.MuBanSolid3d muBanSolid3d = new CADDraw.MoBan.MuBanSolid3d();
 				Autodesk.AutoCAD.DatabaseServices.Solid3d solid3d = muBanSolid3d.GetSolid3d(polyline, muBan.XDBG, muBan.GJGao, 1, true);
 				if (solid3d == null)
@@ -341,7 +341,7 @@ namespace CADDraw.Control
 			}
 		}
 
-		private List<Autodesk.AutoCAD.Geometry.Point3d> l0gHPLYPBI(Autodesk.AutoCAD.DatabaseServices.Polyline polyline)
+		private List<Autodesk.AutoCAD.Geometry.Point3d> GetSortedBulgePoints(Autodesk.AutoCAD.DatabaseServices.Polyline polyline)
 		{
 			List<Autodesk.AutoCAD.Geometry.Point2d> list = new List<Autodesk.AutoCAD.Geometry.Point2d>();
 			List<Autodesk.AutoCAD.Geometry.Point3d> list2 = new List<Autodesk.AutoCAD.Geometry.Point3d>();

@@ -219,8 +219,8 @@ namespace CADDraw.Control
         private void CreateSegmentSolid(Transaction transaction, MuBanPolyline muBanPolyline, List<Point2d> points, int i, int j, int iD, bool isUL, ref bool isPass)
         {
             int count = points.Count;
-            Point2d point2d = points[vohkz0DADm(count, i)];
-            Point2d point2d2 = points[vohkz0DADm(count, i + 1)];
+            Point2d point2d = points[WrapIndex(count, i)];
+            Point2d point2d2 = points[WrapIndex(count, i + 1)];
             MuBanSolid3d muBanSolid3d;
             int num;
             Polyline outline;
@@ -229,17 +229,17 @@ namespace CADDraw.Control
                 if ((int)MuBan.Current.Z_ZJZF == 0)
                 {
                     num = ((j % 2 > 0) ? MuBan.Current.MBHD : 0);
-                    outline = BE7H7podqG(point2d, point2d2, MuBan.Current.MBHD, num, num);
+                    outline = CreateRectOutline(point2d, point2d2, MuBan.Current.MBHD, num, num);
                 }
                 else
                 {
-                    outline = BE7H7podqG(point2d, point2d2, MuBan.Current.MBHD, 0, MuBan.Current.MBHD);
+                    outline = CreateRectOutline(point2d, point2d2, MuBan.Current.MBHD, 0, MuBan.Current.MBHD);
                 }
             }
             else
             {
-                Point2d point2d3 = points[vohkz0DADm(count, i - 1)];
-                Point2d point2d4 = points[vohkz0DADm(count, i + 2)];
+                Point2d point2d3 = points[WrapIndex(count, i - 1)];
+                Point2d point2d4 = points[WrapIndex(count, i + 2)];
                 Vector2d normal = (point2d2 - point2d).GetNormal();
                 Vector2d normal2 = (point2d3 - point2d).GetNormal();
                 Vector2d normal3 = (point2d2 - point2d4).GetNormal();
@@ -256,7 +256,7 @@ namespace CADDraw.Control
                 }
                 else if (j == 1)
                 {
-                    if (Math.Abs(MuBan.Current.Q_Hou - (points[vohkz0DADm(count, i + 1)] - points[vohkz0DADm(count, i)]).Length) > 50.0)
+                    if (Math.Abs(MuBan.Current.Q_Hou - (points[WrapIndex(count, i + 1)] - points[WrapIndex(count, i)]).Length) > 50.0)
                     {
                         num4 = MuBan.Current.MBHD;
                     }
@@ -287,7 +287,7 @@ namespace CADDraw.Control
                 }
                 else
                 {
-                    if (!(num2 < 0.0) && Math.Abs(MuBan.Current.Q_Hou - (points[vohkz0DADm(count, i + 1)] - points[vohkz0DADm(count, i)]).Length) <= 50.0)
+                    if (!(num2 < 0.0) && Math.Abs(MuBan.Current.Q_Hou - (points[WrapIndex(count, i + 1)] - points[WrapIndex(count, i)]).Length) <= 50.0)
                     {
                         isPass = false;
                     }
@@ -298,7 +298,7 @@ namespace CADDraw.Control
                     }
                 }
 
-                outline = BE7H7podqG(point2d, point2d2, MuBan.Current.MBHD, num4, centerOffset);
+                outline = CreateRectOutline(point2d, point2d2, MuBan.Current.MBHD, num4, centerOffset);
             }
 
             muBanSolid3d = new MuBanSolid3d();

@@ -35,7 +35,7 @@ namespace CADDraw.Control
 						if (GetRegions(polyline2, true) is List<Autodesk.AutoCAD.DatabaseServices.Polyline> loops)
 						{
 							Point3d point3d = Tools.MidPoint(polyline2.GetPoint3dAt(0), polyline2.GetPoint3dAt(1));
-							vQHHVNd6uw(transaction, loops, Tools.MidPoint(polyline2.GetPoint3dAt(0), point3d));
+							CreateHangingEdgeBoard(transaction, loops, Tools.MidPoint(polyline2.GetPoint3dAt(0), point3d));
 						}
 					}
 					else if (MuBan.Current.HZGJXX == default(GJOption) || MuBan.Current.HZGJXX == GJOption.墙 || MuBan.Current.HZGJXX == GJOption.弧墙)
@@ -73,11 +73,11 @@ namespace CADDraw.Control
 						List<MuBanSolid3d> list2 = new List<MuBanSolid3d>();
 						if (MuBan.Current.HZGJXX == GJOption.梁口)
 						{
-							list = WAfHwnjCFL(transaction, null, point3dCollection, 5, default(Vector2d));
+							list = SelectColumnBeamSolids(transaction, null, point3dCollection, 5, default(Vector2d));
 						}
 						else if (MuBan.Current.HZGJXX == GJOption.洞口)
 						{
-							list2 = HUbHev7plQ(transaction, null, point3dCollection, 5);
+							list2 = SelectSlabSolids(transaction, null, point3dCollection, 5);
 						}
 						MuBanSolid3d muBanSolid3d = new MuBanSolid3d();
 						Solid3d solid3d = muBanSolid3d.GetSolid3d(Tools.GetPolyline(polyline2, 1.0), MuBan.Current.XDBG * 1000.0, MuBan.Current.LDKGD + ((MuBan.Current.HZGJXX == GJOption.梁口) ? MuBan.Current.L_DBHD : 0), 3, false);
@@ -119,7 +119,7 @@ namespace CADDraw.Control
 						{
 							muBanPolyline2.Ltype = 6;
 						}
-						KZNkfNXmjX(muBanPolyline2, array[0], index, new string[2] { array[1], array[2] });
+						SetBeamLabel(muBanPolyline2, array[0], index, new string[2] { array[1], array[2] });
 						Tools.AddEntity(transaction, muBanPolyline2.Pline, text4);
 						index++;
 					}

@@ -130,7 +130,7 @@ namespace CADDraw.Control
             this.mkdb.Text = "板识别";
             this.TTip.SetToolTip(this.mkdb, "点选板边界内一点，生成板框线和模板：\r\n左键：不检测孤岛\r\n右键：检测孤岛");
             this.mkdb.UseVisualStyleBackColor = false;
-            this.mkdb.MouseDown += new System.Windows.Forms.MouseEventHandler(this.USOHuwwlg0);
+            this.mkdb.MouseDown += new System.Windows.Forms.MouseEventHandler(this.mkdb_MouseDown);
             // 
             // button4
             // 
@@ -185,7 +185,7 @@ namespace CADDraw.Control
             this.qljbq.Tag = "预览";
             this.qljbq.Text = "吊边板";
             this.qljbq.UseVisualStyleBackColor = false;
-            this.qljbq.Click += new System.EventHandler(this.QImHaisqCd);
+            this.qljbq.Click += new System.EventHandler(this.qljbq_Click);
             // 
             // button4
             // 

@@ -20,10 +20,10 @@ namespace CADDraw.Control
 	public partial class MuBanTool : UserControl
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void GkdHDGlYN3(Transaction transaction, MuBanPolyline outline)
+		private void CreateArcBeamSolids(Transaction transaction, MuBanPolyline outline)
 		{
 			int number = CreateId(outline.BH1, outline.BH2);
-			List<Point3d> list = l0gHPLYPBI(outline.Pline);
+			List<Point3d> list = GetSortedBulgePoints(outline.Pline);
 			if (list.Count != 4)
 			{
 				return;
@@ -45,26 +45,26 @@ namespace CADDraw.Control
 			Tools.AddEntity(transaction, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82852));
 			for (int i = start; i < 4 + start; i++)
 			{
-				this.Hx1HcBPv7v(transaction, list, i, outline.ShapeType1, outline.Ltype, outline.BH1, outline.BH2, (start != 1) ? (i + 1) : i, number, outline.XDBG, outline.GJGao);
+				this.CreateArcBeamSideSolid(transaction, list, i, outline.ShapeType1, outline.Ltype, outline.BH1, outline.BH2, (start != 1) ? (i + 1) : i, number, outline.XDBG, outline.GJGao);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void Hx1HcBPv7v(Transaction transaction, List<Point3d> points, int index, int shapeType, int lineType, string bianHao1, int bianHao2, int side, int number, int elevation, int depth)
+		private void CreateArcBeamSideSolid(Transaction transaction, List<Point3d> points, int index, int shapeType, int lineType, string bianHao1, int bianHao2, int side, int number, int elevation, int depth)
 		{
 			int count = points.Count;
-			Point3d point3d = points[vohkz0DADm(count, index)];
+			Point3d point3d = points[WrapIndex(count, index)];
 			Point2d point2d = new Point2d(point3d.X, point3d.Y);
-			point3d = points[vohkz0DADm(count, index + 1)];
+			point3d = points[WrapIndex(count, index + 1)];
 			Point2d point2d2 = new Point2d(point3d.X, point3d.Y);
 			Polyline polyline = null;
 			if (side % 2 == 0)
 			{
-				polyline = this.HC3HYM1Ovq(point2d, point2d2, MuBan.Current.MBHD, MuBan.Current.MBHD);
+				polyline = this.CreateStraightSideOutline(point2d, point2d2, MuBan.Current.MBHD, MuBan.Current.MBHD);
 			}
 			else
 			{
-				polyline = this.ANJHxyhfs0(points, index, MuBan.Current.MBHD);
+				polyline = this.CreateArcSideOutline(points, index, MuBan.Current.MBHD);
 			}
 			MuBanSolid3d muBanSolid3d = new MuBanSolid3d();
 			Solid3d solid3d = muBanSolid3d.GetSolid3d(polyline, elevation, depth + MuBan.Current.L_DBHD, shapeType, true);
@@ -91,12 +91,12 @@ namespace CADDraw.Control
 			Tools.AddEntity(transaction, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82884));
 			if (side % 2 == 0)
 			{
-				this.CutBeamHole(this.WAfHwnjCFL(transaction, polyline, null, 4, default(Vector2d)), muBanSolid3d.Solid);
+				this.CutBeamHole(this.SelectColumnBeamSolids(transaction, polyline, null, 4, default(Vector2d)), muBanSolid3d.Solid);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private Polyline HC3HYM1Ovq(Point2d start, Point2d end, int startExtend, int endExtend)
+		private Polyline CreateStraightSideOutline(Point2d start, Point2d end, int startExtend, int endExtend)
 		{
 			int num = -MuBan.Current.MBHD - 4;
 			Vector2d normal = (end - start).GetNormal();
@@ -121,30 +121,30 @@ namespace CADDraw.Control
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private Polyline ANJHxyhfs0(List<Point3d> points, int index, int thickness)
+		private Polyline CreateArcSideOutline(List<Point3d> points, int index, int thickness)
 		{
 			int num = points.Count;
-			Point3d point3d2 = points[vohkz0DADm(num, index)];
+			Point3d point3d2 = points[WrapIndex(num, index)];
 			Point2d point2d = new Point2d(point3d2.X, point3d2.Y);
-			point3d2 = points[vohkz0DADm(num, index + 1)];
+			point3d2 = points[WrapIndex(num, index + 1)];
 			Point2d point2d2 = new Point2d(point3d2.X, point3d2.Y);
-			point3d2 = points[vohkz0DADm(num, index - 1)];
+			point3d2 = points[WrapIndex(num, index - 1)];
 			Point2d point2d3 = new Point2d(point3d2.X, point3d2.Y);
-			point3d2 = points[vohkz0DADm(num, index + 2)];
+			point3d2 = points[WrapIndex(num, index + 2)];
 			Point2d point2d4 = new Point2d(point3d2.X, point3d2.Y);
 			Vector2d normal = (point2d - point2d3).GetNormal();
 			Vector2d normal2 = (point2d2 - point2d4).GetNormal();
 			Polyline polyline = new Polyline();
-			polyline.AddVertexAt(0, point2d, points[vohkz0DADm(num, index)].Z, 0.0, 0.0);
+			polyline.AddVertexAt(0, point2d, points[WrapIndex(num, index)].Z, 0.0, 0.0);
 			polyline.AddVertexAt(1, point2d2, 0.0, 0.0, 0.0);
-			polyline.AddVertexAt(2, point2d2 + normal2 * (double)thickness, -points[vohkz0DADm(num, index)].Z, 0.0, 0.0);
+			polyline.AddVertexAt(2, point2d2 + normal2 * (double)thickness, -points[WrapIndex(num, index)].Z, 0.0, 0.0);
 			polyline.AddVertexAt(3, point2d + normal * (double)thickness, 0.0, 0.0, 0.0);
 			polyline.Closed = true;
 			return polyline;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void USOHuwwlg0(object sender, MouseEventArgs e)
+		private void mkdb_MouseDown(object sender, MouseEventArgs e)
 		{
 			GuDaoTiShi = (e.Button == MouseButtons.Right);
 			Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[6] + " ", true, false, false);
@@ -168,7 +168,7 @@ namespace CADDraw.Control
 					{
 						return;
 					}
-					this.vQHHVNd6uw(transaction, list, point.Value);
+					this.CreateHangingEdgeBoard(transaction, list, point.Value);
 					transaction.Commit();
 				}
 				Tools.WorkingDocument.SendStringToExecute("EJMBBSB_DB ", true, false, false);
@@ -176,7 +176,7 @@ namespace CADDraw.Control
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void vQHHVNd6uw(Transaction transaction, List<Polyline> polylines, Point3d pickPoint)
+		private void CreateHangingEdgeBoard(Transaction transaction, List<Polyline> polylines, Point3d pickPoint)
 		{
 			string[] array = Tools.SplitBianHao(MuBan.Current.BH);
 			int num = (array[1].Length <= 0) ? 1 : Convert.ToInt32(array[1]);
@@ -186,7 +186,7 @@ namespace CADDraw.Control
 			{
 				point3dCollection.Add(polylines[0].GetPoint3dAt(i));
 			}
-			int[] array2 = this.vORHXK8Dw6(point3dCollection, MuBan.Current.B_Hou, (int)(MuBan.Current.XDBG * 1000.0));
+			int[] array2 = this.ReadGapAndEdgeHeight(point3dCollection, MuBan.Current.B_Hou, (int)(MuBan.Current.XDBG * 1000.0));
 			MuBanPolyline muBanPolyline = new MuBanPolyline(polylines[0], 40, 5)
 			{
 				BH1 = array[0] + num.ToString() + array[3],
@@ -206,7 +206,7 @@ namespace CADDraw.Control
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private int[] vORHXK8Dw6(Point3dCollection boundary, int gap, int height)
+		private int[] ReadGapAndEdgeHeight(Point3dCollection boundary, int gap, int height)
 		{
 			PromptSelectionResult promptSelectionResult = Tools.WorkingEditor.SelectCrossingPolygon(boundary, new SelectionFilter(new TypedValue[]
 			{
@@ -243,7 +243,7 @@ namespace CADDraw.Control
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void pN4HI4ZO9M(Transaction transaction, MuBanPolyline outline)
+		private void CreateSlabSolids(Transaction transaction, MuBanPolyline outline)
 		{
 			int num = CreateId(outline.BH1, outline.BH2);
 			MuBanSolid3d muBanSolid3d = new MuBanSolid3d();
@@ -256,11 +256,11 @@ namespace CADDraw.Control
 			Tools.AddEntity(transaction, muBanSolid3d.Solid, D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(82928));
 			Polyline polyline = Tools.GetPolyline(outline.Pline, 1.0);
 			Solid3d solid3d2 = muBanSolid3d.GetSolid3d(polyline, outline.XDBG, outline.GJGao + MuBan.Current.MBHD, 5, true);
-			this.SubtractSolid(transaction, this.WAfHwnjCFL(transaction, outline.Pline, null, 5, default(Vector2d)), solid3d2);
+			this.SubtractSolid(transaction, this.SelectColumnBeamSolids(transaction, outline.Pline, null, 5, default(Vector2d)), solid3d2);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private List<Solid3d> WAfHwnjCFL(Transaction transaction, Polyline boundary, Point3dCollection points, int level, Vector2d direction)
+		private List<Solid3d> SelectColumnBeamSolids(Transaction transaction, Polyline boundary, Point3dCollection points, int level, Vector2d direction)
 		{
 			if (boundary != null)
 			{
@@ -301,7 +301,7 @@ namespace CADDraw.Control
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private List<MuBanSolid3d> HUbHev7plQ(Transaction transaction, Polyline boundary, Point3dCollection points, int level)
+		private List<MuBanSolid3d> SelectSlabSolids(Transaction transaction, Polyline boundary, Point3dCollection points, int level)
 		{
 			if (boundary != null)
 			{
@@ -331,7 +331,7 @@ namespace CADDraw.Control
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private Polyline BE7H7podqG(Point2d start, Point2d end, int width, int startExtend, int endExtend)
+		private Polyline CreateRectOutline(Point2d start, Point2d end, int width, int startExtend, int endExtend)
 		{
 			Vector2d normal = (end - start).GetNormal();
 			Vector2d vector2d = -Tools.RotateLeft90(normal);
@@ -353,7 +353,7 @@ namespace CADDraw.Control
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void QImHaisqCd(object sender, EventArgs e)
+		private void qljbq_Click(object sender, EventArgs e)
 		{
 			Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[3] + "EJMBBSB_DB ", true, false, false);
 		}

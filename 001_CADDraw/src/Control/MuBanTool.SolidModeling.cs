@@ -201,7 +201,7 @@ namespace CADDraw.Control
                         {
                             if (muBanPolylines[j][index].Ltype == 6) //展示圆柱型
                             {
-                                D4aHWj1reD(tr, muBanPolylines[j][index]);
+                                CreateArcWallSolids(tr, muBanPolylines[j][index]);
                             }
                             else
                             {
@@ -212,16 +212,16 @@ namespace CADDraw.Control
                         {
                             if (muBanPolylines[j][index].Ltype == 6)
                             {
-                                GkdHDGlYN3(tr, muBanPolylines[j][index]);
+                                CreateArcBeamSolids(tr, muBanPolylines[j][index]);
                             }
                             else
                             {
-                                XwYk5wA1A2(tr, muBanPolylines[j][index]);
+                                CreateBeamSolids(tr, muBanPolylines[j][index]);
                             }
                         }
                         else if (j == 4)
                         {
-                            pN4HI4ZO9M(tr, muBanPolylines[j][index]);
+                            CreateSlabSolids(tr, muBanPolylines[j][index]);
                         }
                     }
                     tr.Commit();
@@ -365,7 +365,7 @@ namespace CADDraw.Control
                     new Point3d(pt1.X,pt2.Y,0)
                     });
 
-                    var datas = WAfHwnjCFL(tr, null, pts2, 5, default(Vector2d));
+                    var datas = SelectColumnBeamSolids(tr, null, pts2, 5, default(Vector2d));
                     //给抠洞墙体创建洞
                     CutBeamHole(datas, muban[j]);
                 }
