@@ -160,13 +160,13 @@ namespace CADDraw.Control
             this.bcbxb.UseVisualStyleBackColor = false;
             this.bcbxb.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ShowData_MouseUp);
             // 
-            // frbHSKVfA0
+            // board
             // 
             this.board.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.board.BackColor = System.Drawing.SystemColors.ButtonFace;
             this.board.ForeColor = System.Drawing.Color.FromArgb(((System.Int32)(((Byte)(0)))), ((System.Int32)(((Byte)(192)))), ((System.Int32)(((Byte)(0)))));
             this.board.Location = new System.Drawing.Point(3, 504);
-            this.board.Name = "frbHSKVfA0";
+            this.board.Name = "board";
             this.board.Size = new System.Drawing.Size(75, 25);
             this.board.TabIndex = 152;
             this.board.Text = "材料表";
@@ -200,7 +200,7 @@ namespace CADDraw.Control
             this.jfdyb.UseVisualStyleBackColor = false;
             this.jfdyb.Click += new System.EventHandler(this.ReleaseView_Click);
             // 
-            // xKqUVJgbNf
+            // Grid
             // 
             this.Grid.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
@@ -209,7 +209,7 @@ namespace CADDraw.Control
             this.Grid.ContextMenuStrip = this.xzgdzz;
             this.Grid.LineColor = System.Drawing.Color.Lavender;
             this.Grid.Location = new System.Drawing.Point(3, 3);
-            this.Grid.Name = "xKqUVJgbNf";
+            this.Grid.Name = "Grid";
             this.Grid.PropertySort = System.Windows.Forms.PropertySort.Categorized;
             this.Grid.Size = new System.Drawing.Size(241, 371);
             this.Grid.TabIndex = 144;
@@ -217,7 +217,7 @@ namespace CADDraw.Control
             this.Grid.UseCompatibleTextRendering = true;
             this.Grid.PropertyValueChanged += new System.Windows.Forms.PropertyValueChangedEventHandler(this.Grid_PropertyValueChanged);
             // 
-            // pjbHi13bed
+            // xzgdzz
             // 
             this.xzgdzz.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.ckua,
@@ -231,83 +231,83 @@ namespace CADDraw.Control
             this.htua,
             this.rlua,
             this.sbua});
-            this.xzgdzz.Name = "pjbHi13bed";
+            this.xzgdzz.Name = "xzgdzz";
             this.xzgdzz.Size = new System.Drawing.Size(149, 246);
             this.xzgdzz.Opening += new System.ComponentModel.CancelEventHandler(this.ContextMenu_Opening);
             // 
-            // uPaHvILbc
+            // ckua
             // 
-            this.ckua.Name = "uPaHvILbc";
+            this.ckua.Name = "ckua";
             this.ckua.Size = new System.Drawing.Size(148, 22);
             this.ckua.Text = "修改编号";
             this.ckua.Click += new System.EventHandler(this.BoundaryNumberMenu_Click);
             // 
-            // fqpT3TQTk
+            // ytua
             // 
-            this.ytua.Name = "fqpT3TQTk";
+            this.ytua.Name = "ytua";
             this.ytua.Size = new System.Drawing.Size(148, 22);
             this.ytua.Text = "顶面重拉";
             this.ytua.Click += new System.EventHandler(this.ReLaTop_Click);
             // 
-            // CzET1n0OQ
+            // zrua
             // 
-            this.zrua.Name = "CzET1n0OQ";
+            this.zrua.Name = "zrua";
             this.zrua.Size = new System.Drawing.Size(148, 22);
             this.zrua.Text = "底面重拉";
             this.zrua.Click += new System.EventHandler(this.ReLaBottom_Click);
             // 
-            // rEGdcrDMu
+            // zfua
             // 
-            this.zfua.Name = "rEGdcrDMu";
+            this.zfua.Name = "zfua";
             this.zfua.Size = new System.Drawing.Size(148, 22);
             this.zfua.Text = "负向重拉";
             this.zfua.Click += new System.EventHandler(this.ReLaNegative_Click);
             // 
-            // barb4df6e3743063b5d5
+            // szua
             // 
-            this.szua.Name = "barb4df6e3743063b5d5";
+            this.szua.Name = "szua";
             this.szua.Size = new System.Drawing.Size(148, 22);
             this.szua.Text = "正向重拉";
             this.szua.Click += new System.EventHandler(this.ReLaPositive_Click);
             // 
-            // HJgT9yMda
+            // rmua
             // 
-            this.rmua.Name = "HJgT9yMda";
+            this.rmua.Name = "rmua";
             this.rmua.Size = new System.Drawing.Size(148, 22);
             this.rmua.Text = "修改字高";
             this.rmua.Click += new System.EventHandler(this.ChangeMaterialName_Click);
             // 
-            // eET5fdLuW
+            // yjua
             // 
-            this.yjua.Name = "eET5fdLuW";
+            this.yjua.Name = "yjua";
             this.yjua.Size = new System.Drawing.Size(148, 22);
             this.yjua.Text = "修改相对标高";
             this.yjua.Click += new System.EventHandler(this.ChangeWallThickness_Click);
             // 
-            // nRwTAUh8i
+            // zlua
             // 
-            this.zlua.Name = "nRwTAUh8i";
+            this.zlua.Name = "zlua";
             this.zlua.Size = new System.Drawing.Size(148, 22);
             this.zlua.Text = "修改层高";
             this.zlua.Click += new System.EventHandler(this.ChangePipeHoleHeight_Click);
             // 
-            // cuRo6b0C80wfXmfoZC
+            // htua
             // 
-            this.htua.Name = "cuRo6b0C80wfXmfoZC";
+            this.htua.Name = "htua";
             this.htua.Size = new System.Drawing.Size(148, 22);
             this.htua.Text = "修改板厚";
             this.htua.Click += new System.EventHandler(this.ChangeDrillHeight_Click);
             // 
-            // azr9nsZvseQo5dqkp4
+            // rlua
             // 
-            this.rlua.Name = "azr9nsZvseQo5dqkp4";
+            this.rlua.Name = "rlua";
             this.rlua.Size = new System.Drawing.Size(148, 22);
             this.rlua.Text = "修改截面";
             this.rlua.Click += new System.EventHandler(this.ChangeMachiningCode_Click);
             // 
-            // aFb3yY8JIeiN3fBUaV
+            // sbua
             // 
-            this.sbua.Name = "aFb3yY8JIeiN3fBUaV";
+            this.sbua.Name = "sbua";
             this.sbua.Size = new System.Drawing.Size(148, 22);
             this.sbua.Text = "重新编号";
             this.sbua.Click += new System.EventHandler(this.QchzMenu_Click);
@@ -339,13 +339,13 @@ namespace CADDraw.Control
             this.AddBoard.UseVisualStyleBackColor = false;
             this.AddBoard.MouseDown += new System.Windows.Forms.MouseEventHandler(this.RunTemplateCommand_MouseDown);
             // 
-            // frbHSKVfA0
+            // Brick
             // 
             this.Brick.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.Brick.BackColor = System.Drawing.SystemColors.ButtonFace;
             this.Brick.ForeColor = System.Drawing.Color.Blue;
             this.Brick.Location = new System.Drawing.Point(3, 442);
-            this.Brick.Name = "frbHSKVfA0";
+            this.Brick.Name = "Brick";
             this.Brick.Size = new System.Drawing.Size(75, 25);
             this.Brick.TabIndex = 150;
             this.Brick.Text = "抠洞";
@@ -353,7 +353,7 @@ namespace CADDraw.Control
             this.Brick.UseVisualStyleBackColor = false;
             this.Brick.MouseDown += new System.Windows.Forms.MouseEventHandler(this.CutHole_MouseUp);
             // 
-            // eDD5dPK29j5XpID3K0
+            // MuBanTool
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
@@ -371,7 +371,7 @@ namespace CADDraw.Control
             this.Controls.Add(this.phdyb);
             this.Controls.Add(this.sbbq);
             this.Controls.Add(this.jfdyb);
-            this.Name = "eDD5dPK29j5XpID3K0";
+            this.Name = "MuBanTool";
             this.Size = new System.Drawing.Size(247, 536);
             this.Load += new System.EventHandler(this.MuBanTool_Load);
             this.xzgdzz.ResumeLayout(false);
