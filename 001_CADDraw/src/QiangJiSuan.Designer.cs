@@ -210,7 +210,7 @@ namespace CADDraw
             this.提取梁柱截面ToolStripMenuItem});
             this.contextMenuStrip1.Name = "contextMenuStrip1";
             this.contextMenuStrip1.Size = new System.Drawing.Size(181, 488);
-            this.contextMenuStrip1.Opening += new System.ComponentModel.CancelEventHandler(this.GjoPpSSWZ1_PopupMenu);
+            this.contextMenuStrip1.Opening += new System.ComponentModel.CancelEventHandler(this.contextMenuStrip1_Opening);
             // 
             // tsmi_选择表格数据
             // 

@@ -143,7 +143,7 @@ namespace CADDraw
         }
         #endregion
 
-        private void GjoPpSSWZ1_PopupMenu(object sender, CancelEventArgs e)
+        private void contextMenuStrip1_Opening(object sender, CancelEventArgs e)
         {
             string label = propertyGrid1.SelectedGridItem.Label;
             if (label.Contains("编号"))
