@@ -290,7 +290,7 @@ namespace CADDraw.MoBan
                 lastRowIndex = dataGridView1.CurrentCell.RowIndex;
                 if (e.KeyCode == Keys.T)
                 {
-                    WwHaTuMovb();
+                    PasteClipboardTable();
                 }
                 else if (e.KeyCode == Keys.D1 || e.KeyCode == Keys.NumPad1)
                 {
@@ -382,7 +382,7 @@ namespace CADDraw.MoBan
 
         }
         //表格粘贴功能
-        private void WwHaTuMovb()
+        private void PasteClipboardTable()
         {
             try
             {

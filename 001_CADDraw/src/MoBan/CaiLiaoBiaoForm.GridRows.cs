@@ -430,7 +430,7 @@ namespace CADDraw.MoBan
 				}
 				else if (command == D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(34148))
 				{
-					WwHaTuMovb();
+					PasteClipboardTable();
 				}
 			}
 		}
