@@ -67,7 +67,7 @@ namespace CADDraw.Control
 			this.toolStripMenuItem1.Name = "toolStripMenuItem1";
 			this.toolStripMenuItem1.Size = new System.Drawing.Size(160, 22);
 			this.toolStripMenuItem1.Text = "格子";
-			this.toolStripMenuItem1.Click += new System.EventHandler(this.N8bZoXdnTe);
+			this.toolStripMenuItem1.Click += new System.EventHandler(this.toolStripMenuItem1_Click);
 			// toolStripMenuItem2
 			this.toolStripMenuItem2.Name = "toolStripMenuItem2";
 			this.toolStripMenuItem2.Size = new System.Drawing.Size(160, 22);
@@ -92,7 +92,7 @@ namespace CADDraw.Control
 			this.toolStripMenuItem4.Name = "toolStripMenuItem4";
 			this.toolStripMenuItem4.Size = new System.Drawing.Size(160, 22);
 			this.toolStripMenuItem4.Text = "合并加腋筋";
-			this.toolStripMenuItem4.Click += new System.EventHandler(this.nHQZUWeTct);
+			this.toolStripMenuItem4.Click += new System.EventHandler(this.toolStripMenuItem4_Click);
 			// toolStripMenuItem5
 			this.toolStripMenuItem5.Name = "toolStripMenuItem5";
 			this.toolStripMenuItem5.Size = new System.Drawing.Size(160, 22);
@@ -222,7 +222,7 @@ namespace CADDraw.Control
 			this.btn_Gujia.Text = "导出下料";
 			this.toolTip1.SetToolTip(this.btn_Gujia, "右键按切刀导出");
 			this.btn_Gujia.UseVisualStyleBackColor = true;
-			this.btn_Gujia.MouseDown += new System.Windows.Forms.MouseEventHandler(this.avRZqkPFQ5);
+			this.btn_Gujia.MouseDown += new System.Windows.Forms.MouseEventHandler(this.btn_Gujia_MouseDown);
 			// btn_DJ_Length
 			this.btn_DJ_Length.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.btn_DJ_Length.Location = new System.Drawing.Point(3, 490);
@@ -232,7 +232,7 @@ namespace CADDraw.Control
 			this.btn_DJ_Length.Text = "编号";
 			this.toolTip1.SetToolTip(this.btn_DJ_Length, "右键从AB1开始");
 			this.btn_DJ_Length.UseVisualStyleBackColor = true;
-			this.btn_DJ_Length.MouseDown += new System.Windows.Forms.MouseEventHandler(this.l0vZ192PDE);
+			this.btn_DJ_Length.MouseDown += new System.Windows.Forms.MouseEventHandler(this.btn_DJ_Length_MouseDown);
 			// btn_DataSelect
 			this.btn_DataSelect.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.btn_DataSelect.Location = new System.Drawing.Point(85, 490);
@@ -241,7 +241,7 @@ namespace CADDraw.Control
 			this.btn_DataSelect.TabIndex = 14;
 			this.btn_DataSelect.Text = "配筋率";
 			this.btn_DataSelect.UseVisualStyleBackColor = true;
-			this.btn_DataSelect.Click += new System.EventHandler(this.BCdZCGxv5t);
+			this.btn_DataSelect.Click += new System.EventHandler(this.btn_DataSelect_Click);
 			// chk_IsMJ
 			this.chk_IsMJ.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.chk_IsMJ.AutoSize = true;
@@ -259,7 +259,7 @@ namespace CADDraw.Control
 			this.chk_OnlyDraw.TabIndex = 16;
 			this.chk_OnlyDraw.Text = "查配筋表";
 			this.chk_OnlyDraw.UseVisualStyleBackColor = true;
-			this.chk_OnlyDraw.CheckedChanged += new System.EventHandler(this.NrUZQGL6IX);
+			this.chk_OnlyDraw.CheckedChanged += new System.EventHandler(this.chk_OnlyDraw_CheckedChanged);
 			// Ban
 			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;

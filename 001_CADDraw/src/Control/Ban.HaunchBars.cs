@@ -29,7 +29,7 @@ namespace CADDraw.Control
         /// 不干胶
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void sFgZsgB1d4(Transaction trans, List<ELine> eLines, List<EText> ETexts, long id, string kind, List<LineSegment2d> lines)
+        private void LayKouKuanGrids(Transaction trans, List<ELine> eLines, List<EText> ETexts, long id, string kind, List<LineSegment2d> lines)
         {
             Point2d[] points = new Point2d[2];
             int baseIndex = 0;
@@ -177,7 +177,7 @@ namespace CADDraw.Control
 
         #region 板_合并
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void nHQZUWeTct(object sender, EventArgs e)
+        private void toolStripMenuItem4_Click(object sender, EventArgs e)
         {
             Tools.WorkingDocument.SendStringToExecute("HeBingJiaYeJin ", false, false, false);
         }
@@ -381,13 +381,13 @@ namespace CADDraw.Control
         #endregion
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void BCdZCGxv5t(object sender, EventArgs e)
+        private void btn_DataSelect_Click(object sender, EventArgs e)
         {
             acadApp.ShowModalDialog(form);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void NrUZQGL6IX(object sender, EventArgs e)
+        private void chk_OnlyDraw_CheckedChanged(object sender, EventArgs e)
         {
             if (chk_OnlyDraw.Checked)
             {
@@ -401,13 +401,13 @@ namespace CADDraw.Control
         [MethodImpl(MethodImplOptions.NoInlining)]
         #region 计算切刀
         
-        private void N8bZoXdnTe(object sender, EventArgs e)
+        private void toolStripMenuItem1_Click(object sender, EventArgs e)
         {
             Tools.WorkingDocument.SendStringToExecute("GeZi ", false, false, false);
 
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void avRZqkPFQ5(object sender, MouseEventArgs e)
+        private void btn_Gujia_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
             {
@@ -423,7 +423,7 @@ namespace CADDraw.Control
         #region 按钮
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void ql6ZblSPcm()
+        private static void IncreaseBanBianHao()
         {
             if (EBan.Current.BH_PB.Contains("."))
             {
@@ -433,7 +433,7 @@ namespace CADDraw.Control
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void l0vZ192PDE(object sender, MouseEventArgs e)
+        private void btn_DJ_Length_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
             {

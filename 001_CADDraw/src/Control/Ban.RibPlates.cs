@@ -302,12 +302,12 @@ namespace CADDraw.Control
                     {
                         sw = OffsetEdgeLines(lista, polyline, null);
                     }
-                    sFgZsgB1d4(t, lista, eTexts, uid, "板底口宽筋", sw);
+                    LayKouKuanGrids(t, lista, eTexts, uid, "板底口宽筋", sw);
 
                 }
                 else
                 {
-                    sFgZsgB1d4(t, eLines, eTexts, uid, "板边口宽筋", sw);
+                    LayKouKuanGrids(t, eLines, eTexts, uid, "板边口宽筋", sw);
                 }
 
                 for (int i = 0; i < 4; i++)
@@ -322,12 +322,12 @@ namespace CADDraw.Control
                         eLs.Add(new ELine(a.GetPoint2dAt(i), polyline.GetPoint2dAt(i)));
                         eLs[0].Value1 = eLines[i].Value1;
                         eLs[0].Index = 1;
-                        sFgZsgB1d4(t, eLs, eTexts, uid, "板边口宽封板筋", sw);
+                        LayKouKuanGrids(t, eLs, eTexts, uid, "板边口宽封板筋", sw);
                     }
                 }
                 Tools.DrawBBKpolyline(polyline, 40);
                 t.Commit();
-                ql6ZblSPcm();
+                IncreaseBanBianHao();
                 Tools.WorkingDocument.SendStringToExecute("qxbb" + "\n", false, false, false);
             }
         }
