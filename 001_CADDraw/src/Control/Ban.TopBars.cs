@@ -24,11 +24,11 @@ namespace CADDraw.Control
                 long unique = (long)(DateTime.Now.ToOADate() * 1000000);//全局唯一值
 
                 DiJin djObj = new DiJin(unique);
-                djObj.PJou7pFupZ = b;  //传入标记的异形板范围线
+                djObj.banBorder = b;  //传入标记的异形板范围线
 
                 List<ELine> oneScaleNumELines = new List<ELine>();  //用于记录标记点同一方向的1级钢筋线
 
-                djObj.NcyuXRRxuj(a, oneScaleNumELines);
+                djObj.GetBorderELines(a, oneScaleNumELines);
 
                 //查找异型板的减筋板
                 List<Ban_JianBan> ban_jianBans = new List<Ban_JianBan>();
@@ -97,7 +97,7 @@ namespace CADDraw.Control
                         }
                     }
 
-                    djObj.VcouVWobdE(t, wangge2ds[0], wangge2ds[1], null, 1);
+                    djObj.DrawTwoWayBars(t, wangge2ds[0], wangge2ds[1], null, 1);
                 }
                 else
                 {
@@ -170,7 +170,7 @@ namespace CADDraw.Control
                         }
                     }
 
-                    Tools.DrawBBKpolyline(djObj.PJou7pFupZ, 40, null, "");
+                    Tools.DrawBBKpolyline(djObj.banBorder, 40, null, "");
                 }
                 t.Commit();      //数据库结束提交
                 Palettes.main_Ban.ShowCurrentBan();

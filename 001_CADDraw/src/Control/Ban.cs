@@ -183,7 +183,7 @@ namespace CADDraw.Control
 					bool isDrawn = false;
 					if (lines_h.Count == 6 && lines_v.Count == 6)
 					{
-						isDrawn = dijin.nPvuDyraeV(trans, lines_h, lines_v, eTexts);
+						isDrawn = dijin.DrawLBanDiJin(trans, lines_h, lines_v, eTexts);
 					}
 					else
 					if (lines_h.Count > 8 || lines_v.Count > 8)
@@ -209,14 +209,14 @@ namespace CADDraw.Control
 							{
 								SelDiJinLayers();
 							}
-							isDrawn = dijin.V2UuYE2rKA(trans, lines_h, lines_v);
+							isDrawn = dijin.DrawGridPanels(trans, lines_h, lines_v);
 						}
 					}
 					if (!isDrawn)
 					{
 						if (lines_h.Count > 1 && lines_v.Count > 1)
 						{
-							dijin.VcouVWobdE(trans, lines_h, lines_v, eTexts, 0);
+							dijin.DrawTwoWayBars(trans, lines_h, lines_v, eTexts, 0);
 						}
 						else
 						{
@@ -244,7 +244,7 @@ namespace CADDraw.Control
 							!dijin.mindLine2d.IsParallelTo(lines[i], new Tolerance(0.02, 0)))
 						{
 							IsJX_alignment = false;
-							if (dijin.aexxzWCdfT(lines, eTexts))
+							if (dijin.InitAcrossSkewLines(lines, eTexts))
 							{
 								CADDraw.Shape.SteelShape steel = new Shape.SteelShape(dijin._MidLine.StartPoint, dijin._MidLine.EndPoint, false);
 								steel.CD = dijin.ybanJin;
@@ -260,7 +260,7 @@ namespace CADDraw.Control
 					}
 					if (IsJX_alignment)
 					{
-						if (dijin.ruexpyhFF0(lines, eTexts))
+						if (dijin.InitAcrossParallelLines(lines, eTexts))
 						{
 							CADDraw.Shape.SteelShape steel = new Shape.SteelShape(dijin._MidLine.StartPoint, dijin._MidLine.EndPoint, false);
 							steel.SetBanJinXData(dijin, false);
@@ -515,7 +515,7 @@ namespace CADDraw.Control
 			using (Transaction trans = Tools.WorkingTransaction())
 			{
 				DiJin dijin = new DiJin(0);
-				if (dijin.WTwuuL7v0S(trans, PPR.Value.X, PPR.Value.Y, 0))
+				if (dijin.DrawPanelAt(trans, PPR.Value.X, PPR.Value.Y, 0))
 				{
 					ShowCurrentBan();
 				}

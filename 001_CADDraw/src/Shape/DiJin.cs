@@ -15,7 +15,7 @@ namespace CADDraw.Shape
     /// </summary>
     public class DiJin : BanJin
     {
-        internal Polyline PJou7pFupZ = new Polyline();
+        internal Polyline banBorder = new Polyline();
         
         public static Polyline mPolyline = new Polyline();
         public DiJin(long sign)
@@ -34,7 +34,7 @@ namespace CADDraw.Shape
         /// <summary>
         /// 求地筋或面筋长度
         /// </summary>
-        internal void g5NxFQNWEs(DiJin a = null)
+        internal void ComputeMidLine(DiJin a = null)
         {
             Point2d point2d;
             if (a != null && a.ExTendLine.Count == 6)
@@ -82,7 +82,7 @@ namespace CADDraw.Shape
             _MidLine = new Line(CADDraw.Tool.Tools.ToPoint3d(toLine.StartPoint.Add(-((LinearEntity2d)toLine).Direction * num4)), CADDraw.Tool.Tools.ToPoint3d(toLine.EndPoint.Add(((LinearEntity2d)toLine).Direction * num5)));
         }
 
-        internal bool ruexpyhFF0(List<LineSegment2d> ZZLine, List<Control.EText> ETexts)
+        internal bool InitAcrossParallelLines(List<LineSegment2d> ZZLine, List<Control.EText> ETexts)
         {
             Vector2d direction = ((LinearEntity2d)mindLine2d).Direction;
             Vector2d vector2d = ((Vector2d)direction).RotateBy(-Math.PI / 2.0);
@@ -116,7 +116,7 @@ namespace CADDraw.Shape
             return true;
         }
 
-        internal bool aexxzWCdfT(List<LineSegment2d> ZZLine, List<Control.EText> ETexts)
+        internal bool InitAcrossSkewLines(List<LineSegment2d> ZZLine, List<Control.EText> ETexts)
         {
             Vector2d direction = ((LinearEntity2d)mindLine2d).Direction;
             Vector2d vector2d = ((Vector2d)direction).RotateBy(-Math.PI / 2.0);
@@ -190,22 +190,22 @@ namespace CADDraw.Shape
             return true;
         }
 
-        internal void rHmuW6OwF6(Point2d[] pts, Transaction tr = null)
+        internal void SetBanBorder(Point2d[] pts, Transaction tr = null)
         {
-            PJou7pFupZ = new Polyline();
+            banBorder = new Polyline();
             for (int i = 0; i < pts.Length; i++)
             {
-                PJou7pFupZ.AddVertexAt(0, pts[i], 0.0, 0.0, 0.0);
+                banBorder.AddVertexAt(0, pts[i], 0.0, 0.0, 0.0);
             }
-            PJou7pFupZ.ConstantWidth = 50.0;
-            PJou7pFupZ.Color = Autodesk.AutoCAD.Colors.Color.FromColor(System.Drawing.Color.Blue);
-            PJou7pFupZ.Closed = true;
+            banBorder.ConstantWidth = 50.0;
+            banBorder.Color = Autodesk.AutoCAD.Colors.Color.FromColor(System.Drawing.Color.Blue);
+            banBorder.Closed = true;
 
             if (tr != null)
             {
                 ResultBuffer xdata = new ResultBuffer(new TypedValue(1001, AutoDraw.AppName), new TypedValue(1070, 0), new TypedValue(1071, CADDraw.Attributes.EBan.Current.BH_DJ));
-                PJou7pFupZ.XData = xdata;
-                Tools.AddEntity(tr, PJou7pFupZ, AutoDraw.LayerName_BanBorder);
+                banBorder.XData = xdata;
+                Tools.AddEntity(tr, banBorder, AutoDraw.LayerName_BanBorder);
             }
         }
 
@@ -273,7 +273,7 @@ namespace CADDraw.Shape
             return num;
         }
 
-        internal bool nPvuDyraeV(Transaction tr, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2, List<CADDraw.Control.EText> ETexts = null)
+        internal bool DrawLBanDiJin(Transaction tr, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2, List<CADDraw.Control.EText> ETexts = null)
         {
             DiJin diJin = new DiJin(memoryAdress);
             if (!Init(diJin, ZZLine1, ZZLine2[0]) || !diJin.Init(this, ZZLine2, ZZLine1[0]))
@@ -354,8 +354,8 @@ namespace CADDraw.Shape
                 array4[l].toLine = new LineSegment2d(array3[l].mindLine2d.StartPoint, array3[l].mindLine2d.EndPoint);
                 gangJinS.CopyTo(array3[l].gangJinS);
                 diJin.gangJinS.CopyTo(array4[l].gangJinS);
-                array3[l].g5NxFQNWEs();
-                array4[l].g5NxFQNWEs();
+                array3[l].ComputeMidLine();
+                array4[l].ComputeMidLine();
                 if (l == 1 || l == 3)
                 {
                     if (array3[l - 1] != null)
@@ -533,7 +533,7 @@ namespace CADDraw.Shape
             return result;
         }
 
-        internal bool V2UuYE2rKA(Transaction trans, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2)
+        internal bool DrawGridPanels(Transaction trans, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2)
         {
             List<Point2d> list = BoundsBanJinS(ZZLine1, ZZLine2[0]);
             List<Point2d> list2 = BoundsBanJinS(ZZLine2, ZZLine1[0]);
@@ -630,7 +630,7 @@ namespace CADDraw.Shape
             if (flag)
             {
                 mPolyline = new Polyline();
-                WTwuuL7v0S(trans, pt.X, pt.Y, a);
+                DrawPanelAt(trans, pt.X, pt.Y, a);
                 if (mPolyline.NumberOfVertices < 4)
                 {
                     return false;
@@ -643,7 +643,7 @@ namespace CADDraw.Shape
         /// <summary>
         /// 沿边线布钢筋
         /// </summary>
-        internal bool WTwuuL7v0S(Transaction trans, double clickX, double clickY, int biaohao)
+        internal bool DrawPanelAt(Transaction trans, double clickX, double clickY, int biaohao)
         {
             Point3dCollection point3dCollection = new Point3dCollection();
             point3dCollection.Add(new Point3d(clickX - 8000.0, clickY - 8000.0, 0.0));
@@ -695,9 +695,9 @@ namespace CADDraw.Shape
             {
                 list[k].Sort(new Comparison<ELine>(delegate (ELine a, ELine b)
                {
-                   double eefuhndSAZ = a.Distance;
+                   double distance = a.Distance;
                    ELine eLine = b;
-                   return eefuhndSAZ.CompareTo(eLine.Distance);
+                   return distance.CompareTo(eLine.Distance);
                }));
                 list2[k % 2].Add(list[k][0].Segment);
                 if (list[k].Count > 1)
@@ -724,11 +724,11 @@ namespace CADDraw.Shape
             {
                 return false;
             }
-            diJin.VcouVWobdE(trans, list2[0], list2[1], null, biaohao);
+            diJin.DrawTwoWayBars(trans, list2[0], list2[1], null, biaohao);
             return true;
         }
 
-        internal void VcouVWobdE(Transaction trans, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2, List<CADDraw.Control.EText> ETexts, int res_ = 0)
+        internal void DrawTwoWayBars(Transaction trans, List<LineSegment2d> ZZLine1, List<LineSegment2d> ZZLine2, List<CADDraw.Control.EText> ETexts, int res_ = 0)
         {
             DiJin diJin = new DiJin(memoryAdress);
             if (!Init(diJin, ZZLine1, ZZLine2[0]) || !diJin.Init(this, ZZLine2, ZZLine1[0]))
@@ -814,8 +814,8 @@ namespace CADDraw.Shape
             {
                 return;
             }
-            g5NxFQNWEs(diJin);
-            diJin.g5NxFQNWEs(this);
+            ComputeMidLine(diJin);
+            diJin.ComputeMidLine(this);
             string text = AutoDraw.LayerName_DiJin;
             if (CADDraw.Control.Ban.IsMJ)
             {
@@ -876,18 +876,18 @@ namespace CADDraw.Shape
             }
         }
 
-        internal void NcyuXRRxuj(Point3d pt, List<ELine> eLines)
+        internal void GetBorderELines(Point3d pt, List<ELine> eLines)
         {
-            Point3d closestPointTo = PJou7pFupZ.GetClosestPointTo(pt, false);
-            int numberOfVertices = PJou7pFupZ.NumberOfVertices;
+            Point3d closestPointTo = banBorder.GetClosestPointTo(pt, false);
+            int numberOfVertices = banBorder.NumberOfVertices;
             bool flag = false;
             for (int i = 0; i < numberOfVertices; i++)
             {
-                Point3d point3dAt = PJou7pFupZ.GetPoint3dAt(i);
-                Point3d pt2 = PJou7pFupZ.GetPoint3dAt((i + 1 > numberOfVertices - 1) ? 0 : (i + 1));
+                Point3d point3dAt = banBorder.GetPoint3dAt(i);
+                Point3d pt2 = banBorder.GetPoint3dAt((i + 1 > numberOfVertices - 1) ? 0 : (i + 1));
                 Tuple<Point3d, double> tuple = Tools.GetPerpendicularFoot(pt, point3dAt, pt2, 10.0);
                 ELine eLine = new ELine(new Line(point3dAt, pt2), tuple.Item1, tuple.Item2, pt);
-                if (!flag && PJou7pFupZ.GetLineSegment2dAt(i).IsOn(Tools.ToPoint2d(closestPointTo)))
+                if (!flag && banBorder.GetLineSegment2dAt(i).IsOn(Tools.ToPoint2d(closestPointTo)))
                 {
                     eLine.Index = 1;
                     flag = true;
@@ -897,10 +897,10 @@ namespace CADDraw.Shape
             Point3dCollection point3dCollection = new Point3dCollection();
             for (int j = 0; j < 2; j++)
             {
-                foreach (DBObject item in PJou7pFupZ.GetOffsetCurves(1200 - 2400 * j))
+                foreach (DBObject item in banBorder.GetOffsetCurves(1200 - 2400 * j))
                 {
                     Polyline polyline = item as Polyline;
-                    if (polyline != null && polyline.Length > PJou7pFupZ.Length + 1000.0)
+                    if (polyline != null && polyline.Length > banBorder.Length + 1000.0)
                     {
                         for (int k = 0; k < polyline.NumberOfVertices; k++)
                         {
@@ -958,14 +958,14 @@ namespace CADDraw.Shape
                 }
                 if (eLines.Count > 5)
                 {
-                    double xkIul4UmEt = eLines.OrderBy((ELine x) => x.Value1).ToList()[eLines.Count / 2].Value1;
-                    if (xkIul4UmEt > 50.0)
+                    double medianValue = eLines.OrderBy((ELine x) => x.Value1).ToList()[eLines.Count / 2].Value1;
+                    if (medianValue > 50.0)
                     {
                         for (int n = 0; n < eLines.Count; n++)
                         {
-                            if (eLines[n].Segment.Length < 1000.0 && (eLines[n].Value1 < xkIul4UmEt / 2.0 || eLines[n].Value1 > xkIul4UmEt + xkIul4UmEt))
+                            if (eLines[n].Segment.Length < 1000.0 && (eLines[n].Value1 < medianValue / 2.0 || eLines[n].Value1 > medianValue + medianValue))
                             {
-                                eLines[n].Value1 = xkIul4UmEt;
+                                eLines[n].Value1 = medianValue;
                             }
                         }
                     }
@@ -1445,9 +1445,9 @@ namespace CADDraw.Shape
                 GJLine gJLine3 = new GJLine(new LineSegment2d(points_jb[i].pt + direction * 25.0, points_jb[i + 1].pt - direction * 25.0), isX ? 0 : 1);
                 if (gJLine3.line.Length > 250.0)
                 {
-                    string ukVeGTMjSq = text;
-                    string ukVeGTMjSq2 = gJLine3.RightMark = ukVeGTMjSq;
-                    gJLine3.LeftMark = ukVeGTMjSq2;
+                    string rightMark = text;
+                    string leftMark = gJLine3.RightMark = rightMark;
+                    gJLine3.LeftMark = leftMark;
                     jinLines.Add(gJLine3);
                 }
             }
