@@ -18,7 +18,7 @@ namespace CADDraw.Shape
     // 板筋类
     public class BanJin
     {
-        internal int fueinyhcrx;
+        internal int ShapeType;
         // 板筋线
         internal Line _MidLine;
         // 线方向
@@ -49,7 +49,7 @@ namespace CADDraw.Shape
 
         public BanJin() : base() 
         {
-            fueinyhcrx = 13;
+            ShapeType = 13;
             gangJinS = new GangJinS();
             ybanJin = "";
             QiBuH = 50;
@@ -104,12 +104,12 @@ namespace CADDraw.Shape
                 }
             }
 
-            if (fueinyhcrx == 14)
+            if (ShapeType == 14)
             {
                 mindLine2d = new LineSegment2d(ExTendLine[0], ExTendLine[this.ExTendLine.Count - 1]);
             }
             //5、如果是根据选择的两根线布置板筋那么这两根线为布置基准线
-            if (fueinyhcrx == 13)
+            if (ShapeType == 13)
             {
                 mindLine2d = new LineSegment2d(_this.toLine.StartPoint, _this.toLine.EndPoint);
             }

@@ -819,7 +819,7 @@ namespace CADDraw.Shape
             string text = AutoDraw.LayerName_DiJin;
             if (CADDraw.Control.Ban.IsMJ)
             {
-                diJin.fueinyhcrx = (fueinyhcrx = 14);
+                diJin.ShapeType = (ShapeType = 14);
                 diJin._LeftLable = (diJin._RightLable = (_LeftLable = (_RightLable = CADDraw.Attributes.EBan.Current.ZZWG_GaiJ)));
                 diJin.memoryAdress = (memoryAdress = 0L);
                 text = AutoDraw.LayerName_GaiJin;

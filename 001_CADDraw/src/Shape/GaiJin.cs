@@ -30,7 +30,7 @@ namespace CADDraw.Shape
 
         public GaiJin(LineSegment2d LineS2dGJ)
         {
-            fueinyhcrx = 14;
+            ShapeType = 14;
             QiBuV = int.Parse(EBan.Current.BHC_GaiJ);
             if(EBan.Current.QZ_GaiJ > 0)
             {

@@ -778,7 +778,7 @@ namespace CADDraw.Shape
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetBanJinXData(BanJin banJin, bool isBc = false)
         {
-            this.ShapeType = banJin.fueinyhcrx;
+            this.ShapeType = banJin.ShapeType;
             this.BH = EBan.Current.BH_PB.Replace("YBH^", "").Replace("ZBH^", "");
             this.BanSign = banJin.memoryAdress;
             this.JbZj = banJin.gangJinS;
