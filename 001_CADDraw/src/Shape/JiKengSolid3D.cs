@@ -1542,7 +1542,7 @@ namespace CADDraw.Shape
                 Point3d? p0 = null;
                 double zj1, zj2, dZ;
                 Point3d ptInt;
-                CrossPoint uYrlQOXG;
+                CrossPoint crossPoint;
 
                 //与各个边线的相交点
                 for (int i = 0; i < this.Count; i++)
@@ -1561,9 +1561,9 @@ namespace CADDraw.Shape
 
                         if (!p0.HasValue) p0 = ptInt;
 
-                        uYrlQOXG = new CrossPoint(ptInt, vec0.DotProduct(ptInt - p0.Value));
-                        if (pd1) pScm.Add(uYrlQOXG);
-                        if (pd2) pScm2.Add(uYrlQOXG);
+                        crossPoint = new CrossPoint(ptInt, vec0.DotProduct(ptInt - p0.Value));
+                        if (pd1) pScm.Add(crossPoint);
+                        if (pd2) pScm2.Add(crossPoint);
                     }
                 }
 
