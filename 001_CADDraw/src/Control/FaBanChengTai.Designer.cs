@@ -183,7 +183,7 @@ namespace CADDraw.Control
 			batchCapThicknessMenuItem.Name = "批量修改独立承台厚度ToolStripMenuItem";
 			batchCapThicknessMenuItem.Size = new System.Drawing.Size(196, 22);
 			batchCapThicknessMenuItem.Text = "计算左右弯钩";
-			batchCapThicknessMenuItem.Click += new System.EventHandler(c632BZvpOC);
+			batchCapThicknessMenuItem.Click += new System.EventHandler(batchCapThicknessMenuItem_Click);
 			batchCapTypeMenuItem.Name = "批量修改独立基础承台类型ToolStripMenuItem";
 			batchCapTypeMenuItem.Size = new System.Drawing.Size(196, 22);
 			batchCapTypeMenuItem.Text = "分段切割";

@@ -442,7 +442,7 @@ namespace CADDraw.Control
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void c632BZvpOC(object sender, EventArgs e)
+        private void batchCapThicknessMenuItem_Click(object sender, EventArgs e)
         {
             JC_JiKen jiKen = new JC_JiKen(EFaBan.Current.KS_JK, EFaBan.Current.PD_JK, EFaBan.Current.PK_JK, EFaBan.Current.JBZJ_FB_X);
             if (jiKen.斜坡钢筋结果[0].Length > 2)
