@@ -142,7 +142,7 @@ namespace CADDraw.Control
                 {
                     ots.Dispose();
                 }
-                Caedtjatsp(dl, es, ref rr, ref kk, ref tt, ref ss, ref dd);
+                FinishTuZhiChuLi(dl, es, ref rr, ref kk, ref tt, ref ss, ref dd);
                 EJTZCL();
             }
         }
@@ -169,7 +169,7 @@ namespace CADDraw.Control
             {
                 ots.Dispose();
             }
-            Caedtjatsp(dl, es, ref rr, ref kk, ref tt, ref ss, ref dd);
+            FinishTuZhiChuLi(dl, es, ref rr, ref kk, ref tt, ref ss, ref dd);
             Interaction.Beep();
         }
 
@@ -290,7 +290,7 @@ namespace CADDraw.Control
             ots.Commit();
         }
 
-        private static void Caedtjatsp(DocumentLock dl, List<CADText> es, ref int dd, ref int kk, ref int tt, ref int ss, ref int dsg)
+        private static void FinishTuZhiChuLi(DocumentLock dl, List<CADText> es, ref int dd, ref int kk, ref int tt, ref int ss, ref int dsg)
         {
             //进行文字移动的时候需要排在最后
             using (Transaction ot = Tools.WorkingTransaction())
