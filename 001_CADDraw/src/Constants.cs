@@ -47,7 +47,7 @@ namespace CADDraw
         }
     }
 
-    // The palette's command strings (House_Drawing/.../ToolCenter.cs).
+    // The palette's command strings (Control/ToolCenter.LabelPlacement.cs).
     public static class EditorLocale
     {
         public const string strMouseLeft = "YDWZ1 ";
@@ -75,7 +75,7 @@ namespace CADDraw
         public const string Return = "\n";
     }
 
-    // The text search form's entity filter (CADDraw-libs/Forms/RetrievalForm.cs).
+    // The text search form's entity filter (Forms/RetrievalForm.cs).
     public static class Constants
     {
         public static class FilterType
@@ -102,7 +102,7 @@ namespace CADDraw
         public const string CHENG_ZHI_Models_Type = "LINE,LWPOLYLINE";
     }
 
-    // Voice prompt of a formwork command that needs a newer AutoCAD (MuBanTool.cs).
+    // Voice prompt of a formwork command that needs a newer AutoCAD (Control/MuBanTool.OutlineDivision.cs).
     public static class Base_Tools57
     {
         public static class ClassJM
@@ -114,7 +114,7 @@ namespace CADDraw
 
 namespace CADDraw.Entitys
 {
-    // Layers of the test solids of AddArcSolid/AddArcSolid1 (CADDraw/__/___/Tools.cs).
+    // Layers of the test solids of AddArcSolid/AddArcSolid1 (Tool/Tools.Solids.cs).
     public static class CADLayer
     {
         public const string CADAxis = "0";

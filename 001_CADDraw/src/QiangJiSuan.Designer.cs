@@ -450,7 +450,7 @@ namespace CADDraw
 
         public static string QiangBH = "";
         public static GridItem gridItem = null;
-#if DUPLICATE_OF_QiangJiSuan_1_13 // kept as string in cs/caddraw/Qiang/QiangJiSuan.1-13.cs
+#if DUPLICATE_OF_QiangJiSuan // kept as string in QiangJiSuan.cs
         public static object ItemValue = "";
 #endif
         public static string option = "";

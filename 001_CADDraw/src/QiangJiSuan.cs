@@ -20,16 +20,16 @@ namespace CADDraw
 {
     public partial class QiangJiSuan : UserControl
     {
-#if DUPLICATE_OF_QiangJiSuan_Designer // kept in CADDraw/QiangJiSuan/QiangJiSuan.cs
+#if DUPLICATE_OF_QiangJiSuan_Designer // kept in QiangJiSuan.Designer.cs
         public static string wzcd = "";
 #endif
         public static bool isDrawLJ = false;
-#if DUPLICATE_OF_QiangJiSuan_Designer // kept in CADDraw/QiangJiSuan/QiangJiSuan.cs
+#if DUPLICATE_OF_QiangJiSuan_Designer // kept in QiangJiSuan.Designer.cs
         public static string QiangBH = "";
         public static GridItem gridItem;
 #endif
         public static string ItemValue = "";
-#if DUPLICATE_OF_QiangJiSuan_Designer // kept in CADDraw/QiangJiSuan/QiangJiSuan.cs, whose designer creates these controls under its own names
+#if DUPLICATE_OF_QiangJiSuan_Designer // kept in QiangJiSuan.Designer.cs, whose designer creates these controls under its own names
         public static string option ="";
         public static bool IsKouJian = false;
         public static bool CJ = false;

@@ -386,7 +386,7 @@ namespace CADDraw.Control
 
         public static bool GuDaoTiShi = false;
 
-#if DUPLICATE_OF_C_MuBanTool // kept in C_/MuBanTool.cs (GridItem, the type the grid hands)
+#if DUPLICATE_OF_MuBanTool // kept in Control/MuBanTool.cs (GridItem, the type the grid hands)
         /// <summary>
         /// 模板值
         /// </summary>

@@ -16,7 +16,7 @@ namespace CADDraw.Control
 {
     public partial class MuBanTool : UserControl
     {
-#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
+#if DUPLICATE_OF_MuBanTool_Designer // kept in Control/MuBanTool.Designer.cs
 		public static int ZJCC;
 
 		public static int bubanOption;
@@ -30,7 +30,7 @@ namespace CADDraw.Control
 
 		public static GridItem gridItem;
 
-#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
+#if DUPLICATE_OF_MuBanTool_Designer // kept in Control/MuBanTool.Designer.cs
 		public static string ItemValue;
 #endif
 
@@ -90,7 +90,7 @@ namespace CADDraw.Control
 
 		private Button jfdyb;
 
-#if DUPLICATE_OF_MuBanTool // kept in MuBan/MuBanTool.cs
+#if DUPLICATE_OF_MuBanTool_Designer // kept in Control/MuBanTool.Designer.cs
 		public static int option_LS;
 
 		public static string changeOption;

@@ -1,7 +1,7 @@
 namespace CADDraw.MoBan
 {
     // The designer half of the material table: the first commit declares these controls
-    // (CADDraw_2.1_net_Win7-64_2013/.../CaiLiaoBiaoForm.cs) and wires most of their events in the constructor;
+    // (MoBan/CaiLiaoBiaoForm.cs) and wires most of their events in the constructor;
     // here they are created and laid out, and the toolbar buttons wired to the handlers that name them.
     public partial class CaiLiaoBiaoForm
     {

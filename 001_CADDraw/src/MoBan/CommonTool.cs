@@ -1,5 +1,5 @@
 // Geometry of the formwork sketch editor (MoBanJianTuForm, MuBanControl, EMuBanShape): the view matrix and
-// the point helpers. The geometry is DrawShape's own (002_DrawShape/src/GEn.cs ShapeGeometry).
+// the point helpers. The geometry is DrawShape's own (002_DrawShape/src/DrawingTools/GEn.cs ShapeGeometry).
 using System;
 using System.Collections.Generic;
 using System.Drawing;

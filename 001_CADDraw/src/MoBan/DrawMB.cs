@@ -1,4 +1,4 @@
-// Sort orders of the formwork layout (MuBanTool.3.cs EJMB): PXR runs left to right, PXL bottom to top.
+// Sort orders of the formwork layout (Control/MuBanTool.BeamRecognition.cs): PXR runs left to right, PXL bottom to top.
 using Autodesk.AutoCAD.Geometry;
 
 namespace CADDraw.MoBan

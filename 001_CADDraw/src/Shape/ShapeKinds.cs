@@ -27,7 +27,7 @@ namespace CADDraw.Shape
         DuanBHCG = 1
     }
 
-    // Which bar of a slab a table text stands for (Control/ToolCenter.cs UpData_Text).
+    // Which bar of a slab a table text stands for.
     public enum SteelType
     {
         WDBANZBF,
@@ -52,7 +52,7 @@ namespace CADDraw.Shape
         }
     }
 
-    // The cut ends of a bar split by CutSteel (CADDraw/Control/ToolCenter.2.cs): no bend and no joint.
+    // The cut ends of a bar split by CutSteel (Control/ToolCenter.MergeAndCut.cs): no bend and no joint.
     public static class MCGJ
     {
         public const string CG1_1LD = "";

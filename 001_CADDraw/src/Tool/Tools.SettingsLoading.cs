@@ -17,7 +17,7 @@ namespace CADDraw.Tool
 {
 	public static partial class Tools
 	{
-#if DUPLICATE_OF_Tool_Tools // the kept copy of WorkingEditor stands in Tool/Tools.cs
+#if DUPLICATE_OF_Tools // the kept copy of WorkingEditor stands in Tool/Tools.cs
 		public static Editor WorkingEditor
 		{
 			get
