@@ -225,14 +225,14 @@ namespace CADDraw.Shape
         /// <param name="ZZLine"></param>
         /// <param name="_BgLine"></param>
         /// <param name="itemState">0 1 avge standef</param>
-        /// <param name="nibution"></param>
+        /// <param name="byCrossing"></param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal List<Point2d> BoundsBanJinS(List<LineSegment2d> ZZLine, LineSegment2d _BgLine, int itemState = 0, bool nibution = false)
+        internal List<Point2d> BoundsBanJinS(List<LineSegment2d> ZZLine, LineSegment2d _BgLine, int itemState = 0, bool byCrossing = false)
         {
             List<Point2d> linePoint = new List<Point2d>();
             // 找布筋线内特定的线
-            if (!nibution)
+            if (!byCrossing)
             {
                 for (int i = 0; i < ZZLine.Count; i++)
                 {

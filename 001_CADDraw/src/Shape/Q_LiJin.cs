@@ -612,29 +612,29 @@ namespace CADDraw.Shape
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private int[] GetDaoCounts(int a)
         {
-            int[] ddddd = new int[4];
+            int[] daoCounts = new int[4];
             if (a == 2)
             {
                 for (int i = 0; i < DS; i++)
                 {
-                    if (i % 6 == 0) ddddd[0]++;
-                    if (i % 6 == 1) ddddd[2]++;
-                    if (i % 6 == 2) ddddd[1]++;
-                    if (i % 6 == 3) ddddd[3]++;
-                    if (i % 6 == 4) ddddd[1]++;
-                    if (i % 6 == 5) ddddd[2]++;
+                    if (i % 6 == 0) daoCounts[0]++;
+                    if (i % 6 == 1) daoCounts[2]++;
+                    if (i % 6 == 2) daoCounts[1]++;
+                    if (i % 6 == 3) daoCounts[3]++;
+                    if (i % 6 == 4) daoCounts[1]++;
+                    if (i % 6 == 5) daoCounts[2]++;
                 }
             }
             else if (a == 1)
             {
                 for (int i = 0; i < DS; i++)
                 {
-                    if (i % 3 == 0) ddddd[0]++;
-                    if (i % 3 == 1) ddddd[1]++;
-                    if (i % 3 == 2) ddddd[1]++;
+                    if (i % 3 == 0) daoCounts[0]++;
+                    if (i % 3 == 1) daoCounts[1]++;
+                    if (i % 3 == 2) daoCounts[1]++;
                 }
             }
-            return ddddd;
+            return daoCounts;
         }
 
         /// <summary>

@@ -2010,8 +2010,8 @@ namespace DrawShape
             List<string> huansuans = new List<string>();
             List<string> bianhaos = new List<string>();
             List<string[]> psss = new List<string[]>();
-            List<string[]> qqqqq = new List<string[]>();
-            List<string[]> dsasyte = new List<string[]>();
+            List<string[]> textRows = new List<string[]>();
+            List<string[]> lengthLabelRows = new List<string[]>();
             short si = 0;
             foreach (IShape shape in Shapes)
             {
@@ -2212,7 +2212,7 @@ namespace DrawShape
                     ss[1] = ((int)ts.Text.Point.X).ToString();
                     ss[2] = ((int)ts.Text.Point.Y).ToString();
                     ss[3] = ts.Text.Alignment.ToString();
-                    qqqqq.Add(ss);
+                    textRows.Add(ss);
                 }
                 else if (shape is TextShape)
                 {
@@ -2222,7 +2222,7 @@ namespace DrawShape
                     ss[0] = ts.Text.Text;
                     ss[1] = ((int)ts.Text.Point.X).ToString();
                     ss[2] = ((int)ts.Text.Point.Y).ToString();
-                    qqqqq.Add(ss);
+                    textRows.Add(ss);
                 }
                 else if (shape is PolygonLine)
                 {
@@ -2262,7 +2262,7 @@ namespace DrawShape
                 }
                 else if (shape is LengthLable)
                 {//传统的数据类型中，添加纯数据文本类型
-                    dsasyte.Add((shape as LengthLable).WriteStrData());
+                    lengthLabelRows.Add((shape as LengthLable).WriteStrData());
                 }
             }
             if (lists.Count > 0)
@@ -2338,20 +2338,20 @@ namespace DrawShape
                 }
                 retval = retval.Substring(0, retval.Length - 1);
             }
-            if (qqqqq.Count > 0)
+            if (textRows.Count > 0)
             {
                 retval += "/Q";
-                foreach (string[] str in qqqqq)
+                foreach (string[] str in textRows)
                 {
                     string line = string.Join(" ", str.ToArray());
                     retval += line + ",";
                 }
                 retval = retval.Substring(0, retval.Length - 1);
             }
-            if (dsasyte.Count > 0)
+            if (lengthLabelRows.Count > 0)
             {
                 retval += "/F";
-                foreach (string[] str in dsasyte)
+                foreach (string[] str in lengthLabelRows)
                 {
                     string line = string.Join(" ", str.ToArray());
                     retval += line + ",";

@@ -256,9 +256,9 @@ namespace IxnoVio
                 bool wildcard = textBox1.Text.Contains("*") && (textBox1.Text[0] != '.');
                 if (comboBox1.Text.Length == 0)
                 {
-                    foreach (string ehsdc in Directory.GetLogicalDrives())
+                    foreach (string drive in Directory.GetLogicalDrives())
                     {
-                        foreach (string fileFullPath in new MFTScanner().EnumerateFiles(ehsdc, textBox1.Text, wildcard))
+                        foreach (string fileFullPath in new MFTScanner().EnumerateFiles(drive, textBox1.Text, wildcard))
                         {
                             paths.Add(fileFullPath);
                         }
