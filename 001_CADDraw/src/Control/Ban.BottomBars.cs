@@ -63,7 +63,7 @@ namespace CADDraw.Control
 			{
 				if (transaction != null)
 				{
-					((IDisposable)transaction).Dispose();
+					transaction.Dispose();
 				}
 				documentLock.Dispose();
 			}
@@ -228,7 +228,7 @@ namespace CADDraw.Control
 					}
 					num *= -1.0;
 				}
-				vector2d2 = ((LinearEntity2d)eLines[i].Segment).Direction;
+				vector2d2 = eLines[i].Segment.Direction;
 				Vector2d vector2d = vector2d2.RotateBy(1.5707963267948966);
 				Point2d point2d;
 				Point2d point2d2 = (point2d = eLines[i].Segment.StartPoint).Add(vector2d * num);

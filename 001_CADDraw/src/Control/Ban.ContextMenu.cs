@@ -81,7 +81,7 @@ namespace CADDraw.Control
         {
             for (int i = 0; i < 9; i++)
             {
-                if (((IEnumerable<int>)b).Contains(i))
+                if (b.Contains(i))
                 {
                     this.contextMenuStrip1.Items[i].Visible = true;
                 }
@@ -116,7 +116,7 @@ namespace CADDraw.Control
             }
             PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
             promptSelectionOptions.MessageForAdding = text;
-            PromptSelectionResult promptSelectionResult = Tools.WorkingEditor.GetSelection(promptSelectionOptions, new SelectionFilter(new TypedValue[]{new TypedValue(0, "TEXT")}));
+            PromptSelectionResult promptSelectionResult = Tools.WorkingEditor.GetSelection(promptSelectionOptions, new SelectionFilter(new TypedValue[]{new TypedValue((int)DxfCode.Start, "TEXT")}));
             if (promptSelectionResult.Status != PromptStatus.OK || promptSelectionResult.Value.Count == 0)
             {
                 return;
