@@ -26,10 +26,10 @@ public partial class DwgTool : UserControl
 		{
 			SelectionFilter filter = new SelectionFilter(new TypedValue[4]
 			{
-				new TypedValue(-4, (object)StringTable.Get(63230)),
-				new TypedValue(0, (object)StringTable.Get(63240)),
-				new TypedValue(0, (object)StringTable.Get(63252)),
-				new TypedValue(-4, (object)StringTable.Get(63268))
+				new TypedValue(-4, StringTable.Get(63230)),
+				new TypedValue(0, StringTable.Get(63240)),
+				new TypedValue(0, StringTable.Get(63252)),
+				new TypedValue(-4, StringTable.Get(63268))
 			});
 			List<string> list2 = new List<string>();
 			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(filter);
@@ -53,7 +53,7 @@ public partial class DwgTool : UserControl
 				}
 				id = item.ObjectId;
 				DBObject dBObject = id.GetObject(OpenMode.ForWrite);
-				if (dBObject.GetXDataForApplication(AutoDraw.AppName) != (ResultBuffer)null)
+				if (dBObject.GetXDataForApplication(AutoDraw.AppName) != null)
 				{
 					continue;
 				}
@@ -164,8 +164,8 @@ public partial class DwgTool : UserControl
 			blockTableRecord2.AppendEntity(dBText5);
 			transaction2.AddNewlyCreatedDBObject(dBText5, add: true);
 			dBText5.WidthFactor = dBText4.WidthFactor;
-			((DBObject)dBText4).UpgradeOpen();
-			((DBObject)dBText4).Erase(true);
+			dBText4.UpgradeOpen();
+			dBText4.Erase(true);
 		}
 		transaction2.Commit();
 	}
@@ -223,26 +223,26 @@ public partial class DwgTool : UserControl
 		bool flag = false;
 		using Autodesk.AutoCAD.DatabaseServices.Transaction transaction = Tools.WorkingTransaction();
 		List<TypedValue> list = new List<TypedValue>();
-		list.Add(new TypedValue(-4, (object)StringTable.Get(63898)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(63908)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(63924)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(63944)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(63966)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(63998)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64032)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64058)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64090)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64114)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64134)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64164)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64200)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64230)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64258)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64280)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64314)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64336)));
-		list.Add(new TypedValue(0, (object)StringTable.Get(64366)));
-		list.Add(new TypedValue(-4, (object)StringTable.Get(64402)));
+		list.Add(new TypedValue(-4, StringTable.Get(63898)));
+		list.Add(new TypedValue(0, StringTable.Get(63908)));
+		list.Add(new TypedValue(0, StringTable.Get(63924)));
+		list.Add(new TypedValue(0, StringTable.Get(63944)));
+		list.Add(new TypedValue(0, StringTable.Get(63966)));
+		list.Add(new TypedValue(0, StringTable.Get(63998)));
+		list.Add(new TypedValue(0, StringTable.Get(64032)));
+		list.Add(new TypedValue(0, StringTable.Get(64058)));
+		list.Add(new TypedValue(0, StringTable.Get(64090)));
+		list.Add(new TypedValue(0, StringTable.Get(64114)));
+		list.Add(new TypedValue(0, StringTable.Get(64134)));
+		list.Add(new TypedValue(0, StringTable.Get(64164)));
+		list.Add(new TypedValue(0, StringTable.Get(64200)));
+		list.Add(new TypedValue(0, StringTable.Get(64230)));
+		list.Add(new TypedValue(0, StringTable.Get(64258)));
+		list.Add(new TypedValue(0, StringTable.Get(64280)));
+		list.Add(new TypedValue(0, StringTable.Get(64314)));
+		list.Add(new TypedValue(0, StringTable.Get(64336)));
+		list.Add(new TypedValue(0, StringTable.Get(64366)));
+		list.Add(new TypedValue(-4, StringTable.Get(64402)));
 		SelectionFilter filter = new SelectionFilter(list.ToArray());
 		PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(filter);
 		if (selection.Status != PromptStatus.OK)
@@ -263,7 +263,7 @@ public partial class DwgTool : UserControl
 				continue;
 			}
 			Entity entity = transaction.GetObject(item.ObjectId, OpenMode.ForRead) as Entity;
-			if (!(entity != (Entity)null))
+			if (!(entity != null))
 			{
 				continue;
 			}
@@ -278,10 +278,10 @@ public partial class DwgTool : UserControl
 				if (!blockTableRecord.Explodable)
 				{
 					Tools.WorkingEditor.WriteMessage(StringTable.Get(64432));
-					((DBObject)blockTableRecord).UpgradeOpen();
+					blockTableRecord.UpgradeOpen();
 					blockTableRecord.Explodable = true;
 				}
-				((DBObject)entity).UpgradeOpen();
+				entity.UpgradeOpen();
 				Extents2d extents = default(Extents2d);
 				if (blockTableRecord.IsFromExternalReference || BlockTools.IsTailoring(transaction, blockReference, ref extents) || blockReference.AttributeCollection.Count > 0)
 				{
@@ -296,11 +296,11 @@ public partial class DwgTool : UserControl
 				}
 				else if (flag2)
 				{
-					Tools.WorkingDocument.SendStringToExecute(string.Format(StringTable.Get(64460), Convert.ToString(((DBObject)entity).Handle.Value, 16)), true, false, false);
+					Tools.WorkingDocument.SendStringToExecute(string.Format(StringTable.Get(64460), Convert.ToString(entity.Handle.Value, 16)), true, false, false);
 				}
 				else
 				{
-					Tools.WorkingDocument.SendStringToExecute(string.Format(StringTable.Get(64520), Convert.ToString(((DBObject)entity).Handle.Value, 16)), true, false, false);
+					Tools.WorkingDocument.SendStringToExecute(string.Format(StringTable.Get(64520), Convert.ToString(entity.Handle.Value, 16)), true, false, false);
 					flag2 = true;
 				}
 				continue;
@@ -309,17 +309,17 @@ public partial class DwgTool : UserControl
 			{
 				if (flag2)
 				{
-					Tools.WorkingDocument.SendStringToExecute(string.Format(StringTable.Get(64984), Convert.ToString(((DBObject)entity).Handle.Value, 16)), true, false, false);
+					Tools.WorkingDocument.SendStringToExecute(string.Format(StringTable.Get(64984), Convert.ToString(entity.Handle.Value, 16)), true, false, false);
 				}
 				else
 				{
-					Tools.WorkingDocument.SendStringToExecute(string.Format(StringTable.Get(65044), Convert.ToString(((DBObject)entity).Handle.Value, 16)), true, false, false);
+					Tools.WorkingDocument.SendStringToExecute(string.Format(StringTable.Get(65044), Convert.ToString(entity.Handle.Value, 16)), true, false, false);
 					flag2 = true;
 				}
 				flag = true;
 				continue;
 			}
-			((DBObject)entity).UpgradeOpen();
+			entity.UpgradeOpen();
 			DBObjectCollection dBObjectCollection = new DBObjectCollection();
 			entity.Explode(dBObjectCollection);
 			bool flag3 = false;
@@ -360,7 +360,7 @@ public partial class DwgTool : UserControl
 				string text = StringTable.Get(64636);
 				string text2 = StringTable.Get(64730);
 				string command = StringTable.Get(64892) + text + StringTable.Get(64914) + text2 + StringTable.Get(64920);
-				command = string.Format(command, Convert.ToString(((DBObject)entity).Handle.Value, 16), position.X, position.Y, height, rotation, widthFactor, horizontalMode, verticalMode, colorIndex);
+				command = string.Format(command, Convert.ToString(entity.Handle.Value, 16), position.X, position.Y, height, rotation, widthFactor, horizontalMode, verticalMode, colorIndex);
 				Tools.WorkingDocument.SendStringToExecute(command, true, false, false);
 				flag = true;
 			}

@@ -518,7 +518,7 @@ namespace CADDraw.Control
                 {
                     if (enumerator != null)
                     {
-                        ((IDisposable)enumerator).Dispose();
+                        enumerator.Dispose();
                     }
                 }
 

@@ -109,16 +109,16 @@ namespace CADDraw.Control
         public static void EJTZCL()
         {
             TypedValue[] Filter = new TypedValue[] {
-                new TypedValue(-4, "<or"),
-                new TypedValue(-4, "<OR"),
+                new TypedValue((int)DxfCode.Operator, "<or"),
+                new TypedValue((int)DxfCode.Operator, "<OR"),
                 new TypedValue((int)DxfCode.ExtendedDataRegAppName, AutoDraw.AppName),
                 new TypedValue((int)DxfCode.Start, "Polyline"),
                 new TypedValue((int)DxfCode.Start, "MText"),
                 new TypedValue((int)DxfCode.Start, "Dimension"),
                 new TypedValue((int)DxfCode.Start, "TEXT"),
                 new TypedValue((int)DxfCode.Start, "Line"),
-                new TypedValue(-4, "or>"),
-                new TypedValue(-4, "or>")
+                new TypedValue((int)DxfCode.Operator, "or>"),
+                new TypedValue((int)DxfCode.Operator, "or>")
             };
             PromptSelectionResult psr = Tools.WorkingEditor.GetSelection(new SelectionFilter(Filter.ToArray()));
             if (psr.Status == PromptStatus.OK)
