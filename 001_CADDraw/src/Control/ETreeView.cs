@@ -188,7 +188,7 @@ namespace CADDraw.Control
             finally
             {
                 if (Trans != null)
-                    ((IDisposable)Trans).Dispose();
+                    Trans.Dispose();
             }
             IncreaseBianHao();
             dgangjin_Click(this, new EventArgs());
@@ -247,7 +247,7 @@ namespace CADDraw.Control
                 finally
                 {
                     if (Trans != null)
-                        ((IDisposable)Trans).Dispose();
+                        Trans.Dispose();
                 }
                 IncreaseBianHao();
                 Tools.WorkingDocument.SendStringToExecute("Spolyg ", false, false, false);
@@ -1427,7 +1427,7 @@ namespace CADDraw.Control
             finally
             {
                 if (Trans != null)
-                    ((IDisposable)Trans).Dispose();
+                    Trans.Dispose();
             }
             totals = new int[jjs.Count];
             while (true)
@@ -1461,7 +1461,7 @@ namespace CADDraw.Control
                 finally
                 {
                     if (TransAdd != null)
-                        ((IDisposable)TransAdd).Dispose();
+                        TransAdd.Dispose();
                 }
             }
             if (totals.Length > 0 && totals[0] > 0
@@ -1516,7 +1516,7 @@ namespace CADDraw.Control
                 finally
                 {
                     if (TransUpd != null)
-                        ((IDisposable)TransUpd).Dispose();
+                        TransUpd.Dispose();
                 }
             }
             EJJDFBJ();
