@@ -161,10 +161,10 @@ namespace CADDraw.Control
             prSelOptions.MessageForAdding = "选择图纸框，交点";
             SelectionFilter TK_Filter = new SelectionFilter(new TypedValue[]
             {
-                new TypedValue(-4,"<OR"),
+                new TypedValue((int)DxfCode.Operator,"<OR"),
                 new TypedValue((int)DxfCode.Start,"CIRCLE"),
                 new TypedValue((int)DxfCode.Start,"LWPOLYLINE"),
-                new TypedValue(-4,"OR>"),
+                new TypedValue((int)DxfCode.Operator,"OR>"),
             });
             PromptSelectionResult result = Tools.WorkingEditor.GetSelection(prSelOptions, TK_Filter);
             if (result.Status != PromptStatus.OK)

@@ -109,7 +109,7 @@ namespace CADDraw.Control
 			    {
 				    if (transaction != null)
 				    {
-					    ((IDisposable)transaction).Dispose();
+					    transaction.Dispose();
 				    }
 			    }
 		    }
@@ -222,7 +222,7 @@ namespace CADDraw.Control
 			    {
 				    if (transaction != null)
 				    {
-					    ((IDisposable)transaction).Dispose();
+					    transaction.Dispose();
 				    }
 			    }
 		    }
@@ -295,7 +295,7 @@ namespace CADDraw.Control
 				    {
 					    if (transaction != null)
 					    {
-						    ((IDisposable)transaction).Dispose();
+						    transaction.Dispose();
 					    }
 				    }
 			    }
@@ -351,8 +351,8 @@ namespace CADDraw.Control
 	    [MethodImpl(MethodImplOptions.NoInlining)]
 	    private void SplitBarAtPoints(Transaction transaction, GJLine bar, List<Point2d> points, int extension)
 	    {
-		    Point2d point = Tools.ToPoint2d(((Curve)bar.CadLine).StartPoint);
-		    Point2d point2d = Tools.ToPoint2d(((Curve)bar.CadLine).EndPoint);
+		    Point2d point = Tools.ToPoint2d(bar.CadLine.StartPoint);
+		    Point2d point2d = Tools.ToPoint2d(bar.CadLine.EndPoint);
 		    Vector2d direction = bar.moveVector1;
 		    Vector2d val = point - points[0];
 		    if (val.Length > 100.0)
@@ -391,7 +391,7 @@ namespace CADDraw.Control
 	    private void AddBarSegment(Transaction transaction, GJLine bar, Point2d start, Point2d end, int segmentType)
 	    {
 		    GJLine gJLine = new GJLine(new Line(Tools.ToPoint3d(start), Tools.ToPoint3d(end)));
-		    ((Entity)gJLine.CadLine).ColorIndex = ((Entity)bar.CadLine).ColorIndex;
+		    gJLine.CadLine.ColorIndex = bar.CadLine.ColorIndex;
 		    bar.CopyTo(gJLine);
 		    if ((segmentType > 0 && segmentType < 4) || segmentType == -2)
 		    {
@@ -403,8 +403,8 @@ namespace CADDraw.Control
 		    }
 		    gJLine.MiddleSign = segmentType;
 		    gJLine.WriteXData();
-		    Tools.AddEntity(transaction, gJLine.CadLine, ((Entity)bar.CadLine).Layer);
-		    ((DBObject)bar.CadLine).Erase();
+		    Tools.AddEntity(transaction, gJLine.CadLine, bar.CadLine.Layer);
+		    bar.CadLine.Erase();
 		    gJLine.CadLine.Dispose();
 	    }
     }

@@ -523,7 +523,7 @@ namespace CADDraw.Control
             {
                 jiKen.斜坡钢筋结果[1] = jiKen.斜坡钢筋结果[0];
             }
-            jiKen.XP_BiLi = (double)jiKen.SpPart_BiLi[0];
+            jiKen.XP_BiLi = jiKen.SpPart_BiLi[0];
             jiKen.KouBu = outset;
             return jiKen;
         }
