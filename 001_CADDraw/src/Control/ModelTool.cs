@@ -266,7 +266,7 @@ namespace CADDraw.Control
             set
             {
                 if (value >= 50 && value < 100000)
-                    boxholderHeight = (int)value;
+                    boxholderHeight = value;
                 else
                     boxholderHeight = 1000;
             }
@@ -281,7 +281,7 @@ namespace CADDraw.Control
             set
             {
                 if (Math.Abs(value) < 10000)
-                    boxholderKB = (int)value;
+                    boxholderKB = value;
                 else
                     boxholderKB = 0;
             }
@@ -296,11 +296,11 @@ namespace CADDraw.Control
             set
             {
                 if (value > 10 && value <= 90)
-                    boxholder_Angle = (int)value;
+                    boxholder_Angle = value;
                 else if (value == 0)
-                    boxholder_Angle = (int)90;
+                    boxholder_Angle = 90;
                 else
-                    boxholder_Angle = (int)45;
+                    boxholder_Angle = 45;
             }
         }
 
