@@ -188,7 +188,7 @@ namespace CADDraw.Control
                         var faces = new Brep(new FullSubentityPath(new ObjectId[] { solid3d.ObjectId }, new SubentityId())).Faces;
                         foreach (Autodesk.AutoCAD.BoundaryRepresentation.Face item in faces)
                         {
-                            var region = ((Entity)solid3d).GetSubentity(item.SubentityPath) as Region;
+                            var region = solid3d.GetSubentity(item.SubentityPath) as Region;
                             if (regHX.Bounds.Value.MaxPoint == region.Bounds.Value.MaxPoint && 
                                 regHX.Bounds.Value.MinPoint == region.Bounds.Value.MinPoint)
                             {
@@ -261,7 +261,7 @@ namespace CADDraw.Control
                             }
                             else if (changeOption == "层高" || changeOption == "板厚")
                             {
-                                muBan.GJGao = (int)(int.Parse(ItemValue));
+                                muBan.GJGao = int.Parse(ItemValue);
                             }
                             else if (changeOption == "截面")
                             {

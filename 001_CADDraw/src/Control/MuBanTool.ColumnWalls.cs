@@ -158,7 +158,7 @@ namespace CADDraw.Control
                 {
                     if (transaction != null)
                     {
-                        ((IDisposable)transaction).Dispose();
+                        transaction.Dispose();
                     }
                 }
             }
@@ -243,8 +243,8 @@ namespace CADDraw.Control
                 Vector2d normal = (point2d2 - point2d).GetNormal();
                 Vector2d normal2 = (point2d3 - point2d).GetNormal();
                 Vector2d normal3 = (point2d2 - point2d4).GetNormal();
-                double num2 = (double)((normal2.Y * normal.X) - (normal2.X * normal.Y));
-                double num3 = (double)((normal.Y * normal3.X) - (normal.X * normal3.Y));
+                double num2 = (normal2.Y * normal.X) - (normal2.X * normal.Y);
+                double num3 = (normal.Y * normal3.X) - (normal.X * normal3.Y);
                 int num4 = 0;
                 int centerOffset = 0;
                 if (num2 < 0.0)

@@ -86,7 +86,7 @@ namespace CADDraw.Control
 							Vector2d vector2d = polyline2.GetPoint2dAt(1) - polyline2.GetPoint2dAt(0);
 							Vector2d normal = vector2d.GetNormal();
 							muBanSolid3d.Update3dSolid(solid3d, 3, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83310), 0, -1, 1000, Tools.ToVector3d(Tools.RotateLeft90(normal)), "", 1);
-							((Entity)muBanSolid3d.Solid).ColorIndex = 6;
+							muBanSolid3d.Solid.ColorIndex = 6;
 							Tools.AddEntity(transaction, muBanSolid3d.Solid, q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(83318));
 							if (MuBan.Current.HZGJXX == GJOption.梁口)
 							{

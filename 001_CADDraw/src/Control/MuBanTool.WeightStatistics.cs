@@ -101,7 +101,7 @@ namespace CADDraw.Control
                     ObjectId objectId = objectIds[index1];
                     if (objectId.GetObject(OpenMode.ForWrite) is Polyline polyline1)
                     {
-                        ResultBuffer xdataForApplication = ((DBObject)polyline1).GetXDataForApplication(AutoDraw.AppName);
+                        ResultBuffer xdataForApplication = polyline1.GetXDataForApplication(AutoDraw.AppName);
                         if (xdataForApplication != null && (short)xdataForApplication.AsArray()[1].Value == (short)40)
                         {
                             int num = (short)xdataForApplication.AsArray()[2].Value;
@@ -184,7 +184,7 @@ namespace CADDraw.Control
                     ObjectId objectId = objectIds[index1];
                     if (objectId.GetObject(OpenMode.ForRead) is Polyline polyline1)
                     {
-                        ResultBuffer xdataForApplication = ((DBObject)polyline1).GetXDataForApplication(AutoDraw.AppName);
+                        ResultBuffer xdataForApplication = polyline1.GetXDataForApplication(AutoDraw.AppName);
                         if (xdataForApplication != null && (short)xdataForApplication.AsArray()[1].Value == (short)42 && (int)xdataForApplication.AsArray()[9].Value == 1)
                         {
                             int index2 = (short)xdataForApplication.AsArray()[2].Value;

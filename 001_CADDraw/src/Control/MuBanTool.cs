@@ -163,12 +163,12 @@ namespace CADDraw.Control
 					promptEntityOptions.SetRejectMessage(text);
 					promptEntityOptions.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.Polyline), true);
 					PromptEntityResult entity = Tools.WorkingEditor.GetEntity(promptEntityOptions);
-					if (((PromptResult)(object)entity).Status == PromptStatus.OK)
+					if (entity.Status == PromptStatus.OK)
 					{
-						point3d = ((PromptEntityResult)(object)entity).PickedPoint;
-						polyline = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)transaction.GetObject(entity.ObjectId, OpenMode.ForWrite);
-						resultBuffer = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
-						if (resultBuffer == null || (short)(object)resultBuffer.AsArray()[1].Value != 42 || (int)(object)resultBuffer.AsArray()[9].Value != 0)
+						point3d = entity.PickedPoint;
+						polyline = (Autodesk.AutoCAD.DatabaseServices.Polyline)transaction.GetObject(entity.ObjectId, OpenMode.ForWrite);
+						resultBuffer = polyline.GetXDataForApplication(AutoDraw.AppName);
+						if (resultBuffer == null || (short)resultBuffer.AsArray()[1].Value != 42 || (int)resultBuffer.AsArray()[9].Value != 0)
 						{
 							return;
 						}
@@ -179,11 +179,11 @@ namespace CADDraw.Control
 				else if (num == 1)
 				{
 					PromptPointOptions promptPointOptions = new PromptPointOptions(EncryptedStrings.Get(80958));
-					((PromptCornerOptions)(object)promptPointOptions).AllowNone = true;
+					promptPointOptions.AllowNone = true;
 					PromptPointResult point = Tools.WorkingEditor.GetPoint(promptPointOptions);
-					if (((PromptResult)(object)point).Status == PromptStatus.OK)
+					if (point.Status == PromptStatus.OK)
 					{
-						point3d = ((PromptPointResult)(object)point).Value;
+						point3d = point.Value;
 						list = this.HuaFen(point3d, true);
 						if (list == null)
 						{
@@ -201,9 +201,9 @@ namespace CADDraw.Control
 							bool flag = false;
 							for (int j = 0; j < value.Count; j++)
 							{
-								polyline = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)transaction.GetObject(value[j].ObjectId, OpenMode.ForWrite);
-								resultBuffer = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
-								if (resultBuffer != null && (short)(object)resultBuffer.AsArray()[1].Value == 42 && (int)(object)resultBuffer.AsArray()[9].Value == 0)
+								polyline = (Autodesk.AutoCAD.DatabaseServices.Polyline)transaction.GetObject(value[j].ObjectId, OpenMode.ForWrite);
+								resultBuffer = polyline.GetXDataForApplication(AutoDraw.AppName);
+								if (resultBuffer != null && (short)resultBuffer.AsArray()[1].Value == 42 && (int)resultBuffer.AsArray()[9].Value == 0)
 								{
 									flag = true;
 									break;
@@ -231,7 +231,7 @@ namespace CADDraw.Control
 			{
 				if (transaction != null)
 				{
-					((IDisposable)transaction).Dispose();
+					transaction.Dispose();
 				}
 			}
 		}
@@ -259,8 +259,8 @@ namespace CADDraw.Control
 					for (int i = 0; i < value.Count; i++)
 					{
 						Autodesk.AutoCAD.DatabaseServices.Polyline polyline = transaction.GetObject(value[i].ObjectId, OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
-						ResultBuffer xDataForApplication = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
-						if (xDataForApplication != null && (short)(object)xDataForApplication.AsArray()[1].Value == 42 && ((Curve)(object)polyline).Area < (double)(MuBanPolyline.Area0 - 20000))
+						ResultBuffer xDataForApplication = polyline.GetXDataForApplication(AutoDraw.AppName);
+						if (xDataForApplication != null && (short)xDataForApplication.AsArray()[1].Value == 42 && polyline.Area < (double)(MuBanPolyline.Area0 - 20000))
 						{
 							list.Add(new MuBanPolyline(polyline, xDataForApplication.AsArray()));
 						}
@@ -274,7 +274,7 @@ namespace CADDraw.Control
 						}
 						for (int k = 0; k < list.Count; k++)
 						{
-							if (k != j && list[k].cloneSL > 0 && ((Curve)(object)list[j].Pline).Area + ((Curve)(object)list[k].Pline).Area <= (double)MuBanPolyline.Area0)
+							if (k != j && list[k].cloneSL > 0 && list[j].Pline.Area + list[k].Pline.Area <= (double)MuBanPolyline.Area0)
 							{
 								Autodesk.AutoCAD.Geometry.Vector3d vector3d = Tools.Centre(list[j].Pline.Bounds.Value) - Tools.Centre(list[k].Pline.Bounds.Value);
 								if (vector3d.Length < MuBanPolyline.CC2 + 10)
@@ -304,7 +304,7 @@ namespace CADDraw.Control
 						list2.Reverse();
 						for (int l = 0; l < list2.Count; l++)
 						{
-							((DBObject)(object)list[list2[l]].Pline).Erase();
+							list[list2[l]].Pline.Erase();
 						}
 					}
 					transaction.Commit();
@@ -313,7 +313,7 @@ namespace CADDraw.Control
 				{
 					if (transaction != null)
 					{
-						((IDisposable)transaction).Dispose();
+						transaction.Dispose();
 					}
 				}
 				Tools.WorkingDocument.SendStringToExecute(MuBan.MBMLS[5] + EncryptedStrings.Get(81078), true, false, false);
@@ -380,7 +380,7 @@ namespace CADDraw.Control
 			}
 			List<Point2d> list4 = new List<Point2d>();
 			Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = this.HPline(polyline, list4, 0);
-			Autodesk.AutoCAD.DatabaseServices.Polyline polyline3 = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)((Autodesk.AutoCAD.Runtime.RXObject)(object)polyline2).Clone();
+			Autodesk.AutoCAD.DatabaseServices.Polyline polyline3 = (Autodesk.AutoCAD.DatabaseServices.Polyline)polyline2.Clone();
 			int num7 = 0;
 			double length = polyline3.GetLineSegment2dAt(0).Length;
 			double item2 = Tools.GetPerpendicularFoot(pickPoint, polyline3.GetPoint2dAt(0), polyline3.GetPoint2dAt(1), 10.0).Item2;
@@ -407,7 +407,7 @@ namespace CADDraw.Control
 			Autodesk.AutoCAD.Geometry.Vector3d axis = Autodesk.AutoCAD.Geometry.Vector3d.ZAxis;
 			Extents3d extents3d = polyline3.Bounds.Value;
 			Autodesk.AutoCAD.Geometry.Matrix3d matrix3d = Autodesk.AutoCAD.Geometry.Matrix3d.Rotation(angle, axis, extents3d.MinPoint);
-			((Entity)polyline3).TransformBy(matrix3d);
+			polyline3.TransformBy(matrix3d);
 			extents3d = polyline3.Bounds.Value;
 			if (extents3d.MaxPoint.Y - extents3d.MinPoint.Y > (double)(maxHeight + 10))
 			{
@@ -440,7 +440,7 @@ namespace CADDraw.Control
 			promptEntityOptions.SetRejectMessage(text);
 			promptEntityOptions.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.Polyline), true);
 			PromptEntityResult entity = Tools.WorkingEditor.GetEntity(promptEntityOptions);
-			if (((PromptResult)(object)entity).Status != PromptStatus.OK)
+			if (entity.Status != PromptStatus.OK)
 			{
 				return;
 			}
@@ -449,12 +449,12 @@ namespace CADDraw.Control
 			{
 				Point3d point3d = entity.PickedPoint;
 				List<MuBanPolyline> list = new List<MuBanPolyline>();
-				Autodesk.AutoCAD.DatabaseServices.Polyline polyline = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)transaction.GetObject(entity.ObjectId, OpenMode.ForWrite);
-				ResultBuffer xDataForApplication = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
-				if (xDataForApplication != null && (short)(object)xDataForApplication.AsArray()[1].Value == 42)
+				Autodesk.AutoCAD.DatabaseServices.Polyline polyline = (Autodesk.AutoCAD.DatabaseServices.Polyline)transaction.GetObject(entity.ObjectId, OpenMode.ForWrite);
+				ResultBuffer xDataForApplication = polyline.GetXDataForApplication(AutoDraw.AppName);
+				if (xDataForApplication != null && (short)xDataForApplication.AsArray()[1].Value == 42)
 				{
 					list.Add(new MuBanPolyline(polyline, xDataForApplication.AsArray()));
-					((Entity)(object)polyline).Highlight();
+					polyline.Highlight();
 				}
 				text = EncryptedStrings.Get(81130);
 				if (EMenu.Current.CADversion < 25)
@@ -465,15 +465,15 @@ namespace CADDraw.Control
 				promptEntityOptions.SetRejectMessage(text);
 				promptEntityOptions.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.Polyline), true);
 				PromptEntityResult entity2 = Tools.WorkingEditor.GetEntity(promptEntityOptions);
-				if (((PromptResult)(object)entity2).Status == PromptStatus.OK && entity2.ObjectId.GetHashCode() != entity.ObjectId.GetHashCode())
+				if (entity2.Status == PromptStatus.OK && entity2.ObjectId.GetHashCode() != entity.ObjectId.GetHashCode())
 				{
-					Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = (Autodesk.AutoCAD.DatabaseServices.Polyline)(object)transaction.GetObject(entity2.ObjectId, OpenMode.ForWrite);
-					xDataForApplication = ((DBObject)(object)polyline2).GetXDataForApplication(AutoDraw.AppName);
-					if (xDataForApplication != null && (short)(object)xDataForApplication.AsArray()[1].Value == 42)
+					Autodesk.AutoCAD.DatabaseServices.Polyline polyline2 = (Autodesk.AutoCAD.DatabaseServices.Polyline)transaction.GetObject(entity2.ObjectId, OpenMode.ForWrite);
+					xDataForApplication = polyline2.GetXDataForApplication(AutoDraw.AppName);
+					if (xDataForApplication != null && (short)xDataForApplication.AsArray()[1].Value == 42)
 					{
 						list.Add(new MuBanPolyline(polyline2, xDataForApplication.AsArray()));
 					}
-					if (((Curve)(object)polyline).Area + ((Curve)(object)polyline2).Area <= (double)(MuBanPolyline.Area0 * 2 + 100))
+					if (polyline.Area + polyline2.Area <= (double)(MuBanPolyline.Area0 * 2 + 100))
 					{
 						Autodesk.AutoCAD.Geometry.Vector3d vector3d = Tools.Centre(polyline.Bounds.Value) - Tools.Centre(polyline2.Bounds.Value);
 						if (vector3d.Length < MuBanPolyline.CC2 + 10)
@@ -489,13 +489,13 @@ namespace CADDraw.Control
 								Point2d point2d = default(Point2d);
 								this.HuaFen(list3[1], new Point3d(point3d.X, point3d.Y, 0.0), ref point2d, ref vector2d);
 								this.HuaFenALL(transaction, 42, 5, list3, point2d, vector2d, list[0].BH1, list[0].BH2, list[1].BH2);
-								((DBObject)(object)polyline).Erase();
-								((DBObject)(object)polyline2).Erase();
+								polyline.Erase();
+								polyline2.Erase();
 								transaction.Commit();
 							}
 							else
 							{
-								((Entity)(object)polyline).Unhighlight();
+								polyline.Unhighlight();
 							}
 						}
 					}
@@ -506,7 +506,7 @@ namespace CADDraw.Control
 			{
 				if (transaction != null)
 				{
-					((IDisposable)transaction).Dispose();
+					transaction.Dispose();
 				}
 			}
 		}
