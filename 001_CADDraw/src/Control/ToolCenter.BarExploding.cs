@@ -497,7 +497,7 @@ namespace CADDraw.Control
             Matrix3d transform = Matrix3d.Displacement(NewNormal * dd);//新的向量偏移
 
             ent1.TransformBy(transform);
-            return (Line)ent1;
+            return ent1;
         }
 
 

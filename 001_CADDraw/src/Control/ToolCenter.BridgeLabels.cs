@@ -37,18 +37,18 @@ namespace CADDraw.Control {
                 MessageForAdding = "选择需要跟踪调整的大梁、小梁、横梁、车牌底图"
             };
             var tvs = new[] {
-                new TypedValue(-4, "<AND"),
-                new TypedValue(-4, "<OR"),
+                new TypedValue((int)DxfCode.Operator, "<AND"),
+                new TypedValue((int)DxfCode.Operator, "<OR"),
                 new TypedValue((int)DxfCode.Start, "CIRCLE"),
                 new TypedValue((int)DxfCode.Start, "TEXT,MTEXT"),
-                new TypedValue(-4, "OR>"),
-                new TypedValue(-4, "<OR"),
+                new TypedValue((int)DxfCode.Operator, "OR>"),
+                new TypedValue((int)DxfCode.Operator, "<OR"),
                 new TypedValue((int)DxfCode.LayerName, "概要车牌底图"),
                 new TypedValue((int)DxfCode.LayerName, "横梁编号底图"),
                 new TypedValue((int)DxfCode.LayerName, "线路里程标注"),
                 new TypedValue((int)DxfCode.LayerName, "桥梁参考点"),
-                new TypedValue(-4, "OR>"),
-                new TypedValue(-4, "AND>")
+                new TypedValue((int)DxfCode.Operator, "OR>"),
+                new TypedValue((int)DxfCode.Operator, "AND>")
             };
             var prs = Tools.WorkingEditor.GetSelection(pso, new SelectionFilter(tvs));
             if (prs.Status == PromptStatus.OK) {
@@ -103,12 +103,12 @@ namespace CADDraw.Control {
                     }
 
                     var tvs2 = new[] {
-                        new TypedValue(-4, "<AND"),
-                        new TypedValue(-4, "<OR"),
+                        new TypedValue((int)DxfCode.Operator, "<AND"),
+                        new TypedValue((int)DxfCode.Operator, "<OR"),
                         new TypedValue((int)DxfCode.Start, "TEXT,MTEXT"),
                         new TypedValue((int)DxfCode.Start, "LWPOLYLINE"),
-                        new TypedValue(-4, "OR>"),
-                        new TypedValue(-4, "<OR"),
+                        new TypedValue((int)DxfCode.Operator, "OR>"),
+                        new TypedValue((int)DxfCode.Operator, "<OR"),
                         new TypedValue((int)DxfCode.LayerName, "线路里程标注"),
                         new TypedValue((int)DxfCode.LayerName, "桥横跨参考线"),
                         new TypedValue((int)DxfCode.LayerName, "桥梁编号标注"),
@@ -116,8 +116,8 @@ namespace CADDraw.Control {
                         new TypedValue((int)DxfCode.LayerName, "横梁编号底图"),
                         new TypedValue((int)DxfCode.LayerName, "支读参考线"),
                         new TypedValue((int)DxfCode.LayerName, "横跨线路左右里程中心底图"),
-                        new TypedValue(-4, "OR>"),
-                        new TypedValue(-4, "AND>")
+                        new TypedValue((int)DxfCode.Operator, "OR>"),
+                        new TypedValue((int)DxfCode.Operator, "AND>")
                     };
                     for (int i = 0; i < dts.Count; i++) {
                         var pr = Tools.WorkingEditor.SelectCrossingWindow(dts[i].Position,

@@ -111,10 +111,10 @@ namespace CADDraw.Control
         {
             SelectionFilter selectionFilter = new SelectionFilter(new TypedValue[]
             {
-                new TypedValue(-4, "<AND"),
-                new TypedValue(1001, AutoDraw.AppName),
-                new TypedValue(8, AutoDraw.LayerName_BanBorder),//板保护层
-                new TypedValue(-4, "AND>")
+                new TypedValue((int)DxfCode.Operator, "<AND"),
+                new TypedValue((int)DxfCode.ExtendedDataRegAppName, AutoDraw.AppName),
+                new TypedValue((int)DxfCode.LayerName, AutoDraw.LayerName_BanBorder),//板保护层
+                new TypedValue((int)DxfCode.Operator, "AND>")
             });
             PromptSelectionOptions pso = new PromptSelectionOptions();
             pso.MessageForAdding = "选择图纸钢筋";
@@ -154,7 +154,7 @@ namespace CADDraw.Control
                         LayerTable layerTable = (LayerTable)Tools.WorkingDatabase.LayerTableId.GetObject(OpenMode.ForRead);
                         if (layerTable.Has(entity.Layer))
                         {
-                            LayerTableRecord layerTableRecord = ((ObjectId)layerTable[entity.Layer]).GetObject(OpenMode.ForWrite) as LayerTableRecord;
+                            LayerTableRecord layerTableRecord = layerTable[entity.Layer].GetObject(OpenMode.ForWrite) as LayerTableRecord;
                             colorIndex = layerTableRecord.Color.ColorIndex;
                             layerNames.Add(layerTableRecord.Name);
                             using (SymbolTableEnumerator enumerator = layerTable.GetEnumerator())
@@ -228,7 +228,7 @@ namespace CADDraw.Control
         {
             SelectionFilter selectionFilter = new SelectionFilter(new TypedValue[]
             {
-                new TypedValue(1001, AutoDraw.AppName)
+                new TypedValue((int)DxfCode.ExtendedDataRegAppName, AutoDraw.AppName)
             });
             PromptSelectionOptions pso = new PromptSelectionOptions();
             pso.MessageForAdding = "选择图纸钢筋";
@@ -276,20 +276,20 @@ namespace CADDraw.Control
                                 {
                                     SteelShape steelShape = new SteelShape(line, resultBuffer.AsArray());
                                     int num = Array.IndexOf(array2, option_bjys != 1 ? steelShape.JbZj.jj1 : (int)steelShape.JbZj.zj1);
-                                    ((Entity)line).ColorIndex = ((num >= 0) ? array3[num] : 7);
+                                    line.ColorIndex = ((num >= 0) ? array3[num] : 7);
                                 }
                                 else if (sortID == 4)
                                 {
                                     Q_LiJin q_LiJin = new Q_LiJin(line, resultBuffer.AsArray());
                                     int num = Array.IndexOf(array2, option_bjys != 1 ? q_LiJin.Jbz.jj1 : (int)q_LiJin.Jbz.zj1);
-                                    ((Entity)line).ColorIndex = ((num >= 0) ? array3[num] : 7);
+                                    line.ColorIndex = ((num >= 0) ? array3[num] : 7);
                                 }
                             }
                             else if (ent is Polyline polyline && sortID == 17)
                             {
                                 PolyLineShape polyLineShape = new PolyLineShape(polyline, resultBuffer.AsArray());
                                 int num = Array.IndexOf(array2, option_bjys != 1 ? polyLineShape.JbZj.jj1 : (int)polyLineShape.JbZj.zj1);
-                                ((Entity)polyline).ColorIndex = ((num >= 0) ? array3[num] : 7);
+                                polyline.ColorIndex = ((num >= 0) ? array3[num] : 7);
                             }
                         }
                     }

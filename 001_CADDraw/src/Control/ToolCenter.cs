@@ -469,13 +469,13 @@ namespace CADDraw.Control
                                         dbtext.WidthFactor = 0.8;
                                         blockTableRecord.AppendEntity(dbtext);
                                         transaction.AddNewlyCreatedDBObject(dbtext, true);
-                                        num4 -= (double)(num2 * 1.5);
+                                        num4 -= num2 * 1.5;
                                     }
                                     finally
                                     {
                                         if (dbtext != null)
                                         {
-                                            ((IDisposable)dbtext).Dispose();
+                                            dbtext.Dispose();
                                         }
                                     }
                                 }
@@ -486,7 +486,7 @@ namespace CADDraw.Control
                         {
                             if (transaction != null)
                             {
-                                ((IDisposable)transaction).Dispose();
+                                transaction.Dispose();
                             }
                             docLock.Dispose();
                         }
