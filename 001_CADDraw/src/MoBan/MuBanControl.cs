@@ -197,7 +197,7 @@ namespace CADDraw.MoBan
 			{
 				if (bufferedGraphics != null)
 				{
-					((IDisposable)bufferedGraphics).Dispose();
+					bufferedGraphics.Dispose();
 				}
 			}
 		}
