@@ -1,6 +1,6 @@
 namespace CADDraw.MoBan
 {
-    // The designer half of the material table: the first commit declares these controls
+    // The designer half of the material table: the other half declares these controls
     // (MoBan/CaiLiaoBiaoForm.cs) and wires most of their events in the constructor;
     // here they are created and laid out, and the toolbar buttons wired to the handlers that name them.
     public partial class CaiLiaoBiaoForm

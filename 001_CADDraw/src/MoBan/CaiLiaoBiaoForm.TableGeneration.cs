@@ -45,7 +45,7 @@ namespace CADDraw.MoBan
 				for (int i = 0; i < value.Count; i++)
 				{
 					Polyline polyline = transaction.GetObject(value[i].ObjectId, OpenMode.ForRead) as Polyline;
-					ResultBuffer xDataForApplication = ((DBObject)(object)polyline).GetXDataForApplication(AutoDraw.AppName);
+					ResultBuffer xDataForApplication = ((DBObject)polyline).GetXDataForApplication(AutoDraw.AppName);
 					if (xDataForApplication == null || (short)xDataForApplication.AsArray()[1].Value != 42 || (int)xDataForApplication.AsArray()[9].Value != 1)
 					{
 						continue;
@@ -149,7 +149,7 @@ namespace CADDraw.MoBan
 							int num6 = Common.ceiling((double)(dataGridView1.Columns["编号"].Width / (7f * CaiLiaoBiaoForm.jsbsf) - 6f * CaiLiaoBiaoForm.jsbsf));
 							if ((dataGridView1["备注", num5].Value + "").Length > num6)
 							{
-								List<string> list3 = WrapText(((object)dataGridView1["备注", num5].Value).ToString(), num6 - 10, num6);
+								List<string> list3 = WrapText(dataGridView1["备注", num5].Value.ToString(), num6 - 10, num6);
 								if (list3.Count > 0)
 								{
 									dataGridView1["备注", num5].Value = string.Join("\n", list3);

@@ -414,15 +414,7 @@ namespace CADDraw.MoBan
 				}
 				else if (treeNode.Level == 2)
 				{
-					lis.Add(string.Concat(new string[]
-					{
-						treeNode.Parent.Parent.Text,
-						"&",
-						treeNode.Parent.Text,
-						"&",
-						treeNode.Text,
-						""
-					}));
+					lis.Add(string.Concat(treeNode.Parent.Parent.Text, "&", treeNode.Parent.Text, "&", treeNode.Text, ""));
 				}
 				else if (treeNode.Nodes.Count == 0)
 				{
@@ -605,15 +597,7 @@ namespace CADDraw.MoBan
 			}
 			catch (Exception ex)
 			{
-				MessageBox.Show(string.Concat(new string[]
-				{
-					"错误:  ",
-					ex.Message,
-					"\r\n程序出错:",
-					MethodBase.GetCurrentMethod().DeclaringType.FullName,
-					"\r\n程序出错: ",
-					MethodBase.GetCurrentMethod().Name
-				}));
+				MessageBox.Show(string.Concat("错误:  ", ex.Message, "\r\n程序出错:", MethodBase.GetCurrentMethod().DeclaringType.FullName, "\r\n程序出错: ", MethodBase.GetCurrentMethod().Name));
 			}
 		}
 	}
