@@ -29,10 +29,10 @@ namespace CADDraw.MoBan
         public override void HeadTextSplit()
         {
             //图纸的上边距
-            PTop = (int)Common.ceiling(MuBan.Current.Lb_ymsbj * 3.98);
+            PTop = Common.ceiling(MuBan.Current.Lb_ymsbj * 3.98);
             //图纸的底边距
-            PBottom = (int)Common.ceiling(MuBan.Current.Lb_ymxbj * 3.98);
-            PLeft= (int)Common.ceiling(MuBan.Current.Lb_ymzbj * 3.98);
+            PBottom = Common.ceiling(MuBan.Current.Lb_ymxbj * 3.98);
+            PLeft= Common.ceiling(MuBan.Current.Lb_ymzbj * 3.98);
 
             yyyWidth = PTop;
  
@@ -252,7 +252,7 @@ namespace CADDraw.MoBan
 
             DataGridView dgv1 = this.CloneTable(dgvPrint);
             int m = 0;
-            for (int i = (int)page1; i < (int)page2 + 1; i++)
+            for (int i = page1; i < page2 + 1; i++)
             {
                 dgv1.Rows.Add();
                 dgv1.Rows[m].Height = dgvPrint.Rows[i].Height;
@@ -535,10 +535,10 @@ namespace CADDraw.MoBan
             currentPage = 1;//从第1页开始打印
             if (y == 0)
             {
-              this.PLeft = (int)Common.ceiling(MuBan.Current.Lb_ymzbj * 3.98);
+              this.PLeft = Common.ceiling(MuBan.Current.Lb_ymzbj * 3.98);
             }
-           this.PTop = (int)Common.ceiling(MuBan.Current.Lb_ymsbj * 3.98);
-            this.PBottom = (int)Common.ceiling(MuBan.Current.Lb_ymxbj * 3.98);
+           this.PTop = Common.ceiling(MuBan.Current.Lb_ymsbj * 3.98);
+            this.PBottom = Common.ceiling(MuBan.Current.Lb_ymxbj * 3.98);
             if (this.moveTop > 0)
             {
                 int ly = Common.ceiling(this.moveLeft* 3.98);
