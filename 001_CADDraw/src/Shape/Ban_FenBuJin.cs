@@ -506,7 +506,7 @@ namespace CADDraw.Shape
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * FJJBan.YanShenChangDu, ln2d.EndPoint + dir * FJJBan.YanShenChangDu);
             SteelShape newSt = new SteelShape(ln2d);
             newSt.SetDiagonal(p1, p2);
-            newSt.SL = (int)Tools.GetQuantity(newSt.Bjfw_s.DistanceTo(newSt.Bjfw_e), FJJBan.GangJinZhiJu.jj1, FJJBan.QiBuJu);
+            newSt.SL = Tools.GetQuantity(newSt.Bjfw_s.DistanceTo(newSt.Bjfw_e), FJJBan.GangJinZhiJu.jj1, FJJBan.QiBuJu);
             newSt.Zwz = FJJBan.WanGou; newSt.Ywz = FJJBan.WanGou;
             newSt.SetFenBuJinXData(FJJBan, DdNo3[21364]);
             Tools.AddEntity(tr, newSt.GetLine(false, -2), AutoDraw.LayerName_WenDuJin);
@@ -520,7 +520,7 @@ namespace CADDraw.Shape
             ln2d = new LineSegment2d(ln2d.StartPoint - dir * YanShenChangDu, ln2d.EndPoint + dir * YanShenChangDu);
             SteelShape newSt = new SteelShape(ln2d);
             newSt.SetDiagonal(p1, p2);
-            newSt.SL = (int)Tools.GetQuantity(newSt.Bjfw_s.DistanceTo(newSt.Bjfw_e), GangJinZhiJu.jj1, QiBuJu);
+            newSt.SL = Tools.GetQuantity(newSt.Bjfw_s.DistanceTo(newSt.Bjfw_e), GangJinZhiJu.jj1, QiBuJu);
             newSt.SetFenBuJinXData(this, DdNo3[21370]);
             Tools.AddEntity(tr, newSt.GetLine(false, -2), AutoDraw.LayerName);
         }
@@ -564,17 +564,17 @@ namespace CADDraw.Shape
                     if (points2[0].Item2 == 0 && d2 > d1)
                     {
                         int gs = 0;
-                        gs = (int)Tools.GetQuantity(dist1[0], GangJinZhiJu.jj1, QiBuJu) + (int)Tools.GetQuantity(dist1[1], GangJinZhiJu.jj1, QiBuJu);
+                        gs = Tools.GetQuantity(dist1[0], GangJinZhiJu.jj1, QiBuJu) + Tools.GetQuantity(dist1[1], GangJinZhiJu.jj1, QiBuJu);
                         CreateSteel(Tools.ceiling(d2 + YanShenChangDu * 2, EBan.Current.QZ_FBJ), gs, nearestPt, dir2.Angle, DdNo3[21376]);
                     }
                     else
                     {
-                        CreateSteel(Tools.ceiling(d1 + YanShenChangDu * 2, EBan.Current.QZ_FBJ), (int)Tools.GetQuantity(d2, GangJinZhiJu.jj1, QiBuJu), nearestPt, q2, DdNo3[21382]);
+                        CreateSteel(Tools.ceiling(d1 + YanShenChangDu * 2, EBan.Current.QZ_FBJ), Tools.GetQuantity(d2, GangJinZhiJu.jj1, QiBuJu), nearestPt, q2, DdNo3[21382]);
                     }
                 }
                 else
                 {
-                    CreateSteel(Tools.ceiling(d2 + YanShenChangDu * 2, EBan.Current.QZ_FBJ), (int)Tools.GetQuantity(Math.Max(dist1[0], dist1[1]), GangJinZhiJu.jj1, QiBuJu), nearestPt, dir2.Angle, DdNo3[21388]);
+                    CreateSteel(Tools.ceiling(d2 + YanShenChangDu * 2, EBan.Current.QZ_FBJ), Tools.GetQuantity(Math.Max(dist1[0], dist1[1]), GangJinZhiJu.jj1, QiBuJu), nearestPt, dir2.Angle, DdNo3[21388]);
                 }
 
                 Tools.AddEntity(tr, BuildText("分", -2), AutoDraw.LayerName_FenBuJin);
@@ -589,10 +589,10 @@ namespace CADDraw.Shape
                     pBans.Add(this);
                     int gs1 = Tools.ceiling(d1 + YanShenChangDu * 2, EBan.Current.QZ_FBJ);
                     int gs2 = Tools.ceiling(d2 + YanShenChangDu * 2, EBan.Current.QZ_FBJ);
-                    int gs_fgj = (dist2[0] > 100 ? (int)Tools.GetQuantity(dist2[0], GangJinZhiJu.jj1, QiBuJu) : 0) +
-                        (dist2[1] > 100 ? (int)Tools.GetQuantity(dist2[1], GangJinZhiJu.jj1, QiBuJu) : 0);
-                    int gs_zgj = (dist1[0] > 100 ? (int)Tools.GetQuantity(dist1[0], GangJinZhiJu.jj1, QiBuJu) : 0) +
-                        (dist1[1] > 100 ? (int)Tools.GetQuantity(dist1[1], GangJinZhiJu.jj1, QiBuJu) : 0);
+                    int gs_fgj = (dist2[0] > 100 ? Tools.GetQuantity(dist2[0], GangJinZhiJu.jj1, QiBuJu) : 0) +
+                        (dist2[1] > 100 ? Tools.GetQuantity(dist2[1], GangJinZhiJu.jj1, QiBuJu) : 0);
+                    int gs_zgj = (dist1[0] > 100 ? Tools.GetQuantity(dist1[0], GangJinZhiJu.jj1, QiBuJu) : 0) +
+                        (dist1[1] > 100 ? Tools.GetQuantity(dist1[1], GangJinZhiJu.jj1, QiBuJu) : 0);
                     pBanDatas.Add(new int[5] { 1, gs1, gs_fgj, gs2, gs_zgj });
                 }
                 if (EBan.Current.JBZJ_WDJ.Length > 5 && points1.Count > 3 && points2.Count > 3)
@@ -602,9 +602,9 @@ namespace CADDraw.Shape
                         Ban_FenBuJin pBan2 = new Ban_FenBuJin(Sign + 1, BianHao, DdNo3[21400]);
                         pBans.Add(pBan2);
                         int gs1 = Tools.ceiling(d1 + pBan2.YanShenChangDu * 2, EBan.Current.QZ_WDJ);
-                        int gs1_f = (int)Tools.GetQuantity(d2, pBan2.GangJinZhiJu.jj1, pBan2.QiBuJu);
+                        int gs1_f = Tools.GetQuantity(d2, pBan2.GangJinZhiJu.jj1, pBan2.QiBuJu);
                         int gs2 = Tools.ceiling(d2 + pBan2.YanShenChangDu * 2, EBan.Current.QZ_WDJ);
-                        int gs2_f = (int)Tools.GetQuantity(d1, pBan2.GangJinZhiJu.jj1, pBan2.QiBuJu);
+                        int gs2_f = Tools.GetQuantity(d1, pBan2.GangJinZhiJu.jj1, pBan2.QiBuJu);
                         pBanDatas.Add(new int[5] { 2, gs1, gs1_f, gs2, gs2_f });
                     }
                 }
