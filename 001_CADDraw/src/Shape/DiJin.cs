@@ -75,7 +75,7 @@ namespace CADDraw.Shape
             int num3 = CADDraw.Control.Ban.IsMJ ? int.Parse(CADDraw.Attributes.EBan.Current.BHC_GaiJ) : QiBuV;
             if (Regex.IsMatch(CADDraw.Attributes.EBan.Current.BHC_DJ, "^\\d+\\*"))
             {
-                num3 = CADDraw.Tool.Tools.ceiling(int.Parse(Regex.Match(CADDraw.Attributes.EBan.Current.BHC_DJ, "\\d+").Value) * (float)gangJinS.zj1, 0);
+                num3 = CADDraw.Tool.Tools.ceiling(int.Parse(Regex.Match(CADDraw.Attributes.EBan.Current.BHC_DJ, "\\d+").Value) * gangJinS.zj1, 0);
             }
             int num4 = (!CADDraw.Control.Ban.IsMJ && !(lCaptain < 1.0)) ? GetMRZZCD(lCaptain.ToString(), gangJinS.zj) : ((int)lCaptain - num3);
             int num5 = (!CADDraw.Control.Ban.IsMJ && !(rCaptain < 1.0)) ? GetMRZZCD(rCaptain.ToString(), gangJinS.zj) : ((int)rCaptain - num3);
@@ -175,9 +175,9 @@ namespace CADDraw.Shape
             int num6 = (!(lCaptain > 0.0)) ? 0 : 1;
             int num7 = (!(rCaptain > 0.0)) ? (list5[0].Count - 1) : (list5[0].Count - 2);
             Vector2d val = list5[1][num6] - list5[1][num7];
-            int num8 = (int)(((Vector2d)val).Length + (double)fuban);
+            int num8 = (int)(val.Length + (double)fuban);
             val = list5[2][num6] - list5[2][num7];
-            int num9 = (int)(((Vector2d)val).Length + (double)fuban);
+            int num9 = (int)(val.Length + (double)fuban);
             ybanJin = ((Math.Abs(num8 - num9) >= 50) ? (Math.Min(num8, num9).ToString() + "/" + Math.Max(num8, num9).ToString()) : "");
 
             Tools.DrawBBKpolyline(null, 40.0, new Point2d[4]
@@ -292,11 +292,11 @@ namespace CADDraw.Shape
             for (int i = 0; i < 4; i += 2)
             {
                 Vector2d val = diJin.ExTendLine[1 + i] - diJin.ExTendLine[2 + i];
-                double length = ((Vector2d)val).Length;
+                double length = val.Length;
                 for (int j = 0; j < 4; j += 2)
                 {
                     val = ExTendLine[1 + j] - ExTendLine[2 + j];
-                    double length2 = ((Vector2d)val).Length;
+                    double length2 = val.Length;
                     Point2d[] array = new Point2d[4];
                     array[0] = Tools.GetPerpendicularFoot(diJin.ExTendLine[1 + i], ExTendLine[1 + j].Add(-direction * 20000.0), ExTendLine[1 + j].Add(direction * 20000.0), 10.0).Item1;
                     array[1] = array[0].Add(direction * length);
@@ -311,13 +311,13 @@ namespace CADDraw.Shape
                     list.Add(polyline);
                     double[] array2 = new double[4];
                     val = ExTendLine[j] - ExTendLine[1 + j];
-                    array2[0] = (double)val.Length;
+                    array2[0] = val.Length;
                     val = ExTendLine[2 + j] - ExTendLine[3 + j];
-                    array2[1] = (double)val.Length;
+                    array2[1] = val.Length;
                     val = diJin.ExTendLine[i] - diJin.ExTendLine[1 + i];
-                    array2[2] = (double)val.Length;
+                    array2[2] = val.Length;
                     val = diJin.ExTendLine[2 + i] - diJin.ExTendLine[3 + i];
-                    array2[3] = (double)val.Length;
+                    array2[3] = val.Length;
                     list2.Add(array2);
                 }
             }
@@ -753,7 +753,7 @@ namespace CADDraw.Shape
             for (int i = 0; i < diJin.ExTendLine.Count - ((diJin.ExTendLine.Count > 2) ? 2 : 1); i += 2)
             {
                 Vector2d val = diJin.ExTendLine[num4 + i] - diJin.ExTendLine[num4 + 1 + i];
-                double length = ((Vector2d)val).Length;
+                double length = val.Length;
                 if (ETexts != null)
                 {
                     num += Tools.GetQuantity(length, gangJinS.jj1, QiBuH);
@@ -779,7 +779,7 @@ namespace CADDraw.Shape
                     {
                         int num5 = num2;
                         val = ExTendLine[num3 + j] - ExTendLine[num3 + 1 + j];
-                        num2 = num5 + Tools.GetQuantity(((Vector2d)val).Length, diJin.gangJinS.jj1, diJin.QiBuH);
+                        num2 = num5 + Tools.GetQuantity(val.Length, diJin.gangJinS.jj1, diJin.QiBuH);
                     }
                 }
             }
@@ -832,8 +832,8 @@ namespace CADDraw.Shape
                 double num6 = GetMRZZCD(lCaptain.ToString(), (zj - steelShape.JbZj.zj1).ToString());
                 int[] array2 = new int[2]
                 {
-            (int)((float)(int)steelShape.SL / 2.0f + 0.51),
-            (int)steelShape.SL / 2
+            (int)((float)steelShape.SL / 2.0f + 0.51),
+            steelShape.SL / 2
                 };
                 steelShape.SL = array2[0];
                 steelShape.JbZj.zj2 = 0;
@@ -857,8 +857,8 @@ namespace CADDraw.Shape
                 double num7 = GetMRZZCD(lCaptain.ToString(), (zj2 - steelShape2.JbZj.zj1).ToString());
                 int[] array3 = new int[2]
                 {
-            (int)((float)(int)steelShape2.SL / 2.0f + 0.51),
-            (int)steelShape2.SL / 2
+            (int)((float)steelShape2.SL / 2.0f + 0.51),
+            steelShape2.SL / 2
                 };
                 steelShape2.SL = array3[0];
                 steelShape2.JbZj.zj2 = 0;
@@ -998,7 +998,7 @@ namespace CADDraw.Shape
                     {
                         if (!isCL)
                         {
-                            double z = (option.Contains("分布纵筋") || (option.Contains("钢筋") && CADDraw.Attributes.EBan.Current.DJLa_JYB == default(CADDraw.Attributes.DJMG_JYB))) ? ZD2.Z : GetEndLength(eLines[i].Value1, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].Segment).Direction.Angle) % Math.PI, GJ1.gangJinS.zj1, GJ1.QiBuV);
+                            double z = (option.Contains("分布纵筋") || (option.Contains("钢筋") && CADDraw.Attributes.EBan.Current.DJLa_JYB == CADDraw.Attributes.DJMG_JYB.按锚固长度)) ? ZD2.Z : GetEndLength(eLines[i].Value1, Math.Abs(v.Angle - ((LinearEntity2d)eLines[i].Segment).Direction.Angle) % Math.PI, GJ1.gangJinS.zj1, GJ1.QiBuV);
                             list2.Add(new Point3d(array[0].X, array[0].Y, z));
                             continue;
                         }
