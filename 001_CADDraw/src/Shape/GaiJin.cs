@@ -575,7 +575,7 @@ namespace CADDraw.Shape
             }
             double dfva = 0;
             var dfva2 = dfva;
-            if (((RCapValue == 2 || junctions.Count > 2) && (int)EBan.Current.ZBGZ_GaiJ == 0) || (RCapValue != 2 && EBan.Current.BBGZ_GaiJ == CADDraw.Attributes.BBGZ_GJ.标注到支座中))
+            if (((RCapValue == 2 || junctions.Count > 2) && EBan.Current.ZBGZ_GaiJ == CADDraw.Attributes.ZBGZ_GJ.标注到支座中) || (RCapValue != 2 && EBan.Current.BBGZ_GaiJ == CADDraw.Attributes.BBGZ_GJ.标注到支座中))
             {
                 dfva = first / 2d;
                 dfva2 = second / 2d;
@@ -584,7 +584,7 @@ namespace CADDraw.Shape
             {
                 if (RCapValue == 1 || RCapValue == 3)
                 {
-                    if ((int)EBan.Current.BBGZ_GaiJ == 0)
+                    if (EBan.Current.BBGZ_GaiJ == CADDraw.Attributes.BBGZ_GJ.标注到支座中)
                     {
                         dfva = junctions.Count > 2 ? first / 2d : first - xoffset;
                         dfva2 = junctions.Count > 2 ? second / 2d : second - xoffset;
