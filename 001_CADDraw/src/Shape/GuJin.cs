@@ -219,7 +219,7 @@ namespace CADDraw.Shape
             }
             else if (colorID == -1)
             {
-                colorID = (int)mZDM_2.ColorIndex % 7;
+                colorID = mZDM_2.ColorIndex % 7;
                 if (colorID > 5)
                 {
                     colorID -= 5;
@@ -237,11 +237,11 @@ namespace CADDraw.Shape
             SaveXData(list);
             ResultBuffer xData = new ResultBuffer(list.ToArray());
             mZDM_2.XData = xData;
-            if (colorID > -2 && Attributes.EMenu.Current.IsChangeColor != default(IsChangeColor))
+            if (colorID > -2 && Attributes.EMenu.Current.IsChangeColor != IsChangeColor.不改变)
             {
                 if (colorID > -1 && Attributes.EMenu.Current.IsChangeColor == IsChangeColor.循环色)
                 {
-                    mZDM_2.ColorIndex = (int)colorID;
+                    mZDM_2.ColorIndex = colorID;
                 }
                 else
                 {
