@@ -836,7 +836,7 @@ namespace CADDraw.Shape
                 {
                     if (d == -1)
                     {
-                        d = (int)(entity.ColorIndex % 7);
+                        d = entity.ColorIndex % 7;
                         switch (d)
                         {
                             case 0:
