@@ -240,35 +240,35 @@ namespace CADDraw.Shape
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SaveXData(List<TypedValue> bs)
         {
-            bs.Add(new TypedValue(1001, (object)AutoDraw.AppName));
-            bs.Add(new TypedValue(1070, (object)this.ShapeType));
-            bs.Add(new TypedValue(1070, (object)this.currentVersion));
-            bs.Add(new TypedValue(1000, (object)this.BH));
-            bs.Add(new TypedValue(1000, (object)this.JbZj.ToString()));
-            bs.Add(new TypedValue(1000, (object)this.Zwz));
-            bs.Add(new TypedValue(1000, (object)this.Ywz));
-            bs.Add(new TypedValue(1000, (object)this.LDbJT));
-            bs.Add(new TypedValue(1000, (object)this.RDbJT));
-            bs.Add(new TypedValue(1010, (object)this.JYB));
-            bs.Add(new TypedValue(1010, (object)this.Bjfw_s));
-            bs.Add(new TypedValue(1010, (object)this.Bjfw_e));
-            bs.Add(new TypedValue(1071, (object)this.Qbj));
-            bs.Add(new TypedValue(1071, (object)this.SL));
-            bs.Add(new TypedValue(1071, (object)this.SL1));
-            bs.Add(new TypedValue(1071, (object)this.QZ));
-            bs.Add(new TypedValue(1000, (object)this.CD));
-            bs.Add(new TypedValue(1000, (object)this.BZ));
-            bs.Add(new TypedValue(1000, (object)this.SPJType));
-            bs.Add(new TypedValue(1000, (object)this.BanSign.ToString()));
-            bs.Add(new TypedValue(1071, (object)this.Position));
-            bs.Add(new TypedValue(1000, (object)this.ZG));
-            bs.Add(new TypedValue(1010, (object)new Point3d((double)(byte)this.JieTou.Type, (double)this.JieTou.Length, (double)this.JieTou.Distance)));
+            bs.Add(new TypedValue(1001, AutoDraw.AppName));
+            bs.Add(new TypedValue(1070, this.ShapeType));
+            bs.Add(new TypedValue(1070, this.currentVersion));
+            bs.Add(new TypedValue(1000, this.BH));
+            bs.Add(new TypedValue(1000, this.JbZj.ToString()));
+            bs.Add(new TypedValue(1000, this.Zwz));
+            bs.Add(new TypedValue(1000, this.Ywz));
+            bs.Add(new TypedValue(1000, this.LDbJT));
+            bs.Add(new TypedValue(1000, this.RDbJT));
+            bs.Add(new TypedValue(1010, this.JYB));
+            bs.Add(new TypedValue(1010, this.Bjfw_s));
+            bs.Add(new TypedValue(1010, this.Bjfw_e));
+            bs.Add(new TypedValue(1071, this.Qbj));
+            bs.Add(new TypedValue(1071, this.SL));
+            bs.Add(new TypedValue(1071, this.SL1));
+            bs.Add(new TypedValue(1071, this.QZ));
+            bs.Add(new TypedValue(1000, this.CD));
+            bs.Add(new TypedValue(1000, this.BZ));
+            bs.Add(new TypedValue(1000, this.SPJType));
+            bs.Add(new TypedValue(1000, this.BanSign.ToString()));
+            bs.Add(new TypedValue(1071, this.Position));
+            bs.Add(new TypedValue(1000, this.ZG));
+            bs.Add(new TypedValue(1010, new Point3d((double)(byte)this.JieTou.Type, (double)this.JieTou.Length, (double)this.JieTou.Distance)));
             if (this.JieTous.Count <= 0)
                 return;
             foreach (Jietou jieTou in this.JieTous)
             {
-                bs.Add(new TypedValue(1010, (object)new Point3d((double)(byte)jieTou.Type, (double)jieTou.Length, (double)jieTou.Distance)));
-                bs.Add(new TypedValue(1071, (object)jieTou.Distance2));
+                bs.Add(new TypedValue(1010, new Point3d((double)(byte)jieTou.Type, (double)jieTou.Length, (double)jieTou.Distance)));
+                bs.Add(new TypedValue(1071, jieTou.Distance2));
             }
         }
 
@@ -317,13 +317,13 @@ namespace CADDraw.Shape
                     this.JieTou = new Jietou((Point3d)xData[20].Value, 0);
                     if (this.CD.Contains("fendanix"))
                         this.isSpecialMark = true;
-                    if ((int)this.Version > 6 && xData.Length > 21)
+                    if (this.Version > 6 && xData.Length > 21)
                     {
                         this.Bjfw_s = (Point3d)xData[21].Value;
                         this.Bjfw_e = (Point3d)xData[22].Value;
                         this.Qbj = (int)xData[23].Value;
                         this.BZ = (string)xData[24].Value;
-                        this.BanSign = (int)this.Version <= 7 ? 0L : long.Parse((string)xData[25].Value);
+                        this.BanSign = this.Version <= 7 ? 0L : long.Parse((string)xData[25].Value);
                         this.QZ = (int)xData[26].Value;
                         if (xData.Length > 27)
                         {
@@ -899,7 +899,7 @@ namespace CADDraw.Shape
             }
             finally
             {
-                ((IDisposable)transaction)?.Dispose();
+                transaction?.Dispose();
             }
         }
 
@@ -969,7 +969,7 @@ namespace CADDraw.Shape
                 {
                     string tag = "标尺";
                     string format = "";
-                    if (jieTous[index].Type == default(JietouType) || jieTous[index].Type == JietouType.单面焊 || jieTous[index].Type == JietouType.双面焊)
+                    if (jieTous[index].Type == JietouType.搭接 || jieTous[index].Type == JietouType.单面焊 || jieTous[index].Type == JietouType.双面焊)
                     {
                         tag = "长度";
                         format = jieTous[index].Length.ToString();
@@ -1155,7 +1155,7 @@ namespace CADDraw.Shape
                 }
                 finally
                 {
-                    ((IDisposable)transaction)?.Dispose();
+                    transaction?.Dispose();
                 }
             }
             else
@@ -1730,25 +1730,25 @@ namespace CADDraw.Shape
           this.BZ,
           ""
                 };
-                jgTable.Add((object)strArray2);
+                jgTable.Add(strArray2);
                 return;
             }
             Hashtable ht = new Hashtable();
             if (this.BH != "")
-                ht.Add((object)"标号", (object)this.BH.Replace("#", ""));
-            ht.Add((object)"角钢做参照，否则水平距离为中心线", (object)this.JbZj.GetLevelDiameterText());
+                ht.Add("标号", this.BH.Replace("#", ""));
+            ht.Add("角钢做参照，否则水平距离为中心线", this.JbZj.GetLevelDiameterText());
             if (this.groupCount > 1)
-                ht.Add((object)"根数", (object)(this.SL.ToString() + "(x" + this.groupCount.ToString()));
+                ht.Add("根数", this.SL.ToString() + "(x" + this.groupCount.ToString());
             else
-                ht.Add((object)"根数", (object)this.SL);
+                ht.Add("根数", this.SL);
             if (!this.SPJType.Contains("enboCurve"))
             {
                 if (Jietou.GetJieTouName(this.LDbJT).Length > 0)
                     this.LDbJT = Jietou.GetJieTouName(this.LDbJT);
                 if (Jietou.GetJieTouName(this.RDbJT).Length > 0)
                     this.RDbJT = Jietou.GetJieTouName(this.RDbJT);
-                ht.Add((object)"左端头", (object)Duanbu.DbToJtData(this.leftEndType, this.leftAngle, this.leftTexts, this.leftLengths, this.LDbJT, true));
-                ht.Add((object)"右端头", (object)Duanbu.DbToJtData(this.rightEndType, this.rightAngle, this.rightTexts, this.rightLengths, this.RDbJT, false));
+                ht.Add("左端头", Duanbu.DbToJtData(this.leftEndType, this.leftAngle, this.leftTexts, this.leftLengths, this.LDbJT, true));
+                ht.Add("右端头", Duanbu.DbToJtData(this.rightEndType, this.rightAngle, this.rightTexts, this.rightLengths, this.RDbJT, false));
             }
             if (this.SPJType != "jt_fsd" && Regex.IsMatch(this.SPJType, "^jt[\\d]{1}|^jt_d_w_fzt_j_[\\d]{1,}$"))
                 this.BZ = "瑕疵壁厚 " + this.BZ;
@@ -1778,7 +1778,7 @@ namespace CADDraw.Shape
                     strArray[strArray.Length - 1] = la.ceiling(num4 - (double)(this.EndLength / 2), 10).ToString() + "~" + la.ceiling(num4 + (double)(this.EndLength / 2), 10).ToString();
                 else
                     strArray[strArray.Length - 1] = la.ceiling(num4, 10).ToString();
-                ht.Add((object)"断点里程", (object)stringList.ToArray());
+                ht.Add("断点里程", stringList.ToArray());
                 this.BZ = "长度" + la.ceiling(this.Length, 10).ToString() + this.BZ;
             }
             else if (this.EndLength != 0)
@@ -1791,12 +1791,12 @@ namespace CADDraw.Shape
             }
             if (this.SPJType.Contains("baby"))
             {
-                ht.Add((object)"类型", (object)"baby");
+                ht.Add("类型", "baby");
                 strArray = new string[2];
                 strArray[0] = la.ceiling(this.Length, this.QZ).ToString();
                 strArray[1] = this.leftTexts[0];
             }
-            ht.Add((object)"标尺", (object)strArray);
+            ht.Add("标尺", strArray);
             if (this.leftAngle != 0 && Math.Abs(this.leftAngle) != 90 || this.rightAngle != 0 && Math.Abs(this.rightAngle) != 90)
             {
                 string str = "";
@@ -1817,8 +1817,8 @@ namespace CADDraw.Shape
                 this.BZ = "交角共：" + str.Substring(0, str.Length - 1) + "，" + this.BZ;
             }
             if (this.BZ != "")
-                ht.Add((object)"长度", (object)((this.JYB.X > 0.0 ? "※" : "") + this.BZ));
-            jgTable.Add((object)ht);
+                ht.Add("长度", (this.JYB.X > 0.0 ? "※" : "") + this.BZ);
+            jgTable.Add(ht);
         }
 
         /// <summary>
