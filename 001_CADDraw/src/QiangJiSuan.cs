@@ -109,7 +109,7 @@ namespace CADDraw
             {
                 if (trans != null)
                 {
-                    ((IDisposable)trans).Dispose();
+                    trans.Dispose();
                 }
             }
             docLock.Dispose();
