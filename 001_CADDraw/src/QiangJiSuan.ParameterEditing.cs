@@ -40,11 +40,9 @@ namespace CADDraw
 			{
 				new TypedValue(0, RXClass.GetClass(typeof(DBText)).DxfName)
 			}));
-			bool isOk = selection.Status == PromptStatus.OK;
-			if (isOk)
+			if (selection.Status == PromptStatus.OK)
 			{
-				bool flag = selection.Value.Count == 0;
-				if (!flag)
+				if (selection.Value.Count != 0)
 				{
 					Transaction transaction = Tools.WorkingTransaction();
 					try
@@ -57,15 +55,13 @@ namespace CADDraw
 							text2 = text2 + " " + dbtext.TextString;
 						}
 						text2 = text2.Trim();
-						bool flag2 = gridItem.Label.Contains("上接");
-						if (flag2)
+						if (gridItem.Label.Contains("上接"))
 						{
 							EQiangMenu.Current.LJ_ShangJie = text2.Replace("upper part", "");
 						}
 						else
 						{
-							bool flag3 = gridItem.Label.Contains("下插");
-							if (flag3)
+							if (gridItem.Label.Contains("下插"))
 							{
 								EQiangMenu.Current.LJ_XiaCha = text2.Replace("Undercut part", "");
 							}
@@ -74,10 +70,9 @@ namespace CADDraw
 					}
 					finally
 					{
-						bool flag5 = transaction != null;
-						if (flag5)
+						if (transaction != null)
 						{
-							((IDisposable)transaction).Dispose();
+							transaction.Dispose();
 						}
 					}
 				}
@@ -96,22 +91,19 @@ namespace CADDraw
 
 		private void CaiLiao_Click(object a, EventArgs b)
 		{
-			bool flag = gridItem.Label.Contains("concrete strength");
-			if (flag)
+			if (gridItem.Label.Contains("concrete strength"))
 			{
 				option = "Concrete strength";
 			}
 			else
 			{
-				bool flag2 = gridItem.Label.Contains("steel type");
-				if (flag2)
+				if (gridItem.Label.Contains("steel type"))
 				{
 					option = "Steel type";
 				}
 				else
 				{
-					bool flag3 = gridItem.Label.Contains("Reinforcement constant");
-					if (flag3)
+					if (gridItem.Label.Contains("Reinforcement constant"))
 					{
 						option = "Reinforcement constant";
 					}
@@ -121,15 +113,13 @@ namespace CADDraw
 		}
 		private void BaoHuCeng_Click(object a, EventArgs b)
 		{
-			bool flag = gridItem.Label.Contains("From the top");
-			if (flag)
+			if (gridItem.Label.Contains("From the top"))
 			{
 				option = "Protective layer from top";
 			}
 			else
 			{
-				bool flag2 = gridItem.Label.Contains("Gcommission");
-				if (flag2)
+				if (gridItem.Label.Contains("Gcommission"))
 				{
 					option = "Gcommission from bottom";
 				}
@@ -149,21 +139,17 @@ namespace CADDraw
 		[Autodesk.AutoCAD.Runtime.CommandMethod("XiuLiJinShuJu")]
 		public void XiuLiJinShuJu()
 		{
-			bool flag = option.Contains("(2)");
-			if (flag)
+			if (option.Contains("(2)"))
 			{
 				PromptStringOptions promptStringOptions = new PromptStringOptions("\n修改立筋参数[" + option + "]:");
 				promptStringOptions.DefaultValue = ItemValue;
 				string stringResult = Tools.WorkingEditor.GetString(promptStringOptions).StringResult;
-				bool flag2 = option == "下插(2)";
-				if (flag2)
+				if (option == "下插(2)")
 				{
-					bool flag3 = stringResult.Length > 2;
-					if (flag3)
+					if (stringResult.Length > 2)
 					{
 						stringResult = XCconvert.SJXCStrFilter(stringResult, 1);
-						bool flag4 = stringResult.Length > 2;
-						if (flag4)
+						if (stringResult.Length > 2)
 						{
 							EQiangMenu.Current.LJ_XiaCha = stringResult;
 						}
@@ -171,15 +157,12 @@ namespace CADDraw
 				}
 				else
 				{
-					bool flag5 = !(option == "上接(2)");
-					if (!flag5)
+					if (option == "上接(2)")
 					{
-						bool flag6 = stringResult.Length > 2;
-						if (flag6)
+						if (stringResult.Length > 2)
 						{
 							stringResult = XCconvert.SJXCStrFilter(stringResult, 2);
-							bool flag7 = stringResult.Length > 2;
-							if (flag7)
+							if (stringResult.Length > 2)
 							{
 								EQiangMenu.Current.LJ_ShangJie = stringResult;
 							}
@@ -198,8 +181,7 @@ namespace CADDraw
 				PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
 				promptSelectionOptions.MessageForAdding = text;
 				PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("Fast lock,undercut sport"));
-				bool isOk = selection.Status == PromptStatus.OK;
-				if (isOk)
+				if (selection.Status == PromptStatus.OK)
 				{
 					Transaction transaction = Tools.WorkingTransaction();
 					try
@@ -209,44 +191,38 @@ namespace CADDraw
 						{
 							DBObject @object = transaction.GetObject(value[i].ObjectId, OpenMode.ForWrite);
 							ResultBuffer xdataForApplication = @object.GetXDataForApplication(AutoDraw.AppName);
-							bool flag11 = @object is Line && xdataForApplication != null && (short)xdataForApplication.AsArray()[1].Value == 4;
-							if (flag11)
+							if (@object is Line && xdataForApplication != null && (short)xdataForApplication.AsArray()[1].Value == 4)
 							{
 								Q_LiJin q_LiJin = new Q_LiJin(@object as Line, xdataForApplication.AsArray());
 								bool flag12 = false;
-								bool flag13 = option == "上接(2)" && q_LiJin.ShangJie != ItemValue;
-								if (flag13)
+								if (option == "上接(2)" && q_LiJin.ShangJie != ItemValue)
 								{
 									q_LiJin.ShangJie = ItemValue;
 									flag12 = true;
 								}
 								else
 								{
-									bool flag14 = option == "下插(2)" && q_LiJin.XiaCha != ItemValue;
-									if (flag14)
+									if (option == "下插(2)" && q_LiJin.XiaCha != ItemValue)
 									{
 										q_LiJin.XiaCha = ItemValue;
 										flag12 = true;
 									}
 									else
 									{
-										bool flag15 = option == " protective layer (2)" && q_LiJin.Qbj != ItemValue;
-										if (flag15)
+										if (option == " protective layer (2)" && q_LiJin.Qbj != ItemValue)
 										{
 											q_LiJin.Qbj = ItemValue;
 											flag12 = true;
 										}
 										else
 										{
-											bool flag16 = option == "punching allowance (2)" && ItemValue.Length > 4;
-											if (flag16)
+											if (option == "punching allowance (2)" && ItemValue.Length > 4)
 											{
 												string text2 = ItemValue.Split(new char[]
 												{
 													','
 												})[0];
-												bool flag17 = q_LiJin.QiMoDistance.ToString() + "," + q_LiJin.JtrDistance.ToString() != text2;
-												if (flag17)
+												if (q_LiJin.QiMoDistance.ToString() + "," + q_LiJin.JtrDistance.ToString() != text2)
 												{
 													q_LiJin.PJ = text2;
 													flag12 = true;
@@ -254,11 +230,9 @@ namespace CADDraw
 											}
 											else
 											{
-												bool flag18 = option == "thickness(2)" && q_LiJin.XCCD.ToString() != ItemValue;
-												if (flag18)
+												if (option == "thickness(2)" && q_LiJin.XCCD.ToString() != ItemValue)
 												{
-													bool flag19 = Regex.IsMatch(ItemValue, "^[0-9]*$");
-													if (flag19)
+													if (Regex.IsMatch(ItemValue, "^[0-9]*$"))
 													{
 														q_LiJin.XCCD = int.Parse(ItemValue);
 														flag12 = true;
@@ -266,8 +240,7 @@ namespace CADDraw
 												}
 												else
 												{
-													bool flag20 = option == "penetration depth (2)" && q_LiJin.Jtcd != ItemValue;
-													if (flag20)
+													if (option == "penetration depth (2)" && q_LiJin.Jtcd != ItemValue)
 													{
 														q_LiJin.Jtcd = ItemValue;
 														flag12 = true;
@@ -277,8 +250,7 @@ namespace CADDraw
 										}
 									}
 								}
-								bool flag21 = flag12;
-								if (flag21)
+								if (flag12)
 								{
 									q_LiJin.GetLiJin(-1);
 								}
@@ -288,10 +260,9 @@ namespace CADDraw
 					}
 					finally
 					{
-						bool flag4 = transaction != null;
-						if (flag4)
+						if (transaction != null)
 						{
-							((IDisposable)transaction).Dispose();
+							transaction.Dispose();
 						}
 					}
 					Tools.WorkingDocument.SendStringToExecute("ReBuild ", false, false, false);
@@ -327,8 +298,7 @@ namespace CADDraw
 				str3 = "+";
 			}
 			current.LJ_ShangJie = str + str2 + str3;
-			bool flag = gangJinS.zj2 > 0;
-			if (flag)
+			if (gangJinS.zj2 > 0)
 			{
 				int num3 = Tools.ceiling(EQiangMenu.Current.SPJ_CengGao + (float)Tools.CalcByJs(EQiangMenu.Current.LJ_JTCD.Replace("L", gangJinS.zj2.ToString())) + 2f, 10);
 				EQiangMenu current2 = EQiangMenu.Current;
@@ -371,8 +341,7 @@ namespace CADDraw
 				list[0].Jscd - num,
 				list[0].Jscd - num
 			};
-			bool flag = list.Count > 1;
-			if (flag)
+			if (list.Count > 1)
 			{
 				array[1] = list[1].Jscd - num;
 			}
@@ -392,8 +361,7 @@ namespace CADDraw
 			string str2 = str;
 			int num4 = Tools.ceiling((float)spj_CengGao - (float)array[0] - 50f + num3, 10);
 			current.LJ_ShangJie = str2 + num4.ToString() + "/" + num2.ToString();
-			bool flag2 = gangJinS.zj2 > 0;
-			if (flag2)
+			if (gangJinS.zj2 > 0)
 			{
 				EQiangMenu current2 = EQiangMenu.Current;
 				EQiangMenu current3 = current2;
@@ -414,8 +382,7 @@ namespace CADDraw
 			}
 			else
 			{
-				bool flag3 = list.Count > 1;
-				if (flag3)
+				if (list.Count > 1)
 				{
 					EQiangMenu current4 = EQiangMenu.Current;
 					EQiangMenu current5 = current4;
@@ -461,8 +428,7 @@ namespace CADDraw
 			PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();
 			promptSelectionOptions.MessageForAdding = text;
 			PromptSelectionResult selection = Tools.WorkingEditor.GetSelection(promptSelectionOptions, Tools.SelFilter("Taipei board”"));
-			bool isOk = selection.Status == PromptStatus.OK;
-			if (isOk)
+			if (selection.Status == PromptStatus.OK)
 			{
 				Transaction transaction = Tools.WorkingTransaction();
 				try
@@ -484,21 +450,17 @@ namespace CADDraw
 					{
 						DBObject @object = transaction.GetObject(value[i].ObjectId, OpenMode.ForWrite);
 						ResultBuffer xdataForApplication = @object.GetXDataForApplication(AutoDraw.AppName);
-						bool flag2 = xdataForApplication != null && (short)xdataForApplication.AsArray()[1].Value == 3;
-						if (flag2)
+						if (xdataForApplication != null && (short)xdataForApplication.AsArray()[1].Value == 3)
 						{
 							BlockReference blockReference = @object as BlockReference;
-							bool flag3 = blockReference != null;
-							if (flag3)
+							if (blockReference != null)
 							{
 								Q_SPJ q_SPJ = new Q_SPJ(blockReference, xdataForApplication.AsArray());
-								bool flag4 = q_SPJ.BlockRef == null;
-								if (flag4)
+								if (q_SPJ.BlockRef == null)
 								{
 									q_SPJ.BlockRef = (transaction.GetObject(q_SPJ.BlockRefId, OpenMode.ForWrite) as BlockReference);
 								}
-								bool flag5 = num3 != q_SPJ.CengGao;
-								if (flag5)
+								if (num3 != q_SPJ.CengGao)
 								{
 									q_SPJ.CengGao = num3;
 									BlockTable blockTable = BlockTools.WorkingBlockTable(transaction);
@@ -525,10 +487,9 @@ namespace CADDraw
 				}
 				finally
 				{
-					bool flag7 = transaction != null;
-					if (flag7)
+					if (transaction != null)
 					{
-						((IDisposable)transaction).Dispose();
+						transaction.Dispose();
 					}
 				}
 				XiuGaiCengGao();
