@@ -32,8 +32,7 @@ namespace CADDraw.Tool
 		internal static void LoadSettings()
 		{
 			string text = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(15282);
-			bool flag = !File.Exists(text);
-            if (!flag)
+            if (File.Exists(text))
             {
                 List<string> list = new List<string>();
                 StreamReader streamReader = new StreamReader(text, Encoding.UTF8);
@@ -41,8 +40,7 @@ namespace CADDraw.Tool
                 {
                     for (string text2 = streamReader.ReadLine(); text2 != null; text2 = streamReader.ReadLine())
                     {
-                        bool flag2 = text2 != "";
-                        if (flag2)
+                        if (text2 != "")
                         {
                             list.Add(text2);
                         }
@@ -54,7 +52,7 @@ namespace CADDraw.Tool
                 {
                     if (streamReader != null)
                     {
-                        ((IDisposable)streamReader).Dispose();
+                        streamReader.Dispose();
                     }
                 }
                 if (list.Count > 0)
@@ -126,8 +124,7 @@ namespace CADDraw.Tool
                                         ETextStyle_Height etextStyle_Height = new ETextStyle_Height();
                                         string[] array3 = text4.Split('+'.ToString().ToCharArray());
                                         etextStyle_Height.ZG = array3[0];
-                                        bool flag3 = array3.Length > 1;
-                                        if (flag3)
+                                        if (array3.Length > 1)
                                         {
                                             etextStyle_Height.ETextStyle = array3[1];
                                         }
@@ -351,22 +348,19 @@ namespace CADDraw.Tool
                                 }
                             }
                         }
-                        bool flag7 = EMenu.Current.WQTZZ.Length > 15;
-                        if (flag7)
+                        if (EMenu.Current.WQTZZ.Length > 15)
                         {
                             string[] array4 = EMenu.Current.WQTZZ.Split(new string[]
                             {
                                 D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(16400),
                                 D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(16406)
                             }, StringSplitOptions.RemoveEmptyEntries);
-                            bool flag8 = array4.Length == 7;
-                            if (flag8)
+                            if (array4.Length == 7)
                             {
                                 for (int j = 0; j < array4.Length; j++)
                                 {
                                     float num8 = Common.TextToNum(Regex.Replace(array4[j], D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(16412), ""));
-                                    bool flag9 = num8 > -5f && num8 < 8f;
-                                    if (flag9)
+                                    if (num8 > -5f && num8 < 8f)
                                     {
                                         EMenu.Current.WQTZZs[j] = num8;
                                     }
@@ -425,8 +419,7 @@ namespace CADDraw.Tool
 		public static string DictionarysToString(Dictionary<string, string[]> keyValues)
 		{
 			string text = "";
-			bool flag = keyValues.Count > 0;
-			if (flag)
+			if (keyValues.Count > 0)
 			{
 				text = D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(16524);
 				foreach (KeyValuePair<string, string[]> keyValuePair in keyValues)
@@ -490,8 +483,7 @@ namespace CADDraw.Tool
 		public static List<string[]> StringToListArray(string str)
 		{
 			List<string[]> list = new List<string[]>();
-			bool flag = str.Length > 10;
-			if (flag)
+			if (str.Length > 10)
 			{
 				str = str.Substring(3, str.Length - 6);
 				string[] array = str.Split(new string[]
@@ -514,8 +506,7 @@ namespace CADDraw.Tool
 		public static Dictionary<string, string[]> StringsToDictionary(string str)
 		{
 			Dictionary<string, string[]> dictionary = new Dictionary<string, string[]>();
-			bool flag = str.Length > 10;
-			if (flag)
+			if (str.Length > 10)
 			{
 				str = str.Substring(2, str.Length - 5);
 				string[] array = str.Split(new string[]
@@ -528,8 +519,7 @@ namespace CADDraw.Tool
 					{
 						D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(16658)
 					}, StringSplitOptions.RemoveEmptyEntries);
-					bool flag2 = array2.Length > 1;
-					if (flag2)
+					if (array2.Length > 1)
 					{
 						string[] array3 = array2[1].Split(new string[]
 						{
@@ -546,8 +536,7 @@ namespace CADDraw.Tool
 		public static Dictionary<string, string> StringToDictionary(string str)
 		{
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			bool flag = str.Length > 10;
-			if (flag)
+			if (str.Length > 10)
 			{
 				str = str.Substring(2, str.Length - 4);
 				string[] array = str.Split(new string[]
@@ -560,8 +549,7 @@ namespace CADDraw.Tool
 					{
 						D3ENB2lwbSuHcUJqGS.q6vi4cTpwvpAMoYAu4.ibnnlmtQUS(16690)
 					}, StringSplitOptions.RemoveEmptyEntries);
-					bool flag2 = array2.Length > 1;
-					if (flag2)
+					if (array2.Length > 1)
 					{
 						dictionary.Add(array2[0], array2[1]);
 					}
