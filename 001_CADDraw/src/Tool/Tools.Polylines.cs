@@ -257,7 +257,7 @@ namespace CADDraw.Tool
                     for (int i = 0; i < dr.Value.Count; i++)
                     {
                         ObjectId id = dr.Value[i].ObjectId;
-                        Polyline lp = id.GetObject(OpenMode.ForWrite) as Entity as Polyline;
+                        Polyline lp = id.GetObject(OpenMode.ForWrite) as Polyline;
                         if (lp != null)
                         {
                             Extents3d extents = (Extents3d)lp.Bounds;
@@ -566,7 +566,7 @@ namespace CADDraw.Tool
             {
                 Rotation -= Math.PI;
             }
-            if (Rotation > (double)(Math.PI - 0.05))
+            if (Rotation > Math.PI - 0.05)
             {
                 Rotation -= Math.PI;
             }

@@ -351,9 +351,7 @@ namespace CADDraw.Tool
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int QiBuJu(string Qbj, string Pj)
 		{
-			GangJinS gangJinS = new GangJinS(Pj);
-			int jJ = gangJinS.jj1;
-			return QiBuJu(Qbj, jJ);
+			return QiBuJu(Qbj, new GangJinS(Pj).jj1);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -557,7 +555,7 @@ namespace CADDraw.Tool
 		public static Polyline3d CreatePolyline(Point3d[] ps, bool closed)
 		{
 			Polyline3d polyline3d = new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(ps), closed);
-			((Entity)polyline3d).SetDatabaseDefaults();
+			polyline3d.SetDatabaseDefaults();
 			return polyline3d;
 		}
 

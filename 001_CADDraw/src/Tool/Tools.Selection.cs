@@ -223,8 +223,7 @@ namespace CADDraw.Tool
             option = System.Text.RegularExpressions.Regex.Replace(option, @"^<Or\s+", ""); // "<Or LINE": the types after it
             if (acTypValAr == null && option != "Polyline" && System.Text.RegularExpressions.Regex.IsMatch(option, @"^(\s*\*?(LINE|ARC|CIRCLE|TEXT|MTEXT|INSERT|HATCH|LWPOLYLINE|POLYLINE|REGION|SOLID|3DSOLID|ELLIPSE|SPLINE|POINT|DIMENSION)\w*\s*(,|$))+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                 acTypValAr = new[] { new TypedValue((int)DxfCode.Start, option) };
-            SelectionFilter GetFilter = new SelectionFilter(acTypValAr);
-            return GetFilter;
+            return new SelectionFilter(acTypValAr);
         }
         #region 定义拾取点的方式
         /// <summary>

@@ -71,8 +71,7 @@ namespace CADDraw.Tool
         {
             get
             {
-                ObjectId regappTableId = CADDraw.Tool.Tools.WorkingDatabase.RegAppTableId;
-                return regappTableId.GetObject(OpenMode.ForWrite) as RegAppTable;
+                return CADDraw.Tool.Tools.WorkingDatabase.RegAppTableId.GetObject(OpenMode.ForWrite) as RegAppTable;
             }
         }
         
@@ -153,7 +152,7 @@ namespace CADDraw.Tool
             {
                 if (transaction != null)
                 {
-                    ((IDisposable)transaction).Dispose();
+                    transaction.Dispose();
                 }
             }
             return result;
@@ -187,7 +186,7 @@ namespace CADDraw.Tool
         {
             if (speechSynthesizer == null) return;
             speechSynthesizer.SpeakAsyncCancelAll();
-            ((object)speechSynthesizer as IDisposable)?.Dispose();
+            speechSynthesizer.Dispose();
             speechSynthesizer = null;
         }
 
@@ -297,7 +296,7 @@ namespace CADDraw.Tool
                 {
                     if (streamWriter != null)
                     {
-                        ((IDisposable)streamWriter).Dispose();
+                        streamWriter.Dispose();
                     }
                 }
                 return;
