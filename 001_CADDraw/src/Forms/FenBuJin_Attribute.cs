@@ -105,7 +105,7 @@ namespace CADDraw.Forms
 			{
 				if (val2 != null)
 				{
-					((IDisposable)val2).Dispose();
+					val2.Dispose();
 				}
 			}
 		}

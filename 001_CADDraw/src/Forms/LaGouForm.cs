@@ -86,11 +86,11 @@ namespace CADDraw.Forms
 			}
 			else if (rbTypeC.Checked)
 			{
-				laGou.Data = string.Format("{0},{1},{2},{3},{4}", new object[] { "3,0,0", txtC1.Text, txtC2.Text, txtC3.Text, txtC4.Text });
+				laGou.Data = string.Format("{0},{1},{2},{3},{4}", "3,0,0", txtC1.Text, txtC2.Text, txtC3.Text, txtC4.Text);
 			}
 			else if (rbTypeD.Checked)
 			{
-				laGou.Data = string.Format("{0},{1},{2},{3},{4},{5}", new object[] { "4,0,0", txtD1.Text, txtD2.Text, txtD3.Text, txtD4.Text, txtD5.Text });
+				laGou.Data = string.Format("{0},{1},{2},{3},{4},{5}", "4,0,0", txtD1.Text, txtD2.Text, txtD3.Text, txtD4.Text, txtD5.Text);
 			}
 			laGou.strData = laGou.Data.Split(new char[] { ',' });
 		}

@@ -119,7 +119,7 @@ namespace CADDraw.Forms
 				{
 					if (transaction != null)
 					{
-						((IDisposable)transaction).Dispose();
+						transaction.Dispose();
 					}
 				}
 			}
@@ -127,7 +127,7 @@ namespace CADDraw.Forms
 			{
 				if (documentLock != null)
 				{
-					((IDisposable)documentLock).Dispose();
+					documentLock.Dispose();
 				}
 			}
 		}
@@ -173,7 +173,7 @@ namespace CADDraw.Forms
 				{
 					if (transaction != null)
 					{
-						((IDisposable)transaction).Dispose();
+						transaction.Dispose();
 					}
 				}
 			}
@@ -181,7 +181,7 @@ namespace CADDraw.Forms
 			{
 				if (documentLock != null)
 				{
-					((IDisposable)documentLock).Dispose();
+					documentLock.Dispose();
 				}
 			}
 		}
@@ -209,7 +209,7 @@ namespace CADDraw.Forms
 				{
 					if (transaction != null)
 					{
-						((IDisposable)transaction).Dispose();
+						transaction.Dispose();
 					}
 				}
 			}
@@ -217,7 +217,7 @@ namespace CADDraw.Forms
 			{
 				if (documentLock != null)
 				{
-					((IDisposable)documentLock).Dispose();
+					documentLock.Dispose();
 				}
 			}
 		}
@@ -275,7 +275,7 @@ namespace CADDraw.Forms
 			{
 				if (documentLock != null)
 				{
-					((IDisposable)documentLock).Dispose();
+					documentLock.Dispose();
 				}
 			}
 		}
