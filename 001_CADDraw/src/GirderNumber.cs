@@ -54,7 +54,7 @@ namespace CADDraw
                 MessageBox.Show("命令正在运行，不能执行此操作");
                 return;
             }
-            string command = string.Format("{0} {1} {2} {3} {4}", new object[] { "EJLBH", this.comboBox3.Text, this.comboBox2.Text, textBox7.Text, this.textBox1.Text });
+            string command = string.Format("{0} {1} {2} {3} {4}", "EJLBH", this.comboBox3.Text, this.comboBox2.Text, textBox7.Text, this.textBox1.Text);
             WorkingDocument.SendStringToExecute(command + "\n", true, false, true);
         }
 

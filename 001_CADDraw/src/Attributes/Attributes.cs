@@ -345,16 +345,7 @@ namespace CADDraw.Attributes
 					{
 						if (counts.Count == 2)
 						{
-							result = string.Concat(new object[]
-							{
-								list[0],
-								GetString(100238),
-								counts[0],
-								GetString(100244),
-								list[1],
-								GetString(100250),
-								counts[1]
-							});
+							result = string.Concat(list[0], GetString(100238), counts[0], GetString(100244), list[1], GetString(100250), counts[1]);
 						}
 						else
 						{
