@@ -99,8 +99,7 @@ namespace CADDraw.Crood
 
         public static Point3d? FindSecondPoint(Point3d pt1, Vector3d vec90, Point3d pt2)
         {
-            Point3d p = pt1 + vec90 * 1000;
-            return p;
+            return pt1 + vec90 * 1000;
         }
         #endregion
 

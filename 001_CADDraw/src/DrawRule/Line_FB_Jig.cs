@@ -24,15 +24,12 @@ namespace CADDraw.DrawRule
         {
             JigPromptPointOptions jigPromptPointOptions = new JigPromptPointOptions();
             jigPromptPointOptions.UserInputControls = (UserInputControls.NoDwgLimitsChecking | UserInputControls.NoNegativeResponseAccepted | UserInputControls.NoZeroResponseAccepted);
-            JigPromptPointOptions jigPromptPointOptions2 = jigPromptPointOptions;
-            Point3d defaultValue = default(Point3d);
-            jigPromptPointOptions2.DefaultValue = defaultValue;
+            jigPromptPointOptions.DefaultValue = default(Point3d);
             jigPromptPointOptions.Message = "\n选择下一点";
             jigPromptPointOptions.UseBasePoint = true;
             jigPromptPointOptions.BasePoint = Spt;
             jigPromptPointOptions.AppendKeywordsToMessage = false;
-            JigPromptPointOptions options = jigPromptPointOptions;
-            PromptPointResult promptPointResult = prompts.AcquirePoint(options);
+            PromptPointResult promptPointResult = prompts.AcquirePoint(jigPromptPointOptions);
             if (promptPointResult.Status == PromptStatus.OK)
             {
                 Ept = promptPointResult.Value;

@@ -35,8 +35,7 @@ namespace CADDraw.DrawRule
             JigPromptPointOptions jigPromptPointOptions = new JigPromptPointOptions();
             jigPromptPointOptions.UserInputControls = UserInputControls.InitialBlankTerminatesInput;
             jigPromptPointOptions.Message = "\n 指定下一点: ";
-            var options = jigPromptPointOptions;
-            PromptPointResult sRes = prompts.AcquirePoint(options);
+            PromptPointResult sRes = prompts.AcquirePoint(jigPromptPointOptions);
             if (sRes.Status == PromptStatus.Cancel)
             {
                 isUndoing = true;
