@@ -288,7 +288,7 @@ namespace DrawShape
             Grip end = new Grip((float)m_EndPoint.X, (float)m_EndPoint.Y, 2);
 
             PointF vCenter = ShapeGeometry.BulgeOffsetPoint(m_StartPoint.X, m_StartPoint.Y, m_EndPoint.X, m_EndPoint.Y, m_Bulge);
-            Grip c = new Grip((float)vCenter.X, (float)vCenter.Y, 0);
+            Grip c = new Grip(vCenter.X, vCenter.Y, 0);
 
             grips.Add(start);
             grips.Add(end);

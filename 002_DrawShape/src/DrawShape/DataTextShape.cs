@@ -122,7 +122,7 @@ namespace DrawShape {
         public void SetTextMark(TextMark textMark) {
            if (textMark.Mark is Tuple<int, int>) {
                 Tuple<int, int> index = (Tuple<int, int>)textMark.Mark;
-                int type = index.Item1& (int)0x7fff;//屏蔽符号位值
+                int type = index.Item1& 0x7fff;//屏蔽符号位值
                 if (type == 3) {
                     string ty = textMark.Text;
                     if (ty.Length > 4 && ty.IndexOf("RPT_TEXT_") > 0 && Regex.IsMatch(ty,@"^[0-9]+_RPT_TEXT_[0-9]+$")) {

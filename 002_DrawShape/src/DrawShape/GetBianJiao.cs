@@ -86,7 +86,7 @@ namespace DrawShape
 
                 float p = (float)(angle.Angle() * 180 / Math.PI);
                 //横纵比例放款 real draw size
-                float realXsq = (float)(xsq * xyMinUnit);
+                float realXsq = xsq * xyMinUnit;
                 //比较所定义的值 控制值
                 if (realXsq < 20)
                 {
@@ -95,7 +95,7 @@ namespace DrawShape
                         maxValue = 20 / realXsq;
 
                 }
-                edgeAngle.Add(new object[] { (float)p, realXsq, this.cdLong[i - 1] });
+                edgeAngle.Add(new object[] { p, realXsq, this.cdLong[i - 1] });
             }
             //如果if为true，要对每一段边等比例放大
 

@@ -170,7 +170,7 @@ namespace DrawShape
 				{
 					gs = bufferedGraphics.Graphics.Save();
 					bufferedGraphics.Graphics.Transform = this.m_Matrix;
-					bufferedGraphics.Graphics.TranslateTransform((float)current2.LastPoint.X, (float)current2.LastPoint.Y, MatrixOrder.Prepend);
+					bufferedGraphics.Graphics.TranslateTransform(current2.LastPoint.X, current2.LastPoint.Y, MatrixOrder.Prepend);
 					current2.Draw(bufferedGraphics.Graphics, 0);
 					bufferedGraphics.Graphics.Restore(gs);
 				}
@@ -201,7 +201,7 @@ namespace DrawShape
 				{
 					gs = bufferedGraphics.Graphics.Save();
 					bufferedGraphics.Graphics.Transform = this.m_Matrix;
-					bufferedGraphics.Graphics.TranslateTransform((float)this.ActiveGrip.LastPoint.X, (float)this.ActiveGrip.LastPoint.Y, MatrixOrder.Prepend);
+					bufferedGraphics.Graphics.TranslateTransform(this.ActiveGrip.LastPoint.X, this.ActiveGrip.LastPoint.Y, MatrixOrder.Prepend);
 					this.ActiveGrip.Draw(bufferedGraphics.Graphics, 1);
 					bufferedGraphics.Graphics.Restore(gs);
 				}
@@ -209,7 +209,7 @@ namespace DrawShape
 				{
 					gs = bufferedGraphics.Graphics.Save();
 					bufferedGraphics.Graphics.Transform = this.m_Matrix;
-					bufferedGraphics.Graphics.TranslateTransform((float)this.HoverGrip.LastPoint.X, (float)this.HoverGrip.LastPoint.Y, MatrixOrder.Prepend);
+					bufferedGraphics.Graphics.TranslateTransform(this.HoverGrip.LastPoint.X, this.HoverGrip.LastPoint.Y, MatrixOrder.Prepend);
 					this.HoverGrip.Draw(bufferedGraphics.Graphics, 2);
 					bufferedGraphics.Graphics.Restore(gs);
 				}

@@ -244,7 +244,7 @@ namespace DrawShape
                     int huansaun1 = fs.ReadInt32();
                     textMark.dPoint.Y = huansaun1;
                     int color = ((Grand.ArrayStream)fs).ReadByte();
-                    float angle = (float)fs.ReadFloat();
+                    float angle = fs.ReadFloat();
                     textMark.Angle = (int)angle;
                     textMark.Alignment = color - 1;
                     textMark.Color = Color.Black;
@@ -2035,11 +2035,11 @@ namespace DrawShape
                     int ty = 0;
                     if (ss.LineWidth == 1)
                     {
-                        ty = ty | (int)1;
+                        ty = ty | 1;
                     }
                     else
                     {
-                        ty = ty | (int)2;
+                        ty = ty | 2;
                     }
                     if (ss.LineType == DashStyle.Dash)
                     {
@@ -2229,7 +2229,7 @@ namespace DrawShape
                     List<int> list = new List<int>();
                     PolygonLine line = (PolygonLine)shape;
                     int iv = 0;
-                    if (line.LineWidth == 1) { iv = iv | (int)1; } else { iv = iv | (int)2; }
+                    if (line.LineWidth == 1) { iv = iv | 1; } else { iv = iv | 2; }
                     if (line.LineType == DashStyle.Dash) { iv += 2; }
                     list.Add(iv);
                     si = Convert.ToInt16(line.Close);
@@ -2247,7 +2247,7 @@ namespace DrawShape
                     List<int> list = new List<int>();
                     LineShape line = (LineShape)shape;
                     int iv = 0;
-                    if (line.LineWidth == 1) { iv = iv | (int)1; } else { iv = iv | (int)2; }
+                    if (line.LineWidth == 1) { iv = iv | 1; } else { iv = iv | 2; }
                     if (line.LineType == DashStyle.Dash) { iv += 2; }
                     list.Add(iv);
                     si = Convert.ToInt16(false);

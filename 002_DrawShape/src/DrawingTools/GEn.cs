@@ -530,7 +530,7 @@ float y = point1.Y - point2.Y;
 			if(n1 == 0 && n2 == 0 && Regex.IsMatch(textA, "[-+()[\\]]{1,5}? ")) {
 				return "Error";
 			}
-			if((int)SteelDrawing.Unit == 0 || SteelDrawing.Unit == ShapeUnitMode.m) {
+			if(SteelDrawing.Unit == ShapeUnitMode.mm || SteelDrawing.Unit == ShapeUnitMode.m) {
 				result = textA;
 			} else {
 				if(SteelDrawing.Unit == ShapeUnitMode.mcm) {
