@@ -88,7 +88,7 @@ namespace Tests.CADDraw
             Assert.Equal(1, Cad.ModelSpace().OfType<Solid3d>().Count(s => s.Layer == "三维引用")); // the cutting prism is not left behind
         }
 
-        // E9b. Delete the face under a picked edge (删除面); a pick inside the top face deletes nothing
+        // Delete the face under a picked edge (删除面); a pick inside the top face deletes nothing
 
         [Fact]
         public void DeleteFaceUnderPickedEdge()
