@@ -182,14 +182,8 @@ namespace CADDraw.MoBan
 				double num2 = a.GetPoint3dAt(i).Y - maxPoint.Y - 0.501;
 				b = b + ((i <= 0) ? "" : ",") + (int)num + "," + (int)(0.0 - num2);
 				d = d + ((i <= 0) ? "" : ",") + a.GetBulgeAt(i);
-				e += ((i <= 0) ? "" : "^") + "" + (int)(((a.GetSegmentType(i) == SegmentType.Arc) ? ArcSegmentLength(a.GetArcSegment2dAt(i)) : a.GetLineSegment2dAt(i).Length) + 0.501);
+				e += ((i <= 0) ? "" : "^") + "" + (int)(((a.GetSegmentType(i) == SegmentType.Arc) ? Tools.getArcLength(a.GetPoint3dAt(i), a.GetPoint3dAt((i + 1) % a.NumberOfVertices), a.GetBulgeAt(i)) : a.GetLineSegment2dAt(i).Length) + 0.501);
 			}
-		}
-
-		private static double ArcSegmentLength(CircularArc2d arc)
-		{
-			Interval interval = arc.GetInterval();
-			return arc.GetLength(interval.LowerBound, interval.UpperBound);
 		}
 
 		private void SaveButton_Click(object a, EventArgs b)

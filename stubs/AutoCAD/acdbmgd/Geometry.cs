@@ -414,17 +414,7 @@ namespace Autodesk.AutoCAD.Geometry
             if (a <= Sweep) return At(StartAngle + a);
             return At(StartAngle).GetDistanceTo(p) < At(EndAngle).GetDistanceTo(p) ? At(StartAngle) : At(EndAngle);
         }
-        /// <summary>Parameters are angles: from the start angle through the sweep.</summary>
-        public Interval GetInterval() => new Interval(StartAngle, StartAngle + Sweep, Tolerance.Global.EqualPoint);
-        public double GetLength(double fromParameter, double toParameter) => Radius * Math.Abs(toParameter - fromParameter);
         public override Entity2d TransformBy(Matrix2d m) { Center = m * Center; return this; }
-    }
-
-    public class Interval
-    {
-        public Interval(double lowerBound, double upperBound, double tolerance) { LowerBound = lowerBound; UpperBound = upperBound; }
-        public double LowerBound { get; }
-        public double UpperBound { get; }
     }
 
     public abstract class Entity3d : DisposableWrapper
