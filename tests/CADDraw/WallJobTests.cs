@@ -62,6 +62,15 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void ExplodingOneCopyOfAWallKeepsTheOther()
+        {
+            Cad.NewDrawing();
+            Cad.Type("DrawSPJ\n0,0\n1000,0\n2000,0\n3000,0\n\nCOPY\n500,0\n\n0,0\n0,5000\n\nEJFJ\n500,0\n\n");
+            Cad.Type("EXPLODE\n500,5000\n\n"); // the copy shares the wall's block
+            Assert.Equal(new[] { 4700.0, 5300 }, Cad.ModelSpace().OfType<Line>().Select(l => l.StartPoint.Y).Where(y => y > 1000).OrderBy(y => y));
+        }
+
+        [Fact]
         public void DrawTieByTwoPointsFromPalette()
         {
             Cad.NewDrawing();

@@ -444,13 +444,15 @@ namespace CADDraw.Control
             Point3d pPos = brBlock.Position;
             AcDb.BlockTable bt = BlockTools.WorkingBlockTable(t);
             AcDb.BlockTableRecord btrBlock = t.GetObject(bt[brBlock.Name], AcDb.OpenMode.ForWrite) as AcDb.BlockTableRecord;
+            //其它插入仍引用该图块时保留块定义
+            bool onlyReference = btrBlock.GetBlockReferenceIds(true, false).Count <= 1;
             foreach (AcDb.ObjectId id in btrBlock)
             {
                 AcDb.Entity obj = t.GetObject(id, AcDb.OpenMode.ForWrite) as AcDb.Entity;
                 AcDb.Line mLine = obj as AcDb.Line;
                 if (mLine != null)
                 {
-                    mLine.Erase(true);
+                    if (onlyReference) mLine.Erase(true);
                     AcDb.Line line2 = new AcDb.Line(mLine.StartPoint, mLine.EndPoint);
                     line2.XData = mLine.XData;
                     //替换掉旧的线
@@ -475,7 +477,7 @@ namespace CADDraw.Control
                     txt.TextStyleId = Tools.AddTextStyle(Tools.WorkingDatabase, "DYPT字体式样", EMenu.Current.ZG.FileName + ".shx", EMenu.Current.ZG.BigFontFileName + ".shx");
 
                     //替换掉旧的文字
-                    obj1.Erase(true);
+                    if (onlyReference) obj1.Erase(true);
                     obj1.Dispose();
 
                     txt.TransformBy(Matrix3d.Displacement(pPos.GetAsVector()));

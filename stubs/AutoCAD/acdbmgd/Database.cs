@@ -580,6 +580,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             entities.Add(entity);
             return db.Add(entity, ObjectId);
         }
+        public ObjectIdCollection GetBlockReferenceIds(bool directOnly, bool forceValidity) => new ObjectIdCollection(db.objects.Values.OfType<BlockReference>().Where(r => !r.IsErased && r.BlockTableRecord == ObjectId).Select(r => r.ObjectId).ToArray());
         public BlockTableRecordEnumerator GetEnumerator() => new BlockTableRecordEnumerator(entities.Where(e => !e.IsErased).Select(e => e.ObjectId).ToList());
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
