@@ -81,6 +81,13 @@ namespace Tests.CADDraw
             Assert.Equal(("墙拉筋", (short)4, 3000.0), (tie.Layer, (short)XData(tie)[1].Value, tie.Length));
         }
 
+        [Fact]
+        public void TieGridReadWithTheGradeLetterAfterADigit()
+        {
+            var tie = new global::CADDraw.Shape.LaGouClass("0F2@2*2"); // the form its summary gives
+            Assert.Equal((6, 2, 2, 2, true), (tie.JB, tie.ZJ, tie.X, tie.Y, tie.IsMei));
+        }
+
         static CheckBox Box() => Cad.All(Palettes.main_QiangJiSuan).OfType<CheckBox>().Single(c => c.Text == "先选墙号");
 
         [Fact]

@@ -15,7 +15,7 @@ namespace CADDraw.Shape
         public LaGouClass(string lg)
         {
             IsMei = true;
-            string js = new Regex("^[a-zA-Z]{1,}").Match(lg).Value;
+            string js = new Regex("[a-zA-Z]{1,}").Match(lg).Value;
 
             lg = lg.Substring(js.Length - 1);
             string a = lg.Split('@')[0];
