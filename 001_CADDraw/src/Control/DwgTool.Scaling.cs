@@ -347,9 +347,10 @@ if (PmtSelestionRes.Status != PromptStatus.OK)
 return;
 }
 Transaction trans = Tools.WorkingTransaction();
+ApplicationServices.DocumentLock docLock = null;
 try
 {
-Tools.WorkingDocument.LockDocument(); BlockTable blockTable = trans.GetObject(Tools.WorkingDocument.Database.BlockTableId, OpenMode.ForRead) as BlockTable;
+docLock = Tools.WorkingDocument.LockDocument(); BlockTable blockTable = trans.GetObject(Tools.WorkingDocument.Database.BlockTableId, OpenMode.ForRead) as BlockTable;
 BlockTableRecord blockTableRecord = trans.GetObject(blockTable[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
 foreach (SelectedObject obj in PmtSelestionRes.Value)
 {
@@ -361,6 +362,7 @@ trans.Commit();
 finally
 {
 if (trans != null) trans.Dispose();
+if (docLock != null) docLock.Dispose();
 }
 }
 
