@@ -144,9 +144,9 @@ namespace CADDraw.Tool
                     textStyleTable.Add(textStyleTableRecord);
                     db.TransactionManager.AddNewlyCreatedDBObject(textStyleTableRecord, true);
                     textStyleTable.DowngradeOpen();
-                    transaction.Commit();
                 }
                 result = textStyleTable[styleName];
+                transaction.Commit();
             }
             finally
             {
