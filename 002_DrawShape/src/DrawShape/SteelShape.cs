@@ -1106,7 +1106,10 @@ namespace DrawShape
                                                 if (jt1.Type == "SL" || jt1.Type == "YJ" || jt1.Type == "HL" || jt1.Type == "SF" || jt1.Type == "XR")
                                                     jt1.IsDraw = false;
 
-                                                mVertexs[i].JieTous[0] = jt1;
+                                                if (mVertexs[i].JieTous.Count > 0)
+                                                    mVertexs[i].JieTous[0] = jt1;
+                                                else
+                                                    mVertexs[i].JieTous.Add(jt1);
                                             }
 
                                             if (rtl.Count > 1)
