@@ -199,6 +199,44 @@ namespace Tests.CADDraw
         });
 
         [Fact]
+        public void PileCapTableExportRefusedWritesNoFile() => WithSpecs(() =>
+        {
+            var saved = FaBanChengTai.ChengTaiTempDgv;
+            var file = Path.Combine(Path.GetTempPath(), "承台表-export-test.txt");
+            bool folder = Directory.Exists(@"D:\ZenmeZo\ChengTaiTable");
+            try
+            {
+                var boxes = Cad.Dismissing(() => Cad.Answering("ChengTaiTable", form =>
+                {
+                    var grid = Cad.All(form).OfType<DataGridView>().Single();
+                    grid.Rows.Clear();
+                    grid.Rows.Add("CT1", "承台20", "", "C16@150", "C18@150", "C12@200", "C10@200");
+                    grid.Rows.Add("CT1", "承台30", "", "C16@150", "C18@150", "C12@200", "C10@200"); // the same 编号 twice
+                    Cad.Answering("DialogForm", save =>
+                    {
+                        var dialog = save.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(save);
+                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog)).Text = file;
+                        ((Button)typeof(FileDialog).GetField("openSaveButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog)).PerformClick();
+                    }, () => Cad.Button(form, "导出").PerformClick());
+                    grid.Rows.Clear();
+                    form.Close();
+                }, () => Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "承台表"))));
+                Assert.Equal("承台编号CT1重复", boxes[0]); // then closing asks to keep the changed grid
+                Assert.False(File.Exists(file)); // refused: the stored table is not exported instead
+            }
+            finally
+            {
+                FaBanChengTai.ChengTaiTempDgv = saved;
+                File.Delete(file);
+                if (!folder && Directory.Exists(@"D:\ZenmeZo\ChengTaiTable")) // the export's default folder, made by the button: Mono only deletes it moved
+                {
+                    Directory.Move(@"D:\ZenmeZo\ChengTaiTable", file);
+                    Directory.Delete(file);
+                }
+            }
+        });
+
+        [Fact]
         public void PileCapTableReadKeepsSavedRows() => WithSpecs(() =>
         {
             var saved = (EFaBan.Current.ChengTaiBiaoData, FaBanChengTai.ChengTaiTempDgv);

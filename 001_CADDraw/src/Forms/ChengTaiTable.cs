@@ -319,7 +319,7 @@ namespace CADDraw.Forms
             string date = Tools.Saveas(path + @"\承台表" + DateTime.Now.ToString("yyyyMMdd hh-mm-ss") + ".txt", "存储承台信息表缓存数据");
             if (date != "")
             {
-                Clear();
+                if (!Clear()) return;
                 File.WriteAllText(date, Tools.DictionarysToString(EFaBan.Current.ChengTaiBiaoData));
                 this.Text = date;
             }
