@@ -420,6 +420,24 @@ namespace Tests.CADDraw
         }
 
         [Fact]
+        public void EditOpeningRangeInAttributeDialog()
+        {
+            Cad.NewDrawing();
+            Cad.Type(Bar);
+            // a plain bar is given an opening by a range typed as its joint position, then the range is changed:
+            // the range's width is kept as an opening about the bar's length
+            foreach (var (range, opening) in new[] { ("1400~1600", "2900~3100"), ("1300~1700", "2800~3200") })
+            {
+                Cad.Answering("SteelAttr", form =>
+                {
+                    Cad.All(form).OfType<TextBox>().Single(t => t.Name == "Quote").Text = range;
+                    Cad.Button(form, "确定").PerformClick();
+                }, () => Cad.Type("SX\n1500,0\n"));
+                Assert.Equal(opening, OnlyBar().CD);
+            }
+        }
+
+        [Fact]
         public void OutlineAreaDialogSyncsPickedOutlines()
         {
             Cad.NewDrawing();

@@ -285,7 +285,7 @@ namespace CADDraw.Forms
                     //判断TotalLen是否为数字文本
                     //数字 平+平如222+222
                     string[] yt1 = null;
-                    if (Regex.IsMatch(JT, "\\+"))
+                    if (Regex.IsMatch(JT, "[+~-]"))
                     {
                         string[] ytDistance = JT.Split('+');
                         for (int i = 0; i < ytDistance.Length; i++)
