@@ -207,6 +207,37 @@ namespace Tests.CADDraw
             }
         }
 
+        [Fact]
+        public void StirrupDrawsSideBarFromItsGroup()
+        {
+            var saved = global::CADDraw.Control.ETreeView.GuJinInfo;
+            var sideBars = EMenu.Current.HuaZhuJin;
+            try
+            {
+                Cad.NewDrawing();
+                Cad.Type("ShowTreeView\n");
+                Cad.Press(Cad.Button(Palettes.main_ETreeView, "Stirrup"));
+                var form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "DrawGuJin");
+                try
+                {
+                    foreach (var (box, text) in new[] { ("txPJ", "C8@100(200)"), ("txJieM", "300x600"), ("txJMQ", "1.5H"), ("txData", "250@550&集中集中2:2C14+4C20+2C16") })
+                        Cad.All(form).OfType<TextBox>().Single(t => t.Name == box).Text = text;
+                    Cad.All(form).OfType<CheckBox>().Single(c => c.Name == "cbHzj").Checked = true; // 绘架立
+                    CommandLine.Type("0,0\n6000,0\n\n");
+                    Cad.Dismissing(() => Cad.Button(form, "绘制钢筋").PerformClick());
+                }
+                finally { form.Close(); }
+                // the group's part after ':' is top + longitudinal + bottom bars: the ends get the group's own top and bottom bars (after the 集中 bar), and no note
+                var bar = Steel(Cad.ModelSpace().Single(e => Cad.Kind(e) == 1));
+                Assert.Equal(("C20", 4, "1Φ10+2C14", "1Φ10+2C16", ""), (bar.JbZj.ToString(), bar.SL, bar.Zwz, bar.Ywz, bar.BZ));
+            }
+            finally
+            {
+                global::CADDraw.Control.ETreeView.GuJinInfo = saved;
+                EMenu.Current.HuaZhuJin = sideBars;
+            }
+        }
+
         // Hooks
 
         [Fact]

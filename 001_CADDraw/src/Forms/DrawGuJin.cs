@@ -161,7 +161,7 @@ namespace CADDraw.Forms
                     float j = 2.6f;
                     for (var i = 0; i < zj.Count; i++)
                     {
-                        string[] zjfg = System.Text.RegularExpressions.Regex.Split(zj[i], "[+＋]");
+                        string[] zjfg = System.Text.RegularExpressions.Regex.Split(zj[i], "[:：]");
                         if (zjfg.Length <= 1 || !Regex.IsMatch(zjfg[0], "[2-9]"))
                             continue;
                         using (var ts = Tools.WorkingTransaction())
