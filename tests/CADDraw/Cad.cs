@@ -104,6 +104,14 @@ namespace Tests.CADDraw
             }
         }
 
+        /// <summary>Runs code while each file dialog it opens (Mono's DialogForm) is answered with the given file name.</summary>
+        public static void SavingAs(string file, Action run) => Answering("DialogForm", form =>
+        {
+            var dialog = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = file;
+            ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
+        }, run);
+
         /// <summary>Opens the palette's tab and gives the rows of its property grid.</summary>
         public static IEnumerable<GridItem> GridRows(Control palette)
         {

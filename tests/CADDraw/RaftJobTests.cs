@@ -212,12 +212,7 @@ namespace Tests.CADDraw
                     grid.Rows.Clear();
                     grid.Rows.Add("CT1", "承台20", "", "C16@150", "C18@150", "C12@200", "C10@200");
                     grid.Rows.Add("CT1", "承台30", "", "C16@150", "C18@150", "C12@200", "C10@200"); // the same 编号 twice
-                    Cad.Answering("DialogForm", save =>
-                    {
-                        var dialog = save.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(save);
-                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog)).Text = file;
-                        ((Button)typeof(FileDialog).GetField("openSaveButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog)).PerformClick();
-                    }, () => Cad.Button(form, "导出").PerformClick());
+                    Cad.SavingAs(file, () => Cad.Button(form, "导出").PerformClick());
                     grid.Rows.Clear();
                     form.Close();
                 }, () => Cad.Press(Cad.Button(Palettes.main_FaBanChengTai, "承台表"))));

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -232,12 +231,7 @@ namespace Tests.CADDraw
             var file = Path.Combine(Path.GetTempPath(), "split-test.dwg");
             try
             {
-                Cad.Answering("DialogForm", form =>
-                {
-                    var dialog = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = file;
-                    ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
-                }, () => Cad.Type("TuZhiFenGe\n50,0\n\n"));
+                Cad.SavingAs(file, () => Cad.Type("TuZhiFenGe\n50,0\n\n"));
                 Assert.Equal(new[] { "Line" }, File.ReadAllLines(file).Select(l => l.Split('\t')[1]));
             }
             finally { File.Delete(file); }
